@@ -1,0 +1,20 @@
+using MiveDor.Cashier.Infrastructure.ExceptionHandling;
+using MiveDor.Cashier.Infrastructure.Extensions;
+using MiveDor.Cashier.Infrastructure.State;
+using MiveDor.Cashier.Model.Dtos.Product;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace MiveDor.Cashier.UI.Controls
+{
+    public class HotSellProductList : ListBox
+    {
+        /// <summary>
+        /// Returning a custom container here makes every generated row a HotSellProductListItem.
+        /// </summary>
+        protected override DependencyObject GetContainerForItemOverride()
+        {
+            return new HotSellProductListItem();
+        }
+    }
+}

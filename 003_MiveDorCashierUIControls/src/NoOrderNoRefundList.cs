@@ -1,0 +1,20 @@
+using System.Windows;
+using System.Windows.Controls;
+using MiveDor.Cashier.Infrastructure.ExceptionHandling;
+using MiveDor.Cashier.Infrastructure.State;
+using MiveDor.Cashier.Model.Dtos.Question;
+
+namespace MiveDor.Cashier.UI.Controls
+{
+    /// <summary>
+    /// Adds nothing to XListBox; the constructor is empty.
+    /// </summary>
+    public class NoOrderNoRefundList : XListBox
+    {
+       
+        public NoOrderNoRefundList()
+        {
+            
+        }
+    }
+}

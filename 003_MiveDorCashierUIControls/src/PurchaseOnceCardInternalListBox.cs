@@ -1,0 +1,12 @@
+namespace MiveDor.Cashier.UI.Controls
+{
+    /// <summary>
+    /// Adds no behaviour to XListBox; it is a separate type only.
+    /// </summary>
+    public class PurchaseOnceCardInternalListBox : XListBox
+    {
+        public PurchaseOnceCardInternalListBox()
+        {
+        }
+    }
+}

@@ -1,0 +1,37 @@
+namespace MiveDor.Cashier.UI.Controls
+{
+	public enum DataType
+	{
+		LONG,
+		DEC,
+		STRING
+	}
+
+	public enum DateType
+	{
+		Year,
+		Month,
+		Day
+	}
+
+	public enum MergePayButtonStatus
+	{
+		Empty,
+		Inputing,
+		Complete
+	}
+
+	public enum NumDataType
+	{
+		Decimal,
+		UDecimal,
+		Int,
+		UInt
+	}
+
+	public enum enumElementType
+	{
+		text,
+		image
+	}
+}

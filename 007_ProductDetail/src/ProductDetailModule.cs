@@ -1,0 +1,26 @@
+using Prism.Ioc;
+using Prism.Modularity;
+
+using Prism.Events;
+using System.Windows;
+using Product.Service.Interface;
+using Product.Model;
+using MiveDor.Cashier.Common;
+using Product.Detail.Views;
+using Prism.Regions;
+
+namespace Product.Detail
+{
+    public partial class ProductDetailModule : IModule
+    {
+        IEventAggregator eventAggregator;
+        IRegionManager regionManager;
+        public void OnInitialized(IContainerProvider containerProvider)
+        {
+            // Both fields stay null until Prism calls OnInitialized.
+            this.eventAggregator = containerProvider.Resolve<IEventAggregator>();
+            this.regionManager = containerProvider.Resolve<IRegionManager>();
+        }
+    }
+
+}

@@ -1,0 +1,9 @@
+namespace Product.Service
+{
+  public abstract class ProductUpdateAbstruct<ProductDownItem>
+  {
+    protected ProductUpdateAbstruct()
+    {
+    }
+  }
+}

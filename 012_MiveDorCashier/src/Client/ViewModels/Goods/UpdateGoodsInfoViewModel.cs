@@ -1,0 +1,11 @@
+using Prism.Mvvm;
+
+namespace MiveDor.Cashier.Client.ViewModels.Goods
+{
+    public class UpdateGoodsInfoViewModel : BindableBase
+    {
+        public UpdateGoodsInfoViewModel()
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace MiveDor.Cashier.Pages
+{
+    public static class PagesManager
+    {
+        public static void ShowPayVerification()
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using Prism.Events;
+
+namespace MiveDor.Cashier.Core.Event
+{
+    /// <summary>
+    /// 下单成功事件
+    /// </summary>
+    public class OrderSuccessEvent : PubSubEvent { }
+}

@@ -1,0 +1,9 @@
+using MiveDor.Cashier.Core.Interface;
+using MiveDor.Cashier.Model.Login;
+
+namespace MiveDor.Cashier.Core.Login
+{
+    public partial class QRCodeLoginService : ILogin
+    {
+    }
+}

@@ -1,0 +1,14 @@
+using Dapper;
+using DapperExtensions;
+using MiveDor.Cashier.Model;
+using MiveDor.Cashier.Model.DbEntity;
+
+namespace MiveDor.Cashier.Data.DAL
+{
+    /// <summary>
+    /// 优惠方案-商品明细
+    /// </summary>
+    public class PosPPlanDetailDAL : EntityBaseDAL<PromotionPlanDetail>
+    {
+    }
+}

@@ -1,0 +1,15 @@
+using Dapper;
+using DapperExtensions;
+using MiveDor.Cashier.Infrastructure.Repository;
+using MiveDor.Cashier.Model;
+using MiveDor.Cashier.Model.DbEntity;
+
+namespace MiveDor.Cashier.Data.DAL
+{
+    /// <summary>
+    /// 门店仓库档案
+    /// </summary>
+    public class PosWarehouseListDAL : EntityBaseDAL<PosWarehouseList>
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace MiveDor.Cashier.Device.OSD.Model
+{
+    /// <summary>
+    /// 清屏参数
+    /// </summary>
+    public class ClearParam : ConnectParam
+    {
+    }
+}

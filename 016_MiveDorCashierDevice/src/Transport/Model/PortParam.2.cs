@@ -1,0 +1,20 @@
+namespace MiveDor.Cashier.Device.Transport.Model
+{
+    public delegate void DataReceivedEventHandler(object sender, PortDataReceivedEventArgs eventArgs);
+
+    /// <summary>
+    /// 驱动语言
+    /// </summary>
+    public enum DriverLanguageType
+    {
+        /// <summary>
+        /// None means no driver command language is selected.
+        /// </summary>
+        None,
+        EscPos,
+        Tspl,
+        Cpcl,
+        Zpl,
+        Pple,
+    }
+}

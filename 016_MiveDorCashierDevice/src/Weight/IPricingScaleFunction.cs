@@ -1,0 +1,10 @@
+namespace MiveDor.Cashier.Device.Weight
+{
+    public interface IPricingScaleFunction
+    {
+        void SetZero();
+        void Tare();
+        WeightData GetWeight();
+        void OpenCashBox();
+    }
+}

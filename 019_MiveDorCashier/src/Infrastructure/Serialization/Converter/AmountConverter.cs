@@ -1,0 +1,12 @@
+namespace MiveDor.Cashier.Infrastructure.Serialization.Converter
+{
+    public class AmountConverter : DecimalsConverter
+    {
+        public const int AmountScale = 2;
+
+        public AmountConverter()
+            : base(2)
+        {
+        }
+    }
+}

@@ -1,0 +1,178 @@
+using MiveDor.Cashier.Model.Enums;
+
+namespace MiveDor.Cashier.Model.DbEntity
+{
+    /// <summary>
+    /// 储值卡充值订单
+    /// </summary>
+    public class PlusPurchaseOrder:TenantStoreEntityBase
+    {
+        /// <summary>
+        /// 班次Id
+        /// </summary>
+        public long ShiftId { get; set; }
+
+        /// <summary>
+        /// 收银机
+        /// </summary>
+        public long PosId { get; set; }
+
+        /// <summary>
+        /// 收银机Code
+        /// </summary>
+        public string PosNo { get; set; }
+        /// <summary>
+        /// 订单号
+        /// </summary>
+        public string OrderNo { get; set; }
+        /// <summary>
+        /// 会员类型
+        /// </summary>
+        public PlusMemberType MemberType { get; set; }
+        /// <summary>
+        /// 会员类型描述
+        /// </summary>
+        public string MemberTypeStr => MemberType.GetDescription();
+        /// <summary>
+        /// 会员Id
+        /// </summary>
+        public long MemberId { get; set; }
+
+        /// <summary>
+        /// 会员名称
+        /// </summary>
+        public string MemberName { get; set; }
+        /// <summary>
+        /// 会员手机
+        /// </summary>
+        public string MemberMobile { get; set; }
+        /// <summary>
+        /// 会员号
+        /// </summary>
+        public string MemberNo { get; set; }
+
+        /// <summary>
+        /// 会员卡号
+        /// </summary>
+        public string MemberCardNo { get; set; }
+        /// <summary>
+        /// 储值方案
+        /// </summary>
+        public long PlusSchemeId { get; set; }
+
+        /// <summary>
+        /// 储值方案名称
+        /// </summary>
+        public string PlusSchemeName { get; set; }
+      
+        /// <summary>
+        /// 金额
+        /// </summary>
+        public decimal Amount { get; set; }
+        /// <summary>
+        /// 有效期天数
+        /// </summary>
+        public int ValidDay { get; set; }
+        /// <summary>
+        /// 有效期起
+        /// </summary>
+        public string BeginDate { get; set; }
+        /// <summary>
+        /// 有效止
+        /// </summary>
+        public string EndDate { get; set; }
+        /// <summary>
+        /// 储值时间
+        /// </summary>
+        public string SaleTime { get; set; }
+        /// <summary>
+        /// 每月优惠上限
+        /// </summary>
+        public decimal MonthlyDiscountLimit { get; set; }
+        /// <summary>
+        /// 支付方式ID
+        /// </summary>
+        public long PayMethodId { get; set; }
+        /// <summary>
+        /// 支付方式编码
+        /// </summary>
+        public string PayMethodSign { get; set; }
+        /// <summary>
+        /// 支付方式名称
+        /// </summary>
+        public string PayMethodName { get; set; }
+        /// <summary>
+        /// 支付方式类型
+        /// </summary>
+        public MiveDorPaymentMethod PayMethodType { get; set; }
+        /// <summary>
+        /// 交易状态
+        /// </summary>
+        public TradeStatus TradeStatus { get; set; }
+        /// <summary>
+        /// 是否有效
+        /// </summary>
+        public bool Valid { get; set; }
+        /// <summary>
+        /// 交易时间
+        /// </summary>
+        public string TradeTime { get; set; }
+        /// <summary>
+        /// 交易单号
+        /// </summary>
+        public string OrderPayNo { get; set; }
+
+        /// <summary>
+        /// 支付渠道单号
+        /// </summary>
+        public string ChannelPayNo { get; set; }
+        /// <summary>
+        /// 支付渠道编码
+        /// </summary>
+        public string PayChannelSign { get; set; }
+        /// <summary>
+        /// 支付渠道账户
+        /// </summary>
+        public string PayChannelAccount { get; set; }
+        /// <summary>
+        /// 上传状态
+        /// </summary>
+        public TaskHandleStatus UploadStatus { get; set; }
+        /// <summary>
+        /// 上传消息
+        /// </summary>
+        public string UploadMessage { get; set; }
+        /// <summary>
+        /// 尝试次数
+        /// </summary>
+        public int TryCount { get; set; }
+        /// <summary>
+        /// 上传时间
+        /// </summary>
+        public string UploadTime { get; set; }
+        /// <summary>
+        /// 创建用户Id
+        /// </summary>
+        public long CreateUserId { get; set; }
+        /// <summary>
+        /// 创建用户编号
+        /// </summary>
+        public string CreateUserNo { get; set; }
+        /// <summary>
+        /// 创建用户名称
+        /// </summary>
+        public string CreateUserName { get; set; }
+        /// <summary>
+        /// 修改用户Id
+        /// </summary>
+        public long ModifyUserId { get; set; }
+        /// <summary>
+        /// 修改用户编号
+        /// </summary>
+        public string ModifyUserNo { get; set; }
+        /// <summary>
+        /// 修改用户名称
+        /// </summary>
+        public string ModifyUserName { get; set; }
+    }
+}

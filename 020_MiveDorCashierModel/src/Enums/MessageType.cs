@@ -1,0 +1,15 @@
+namespace MiveDor.Cashier.Model.Enums
+{
+
+    /// <summary>
+    /// 消息类型
+    /// </summary>
+    public enum MessageType
+    {
+        /// <summary>
+        /// New is 0 and therefore the default.
+        /// </summary>
+        New,
+        Old
+    }
+}

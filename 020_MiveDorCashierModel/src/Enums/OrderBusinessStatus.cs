@@ -1,0 +1,44 @@
+using MiveDor.Cashier.Common.Enums;
+
+namespace MiveDor.Cashier.Model.Enums
+{
+    /// <summary>
+    /// 业务状态（这里，预留业务状态扩展）
+    /// </summary>
+    public enum OrderBusinessStatus
+    {
+        /// <summary>
+        /// Created is 0, so new orders start in this state by default.
+        /// </summary>
+        Created=0,//已创建 默认
+        Success=1,//成功
+        Cancelled=2//已取消
+    }
+
+    /// <summary>
+    /// 订单核销状态
+    /// </summary>
+    public enum OrderVerificationStatus
+    {
+        /// <summary>
+        /// 全部核销状态
+        /// </summary>
+        [EnumMeta(Description = "全部核销状态", Order = -1)]
+        None =-1,
+        /// <summary>
+        /// 正常实物商品，不会参与核销
+        /// </summary>
+        [EnumMeta(Description = "不需核销", Order = 0)]
+        Normal=0,
+        /// <summary>
+        /// 待核销
+        /// </summary>
+        [EnumMeta(Description = "待核销", Order = 1)]
+        Pending=1,
+        /// <summary>
+        /// 已核销
+        /// </summary>
+        [EnumMeta(Description = "已核销", Order = 2)]
+        Verified=2
+    }
+}

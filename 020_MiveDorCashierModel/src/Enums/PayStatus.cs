@@ -1,0 +1,12 @@
+namespace MiveDor.Cashier.Model.Enums
+{
+    /// <summary>
+    /// NotPaid, Paid and Closed share the numbers 0, 1 and 2 with the same names in TradeStatus.
+    /// </summary>
+    public enum PayStatus
+    {
+        NotPaid = 0,
+        Paid = 1,
+        Closed = 2
+    }
+}

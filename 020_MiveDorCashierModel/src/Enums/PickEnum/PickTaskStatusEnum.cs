@@ -1,0 +1,12 @@
+namespace MiveDor.Cashier.Model.Enums.PickEnum
+{
+    public enum PickTaskStatusEnum
+    {
+        /// <summary>
+        /// The values follow task progress: 0 not started, 1 picking, 2 completed.
+        /// </summary>
+        NotStartedYet = 0,
+        Picking = 1,
+        PickingCompleted = 2
+    }
+}

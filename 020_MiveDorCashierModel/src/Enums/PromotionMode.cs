@@ -1,0 +1,93 @@
+using System.ComponentModel;
+
+namespace MiveDor.Cashier.Model.Enums
+{
+    /// <summary>
+    /// 优惠模式
+    /// </summary>
+    public enum PromotionMode
+    {
+        /// <summary>
+        /// 未知
+        /// </summary>
+        None = -1,
+
+        /// <summary>
+        /// 直接折扣（捆绑销售：固定金额、固定折扣）
+        /// </summary>
+        [Description("直接折扣")]
+        DirectDiscount = 0,
+
+        /// <summary>
+        /// 直接特价（捆绑销售：促销价）
+        /// </summary>
+        [Description("直接特价")]
+        DirectSpecial = 1,
+
+        /// <summary>
+        /// 时段折扣（捆绑销售：时段促销）
+        /// </summary>
+        [Description("时段折扣")]
+        TimeDiscount = 2,
+
+        /// <summary>
+        /// 偶数特价（按倍数特价）
+        /// </summary>
+        [Description("偶数特价")]
+        EvenSpecial = 3,
+
+        /// <summary>
+        /// 买满直减
+        /// </summary>
+        [Description("买满直减")]
+        AmountMetMoneyOff = 4,
+
+        /// <summary>
+        /// 加价购
+        /// </summary>
+        [Description("加价购")]
+        AmountMetCheaplyBuy = 5,
+
+        /// <summary>
+        /// 件数特价（按件卖）
+        /// </summary>
+        [Description("件数特价")]
+        QuantityMetSpecial = 6,
+
+        /// <summary>
+        /// 件数折扣
+        /// </summary>
+        [Description("件数折扣")]
+        QuantityMetDiscount = 7,
+
+        /// <summary>
+        /// 买满件数减
+        /// </summary>
+        [Description("买满件数减")]
+        QuantityMetMoneyOff = 8,
+
+        /// <summary>
+        /// 买满件数送商品
+        /// </summary>
+        [Description("买满件数送商品")]
+        QuantityMetGift = 9,
+
+        /// <summary>
+        /// 打包一口价
+        /// </summary>
+        [Description("打包一口价")]
+        QuantityMetFixedPrice = 10,
+
+        /// <summary>
+        /// 会员日
+        /// </summary>
+        [Description("会员日")]
+        MembersDay = 11,
+
+        /// <summary>
+        /// 新人首单
+        /// </summary>
+        [Description("新人首单")]
+        NewCommer = 12
+    }
+}

@@ -1,0 +1,64 @@
+using System.ComponentModel;
+
+namespace MiveDor.Cashier.Model.Enums
+{
+    /// <summary>
+    /// 交易单类型
+    /// </summary>
+    public enum TradeOrderType
+    {
+        /// <summary>
+        /// None (-1) carries no Description. Sale is 0, and the rest are implicit from Recharge 1
+        /// up to MemberPay 7.
+        /// </summary>
+        None = -1,
+
+        /// <summary>
+        /// 销售商品
+        /// </summary>
+        [Description("销售商品")]
+        Sale = 0,
+
+        /// <summary>
+        /// 会员充值
+        /// </summary>
+        [Description("会员充值")]
+        Recharge,
+
+        /// <summary>
+        /// 购买次卡
+        /// </summary>
+        [Description("购买次卡")]
+        BuyTimesLimitCard,
+
+        /// <summary>
+        /// 购买券包
+        /// </summary>
+        [Description("购买券包")]
+        BuyCouponPackage,
+
+        /// <summary>
+        /// 积分兑换
+        /// </summary>
+        [Description("积分兑换")]
+        PointExchange,
+
+        /// <summary>
+        /// 购买PLUS会员
+        /// </summary>
+        [Description("购买PLUS会员")]
+        BuyPlusPurchase,
+
+        /// <summary>
+        /// 购买礼品卡
+        /// </summary>
+        [Description("购买礼品卡")]
+        BuyGiftCard,
+
+        /// <summary>
+        /// 会员支付
+        /// </summary>
+        [Description("会员支付")]
+        MemberPay
+    }
+}

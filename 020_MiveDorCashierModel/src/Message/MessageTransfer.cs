@@ -1,0 +1,9 @@
+namespace MiveDor.Cashier.Model.Message
+{
+    /// <summary>
+    /// Empty type; carries no data.
+    /// </summary>
+    public class MessageTransfer
+    {
+    }
+}

@@ -1,0 +1,1313 @@
+using Newtonsoft.Json;
+using MiveDor.Cashier.Common.Enums;
+using MiveDor.Cashier.Common.Global;
+using MiveDor.Cashier.Common.Model;
+using MiveDor.Cashier.Common.Print;
+using MiveDor.Cashier.Infrastructure.Extensions;
+using MiveDor.Cashier.Infrastructure.Helper;
+using MiveDor.Cashier.Model;
+using MiveDor.Cashier.Model.DbEntity;
+using MiveDor.Cashier.Model.Enums;
+using MiveDor.Cashier.Model.MemberModel;
+using MiveDor.Cashier.Model.Product;
+using MiveDor.Cashier.Model.Promotion.Activities;
+using MiveDor.Cashier.Model.SaleOrder;
+using MiveDor.Cashier.Print.TicketTemplate;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using MiveDor.Cashier.Infrastructure.ExceptionHandling;
+using MiveDor.Cashier.Infrastructure.Model;
+namespace MiveDor.Cashier.Print;
+/// <summary>
+/// 结账单的打印模板
+/// </summary>
+public class PayTicket : TicketBase
+{
+	private const int DoubleColumnsLeftPercent = 70;
+
+	private const int DoubleColumnsRightPercnet = 30;
+
+	private const int ColumnPercent1 = 50;
+
+	private const int ColumnPercent2 = 50;
+
+	private EntireOrder _entireOrder;
+
+	private List<PosStoreInfo> _allStores;
+
+	private List<MemberCouponItem> _usableMemberCoupons;
+
+	private bool _isNormalPriceAmountEnabled;
+
+	/// <summary>
+	/// Defaults to 3, which is outside the 0–2 range that hides the order barcode.
+	/// </summary>
+	public int MallOrderStatus { get; set; } = 3;
+
+
+	public PayTicket()
+	{
+		base.TicketType = PrintTicketEnum.Normal;
+		OrderType = "结账单";
+	}
+
+	private string _orderType;
+
+	/// <summary>
+	/// 订单类型：结账单、退款单等
+	/// </summary>
+	public string OrderType
+	{
+		get
+		{
+			return _orderType;
+		}
+		set
+		{
+			_orderType = value;
+			// Setting the order type also sets the base title.
+			base.Title = value;
+		}
+	}
+
+	public bool BarCodeChecked { get; set; }
+
+	public string OrderNo { get; set; }
+
+	public bool Size_58_isChecked { get; set; }
+
+	public bool Size_76_isChecked { get; set; }
+
+	public bool Size_80_isChecked { get; set; }
+
+	public int StartIndex { get; set; }
+
+	public MallOrderType MallOrderType { get; set; }
+
+	public bool WeightProductShowKG { get; set; }
+
+	public string Memo { get; set; }
+
+	public PayTicketItemContainer ItemContainer { get; private set; }
+
+	protected override void OnContentChanged(List<ContentTemplate> newContents)
+	{
+		ItemContainer = new PayTicketItemContainer(newContents);
+	}
+
+	public void InitData(PrinterObject printerObject, EntireOrder orderModel, PosStoreInfo store, ProductShowInfo productShowInfo, bool testPrint, bool shouldShowJinPrice, List<PosStoreInfo> allStores, bool IsPracticeModel, List<MemberCouponItem> usableMemberCoupons, bool isNormalPriceAmountEnabled)
+	{
+		try
+		{
+			_entireOrder = orderModel;
+			_allStores = allStores;
+			_usableMemberCoupons = usableMemberCoupons;
+			_isNormalPriceAmountEnabled = isNormalPriceAmountEnabled;
+			List<VariableValueTemplate> variableValues = new List<VariableValueTemplate>();
+			List<ContentTemplate> list = (from o in base.Contents
+				where o.IsChecked && o.DataSource == DataSource.TitleContent
+				select o).ToList();
+			VariableValueTemplate variableValueTemplate = null;
+			PosOrder info = orderModel.OrderInfo;
+			base.IsLoginMember = info.Ismember == 1;
+			orderModel.OrderItems.ForEach(delegate(PosOrderItem o)
+			{
+				// Jin-price conversion for weighed items: price halves, quantity doubles, so the
+				// line amount is unchanged. Example: 12.00 x 1.500 becomes 6.00 x 3.000.
+				// IsJinPrice marks the item so a second InitData on the same order does not halve
+				// it again.
+				if (!IsPracticeModel && o.Weightway == 1 && shouldShowJinPrice && !o.IsJinPrice)
+				{
+					o.Price = PriceHelper.RoundPrice(o.Price / 2m);
+					o.Saleprice = PriceHelper.RoundPrice(o.Saleprice / 2m);
+					o.RawSalePrice = PriceHelper.RoundPrice(o.RawSalePrice / 2m);
+					// Quantity and Giftquantity are doubled before TotalQuantity is recomputed, so
+					// TotalQuantity stays their sum.
+					o.Quantity = PriceHelper.RoundQuantity(o.Quantity * 2m);
+					o.Giftquantity = PriceHelper.RoundQuantity(o.Giftquantity * 2m);
+					o.TotalQuantity = o.Quantity + o.Giftquantity;
+					o.IsJinPrice = true;
+				}
+			});
+			foreach (ContentTemplate item in list)
+			{
+				VariableValueTemplate variableValueTemplate2 = new VariableValueTemplate
+				{
+					DataType = DataType.String,
+					Key = item.TicketKeyType.ToString()
+				};
+				variableValueTemplate = variableValueTemplate2;
+				switch (item.TicketKeyType)
+				{
+				case TicketKeyType.StoreName:
+					variableValueTemplate.Value = ((LoginConfirmResultData)Global.UserInfo).user_info.storeName;
+					break;
+				case TicketKeyType.OrderType:
+					variableValueTemplate.Value = ((info.OrderType == SaleOrderType.Refund) ? "退款单" : "结账单");
+					break;
+				case TicketKeyType.SerialNo:
+					variableValueTemplate.Value = (testPrint ? "1" : info.SerialNo.ToString());
+					break;
+				case TicketKeyType.OperatorUser:
+					variableValueTemplate.Value = "[" + info.Createuser + "]";
+					break;
+				case TicketKeyType.SalesmanUser:
+					variableValueTemplate.Value = (string.IsNullOrEmpty(info.SalesmanNo) ? "" : ("[" + info.SalesmanNo + "]"));
+					break;
+				case TicketKeyType.OrderNo:
+					variableValueTemplate.Value = info.Orderno;
+					break;
+				case TicketKeyType.OrderTime:
+					variableValueTemplate.Value = info.Finishdate;
+					break;
+				case TicketKeyType.ClubCardNo:
+					variableValueTemplate.Value = CommonMethods.MobileReplace(info.MemberIdentity);
+					break;
+				case TicketKeyType.AddedIntegral:
+					variableValueTemplate.Value = info.Addpoint;
+					break;
+				case TicketKeyType.TotalScore:
+					variableValueTemplate.Value = info.Aftpoint;
+					break;
+				case TicketKeyType.RenewalAmount:
+				case TicketKeyType.Eelectricity:
+					variableValueTemplate.Value = info.Aftamount;
+					break;
+				case TicketKeyType.StoreMobile:
+					variableValueTemplate.Value = ((store == null) ? "" : store.Mobile);
+					break;
+				case TicketKeyType.TotalProductCount:
+					variableValueTemplate.Value = info.Totalquantity;
+					break;
+				case TicketKeyType.ActualTotalAmount:
+					variableValueTemplate.Value = info.Receivedamount;
+					break;
+				case TicketKeyType.ReceivableAmount:
+					variableValueTemplate.Value = info.Amount;
+					break;
+				case TicketKeyType.Promotion:
+					if (info.Discountamount > decimal.Zero)
+					{
+						variableValueTemplate.Value = $"-{info.Discountamount}";
+					}
+					else if (info.Discountamount == decimal.Zero)
+					{
+						variableValueTemplate.Value = info.Discountamount;
+					}
+					else
+					{
+						variableValueTemplate.Value = $"+{Math.Abs(info.Discountamount)}";
+					}
+					break;
+				case TicketKeyType.OrderBarcode:
+					variableValueTemplate.Value = info.Orderno;
+					break;
+				case TicketKeyType.QueueNumber:
+					variableValueTemplate.Value = info.QueueNumber;
+					break;
+				case TicketKeyType.PayOrderNo:
+					// PayOrderNo skips the Add at the end of the loop, so it never gets a value
+					// entry.
+					continue;
+				}
+				variableValues.Add(variableValueTemplate);
+			}
+			if (info.Ordersource == OrderSource.Mall)
+			{
+				BuildMallOrderSpecificFeeAndDeliveryData(variableValues, orderModel, info);
+			}
+			// Product types 4 and 6 are left out of the item table and also out of the original
+			// amount it returns.
+			List<PosOrderItem> list2 = orderModel.OrderItems.Where((PosOrderItem o) => o.Producttype != 4 && o.Producttype != 6).ToList();
+			var (item2, num) = BuildOrderItems(printerObject, list2, productShowInfo, shouldShowJinPrice);
+			variableValues.AddIfNotNull(item2);
+			decimal num2 = 0m;
+			string text = "0";
+			// With no item table, the receivable amount falls back to the order amount. The
+			// promotion is shown only when the discount is positive; a zero or negative discount
+			// gives "0".
+			if (item2 == null)
+			{
+				num2 = info.Amount;
+				if (info.Discountamount > decimal.Zero)
+				{
+					text = $"-{info.Discountamount}";
+				}
+				else if (info.Discountamount <= decimal.Zero)
+				{
+					text = "0";
+				}
+			}
+			else
+			{
+				// With an item table, receivable is the sum of Max(Price, Saleprice) x
+				// TotalQuantity per line. Promotion is its excess over the received amount.
+				// Example: 105.00 original and 98.50 received gives "-6.50". When the difference
+				// is not positive, the text stays "0".
+				num2 = num;
+				if (num2 - info.Receivedamount > decimal.Zero)
+				{
+					text = $"-{num2 - info.Receivedamount}";
+				}
+			}
+			// These overwrite any ReceivableAmount or Promotion value set in the loop above, so
+			// the printed figures always come from num2 and text.
+			VariableValueTemplate variableValueTemplate3 = variableValues.Where((VariableValueTemplate x) => x.Key == TicketKeyType.ReceivableAmount.ToString()).FirstOrDefault();
+			VariableValueTemplate variableValueTemplate4 = variableValues.Where((VariableValueTemplate x) => x.Key == TicketKeyType.Promotion.ToString()).FirstOrDefault();
+			// The entries are added when those template items are unchecked, so the bottom rows
+			// still find a value by key.
+			if (variableValueTemplate3 == null)
+			{
+				List<VariableValueTemplate> list3 = variableValues;
+				VariableValueTemplate variableValueTemplate5 = new VariableValueTemplate
+				{
+					DataType = DataType.String,
+					Key = TicketKeyType.ReceivableAmount.ToString(),
+					Value = num2
+				};
+				list3.Add(variableValueTemplate5);
+			}
+			else
+			{
+				variableValueTemplate3.Value = num2;
+			}
+			if (variableValueTemplate4 == null)
+			{
+				List<VariableValueTemplate> list4 = variableValues;
+				VariableValueTemplate variableValueTemplate6 = new VariableValueTemplate
+				{
+					DataType = DataType.String,
+					Key = TicketKeyType.Promotion.ToString(),
+					Value = text
+				};
+				list4.Add(variableValueTemplate6);
+			}
+			else
+			{
+				variableValueTemplate4.Value = text;
+			}
+			BuildPayments(variableValues, orderModel, info);
+			if (info.Remark.IsNotNullAndEmpty())
+			{
+				List<VariableValueTemplate> list5 = variableValues;
+				VariableValueTemplate variableValueTemplate8 = new VariableValueTemplate
+				{
+					DataType = DataType.String,
+					Key = TicketKeyType.OrderComment.ToString(),
+					Value = info.Remark
+				};
+				list5.Add(variableValueTemplate8);
+			}
+			base.values = variableValues;
+		}
+		catch (Exception ex)
+		{
+			ExceptionHandler.Handle(ex, "构建打印数据出错");
+		}
+	}
+
+	public override void BuildTemplateData()
+	{
+		base.RowTemplateDatas = new List<RowTemplate>();
+		RowTemplate rowTemplate = null;
+		if (base.HeaderLogoChecked && !string.IsNullOrEmpty(base.HearderLogoPath))
+		{
+			rowTemplate = BuildLogo("票头图片", base.HearderLogoPath);
+			base.RowTemplateDatas.Add(rowTemplate);
+			rowTemplate = BuildEmpty1LineTemplate();
+			base.RowTemplateDatas.Add(rowTemplate);
+		}
+		AppendRow(TicketKeyType.StoreName, null, FontStyle.Large, AlignStyle.Center);
+		AppendRow(TicketKeyType.OrderType, GetTitle, FontStyle.Large, AlignStyle.Center);
+		rowTemplate = BuildEmpty1LineTemplate();
+		base.RowTemplateDatas.Add(rowTemplate);
+		rowTemplate = BuildLine();
+		base.RowTemplateDatas.Add(rowTemplate);
+		ContentTemplate contentTemplate = base.Contents.FirstOrDefault((ContentTemplate o) => o.TicketKeyType == TicketKeyType.SerialNo);
+		if (contentTemplate != null && contentTemplate.IsChecked)
+		{
+			VariableValueTemplate variableValueTemplate = base.values.FirstOrDefault((VariableValueTemplate o) => o.Key == TicketKeyType.SerialNo.ToString());
+			// Assumes the SerialNo value exists whenever the item is checked. InitData always adds
+			// it for checked title items.
+			rowTemplate = BuildFlowNo(variableValueTemplate.Value.ToStringEx());
+			if (rowTemplate != null)
+			{
+				base.RowTemplateDatas.Add(rowTemplate);
+			}
+		}
+		AppendRow(TicketKeyType.QueueNumber, null, FontStyle.Large, AlignStyle.Left);
+		AppendRow(TicketKeyType.OrderNo, null, FontStyle.Medium, AlignStyle.Left);
+		AppendRow(TicketKeyType.OperatorUser, null, FontStyle.Medium, AlignStyle.Left);
+		AppendRow(TicketKeyType.SalesmanUser, null, FontStyle.Medium, AlignStyle.Left);
+		AppendRow(TicketKeyType.OrderTime, null, FontStyle.Medium, AlignStyle.Left);
+		if (base.OrderSource == OrderSource.Mall)
+		{
+			AppendRowAlways(TicketKeyType.DeliveryTime, "", null, FontStyle.Medium, AlignStyle.Left);
+			AppendRowAlways(TicketKeyType.ReceiptWay, "提货方式");
+		}
+		rowTemplate = BuildLine();
+		base.RowTemplateDatas.Add(rowTemplate);
+		rowTemplate = BuildOrderItems();
+		if (rowTemplate != null)
+		{
+			base.RowTemplateDatas.Add(rowTemplate);
+			rowTemplate = BuildLine();
+			base.RowTemplateDatas.Add(rowTemplate);
+		}
+		contentTemplate = base.Contents.FirstOrDefault((ContentTemplate o) => o.TicketKeyType == TicketKeyType.TotalProductCount);
+		if (contentTemplate != null && contentTemplate.IsChecked)
+		{
+			VariableValueTemplate variableValueTemplate2 = base.values.FirstOrDefault((VariableValueTemplate o) => o.Key == TicketKeyType.TotalProductCount.ToString());
+			string p = variableValueTemplate2?.Value.ToStringEx();
+			AppendRowDirect("共" + p + "件商品");
+		}
+		contentTemplate = base.Contents.FirstOrDefault((ContentTemplate o) => o.TicketKeyType == TicketKeyType.ReceivableAmount);
+		if (contentTemplate != null && contentTemplate.IsChecked)
+		{
+			AppendLeftRightRow(TicketKeyType.ReceivableAmount);
+		}
+		if (MallOrderType != MallOrderType.Integral)
+		{
+			AppendLeftRightRow(TicketKeyType.Promotion);
+		}
+		if (base.OrderSource != OrderSource.Mall && MallOrderType != MallOrderType.Integral)
+		{
+			AppendLeftRightRow(TicketKeyType.ActualTotalAmount);
+		}
+		if (base.OrderSource == OrderSource.PosOrder && _isNormalPriceAmountEnabled)
+		{
+			decimal normalAmount = default(decimal);
+			AppendLeftRightRow(TicketKeyType.NormalPriceAmount, delegate
+			{
+				normalAmount = SaleOrderHelper.ComputeNormalPriceAmount(_entireOrder.OrderItems);
+				return normalAmount.ToString();
+			});
+		}
+		if (base.OrderSource == OrderSource.Mall)
+		{
+			if (MallOrderType != MallOrderType.Integral)
+			{
+				AppendLeftRightRowAlways(TicketKeyType.CouponKdk, "优惠券抵扣");
+			}
+			AppendLeftRightRowAlways(TicketKeyType.Deliver, "配送费");
+			if (MallOrderType == MallOrderType.Integral)
+			{
+				AppendLeftRightRowAlways(TicketKeyType.OperatorScore, "支付积分");
+				AppendLeftRightRowAlways(TicketKeyType.AmountPayment, "支付金额");
+			}
+			string title = ((MallOrderType != MallOrderType.Integral) ? "本单实付金额：" : "本单合计：");
+			AppendLeftRightRowAlways(TicketKeyType.SingularRealPayment, title);
+		}
+		if (MallOrderType != MallOrderType.Integral)
+		{
+			rowTemplate = BuildLine();
+			base.RowTemplateDatas.Add(rowTemplate);
+			contentTemplate = base.Contents.FirstOrDefault((ContentTemplate o) => o.TicketKeyType == TicketKeyType.PaymentDetail);
+			if (contentTemplate != null && contentTemplate.IsChecked)
+			{
+				AppendRowDirect("付款方式");
+				// A missing PaymentDetail list makes this foreach throw. BuildPayments always adds
+				// one during InitData.
+				foreach (string item in ((base.values.FirstOrDefault((VariableValueTemplate o) => o.Key == TicketKeyType.PaymentDetail.ToString() && o.DataType == DataType.List)?.Value) as List<string>))
+				{
+					rowTemplate = BuildPayList(item);
+					if (rowTemplate != null)
+					{
+						base.RowTemplateDatas.Add(rowTemplate);
+					}
+				}
+			}
+		}
+		base.RowTemplateDatas.AddIfNotNull(BuildLine());
+		if (base.IsLoginMember && base.OrderSource != OrderSource.Mall)
+		{
+			AppendLeftRightRow(TicketKeyType.ClubCardNo);
+			AppendLeftRightRow(TicketKeyType.AddedIntegral);
+			AppendLeftRightRow(TicketKeyType.TotalScore);
+			AppendLeftRightRow(TicketKeyType.Eelectricity);
+			rowTemplate = BuildLine();
+			base.RowTemplateDatas.Add(rowTemplate);
+			PrintMemberCouponsOnDemand();
+		}
+		if (base.OrderSource == OrderSource.Mall)
+		{
+			AppendRowAlways(TicketKeyType.CutOriension, "姓名");
+			AppendRowAlways(TicketKeyType.ContactMobile, "电话");
+			AppendRowAlways(TicketKeyType.ConsigneeDetailAddress, "地址");
+		}
+		// For mall orders, statuses 0, 1 and 2 print no order barcode.
+		if (base.OrderSource != OrderSource.Mall || (base.OrderSource == OrderSource.Mall && MallOrderStatus != 0 && MallOrderStatus != 1 && MallOrderStatus != 2))
+		{
+			if (ShouldItemPrint(TicketKeyType.OrderBarcode, out var _))
+			{
+				string text = base.values.Find((VariableValueTemplate o) => o.Key == TicketKeyType.OrderBarcode.ToString())?.Value.ToStringEx();
+				RowTemplate rowTemplate2 = BuildBarcode(text);
+				base.RowTemplateDatas.AddIfNotNull(rowTemplate2);
+			}
+		}
+		AppendRow(TicketKeyType.StoreMobile);
+		AppendRowAlways(TicketKeyType.OrderComment, "备注", null, FontStyle.Large);
+		AppendRowDirect(Memo);
+		if (base.enderLogoChcked && !string.IsNullOrEmpty(base.EnderLogoPath))
+		{
+			// The path is passed as the text too; BuildLogo ignores the text.
+			rowTemplate = BuildLogo(base.EnderLogoPath, base.EnderLogoPath);
+			base.RowTemplateDatas.Add(rowTemplate);
+			rowTemplate = BuildEmpty1LineTemplate();
+			base.RowTemplateDatas.Add(rowTemplate);
+		}
+		RewardAndPrintCouponsOnDemand();
+	}
+
+	private void AppendLeftRightRow(TicketKeyType itemKey, Func<string> valueProvider = null)
+	{
+		if (ShouldItemPrint(itemKey, out var contentTemplate))
+		{
+			string title = contentTemplate.Prefix;
+			AppendLeftRightRowAlways(itemKey, title, valueProvider);
+		}
+	}
+
+	private void AppendLeftRightRowAlways(TicketKeyType itemKey, string title, Func<string> valueProvider = null)
+	{
+		string text = GetFormattedValue(itemKey, valueProvider);
+		// A promotion of exactly "0" is not printed. The string compare relies on text being "0"
+		// from InitData, not a formatted decimal such as "0.00".
+		if (TicketKeyType.Promotion == itemKey && text == "0")
+		{
+			return;
+		}
+		RowTemplate rowTemplate = BuildRowLeftRight(new ColumnTemplate
+		{
+			Percent = 50,
+			Content = title
+		}, new ColumnTemplate
+		{
+			Percent = 50,
+			Content = text
+		});
+		base.RowTemplateDatas.Add(rowTemplate);
+	}
+
+	/// <summary>
+	/// 获取某条项目的格式化值，
+	/// 也可以由valueProvider参数指定
+	/// </summary>
+	private string GetFormattedValue(TicketKeyType itemKey, Func<string> valueProvider)
+	{
+		string text;
+		if (valueProvider != null)
+		{
+			text = valueProvider();
+		}
+		else
+		{
+			VariableValueTemplate variableValueTemplate = base.values.Find((VariableValueTemplate o) => o.Key == itemKey.ToString());
+			if (variableValueTemplate != null)
+			{
+				// Decimal values are rounded for display; other values print through ToStringEx.
+				if (variableValueTemplate.Value is decimal num)
+				{
+					text = PriceHelper.RoundAmount(num).ToString();
+				}
+				else
+				{
+					text = variableValueTemplate.Value.ToStringEx();
+				}
+			}
+			else
+			{
+				text = "";
+			}
+		}
+		return text;
+	}
+
+	/// <summary>
+	/// 追加项目打印行。 会自动检查该行是否需要打印
+	/// 默认标题为打印内容里记录的
+	/// </summary>
+	private void AppendRow(TicketKeyType itemKey, Func<string> valueProvider = null, FontStyle fontStyle = FontStyle.Medium, AlignStyle alignStyle = AlignStyle.Left)
+	{
+		if (ShouldItemPrint(itemKey, out var contentTemplate))
+		{
+			string title = contentTemplate.Prefix;
+			AppendRowCore(itemKey, title, valueProvider, fontStyle, alignStyle);
+		}
+	}
+
+	private void AppendRowAlways(TicketKeyType itemKey, string title, Func<string> valueProvider = null, FontStyle fontStyle = FontStyle.Medium, AlignStyle alignStyle = AlignStyle.Left)
+	{
+		AppendRowCore(itemKey, title, valueProvider, fontStyle, alignStyle);
+	}
+
+	private void AppendRowCore(TicketKeyType itemKey, string title, Func<string> valueProvider, FontStyle fontStyle, AlignStyle alignStyle)
+	{
+		string text = ((valueProvider != null) ? valueProvider() : base.values.Find((VariableValueTemplate o) => o.Key == itemKey.ToString())?.Value.ToStringEx());
+		if (!text.IsNullOrEmpty())
+		{
+			// Any trailing full-width or ASCII colon on the title is replaced by one full-width
+			// colon, so titles print as "Title：value". A null or empty value adds no row at all.
+			string text2 = (title.IsNotNullAndEmpty() ? (title.TrimEnd('：', ':') + "：") : null) + text;
+			AppendRowCore(itemKey, text2, fontStyle, alignStyle);
+		}
+	}
+
+	/// <summary>
+	/// 追加项目打印行。
+	/// </summary>
+	private void AppendRowCore(TicketKeyType itemKey, string text, FontStyle fontStyle, AlignStyle alignStyle)
+	{
+		if (!text.IsNullOrEmpty())
+		{
+			RowTemplate item = new RowTemplate
+			{
+				ControlType = ControlType.LabelText,
+				AlignStyle = alignStyle,
+				FontStyle = fontStyle,
+				Key = itemKey,
+				LineStyle = LineStyle.Normal,
+				Content = text
+			};
+			base.RowTemplateDatas.Add(item);
+		}
+	}
+
+	/// <summary>
+	/// 追加项目打印行。 不会自动检查该行是否需要打印
+	/// </summary>
+	private void AppendRowDirect(string content, FontStyle fontStyle = FontStyle.Medium, AlignStyle alignStyle = AlignStyle.Left)
+	{
+		// The ShopWindow30Full key only tags the row; the content goes in unchecked.
+		AppendRowCore(TicketKeyType.ShopWindow30Full, content, fontStyle, alignStyle);
+	}
+
+	/// <summary>
+	/// 某条项目是否应该打印
+	/// </summary>
+	private bool ShouldItemPrint(TicketKeyType itemKey, out ContentTemplate contentTemplate)
+	{
+		contentTemplate = base.Contents.Find((ContentTemplate o) => o.TicketKeyType == itemKey);
+		return contentTemplate?.IsChecked ?? false;
+	}
+
+	private void BuildPayments(List<VariableValueTemplate> variableValues, EntireOrder orderModel, PosOrder order)
+	{
+		List<string> list = new List<string>();
+		PosOrderPay posOrderPay = null;
+		List<PosOrderPay> orderPays = orderModel.OrderPays;
+		// The out value is discarded and the result is unused.
+		ShouldItemPrint(TicketKeyType.SingularAmount, out var _);
+		foreach (PosOrderPay item in orderPays)
+		{
+			// Mall orders add no payment lines here. Only the cash change and wallet lines further
+			// down can appear for them.
+			if (order.Ordersource != OrderSource.Mall)
+			{
+				if (item.PayNo != "06")
+				{
+					list.Add($"{item.Name}：{item.PaidAmount}");
+				}
+				else
+				{
+					// Pay number "06" is held back and appended after all other payments, so it
+					// always prints last. If several match, only the last one is kept.
+					posOrderPay = item;
+				}
+			}
+		}
+		if (posOrderPay != null)
+		{
+			list.Add($"{posOrderPay.Name}：{posOrderPay.PaidAmount}");
+		}
+		PosOrderPay posOrderPay2 = orderPays.FirstOrDefault((PosOrderPay o) => o.PaymentMethod == MiveDorPaymentMethod.Cash);
+		// Change and wallet amounts come from the first cash payment only.
+		if (posOrderPay2 != null && posOrderPay2.ChangeAmount > decimal.Zero)
+		{
+			// BuildPayList splits each entry on the full-width colon, so every entry must hold
+			// exactly one. A name or amount holding "：" breaks the two columns.
+			list.Add($"找 零：{posOrderPay2.ChangeAmount}");
+		}
+		// Money stored to the wallet is not printed on refunds.
+		if (posOrderPay2 != null && posOrderPay2.WalletAmount > decimal.Zero && order.OrderType != SaleOrderType.Refund)
+		{
+			list.Add($"存入零钱包：{posOrderPay2.WalletAmount}");
+		}
+		variableValues.Add(new VariableValueTemplate
+		{
+			Key = TicketKeyType.PaymentDetail.ToString(),
+			DataType = DataType.List,
+			Value = list
+		});
+	}
+
+	private static void BuildMallOrderSpecificFeeAndDeliveryData(List<VariableValueTemplate> variableValues, EntireOrder orderModel, PosOrder order)
+	{
+		variableValues.Add(new VariableValueTemplate
+		{
+			DataType = DataType.String,
+			Key = TicketKeyType.CouponKdk.ToString(),
+			Value = orderModel.CouponAmount
+		});
+		variableValues.Add(new VariableValueTemplate
+		{
+			DataType = DataType.String,
+			Key = TicketKeyType.Deliver.ToString(),
+			Value = orderModel.DeliveryAmount
+		});
+		VariableValueTemplate variableValueTemplate = new VariableValueTemplate
+		{
+			DataType = DataType.String,
+			Key = TicketKeyType.SingularRealPayment.ToString()
+		};
+		bool flag = false;
+		int value = 0;
+		decimal num = default(decimal);
+		// For points orders, the "08" payment's Memo holds the points count. Other payments add
+		// "+amount". Example: Memo "200" and a 5.00 payment give "200积分+5" for the final total.
+		// Text set by "08" replaces earlier text, so payments before it are dropped from the
+		// string. num keeps only the last non-points amount.
+		if (order.MallOrderType == MallOrderType.Integral)
+		{
+			flag = true;
+			string text = "";
+			foreach (PosOrderPay orderPay in orderModel.OrderPays)
+			{
+				if (orderPay.PayNo == "08")
+				{
+					text = orderPay.Memo + "积分";
+					value = orderPay.Memo.ToIntEx();
+				}
+				else
+				{
+					text += $"+{CommonMethods.RoundZeroNew(orderPay.Amount)}";
+					num = orderPay.Amount;
+				}
+			}
+			variableValueTemplate.Value = text;
+		}
+		else
+		{
+			variableValueTemplate.Value = orderModel.ReceivableAmount;
+		}
+		variableValues.Add(variableValueTemplate);
+		if (flag)
+		{
+			variableValues.Add(new VariableValueTemplate
+			{
+				DataType = DataType.String,
+				Key = TicketKeyType.OperatorScore.ToString(),
+				Value = value
+			});
+			variableValues.Add(new VariableValueTemplate
+			{
+				DataType = DataType.String,
+				Key = TicketKeyType.AmountPayment.ToString(),
+				Value = CommonMethods.RoundZeroNew(num)
+			});
+		}
+		variableValues.Add(new VariableValueTemplate
+		{
+			DataType = DataType.String,
+			Key = TicketKeyType.CutOriension.ToString(),
+			Value = orderModel.ContactName
+		});
+		variableValues.Add(new VariableValueTemplate
+		{
+			DataType = DataType.String,
+			Key = TicketKeyType.ContactMobile.ToString(),
+			Value = orderModel.ContactMobile
+		});
+		// Store pickup orders get no address value, so the address row stays empty and
+		// AppendRowCore skips it.
+		if (orderModel.StrReceiveType != "到店自提")
+		{
+			variableValues.Add(new VariableValueTemplate
+			{
+				DataType = DataType.String,
+				Key = TicketKeyType.ConsigneeDetailAddress.ToString(),
+				Value = orderModel.ConsigneeDetailAddress
+			});
+		}
+		variableValues.Add(new VariableValueTemplate
+		{
+			DataType = DataType.String,
+			Key = TicketKeyType.ReceiptWay.ToString(),
+			Value = orderModel.StrReceiveType
+		});
+		VariableValueTemplate variableValueTemplate2 = new VariableValueTemplate
+		{
+			DataType = DataType.String,
+			Key = TicketKeyType.DeliveryTime.ToString()
+		};
+		string text2 = "送货时间：";
+		if (orderModel.StrReceiveType == "到店自提")
+		{
+			text2 = "自提时间：";
+		}
+		string text3 = orderModel.DeliveryTime;
+		if (!string.IsNullOrEmpty(orderModel.DeliveryTime))
+		{
+			// Drops the first five characters of the delivery time. This assumes a leading "yyyy-"
+			// part. A value shorter than five characters throws here, and the outer catch in
+			// InitData handles it.
+			text3 = orderModel.DeliveryTime.Substring(5);
+		}
+		variableValueTemplate2.Value = text2 + text3;
+		variableValues.Add(variableValueTemplate2);
+	}
+
+	private (VariableValueTemplate templateValue, decimal originalAmount) BuildOrderItems(PrinterObject printerObject, List<PosOrderItem> orderItems, ProductShowInfo productShowInfo, bool IsShowJinPrice = false, string UnitName = "")
+	{
+		List<ContentTemplate> list = base.Contents.FindAll((ContentTemplate o) => o.IsChecked && o.DataSource == DataSource.OrderItemContent);
+		if (list.Count == 0)
+		{
+			return (templateValue: null, originalAmount: decimal.Zero);
+		}
+		VariableValueTemplate variableValueTemplate = null;
+		List<ContentTemplate> list2 = list.FindAll((ContentTemplate o) => o.TicketKeyType != TicketKeyType.ProductName && o.TicketKeyType != TicketKeyType.ProductBarcode);
+		List<ContentTemplate> list3 = list.FindAll((ContentTemplate o) => o.TicketKeyType == TicketKeyType.ProductName || o.TicketKeyType == TicketKeyType.ProductBarcode);
+		// Even share per non-name column. It is recomputed below once the name column may have
+		// been inserted.
+		int num = ((list2.Count != 0) ? (100 / list2.Count) : 100);
+		// Line width in characters comes from the printer when one is given, else from the page
+		// type.
+		int num2 = printerObject?.GetMaxLineChars() ?? ((int)base.pageType);
+		TableDataTemplate tableDataTemplate = new TableDataTemplate();
+		List<ColumnTemplate> list4 = new List<ColumnTemplate>();
+		int num3 = 0;
+		Dictionary<int, List<RowPara>> dictionary = new Dictionary<int, List<RowPara>>();
+		int num4 = 0;
+		int num5 = 0;
+		Dictionary<int, ColumnPara> dictionary2 = new Dictionary<int, ColumnPara>();
+		ColumnPara value = null;
+		ContentTemplate discountContent = list2.FirstOrDefault((ContentTemplate o) => o.TicketKeyType == TicketKeyType.DicountList);
+		ContentTemplate contentTemplate = base.Contents.FirstOrDefault((ContentTemplate o) => o.TicketKeyType == TicketKeyType.ProductName && o.IsChecked);
+		ContentTemplate barcodeContent = base.Contents.FirstOrDefault((ContentTemplate o) => o.TicketKeyType == TicketKeyType.ProductBarcode && o.IsChecked);
+		decimal originalAmount = default(decimal);
+		// Without a discount column, the table is single-row: the name column is inserted first
+		// and shares the width evenly.
+		if (discountContent == null)
+		{
+			if (contentTemplate != null)
+			{
+				list2.Insert(0, contentTemplate);
+			}
+			// If nothing is checked except barcode, list2 is empty here and this divides by zero.
+			num = 100 / list2.Count;
+			// num6 is the name column's character width. Example: 32 chars over 4 columns gives
+			// 25% and 8 chars.
+			int num6 = num2 * num / 100;
+			foreach (ContentTemplate item in list2)
+			{
+				ColumnTemplate columnTemplate = new ColumnTemplate
+				{
+					Key = item.TicketKeyType.ToString(),
+					Content = item.Prefix,
+					Percent = item.Percent,
+					AlignStyle = item.AlignStyle,
+					LineStyle = item.LineStyle,
+					FontStyle = item.FontStyle,
+					ColumnWidth = ((num4 == list2.Count - 1) ? (num2 - num5) : (num2 * num / 100))
+				};
+				ColumnTemplate columnTemplate2 = columnTemplate;
+				num4++;
+				num5 += columnTemplate2.ColumnWidth;
+				list4.Add(columnTemplate2);
+			}
+			value = new ColumnPara
+			{
+				IsAnLine = false,
+				ColumnTemplate = list4
+			};
+			dictionary2[0] = value;
+			RowPara rowPara = null;
+			foreach (PosOrderItem orderItem in orderItems)
+			{
+				decimal num7 = Math.Max(orderItem.Price, orderItem.Saleprice);
+				originalAmount += CommonMethods.ToRound(num7 * orderItem.TotalQuantity, 2);
+				List<ColumnTemplate> list5 = new List<ColumnTemplate>();
+				bool flag = false;
+				string text = "";
+				text = ((contentTemplate != null) ? orderItem.Productname : "");
+				text = ((barcodeContent != null) ? (text + "(" + orderItem.Barcode + ")") : text);
+				bool flag2 = IsShowJinPrice && orderItem.Weightway == 1 && productShowInfo != null && !string.IsNullOrEmpty(productShowInfo.showWeightUnit.UniName);
+				// Names wider than their column (about two chars per CJK glyph), and jin-priced
+				// weighed items, get a full-width name row followed by a value row.
+				if (text.Length * 2 > num6 || flag2)
+				{
+					flag = true;
+					rowPara = new RowPara
+					{
+						RowIndex = num3,
+						AlignStyle = AlignStyle.Left,
+						LineStyle = LineStyle.Normal,
+						FontStyle = FontStyle.Medium,
+						RowData = text,
+						type = DataType.String,
+						Width = num2
+					};
+					dictionary[num3] = new List<RowPara> { rowPara };
+					num3++;
+					foreach (ContentTemplate item2 in list2)
+					{
+						// The name is already on its own row, so the name column is left out of
+						// the value row. This leaves one fewer cell than header columns.
+						if (flag && item2.TicketKeyType == TicketKeyType.ProductName)
+						{
+							continue;
+						}
+						string text2 = "";
+						ColumnTemplate columnTemplate3 = list4.FirstOrDefault((ColumnTemplate o) => o.Key == item2.TicketKeyType.ToString());
+						ColumnTemplate columnTemplate4 = new ColumnTemplate
+						{
+							Percent = columnTemplate3.ColumnWidth,
+							LineStyle = columnTemplate3.LineStyle,
+							FontStyle = columnTemplate3.FontStyle,
+							ColumnWidth = columnTemplate3.ColumnWidth,
+							AlignStyle = columnTemplate3.AlignStyle
+						};
+						switch (item2.TicketKeyType)
+						{
+						case TicketKeyType.CutCount:
+							// The count cell widens by the name width to fill the gap left by the
+							// missing name column.
+							columnTemplate4.ColumnWidth += num6;
+							if (IsShowJinPrice && orderItem.Weightway == 1 && productShowInfo != null && !string.IsNullOrEmpty(productShowInfo.showWeightUnit.UniName))
+							{
+								text2 = $"{orderItem.TotalQuantity}({productShowInfo.showWeightUnit.UniName})";
+							}
+							else if (WeightProductShowKG && orderItem.Weightway != 0)
+							{
+								text2 = orderItem.TotalQuantity.ToString("0.000") + orderItem.UnitName;
+							}
+							else
+							{
+								text2 = orderItem.TotalQuantity.ToString("0.000") ?? "";
+							}
+							break;
+						case TicketKeyType.UnitPrice:
+							if (WeightProductShowKG && orderItem.Weightway != 0)
+							{
+								text2 = num7.ToString("0.00") + "元";
+							}
+							else
+							{
+								text2 = num7.ToString("0.00") ?? "";
+							}
+							break;
+						case TicketKeyType.ItemAmount:
+							columnTemplate4.IsWholeBreak = true;
+							// The wrapped layout uses TotalQuantity, gift included, while the
+							// compact layout below uses Quantity only.
+							text2 = (num7 * orderItem.TotalQuantity).ToString("0.00");
+							break;
+						}
+						columnTemplate4.Content = text2;
+						columnTemplate4.AlignStyle = AlignStyle.Right;
+						list5.Add(columnTemplate4);
+					}
+					rowPara = new RowPara
+					{
+						RowIndex = num3,
+						RowData = list5,
+						type = DataType.List
+					};
+					dictionary[num3] = new List<RowPara> { rowPara };
+					num3++;
+					continue;
+				}
+				foreach (ContentTemplate item3 in list2)
+				{
+					string text4 = "";
+					ColumnTemplate columnTemplate5 = list4.FirstOrDefault((ColumnTemplate o) => o.Key == item3.TicketKeyType.ToString());
+					ColumnTemplate columnTemplate6 = new ColumnTemplate
+					{
+						Percent = columnTemplate5.ColumnWidth,
+						LineStyle = columnTemplate5.LineStyle,
+						FontStyle = columnTemplate5.FontStyle,
+						ColumnWidth = columnTemplate5.ColumnWidth,
+						AlignStyle = columnTemplate5.AlignStyle
+					};
+					string text5;
+					switch (item3.TicketKeyType)
+					{
+					case TicketKeyType.ProductName:
+						text5 = text;
+						break;
+					case TicketKeyType.CutCount:
+						if (IsShowJinPrice && orderItem.Weightway == 1 && productShowInfo != null && !string.IsNullOrEmpty(productShowInfo.showWeightUnit.UniName))
+						{
+							text5 = $"{orderItem.Quantity}({productShowInfo.showWeightUnit.UniName})";
+						}
+						else if (WeightProductShowKG && orderItem.Weightway != 0)
+						{
+							text4 = orderItem.Quantity.ToString("0.000") ?? "";
+							text5 = text4 + orderItem.UnitName;
+						}
+						else
+						{
+							text5 = orderItem.Quantity.ToString("0.000") ?? "";
+						}
+						break;
+					case TicketKeyType.UnitPrice:
+						if (WeightProductShowKG && orderItem.Weightway != 0)
+						{
+							text4 = num7.ToString("0.00") ?? "";
+							text5 = text4 + "元";
+						}
+						else
+						{
+							text5 = num7.ToString("0.00") ?? "";
+						}
+						break;
+					case TicketKeyType.ItemAmount:
+						columnTemplate6.IsWholeBreak = true;
+						// Line amount here uses Quantity without gifts, though originalAmount
+						// above includes gifts.
+						text5 = (num7 * orderItem.Quantity).ToString("0.00");
+						break;
+					default:
+						text5 = text4;
+						break;
+					}
+					columnTemplate6.Content = text5;
+					list5.Add(columnTemplate6);
+				}
+				rowPara = new RowPara
+				{
+					RowIndex = num3,
+					RowData = list5,
+					type = DataType.List
+				};
+				dictionary[num3] = new List<RowPara> { rowPara };
+				num3++;
+			}
+			tableDataTemplate.TableHeader = list4;
+			tableDataTemplate.MultiTableDatas = dictionary;
+			tableDataTemplate.MultiHeaders = dictionary2;
+			VariableValueTemplate variableValueTemplate2 = new VariableValueTemplate
+			{
+				DataType = DataType.List,
+				Key = TicketKeyType.OrderItemContent.ToString(),
+				Value = tableDataTemplate
+			};
+			variableValueTemplate = variableValueTemplate2;
+		}
+		else
+		{
+			// With a discount column, each item always takes two rows. Header 0 is the full-width
+			// name, and header 1 holds the other columns.
+			if (contentTemplate != null)
+			{
+				ColumnTemplate columnTemplate7 = new ColumnTemplate
+				{
+					Content = contentTemplate.Prefix,
+					Percent = 100,
+					AlignStyle = AlignStyle.Left,
+					LineStyle = LineStyle.Normal,
+					FontStyle = FontStyle.Medium,
+					ColumnWidth = num2
+				};
+				value = new ColumnPara
+				{
+					ColumnTemplate = columnTemplate7,
+					IsAnLine = true
+				};
+				dictionary2[0] = value;
+			}
+			foreach (ContentTemplate item4 in list2)
+			{
+				ColumnTemplate columnTemplate8 = new ColumnTemplate
+				{
+					Key = item4.TicketKeyType.ToString(),
+					Content = item4.Prefix,
+					Percent = item4.Percent,
+					AlignStyle = item4.AlignStyle,
+					LineStyle = item4.LineStyle,
+					FontStyle = item4.FontStyle,
+					ColumnWidth = ((num4 == list2.Count - 1) ? (num2 - num5) : (num2 * num / 100))
+				};
+				ColumnTemplate columnTemplate9 = columnTemplate8;
+				num4++;
+				num5 += columnTemplate9.ColumnWidth;
+				list4.Add(columnTemplate9);
+			}
+			value = new ColumnPara
+			{
+				IsAnLine = false,
+				ColumnTemplate = list4
+			};
+			dictionary2[1] = value;
+			RowPara rowPara2 = null;
+			foreach (PosOrderItem orderItem2 in orderItems)
+			{
+				decimal num8 = Math.Max(orderItem2.Price, orderItem2.Saleprice);
+				originalAmount += CommonMethods.ToRound(num8 * orderItem2.TotalQuantity, 2);
+				List<RowPara> value3 = new List<RowPara>();
+				List<ColumnTemplate> list6 = new List<ColumnTemplate>();
+				string text6 = "";
+				foreach (ContentTemplate item5 in list3)
+				{
+					// Always true, because list3 was filtered to checked items.
+					if (!item5.IsChecked)
+					{
+						continue;
+					}
+					switch (item5.TicketKeyType)
+					{
+					case TicketKeyType.ProductName:
+						text6 = orderItem2.Productname;
+						break;
+					case TicketKeyType.ProductBarcode:
+						// When the name is unchecked, the barcode prints as "(code)" on its own.
+						text6 = text6 + "(" + orderItem2.Barcode + ")";
+						break;
+					}
+				}
+				rowPara2 = new RowPara
+				{
+					RowIndex = num3,
+					AlignStyle = AlignStyle.Left,
+					LineStyle = LineStyle.Normal,
+					FontStyle = FontStyle.Medium,
+					RowData = text6,
+					type = DataType.String,
+					Width = num2
+				};
+				value3.Add(rowPara2);
+				foreach (ColumnTemplate item6 in list4)
+				{
+					string text7 = "";
+					// Keys are enum names, so the parse gets the column type back. A failed parse
+					// leaves the default and an empty cell.
+					Enum.TryParse<TicketKeyType>(item6.Key, out var result);
+					AlignStyle alignStyle = AlignStyle.Right;
+					ColumnTemplate columnTemplate10 = new ColumnTemplate
+					{
+						Percent = item6.ColumnWidth,
+						LineStyle = item6.LineStyle,
+						FontStyle = item6.FontStyle,
+						ColumnWidth = item6.ColumnWidth
+					};
+					switch (result)
+					{
+					case TicketKeyType.CutCount:
+						if (IsShowJinPrice && orderItem2.Weightway == 1 && productShowInfo != null && !string.IsNullOrEmpty(productShowInfo.showWeightUnit.UniName))
+						{
+							text7 = $"{orderItem2.TotalQuantity}({productShowInfo.showWeightUnit.UniName})";
+						}
+						else if (WeightProductShowKG && orderItem2.Weightway != 0)
+						{
+							text7 = orderItem2.TotalQuantity.ToString("0.000") + orderItem2.UnitName;
+						}
+						else
+						{
+							text7 = orderItem2.TotalQuantity.ToString("0.000") ?? "";
+						}
+						break;
+					case TicketKeyType.UnitPrice:
+						text7 = ((!WeightProductShowKG || orderItem2.Weightway == 0) ? (num8.ToString("0.00") ?? "") : (num8.ToString("0.00") + "元"));
+						break;
+					case TicketKeyType.ItemAmount:
+						columnTemplate10.IsWholeBreak = true;
+						text7 = (num8 * orderItem2.TotalQuantity).ToString("0.00");
+						break;
+					case TicketKeyType.DicountList:
+						// The discount column prints the raw sale price, left aligned.
+						text7 = orderItem2.Saleprice.ToString();
+						alignStyle = AlignStyle.Left;
+						break;
+					}
+					columnTemplate10.Content = text7;
+					columnTemplate10.AlignStyle = alignStyle;
+					list6.Add(columnTemplate10);
+				}
+				rowPara2 = new RowPara
+				{
+					RowIndex = num3,
+					RowData = list6,
+					type = DataType.List
+				};
+				value3.Add(rowPara2);
+				dictionary[num3] = value3;
+				num3++;
+			}
+			tableDataTemplate.TableHeader = list4;
+			tableDataTemplate.MultiTableDatas = dictionary;
+			tableDataTemplate.MultiHeaders = dictionary2;
+			VariableValueTemplate variableValueTemplate2 = new VariableValueTemplate
+			{
+				DataType = DataType.List,
+				Key = TicketKeyType.OrderItemContent.ToString(),
+				Value = tableDataTemplate
+			};
+			variableValueTemplate = variableValueTemplate2;
+		}
+		return (templateValue: variableValueTemplate, originalAmount: originalAmount);
+	}
+
+	private void RewardAndPrintCouponsOnDemand()
+	{
+		// Reward coupons print only after the reward task succeeded. A failure prints a notice
+		// asking for a reprint. Other states print nothing.
+		if (_entireOrder.OrderInfo.ConsumeRewardState == TaskHandleStatus.Succeeded)
+		{
+			PaperCouponBuilder paperCouponBuilder = new PaperCouponBuilder(this);
+			try
+			{
+				// Bad or null JSON, or a null result, is caught below, so the receipt still prints
+				// without coupons.
+				PresendCouponResult presendCouponResult = JsonConvert.DeserializeObject<PresendCouponResult>(_entireOrder.OrderInfo.ConsumeRewardCouponsJson);
+				if (presendCouponResult.canReward && presendCouponResult.activityRewards.IsNotNullAndEmpty())
+				{
+					if (presendCouponResult.activityRewards.Exists((PresendActivityItem o) => o.coupons.IsNotNullAndEmpty()))
+					{
+						List<RowTemplate> values = paperCouponBuilder.Build(presendCouponResult, _allStores);
+						base.RowTemplateDatas.AddRangeIfNotNull(values);
+					}
+				}
+			}
+			catch (Exception ex)
+			{
+				ExceptionHandler.Handle(ex, "打印消费奖励券出错");
+			}
+		}
+		else if (_entireOrder.OrderInfo.ConsumeRewardState == TaskHandleStatus.Failed)
+		{
+			base.RowTemplateDatas.AddIfNotNull(BuildSingleCenter("***网络异常送券失败，请补打***"));
+		}
+	}
+
+	private void PrintMemberCouponsOnDemand()
+	{
+		ContentTemplate item;
+		// Coupons are grouped by couponId. Each group prints one line with the first coupon's name
+		// and its count, for example "x 3".
+		if ((item = GetItem(TicketKeyType.MemberCoupons)) != null && _usableMemberCoupons.IsNotNullAndEmpty())
+		{
+			base.RowTemplateDatas.AddIfNotNull(BuildSingleLeft(item.Prefix));
+			foreach (IGrouping<long, MemberCouponItem> item2 in from o in _usableMemberCoupons
+				group o by o.couponId)
+			{
+				RowTemplate item3 = BuildRowLeftRight(new ColumnTemplate
+				{
+					Percent = 70,
+					Content = item2.First().cname
+				}, new ColumnTemplate
+				{
+					Percent = 30,
+					Content = $"x {item2.Count()}"
+				});
+				base.RowTemplateDatas.AddIfNotNull(item3);
+			}
+		}
+	}
+
+	/// <summary>
+	/// 是否能打印某个项目
+	/// </summary>
+	public bool IsPrintItemChecked(TicketKeyType key)
+	{
+		return base.Contents?.Exists((ContentTemplate o) => o.TicketKeyType == key && o.IsChecked) ?? false;
+	}
+
+	private ContentTemplate GetItem(TicketKeyType key)
+	{
+		return base.Contents?.Find((ContentTemplate o) => o.TicketKeyType == key);
+	}
+
+	private RowTemplate BuildFlowNo(string value = "")
+	{
+		string text = value;
+		// StartIndex shifts the serial. Example: serial 5 with StartIndex 100 prints 104.
+		// Non-positive serials are treated as 1.
+		if (StartIndex > 1)
+		{
+			int num = value.ToInt();
+			if (num < 1)
+			{
+				num = 1;
+			}
+			text = (num + StartIndex - 1).ToString();
+		}
+		// Zero-padded to FlowPlace digits. Example: 104 with FlowPlace 6 prints "000104".
+		if (base.FlowPlace > 1)
+		{
+			text = text.PadLeft(base.FlowPlace, '0');
+		}
+		return new RowTemplate
+		{
+			ControlType = ControlType.LabelText,
+			AlignStyle = AlignStyle.Left,
+			FontStyle = FontStyle.Large,
+			Key = TicketKeyType.SerialNo,
+			LineStyle = LineStyle.Normal,
+			Content = "流水号：" + text,
+			Prefix = "流水号"
+		};
+	}
+
+	private RowTemplate BuildOrderItems()
+	{
+		VariableValueTemplate variableValueTemplate = base.values.FirstOrDefault((VariableValueTemplate o) => o.Key == TicketKeyType.OrderItemContent.ToString());
+		if (variableValueTemplate != null)
+		{
+			return new RowTemplate
+			{
+				ControlType = ControlType.Table,
+				AlignStyle = AlignStyle.Center,
+				FontStyle = FontStyle.Medium,
+				Key = TicketKeyType.OrderItemContent,
+				LineStyle = LineStyle.Normal,
+				Content = variableValueTemplate.Value,
+				Prefix = ""
+			};
+		}
+		return null;
+	}
+
+	private RowTemplate BuildPayList(string value)
+	{
+		string[] array = value.Split('：');
+		List<ColumnTemplate> list = new List<ColumnTemplate>();
+		ColumnTemplate item = new ColumnTemplate
+		{
+			AlignStyle = AlignStyle.Left,
+			Content = array[0] + "：",
+			Percent = 50
+		};
+		list.Add(item);
+		item = new ColumnTemplate
+		{
+			AlignStyle = AlignStyle.Right,
+			Content = (array[1] ?? ""),
+			Percent = 50
+		};
+		list.Add(item);
+		return new RowTemplate
+		{
+			ControlType = ControlType.SubTitle,
+			AlignStyle = AlignStyle.Right,
+			FontStyle = FontStyle.Medium,
+			Key = TicketKeyType.PaymentDetail,
+			LineStyle = LineStyle.Normal,
+			Content = list,
+			Prefix = "",
+			Percent = 70,
+			Percent2 = 30
+		};
+	}
+
+	private RowTemplate BuildLogo(string txt, string path)
+	{
+		return new RowTemplate
+		{
+			AlignStyle = AlignStyle.Center,
+			ControlType = ControlType.ImageData,
+			Content = path,
+			FontStyle = FontStyle.Medium
+		};
+	}
+}

@@ -1,0 +1,12 @@
+using MiveDor.Cashier.Service.ServerApi.Model;
+namespace MiveDor.Cashier.Service.Model.SaleOrder
+{
+    public class SaleDeatilOrderResponse<T> : ApiResponse
+
+    {
+        /// <summary>
+        /// 数据
+        /// </summary>
+        public T data { get; set; }
+    }
+}

@@ -1,0 +1,38 @@
+using System;
+using Microsoft.SqlServer.Server;
+using MiveDor.Cashier.Model.Enums;
+using MiveDor.Cashier.Model.Promotion;
+
+namespace MiveDor.Cashier.Service
+{
+  
+
+    /// <summary>
+    /// Maps a ProductScope to its collector. Unknown scopes throw NotImplementedException.
+    /// </summary>
+    public static class ScopeCollatorFactory
+    {
+        /// <summary>
+        /// 创建scope收集器
+        /// </summary>
+        /// <param name="scope"></param>
+        /// <returns></returns>
+        public static IScopeCollator Create(ProductScope scope)
+        {
+            switch (scope)
+            {
+                case ProductScope.全部商品:
+                    return new GlobalScopeCollator();
+                case ProductScope.类别:
+                    return new CategoryScopeCollator();
+                case ProductScope.商品:
+                    return new ProductScopeCollator();
+                case ProductScope.品牌:
+                    return new BrandScopeCollator();
+                default:
+                    throw new NotImplementedException($"暂不支持该促销范围[{scope}]");
+            }
+            
+        }
+    }
+}
