@@ -20,6 +20,18 @@ namespace MiveDor.Cashier.Model
         [Description("已处理")]
         HANDLED,    //已处理
         [Description("终止")]
-        STOP    //已终止
+        STOP,    //已终止
+
+        [Description("审核中")]
+        auditing,
+
+        [Description("退款中")]
+        refunding,
+
+        [Description("已退款")]
+        refunded,
+
+        [Description("已完成")]
+        completed
     }
 }

@@ -8,6 +8,8 @@ namespace MiveDor.Cashier.Model
     {
         ALL = -1,
         WindowsPOS = 4,
-        WindowsPOSPRO = 13
+        WindowsPOSPRO = 13,
+        //收银机，同WindowsPOS
+        POS = WindowsPOS
     }
 }

@@ -24,10 +24,10 @@ namespace MiveDor.Cashier.Service
         /// example, a range ending on a day still matches at 23:59 that day. 不限时 ignores the range.
         /// </summary>
         public static bool IsTimeAvailableNow(TimeLimitType timeLimitType, DateTime startTime, DateTime endTime,
-            DateTimePrecision dateTimePrecision = DateTimePrecision.按天)
+            DateTimePrecision dateTimePrecision = DateTimePrecision.Day)
         {
             DateTime precision_start, precision_end;
-            if (dateTimePrecision == DateTimePrecision.按天)
+            if (dateTimePrecision == DateTimePrecision.Day)
             {
                 precision_start = startTime.Date;
                 precision_end = endTime.Date;
@@ -37,8 +37,8 @@ namespace MiveDor.Cashier.Service
                 precision_start = startTime;
                 precision_end = endTime;
             }
-            var now = dateTimePrecision == DateTimePrecision.按天 ? DateTime.Now.Date : DateTime.Now;
-            return timeLimitType == TimeLimitType.不限时 || (now >= precision_start && now <= precision_end);
+            var now = dateTimePrecision == DateTimePrecision.Day ? DateTime.Now.Date : DateTime.Now;
+            return timeLimitType == TimeLimitType.Forever || (now >= precision_start && now <= precision_end);
         }
 
         /// <summary>
@@ -65,7 +65,7 @@ namespace MiveDor.Cashier.Service
 
 
         public static bool IsTimeAvailableNow(TimeLimitType timeLimitType, string startTime, string endTime,
-            DateTimePrecision dateTimePrecision = DateTimePrecision.按天)
+            DateTimePrecision dateTimePrecision = DateTimePrecision.Day)
         {
             return IsTimeAvailableNow(timeLimitType, startTime.ToDateTime(), endTime.ToDateTime(), dateTimePrecision);
         }

@@ -59,7 +59,7 @@ namespace MiveDor.Cashier.Service
             if (result.Data != null)
             {
                 // Coupons that have already been used are dropped first.
-                result.Data.RemoveAll(o => o.mcStatus == Model.Enums.AvailabilityStatus.HasUse);
+                result.Data.RemoveAll(o => o.mcStatus == Model.Enums.AvailabilityStatus.Used);
                 // A coupon with no store list stays in the list. A coupon with a store list stays
                 // only if it names the current store, compared as strings.
                 result.Data.RemoveAll(o =>

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using MiveDor.Cashier.Model.DbEntity;
 using MiveDor.Cashier.Model.Promotion;
+using MiveDor.Cashier.Service.SaleOrder.PlaceOrder;
 
 namespace MiveDor.Cashier.Service
 {

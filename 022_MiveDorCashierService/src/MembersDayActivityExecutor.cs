@@ -1,12 +1,13 @@
 using MiveDor.Cashier.Model.DbEntity;
 using MiveDor.Cashier.Model.Enums;
 using MiveDor.Cashier.Model.Promotion;
+using MiveDor.Cashier.Service.SaleOrder.PlaceOrder;
 
 namespace MiveDor.Cashier.Service
 {
     public class MembersDayActivityExecutor : DirectDiscountPromotionExecutor
     {
-        public override PromotionMode PromotionMode => PromotionMode.会员日活动;
+        public override PromotionMode PromotionMode => PromotionMode.MembersDay;
 
         /// <summary>
         /// Turns the applied promotion into a 会员日 activity on the item and on every shared
@@ -17,8 +18,8 @@ namespace MiveDor.Cashier.Service
         {
             orderItem.IsPromotion = false;
             orderItem.IsActivity = true;
-            orderItem.PromotionMode = PromotionMode.无;
-            orderItem.ActivityType = MarketingActivityType.会员日;
+            orderItem.PromotionMode = PromotionMode.None;
+            orderItem.ActivityType = MarketingActivityType.MembersDay;
             orderItem.ActivityId = promotionItem?.PromotionId ?? 0;
             orderItem.ActivityProductId = promotionItem?.Id ?? 0;
 
@@ -29,11 +30,11 @@ namespace MiveDor.Cashier.Service
                 foreach (var PreferentialShared in orderItem.PreferentialShareds)
                 {
                     PreferentialShared.ActivityId = promotionItem?.PromotionId ?? 0;
-                    PreferentialShared.ActivityType = MarketingActivityType.会员日;
+                    PreferentialShared.ActivityType = MarketingActivityType.MembersDay;
                     PreferentialShared.ActivityProductId = promotionItem?.Id ?? 0;
 
                     PreferentialShared.PromotionId = 0;
-                    PreferentialShared.PromotionMode =  PromotionMode.无;
+                    PreferentialShared.PromotionMode =  PromotionMode.None;
                     PreferentialShared.PromotionItemId = 0;
                 }
 

@@ -57,7 +57,7 @@ namespace MiveDor.Cashier.Service
             // object.
             if (string.IsNullOrWhiteSpace(request.terminal_trace))
             {
-                request.terminal_trace = OrderNoUtil.GetTerminalTrace(SysOrderType.销售);
+                request.terminal_trace = OrderNoUtil.GetTerminalTrace(SysOrderType.Sale);
             }
 
             if (string.IsNullOrWhiteSpace(request.terminal_time))
@@ -115,7 +115,7 @@ namespace MiveDor.Cashier.Service
 
             if (string.IsNullOrWhiteSpace(request.terminal_trace))
             {
-                request.terminal_trace = OrderNoUtil.GetTerminalTrace(SysOrderType.销售);
+                request.terminal_trace = OrderNoUtil.GetTerminalTrace(SysOrderType.Sale);
             }
 
             if (string.IsNullOrWhiteSpace(request.terminal_time))

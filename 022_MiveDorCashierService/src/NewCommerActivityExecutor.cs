@@ -1,12 +1,13 @@
 using MiveDor.Cashier.Model.DbEntity;
 using MiveDor.Cashier.Model.Enums;
 using MiveDor.Cashier.Model.Promotion;
+using MiveDor.Cashier.Service.SaleOrder.PlaceOrder;
 
 namespace MiveDor.Cashier.Service
 {
     public class NewCommerActivityExecutor : DirectSpecialPromotionExecutor
     {
-        public override PromotionMode PromotionMode => PromotionMode.新人活动;
+        public override PromotionMode PromotionMode => PromotionMode.NewCommer;
 
         /// <summary>
         /// Relabels the new-member promotion as a 特价活动 activity. Promotion ids on the shares are
@@ -16,8 +17,8 @@ namespace MiveDor.Cashier.Service
         {
             orderItem.IsPromotion = false;
             orderItem.IsActivity = true;
-            orderItem.PromotionMode = PromotionMode.无;
-            orderItem.ActivityType = MarketingActivityType.特价活动;
+            orderItem.PromotionMode = PromotionMode.None;
+            orderItem.ActivityType = MarketingActivityType.NewCommer;
             orderItem.ActivityId = promotionItem?.PromotionId ?? 0;
             orderItem.ActivityProductId = promotionItem?.Id ?? 0;
 
@@ -27,11 +28,11 @@ namespace MiveDor.Cashier.Service
                 foreach (var PreferentialShared in orderItem.PreferentialShareds)
                 {
                     PreferentialShared.ActivityId = promotionItem?.PromotionId ?? 0;
-                    PreferentialShared.ActivityType = MarketingActivityType.特价活动;
+                    PreferentialShared.ActivityType = MarketingActivityType.NewCommer;
                     PreferentialShared.ActivityProductId = promotionItem?.Id ?? 0;
 
                     PreferentialShared.PromotionId = 0;
-                    PreferentialShared.PromotionMode = PromotionMode.无;
+                    PreferentialShared.PromotionMode = PromotionMode.None;
                     PreferentialShared.PromotionItemId = 0;
                 }
 

@@ -2,6 +2,7 @@ using System;
 using Microsoft.SqlServer.Server;
 using MiveDor.Cashier.Model.Enums;
 using MiveDor.Cashier.Model.Promotion;
+using MiveDor.Cashier.Service.SaleOrder.PlaceOrder;
 
 namespace MiveDor.Cashier.Service
 {
@@ -21,13 +22,13 @@ namespace MiveDor.Cashier.Service
         {
             switch (scope)
             {
-                case ProductScope.全部商品:
+                case ProductScope.All:
                     return new GlobalScopeCollator();
-                case ProductScope.类别:
+                case ProductScope.Category:
                     return new CategoryScopeCollator();
-                case ProductScope.商品:
+                case ProductScope.Product:
                     return new ProductScopeCollator();
-                case ProductScope.品牌:
+                case ProductScope.Brand:
                     return new BrandScopeCollator();
                 default:
                     throw new NotImplementedException($"暂不支持该促销范围[{scope}]");

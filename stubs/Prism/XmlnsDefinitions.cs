@@ -2,4 +2,6 @@
 using System.Windows.Markup;
 
 [assembly: XmlnsDefinition("http://prismlibrary.com/", "Prism.Unity")]
+[assembly: XmlnsDefinition("http://prismlibrary.com/", "Prism.Mvvm")]
+[assembly: XmlnsDefinition("http://prismlibrary.com/", "Prism.Regions")]
 [assembly: XmlnsPrefix("http://prismlibrary.com/", "prism")]

@@ -1,3 +1,4 @@
+using HandyControl.Interactivity;
 using System;
 using System.Windows;
 using System.Windows.Controls;

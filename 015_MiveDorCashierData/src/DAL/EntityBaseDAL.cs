@@ -20,6 +20,7 @@ using MiveDor.Cashier.Infrastructure.Repository;
 using MiveDor.Cashier.Model;
 using Newtonsoft.Json;
 using NLog;
+using Product.Data.Helper;
 
 namespace MiveDor.Cashier.Data.DAL
 {
@@ -32,7 +33,28 @@ namespace MiveDor.Cashier.Data.DAL
         /// <summary>
         /// 用于性能分析的Logger
         /// </summary>
-        private static readonly Logger _logger = LogManager.GetLogger("sqlPerf");
+        private static readonly Logger _logger = NLog.LogManager.GetLogger("sqlPerf");
+
+        /// <summary>
+        /// 商品库（product.db）的DBHelper；为null时走收银库（pos.db）的静态DbHelper
+        /// </summary>
+        private readonly DBHelper _db;
+
+        /// <summary>
+        /// 收银库（pos.db）的实体DAL
+        /// </summary>
+        public EntityBaseDAL()
+        {
+        }
+
+        /// <summary>
+        /// 商品模块的实体DAL，表名与连接都取自给定的DBHelper
+        /// </summary>
+        /// <param name="db">商品库DBHelper</param>
+        public EntityBaseDAL(DBHelper db)
+        {
+            _db = db;
+        }
 
         #region SQL模板
         /// <summary>
@@ -492,7 +514,7 @@ namespace MiveDor.Cashier.Data.DAL
         /// <param name="where">where条件</param>
         /// <param name="orderBy">排序方式</param>
         /// <returns></returns>
-        public List<T> GetTopList(int topN, string where, string orderBy)
+        public List<T> GetTopList(int topN, string where, string orderBy = null)
         {
             //查数据
             var listSql = SqlClause.New().And(where)
@@ -576,7 +598,7 @@ namespace MiveDor.Cashier.Data.DAL
         /// <returns></returns>
         private string GetTableName()
         {
-            return DbHelper.GetTableName<T>();
+            return _db != null ? _db.GetTableName<T>() : DbHelper.GetTableName<T>();
         }
 
         /// <summary>
@@ -595,7 +617,14 @@ namespace MiveDor.Cashier.Data.DAL
 
             R result = default(R);
             // ExecuteAction returns nothing, so the result is captured through the closure.
-            DbHelper.ExecuteAction(conn => { result = func(conn); });
+            if (_db != null)
+            {
+                _db.ExecuteAction(conn => { result = func(conn); });
+            }
+            else
+            {
+                DbHelper.ExecuteAction(conn => { result = func(conn); });
+            }
 
             if (_logger.IsDebugEnabled)
             {

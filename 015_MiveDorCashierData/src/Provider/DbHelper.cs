@@ -20,7 +20,17 @@ namespace MiveDor.Cashier.Data.Provider
     /// </summary>
     public static class DbHelper
     {
-        private static readonly Logger _logger = LogManager.GetCurrentClassLogger();
+        private static readonly Logger _logger = NLog.LogManager.GetCurrentClassLogger();
+
+        /// <summary>
+        /// 收银库文件（相对应用数据目录）
+        /// </summary>
+        public const string SQLITE_FILE_NAME = DbConstants.DbFilePath;
+
+        /// <summary>
+        /// 收银库初始化脚本（相对程序目录），库文件不存在时执行它建库
+        /// </summary>
+        public const string I18N_FILE_NAME = @"data/init/pos_init.sql";
         /// <summary>
         /// ThreadStatic keeps the connection, the transaction flag and the transaction id separate
         /// for each thread. The field initializer only runs on the first thread, and a false

@@ -63,5 +63,15 @@ namespace MiveDor.Cashier.Dtos.Product
                 this.OnPropertyChanged(PropertyNames.ChildNodes);
             }
         }
+
+        /// <summary>
+        /// 属性名，属性变更通知使用
+        /// </summary>
+        private static class PropertyNames
+        {
+            public const string ChildNodes = "ChildNodes";
+            public const string NodeId = "NodeId";
+            public const string NodeName = "NodeName";
+        }
     }
 }

@@ -131,5 +131,21 @@ namespace MiveDor.Cashier.Dtos.Product
                 this.OnPropertyChanged(PropertyNames.DataStatus);
             }
         }
+
+        /// <summary>
+        /// 属性名，属性变更通知使用
+        /// </summary>
+        private static class PropertyNames
+        {
+            public const string BrandGroupId = "BrandGroupId";
+            public const string DataStatus = "DataStatus";
+            public const string Id = "Id";
+            public const string ImageType = "ImageType";
+            public const string Memo = "Memo";
+            public const string ProductId = "ProductId";
+            public const string SpecId = "SpecId";
+            public const string StorageAddress = "StorageAddress";
+            public const string StoreId = "StoreId";
+        }
     }
 }

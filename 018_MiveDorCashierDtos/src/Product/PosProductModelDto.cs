@@ -411,7 +411,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (_id == value) return;
                 _id = value;
-                OnPropertyChagned(Keys.id);
+                OnPropertyChanged(Keys.id);
             }
         }
 
@@ -425,8 +425,8 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (_ptype == value) return;
                 _ptype = value;
-                OnPropertyChagned(Keys.ProductTypeEnum);
-                OnPropertyChagned(Keys.ptype);
+                OnPropertyChanged(Keys.ProductTypeEnum);
+                OnPropertyChanged(Keys.ptype);
             }
 
         }
@@ -441,7 +441,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (string.Equals(_slaveProductType, value, StringComparison.Ordinal)) return;
                 _slaveProductType = value;
-                OnPropertyChagned(Keys.slaveProductType);
+                OnPropertyChanged(Keys.slaveProductType);
             }
         }
 
@@ -460,7 +460,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (string.Equals(_barCode, value, StringComparison.Ordinal)) return;
                 _barCode = value;
-                OnPropertyChagned(Keys.barCode);
+                OnPropertyChanged(Keys.barCode);
             }
         }
 
@@ -474,7 +474,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (string.Equals(_subNo, value, StringComparison.Ordinal)) return;
                 _subNo = value;
-                OnPropertyChagned(Keys.subNo);
+                OnPropertyChanged(Keys.subNo);
             }
         }
 
@@ -488,7 +488,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (string.Equals(_name, value, StringComparison.Ordinal)) return;
                 _name = value;
-                OnPropertyChagned(Keys.name);
+                OnPropertyChanged(Keys.name);
             }
         }
 
@@ -502,7 +502,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (string.Equals(_showName, value, StringComparison.Ordinal)) return;
                 _showName = value;
-                OnPropertyChagned(Keys.showName);
+                OnPropertyChanged(Keys.showName);
             }
         }
 
@@ -516,7 +516,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (_unitId == value) return;
                 _unitId = value;
-                OnPropertyChagned(Keys.unitId);
+                OnPropertyChanged(Keys.unitId);
             }
         }
 
@@ -530,7 +530,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (_brandId == value) return;
                 _brandId = value;
-                OnPropertyChagned(Keys.brandId);
+                OnPropertyChanged(Keys.brandId);
             }
         }
 
@@ -544,7 +544,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (string.Equals(_shortName, value, StringComparison.Ordinal)) return;
                 _shortName = value;
-                OnPropertyChagned(Keys.shortName);
+                OnPropertyChanged(Keys.shortName);
             }
         }
 
@@ -558,7 +558,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (string.Equals(_mnemonicCode, value, StringComparison.Ordinal)) return;
                 _mnemonicCode = value;
-                OnPropertyChagned(Keys.mnemonicCode);
+                OnPropertyChanged(Keys.mnemonicCode);
             }
         }
 
@@ -572,7 +572,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (_categoryId == value) return;
                 _categoryId = value;
-                OnPropertyChagned(Keys.categoryId);
+                OnPropertyChanged(Keys.categoryId);
             }
         }
 
@@ -586,7 +586,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (string.Equals(_categoryPath, value, StringComparison.Ordinal)) return;
                 _categoryPath = value;
-                OnPropertyChagned(Keys.categoryPath);
+                OnPropertyChanged(Keys.categoryPath);
             }
         }
 
@@ -600,7 +600,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (string.Equals(_categoryName, value, StringComparison.Ordinal)) return;
                 _categoryName = value;
-                OnPropertyChagned(Keys.categoryName);
+                OnPropertyChanged(Keys.categoryName);
             }
         }
 
@@ -614,7 +614,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (string.Equals(_categoryNo, value, StringComparison.Ordinal)) return;
                 _categoryNo = value;
-                OnPropertyChagned(Keys.categoryNo);
+                OnPropertyChanged(Keys.categoryNo);
             }
         }
 
@@ -628,7 +628,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (string.Equals(_storageAddress, value, StringComparison.Ordinal)) return;
                 _storageAddress = value;
-                OnPropertyChagned(Keys.storageAddress);
+                OnPropertyChanged(Keys.storageAddress);
             }
         }
 
@@ -642,7 +642,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (_supplierId == value) return;
                 _supplierId = value;
-                OnPropertyChagned(Keys.supplierId);
+                OnPropertyChanged(Keys.supplierId);
             }
         }
 
@@ -656,7 +656,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (string.Equals(_supplierCode, value, StringComparison.Ordinal)) return;
                 _supplierCode = value;
-                OnPropertyChagned(Keys.SupplierCode);
+                OnPropertyChanged(Keys.SupplierCode);
             }
         }
 
@@ -670,7 +670,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (string.Equals(_supplierName, value, StringComparison.Ordinal)) return;
                 _supplierName = value;
-                OnPropertyChagned(Keys.supplierName);
+                OnPropertyChanged(Keys.supplierName);
             }
         }
 
@@ -684,7 +684,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (string.Equals(_productArea, value, StringComparison.Ordinal)) return;
                 _productArea = value;
-                OnPropertyChagned(Keys.productArea);
+                OnPropertyChanged(Keys.productArea);
             }
         }
         /// <summary>
@@ -697,7 +697,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (string.Equals(_productData, value, StringComparison.Ordinal)) return;
                 _productData = value;
-                OnPropertyChagned(Keys.productData);
+                OnPropertyChanged(Keys.productData);
             }
         }
 
@@ -711,7 +711,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (_stockFlag == value) return;
                 _stockFlag = value;
-                OnPropertyChagned(Keys.stockFlag);
+                OnPropertyChanged(Keys.stockFlag);
             }
         }
 
@@ -725,7 +725,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (string.Equals(_overSellFlag, value, StringComparison.Ordinal)) return;
                 _overSellFlag = value;
-                OnPropertyChagned(Keys.overSellFlag);
+                OnPropertyChanged(Keys.overSellFlag);
             }
         }
 
@@ -739,7 +739,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (_isSellOut == value) return;
                 _isSellOut = value;
-                OnPropertyChagned(Keys.isSellOut);
+                OnPropertyChanged(Keys.isSellOut);
             }
         }
 
@@ -753,7 +753,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (decimal.Equals(_stockQuantity, value)) return;
                 _stockQuantity = value;
-                OnPropertyChagned(Keys.stockQuantity);
+                OnPropertyChanged(Keys.stockQuantity);
             }
         }
 
@@ -767,7 +767,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (_quickInventoryFlag == value) return;
                 _quickInventoryFlag = value;
-                OnPropertyChagned(Keys.quickInventoryFlag);
+                OnPropertyChanged(Keys.quickInventoryFlag);
             }
         }
 
@@ -781,8 +781,8 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (_weightWay == value) return;
                 _weightWay = value;
-                OnPropertyChagned(Keys.WeightWayEnum);
-                OnPropertyChagned(Keys.weightWay);
+                OnPropertyChanged(Keys.WeightWayEnum);
+                OnPropertyChanged(Keys.weightWay);
 
             }
         }
@@ -802,7 +802,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (string.Equals(_steelyardCode, value, StringComparison.Ordinal)) return;
                 _steelyardCode = value;
-                OnPropertyChagned(Keys.steelyardCode);
+                OnPropertyChanged(Keys.steelyardCode);
             }
         }
 
@@ -816,7 +816,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (_pointFlag == value) return;
                 _pointFlag = value;
-                OnPropertyChagned(Keys.pointFlag);
+                OnPropertyChanged(Keys.pointFlag);
             }
         }
 
@@ -830,7 +830,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (decimal.Equals(_pointValue, value)) return;
                 _pointValue = value;
-                OnPropertyChagned(Keys.pointValue);
+                OnPropertyChanged(Keys.pointValue);
             }
         }
         /// <summary>
@@ -843,7 +843,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (decimal.Equals(_lyRate, value)) return;
                 _lyRate = value;
-                OnPropertyChagned(Keys.lyRate);
+                OnPropertyChanged(Keys.lyRate);
             }
         }
 
@@ -857,7 +857,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (_deleteFlag == value) return;
                 _deleteFlag = value;
-                OnPropertyChagned(Keys.deleteFlag);
+                OnPropertyChanged(Keys.deleteFlag);
 
             }
         }
@@ -872,7 +872,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (string.Equals(_createUser, value, StringComparison.Ordinal)) return;
                 _createUser = value;
-                OnPropertyChagned(Keys.createUser);
+                OnPropertyChanged(Keys.createUser);
             }
         }
 
@@ -886,7 +886,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (string.Equals(_createDate, value, StringComparison.Ordinal)) return;
                 _createDate = value;
-                OnPropertyChagned(Keys.createDate);
+                OnPropertyChanged(Keys.createDate);
             }
         }
 
@@ -900,7 +900,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (string.Equals(_specName, value, StringComparison.Ordinal)) return;
                 _specName = value;
-                OnPropertyChagned(Keys.specName);
+                OnPropertyChanged(Keys.specName);
             }
         }
 
@@ -914,7 +914,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (_specId == value) return;
                 _specId = value;
-                OnPropertyChagned(Keys.specId);
+                OnPropertyChanged(Keys.specId);
             }
         }
 
@@ -928,7 +928,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (string.Equals(_puName, value, StringComparison.Ordinal)) return;
                 _puName = value;
-                OnPropertyChagned(Keys.puName);
+                OnPropertyChanged(Keys.puName);
             }
         }
 
@@ -942,7 +942,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (string.Equals(_brandName, value, StringComparison.Ordinal)) return;
                 _brandName = value;
-                OnPropertyChagned(Keys.brandName);
+                OnPropertyChanged(Keys.brandName);
             }
         }
 
@@ -956,7 +956,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (decimal.Equals(_minPrice, value)) return;
                 _minPrice = value;
-                OnPropertyChagned(Keys.minPrice);
+                OnPropertyChanged(Keys.minPrice);
             }
         }
 
@@ -970,7 +970,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (decimal.Equals(_maxPrice, value)) return;
                 _maxPrice = value;
-                OnPropertyChagned(Keys.maxPrice);
+                OnPropertyChanged(Keys.maxPrice);
             }
         }
 
@@ -984,7 +984,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (decimal.Equals(_postPrice, value)) return;
                 _postPrice = value;
-                OnPropertyChagned(Keys.postPrice);
+                OnPropertyChanged(Keys.postPrice);
             }
         }
 
@@ -998,7 +998,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (decimal.Equals(_costPrice, value)) return;
                 _costPrice = value;
-                OnPropertyChagned(Keys.costPrice);
+                OnPropertyChanged(Keys.costPrice);
             }
         }
 
@@ -1012,7 +1012,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (decimal.Equals(_purPrice, value)) return;
                 _purPrice = value;
-                OnPropertyChagned(Keys.purPrice);
+                OnPropertyChanged(Keys.purPrice);
             }
         }
 
@@ -1026,7 +1026,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (decimal.Equals(_salePrice, value)) return;
                 _salePrice = value;
-                OnPropertyChagned(Keys.salePrice);
+                OnPropertyChanged(Keys.salePrice);
             }
         }
 
@@ -1040,7 +1040,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (decimal.Equals(_storePurPrice, value)) return;
                 _storePurPrice = value;
-                OnPropertyChagned(Keys.storePurPrice);
+                OnPropertyChanged(Keys.storePurPrice);
             }
         }
 
@@ -1054,7 +1054,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (decimal.Equals(_vipPrice, value)) return;
                 _vipPrice = value;
-                OnPropertyChagned(Keys.vipPrice);
+                OnPropertyChanged(Keys.vipPrice);
             }
         }
 
@@ -1068,7 +1068,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (decimal.Equals(_purchaseSpec, value)) return;
                 _purchaseSpec = value;
-                OnPropertyChagned(Keys.purchaseSpec);
+                OnPropertyChanged(Keys.purchaseSpec);
             }
         }
 
@@ -1082,8 +1082,8 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (_Managertype == value) return;
                 _Managertype = value;
-                OnPropertyChagned(Keys.ManagerTypeEnum);
-                OnPropertyChagned(Keys.Managertype);
+                OnPropertyChanged(Keys.ManagerTypeEnum);
+                OnPropertyChanged(Keys.Managertype);
 
 
             }
@@ -1104,7 +1104,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (_Expire == value) return;
                 _Expire = value;
-                OnPropertyChagned(Keys.Expire);
+                OnPropertyChanged(Keys.Expire);
             }
         }
 
@@ -1118,7 +1118,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (_expireDays == value) return;
                 _expireDays = value;
-                OnPropertyChagned(Keys.expireDays);
+                OnPropertyChanged(Keys.expireDays);
             }
         }
 
@@ -1132,7 +1132,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (string.Equals(_expiryDate, value, StringComparison.Ordinal)) return;
                 _expiryDate = value;
-                OnPropertyChagned(Keys.expiryDate);
+                OnPropertyChanged(Keys.expiryDate);
             }
         }
 
@@ -1146,7 +1146,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (_TimePriceFlag == value) return;
                 _TimePriceFlag = value;
-                OnPropertyChagned(Keys.TimePriceFlag);
+                OnPropertyChanged(Keys.TimePriceFlag);
             }
         }
 
@@ -1160,7 +1160,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (string.Equals(_Pstatus, value, StringComparison.Ordinal)) return;
                 _Pstatus = value;
-                OnPropertyChagned(Keys.Pstatus);
+                OnPropertyChanged(Keys.Pstatus);
             }
         }
 
@@ -1174,7 +1174,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (decimal.Equals(_vipPrice2, value)) return;
                 _vipPrice2 = value;
-                OnPropertyChagned(Keys.vipPrice2);
+                OnPropertyChanged(Keys.vipPrice2);
             }
         }
 
@@ -1188,7 +1188,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (decimal.Equals(_vipPrice3, value)) return;
                 _vipPrice3 = value;
-                OnPropertyChagned(Keys.vipPrice3);
+                OnPropertyChanged(Keys.vipPrice3);
             }
         }
 
@@ -1202,7 +1202,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (decimal.Equals(_vipPrice4, value)) return;
                 _vipPrice4 = value;
-                OnPropertyChagned(Keys.vipPrice4);
+                OnPropertyChanged(Keys.vipPrice4);
             }
         }
 
@@ -1216,7 +1216,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (decimal.Equals(_vipPrice5, value)) return;
                 _vipPrice5 = value;
-                OnPropertyChagned(Keys.vipPrice5);
+                OnPropertyChanged(Keys.vipPrice5);
             }
         }
 
@@ -1230,7 +1230,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (_IsFromAiSearch == value) return;
                 _IsFromAiSearch = value;
-                OnPropertyChagned(Keys.IsFromAiSearch);
+                OnPropertyChanged(Keys.IsFromAiSearch);
             }
         }
 
@@ -1244,7 +1244,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (string.Equals(_AiMatchId, value, StringComparison.Ordinal)) return;
                 _AiMatchId = value;
-                OnPropertyChagned(Keys.AiMatchId);
+                OnPropertyChanged(Keys.AiMatchId);
             }
         }
 
@@ -1258,7 +1258,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (_AddSource == value) return;
                 _AddSource = value;
-                OnPropertyChagned(Keys.AddSource);
+                OnPropertyChanged(Keys.AddSource);
             }
         }
 
@@ -1272,7 +1272,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (decimal.Equals(_finalVolatileMemberPrice, value)) return;
                 _finalVolatileMemberPrice = value;
-                OnPropertyChagned(Keys.FinalVolatileMemberPrice);
+                OnPropertyChanged(Keys.FinalVolatileMemberPrice);
             }
         }
 
@@ -1286,7 +1286,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (_volatileMemberLevelId == value) return;
                 _volatileMemberLevelId = value;
-                OnPropertyChagned(Keys.VolatileMemberLevelId);
+                OnPropertyChanged(Keys.VolatileMemberLevelId);
             }
         }
 
@@ -1300,7 +1300,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (_allowDecimal == value) return;
                 _allowDecimal = value;
-                OnPropertyChagned(Keys.allowDecimal);
+                OnPropertyChanged(Keys.allowDecimal);
             }
         }
 
@@ -1318,7 +1318,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (string.Equals(_unitNameOld, value, StringComparison.Ordinal)) return;
                 _unitNameOld = value;
-                OnPropertyChagned(Keys.unitNameOld);
+                OnPropertyChanged(Keys.unitNameOld);
             }
         }
 
@@ -1332,7 +1332,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (_IsJinPrice == value) return;
                 _IsJinPrice = value;
-                OnPropertyChagned(Keys.IsJinPrice);
+                OnPropertyChanged(Keys.IsJinPrice);
             }
         }
 
@@ -1346,7 +1346,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (decimal.Equals(_MallSalePrice, value)) return;
                 _MallSalePrice = value;
-                OnPropertyChagned(Keys.MallSalePrice);
+                OnPropertyChanged(Keys.MallSalePrice);
             }
         }
         /// <summary>
@@ -1359,7 +1359,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (decimal.Equals(_MallVipPrice, value)) return;
                 _MallVipPrice = value;
-                OnPropertyChagned(Keys.MallVipPrice);
+                OnPropertyChanged(Keys.MallVipPrice);
             }
         }
 
@@ -1376,7 +1376,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (string.Equals(_UnitId, value, StringComparison.Ordinal)) return;
                 _UnitId = value;
-                OnPropertyChagned(Keys.UnitId);
+                OnPropertyChanged(Keys.UnitId);
             }
         }
 
@@ -1390,7 +1390,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (string.Equals(_PinYinCode, value, StringComparison.Ordinal)) return;
                 _PinYinCode = value;
-                OnPropertyChagned(Keys.PinYinCode);
+                OnPropertyChanged(Keys.PinYinCode);
             }
         }
 
@@ -1404,7 +1404,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (object.Equals(_ChildProduct, value)) return;
                 _ChildProduct = value;
-                OnPropertyChagned(Keys.ChildProduct);
+                OnPropertyChanged(Keys.ChildProduct);
             }
         }
 
@@ -1418,7 +1418,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (_packageType == value) return;
                 _packageType = value;
-                OnPropertyChagned(Keys.packageType);
+                OnPropertyChanged(Keys.packageType);
             }
         }
 
@@ -1432,7 +1432,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (_specType == value) return;
                 _specType = value;
-                OnPropertyChagned(Keys.specType);
+                OnPropertyChanged(Keys.specType);
             }
         }
 
@@ -1446,7 +1446,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (decimal.Equals(_MasterInvQuantity, value)) return;
                 _MasterInvQuantity = value;
-                OnPropertyChagned(Keys.MasterInvQuantity);
+                OnPropertyChanged(Keys.MasterInvQuantity);
             }
         }
 
@@ -1460,7 +1460,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (_MasterId == value) return;
                 _MasterId = value;
-                OnPropertyChagned(Keys.MasterId);
+                OnPropertyChanged(Keys.MasterId);
             }
         }
 
@@ -1474,7 +1474,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (_MasterSpecId == value) return;
                 _MasterSpecId = value;
-                OnPropertyChagned(Keys.MasterSpecId);
+                OnPropertyChanged(Keys.MasterSpecId);
             }
         }
 
@@ -1488,7 +1488,7 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (string.Equals(_MasterOverSellFlag, value, StringComparison.Ordinal)) return;
                 _MasterOverSellFlag = value;
-                OnPropertyChagned(Keys.MasterOverSellFlag);
+                OnPropertyChanged(Keys.MasterOverSellFlag);
             }
         }
 
@@ -1502,8 +1502,95 @@ namespace MiveDor.Cashier.Dtos.Product
             {
                 if (string.Equals(_MasterPuName, value, StringComparison.Ordinal)) return;
                 _MasterPuName = value;
-                OnPropertyChagned(Keys.MasterPuName);
+                OnPropertyChanged(Keys.MasterPuName);
             }
+        }
+
+        /// <summary>
+        /// 属性名，属性变更通知使用
+        /// </summary>
+        private static class Keys
+        {
+            public const string AddSource = "AddSource";
+            public const string AiMatchId = "AiMatchId";
+            public const string allowDecimal = "allowDecimal";
+            public const string barCode = "barCode";
+            public const string brandId = "brandId";
+            public const string brandName = "brandName";
+            public const string categoryId = "categoryId";
+            public const string categoryName = "categoryName";
+            public const string categoryNo = "categoryNo";
+            public const string categoryPath = "categoryPath";
+            public const string ChildProduct = "ChildProduct";
+            public const string costPrice = "costPrice";
+            public const string createDate = "createDate";
+            public const string createUser = "createUser";
+            public const string deleteFlag = "deleteFlag";
+            public const string Expire = "Expire";
+            public const string expireDays = "expireDays";
+            public const string expiryDate = "expiryDate";
+            public const string FinalVolatileMemberPrice = "FinalVolatileMemberPrice";
+            public const string id = "id";
+            public const string IsFromAiSearch = "IsFromAiSearch";
+            public const string IsJinPrice = "IsJinPrice";
+            public const string isSellOut = "isSellOut";
+            public const string lyRate = "lyRate";
+            public const string MallSalePrice = "MallSalePrice";
+            public const string MallVipPrice = "MallVipPrice";
+            public const string Managertype = "Managertype";
+            public const string ManagerTypeEnum = "ManagerTypeEnum";
+            public const string MasterId = "MasterId";
+            public const string MasterInvQuantity = "MasterInvQuantity";
+            public const string MasterOverSellFlag = "MasterOverSellFlag";
+            public const string MasterPuName = "MasterPuName";
+            public const string MasterSpecId = "MasterSpecId";
+            public const string maxPrice = "maxPrice";
+            public const string minPrice = "minPrice";
+            public const string mnemonicCode = "mnemonicCode";
+            public const string name = "name";
+            public const string overSellFlag = "overSellFlag";
+            public const string packageType = "packageType";
+            public const string PinYinCode = "PinYinCode";
+            public const string pointFlag = "pointFlag";
+            public const string pointValue = "pointValue";
+            public const string postPrice = "postPrice";
+            public const string productArea = "productArea";
+            public const string productData = "productData";
+            public const string ProductTypeEnum = "ProductTypeEnum";
+            public const string Pstatus = "Pstatus";
+            public const string ptype = "ptype";
+            public const string puName = "puName";
+            public const string purchaseSpec = "purchaseSpec";
+            public const string purPrice = "purPrice";
+            public const string quickInventoryFlag = "quickInventoryFlag";
+            public const string salePrice = "salePrice";
+            public const string shortName = "shortName";
+            public const string showName = "showName";
+            public const string slaveProductType = "slaveProductType";
+            public const string specId = "specId";
+            public const string specName = "specName";
+            public const string specType = "specType";
+            public const string steelyardCode = "steelyardCode";
+            public const string stockFlag = "stockFlag";
+            public const string stockQuantity = "stockQuantity";
+            public const string storageAddress = "storageAddress";
+            public const string storePurPrice = "storePurPrice";
+            public const string subNo = "subNo";
+            public const string SupplierCode = "SupplierCode";
+            public const string supplierId = "supplierId";
+            public const string supplierName = "supplierName";
+            public const string TimePriceFlag = "TimePriceFlag";
+            public const string UnitId = "UnitId";
+            public const string unitId = "unitId";
+            public const string unitNameOld = "unitNameOld";
+            public const string vipPrice = "vipPrice";
+            public const string vipPrice2 = "vipPrice2";
+            public const string vipPrice3 = "vipPrice3";
+            public const string vipPrice4 = "vipPrice4";
+            public const string vipPrice5 = "vipPrice5";
+            public const string VolatileMemberLevelId = "VolatileMemberLevelId";
+            public const string weightWay = "weightWay";
+            public const string WeightWayEnum = "WeightWayEnum";
         }
     }
 }

@@ -15,19 +15,19 @@ namespace MiveDor.Cashier.Model.CategoryModel
         public string Id
         {
             get { return id; }
-            set { Set(ref id, value, nameof(Id)); }
+            set { SetProperty(ref id, value, nameof(Id)); }
         }
 
         public string PcName
         {
             get { return pcName; }
-            set { Set(ref pcName, value, nameof(PcName)); }
+            set { SetProperty(ref pcName, value, nameof(PcName)); }
         }
 
         public bool IsShow
         {
             get { return isShow; }
-            set { Set(ref isShow, value, nameof(IsShow)); }
+            set { SetProperty(ref isShow, value, nameof(IsShow)); }
         }
     }
 }

@@ -32,48 +32,48 @@ namespace MiveDor.Cashier.Model.CategoryModel
         public string parentId
         {
             get { return mParentId; }
-            set { Set(ref mParentId, value, nameof(parentId)); }
+            set { SetProperty(ref mParentId, value, nameof(parentId)); }
         }
         public string pcName
         {
             get { return mPcName; }
-            set { Set(ref mPcName, value, nameof(pcName)); }
+            set { SetProperty(ref mPcName, value, nameof(pcName)); }
         }
 
         public string pcNo
         {
             get { return mPcNo; }
-            set { Set(ref mPcNo, value, nameof(pcNo)); }
+            set { SetProperty(ref mPcNo, value, nameof(pcNo)); }
         }
 
         public string pcLevel
         {
             get { return mPcLevel; }
-            set { Set(ref mPcLevel, value, nameof(pcLevel)); }
+            set { SetProperty(ref mPcLevel, value, nameof(pcLevel)); }
         }
 
         public string showName
         {
             get { return mShowName; }
-            set { Set(ref mShowName, value, nameof(showName)); }
+            set { SetProperty(ref mShowName, value, nameof(showName)); }
         }
 
         public TreeViewCategroyModel parent
         {
             get { return mParent; }
-            set { Set(ref mParent, value, nameof(parent)); }
+            set { SetProperty(ref mParent, value, nameof(parent)); }
         }
 
         public string id
         {
             get { return mId; }
-            set { Set(ref mId, value, nameof(id)); }
+            set { SetProperty(ref mId, value, nameof(id)); }
         }
 
         public string categoryPath
         {
             get { return mCategoryPath; }
-            set { Set(ref mCategoryPath, value, nameof(categoryPath)); }
+            set { SetProperty(ref mCategoryPath, value, nameof(categoryPath)); }
         }
 
         /// <summary>
@@ -111,7 +111,7 @@ namespace MiveDor.Cashier.Model.CategoryModel
         public List<TreeViewCategroyModel> SubCategorys
         {
             get { return _subCategorys; }
-            set { Set(ref _subCategorys, value, nameof(SubCategorys)); }
+            set { SetProperty(ref _subCategorys, value, nameof(SubCategorys)); }
         }
     }
 

@@ -1,3 +1,4 @@
+using System;
 using MiveDor.Cashier.Model.Enums;
 
 namespace MiveDor.Cashier.Model.DbEntity

@@ -13,6 +13,16 @@ namespace MiveDor.Cashier.Model.Enums
         /// <summary>
         /// 线上门店，以及SkuId不为空，库存大于0的线下门店
         /// </summary>
-        Online
+        Online,
+
+        /// <summary>
+        /// 促销方案：指定门店
+        /// </summary>
+        StoreDefined = 0,
+
+        /// <summary>
+        /// 促销方案：全部门店
+        /// </summary>
+        AllStore = 1
     }
 }

@@ -28,7 +28,7 @@ namespace MiveDor.Cashier.Model.N7HD
     /// <summary>
     /// API response whose Data is converted to N7HDResponse on first read and cached.
     /// </summary>
-    public class N7HDModel: Common.Http.ApiResponse
+    public class N7HDModel: MiveDor.Cashier.Common.Http.ApiResponse
     {
         private N7HDResponse _actualData;
         public N7HDResponse ActualData 

@@ -155,7 +155,7 @@ public static class ProductHelper
     /// <summary>
     /// 订单项拼装商品名称
     /// </summary>
-    public static string GetShowName(PosOrderItem orderItem)
+    public static string GetShowName(this PosOrderItem orderItem)
     {
         if (!orderItem.Specname.IsNullOrEmpty())
         {

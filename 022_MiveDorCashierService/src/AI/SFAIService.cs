@@ -55,7 +55,7 @@ namespace MiveDor.Cashier.Service.AI
                         }
                         string downLoadPath = System.IO.Path.Combine(folderPath, "SFAI.zip");
                         bool downLoading = true;
-                        if (!Common.Global.GlobalData.Instance.IsInternetConnected)
+                        if (!MiveDor.Cashier.Common.Global.GlobalData.Instance.IsInternetConnected)
                         {
                             callback?.Invoke(false, "当前网络不可用");
                             downLoading = false;
@@ -82,7 +82,7 @@ namespace MiveDor.Cashier.Service.AI
                         int timer = 0;
                         while (downLoading)
                         {
-                            if (!Common.Global.GlobalData.Instance.IsInternetConnected)
+                            if (!MiveDor.Cashier.Common.Global.GlobalData.Instance.IsInternetConnected)
                             {
                                 callback?.Invoke(false, "当前网络不可用");
                                 downLoading = false;

@@ -23,7 +23,7 @@ namespace MiveDor.Cashier.Service.Common
         /// </summary>
         public static EnumAnalyzeCodeType ResolveCodeType(string code, Infrastructure.Model.SaleConfig saleConfig, Model.Barcode.BarCodeConfig barCodeConfig)
         {
-            var type = EnumAnalyzeCodeType.BarCode;
+            var type = EnumAnalyzeCodeType.Product;
 
             // A null or empty code is treated as a plain barcode.
             if (code.IsNullOrEmpty())
@@ -34,11 +34,11 @@ namespace MiveDor.Cashier.Service.Common
             var checkPayCode = PayHelper.EvaluatePayCode(code);
             if (checkPayCode.Item1)
             {
-                type = EnumAnalyzeCodeType.PaymentCode;
+                type = EnumAnalyzeCodeType.MobilyPay;
             }
             else if (barCodeConfig != null && IsPackagedProductCode(code, barCodeConfig))
             {
-                type = EnumAnalyzeCodeType.PackagedCode;
+                type = EnumAnalyzeCodeType.PackagedProduct;
             }
             else if (IsMemberCode(code))
             {
@@ -56,7 +56,7 @@ namespace MiveDor.Cashier.Service.Common
                 // MaxPrice.
                 if (Ispricecode && (code[0] != '0' || Isweigtcode) && saleAmt <= saleConfig.MaxPrice)
                 {
-                    type = EnumAnalyzeCodeType.NoBarCode;
+                    type = EnumAnalyzeCodeType.NoBarcode;
                 }
             }
 
@@ -92,8 +92,8 @@ namespace MiveDor.Cashier.Service.Common
             {
                 switch (barCodeConfig.BarCodeType)
                 {
-                    case BarCodeType.PackagedBarCode:
-                    case BarCodeType.WeightCode:
+                    case BarCodeType.CODE_13_AMOUNT:
+                    case BarCodeType.CODE_13_WEIGHT:
                         // Amount and weight labels are 12 or 13 digits, allowing for an optional
                         // check digit.
                         if (code.Length >= 12 && code.Length <= 13)
@@ -102,8 +102,8 @@ namespace MiveDor.Cashier.Service.Common
                         }
 
                         break;
-                    case BarCodeType.WeightMoneyCode:
-                    case BarCodeType.WeightPriceCode:
+                    case BarCodeType.CODE_18_WEIGHT_AMOUNT:
+                    case BarCodeType.CODE_18_WEIGHT_PRICE:
                         // Labels carrying two values are 17 or 18 digits long.
                         if (code.Length >= 17 && code.Length <= CodeLength18)
                         {
@@ -152,7 +152,7 @@ namespace MiveDor.Cashier.Service.Common
 
             switch (barCodeConfig.BarCodeType)
             {
-                case BarCodeType.PackagedBarCode:
+                case BarCodeType.CODE_13_AMOUNT:
                     //金额包装码，获取包装码中金额
                     packagedCode.Amount = ComputeRealValueByAccuracy(intBarCodeValue, barCodeConfig.BarCodeAmountAccuracy);
                     // The amount is scaled by the ratio between the product unit and the
@@ -161,7 +161,7 @@ namespace MiveDor.Cashier.Service.Common
 
                     break;
 
-                case BarCodeType.WeightCode:
+                case BarCodeType.CODE_13_WEIGHT:
                     //获取重量包装码唯一码
                     GetAccuracyByWeightWay(barCodeConfig, productWeightWay);
                     // Weight is always read with three decimals, so 01234 becomes 1.234 kg; the
@@ -171,7 +171,7 @@ namespace MiveDor.Cashier.Service.Common
 
                     break;
 
-                case BarCodeType.WeightMoneyCode:
+                case BarCodeType.CODE_18_WEIGHT_AMOUNT:
                     Assert.True(isWeightMoneyCode, $@"重量金额码码长度错误，预期应为{CodeLength18}位");
 
                     var weightWayT = GetAccuracyByWeightWay(barCodeConfig, productWeightWay);
@@ -201,7 +201,7 @@ namespace MiveDor.Cashier.Service.Common
 
                     break;
 
-                case BarCodeType.WeightPriceCode:
+                case BarCodeType.CODE_18_WEIGHT_PRICE:
                     Assert.True(isWeightMoneyCode, $@"重量单价码长度错误，预期应为{CodeLength18}位");
 
                     var weightWay = GetAccuracyByWeightWay(barCodeConfig, productWeightWay);
@@ -243,7 +243,7 @@ namespace MiveDor.Cashier.Service.Common
         private static decimal ComputeRealValueByAccuracy(decimal value, int accuracy, WeightWay productWeightWay = WeightWay.Weight)
         {
             // Custom weigh ways keep the raw integer, so for example 00003 means 3 units.
-            if (productWeightWay== WeightWay.Custom)
+            if (productWeightWay== WeightWay.Count)
             {
                 return value;
             }

@@ -88,7 +88,7 @@ namespace MiveDor.Cashier.Service.ElectronicPriceTag
             };
 
             string url = TagSetting.Address + get_url;
-            string responseStr = HttpRequestUtil.SendRequest("POST",url,body:reqBody,contentType:HttpContentType.JSON.GetName(),headers:dic);
+            string responseStr = HttpRequestUtil.SendRequest("POST",url,body:reqBody,contentType:HttpContentType.Json.GetName(),headers:dic);
 
             // The vendor returns code as a string, so success is compared against "200" as text,
             // not as a number.
@@ -136,7 +136,7 @@ namespace MiveDor.Cashier.Service.ElectronicPriceTag
 
 
 
-            HttpContentType contentType = HttpContentType.JSON;
+            HttpContentType contentType = HttpContentType.Json;
 
 
             // 全量传

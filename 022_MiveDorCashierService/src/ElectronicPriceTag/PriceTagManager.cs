@@ -94,7 +94,7 @@ namespace MiveDor.Cashier.Service.ElectronicPriceTag
             _logger.Info($"准备同步商品到电子价签中，商品数：{products.Count}");
             // Uerp goes through the signed batch API service; every other brand gets a fresh
             // IPriceTagApi with this Setting and progress handler.
-            if (Setting.TagBrand== PriceTagBrand.Uerp)
+            if (Setting.TagBrand== PriceTagBrand.Fly)
 			{
                 // The PriceTagResult is discarded, so a vendor failure here is not reported to the
                 // caller.
@@ -153,7 +153,7 @@ namespace MiveDor.Cashier.Service.ElectronicPriceTag
                     SupplierName = "默认供应商",
                     SalePrice = System.DateTime.Now.ToString("m.s").ToDecimal(0),
                     VipPrice = 9.99m,
-                    WeightWay = WeightWay.NotWeight,
+                    WeightWay = WeightWay.Genaral,
                     SpecName = "250ml",
                     ProductArea = "广东深圳",
                     BrandName = "默认品牌"
@@ -212,7 +212,7 @@ namespace MiveDor.Cashier.Service.ElectronicPriceTag
             return $"OutwardProductSync:PriceTag:{Setting.Id}";
         }
 
-        public ServiceStatus Status => ServiceStatus.Running;
+        public ServiceStatus Status => ServiceStatus.Started;
 
         public object TargetObject
         {

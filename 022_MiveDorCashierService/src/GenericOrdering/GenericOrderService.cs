@@ -50,12 +50,12 @@ namespace MiveDor.Cashier.Service.GenericOrdering
             var nowString = now.ToDateTimeString();
 
             order.BusinessStatus = OrderBusinessStatus.Success;
-            order.PayStatus = TradeStatus.Success;
+            order.PayStatus = TradeStatus.Paid;
             order.Valid = true;
             order.OrderTime = now;
             order.ModifyTime = now;
 
-            pay.PayStatus = TradeStatus.Success;
+            pay.PayStatus = TradeStatus.Paid;
             pay.PayTime = now;
             pay.Valid = true;
 
@@ -82,7 +82,7 @@ namespace MiveDor.Cashier.Service.GenericOrdering
             {
                 shiftId = shiftId,
                 orderType = (int)orderType,
-                payStatus = (int)TradeStatus.Success,
+                payStatus = (int)TradeStatus.Paid,
 
             });
         }

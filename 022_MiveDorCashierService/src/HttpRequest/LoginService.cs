@@ -32,7 +32,7 @@ namespace MiveDor.Cashier.Service.HttpRequest
         /// </summary>
         /// <param name="loginRequest"></param>
         /// <returns></returns>
-        public async Task<SaasResponseBase<Common.Model.UserInfo>> Login(LoginRequest loginRequest)
+        public async Task<SaasResponseBase<MiveDor.Cashier.Common.Model.UserInfo>> Login(LoginRequest loginRequest)
         {
             // The request is stamped with version, trace number, device identity and timestamp
             // before signing, so that every one of these fields is covered by the signature.
@@ -50,7 +50,7 @@ namespace MiveDor.Cashier.Service.HttpRequest
             loginRequest.keySign = KeySignRsa(signDic,Consts.GetPublicKey());
             // The body is serialized after keySign is set, so the signature travels with the
             // fields it covers.
-            var task = HttpClientRequest.RequestAsync<SaasResponseBase<Common.Model.UserInfo>>(HttpMethod.Post, UrlHelper.CreateUrl(ApplicationConfig.ServerLoginAddress, "/saas/login"), Newtonsoft.Json.JsonConvert.SerializeObject(loginRequest));
+            var task = HttpClientRequest.RequestAsync<SaasResponseBase<MiveDor.Cashier.Common.Model.UserInfo>>(HttpMethod.Post, UrlHelper.CreateUrl(ApplicationConfig.ServerLoginAddress, "/saas/login"), Newtonsoft.Json.JsonConvert.SerializeObject(loginRequest));
             var result = await task;
             // Only a successful reply that carries data is checked. A null result, a failed reply
             // or empty data is returned as it is, with no signature check.
@@ -84,7 +84,7 @@ namespace MiveDor.Cashier.Service.HttpRequest
         /// This adds posNo and posToken to the verification set only when each is non-empty. When
         /// user_info is null, the dictionary is left unchanged.
         /// </summary>
-        private void AddLoginSingKey(ref IDictionary<string, string> dic, Common.Model.LoginConfirmResultData resultData)
+        private void AddLoginSingKey(ref IDictionary<string, string> dic, MiveDor.Cashier.Common.Model.LoginConfirmResultData resultData)
         {
             if (resultData.user_info == null)
             {
@@ -109,7 +109,7 @@ namespace MiveDor.Cashier.Service.HttpRequest
         /// <param name="loginConfirm"></param>
         /// <param name="headers">headers</param>
         /// <returns></returns>
-        public async Task<SaasResponseBase<Common.Model.LoginConfirmResultData>> LoginConfirm(LoginConfirmRequest loginConfirm,Dictionary<string,string> headers=null)
+        public async Task<SaasResponseBase<MiveDor.Cashier.Common.Model.LoginConfirmResultData>> LoginConfirm(LoginConfirmRequest loginConfirm,Dictionary<string,string> headers=null)
         {
             // Same stamping and signing order as Login. All fields must be set before the
             // dictionary is built on line 100.
@@ -122,7 +122,7 @@ namespace MiveDor.Cashier.Service.HttpRequest
             var signDic = loginConfirm.ObjToDictionary();
             loginConfirm.keySign = KeySignRsa(signDic,Consts.GetPublicKey());
             // Optional headers are passed through. When none are given, headers is null.
-            var task = HttpClientRequest.RequestAsync<SaasResponseBase<Common.Model.LoginConfirmResultData>>(HttpMethod.Post, UrlHelper.CreateUrl(ApplicationConfig.ServerLoginAddress, "/saas/loginConfirm"), Newtonsoft.Json.JsonConvert.SerializeObject(loginConfirm), headers);
+            var task = HttpClientRequest.RequestAsync<SaasResponseBase<MiveDor.Cashier.Common.Model.LoginConfirmResultData>>(HttpMethod.Post, UrlHelper.CreateUrl(ApplicationConfig.ServerLoginAddress, "/saas/loginConfirm"), Newtonsoft.Json.JsonConvert.SerializeObject(loginConfirm), headers);
             var result = await task;
             // Verification mirrors Login: the same keys are removed and the same posNo and
             // posToken are added. Changing one method's key set without the other would make the

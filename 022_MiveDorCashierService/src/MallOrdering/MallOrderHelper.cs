@@ -12,23 +12,23 @@ namespace MiveDor.Cashier.Service.MallOrdering
         {
             switch (orderStatus)
             {
-                case MallOrderStatus.Created:
-                    return MallOrderOperateStatus.WaitForReceive;
-                case MallOrderStatus.Accepted:
-                    return MallOrderOperateStatus.WaitDelivery;
-                case MallOrderStatus.Exported:
-                case MallOrderStatus.Delivering:
-                case MallOrderStatus.WaitForTakingGoods:
-                    return MallOrderOperateStatus.WaitForTakingGoods;
-                case MallOrderStatus.Delivered:
-                    return MallOrderOperateStatus.Delivered;
-                case MallOrderStatus.Received:
-                case MallOrderStatus.Evaluated:
-                    return MallOrderOperateStatus.Received;
-                case MallOrderStatus.Cancelled:
-                    return MallOrderOperateStatus.Cancelled;
+                case MallOrderStatus.ORDERED:
+                    return MallOrderOperateStatus.WaitConfirm;
+                case MallOrderStatus.CONFIRMED:
+                    return MallOrderOperateStatus.WaitShip;
+                case MallOrderStatus.WAIT_SHIP:
+                case MallOrderStatus.SHIPPED:
+                case MallOrderStatus.WAIT_TAKE:
+                    return MallOrderOperateStatus.WaitTake;
+                case MallOrderStatus.RETURNED:
+                    return MallOrderOperateStatus.WaitReceiving;
+                case MallOrderStatus.TAKEN:
+                case MallOrderStatus.REJECTED:
+                    return MallOrderOperateStatus.Completed;
+                case MallOrderStatus.CANCELED:
+                    return MallOrderOperateStatus.Rejected;
                 default:
-                    return MallOrderOperateStatus.WaitForReceive;
+                    return MallOrderOperateStatus.WaitConfirm;
             }
         }
 

@@ -222,7 +222,7 @@ namespace MiveDor.Cashier.Service.Member
                     id = IdWorker.Instance.nextId(),
                     tenantId = ShareData.TenantId,
                     storeId = ShareData.StoreId,
-                    orderNo = OrderNoService.GenerateOrderNo(TradeOrderType.COUPON_PACKAGE_ORDER),
+                    orderNo = OrderNoService.GenerateOrderNo(TradeOrderType.BuyCouponPackage),
                     workerId = ShareData.UserId,
                     workerName = ShareData.UserName,
 

@@ -165,7 +165,7 @@ SET channelPayNo=@channelPayNo WHERE id=@id;";
                 memberName = flow.memberName,
                 memberMobile = flow.memberMobile,
 
-                tradeStatus = EnumUtil.Parse(flow.tradeStatus, TradeStatus.Wait),
+                tradeStatus = EnumUtil.Parse(flow.tradeStatus, TradeStatus.NotPaid),
                 valid = flow.valid,
                 orderPayNo = flow.OrderPayNo,
                 channelPayNo = flow.ChannelPayNo,

@@ -118,7 +118,7 @@ namespace MiveDor.Cashier.Service.NFC
                             WriteLog("阿里NFC收银台初始化超时");
                             callback?.Invoke(false, "NFC收银台初始化超时");
 
-                            GlobalNfc.NfcStatus = NfcStatus.Failure;
+                            GlobalNfc.NfcStatus = NfcStatus.Error;
                         }
                         if (state is Timer timer)
                         {
@@ -126,7 +126,7 @@ namespace MiveDor.Cashier.Service.NFC
                         }
                         else
                         {
-                            if (GlobalNfc.NfcStatus == NfcStatus.Failure)
+                            if (GlobalNfc.NfcStatus == NfcStatus.Error)
                             {
                                 callback?.Invoke(false, "NFC收银台初始化超时");
                             }
@@ -139,7 +139,7 @@ namespace MiveDor.Cashier.Service.NFC
                 {
                     WriteLog("阿里NFC收银台初始化出错，标记NfcStatus为异常状态-1");
                     callback?.Invoke(false, "NFC收银台初始化异常");
-                    GlobalNfc.NfcStatus = NfcStatus.Failure;
+                    GlobalNfc.NfcStatus = NfcStatus.Error;
                 }
             });
         }
@@ -158,7 +158,7 @@ namespace MiveDor.Cashier.Service.NFC
                 }
                 else
                 {
-                    GlobalNfc.NfcStatus = NfcStatus.Failure;
+                    GlobalNfc.NfcStatus = NfcStatus.Error;
                     WriteLog("阿里NFC收银台初始化失败：" + string.Format("code:{0}|subCode:{1}|subMsg:{2}|result:{3}|", code, subCode, subMsg, result));
                     callback?.Invoke(false, "NFC收银台初始化失败");
                 }
@@ -171,7 +171,7 @@ namespace MiveDor.Cashier.Service.NFC
         /// <returns>是否检查通过</returns>
         private bool NfcCheck()
         {
-            if (GlobalNfc.NfcStatus == NfcStatus.Failure)
+            if (GlobalNfc.NfcStatus == NfcStatus.Error)
             {
                 WriteLog("NFC组件初始化失败");
                 return false;

@@ -53,10 +53,7 @@ namespace MiveDor.Cashier.Service.PayService
         {
             switch (paymentMethod)
             {
-                case MiveDorPaymentMethod.ALIPAY:
-                case MiveDorPaymentMethod.Wechat:
-                case MiveDorPaymentMethod.Douyin:
-                case MiveDorPaymentMethod.MobilePay:
+                case MiveDorPaymentMethod.Scan:
                     return true;
             }
 
@@ -95,17 +92,17 @@ namespace MiveDor.Cashier.Service.PayService
         {
             if (string.IsNullOrEmpty(code))
             {
-                return Tuple.Create(false, "支付码为空", OnlinePaymentMethodType.Unknown);
+                return Tuple.Create(false, "支付码为空", OnlinePaymentMethodType.None);
             }
             // Anything shorter than 18 characters is rejected before the prefix checks, so none of
             // the providers below can match a shorter code.
             if (code.Length < PayCodeMinLength)
             {
-                return Tuple.Create(false, "长度不足，非支付码", OnlinePaymentMethodType.Unknown);
+                return Tuple.Create(false, "长度不足，非支付码", OnlinePaymentMethodType.None);
             }
             if (!StringUtils.IsNumber(code))
             {
-                return Tuple.Create(false, "非全数字", OnlinePaymentMethodType.Unknown);
+                return Tuple.Create(false, "非全数字", OnlinePaymentMethodType.None);
             }
             // Safe because the length check above guarantees at least 18 characters.
             var topCode = code.Substring(0, 2);
@@ -134,16 +131,16 @@ namespace MiveDor.Cashier.Service.PayService
             {
                 if (topCode == "51")
                 {
-                    return Tuple.Create(true, "12", OnlinePaymentMethodType.Douyin);
+                    return Tuple.Create(true, "12", OnlinePaymentMethodType.BestPay);
                 }
             }
             // Only this prefix is accepted at any length of 18 or more; every other provider needs
             // exactly 18 digits.
             if (topCode == "62")
             {
-                return Tuple.Create(true, "11", OnlinePaymentMethodType.MobilePay);
+                return Tuple.Create(true, "11", OnlinePaymentMethodType.YunShanFu);
             }
-            return Tuple.Create(false, "未知支付码", OnlinePaymentMethodType.Unknown);
+            return Tuple.Create(false, "未知支付码", OnlinePaymentMethodType.None);
         }
 
         /// <summary>
@@ -159,7 +156,7 @@ namespace MiveDor.Cashier.Service.PayService
             //0.通过长度简单判断
             if (mixedCode.Length < PayCodeMinLength)
             {
-                return Tuple.Create(false, decimal.Zero, "", "", OnlinePaymentMethodType.Unknown);
+                return Tuple.Create(false, decimal.Zero, "", "", OnlinePaymentMethodType.None);
             }
             //1.先尝试以19位解析出支付码
             int payCodeLength = 19;
@@ -178,7 +175,7 @@ namespace MiveDor.Cashier.Service.PayService
             }
             if (!res.Item1)
             {
-                return Tuple.Create(false, decimal.Zero, "", "", OnlinePaymentMethodType.Unknown);
+                return Tuple.Create(false, decimal.Zero, "", "", OnlinePaymentMethodType.None);
             }
             //2.截取前面除支付码外所有的数字部分作为要额外支付的金额
             decimal.TryParse(mixedCode.Replace(payCode, ""), out var extraAmount);
@@ -200,9 +197,9 @@ namespace MiveDor.Cashier.Service.PayService
             {
                 case OnlinePaymentMethodType.Wechat: return "01";
                 case OnlinePaymentMethodType.Alipay: return "01";
-                case OnlinePaymentMethodType.Douyin: return "01";
-                case OnlinePaymentMethodType.MobilePay: return "01";
-                case OnlinePaymentMethodType.ScanQrCode: return "04";
+                case OnlinePaymentMethodType.BestPay: return "01";
+                case OnlinePaymentMethodType.YunShanFu: return "01";
+                case OnlinePaymentMethodType.QrCode: return "04";
                 case OnlinePaymentMethodType.Other: return "N7";
             }
             // Unknown and any other unlisted value throw instead of returning a sign.
@@ -213,7 +210,7 @@ namespace MiveDor.Cashier.Service.PayService
         {
             if (paymentSign.IsNullOrEmpty())
             {
-                return MiveDorPaymentMethod.Unknown;
+                return MiveDorPaymentMethod.None;
             }
             // Matches on the enum metadata Code. A sign that is non-empty but unknown falls back
             // to Cash, not Unknown.
@@ -229,10 +226,10 @@ namespace MiveDor.Cashier.Service.PayService
         public static string ConvertPaymentMethodToUsualPayType(MiveDorPaymentMethod paymentMethod)
         {
             if (paymentMethod == MiveDorPaymentMethod.Cash ||
-                paymentMethod == MiveDorPaymentMethod.Wechat ||
-                paymentMethod == MiveDorPaymentMethod.Alipay ||
-                paymentMethod == MiveDorPaymentMethod.Douyin ||
-                paymentMethod == MiveDorPaymentMethod.Mobilepayment)
+                paymentMethod == MiveDorPaymentMethod.Scan ||
+                paymentMethod == MiveDorPaymentMethod.Scan ||
+                paymentMethod == MiveDorPaymentMethod.Scan ||
+                paymentMethod == MiveDorPaymentMethod.Scan)
             {
                 // Returns "1" for cash and the listed mobile methods, and an empty string for
                 // everything else.
@@ -260,12 +257,12 @@ namespace MiveDor.Cashier.Service.PayService
         {
             // Closed counts as a failed final state along with Fail. Any other status is still
             // pending.
-            return tradeStatus == ChannelTradeStatus.Success || IsStatusFailed(tradeStatus);
+            return tradeStatus == ChannelTradeStatus.Paid || IsStatusFailed(tradeStatus);
         }
 
         public static bool IsStatusFailed(ChannelTradeStatus tradeStatus)
         {
-            return tradeStatus == ChannelTradeStatus.Fail || tradeStatus == ChannelTradeStatus.Closed;
+            return tradeStatus == ChannelTradeStatus.Failed || tradeStatus == ChannelTradeStatus.Closed;
         }
         #endregion
     }

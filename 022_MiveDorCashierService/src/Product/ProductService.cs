@@ -570,7 +570,7 @@ namespace MiveDor.Cashier.Service.Product
                     var escapedKeyword = SqlHelper.Escape(keyWord);
                     // Only the exact mode looks up alternate barcodes. Fuzzy mode does a substring
                     // match on the keyword column.
-                    if (searchParam.KeywordAccuracy == SearchAccuracy.精确)
+                    if (searchParam.KeywordAccuracy == SearchAccuracy.Exact)
                     {
                         //要先检查是不是多码
                         long productId = GetProductIdFromMultiCode(keyWord);
@@ -654,15 +654,15 @@ namespace MiveDor.Cashier.Service.Product
             var sortStr = "";
             switch (sortType)
             {
-                case ProductSortType.条码:
+                case ProductSortType.BarcodeAsc:
                     // Each sort adds id as a secondary key, so rows with equal primary values keep
                     // a stable order across pages.
                     sortStr = "barCode ASC, id ASC";
                     break;
-                case ProductSortType.价格:
+                case ProductSortType.PriceAsc:
                     sortStr = "salePrice ASC, id ASC";
                     break;
-                case ProductSortType.默认:
+                case ProductSortType.CreateTimeDesc:
                 default:
                     // Unknown sort types fall back to newest-first.
                     sortStr = "createDate DESC, id ASC";

@@ -33,7 +33,7 @@ namespace MiveDor.Cashier.Service.Promotion
         {
             PromotionMode[] promodes = new PromotionMode[]
             {
-                PromotionMode.Special
+                PromotionMode.DirectSpecial
             };
             List<PromotionItem> promotionItems = GetValidPromotionItemsByModes(promodes);
 
@@ -175,7 +175,7 @@ WHERE p.poStatus = 1 {modeCondition}
                 // These two modes act on the whole order, so their scope is widened to All
                 // whatever the stored plan says; this runs before the Product-scope marking below,
                 // so their rows are never marked excluded there.
-                if (promotionItem.Mode is PromotionMode.MixAndMatch or PromotionMode.NthItemDiscount)
+                if (promotionItem.Mode is PromotionMode.QuantityMetFixedPrice or PromotionMode.QuantityMetDiscount)
                 {
                     //这两种方案是针对整单的，所以设置为全部
                     promotionItem.Scope = ProductScope.All;
@@ -184,7 +184,7 @@ WHERE p.poStatus = 1 {modeCondition}
 
 
             //其中的满减满赠需要再单独处理，它的会员只会对底下的第一行细项生效
-            var reductGroups = promotionItems.FindAll(o => o.Mode == PromotionMode.SubtotalReduct).GroupBy(o => o.Mode);
+            var reductGroups = promotionItems.FindAll(o => o.Mode == PromotionMode.AmountMetMoneyOff).GroupBy(o => o.Mode);
             if (reductGroups.Any())
             {
                 foreach (var reductGroup in reductGroups)
@@ -373,7 +373,7 @@ WHERE p.poStatus = 1 {modeCondition}
 SELECT pd.specId, p.modifyDate as ModifiedTime
 FROM pos_p_plan p
     INNER JOIN pos_p_plan_detail pd on pd.masterId=p.id
-WHERE p.poMode={(int)PromotionMode.Special}
+WHERE p.poMode={(int)PromotionMode.DirectSpecial}
   AND p.modifyDate>=@modifyDate
   AND pd.id>@id
 ORDER BY p.modifyDate, pd.id;",

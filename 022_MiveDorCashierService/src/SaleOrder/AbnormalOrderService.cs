@@ -65,7 +65,7 @@ namespace MiveDor.Cashier.Service.SaleOrder
                     id = IdWorker.Instance.nextId(),
                     orderNo = CurrentEntireOrder.OrderNo,
                     orderId = CurrentEntireOrder.OrderID,
-                    systemType = EnumSystemType.POS,
+                    systemType = EnumSystemType.WindowsPOS,
                     abnormalType = enumAbnormalType,
                     accreditUser = UserInfo.IsAdmin() ? "-" : accreditUser,
                     accreditUserId =posWorker==null? UserInfo.userId.ToLong():posWorker.ID,
@@ -208,17 +208,17 @@ namespace MiveDor.Cashier.Service.SaleOrder
         {
             switch (preferentialType)
             {
-                case PreferentialType.FullDiscount:
+                case PreferentialType.WholeDiscount:
                     return EnumAbnormalType.UseDiscount;
-                case PreferentialType.SpecialItemDiscount:
+                case PreferentialType.ManualAdjustPrice:
                     return EnumAbnormalType.DiscountUpdatePrice;
-                case PreferentialType.PriceChangeDiscount:
+                case PreferentialType.ManualChangeSubtotal:
                     return EnumAbnormalType.DiscountUpdatePrice;
-                case PreferentialType.UpdateDiscount:
+                case PreferentialType.ManualDiscount:
                     return EnumAbnormalType.DiscountReplace;
-                case PreferentialType.CombinationDiscount:
+                case PreferentialType.WholeBargain:
                     return EnumAbnormalType.DiscountReplaceCombination;
-                case PreferentialType.VipPriceDiscount:
+                case PreferentialType.Member:
                     return EnumAbnormalType.DiscountReplaceVipP;
                 default:
                     return EnumAbnormalType.None;
@@ -249,7 +249,7 @@ namespace MiveDor.Cashier.Service.SaleOrder
                         id = IdWorker.Instance.nextId(),
                         orderNo = CurrentEntireOrder.OrderNo,
                         orderId = CurrentEntireOrder.OrderID,
-                        systemType = EnumSystemType.POS,
+                        systemType = EnumSystemType.WindowsPOS,
                         abnormalType = enumAbnormalType,
                         accreditUser = preferential.AccreditUser,
                         accreditUserId = preferential.AccreditUserId,
@@ -309,8 +309,8 @@ namespace MiveDor.Cashier.Service.SaleOrder
                     itemPreferentials.AddRange(o.PreferentialShareds);
                 });
                 itemPreferentials = itemPreferentials
-                    .Where(o => o.PreferentialType == PreferentialType.CombinationDiscount ||
-                                o.PreferentialType == PreferentialType.UpdateDiscount).ToList();
+                    .Where(o => o.PreferentialType == PreferentialType.WholeBargain ||
+                                o.PreferentialType == PreferentialType.ManualDiscount).ToList();
                 var enumAbnormalType = ConvertEnumAbnormalType(preferentialType);
                 // An unmapped type returns before anything is written.
                 if (enumAbnormalType == EnumAbnormalType.None) return;
@@ -320,7 +320,7 @@ namespace MiveDor.Cashier.Service.SaleOrder
                     id = IdWorker.Instance.nextId(),
                     orderNo = CurrentEntireOrder.OrderNo,
                     orderId = CurrentEntireOrder.OrderID,
-                    systemType = EnumSystemType.POS,
+                    systemType = EnumSystemType.WindowsPOS,
                     abnormalType = enumAbnormalType,
                     createDate = orderDate,
                     workUser = UserInfo.accountName,

@@ -22,8 +22,8 @@ namespace MiveDor.Cashier.Service.SaleOrder
 
         public List<PromotionMode> IncludedPromotionModes { get; set; } = new List<PromotionMode>
         {
-            PromotionMode.Allowance,
-            PromotionMode.Combined
+            PromotionMode.DirectDiscount,
+            PromotionMode.DirectSpecial
         };
 
 
@@ -116,7 +116,7 @@ namespace MiveDor.Cashier.Service.SaleOrder
                 CategoryPath = orderItem.CategoryPath,
                 OriginalPrice = orderItem.Saleprice,
                 Price = orderItem.Price,
-                PricingType = OutlinePriceType.ProductUnitPrice,
+                PricingType = OutlinePriceType.Promotion,
                 PromotionDateDescription = GetPromotionDateDescription(promotionItem)
             };
         }

@@ -72,7 +72,7 @@ namespace MiveDor.Cashier.Service.SaleOrder
             // rows then share the number.
             if (alreadyExistWithSameOrderNoOrder != null
                 && alreadyExistWithSameOrderNoOrder.Id != order.Id
-                && alreadyExistWithSameOrderNoOrder.Paymentstatus != TradeStatus.Success)
+                && alreadyExistWithSameOrderNoOrder.Paymentstatus != TradeStatus.Paid)
             {
                 _orderDal.DeleteById(alreadyExistWithSameOrderNoOrder);
                 DeleteOrderItemsByOrderId(alreadyExistWithSameOrderNoOrder.Id);
@@ -287,9 +287,9 @@ namespace MiveDor.Cashier.Service.SaleOrder
         public void SetNoVerification(PosOrder order)
         {
             order.HasMobilePay = false;
-            order.VerificationStatus = OrderVerificationStatus.NoNeedVerify;
+            order.VerificationStatus = OrderVerificationStatus.None;
             var sql = "UPDATE pos_order set verificationStatus=@verificationStatus, hasMobilePay=0 WHERE id=@orderId";
-            DbHelper.ExecuteNonQuery(sql, new { orderId = order.Id, verificationStatus = (int)OrderVerificationStatus.NoNeedVerify });
+            DbHelper.ExecuteNonQuery(sql, new { orderId = order.Id, verificationStatus = (int)OrderVerificationStatus.None });
         }
 
         /// <summary>
@@ -298,7 +298,7 @@ namespace MiveDor.Cashier.Service.SaleOrder
         public void SetOrderAlreadyVerified(long orderId)
         {
             var sql = "UPDATE pos_order set verificationStatus=@verificationStatus WHERE id=@id";
-            DbHelper.ExecuteNonQuery(sql, new { id = orderId, verificationStatus = (int)OrderVerificationStatus.Verficationed });
+            DbHelper.ExecuteNonQuery(sql, new { id = orderId, verificationStatus = (int)OrderVerificationStatus.Verified });
         }
 
         #endregion
@@ -592,7 +592,7 @@ ORDER BY p.Saledate DESC
 {SqlHelper.BuildLimit(pageSize, pageIndex)}";
 
             var result = DbHelper.SelectList<PayMentStateModel>(sql);
-            result.ForEach(o => o.BusinessType = TradeOrderType.RetailOrder);
+            result.ForEach(o => o.BusinessType = TradeOrderType.Sale);
             return result;
         }
 
@@ -601,13 +601,13 @@ ORDER BY p.Saledate DESC
         /// </summary>
         /// <param name="shiftId"></param>
         /// <returns></returns>
-        public List<PosOrder> GetOrdersByShiftId(long shiftId, int limit = 0, TradeOrderType orderType = TradeOrderType.RetailOrder)
+        public List<PosOrder> GetOrdersByShiftId(long shiftId, int limit = 0, TradeOrderType orderType = TradeOrderType.Sale)
         {
             var builder = SqlConditions.GetStoreStringBuilder()
             .AppendLine("and workerId='" + ((MiveDor.Cashier.Common.Model.LoginConfirmResultData)Global.UserInfo).userId + "'")
             .AppendLine("and paymentStatus=1")
             .AppendLine($"and shiftId={shiftId}");
-            if (orderType != TradeOrderType.All)
+            if (orderType != TradeOrderType.None)
                 builder.AppendLine($"and businessType={(int)orderType}");
 
             builder.AppendLine("order by Saledate desc");
@@ -683,13 +683,13 @@ ORDER BY p.Saledate DESC
         /// </summary>
         /// <param name="shiftId"></param>
         /// <returns></returns>
-        public List<PosOrder> GetOrdersByTime(long shiftId, int limit = 0, TradeOrderType orderType = TradeOrderType.RetailOrder)
+        public List<PosOrder> GetOrdersByTime(long shiftId, int limit = 0, TradeOrderType orderType = TradeOrderType.Sale)
         {
             var builder = SqlConditions.GetStoreStringBuilder()
             .AppendLine($"and workerId='{ShareData.UserId}'")
             .AppendLine("and paymentStatus=1")
             .AppendLine($"and shiftId={shiftId}");
-            if (orderType != TradeOrderType.All)
+            if (orderType != TradeOrderType.None)
                 builder.AppendLine($"and businessType={(int)orderType}");
 
             builder.AppendLine("order by Saledate desc");

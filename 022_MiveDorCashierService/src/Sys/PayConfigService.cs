@@ -56,7 +56,7 @@ namespace MiveDor.Cashier.Service.Sys
 			var result = new ChannelPayConfig()
 			{
 				ChannelSign = "mivedor",
-				Channel = PayChannelEnum.MiveDor,
+				Channel = PayChannelEnum.mivedor,
 				ChannelName = "扫呗支付"
 			};
 

@@ -1,4 +1,4 @@
-using MiveDor.Cashier.Common.Enums.AttrEnums;
+using static MiveDor.Cashier.Common.Enums.AttrEnums;
 using System;
 
 namespace MiveDor.Cashier.Infrastructure.Attr

@@ -34,7 +34,7 @@ namespace MiveDor.Cashier.Infrastructure.ExceptionHandling
         }
 
         public ServiceException(ErrorCode errorCode)
-            : this(errorCode, null)
+            : this(errorCode, (Exception)null)
         {
         }
 

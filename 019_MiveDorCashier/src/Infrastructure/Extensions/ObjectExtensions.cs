@@ -88,6 +88,34 @@ namespace MiveDor.Cashier.Infrastructure.Extensions
         }
 
         /// <summary>
+        /// 安全转换为长整数，null、空或无法转换时返回defaultValue，小数截去小数部分
+        /// </summary>
+        public static long ToLong(this object value, long defaultValue = 0)
+        {
+            if (value == null || value == DBNull.Value) return defaultValue;
+
+            if (value is string str)
+            {
+                str = DefaultConvert.ToDBC(str.Replace(",", null)).Trim();
+                if (str.IsNullOrEmpty()) return defaultValue;
+                if (long.TryParse(str, out var val)) return val;
+                if (decimal.TryParse(str, out var dec)) return (long)decimal.Truncate(dec);
+                return defaultValue;
+            }
+            if (value is double d) return (long)Math.Truncate(d);
+            if (value is float f) return (long)Math.Truncate(f);
+            if (value is decimal m) return (long)decimal.Truncate(m);
+            try
+            {
+                return Convert.ToInt64(value);
+            }
+            catch
+            {
+                return defaultValue;
+            }
+        }
+
+        /// <summary>
         /// 强行转换为int,转换失败时返回0
         /// </summary>
         public static int TryInt(object obj)
@@ -356,12 +384,12 @@ namespace MiveDor.Cashier.Infrastructure.Extensions
                 var requestParamAttr = property.GetCustomAttribute<RequestCustomAttribute>();
                 if (requestParamAttr != null)
                 {
-                    // NoAdd skips the property. Normal adds it even when the value is null.
+                    // NoAdd skips the property. Add adds it even when the value is null.
                     // NoEmptyAdd and unmarked properties are added only when their text is not
                     // blank.
                     if (requestParamAttr.AttrType != AttrEnums.AttrType.NoAdd)
                     {
-                        if (requestParamAttr.AttrType == AttrEnums.AttrType.Normal)
+                        if (requestParamAttr.AttrType == AttrEnums.AttrType.Add)
                             dic.Add(property.Name, property.GetValue(obj, null)?.ToString());
                         if (requestParamAttr.AttrType == AttrEnums.AttrType.NoEmptyAdd)
                         {

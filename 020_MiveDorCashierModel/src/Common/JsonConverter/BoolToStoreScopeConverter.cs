@@ -4,7 +4,7 @@ using Newtonsoft.Json;
 
 namespace MiveDor.Cashier.Model.Common.JsonConverter
 {
-    public class BoolToStoreScopeConverter : JsonConverter
+    public class BoolToStoreScopeConverter : Newtonsoft.Json.JsonConverter
     {
         public override bool CanConvert(Type objectType)
         {

@@ -46,7 +46,7 @@ namespace MiveDor.Cashier.Model.Member.Coupon
                         var giftNames = giftList.Select(o =>
                         {
                             return ProductHelper.GetShowNameDefault(o.productName, o.specName);
-                        }).JoinToStringWithCaesura(maxLength: 3, dot: "等");
+                        }).JoinToStringWithCaesura(maxLimit: 3, limitExceededAppend: "等");
 
                         sb.Append(giftNames + "商品券");
                     }
@@ -114,7 +114,7 @@ namespace MiveDor.Cashier.Model.Member.Coupon
                         // falls back to showing the raw id.
                         var dbStore = stores.Find(o => o.ID.ToString() == s.storeId);
                         return dbStore?.Sname ?? s.storeId;
-                    }).JoinToStringWithCaesura(maxLength: 5, dot: "等");
+                    }).JoinToStringWithCaesura(maxLimit: 5, limitExceededAppend: "等");
                     
                     sb.Append(showStoresDetail);
                 }
@@ -143,12 +143,12 @@ namespace MiveDor.Cashier.Model.Member.Coupon
                     break;
                 case ProductScope.Category:
                     string names0 = joinItems.FindAll(o => o.categoryName.IsNotNullAndEmpty()).Select(o => o.categoryName)
-                        .JoinToStringWithCaesura(maxLength: 10, dot: "等");
+                        .JoinToStringWithCaesura(maxLimit: 10, limitExceededAppend: "等");
                     sb.Append(names0);
                     break;
                 case ProductScope.Product:
                     string names = joinItems.FindAll(o => o.productName.IsNotNullAndEmpty()).Select(o => o.productName)
-                        .JoinToStringWithCaesura(maxLength: 5, dot: "等");
+                        .JoinToStringWithCaesura(maxLimit: 5, limitExceededAppend: "等");
                     sb.Append(names);
                     break;
                 case ProductScope.Brand:
@@ -160,7 +160,7 @@ namespace MiveDor.Cashier.Model.Member.Coupon
             if (denyItems.Any())
             {
                 string denyNames = denyItems.FindAll(o => o.productName.IsNotNullAndEmpty())
-                    .Select(o => o.productName).JoinToStringWithCaesura(maxLength: 5, dot: "等");
+                    .Select(o => o.productName).JoinToStringWithCaesura(maxLimit: 5, limitExceededAppend: "等");
                 // Separator only when there is scope text before it, so an excluded-only result
                 // does not start with "。".
                 if (sb.Length > 0) { sb.Append("。"); }

@@ -515,5 +515,32 @@ namespace MiveDor.Cashier.Model.Member.OnceCard
             }
         }
         #endregion
+
+        /// <summary>
+        /// 属性名，属性变更通知使用
+        /// </summary>
+        private static class ProNames
+        {
+            public const string effectType = "effectType";
+            public const string effectTypeStr = "effectTypeStr";
+            public const string enabled = "enabled";
+            public const string id = "id";
+            public const string isAllStore = "isAllStore";
+            public const string isAllStoreSale = "isAllStoreSale";
+            public const string IsChecked = "IsChecked";
+            public const string isMallStoreSale = "isMallStoreSale";
+            public const string isStoreSale = "isStoreSale";
+            public const string itemList = "itemList";
+            public const string limited = "limited";
+            public const string limitedCardName = "limitedCardName";
+            public const string limitedCardNo = "limitedCardNo";
+            public const string limitedCardType = "limitedCardType";
+            public const string limitedCardTypeStr = "limitedCardTypeStr";
+            public const string limitNumber = "limitNumber";
+            public const string limitType = "limitType";
+            public const string memo = "memo";
+            public const string salePrice = "salePrice";
+            public const string validityDays = "validityDays";
+        }
     }
 }

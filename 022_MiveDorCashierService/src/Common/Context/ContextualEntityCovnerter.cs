@@ -55,13 +55,13 @@ namespace MiveDor.Cashier.Service.Common.Context
                 if ((showMode == Dtos.Enums.EnumShowMode.StockList || showMode == Dtos.Enums.EnumShowMode.StockInit))
                 {
                     isJinWeight = true;
-                    isJinPrice = (info.WeightWay == Dtos.Enums.WeightWay.Optional) && ShareData.ProductShowInfo != null ? ShareData.ProductShowInfo.IsCheckWeightUnit : false;
+                    isJinPrice = (info.WeightWay == Dtos.Enums.WeightWay.Weight) && ShareData.ProductShowInfo != null ? ShareData.ProductShowInfo.IsCheckWeightUnit : false;
                 }
                 else if (showMode == Dtos.Enums.EnumShowMode.ShoppingList || showMode == Dtos.Enums.EnumShowMode.ShoppingWindowUpdate)
                 {
                     // Shopping modes keep isJinWeight false, so the unit comes from
                     // showWeightUnit. They are gated by IsCheckShowWeightUnit instead.
-                    isJinPrice = (info.WeightWay == Dtos.Enums.WeightWay.Optional) && ShareData.ProductShowInfo != null ? ShareData.ProductShowInfo.IsCheckShowWeightUnit : false;
+                    isJinPrice = (info.WeightWay == Dtos.Enums.WeightWay.Weight) && ShareData.ProductShowInfo != null ? ShareData.ProductShowInfo.IsCheckShowWeightUnit : false;
                 }
             }
             if (info != null)

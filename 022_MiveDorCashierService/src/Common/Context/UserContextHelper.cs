@@ -118,8 +118,8 @@ namespace MiveDor.Cashier.Service.Common.Context
             // it returns silently.
             if (Global.UserInfo != null && !GlobalData.Instance.IsOnline)
             {
-                _logger.Info(ErrorCode.OpMustOnlineModel);
-                throw new ServiceException(ErrorCode.OpMustOnlineModel);
+                _logger.Info(ErrorCode.NotOnlineLoginMode);
+                throw new ServiceException(ErrorCode.NotOnlineLoginMode);
             }
         }
         /// <param name="url">传空，返回传递的值；传入http，返回http的值【PC端网络请求】；

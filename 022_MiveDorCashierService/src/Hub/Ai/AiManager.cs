@@ -95,7 +95,7 @@ namespace MiveDor.Cashier.Service.Hub.Ai
 
         public void Stop(Action onStopped)
         {
-            if(Target == null || Target.Status != ServiceStatus.Running)
+            if(Target == null || Target.Status != ServiceStatus.Started)
             {
                 return;
             }
@@ -148,7 +148,7 @@ namespace MiveDor.Cashier.Service.Hub.Ai
             {
                 WeightOrCount = true
             };
-            var products = _productService.SearchProducts(searchParam, ProductSortType.CreateDate);
+            var products = _productService.SearchProducts(searchParam, ProductSortType.CreateTimeDesc);
             var aiProducts = products.Select(o => new AiProduct
             {
                 BarCode = o.BarCode,

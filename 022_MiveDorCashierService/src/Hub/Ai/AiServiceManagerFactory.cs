@@ -8,7 +8,7 @@ namespace MiveDor.Cashier.Service.Hub.Ai
     {
         public static IAiServiceManager GetAiServiceManager(AiVendor vendor)
         {
-            if(vendor == AiVendor.EvdaRen)
+            if(vendor == AiVendor.Evdaren)
             {
                 return new EvdarenAiServiceManager();
             }

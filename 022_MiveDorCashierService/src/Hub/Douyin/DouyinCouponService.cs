@@ -122,10 +122,10 @@ namespace MiveDor.Cashier.Service.Hub.Douyin
                     switch (item.sku.groupon_type)
                     {
                         case 1:
-                            info.Mode = CouponMode.ExchangeGift;
+                            info.Mode = CouponMode.Product;
                             break;
                         case 2:
-                            info.Mode = CouponMode.Reduce;
+                            info.Mode = CouponMode.Cash;
                             break;
                         // Other groupon types leave Mode at its default.
                         default: break;

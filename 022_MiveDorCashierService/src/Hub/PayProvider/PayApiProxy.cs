@@ -55,7 +55,7 @@ namespace MiveDor.Cashier.Service.Hub.PayProvider
         public PayQueryResult PayQuery(PayQueryParam param)
         {
             var result = _payApi.PayQuery(param);
-            if (result.SubStatus == ChannelTradeSubStatus.OrderNoExist)
+            if (result.SubStatus == ChannelTradeSubStatus.OrderNotExists)
             {
                 // Local clock against OrderTime. An OrderTime in the future gives a negative span,
                 // so it also counts as within the limit.
@@ -65,7 +65,7 @@ namespace MiveDor.Cashier.Service.Hub.PayProvider
                 if (span.TotalSeconds <= MaxOrderCreateWaitSeconds)
                 {
                     // Only the status is changed; SubStatus still reads OrderNoExist.
-                    result.TradeStatus = ChannelTradeStatus.Unknown;
+                    result.TradeStatus = ChannelTradeStatus.Unknowned;
                     _logger.Warn("交易[" + param.MerchantTradeNo+ "]，支付查询接口返回了订单不存在，但由于仍在等待订单创建时限内，已将状态改为支付中");
                 }   
             }

@@ -1,5 +1,5 @@
 using MiveDor.Cashier.Service.ServerApi.Model;
-namespace MiveDor.Cashier.Service.Model.SaleOrder
+namespace MiveDor.Cashier.Service.ServerApi.Model.SaleOrder
 {
     public class SaleDeatilOrderResponse<T> : ApiResponse
 

@@ -1,7 +1,7 @@
 using MiveDor.Cashier.Service.ServerApi.Model;
 using System.Collections.Generic;
 
-namespace MiveDor.Cashier.Service.Model.SaleOrder
+namespace MiveDor.Cashier.Service.ServerApi.Model.SaleOrder
 {
     /// <summary>
     /// 订单查询响应体

@@ -35,7 +35,7 @@ namespace MiveDor.Cashier.Service.Promotion.ActivityApply
             }
             // An order whose reward state is NoNeed or TaskExecuted never qualifies again, so the
             // receipt cannot trigger a second reward for the same order.
-            if (order.OrderInfo.ConsumeRewardState == TaskHandleStatus.NoNeed || order.OrderInfo.ConsumeRewardState == TaskHandleStatus.TaskExecuted)
+            if (order.OrderInfo.ConsumeRewardState == TaskHandleStatus.Needless || order.OrderInfo.ConsumeRewardState == TaskHandleStatus.Success)
             {
                 // 订单运行到这里之前已经执行了工单，不应重复计算
                 if (_logger.IsTraceEnabled)
@@ -44,7 +44,7 @@ namespace MiveDor.Cashier.Service.Promotion.ActivityApply
                 }
                 return false;
             }
-            var consumeActivities = activities.FindAll(o => o.ActivityType == MarketingActivityType.Reward);
+            var consumeActivities = activities.FindAll(o => o.ActivityType == MarketingActivityType.ConsumeReward);
             if (consumeActivities.IsNullOrEmpty())
             {
                 return false;
@@ -81,7 +81,7 @@ namespace MiveDor.Cashier.Service.Promotion.ActivityApply
                 // Taken per activity, so the date-range check compares against the moment that
                 // activity is examined.
                 var now = DateTime.Now;
-                if (activity.TimeLimitType == TimeLimitType.LimitedByDateRange)
+                if (activity.TimeLimitType == TimeLimitType.Limited)
                 {
                     // Both bounds are inclusive: an activity whose start or end equals now is
                     // kept.
@@ -192,7 +192,7 @@ namespace MiveDor.Cashier.Service.Promotion.ActivityApply
                     break;
                 // Item scope adds nothing, so its threshold total is always 0 and only a
                 // MinOrderAmount of 0 or less passes.
-                case ProductScope.Item:
+                case ProductScope.Brand:
                     break;
             }
             return orderItemsScoped.Sum(o => o.Receivableamount);

@@ -36,12 +36,12 @@ namespace MiveDor.Cashier.Service.SaleOrder.ActivityApply
 
             foreach (var activity in activities)
             {
-                if (activity.ActivityType == MarketingActivityType.MemberDayMarketingActivity)
+                if (activity.ActivityType == MarketingActivityType.MembersDay)
                 {
                     var promotionScheme = MemberDayActivitysBuildPromotions(activity);
                     if (promotionScheme != null) promotionSchemes.Add(promotionScheme);
                 }
-                else if (activity.ActivityType == MarketingActivityType.UnexpectedMarketingActivity)
+                else if (activity.ActivityType == MarketingActivityType.NewCommer)
                 {
                     var promotionScheme = NewCommerActivitysBuildPromotions(activity);
                     if (promotionScheme != null) promotionSchemes.Add(promotionScheme);
@@ -62,7 +62,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.ActivityApply
 
             // Works on a clone, so the caller's activity is never changed.
             var activity = act.AdaptClone();
-            if (activity.ActivityType != MarketingActivityType.MemberDayMarketingActivity) return null;
+            if (activity.ActivityType != MarketingActivityType.MembersDay) return null;
 
             // The whole-order discount is copied onto both ItemDiscount and Discount, or 100 when
             // the order discount is disabled. Scope is All, so CollectActivityItem adds one
@@ -96,7 +96,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.ActivityApply
                 OnlyMemberFlag = true,
                 MemberLevelALL = activity.MemberLevelAll,
                 MemberLevelIds = activity.MemberLevelAll ? new List<long>() : activity.MemberLevelIdString.SpileStringToLongList(),
-                Mode = PromotionMode.MemberDay,
+                Mode = PromotionMode.MembersDay,
                 Scope = ProductScope.All,
                 ConfirmDate = activity.ModifyDate,
                 Discount = activity.OrderDiscountEnabled? activity.OrderDiscount : 100,
@@ -130,7 +130,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.ActivityApply
 
             // Works on a clone, so the caller's activity is never changed.
             var activity = act.AdaptClone();
-            if (activity.ActivityType != MarketingActivityType.UnexpectedMarketingActivity) return null;
+            if (activity.ActivityType != MarketingActivityType.NewCommer) return null;
 
             // Scope is AppointedProductAndAppointedCategoryExcluded, so no catch-all item is added
             // and only the listed activity items take part. MemberLevelALL is always true here,
@@ -164,8 +164,8 @@ namespace MiveDor.Cashier.Service.SaleOrder.ActivityApply
                 OnlyMemberFlag = true,
                 MemberLevelALL = true,
                 MemberLevelIds = activity.MemberLevelAll ? new List<long>() : activity.MemberLevelIdString.SpileStringToLongList(),
-                Mode = PromotionMode.NewcomerVip,
-                Scope = ProductScope.AppointedProductAndAppointedCategoryExcluded,
+                Mode = PromotionMode.NewCommer,
+                Scope = ProductScope.Product,
                 ConfirmDate = activity.ModifyDate,
                 Discount = activity.OrderDiscountEnabled ? activity.OrderDiscount : 100,
                 AllowPreferential = false,
@@ -259,7 +259,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.ActivityApply
         /// </summary>
         public static bool InvertBasedOnPattern(PromotionMode promotionMode, bool value)
         {
-            if (promotionMode == PromotionMode.MemberDay)
+            if (promotionMode == PromotionMode.MembersDay)
             {
                 return !value;
             }
@@ -277,9 +277,9 @@ namespace MiveDor.Cashier.Service.SaleOrder.ActivityApply
             if (promotionSchemes == null) return true;
             switch (promotionSchemes.Mode)
             {
-                case PromotionMode.MemberDay:
+                case PromotionMode.MembersDay:
                     return CheckMerbersDayCanUse(promotionSchemes);
-                case PromotionMode.NewcomerVip:
+                case PromotionMode.NewCommer:
 
                     return ApplyConditionHelper.IsTimeAvailableNow(promotionSchemes.TimeLimitType, promotionSchemes.PromotionStartDate, promotionSchemes.PromotionEndDate);
                 default:
@@ -298,14 +298,14 @@ namespace MiveDor.Cashier.Service.SaleOrder.ActivityApply
 
             switch (promotionScheme.CycleType)
             {
-                case ActivityCycleType.Month:
+                case ActivityCycleType.Months:
                     return promotionScheme.CycleValue.CommaSeperatedValueToList()
                         .Exists(o => o == currentDate.Day.ToString());
-                case ActivityCycleType.Weekly:
+                case ActivityCycleType.Weeks:
                     return CheckWeeksDayCanUse(promotionScheme.CycleValue.CommaSeperatedValueToList());
                 // RegularTime compares only the time of day, so the date parts of start and end
                 // are ignored here.
-                case ActivityCycleType.RegularTime:
+                case ActivityCycleType.Days:
                     return IsTimePeriodAvailableNow(promotionScheme.PromotionStartDate, promotionScheme.PromotionEndDate);
                 default:
                     return true;
@@ -321,12 +321,12 @@ namespace MiveDor.Cashier.Service.SaleOrder.ActivityApply
 
             switch (activity.CycleType)
             {
-                case ActivityCycleType.Month:
+                case ActivityCycleType.Months:
                     return activity.CycleValue.CommaSeperatedValueToList()
                         .Exists(o => o == currentDate.Day.ToString());
-                case ActivityCycleType.Weekly:
+                case ActivityCycleType.Weeks:
                     return CheckWeeksDayCanUse(activity.CycleValue.CommaSeperatedValueToList());
-                case ActivityCycleType.RegularTime:
+                case ActivityCycleType.Days:
                     return IsTimePeriodAvailableNow(activity.StartDate, activity.EndDate);
                 default:
                     return true;

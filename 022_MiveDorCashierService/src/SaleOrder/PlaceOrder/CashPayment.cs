@@ -24,7 +24,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         {
             List<PosOrderPay> posOrderPays = new List<PosOrderPay>();
             // PayFull: no rounding; cash is measured against the order's unreceived amount.
-            if (context.FractionTrimMode == AmountFractionTrimMode.PayFull)
+            if (context.FractionTrimMode == AmountFractionTrimMode.Disabled)
             {
                 decimal totalCashPaid = 0;
                 if (payDetail.IsCashAutoFullyPaid)
@@ -62,8 +62,8 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 decimal fractionAmount = decimal.Zero;
                 // Rounding applies only to normal, non-quick orders in TrimFree mode with a
                 // positive receivable.
-                if (!entireOrder.OrderInfo.IsQuickOrder && entireOrder.OrderType == SaleOrderType.Normal
-                    && context.FractionTrimMode == AmountFractionTrimMode.TrimFree &&
+                if (!entireOrder.OrderInfo.IsQuickOrder && entireOrder.OrderType == SaleOrderType.Sale
+                    && context.FractionTrimMode == AmountFractionTrimMode.OnlyCash &&
                     entireOrder.ReceivableAmount > decimal.Zero)
                 {
                     var result = MaLing.Execute(needCashPayAmount, context.FractionTrimType);
@@ -100,7 +100,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 if (totalCashPaid >= needCashPayAmount && fractionAmount != decimal.Zero)
                 {
                     var barGergePosPay = OrderBuilder.BuildOrderPay(OrderBuilder.BuildFractionTrimPayDetail(EnsurePayMode(context, "06"),
-                        fractionAmount), entireOrder.OrderInfo, PayStatus.PaidSuccess);
+                        fractionAmount), entireOrder.OrderInfo, PayStatus.Paid);
                     posOrderPays.Add(barGergePosPay);
                 }
             }
@@ -112,7 +112,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             decimal totalCashPaid)
         {
             return OrderBuilder.BuildOrderPay(OrderBuilder.BuildCashPayDetail(EnsurePayMode(context, "02"),
-                totalCashPaid), entireOrder.OrderInfo, PayStatus.PaidSuccess);
+                totalCashPaid), entireOrder.OrderInfo, PayStatus.Paid);
         }
 
         private static void HandleChangeAmount(PosOrderPay newCashPay, decimal totalCashPaid,

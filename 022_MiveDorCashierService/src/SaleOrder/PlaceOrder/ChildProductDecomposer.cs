@@ -52,16 +52,16 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 var appliedReceivableamount = 0m;
                 foreach (var childrenProduct in parentWithChildren.Children)
                 {
-                    var child = OrderBuilder.BuildOrderItem(order, childrenProduct.Product, OrderItemAddSource.Decompose);
+                    var child = OrderBuilder.BuildOrderItem(order, childrenProduct.Product, OrderItemAddSource.ChildAutoAdd);
                     child.ParentID = parentItem.Id;
                     child.OrderType = parentItem.OrderType;
                     switch ((ProductType) parentItem.Producttype)
                     {
-                        case ProductType.WeightedMeatParent:
-                            child.Producttype = (int)ProductType.WeightedMeatChildren;
+                        case ProductType.Binding:
+                            child.Producttype = (int)ProductType.BindingChild;
                             break;
-                        case ProductType.ComplexProductParent:
-                            child.Producttype = (int)ProductType.ComplexProductChildren;
+                        case ProductType.Mixed:
+                            child.Producttype = (int)ProductType.MixedChild;
                             break;
                         default:
                             _logger.Error("数据错误，待分解的父商品非父子商品类型，分解的条目为：" + parentItem.ToJson());

@@ -30,7 +30,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             // use ItemDiscount per item.
             return new PricingWayDecision
             {
-                PricingWayCategory = PreferentialPricingWayCategory.EachPricing,
+                PricingWayCategory = PreferentialPricingWayCategory.Discount,
                 PriceOrPercentageDiscount = promotionItem.Discount
             };
         }
@@ -55,7 +55,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         {
             return new PricingWayDecision
             {
-                PricingWayCategory = PreferentialPricingWayCategory.EachPricing,
+                PricingWayCategory = PreferentialPricingWayCategory.Discount,
                 PriceOrPercentageDiscount = promotionItem.ItemDiscount
             };
         }
@@ -86,7 +86,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         {
             // In global scope the listed items are exclusions, so the excluded list is what is
             // returned here.
-            return scheme.Scope == ProductScope.Global ? scheme.ExcludedItems : scheme.IncludedItems;
+            return scheme.Scope == ProductScope.All ? scheme.ExcludedItems : scheme.IncludedItems;
         }
 
         /// <summary>
@@ -102,7 +102,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             switch (scope)
             {
                 // Global scope: every line except the excluded spec.
-                case ProductScope.Global:
+                case ProductScope.All:
                     {
                         var filteredOrderItems = new List<PosOrderItem>();
                         foreach (var item in scopedOrderItems)

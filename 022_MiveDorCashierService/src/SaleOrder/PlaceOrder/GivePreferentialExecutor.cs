@@ -10,7 +10,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
     /// </summary>
     public class GivePreferentialExecutor : PreferentialExecutorBase
     {
-        public override PreferentialType PreferentialType => PreferentialType.GivePrice;
+        public override PreferentialType PreferentialType => PreferentialType.ManualGive;
 
         /// <summary>
         /// Only one order line may be passed in; the result always returns that same line as

@@ -84,18 +84,6 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
 
 
     /// <summary>
-    /// 优惠选择器
-    /// </summary>
-    public interface IPreferentialExecutor
-    {
-        /// <summary>
-        /// 执行优惠
-        /// </summary>
-        /// <returns>返回包含了优惠金额、打折后金额的dto。</returns>
-        PreferentialExecutedResult Execute(IList<PosOrderItem> orderItems, PreferentialExecutingContext context);
-    }
-
-    /// <summary>
     /// 优惠适用范围整理器
     /// </summary>
     public interface IScopeCollator

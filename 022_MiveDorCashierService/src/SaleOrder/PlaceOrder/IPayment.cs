@@ -10,14 +10,6 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
     using MiveDor.Cashier.Model.DbEntity;
 
     /// <summary>
-    ///     支付接口
-    /// </summary>
-    public interface IPayment
-    {
-      
-    }
-
-    /// <summary>
     ///     支付基类
     /// </summary>
     public abstract class PaymentBase : IPayment

@@ -9,7 +9,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
     /// </summary>
     public class ManualAdjustPricePreferentialExecutor : ManualItemPreferentialExecutorBase
     {
-        public override PreferentialType PreferentialType => PreferentialType.AdjustPrice;
+        public override PreferentialType PreferentialType => PreferentialType.ManualAdjustPrice;
 
         protected override void ExecuteManualItemPreferential(PosOrderItem orderItem, PreferentialExecutingContext context)
         {

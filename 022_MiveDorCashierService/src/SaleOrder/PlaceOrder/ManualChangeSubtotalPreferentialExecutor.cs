@@ -9,7 +9,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
     /// </summary>
     public class ManualChangeSubtotalPreferentialExecutor : ManualItemPreferentialExecutorBase
     {
-        public override PreferentialType PreferentialType => PreferentialType.ChangeSubtotal;
+        public override PreferentialType PreferentialType => PreferentialType.ManualChangeSubtotal;
 
         protected override void ExecuteManualItemPreferential(PosOrderItem orderItem, PreferentialExecutingContext context)
         {

@@ -9,7 +9,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
     /// </summary>
     public class ManualDiscountPreferentialExecutor : ManualItemPreferentialExecutorBase
     {
-        public override PreferentialType PreferentialType => PreferentialType.Discount;
+        public override PreferentialType PreferentialType => PreferentialType.ManualDiscount;
 
         protected override void ExecuteManualItemPreferential(PosOrderItem orderItem, PreferentialExecutingContext context)
         {

@@ -114,7 +114,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                         {
                             if (!memberPriceDictionary.ContainsKey(orderItem.SpecID))
                             {
-                                memberPriceDictionary.Add(orderItem.SpecID, Tuple.Create(MemberPriceDecidedType.FixedCycle, tmpPeriodicSpecialMemberPrice));
+                                memberPriceDictionary.Add(orderItem.SpecID, Tuple.Create(MemberPriceDecidedType.PlusSpecialPrice, tmpPeriodicSpecialMemberPrice));
                                 continue;
                             }
                         }
@@ -130,7 +130,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                     // 10 remaining against a saving of 12 falls through to the member-level price.
                     if (member.plusMemberDiscountAmount > orderItem.Price - plusPrice || member.plusMemberDiscountAmount == decimal.MinusOne)
                     {
-                        memberPriceDictionary.Add(orderItem.SpecID, Tuple.Create(MemberPriceDecidedType.Plus, plusPrice));
+                        memberPriceDictionary.Add(orderItem.SpecID, Tuple.Create(MemberPriceDecidedType.PlusMember, plusPrice));
                         continue;
                     }
                 }
@@ -152,7 +152,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                         exceedLimit = true;
                     }
 
-                    memberPriceDictionary.Add(orderItem.SpecID, Tuple.Create(MemberPriceDecidedType.MemberLevel, memberPrice));
+                    memberPriceDictionary.Add(orderItem.SpecID, Tuple.Create(MemberPriceDecidedType.Member, memberPrice));
                 }
             }
             // Specs collected here lose their member price, because a promotion price below it
@@ -255,7 +255,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                     {
                         if (!memberPriceDictionary.ContainsKey(orderItem.SpecID))
                         {
-                            memberPriceDictionary.Add(orderItem.SpecID, Tuple.Create(MemberPriceDecidedType.FixedCycle, tmpPeriodicSpecialMemberPrice));
+                            memberPriceDictionary.Add(orderItem.SpecID, Tuple.Create(MemberPriceDecidedType.PlusSpecialPrice, tmpPeriodicSpecialMemberPrice));
                             continue;
                         }
                     }
@@ -265,7 +265,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 // member-level price.
                 if (!memberPriceDictionary.ContainsKey(orderItem.SpecID) && plusPriceIsLess && plusPrice < memberPrice && !exceedLimit)
                 {
-                    memberPriceDictionary.Add(orderItem.SpecID, Tuple.Create(MemberPriceDecidedType.Plus, plusPrice));
+                    memberPriceDictionary.Add(orderItem.SpecID, Tuple.Create(MemberPriceDecidedType.PlusMember, plusPrice));
                 }
                 else if (!memberPriceIsLess)
                 {
@@ -273,7 +273,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 }
                 else if (!memberPriceDictionary.ContainsKey(orderItem.SpecID))
                 {
-                    memberPriceDictionary.Add(orderItem.SpecID, Tuple.Create(MemberPriceDecidedType.MemberLevel, memberPrice));
+                    memberPriceDictionary.Add(orderItem.SpecID, Tuple.Create(MemberPriceDecidedType.Member, memberPrice));
                 }
             }
 
@@ -342,7 +342,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 // the next.
                 var sourceItems = OrderItemHelper.DuplicateOrderItems(sourceOrderItems);
                 var result = PreferentialExecutorFactory
-                    .CreatePreferentialExecutor(promotion.Mode.MapToPreferentialType())
+                    .CreatePreferentialExecutor(PreferentialHelper.MapToPreferentialType(promotion.Mode))
                     .Execute(sourceItems, new PreferentialExecutingContext
                     {
                         PromotionScheme = promotion
@@ -386,7 +386,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             {
                 var sourceItems = OrderItemHelper.DuplicateOrderItems(sourceOrderItems);
                 var result = PreferentialExecutorFactory
-                    .CreatePreferentialExecutor(promotion.Mode.MapToPreferentialType())
+                    .CreatePreferentialExecutor(PreferentialHelper.MapToPreferentialType(promotion.Mode))
                     .Execute(sourceItems, new PreferentialExecutingContext
                     {
                         PromotionScheme = promotion
@@ -435,7 +435,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 var promotion = newPromotions.FirstOrDefault();
                 var sourceItems = OrderItemHelper.DuplicateOrderItems(sourceOrderItems);
                 var result = PreferentialExecutorFactory
-                    .CreatePreferentialExecutor(promotion.Mode.MapToPreferentialType())
+                    .CreatePreferentialExecutor(PreferentialHelper.MapToPreferentialType(promotion.Mode))
                     .Execute(sourceItems, new PreferentialExecutingContext
                     {
                         PromotionScheme = promotion
@@ -499,7 +499,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             }
 
             // 过滤出“限时特价”类型的activity
-            var specialActivities = activities.FindAll(o => o.activityType == (int)MarketingActivityType.SpecialOffer);
+            var specialActivities = activities.FindAll(o => o.activityType == (int)MarketingActivityType.NewCommer);
 
             var available = new List<DownloadActivity>();
 

@@ -38,7 +38,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 };
             }
 
-            MemberLevelPriceType discountMode = EnumUtil.Parse(posMemberLevel.Discountmode, MemberLevelPriceType.销售价);
+            MemberLevelPriceType discountMode = EnumUtil.Parse(posMemberLevel.Discountmode, MemberLevelPriceType.SalePrice);
             List<PosOrderItem> appliedDics = new List<PosOrderItem>();
             foreach (var orderItem in orderItems)
             {

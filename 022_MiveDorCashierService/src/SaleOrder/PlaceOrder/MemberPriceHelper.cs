@@ -98,24 +98,24 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
 
             switch (memberLevelPriceType)
             {
-                case Model.Enums.Member.MemberLevelPriceType.会员价:
+                case Model.Enums.Member.MemberLevelPriceType.VipPrice:
                     // The 会员价 mode reads VipPrice1, while the plus path reads Vipprice for the
                     // same idea; the two fields are separate.
                     memberPrice = GetValidVipPrice(orderItem.VipPrice1, orderItem);
                     break;
-                case Model.Enums.Member.MemberLevelPriceType.零售价:
+                case Model.Enums.Member.MemberLevelPriceType.SalePrice:
                     memberPrice = orderItem.Saleprice;
                     break;
-                case Model.Enums.Member.MemberLevelPriceType.VIPPrice2:
+                case Model.Enums.Member.MemberLevelPriceType.VipPrice2:
                     memberPrice = GetValidVipPrice(orderItem.VipPrice2, orderItem);
                     break;
-                case Model.Enums.Member.MemberLevelPriceType.VIPPrice3:
+                case Model.Enums.Member.MemberLevelPriceType.VipPric3:
                     memberPrice = GetValidVipPrice(orderItem.VipPrice3, orderItem);
                     break;
-                case Model.Enums.Member.MemberLevelPriceType.VIPPrice4:
+                case Model.Enums.Member.MemberLevelPriceType.VipPric4:
                     memberPrice = GetValidVipPrice(orderItem.VipPrice4, orderItem);
                     break;
-                case Model.Enums.Member.MemberLevelPriceType.VIPPrice5:
+                case Model.Enums.Member.MemberLevelPriceType.VipPrice5:
                     memberPrice = GetValidVipPrice(orderItem.VipPrice5, orderItem);
                     break;
                 default:
@@ -140,19 +140,19 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             // sale price.
             switch (plusVipPriceType)
             {
-                case Model.Enums.PlusVipPriceType.MemberPrice:
+                case Model.Enums.PlusVipPriceType.VIP:
                     memberPrice = GetValidVipPrice(orderItem.Vipprice, orderItem);
                     break;
-                case Model.Enums.PlusVipPriceType.VipPrice2:
+                case Model.Enums.PlusVipPriceType.VIP2:
                     memberPrice = GetValidVipPrice(orderItem.VipPrice2, orderItem);
                     break;
-                case Model.Enums.PlusVipPriceType.VipPrice3:
+                case Model.Enums.PlusVipPriceType.VIP3:
                     memberPrice = GetValidVipPrice(orderItem.VipPrice3, orderItem);
                     break;
-                case Model.Enums.PlusVipPriceType.VipPrice4:
+                case Model.Enums.PlusVipPriceType.VIP4:
                     memberPrice = GetValidVipPrice(orderItem.VipPrice4, orderItem);
                     break;
-                case Model.Enums.PlusVipPriceType.VipPrice5:
+                case Model.Enums.PlusVipPriceType.VIP5:
                     memberPrice = GetValidVipPrice(orderItem.VipPrice5, orderItem);
                     break;
                 default:

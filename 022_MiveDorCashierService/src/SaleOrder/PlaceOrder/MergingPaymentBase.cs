@@ -53,7 +53,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         protected List<PosOrderPay> BuildSinglePaidList(EntireOrder entireOrder, PayDetail clonedDetail)
         {
             var newCashPay = OrderBuilder.BuildOrderPay(clonedDetail, entireOrder.OrderInfo,
-                PayStatus.PaidSuccess);
+                PayStatus.Paid);
             return new List<PosOrderPay>
             {
                 newCashPay

@@ -49,7 +49,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         {
             // Called for its check of the pay mode; the result is not used.
             EnsurePayMode(context, payDetail.PmSign);
-            var posOrderPay = OrderBuilder.BuildOrderPay(payDetail, entireOrder.OrderInfo, PayStatus.Paying);
+            var posOrderPay = OrderBuilder.BuildOrderPay(payDetail, entireOrder.OrderInfo, PayStatus.NotPaid);
             return new List<PosOrderPay>
             {
                 posOrderPay,
@@ -69,7 +69,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 order.OrderRefundNo = outRefundNo;
             }
 
-            var terminalTrace = OrderNoUtil.GetTerminalTrace(SysOrderType.RefundOrder, false);
+            var terminalTrace = OrderNoUtil.GetTerminalTrace(SysOrderType.Return, false);
             var terminalTime = DateTime.Now.FormatyyyyMMddHHmmss();
 
             var paom =new MiveDorRefundParam();
@@ -156,7 +156,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             orderPay.ChannelRefundNo = channelRefundNo;
             order.ChannelRefundNo = channelRefundNo;
 
-            orderPay.Status = (int)PayStatus.PaidSuccess;
+            orderPay.Status = (int)PayStatus.Paid;
         }
 
         /// <summary>

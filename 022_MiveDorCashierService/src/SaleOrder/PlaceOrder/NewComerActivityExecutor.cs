@@ -10,6 +10,6 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         /// <summary>
         /// No override is shown here; behaviour comes entirely from the base class.
         /// </summary>
-        public override PreferentialType PreferentialType => PreferentialType.NewComerActivity;
+        public override PreferentialType PreferentialType => PreferentialType.NewComerFirst;
     }
 }

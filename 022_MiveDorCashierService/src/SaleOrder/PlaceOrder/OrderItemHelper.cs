@@ -275,7 +275,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         /// <returns></returns>
         public static bool IsManualPreferentialType(PosOrderItem orderItem)
         {
-            return orderItem.IsGive || orderItem.isPlus || orderItem.ManualItemPreferentialType != PreferentialType.不优惠;
+            return orderItem.IsGive || orderItem.isPlus || orderItem.ManualItemPreferentialType != PreferentialType.None;
         }
 
         public static bool IsMemberPreferential(PosOrderItem orderItem)
@@ -290,7 +290,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
 
         public static bool IsPackagedAmount(PosOrderItem orderItem)
         {
-            return orderItem.PackingCodeType == BarCodeType.计重包装条码 || orderItem.PackingCodeType == BarCodeType.计价包装条码;
+            return orderItem.PackingCodeType == BarCodeType.CODE_13_WEIGHT || orderItem.PackingCodeType == BarCodeType.CODE_13_AMOUNT;
         }
 
         /// <summary>
@@ -357,8 +357,8 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             {
                 foreach (var preferential in posOrderItem.PreferentialShareds)
                 {
-                    if (preferential.PreferentialType != PreferentialType.合计打折优惠 &&
-                        preferential.PreferentialType != PreferentialType.合计折扣优惠)
+                    if (preferential.PreferentialType != PreferentialType.WholeDiscount &&
+                        preferential.PreferentialType != PreferentialType.WholeBargain)
                     {
                         return true;
                     }
@@ -387,7 +387,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
 
         public static void ClearPosOrderItemPreferential(PosOrderItem orderItem)
         {
-            orderItem.FirstPreferentialType = PreferentialType.不优惠;
+            orderItem.FirstPreferentialType = PreferentialType.None;
             orderItem.Price = orderItem.Saleprice;
             orderItem.IsPreferential = false;
             orderItem.IsImplicitPreferential = false;
@@ -396,28 +396,28 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             orderItem.Promotioninfo = "";
 
             orderItem.IsMemberPrice = false;
-            orderItem.MemberPriceType = MemberLevelPriceType.不优惠;
+            orderItem.MemberPriceType = MemberLevelPriceType.None;
             orderItem.MemberDiscount = 0;
 
             orderItem.IsPlusPrice = false;
-            orderItem.PlusPriceType = PlusVipPriceType.不优惠;
+            orderItem.PlusPriceType = PlusVipPriceType.None;
             orderItem.PlusDiscount = 0;
             orderItem.PlusDiscountAmount = 0;
 
             orderItem.Ext1 = "";
             orderItem.ActivityId = 0;
-            orderItem.ActivityType = MarketingActivityType.不优惠;
+            orderItem.ActivityType = MarketingActivityType.None;
             orderItem.ActivityProductId = 0;
             orderItem.CanUseCoupon = true;
             orderItem.CanRewardPoint = true;
 
-            orderItem.ManualWholePreferentialType = PreferentialType.不优惠;
-            orderItem.ManualItemPreferentialType = PreferentialType.不优惠;
-            orderItem.WholePromotionType = PreferentialType.不优惠;
+            orderItem.ManualWholePreferentialType = PreferentialType.None;
+            orderItem.ManualItemPreferentialType = PreferentialType.None;
+            orderItem.WholePromotionType = PreferentialType.None;
             orderItem.PreferentialShareds = new List<OrderItemPreferential>();
 
             orderItem.IsPromotion = false;
-            orderItem.PromotionMode = PromotionMode.无;
+            orderItem.PromotionMode = PromotionMode.None;
             orderItem.IsActivity = false;
 
             orderItem.IsManualPrice = false;
@@ -453,7 +453,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
 
         private static void SetRightPackingAmount(PosOrderItem orderItem)
         {
-            if (orderItem.PackingCodeType == BarCodeType.计重包装条码 || orderItem.PackingCodeType == BarCodeType.计价包装条码)
+            if (orderItem.PackingCodeType == BarCodeType.CODE_13_WEIGHT || orderItem.PackingCodeType == BarCodeType.CODE_13_AMOUNT)
             {
                 // The packed amount is used only while the whole pack is still in play, with the
                 // line quantity and price equal to the packed ones. Any other quantity or price

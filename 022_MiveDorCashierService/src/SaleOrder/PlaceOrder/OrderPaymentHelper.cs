@@ -71,12 +71,12 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         /// </summary>
         public static decimal GetSuccessfulNotCashAndFractionAmount(List<PosOrderPay> pays)
         {
-            return FindSuccessfulPays(pays).FindAll(o => o.PaymentMethod != MiveDorPaymentMethod.现金).Sum(o => o.Amount);
+            return FindSuccessfulPays(pays).FindAll(o => o.PaymentMethod != MiveDorPaymentMethod.Cash).Sum(o => o.Amount);
         }
 
         public static decimal GetSuccessfulCashAmount(List<PosOrderPay> pays)
         {
-            return FindSuccessAmountByPaymentMethod(pays, MiveDorPaymentMethod.现金);
+            return FindSuccessAmountByPaymentMethod(pays, MiveDorPaymentMethod.Cash);
         }
 
         private static decimal FindSuccessAmountByPaymentMethod(List<PosOrderPay> pays,
@@ -87,7 +87,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
 
         public static decimal GetSuccessfulMemberCardAmount(List<PosOrderPay> pays)
         {
-            return FindSuccessAmountByPaymentMethod(pays, MiveDorPaymentMethod.会员卡);
+            return FindSuccessAmountByPaymentMethod(pays, MiveDorPaymentMethod.Member);
         }
 
         /// <summary>
@@ -139,33 +139,33 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             ServerRoundingType serverRoundingType, bool isAmountTailTrimOnlyCash, out RoundingType roundingType)
         {
             int varId = 0;
-            roundingType = RoundingType.四舍五入到分;
-            AmountFractionTrimMode varFractionTrimMode = AmountFractionTrimMode.不抹零;
+            roundingType = RoundingType.RoundedMaLing;
+            AmountFractionTrimMode varFractionTrimMode = AmountFractionTrimMode.Disabled;
 
             bool IsAutoMaLing = saleconfig?.IsAutoMaLing == true;
 
-            if (varId == 0 && serverRoundingType != ServerRoundingType.不抹零)
+            if (varId == 0 && serverRoundingType != ServerRoundingType.Disabled)
             {
                 switch (serverRoundingType)
                 {
-                    case ServerRoundingType.四舍五入到角:
-                        roundingType = RoundingType.四舍五入到分;
+                    case ServerRoundingType.RoundedMaLing:
+                        roundingType = RoundingType.RoundedMaLing;
                         break;
-                    case ServerRoundingType.进一法到角:
-                        roundingType = RoundingType.去分只保留角;
+                    case ServerRoundingType.UpwardMaLing:
+                        roundingType = RoundingType.UpwardMaLing;
                         break;
-                    case ServerRoundingType.舍一法到角:
-                        roundingType = RoundingType.去分保留角进一;
+                    case ServerRoundingType.DownwardMaLing:
+                        roundingType = RoundingType.DownwardMaLing;
                         break;
-                    case ServerRoundingType.抹零到元:
-                        roundingType = RoundingType.不保留整数;
+                    case ServerRoundingType.DownwardMaLingToYuan:
+                        roundingType = RoundingType.DownwardMaLingToYuan;
                         break;
                     default:
                         break;
                 }
                 // When the trim applies to cash only, the cash-only mode is chosen so other
                 // payments keep their exact amounts.
-                varFractionTrimMode = isAmountTailTrimOnlyCash ? AmountFractionTrimMode.抹零到角只修正Cash : AmountFractionTrimMode.抹零到角;
+                varFractionTrimMode = isAmountTailTrimOnlyCash ? AmountFractionTrimMode.OnlyCash : AmountFractionTrimMode.Global;
             }
             return varFractionTrimMode;
         }

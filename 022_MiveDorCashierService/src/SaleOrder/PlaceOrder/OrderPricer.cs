@@ -191,7 +191,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             PosProductModelDto posProduct,
             OrderItemAddSource addSource,
             decimal weight = 0,
-            WeightStatus status = WeightStatus.STABLE,
+            WeightStatus status = WeightStatus.Stable,
             PackagedCode packagedCode = null,
             bool applyPreferential = true,
             bool saleAccumulation = true,
@@ -206,7 +206,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             // carries. Every later weighing check uses the overridden value.
             if (posProduct.ptype == 2 && posProduct.slaveProductType == "11")
             {
-                weightWay = WeightWay.LooseWeighingProduct;//强制设置为称重商品
+                weightWay = WeightWay.Weight;//强制设置为称重商品
                 _logger.Info("当前商品为组合称重，强制设置为称重商品");
             }
             string packagedCodeMsg = packagedCode != null ? "，包装码信息：" + packagedCode.ToJson() : "";
@@ -223,7 +223,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             decimal packingAmount = 0;
             decimal parWeightUnitPrice;
             decimal finalPrice;
-            var isWeightCategory = weightWay == WeightWay.LooseWeighingProduct; //称重品
+            var isWeightCategory = weightWay == WeightWay.Weight; //称重品
             var ispricedbyJin = false;
             var srcPosProduct = posProduct;
             // IsJinPrice is written onto the caller's product object here and later copied onto
@@ -246,7 +246,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 packingCode = packagedCode.PackingCode;
                 switch (packagedCode.CodeType)
                 {
-                    case BarCodeType.Loose: //金额码
+                    case BarCodeType.CODE_13_AMOUNT: //金额码
                         // The amount is rounded to the money precision before the zero check, so
                         // an amount that rounds to zero is also refused.
                         packingAmount = PriceHelper.RoundAmount(packagedCode.Amount);
@@ -283,13 +283,13 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                         }
                         break;
 
-                    case BarCodeType.Weight: //重量码
+                    case BarCodeType.CODE_13_WEIGHT: //重量码
                         quantity = packagedCode.Quantity;
                         Assert.True(quantity > 0, "包装码中的" + "重量为0，不允许销售。请检查包装码是否正确");
                         break;
 
-                    case BarCodeType.Quantity: //数量码
-                    case BarCodeType.PriceAndWeight: //混合码
+                    case BarCodeType.CODE_18_WEIGHT_AMOUNT: //数量码
+                    case BarCodeType.CODE_18_WEIGHT_PRICE: //混合码
                         parWeightUnitPrice = packagedCode.Price;
 
                         var parQuantity = packagedCode.Quantity;
@@ -320,7 +320,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 // to the quantity check below.
                 if (!isSecondConfirm && isWeightCategory)//如果不是二次确认
                 {
-                    if (weight > 0 && status != WeightStatus.STABLE)
+                    if (weight > 0 && status != WeightStatus.Stable)
                         //称重品有重量时，判断重量稳定性。改为传进来的
                     {
                         throw new ServiceException("重量未稳定，请等稳定后再操作");
@@ -330,7 +330,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
 
                 // Only weighed, combined or PLUS-gift items take their quantity from the weight
                 // argument. Every other scan adds exactly 1.
-                quantity = (isWeightCategory || isPlusGiveQty || (weightWay == WeightWay.Combine)) ? weight : 1;
+                quantity = (isWeightCategory || isPlusGiveQty || (weightWay == WeightWay.Count)) ? weight : 1;
             }
 
             // This check covers every path, so a zero or negative weight and any packaged-code
@@ -474,7 +474,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             var residueOrderItems = new List<PosOrderItem>();
             // Promotions and member comparisons only run for sale orders. Other order types only
             // get stripping and merging.
-            if (EntireOrder.OrderInfo.OrderType == SaleOrderType.Order)
+            if (EntireOrder.OrderInfo.OrderType == SaleOrderType.Sale)
             {
                 var notSplitActivityItems = new List<PosOrderItem>();
                 if (EntireOrder.IsMember)
@@ -489,7 +489,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                             _memberLowerPriceDecider.SpliteNotApplyNewCommersActivityOrderItem(
                                 _promotionSchemeSet.Activities,
                                 stripedAutomatableItems, EntireOrder.MemberInfo,
-                                MarketingActivityType.NewCommers, ref notSplitActivityItems);
+                                MarketingActivityType.NewCommer, ref notSplitActivityItems);
                     }
 
                     stripedAutomatableItems =
@@ -497,7 +497,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                             _promotionSchemeSet.Activities,
                             stripedAutomatableItems,
                             EntireOrder.MemberInfo,
-                            MarketingActivityType.ChargeLift, ref notSplitActivityItems);
+                            MarketingActivityType.MembersDay, ref notSplitActivityItems);
 
 
                     // Member prices are compared per line. Lines that got a member price are both
@@ -614,11 +614,11 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             {
                 // Lines with a manually changed total or a member price add their discounted
                 // Amount. All other lines add the pre-discount Totalamount.
-                if (item.FirstPreferentialType == PreferentialType.IntegralChange)
+                if (item.FirstPreferentialType == PreferentialType.ManualChangeSubtotal)
                 {
                     totalAmount += item.Amount;
                 }
-                else if (item.FirstPreferentialType == PreferentialType.IsMemberPrice)
+                else if (item.FirstPreferentialType == PreferentialType.Member)
                 {
                     totalAmount += item.Amount;
                 }
@@ -774,7 +774,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             {
                 // Normal and PLUS decisions map to their own price types. Every other decision is
                 // run as the 30-month/30-day type.
-                var executor = PreferentialExecutorFactory.CreatePreferentialExecutor(decidedItem.DecidedType == MemberPriceDecidedType.NormalMember ? PreferentialType.IsMemberPrice : decidedItem.DecidedType == MemberPriceDecidedType.PlusMember ? PreferentialType.PlusMemberPrice : PreferentialType.IsMember30Month);
+                var executor = PreferentialExecutorFactory.CreatePreferentialExecutor(decidedItem.DecidedType == MemberPriceDecidedType.Member ? PreferentialType.Member : decidedItem.DecidedType == MemberPriceDecidedType.PlusMember ? PreferentialType.PlusPrice : PreferentialType.PlusSpecialPrice);
                 var context = new PreferentialExecutingContext()
                 {
                     Member = EntireOrder.MemberInfo,
@@ -794,16 +794,16 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 // When the 30-day free benefit leaves quantity unpriced, the remainder is compared
                 // with promotions. If promotions win, the remainder is left for them. Otherwise
                 // the PLUS price is tried, then the normal member price.
-                if (decidedItem.DecidedType == MemberPriceDecidedType.PlusMember30Day && result.RemainingOrderItems.Count > 0)
+                if (decidedItem.DecidedType == MemberPriceDecidedType.PlusSpecialPrice && result.RemainingOrderItems.Count > 0)
                 {
                     // 剩余的商品，可以选择1.自动比价，一次与30天免费，一次与是否PLUS会员价对比 2.直接执行PLUS会员价
                     var otherCompareResidues = new List<PosOrderItem>();
-                    if (!CompareMemberPriceWithPromotions(result.RemainingOrderItems, PreferentialType.PlusMemberPrice, ref otherCompareResidues))
+                    if (!CompareMemberPriceWithPromotions(result.RemainingOrderItems, PreferentialType.PlusPrice, ref otherCompareResidues))
                     {
                         //只有是plus会员价，才去对比会员价，否则PlusPrice优惠
                         if (EntireOrder.MemberInfo.isPlusMemberPrice == true)
                         {
-                            var plusMemberPriceResult = PreferentialExecutorFactory.CreatePreferentialExecutor(PreferentialType.PlusMemberPrice).Execute(result.RemainingOrderItems, context);
+                            var plusMemberPriceResult = PreferentialExecutorFactory.CreatePreferentialExecutor(PreferentialType.PlusPrice).Execute(result.RemainingOrderItems, context);
 
                             if (plusMemberPriceResult != null)
                             {
@@ -815,9 +815,9 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                                 if (plusMemberPriceResult.RemainingOrderItems.IsNotNullAndEmpty())
                                 {
                                     var normalResidues = new List<PosOrderItem>();
-                                    if (!CompareMemberPriceWithPromotions(plusMemberPriceResult.RemainingOrderItems, PreferentialType.IsMemberPrice, ref normalResidues))
+                                    if (!CompareMemberPriceWithPromotions(plusMemberPriceResult.RemainingOrderItems, PreferentialType.Member, ref normalResidues))
                                     {
-                                        var normalMemberPriceResult = PreferentialExecutorFactory.CreatePreferentialExecutor(PreferentialType.IsMemberPrice).Execute(plusMemberPriceResult.RemainingOrderItems, context);
+                                        var normalMemberPriceResult = PreferentialExecutorFactory.CreatePreferentialExecutor(PreferentialType.Member).Execute(plusMemberPriceResult.RemainingOrderItems, context);
 
                                         if (normalMemberPriceResult != null)
                                         {
@@ -856,7 +856,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                         }
                         else
                         {
-                            var normalMemberPriceResult = PreferentialExecutorFactory.CreatePreferentialExecutor(PreferentialType.IsMemberPrice).Execute(result.RemainingOrderItems, context);
+                            var normalMemberPriceResult = PreferentialExecutorFactory.CreatePreferentialExecutor(PreferentialType.Member).Execute(result.RemainingOrderItems, context);
 
                             if (normalMemberPriceResult != null)
                             {
@@ -891,9 +891,9 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                     var memInWholePreResiuds = new List<PosOrderItem>();
                     // A PLUS price that did not cover the whole line leaves a remainder. The
                     // normal member price is tried for it unless promotions beat it.
-                    if (!CompareMemberPriceWithPromotions(result.RemainingOrderItems, PreferentialType.IsMemberPrice, ref memInWholePreResiuds))
+                    if (!CompareMemberPriceWithPromotions(result.RemainingOrderItems, PreferentialType.Member, ref memInWholePreResiuds))
                     {
-                        var normalMemberPriceResult = PreferentialExecutorFactory.CreatePreferentialExecutor(PreferentialType.IsMemberPrice).Execute(result.RemainingOrderItems, context);
+                        var normalMemberPriceResult = PreferentialExecutorFactory.CreatePreferentialExecutor(PreferentialType.Member).Execute(result.RemainingOrderItems, context);
 
                         if (normalMemberPriceResult != null)
                         {
@@ -960,14 +960,14 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
 
             var memberOrderInfoDic = new Dictionary<long, Tuple<MemberPriceDecidedType, decimal>>();
             //会员和plus会员都执行
-            if (preferentialType == PreferentialType.PlusMemberPrice && computeRes && EntireOrder.MemberInfo.isPlusMemberPrice==true)
+            if (preferentialType == PreferentialType.PlusPrice && computeRes && EntireOrder.MemberInfo.isPlusMemberPrice==true)
             {
                 memberOrderInfoDic.Add(inCompareItem.SpecID,
                     Tuple.Create(MemberPriceDecidedType.PlusMember, priceMemberPlus));
             }
             else
             {
-                memberOrderInfoDic.Add(inCompareItem.SpecID, Tuple.Create(MemberPriceDecidedType.NormalMember, priceMember));
+                memberOrderInfoDic.Add(inCompareItem.SpecID, Tuple.Create(MemberPriceDecidedType.Member, priceMember));
             }
 
 
@@ -1012,7 +1012,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                     EntireOrder.MemberInfo, _allMemberLevels, _promotionSchemeSet, exceedLimitAmount); //只有会员优惠的集合
             foreach (var decidedItem in memberPriceDecidedItems)
             {
-                var executor = PreferentialExecutorFactory.CreatePreferentialExecutor(decidedItem.DecidedType == MemberPriceDecidedType.NormalMember ? PreferentialType.IsMemberPrice : decidedItem.DecidedType == MemberPriceDecidedType.PlusMember ? PreferentialType.PlusMemberPrice : PreferentialType.IsMember30Month);
+                var executor = PreferentialExecutorFactory.CreatePreferentialExecutor(decidedItem.DecidedType == MemberPriceDecidedType.Member ? PreferentialType.Member : decidedItem.DecidedType == MemberPriceDecidedType.PlusMember ? PreferentialType.PlusPrice : PreferentialType.PlusSpecialPrice);
                 var context = new PreferentialExecutingContext()
                 {
                     Member = EntireOrder.MemberInfo,
@@ -1028,12 +1028,12 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 }
                 // This branch only runs for members with PLUS pricing. For other members, a 30-day
                 // remainder is neither re-priced nor added to the residues.
-                if (decidedItem.DecidedType == MemberPriceDecidedType.PlusMember30Day && result.RemainingOrderItems.Count > 0
+                if (decidedItem.DecidedType == MemberPriceDecidedType.PlusSpecialPrice && result.RemainingOrderItems.Count > 0
                     && EntireOrder.MemberInfo.isPlusMemberPrice==true)
                 {
                     if (EntireOrder.MemberInfo.isPlusMemberPrice==true)
                     {
-                        var plusMemberPriceResult = PreferentialExecutorFactory.CreatePreferentialExecutor(PreferentialType.PlusMemberPrice).Execute(result.RemainingOrderItems, context);
+                        var plusMemberPriceResult = PreferentialExecutorFactory.CreatePreferentialExecutor(PreferentialType.PlusPrice).Execute(result.RemainingOrderItems, context);
 
                         if (plusMemberPriceResult != null)
                         {
@@ -1048,7 +1048,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                                 {
                                     EntireOrder.IsExceedLimit = true;
                                 }
-                                var normalMemberPriceResult = PreferentialExecutorFactory.CreatePreferentialExecutor(PreferentialType.IsMemberPrice).Execute(plusMemberPriceResult.RemainingOrderItems, context);
+                                var normalMemberPriceResult = PreferentialExecutorFactory.CreatePreferentialExecutor(PreferentialType.Member).Execute(plusMemberPriceResult.RemainingOrderItems, context);
 
                                 if (normalMemberPriceResult != null && normalMemberPriceResult.AppliedOrderItems.IsNotNullAndEmpty())
                                 {
@@ -1065,7 +1065,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 else if (decidedItem.DecidedType == MemberPriceDecidedType.PlusMember &&
                          result.RemainingOrderItems.Count > 0)
                 {
-                    var normalMemberPriceResult = PreferentialExecutorFactory.CreatePreferentialExecutor(PreferentialType.IsMemberPrice).Execute(result.RemainingOrderItems, context);
+                    var normalMemberPriceResult = PreferentialExecutorFactory.CreatePreferentialExecutor(PreferentialType.Member).Execute(result.RemainingOrderItems, context);
 
                     if (normalMemberPriceResult != null)
                     {
@@ -1107,8 +1107,8 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             // Automatic global rounding-down applies only to non-quick sale orders with a positive
             // receivable amount. It only stores the trim amount and does not change any line.
             if (!EntireOrder.OrderInfo.IsQuickOrder
-                && EntireOrder.OrderType == SaleOrderType.Order
-                && _orderConfig.FractionTrimMode == AmountFractionTrimMode.GlobalottomTrimming
+                && EntireOrder.OrderType == SaleOrderType.Sale
+                && _orderConfig.FractionTrimMode == AmountFractionTrimMode.Global
                 && EntireOrder.ReceivableAmount > 0)  //全局向下抹零
             {
                 // 计算抹零金额
@@ -1248,9 +1248,9 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 Accreditor = accreditor
             };
             var oldPrice = orderItem.Price;
-            ExecuteOneItemPreferential(orderItem, PreferentialType.ManualChangePrice, executingContext);
+            ExecuteOneItemPreferential(orderItem, PreferentialType.ManualAdjustPrice, executingContext);
 
-            Singleton<OrderEventMonitor>.Instance.OnItemPriceChanged(orderItem, ManualPriceChangeType.Single, oldPrice);
+            Singleton<OrderEventMonitor>.Instance.OnItemPriceChanged(orderItem, ManualPriceChangeType.UnitPrice, oldPrice);
         }
 
         /// <summary>
@@ -1267,9 +1267,9 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 Accreditor = accreditor
             };
             var oldAmount = orderItem.Amount;
-            ExecuteOneItemPreferential(orderItem, PreferentialType.IntegralChange, executingContext);
+            ExecuteOneItemPreferential(orderItem, PreferentialType.ManualChangeSubtotal, executingContext);
 
-            Singleton<OrderEventMonitor>.Instance.OnItemPriceChanged(orderItem, ManualPriceChangeType.Total, oldAmount);
+            Singleton<OrderEventMonitor>.Instance.OnItemPriceChanged(orderItem, ManualPriceChangeType.ItemAmount, oldAmount);
         }
 
         /// <summary>
@@ -1296,7 +1296,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 OrderConfig = _orderConfig,
                 Accreditor = accreditor
             };
-            ExecuteOneItemPreferential(orderItem, PreferentialType.ManualChangeDiscount, executingContext);
+            ExecuteOneItemPreferential(orderItem, PreferentialType.ManualDiscount, executingContext);
 
             Singleton<OrderEventMonitor>.Instance.OnItemDiscounted(orderItem, newDiscount);
         }
@@ -1350,7 +1350,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             // old and the new value.
             var oldReceivableAmount = orderInfo.ReceivableAmount;
 
-            ExecuteWholePreferential(PreferentialType.WholeOrderChangePrice, newTotal, accreditor);
+            ExecuteWholePreferential(PreferentialType.WholeBargain, newTotal, accreditor);
 
             Singleton<OrderEventMonitor>.Instance.OnOrderWholeBargain(orderInfo, oldReceivableAmount);
         }
@@ -1363,7 +1363,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             var orderInfo = EntireOrder;
             var oldReceivableAmount = orderInfo.ReceivableAmount;
 
-            ExecuteWholePreferential(PreferentialType.ReduceAmount, newTotal, accreditor);
+            ExecuteWholePreferential(PreferentialType.WholeReduction, newTotal, accreditor);
 
             Singleton<OrderEventMonitor>.Instance.OnOrderWholeBargain(orderInfo, oldReceivableAmount);
         }
@@ -1387,7 +1387,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         {
             var orderInfo = EntireOrder;
 
-            ExecuteWholePreferential(PreferentialType.WholeRoundingCorner, newDiscountPercentage, accreditor);
+            ExecuteWholePreferential(PreferentialType.RoundJiao, newDiscountPercentage, accreditor);
 
             Singleton<OrderEventMonitor>.Instance.OnOrderWholeDiscount(orderInfo, newDiscountPercentage);
         }
@@ -1399,7 +1399,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         {
             var orderInfo = EntireOrder;
 
-            ExecuteWholePreferential(PreferentialType.MallFrist, newDiscountPercentage, accreditor);
+            ExecuteWholePreferential(PreferentialType.RoundFen, newDiscountPercentage, accreditor);
 
             Singleton<OrderEventMonitor>.Instance.OnOrderWholeDiscount(orderInfo, newDiscountPercentage);
         }
@@ -1411,7 +1411,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         {
             var orderInfo = EntireOrder;
 
-            ExecuteWholePreferential(PreferentialType.WholeIntegralChange, newDiscountPercentage, accreditor);
+            ExecuteWholePreferential(PreferentialType.Point, newDiscountPercentage, accreditor);
 
             Singleton<OrderEventMonitor>.Instance.OnOrderWholeDiscount(orderInfo, newDiscountPercentage);
         }
@@ -1422,7 +1422,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         public void ManualCoupon(decimal newDiscountPercentage, PosWorker accreditor)
         {
             var orderInfo = EntireOrder;
-            ExecuteWholePreferential(PreferentialType.CouponSettlementOff, newDiscountPercentage, accreditor);
+            ExecuteWholePreferential(PreferentialType.Coupon, newDiscountPercentage, accreditor);
 
             Singleton<OrderEventMonitor>.Instance.OnOrderWholeDiscount(orderInfo, newDiscountPercentage);
         }
@@ -1598,7 +1598,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         /// <param name="posWorker"></param>
         public void SetFree(PosOrderItem orderItem, string giveReason, PosWorker posWorker)
         {
-            ExecuteOneItemPreferential(orderItem, PreferentialType.MakePresentable, new PreferentialExecutingContext() { IsGive = true, GiveReason = giveReason, Accreditor = posWorker });
+            ExecuteOneItemPreferential(orderItem, PreferentialType.ManualGive, new PreferentialExecutingContext() { IsGive = true, GiveReason = giveReason, Accreditor = posWorker });
 
             Singleton<OrderEventMonitor>.Instance.OnItemPresented(orderItem);
         }
@@ -1609,7 +1609,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         /// <param name="orderItem"></param>
         public void CancelFree(PosOrderItem orderItem)
         {
-            ExecuteOneItemPreferential(orderItem, PreferentialType.MakePresentable, new PreferentialExecutingContext() { IsGive = false });
+            ExecuteOneItemPreferential(orderItem, PreferentialType.ManualGive, new PreferentialExecutingContext() { IsGive = false });
 
             Singleton<OrderEventMonitor>.Instance.OnItemPresentedCancelled(orderItem);
         }
@@ -1619,7 +1619,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         /// </summary>
         public void SetPlusMemberFree(PosOrderItem orderItem, PosWorker posWorker, string giveReason)
         {
-            ExecuteOneItemPreferential(orderItem, PreferentialType.PlusMemberFreeGive, new PreferentialExecutingContext() { IsPlus = true, GiveReason = giveReason, Accreditor = posWorker, Member = EntireOrder.MemberInfo });
+            ExecuteOneItemPreferential(orderItem, PreferentialType.PlusMemberGive, new PreferentialExecutingContext() { IsPlus = true, GiveReason = giveReason, Accreditor = posWorker, Member = EntireOrder.MemberInfo });
 
 
         }
@@ -1629,7 +1629,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         /// </summary>
         public void CancelPlusFree(PosOrderItem orderItem)
         {
-            ExecuteOneItemPreferential(orderItem, PreferentialType.PlusMemberFreeGive, new PreferentialExecutingContext() { IsPlus = false, Member = EntireOrder.MemberInfo });
+            ExecuteOneItemPreferential(orderItem, PreferentialType.PlusMemberGive, new PreferentialExecutingContext() { IsPlus = false, Member = EntireOrder.MemberInfo });
         }
 
         /// <summary>
@@ -1668,7 +1668,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             CancelPlusGiveProduct();
             EntireOrder.MemberInfo = null;
             var orderInfo = EntireOrder.OrderInfo;
-            EntireOrder.OrderDiscount.RemoveAll(x => x.PreferentialType == PreferentialType.IsMemberPrice);
+            EntireOrder.OrderDiscount.RemoveAll(x => x.PreferentialType == PreferentialType.Member);
             orderInfo.Ismember = 0;
             orderInfo.MemberID = 0;
             orderInfo.MemberlevelId = 0;
@@ -1748,7 +1748,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 // gift balance.
                 if (EntireOrder.MemberInfo.id == payDetail.MemberId)
                 {
-                    if (payDetail.PaymentMethod == MiveDorPaymentMethod.Balance)
+                    if (payDetail.PaymentMethod == MiveDorPaymentMethod.Member)
                     {
                         var cardDeductResult = payDetail.CardDeductResult;
                         if (cardDeductResult?.IsDeductedProportional == true)//如果是赠送余额的话
@@ -1764,7 +1764,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 }
             }
 
-            var orderPay = OrderBuilder.BuildOrderPay(payDetail, EntireOrder.OrderInfo, PayStatus.Success);
+            var orderPay = OrderBuilder.BuildOrderPay(payDetail, EntireOrder.OrderInfo, PayStatus.Paid);
             Singleton<OrderEventMonitor>.Instance.OnPaid(orderPay);
             return result;
         }
@@ -1803,7 +1803,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
 
             // Deleting a balance payment gives back exactly what AddPayment took, using the same
             // proportional split.
-            if (EntireOrder.MemberInfo?.id == orderPay.MemberId && orderPay.PaymentMethod == MiveDorPaymentMethod.Balance)
+            if (EntireOrder.MemberInfo?.id == orderPay.MemberId && orderPay.PaymentMethod == MiveDorPaymentMethod.Member)
             {
                 var cardDeductResult = orderPay.CardDeductResult;
                 if (cardDeductResult?.IsDeductedProportional == true)//如果是赠送余额
@@ -1950,7 +1950,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 return;
             }
 
-            if (EntireOrder.OrderInfo.OrderType==SaleOrderType.Order)
+            if (EntireOrder.OrderInfo.OrderType==SaleOrderType.Sale)
             {
                 // Payment totals are refreshed before a sale order is settled. Other order types
                 // settle with the totals they already have.
@@ -1963,7 +1963,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             // The settled order returned by the manipulator replaces the current one, and the
             // event is chosen by order type: success for sales, refund otherwise.
             EntireOrder = settledOrder;
-            if (EntireOrder.OrderInfo.OrderType == SaleOrderType.Order)
+            if (EntireOrder.OrderInfo.OrderType == SaleOrderType.Sale)
             {
                 Singleton<OrderEventMonitor>.Instance.OnOrderSuccess(settledOrder);
             }

@@ -20,20 +20,19 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             // 支付宝 and 微信 share one handler. Any method not listed throws NotImplementedException.
             switch (paymentMethod)
             {
-                case MiveDorPaymentMethod.支付宝:
-                case MiveDorPaymentMethod.微信:
+                case MiveDorPaymentMethod.Scan:
                     return new MobilePayment();
-                case MiveDorPaymentMethod.其他:
+                case MiveDorPaymentMethod.Other:
                     return new OtherPayment();
 
-                case MiveDorPaymentMethod.现金:
+                case MiveDorPaymentMethod.Cash:
                     return new CashPayment();
-                case MiveDorPaymentMethod.会员卡:
+                case MiveDorPaymentMethod.Member:
                     return new MemberCardPayment();
 
-                case MiveDorPaymentMethod.二维码:
+                case MiveDorPaymentMethod.QrCode:
                     return new MiveDor.Cashier.Service.SaleOrder.PlaceOrder.Payment.Method.QRCodePayment();
-                case MiveDorPaymentMethod.校园卡:
+                case MiveDorPaymentMethod.SchoolPay:
                     return new SchoolPayPayment();
                 default:
                     throw new NotImplementedException($"尚未实现{paymentMethod}支付方式");

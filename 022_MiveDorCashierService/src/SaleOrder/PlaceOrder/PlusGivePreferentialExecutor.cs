@@ -11,7 +11,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
     /// </summary>
     public class PlusGivePreferentialExecutor : PreferentialExecutorBase
     {
-        public override PreferentialType PreferentialType => PreferentialType.PlusGive;
+        public override PreferentialType PreferentialType => PreferentialType.PlusMemberGive;
 
         protected override PreferentialExecutedResult ExecutePreferentialCore(IList<PosOrderItem> orderItems, PreferentialExecutingContext context)
         {

@@ -19,7 +19,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
     /// </summary>
     public class PlusPricePreferentialExecutor : PreferentialExecutorBase
     {
-        public override PreferentialType PreferentialType => PreferentialType.PlusMemberPrice;
+        public override PreferentialType PreferentialType => PreferentialType.PlusPrice;
 
         /// <summary>
         /// Lines are split when the per-order plus discount limit runs out: the part that fits gets

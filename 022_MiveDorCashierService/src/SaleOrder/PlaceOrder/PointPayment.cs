@@ -35,7 +35,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             PayingContext Context)
         {
             // Deducts the order's UsePoint total, not this record's CardChangePoint.
-            _memberApi.ChangePoint(MemberPointChangeSource.PosBarGerePayment,
+            _memberApi.ChangePoint(MemberPointChangeSource.PointPay,
               entireOrder.MemberInfo.id,
                  entireOrder.OrderInfo.UsePoint,
                   entireOrder.OrderID,
@@ -46,7 +46,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         protected override void RefundCore(PosOrderPay orderPay, EntireOrder entireOrder, PayingContext context)
         {
             // Gives back the points recorded on this payment.
-            _memberApi.ChangePoint(MemberPointChangeSource.PosBarGerePaymentSupplement,
+            _memberApi.ChangePoint(MemberPointChangeSource.PointRefund,
               entireOrder.MemberInfo.id,
                  orderPay.CardChangePoint,
                   entireOrder.OrderID,

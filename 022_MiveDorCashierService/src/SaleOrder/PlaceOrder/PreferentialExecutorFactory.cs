@@ -22,43 +22,43 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             {
                 // Types mapped below get their own executor. Any other value, such as Invalid,
                 // falls through to the NotSupportedException.
-                case PreferentialType.DirectDiscountPromotion:
+                case PreferentialType.DirectDiscount:
                     return new DirectDiscountPromotionExecutor();
 
-                case PreferentialType.DirectSpecialPromotion:
+                case PreferentialType.DirectSpecial:
                     return new DirectSpecialPromotionExecutor();
 
-                case PreferentialType.TimeDiscountPromotion:
+                case PreferentialType.TimeDiscount:
                     return new TimeDiscountPromotionExecutor();
 
-                case PreferentialType.EvenSpecialPromotion:
+                case PreferentialType.EvenSpecial:
                     return new EvenSpecialPromotionExecutor();
 
-                case PreferentialType.AmountMetMoneyOffPromotion:
+                case PreferentialType.AmountMetMoneyOff:
                     return new AmountMetMoneyOffPromotionExecutor();
 
-                case PreferentialType.AmountMetCheaplyBuyPromotion:
+                case PreferentialType.AmountMetCheaplyBuy:
                     return new AmountMetCheaplyBuyPromotionExecutor();
 
-                case PreferentialType.MemberPrice:
+                case PreferentialType.Member:
                     return new MemberPreferentialExecutor();
 
                 case PreferentialType.ManualDiscount:
                     return new ManualDiscountPreferentialExecutor();
 
-                case PreferentialType.AdjustPrice:
+                case PreferentialType.ManualAdjustPrice:
                     return new ManualAdjustPricePreferentialExecutor();
 
-                case PreferentialType.Give:
+                case PreferentialType.ManualGive:
                     return new GivePreferentialExecutor();
 
-                case PreferentialType.WholeDiscountPreferential:
+                case PreferentialType.WholeDiscount:
                     return new WholeDiscountPreferentialExecutor();
 
-                case PreferentialType.WholeBargainPreferential:
+                case PreferentialType.WholeBargain:
                     return new WholeBargainPreferentialExecutor();
 
-                case PreferentialType.NewCommerActivity:
+                case PreferentialType.NewComerFirst:
                     return new NewCommerActivityExecutor();
 
                 case PreferentialType.ManualChangeSubtotal:
@@ -67,34 +67,34 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 case PreferentialType.PlusPrice:
                     return new PlusPricePreferentialExecutor();
 
-                case PreferentialType.QuantityMetSpecialPromotion:
+                case PreferentialType.QuantityMetSpecial:
                     return new QuantityMetSpecialPromotionExecutor();
 
-                case PreferentialType.QuantityMetDiscountPromotion:
+                case PreferentialType.QuantityMetDiscount:
                     return new QuantityMetDiscountPromotionExecutor();
 
-                case PreferentialType.QuantityMetMoneyOffPromotion:
+                case PreferentialType.QuantityMetMoneyOff:
                     return new QuantityMetMoneyOffPromotionExecutor();
 
-                case PreferentialType.QuantityMetGiftPromotion:
+                case PreferentialType.QuantityMetGift:
                     return new QuantityMetGiftPromotionExecutor();
 
-                case PreferentialType.QuantityMetFixedPricePromotion:
+                case PreferentialType.QuantityMetFixedPrice:
                     return new QuantityMetFixedPricePromotionExecutor();
 
-                case PreferentialType.PLUSProductSpecialPrice:
+                case PreferentialType.PlusSpecialPrice:
                     return new PLUSProductSpecialPriceExecutor();
-                case PreferentialType.PlusGivePreferential:
+                case PreferentialType.PlusMemberGive:
                     return new PlusGivePreferentialExecutor();
-                case PreferentialType.MembersDayActivity:
+                case PreferentialType.MembersDay:
                     return new MembersDayActivityExecutor();
-                case PreferentialType.Wholereduction:
+                case PreferentialType.WholeReduction:
                     return new WholereductionPreferentialExecutor();
                 case PreferentialType.RoundJiao:
                     return new RoundJiaoPreferentialExecutor();
                 case PreferentialType.RoundFen:
                     return new RoundFenPreferentialExecutor();
-                case PreferentialType.CouponPreferential:
+                case PreferentialType.Coupon:
                     // These two executors are in a different namespace from the rest.
                     return new Preferential.Executing.Executor.CouponPreferentialExecutor();
                 case PreferentialType.Point:

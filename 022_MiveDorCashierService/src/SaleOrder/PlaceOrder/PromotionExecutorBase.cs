@@ -198,13 +198,13 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 case ProductScope.All: //全局范围的促销方案
                     return this.ApplyGlobalScopePromotion(scheme, orderItems, context, this.DecideGlobalScopePricingWay);
 
-                case ProductScope.CategoryRange: //品类范围的促销方案
+                case ProductScope.Category: //品类范围的促销方案
                     return this.ApplyCategoryScopePromotion(scheme, orderItems, context, this.DecideCategoryScopePricingWay);
 
-                case ProductScope.SpecialProduct: //货品范围的促销方案
+                case ProductScope.Product: //货品范围的促销方案
                     return this.ApplyProductScopePromotion(scheme, orderItems, context, this.DecideProductScopePricingWay);
 
-                case ProductScope.BrandRange: //品牌范围的促销方案
+                case ProductScope.Brand: //品牌范围的促销方案
                     return this.ApplyBrandScopePromotion(scheme, orderItems, context, this.DecideBrandScopePricingWay);
 
                 default:
@@ -358,7 +358,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 perOrderLimit = PriceHelper.RoundQuantity(perOrderLimit * 2);
             }
 
-            if (pricingWayCategory == PreferentialPricingWayCategory.SpecialPrice)
+            if (pricingWayCategory == PreferentialPricingWayCategory.PriceDirect)
             {
                 discountedPrice = priceOrPercentageDiscount;
 
@@ -438,7 +438,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         {
             return new PricingWayDecision()
             {
-                PricingWayCategory = PreferentialPricingWayCategory.SpecialPrice,
+                PricingWayCategory = PreferentialPricingWayCategory.PriceDirect,
                 PriceOrPercentageDiscount = promotionItem.SpecialPrice
             };
         }
@@ -701,7 +701,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             orderItem.IsPromotion = true; //活动标识
             // PromotionMode is set only when it is still Unknown, so the first promotion that
             // touches a line stays recorded even if a later executor marks it too.
-            if (orderItem.PromotionMode == PromotionMode.Unknown) //此值最重要
+            if (orderItem.PromotionMode == PromotionMode.None) //此值最重要
             {
                 orderItem.PromotionMode = this.PromotionMode;
             }

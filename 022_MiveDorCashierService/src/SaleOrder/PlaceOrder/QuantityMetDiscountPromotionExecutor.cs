@@ -19,7 +19,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         /// </summary>
         public override PromotionMode PromotionMode
         {
-            get { return PromotionMode.满量折; }
+            get { return PromotionMode.QuantityMetDiscount; }
         }
 
         /// <summary>

@@ -21,7 +21,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         /// </summary>
         public override PromotionMode PromotionMode
         {
-            get { return PromotionMode.满量固定价; }
+            get { return PromotionMode.QuantityMetFixedPrice; }
         }
 
         /// <summary>

@@ -16,7 +16,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         /// </summary>
         public override PromotionMode PromotionMode
         {
-            get { return PromotionMode.满量赠; }
+            get { return PromotionMode.QuantityMetGift; }
         }
 
         /// <summary>

@@ -17,7 +17,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         /// </summary>
         public override PromotionMode PromotionMode
         {
-            get { return PromotionMode.满量减; }
+            get { return PromotionMode.QuantityMetMoneyOff; }
         }
 
         /// <summary>

@@ -21,7 +21,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         /// </summary>
         public override PromotionMode PromotionMode
         {
-            get { return PromotionMode.满量特价; }
+            get { return PromotionMode.QuantityMetSpecial; }
         }
 
         /// <summary>

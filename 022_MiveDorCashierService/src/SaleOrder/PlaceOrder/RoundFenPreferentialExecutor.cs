@@ -13,7 +13,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         /// </summary>
         public override PreferentialType PreferentialType
         {
-            get { return PreferentialType.按分取整; }
+            get { return PreferentialType.RoundFen; }
         }
 
         /// <summary>

@@ -38,7 +38,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             var payDetailNew = OrderBuilder.BuildGeneralPayDetail(EnsurePayMode(context, "10"), payDetail.Amount);
             payDetailNew.TerminalTime = payDetail.TerminalTime;
             payDetailNew.TerminalTrace = payDetail.TerminalTrace;
-            var posOrderPay = OrderBuilder.BuildOrderPay(payDetailNew, entireOrder.OrderInfo, PayStatus.Paying);
+            var posOrderPay = OrderBuilder.BuildOrderPay(payDetailNew, entireOrder.OrderInfo, PayStatus.NotPaid);
             result.Add(posOrderPay);
             return result;
         }
@@ -58,7 +58,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
 
             // A fresh trace and time identify this refund request; they are stored on the payment
             // below.
-            var terminalTrace = OrderNoUtil.GetTerminalTrace(SysOrderType.RefundOrder, false);
+            var terminalTrace = OrderNoUtil.GetTerminalTrace(SysOrderType.Return, false);
             var terminalTime = DateTime.Now.FormatyyyyMMddHHmmss();
 
             var form = new SchoolPayRefundParam
@@ -161,7 +161,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
 
             // The status is set to PaidSuccess on refund; other code reads this to mean the refund
             // call went through.
-            orderPay.Status = (int)PayStatus.PaidSuccess;
+            orderPay.Status = (int)PayStatus.Paid;
         }
     }
 }

@@ -23,7 +23,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         /// </summary>
         public override PromotionMode PromotionMode
         {
-            get { return PromotionMode.时段特价; }
+            get { return PromotionMode.TimeDiscount; }
         }
 
         /// <summary>
@@ -81,7 +81,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         private static PricingWayDecision FindCurrentDecision(PromotionScheme scheme)
         {
             var items = scheme.IncludedItems;
-            if (scheme.Scope == ProductScope.不参与)
+            if (scheme.Scope == ProductScope.All)
             {
                 // Under the 不参与 scope, the time-slot rows are kept in ExcludedItems.
                 items = scheme.ExcludedItems;
@@ -115,7 +115,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
 
             return new PricingWayDecision
             {
-                PricingWayCategory = PreferentialPricingWayCategory.折扣,
+                PricingWayCategory = PreferentialPricingWayCategory.Discount,
                 PriceOrPercentageDiscount = matchedItem.ItemDiscount
             };
         }
@@ -139,7 +139,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         protected override List<PromotionItem> FindIncludedPromotionItems(PromotionScheme scheme)
         {
             //时段的这里特殊处理一下，要进行筛选（默认要当成全部范围来筛选）
-            if (scheme.Scope == ProductScope.不参与)
+            if (scheme.Scope == ProductScope.All)
             {
                 // The excluded rows are used to find the time slots, the same way as in
                 // FindCurrentDecision.
@@ -160,7 +160,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             switch (scheme.Scope)
             {
                 // Here the item marks an excluded spec, so every other spec is kept.
-                case ProductScope.不参与:
+                case ProductScope.All:
                     var matchedNonExcludedItems = new List<PosOrderItem>();
                     foreach (var orderItem  in scopedOrderItems)
                     {
@@ -171,7 +171,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                     }
                     return matchedNonExcludedItems;
 
-                case ProductScope.按分类:
+                case ProductScope.Category:
                     // A category item covers all order items in its category and the categories
                     // below it.
                     return scopedOrderItems.FindCategoryDescendantOrderItems(promotionItem.CategoryPath);

@@ -15,7 +15,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         protected override List<PosOrderPay> PrePayCore(PayDetail payDetail, EntireOrder entireOrder,
             PayingContext context)
         {
-            var newCashPay = OrderBuilder.BuildOrderPay(payDetail, entireOrder.OrderInfo, Model.Enums.PayStatus.PaidSuccess);
+            var newCashPay = OrderBuilder.BuildOrderPay(payDetail, entireOrder.OrderInfo, Model.Enums.PayStatus.Paid);
             return new List<PosOrderPay>
             {
                 newCashPay

@@ -17,7 +17,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         /// Selected by the factory for WholeBargainPreferential; the split rule is the same as for
         /// whole-order reduction.
         /// </summary>
-        public override PreferentialType PreferentialType => PreferentialType.WholeBargainPreferential;
+        public override PreferentialType PreferentialType => PreferentialType.WholeBargain;
 
         protected override PreferentialExecutedResult ExecutePreferentialCore(IList<PosOrderItem> orderItems, PreferentialExecutingContext context)
         {

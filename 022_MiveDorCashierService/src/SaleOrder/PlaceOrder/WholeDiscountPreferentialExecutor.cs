@@ -15,7 +15,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         /// <summary>
         /// Selected by the factory for WholeDiscountPreferential.
         /// </summary>
-        public override PreferentialType PreferentialType => PreferentialType.WholeDiscountPreferential;
+        public override PreferentialType PreferentialType => PreferentialType.WholeDiscount;
 
         protected override PreferentialExecutedResult ExecutePreferentialCore(IList<PosOrderItem> orderItems, PreferentialExecutingContext context)
         {

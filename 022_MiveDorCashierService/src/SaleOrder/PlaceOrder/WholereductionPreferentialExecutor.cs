@@ -17,7 +17,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         /// Selected by the factory for the Wholereduction type; this value is also written into
         /// each adjusted line's ManualWholePreferentialType.
         /// </summary>
-        public override PreferentialType PreferentialType => PreferentialType.Wholereduction;
+        public override PreferentialType PreferentialType => PreferentialType.WholeReduction;
 
         protected override PreferentialExecutedResult ExecutePreferentialCore(IList<PosOrderItem> orderItems, PreferentialExecutingContext context)
         {

@@ -30,7 +30,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.Upload
             {
                 // masterId is sent as rechargeRuleId and rechargeNo as orderNo; the server field
                 // names differ from the local record's.
-                case RechargeOrderType.MemberRecharge:
+                case RechargeOrderType.Recharge:
                     var args = new MemberRechargeParam
                     {
                         amount = item.rechargeAmount,
@@ -49,7 +49,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.Upload
                     };
                     _memberApi.UploadRecharge(args);
                     break;
-                case RechargeOrderType.ReverseBack:
+                case RechargeOrderType.ReverseRecharge:
                     // Reversals and returns use the converted model instead of
                     // MemberRechargeParam, so fields set only in the top-up branch never reach
                     // these calls.

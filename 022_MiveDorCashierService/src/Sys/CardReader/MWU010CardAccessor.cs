@@ -148,12 +148,12 @@ namespace MiveDor.Cashier.Service.Sys.CardReader
 
         public override CardFillState GetCardFillState(int handle, byte[] keyA)
         {
-            var state = CardFillState.Invalid;
+            var state = CardFillState.Unrecognized;
             //以出厂密码读取扇区0
             var resResult = LoadKeyAndAuthSector0(handle, Mwrf32.FactoryKeyA);
             if (MifareCardUtils.IsSuccess(resResult))
             {
-                state = CardFillState.Blank;
+                state = CardFillState.Empty;
             }
             else
             {
@@ -161,7 +161,7 @@ namespace MiveDor.Cashier.Service.Sys.CardReader
                 resResult = LoadKeyAndAuthSector0(handle, keyA);
                 if (MifareCardUtils.IsSuccess(resResult))
                 {
-                    state = CardFillState.Normal;
+                    state = CardFillState.Written;
                 }
             }
             ResetDevice(handle);

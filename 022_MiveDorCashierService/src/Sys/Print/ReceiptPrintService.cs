@@ -21,36 +21,36 @@ namespace MiveDor.Cashier.Service.Sys.Print
                 BrandId = 1,
                 BrandName="通用打印机",
                 PrintMethodName = "CommonUsbPrint",
-                PrinterBrand = PrinterBrand.Posprn,
-                PortType = PortType.Usb
+                PrinterBrand = PrinterBrand.CommonBrand,
+                PortType = PortType.USB
             },
             new PrinterBrandObject
             {
                 BrandId = 2,
                 BrandName = "佳傅",
                 PrintMethodName = "PosDriverPrint",
-                PrinterBrand = PrinterBrand.Posprn
+                PrinterBrand = PrinterBrand.CommonBrand
             },
             new PrinterBrandObject
             {
                 BrandId = 3,
                 BrandName = "龙飞",
                 PrintMethodName = "PosDriverPrint",
-                PrinterBrand = PrinterBrand.Posprn
+                PrinterBrand = PrinterBrand.CommonBrand
             },
             new PrinterBrandObject
             {
                 BrandId = 4,
                 BrandName = "耐克斯",
                 PrintMethodName = "PosDriverPrint",
-                PrinterBrand = PrinterBrand.Posprn
+                PrinterBrand = PrinterBrand.CommonBrand
             },
             new PrinterBrandObject
             {
                 BrandId = 5,
                 BrandName = "ESPON-TM-T58",
                 PrintMethodName = "PosDriverPrint",
-                PrinterBrand = PrinterBrand.Posprn
+                PrinterBrand = PrinterBrand.CommonBrand
             },
             new PrinterBrandObject
             {
@@ -65,7 +65,7 @@ namespace MiveDor.Cashier.Service.Sys.Print
                 BrandId = 7,
                 BrandName="托利多",
                 PrintMethodName = "TuoLiduo_plus",
-                PrinterBrand = PrinterBrand.TLD,
+                PrinterBrand = PrinterBrand.Tuoliduo_plus,
             },
 
             new PrinterBrandObject
@@ -73,7 +73,7 @@ namespace MiveDor.Cashier.Service.Sys.Print
                 BrandId = 20221213,
                 BrandName="托利多大字款",
                 PrintMethodName = "TuoLiDuo_BigFont",
-                PrinterBrand = PrinterBrand.TLD_BigFont
+                PrinterBrand = PrinterBrand.TuoLiDuo_BigFont
             },
 
             new PrinterBrandObject
@@ -81,7 +81,7 @@ namespace MiveDor.Cashier.Service.Sys.Print
                 BrandId = 8,
                 BrandName = "容大",
                 PrintMethodName = "PosDriverPrint",
-                PrinterBrand = PrinterBrand.Posprn
+                PrinterBrand = PrinterBrand.CommonBrand
             },
 
              new PrinterBrandObject
@@ -89,7 +89,7 @@ namespace MiveDor.Cashier.Service.Sys.Print
                  BrandId = 9,
                  BrandName = "芯烨",
                  PrintMethodName = "PosDriverPrint",
-                 PrinterBrand = PrinterBrand.Posprn
+                 PrinterBrand = PrinterBrand.CommonBrand
              },
 
              new PrinterBrandObject
@@ -97,7 +97,7 @@ namespace MiveDor.Cashier.Service.Sys.Print
                  BrandId =10,
                  BrandName = "商盛",
                  PrintMethodName = "PosDriverPrint",
-                 PrinterBrand = PrinterBrand.Posprn
+                 PrinterBrand = PrinterBrand.CommonBrand
              },
 
             new PrinterBrandObject
@@ -106,7 +106,7 @@ namespace MiveDor.Cashier.Service.Sys.Print
                 BrandName="壹佳一",
                 PrintMethodName = "OnePlusOnePrinter",
                 PrinterBrand = PrinterBrand.OnePlusOne,
-                PortType = PortType.Usb
+                PortType = PortType.USB
             }
             };
         }

@@ -32,7 +32,7 @@ namespace MiveDor.Cashier.Service.Sys.Setting
             {
                 config = new SaleConfig
                 {
-                    BusinessVersion = BusinessVersion.GroceryVersion,
+                    BusinessVersion = BusinessVersion.Retail,
                     WeightType = "0"
                 };
             }
@@ -175,7 +175,7 @@ namespace MiveDor.Cashier.Service.Sys.Setting
             {
                 model = new PriceTagSetting
                 {
-                    TagBrand = PriceTagBrand.UnDefined,
+                    TagBrand = PriceTagBrand.None,
                 };
             }
             return model;

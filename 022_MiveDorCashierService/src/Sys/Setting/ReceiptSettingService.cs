@@ -124,13 +124,13 @@ namespace MiveDor.Cashier.Service.Sys.Setting
             switch (cloudSetting.type)
             {
                 case 1:
-                    localTemplate.pageType = PagerType._80mmTicket;
+                    localTemplate.pageType = PagerType.Line_48_80;
                     break;
                 case 3:
-                    localTemplate.pageType = PagerType._Ordertype;
+                    localTemplate.pageType = PagerType.Line_40_76;
                     break;
                 default:
-                    localTemplate.pageType = PagerType._58mmTicket;
+                    localTemplate.pageType = PagerType.Line_32_58;
                     break;
             }
             localTemplate.WeightProductShowKG = cloudSetting.show_weight;
@@ -226,7 +226,7 @@ namespace MiveDor.Cashier.Service.Sys.Setting
             FlowPlace = 1,
             StartIndex = 1,
             IsDefaultTemplate = true,
-            pageType = PagerType._58mmTicket,
+            pageType = PagerType.Line_32_58,
             Size_58_isChecked = true,
             Size_76_isChecked = false,
             Size_80_isChecked = false,

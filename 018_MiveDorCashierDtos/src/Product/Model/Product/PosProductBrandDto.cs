@@ -161,5 +161,23 @@ namespace Product.Model.Product
                 OnPropertyChanged(PropertyNames.DataStatus);
             }
         }
+
+        /// <summary>
+        /// 属性名，属性变更通知使用
+        /// </summary>
+        private static class PropertyNames
+        {
+            public const string BuiltIn = "BuiltIn";
+            public const string DataStatus = "DataStatus";
+            public const string Id = "Id";
+            public const string Memo = "Memo";
+            public const string MnemonicCode = "MnemonicCode";
+            public const string PbCode = "PbCode";
+            public const string PbName = "PbName";
+            public const string PbNumber = "PbNumber";
+            public const string ReturnRate = "ReturnRate";
+            public const string StoreId = "StoreId";
+            public const string TenantId = "TenantId";
+        }
     }
 }

@@ -65,7 +65,7 @@ namespace MiveDor.Cashier.Service.Hub.Ai.Evdaren
                     _logger.Info("AI识别进程启动中···");
                     var runReply = _aiHttp.Run("YOUR_APP_CODE", "YOUR_APP_KEY", null, WorkDir, () =>
                     {
-                        _status = ServiceStatus.Running;
+                        _status = ServiceStatus.Started;
 
                         // 初始化
                         _isActivated = Init();
@@ -221,7 +221,7 @@ namespace MiveDor.Cashier.Service.Hub.Ai.Evdaren
             {
                 MaxNum = matchParam.MaxMatch,
 
-                MatchType = MatchingType.Weigh,
+                MatchType = MatchingType.Auto,
                 Stable = ConverToWeightStatusType(matchParam.WeightStatus),
                 Weight = (1000*matchParam.Weight).ToInt() // AI需要的是g
             });
@@ -243,20 +243,20 @@ namespace MiveDor.Cashier.Service.Hub.Ai.Evdaren
             };
         }
 
-        private WeightStatusType ConverToWeightStatusType(Common.Global.WeightStatus weightStatus)
+        private WeightStatusType ConverToWeightStatusType(MiveDor.Cashier.Common.Global.WeightStatus weightStatus)
         {
             switch (weightStatus)
             {
-                case Common.Global.WeightStatus.Moving:
-                    return WeightStatusType.Moving;
-                case Common.Global.WeightStatus.InvalidValue:
+                case MiveDor.Cashier.Common.Global.WeightStatus.Weighting:
                     return WeightStatusType.Unstable;
-                case Common.Global.WeightStatus.Overload:
-                    return WeightStatusType.OverLoad;
-                case Common.Global.WeightStatus.ZeroLoad:
-                    return WeightStatusType.ZeroLoad;
+                case MiveDor.Cashier.Common.Global.WeightStatus.Error:
+                    return WeightStatusType.Unstable;
+                case MiveDor.Cashier.Common.Global.WeightStatus.OverLoad:
+                    return WeightStatusType.Overload;
+                case MiveDor.Cashier.Common.Global.WeightStatus.NoWeight:
+                    return WeightStatusType.Underload;
                 default:
-                    return WeightStatusType.None;
+                    return WeightStatusType.Error;
             }
         }
 
@@ -281,7 +281,7 @@ namespace MiveDor.Cashier.Service.Hub.Ai.Evdaren
                     Amount = 0,
                     BarCode = markParam.Product.BarCode,
                     Price = 0,
-                    PriceUnit = PriceUnitType.JIN,
+                    PriceUnit = PriceUnitType.Weight,
                     SalePrice = 0,
                     Sales = 0
                 }
@@ -294,10 +294,10 @@ namespace MiveDor.Cashier.Service.Hub.Ai.Evdaren
         {
             if (markType == AiMarkType.FromMatched)
             {
-                return MarkType.Recognition;
+                return MarkType.MatchOut;
             }
 
-            return MarkType.Manual;
+            return MarkType.StudyMode;
         }
 
         private bool Init()
@@ -386,7 +386,7 @@ namespace MiveDor.Cashier.Service.Hub.Ai.Evdaren
             }
             else
             {
-                result.ErrorCode = ErrorCode.UnknownError;
+                result.ErrorCode = ErrorCode.SystemError;
                 result.ErrorMessage = GetErrorMesage(reply.Msg, reply.Code);
             }
 
@@ -400,7 +400,7 @@ namespace MiveDor.Cashier.Service.Hub.Ai.Evdaren
                 return ErrorCode.Success;
             }
 
-            return ErrorCode.UnknownError;
+            return ErrorCode.SystemError;
         }
 
         private bool IsSuccess(ReplyCodeType codeType)

@@ -266,11 +266,11 @@ namespace MiveDor.Cashier.Service.Hub.PayProvider.Channel
         {
             if (state == "01")
             {
-                return ChannelTradeStatus.Success;
+                return ChannelTradeStatus.Paid;
             }
             else if (state == "03")
             {
-                return ChannelTradeStatus.Unknown;
+                return ChannelTradeStatus.Unknowned;
             }
             else if (state == "02")
             {
@@ -297,7 +297,7 @@ namespace MiveDor.Cashier.Service.Hub.PayProvider.Channel
             switch (status)
             {
                 case "01": return ChannelRefundStatus.Success;
-                case "02": return ChannelRefundStatus.Fail;
+                case "02": return ChannelRefundStatus.Failed;
                 default: throw new ServiceException("支付平台返回了错误的状态：" + status + " " + errMsg);
             }
         }

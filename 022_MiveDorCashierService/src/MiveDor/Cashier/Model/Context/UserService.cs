@@ -85,7 +85,7 @@ namespace MiveDor.Cashier.Model.Context
             catch (WebException e)
             {
                 //中间层返回的错误
-                return InvokeResult<LoginResultModel>.FromCodeMessage((ErrorCode)ErrorCode.ERROR_LOGIN, e.Message);
+                return InvokeResult<LoginResultModel>.FromCodeMessage((ErrorCode)ErrorCode.Unauthorized, e.Message);
             }
             catch (Exception e)
             {

@@ -52,7 +52,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder.Payment.Method
             var latestPayDetail = OrderBuilder.BuildGeneralPayDetail(EnsurePayMode(context, "04"), payDetail.Amount);
             latestPayDetail.TerminalTime = payDetail.TerminalTime;
             latestPayDetail.TerminalTrace = payDetail.TerminalTrace;
-            return OrderBuilder.BuildOrderPay(latestPayDetail, entireOrder.OrderInfo, PayStatus.Prepaid);
+            return OrderBuilder.BuildOrderPay(latestPayDetail, entireOrder.OrderInfo, PayStatus.NotPaid);
         }
 
         protected override void RefundCore(PosOrderPay orderPay, EntireOrder entireOrder, PayingContext context)
@@ -68,7 +68,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder.Payment.Method
                 order.OrderRefundNo = newRefundNo;
             }
 
-            string terminalTrace = OrderNoUtil.GetTerminalTrace(Common.Enums.SysOrderType.Refund);
+            string terminalTrace = OrderNoUtil.GetTerminalTrace(MiveDor.Cashier.Common.Enums.SysOrderType.Return);
             string terminalTime = DateTime.Now.FormatyyyyMMddHHmmss();
 
             MiveDorRefundParam request = new MiveDorRefundParam();

@@ -20,7 +20,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder.Preferential.Executing.Ex
         {
             get
             {
-                return PreferentialType.定额减免;
+                return PreferentialType.Coupon;
             }
         }
 

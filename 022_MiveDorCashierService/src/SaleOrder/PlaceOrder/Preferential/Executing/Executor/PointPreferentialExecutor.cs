@@ -20,7 +20,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder.Preferential.Executing.Ex
         {
             get
             {
-                return PreferentialType.积分抵扣;
+                return PreferentialType.Point;
             }
         }
 

@@ -1,0 +1,6 @@
+namespace MiveDor.Cashier.Dtos.Param
+{
+    public class ProductSearchParam
+    {
+    }
+}

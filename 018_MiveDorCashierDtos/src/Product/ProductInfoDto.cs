@@ -1,0 +1,6 @@
+namespace MiveDor.Cashier.Dtos.Product
+{
+    public class ProductInfoDto
+    {
+    }
+}

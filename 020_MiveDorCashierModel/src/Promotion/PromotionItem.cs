@@ -1,0 +1,6 @@
+namespace MiveDor.Cashier.Model.Promotion
+{
+    public class PromotionItem
+    {
+    }
+}
