@@ -104,7 +104,7 @@ namespace MiveDor.Cashier.UI.Controls
         }
 
         #region 自定义事件 清除文本
-        public static readonly RoutedEvent ClearTextEvent = EventManager.RegisterRoutedEvent("ClearText", RoutingStrategy.Bubble, typeof(CommonTextBox), typeof(RoutedEventHandler));
+        public static readonly RoutedEvent ClearTextEvent = EventManager.RegisterRoutedEvent("ClearText", RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(CommonTextBox));
 
         public event RoutedEventHandler ClearText
         {
@@ -119,7 +119,7 @@ namespace MiveDor.Cashier.UI.Controls
         #endregion
 
         #region 自定义事件 更多
-        public static readonly RoutedEvent MoreEvent = EventManager.RegisterRoutedEvent("More", RoutingStrategy.Bubble, typeof(CommonTextBox), typeof(RoutedEventHandler));
+        public static readonly RoutedEvent MoreEvent = EventManager.RegisterRoutedEvent("More", RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(CommonTextBox));
         public event RoutedEventHandler More
         {
             add { AddHandler(MoreEvent, value); }

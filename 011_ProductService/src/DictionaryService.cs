@@ -2,7 +2,7 @@ using System;
 using MiveDor.Cashier.Common.Config;
 using MiveDor.Cashier.Common.Share;
 using MiveDor.Cashier.Data.DAL;
-using MiveDor.Cashier.Logger.Interface;
+using NLog;
 using Newtonsoft.Json;
 using Product.Core.Interfaces;
 using Product.Infrastructure.Extensions;

@@ -1,4 +1,4 @@
-using MiveDor.Cashier.Logger.Interface;
+using NLog;
 using Product.Core.Interfaces;
 using Product.Data;
 using Product.Model;

@@ -1,5 +1,5 @@
 using MiveDor.Cashier.Data.DAL;
-using MiveDor.Cashier.Logger.Interface;
+using NLog;
 using MiveDor.Cashier.Common.Util;
 using MiveDor.Cashier.Common.Share;
 using Product.Core.Interfaces;

@@ -3,7 +3,7 @@ using Product.Data.Helper;
 using Product.Infrastructure.Extensions;
 using Product.Infrastructure.Utils;
 using MiveDor.Cashier.Common.Global;
-using MiveDor.Cashier.Logger.Interface;
+using NLog;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

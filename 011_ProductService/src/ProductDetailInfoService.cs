@@ -18,7 +18,7 @@ using MiveDor.Cashier.Common.Model;
 using MiveDor.Cashier.Common.Share;
 using MiveDor.Cashier.Common.Util;
 using MiveDor.Cashier.Dtos.Product;
-using MiveDor.Cashier.Logger.Interface;
+using NLog;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -19,7 +19,7 @@ using MiveDor.Cashier.Common.Http.Excep;
 using MiveDor.Cashier.Common.Model;
 using MiveDor.Cashier.Common.Share;
 using MiveDor.Cashier.Dtos.Norify;
-using MiveDor.Cashier.Logger.Interface;
+using NLog;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -461,7 +461,7 @@ namespace Product.Service
         private const int BatchSize = 2000;
         private readonly Dictionary<string, string> _tableNameDic;
         private readonly DBHelper _db;
-        private readonly MiveDor.Cashier.Logger.Interface.ILogger _logger;
+        private readonly NLog.ILogger _logger;
         private readonly ProductFileMapping _productFileMapping;
         /// <summary>
         /// Key of the stock table in _tableNameDic. It is checked by ProcessTablesAsync to take the

@@ -1,6 +1,6 @@
 using Product.Infrastructure.Enums;
 using Product.Model.Product;
-using MiveDor.Cashier.Logger.Interface;
+using NLog;
 using System;
 using System.Collections.Generic;
 using System.IO;

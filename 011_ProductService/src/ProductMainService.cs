@@ -30,11 +30,11 @@ namespace Product.Service
     public class ProductMainService : IProductMainService
     {
         private readonly DBHelper _db;
-        private readonly MiveDor.Cashier.Logger.Interface.ILogger _logger;
+        private readonly NLog.ILogger _logger;
 
         private readonly EntityBaseDAL<PosProductCode> _productCodeDal;
 
-        public ProductMainService(MiveDor.Cashier.Logger.Interface.ILogger logger,
+        public ProductMainService(NLog.ILogger logger,
             DBHelper db, 
             EntityBaseDAL<PosProductCode> productCodeDal)
         {

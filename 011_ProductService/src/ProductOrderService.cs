@@ -3,7 +3,7 @@ using Product.Data.Helper;
 using MiveDor.Cashier.Common.Config;
 using MiveDor.Cashier.Dtos.Enums;
 using MiveDor.Cashier.Dtos.Product;
-using MiveDor.Cashier.Logger.Interface;
+using NLog;
 using System.Collections.Generic;
 
 namespace Product.Service

@@ -18,7 +18,7 @@ using MiveDor.Cashier.Data.DAL;
 using MiveDor.Cashier.Dtos.Enums;
 using MiveDor.Cashier.Dtos.Param;
 using MiveDor.Cashier.Dtos.Product;
-using MiveDor.Cashier.Logger.Interface;
+using NLog;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

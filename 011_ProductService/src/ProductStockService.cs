@@ -33,7 +33,7 @@ using MiveDor.Cashier.Common.Model;
 using MiveDor.Cashier.Common.Share;
 using MiveDor.Cashier.Common.Util;
 using MiveDor.Cashier.Dtos.Product;
-using MiveDor.Cashier.Logger.Interface;
+using NLog;
 using MiveDor.Cashier.Common.Models;
 using MiveDor.Cashier.Common.Http.Extensions;
 using Product.Infrastructure.Enums;

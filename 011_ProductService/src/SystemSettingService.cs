@@ -9,7 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Product.Infrastructure.Extensions;
-using MiveDor.Cashier.Logger.Interface;
+using NLog;
 using MiveDor.Cashier.Common.Config;
 using MiveDor.Cashier.Common.Util;
 using MiveDor.Cashier.Common.Share;

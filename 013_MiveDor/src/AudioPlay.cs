@@ -214,7 +214,7 @@ public class AudioPlay : IAudioPlay
 
                     // Sets a 120 ms latency split across 3 buffers, which is about 40 ms per
                     // buffer.
-                    _waveOutEvent.DesiredLatency = 120;
+                    _waveOutEvent.BufferMilliseconds = 40;
                     _waveOutEvent.NumberOfBuffers = 3;
                     player = _waveOutEvent;
                     playerType = "WaveOutEvent";

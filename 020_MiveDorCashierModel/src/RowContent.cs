@@ -2,7 +2,7 @@ using Newtonsoft.Json;
 
 namespace MiveDor.Cashier.Model
 {
-    using Common.Enums;
+    using MiveDor.Cashier.Common.Enums;
     using Infrastructure.Utility;
 
     /// <summary>

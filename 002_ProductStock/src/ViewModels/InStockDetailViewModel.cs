@@ -14,7 +14,7 @@ using Product.Stock.Model;
 using MiveDor.Cashier.Common.Global;
 using MiveDor.Cashier.Common.Print;
 using MiveDor.Cashier.Common.Toast;
-using MiveDor.Cashier.Logger.Interface;
+using NLog;
 using System;
 using System.Linq;
 

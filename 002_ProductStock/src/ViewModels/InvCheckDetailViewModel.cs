@@ -9,7 +9,7 @@ using Product.Model;
 using Product.Model.Request;
 using Product.Stock.Model;
 using MiveDor.Cashier.Common.Toast;
-using MiveDor.Cashier.Logger.Interface;
+using NLog;
 using System;
 using System.Linq;
 

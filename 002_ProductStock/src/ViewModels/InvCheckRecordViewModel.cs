@@ -14,7 +14,7 @@ using Product.Model.Request;
 using Product.Model.Stock;
 using Product.Stock.Model;
 using MiveDor.Cashier.Common.Toast;
-using MiveDor.Cashier.Logger.Interface;
+using NLog;
 using System;
 using System.Linq;
 using System.Threading.Tasks;

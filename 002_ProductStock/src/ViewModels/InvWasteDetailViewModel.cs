@@ -11,7 +11,7 @@ using Product.Model.Response;
 using Product.Stock.Model;
 using Product.Stock.ViewModels.Batch;
 using MiveDor.Cashier.Common.Toast;
-using MiveDor.Cashier.Logger.Interface;
+using NLog;
 using System;
 using System.Globalization;
 using System.Linq;

@@ -15,7 +15,7 @@ using Product.Stock.Model;
 using MiveDor.Cashier.Common.Global;
 using MiveDor.Cashier.Common.Toast;
 using MiveDor.Cashier.Common.Util;
-using MiveDor.Cashier.Logger.Interface;
+using NLog;
 using System;
 using System.Linq;
 using System.Windows;

@@ -18,7 +18,7 @@ using MiveDor.Cashier.Common.PagingBase;
 using MiveDor.Cashier.Common.Print;
 using MiveDor.Cashier.Common.Toast;
 using MiveDor.Cashier.Dtos.Product;
-using MiveDor.Cashier.Logger.Interface;
+using NLog;
 using MiveDor.Cashier.Common.Util;
 
 namespace Product.Stock.ViewModels

@@ -1,5 +1,5 @@
 using Dapper;
-using MiveDor.Cashier.Logger.Interface;
+using NLog;
 using System;
 using System.Collections.Generic;
 using System.Data;

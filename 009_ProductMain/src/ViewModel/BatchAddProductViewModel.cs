@@ -22,7 +22,7 @@ using MiveDor.Cashier.Common.Toast;
 using MiveDor.Cashier.Common.Util;
 using MiveDor.Cashier.Dtos.Enums;
 using MiveDor.Cashier.Dtos.Product;
-using MiveDor.Cashier.Logger.Interface;
+using NLog;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

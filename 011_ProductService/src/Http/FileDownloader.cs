@@ -5,7 +5,7 @@ using MiveDor.Cashier.Common.Global;
 using MiveDor.Cashier.Common.Http;
 using MiveDor.Cashier.Common.Http.Excep;
 using MiveDor.Cashier.Common.Share;
-using MiveDor.Cashier.Logger.Interface;
+using NLog;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -2,7 +2,7 @@ using Newtonsoft.Json;
 using Product.Core.Interfaces;
 using Product.Model.Response;
 using MiveDor.Cashier.Common.Http;
-using MiveDor.Cashier.Logger.Interface;
+using NLog;
 using System;
 using System.Collections.Generic;
 using System.Net.Http;

@@ -1,7 +1,7 @@
 using Product.Core.Interfaces;
 using MiveDor.Cashier.Common.Http;
 using MiveDor.Cashier.Common.Http.Excep;
-using MiveDor.Cashier.Logger.Interface;
+using NLog;
 using System;
 using System.Diagnostics;
 using System.Net.Http;

@@ -20,7 +20,7 @@ using MiveDor.Cashier.Common.Share;
 using MiveDor.Cashier.Common.Util;
 using MiveDor.Cashier.Data.DAL;
 using MiveDor.Cashier.Dtos.Product;
-using MiveDor.Cashier.Logger.Interface;
+using NLog;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using System.Timers;
 using MiveDor.Cashier.Common.Global;
-using MiveDor.Cashier.DLL;
+using ImportDLL = MiveDor.Cashier.DLL.ImportDLL;
 using MiveDor.Cashier.Infrastructure.Helper;
 using MiveDor.Cashier.Infrastructure.Logging;
 using Timer = System.Timers.Timer;

@@ -1,4 +1,4 @@
-using MiveDor.Cashier.DLL;
+using ImportDLL = MiveDor.Cashier.DLL.ImportDLL;
 using System;
 using System.Text;
 using WeightStatus = MiveDor.Cashier.Common.Global.WeightStatus;

@@ -1,5 +1,5 @@
 using MiveDor.Cashier.Common;
-using MiveDor.Cashier.DLL;
+using ImportDLL = MiveDor.Cashier.DLL.ImportDLL;
 using MiveDor.Cashier.Infrastructure.Logging;
 using System;
 using System.Timers;

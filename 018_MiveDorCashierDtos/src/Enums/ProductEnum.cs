@@ -42,6 +42,29 @@ namespace MiveDor.Cashier.Dtos.Enums
         /// </summary>
         [Description("其他")]
         Orther = 11,
+        /// <summary>
+        /// 同Pay
+        /// </summary>
+        [Description("默认")]
+        Default = Pay,
+        [Description("流水")]
+        LiuShui = 12,
+        [Description("库存列表")]
+        StockList = 13,
+        [Description("库存初始化")]
+        StockInit = 14,
+        [Description("购物清单")]
+        ShoppingList = 15,
+        [Description("购物窗口更新")]
+        ShoppingWindowUpdate = 16,
+        [Description("调拨申请单")]
+        调拨申请单 = 17,
+        [Description("留白")]
+        留白 = 18,
+        [Description("商品选择")]
+        ProductSelect = 19,
+        [Description("经营管理")]
+        BusinessManagement = 20,
     }
 
     /// <summary>
@@ -117,6 +140,26 @@ namespace MiveDor.Cashier.Dtos.Enums
         /// 删除
         /// </summary>
         Deleted = 99,
+        /// <summary>
+        /// 启用，同Normal
+        /// </summary>
+        Enable = Normal,
+        /// <summary>
+        /// 禁用，同Suspended
+        /// </summary>
+        Disable = Suspended,
+        /// <summary>
+        /// 已发布，同Normal
+        /// </summary>
+        Published = Normal,
+        /// <summary>
+        /// 上架，同Normal
+        /// </summary>
+        Shelved = Normal,
+        /// <summary>
+        /// 未上架，同Suspended
+        /// </summary>
+        Unshelved = Suspended,
     }
 
     /// <summary>
@@ -167,6 +210,22 @@ namespace MiveDor.Cashier.Dtos.Enums
         /// 商品
         /// </summary>
         Product = 5,
+        /// <summary>
+        /// 批量入库单，同StockIn
+        /// </summary>
+        RockOrder = StockIn,
+        /// <summary>
+        /// 批量出库单，同StockOut
+        /// </summary>
+        BatchOutInventoryOrder = StockOut,
+        /// <summary>
+        /// 批量报损单，同StockWaste
+        /// </summary>
+        BatchWaste = StockWaste,
+        /// <summary>
+        /// 批量新增商品，同Product
+        /// </summary>
+        BatchNew = Product,
     }
 
     /// <summary>
@@ -195,6 +254,26 @@ namespace MiveDor.Cashier.Dtos.Enums
         /// 混售
         /// </summary>
         Combination = 4,
+        /// <summary>
+        /// 默认（普通商品），同Nomorl
+        /// </summary>
+        Dafult = Nomorl,
+        /// <summary>
+        /// 普通商品，同Nomorl
+        /// </summary>
+        NormalProduct = Nomorl,
+        /// <summary>
+        /// 同Weight
+        /// </summary>
+        Tagging = Weight,
+        /// <summary>
+        /// 同Number
+        /// </summary>
+        Market = Number,
+        /// <summary>
+        /// 同Combination
+        /// </summary>
+        Quantities = Combination,
     }
 
     /// <summary>
@@ -214,6 +293,22 @@ namespace MiveDor.Cashier.Dtos.Enums
         /// 创建时间降序
         /// </summary>
         CreateTimeDesc = 2,
+        /// <summary>
+        /// 条码，同BarcodeAsc
+        /// </summary>
+        BarCode = BarcodeAsc,
+        /// <summary>
+        /// 价格，同PriceAsc
+        /// </summary>
+        Price = PriceAsc,
+        /// <summary>
+        /// 创建时间，同CreateTimeDesc
+        /// </summary>
+        CreateDate = CreateTimeDesc,
+        /// <summary>
+        /// 修改时间
+        /// </summary>
+        UpdateTime = 3,
     }
 
 
@@ -260,6 +355,34 @@ namespace MiveDor.Cashier.Dtos.Enums
         /// </summary>
         [Description("计数")]
         Count = 2,
+        /// <summary>
+        /// 同Genaral
+        /// </summary>
+        Normal = Genaral,
+        /// <summary>
+        /// 同Genaral
+        /// </summary>
+        NoWeigh = Genaral,
+        /// <summary>
+        /// 同Genaral
+        /// </summary>
+        Managed = Genaral,
+        /// <summary>
+        /// 同Weight
+        /// </summary>
+        Weighing = Weight,
+        /// <summary>
+        /// 同Weight
+        /// </summary>
+        ByWeight = Weight,
+        /// <summary>
+        /// 同Weight
+        /// </summary>
+        称重计费 = Weight,
+        /// <summary>
+        /// 同Count
+        /// </summary>
+        Quantity = Count,
     }
 
     /// <summary>
@@ -312,6 +435,26 @@ namespace MiveDor.Cashier.Dtos.Enums
         /// <summary>
         /// 模糊
         /// </summary> 
-        Fuzzy = 1
+        Fuzzy = 1,
+        /// <summary>
+        /// 精确，同Exact
+        /// </summary>
+        Accuracy = Exact,
+        /// <summary>
+        /// 精确，同Exact
+        /// </summary>
+        ExactMatching = Exact,
+        /// <summary>
+        /// 模糊，同Fuzzy
+        /// </summary>
+        Inaccurate = Fuzzy,
+        /// <summary>
+        /// 模糊，同Fuzzy
+        /// </summary>
+        Vague = Fuzzy,
+        /// <summary>
+        /// 开单搜索商品信息
+        /// </summary>
+        SearchBillingInfo = 2
     }
 }

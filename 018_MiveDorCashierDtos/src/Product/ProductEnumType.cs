@@ -13,5 +13,9 @@ namespace MiveDor.Cashier.Dtos.Product
         /// AI识别
         /// </summary>
         AI = 1,
+        /// <summary>
+        /// 普通，同Default
+        /// </summary>
+        Normal = Default,
     }
 }

@@ -259,7 +259,7 @@ public static class PriceHelper
     public static decimal ComputeUnitPrice(WeightWay weightWay, decimal kiloPrice, string weightUnitName)
     {
         //称重方式非称重直接返回单斤
-        if (weightWay != WeightWay.KiloPrice || weightUnitName.IsNullOrEmpty())
+        if (weightWay != WeightWay.Weight || weightUnitName.IsNullOrEmpty())
         {
             // Non-weighed goods and goods without a unit name keep the kilo price unchanged.
             return kiloPrice;
@@ -288,7 +288,7 @@ public static class PriceHelper
     public static decimal RecoverKgPrice(WeightWay weightWay, decimal originalPrice, string weightUnitName)
     {
         //称重方式非称重直接返回单斤
-        if (weightWay != WeightWay.KiloPrice || weightUnitName.IsNullOrEmpty())
+        if (weightWay != WeightWay.Weight || weightUnitName.IsNullOrEmpty())
         {
             return originalPrice;
         }
@@ -318,7 +318,7 @@ public static class PriceHelper
     /// </summary>
     public static decimal ComputeKiloOrHalfPrice(WeightWay weightWay, decimal kiloPrice, bool useJinUnit)
     {
-        if (weightWay == WeightWay.KiloPrice && useJinUnit)
+        if (weightWay == WeightWay.Weight && useJinUnit)
         {
             return RoundPrice(kiloPrice / 2);
         }
@@ -332,7 +332,7 @@ public static class PriceHelper
     /// <param name="kiloWeight">此处是称重条码-》物品CanWeight=Weight类型变量的值</param>
     public static decimal ComputeKiloOrHalfWeight(WeightWay weightWay, decimal kiloWeight, bool useJinUnit)
     {
-        if (weightWay == WeightWay.KiloPrice && useJinUnit)
+        if (weightWay == WeightWay.Weight && useJinUnit)
         {
             // The weight is doubled to match the halved price, so price times weight still equals
             // the kilo amount. Example: 1.250 kg becomes 2.500.
@@ -344,7 +344,7 @@ public static class PriceHelper
     /// <summary>
     /// 返回两个大于0的值较小者
     /// </summary>
-    public static decimal GetCheaperPriceNotZero(decimal expectedPrice, decimal fallbackPrice)
+    public static decimal GetCheaperPriceNotZero(this decimal expectedPrice, decimal fallbackPrice)
     {
         // A zero or negative expected price always falls back, even when it is lower; equal prices
         // also return the fallback.

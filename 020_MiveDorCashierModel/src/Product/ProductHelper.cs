@@ -62,9 +62,9 @@ public static class ProductHelper
                 throw new ServiceException($"{tag}已删除");
             case ProductStatus.Eliminated:
                 throw new ServiceException($"{tag}已淘汰");
-            case ProductStatus.Pending:
+            case ProductStatus.New:
                 throw new ServiceException($"{tag}正在审批中");
-            case ProductStatus.Disabled:
+            case ProductStatus.SaleDisabled:
                 throw new ServiceException($"{tag}已停售");
         }
     }
@@ -183,20 +183,20 @@ public static class ProductHelper
 
     /// <summary>
     /// 判断是否是父类型
-    /// 普通CS隔离，普通商品
+    /// 捆绑商品，混售商品
     /// </summary>
     public static bool IsParentType(ProductType productType)
     {
-        return productType == ProductType.Isolate || productType == ProductType.NormalProduct;
+        return productType == ProductType.Binding || productType == ProductType.Mixed;
     }
 
     /// <summary>
     /// 判断是否是子类型
-    /// 拼接商品，联营商品
+    /// 捆绑商品的子商品，混售商品的子商品
     /// </summary>
     public static bool IsChildType(ProductType productType)
     {
-        return productType == ProductType.Combination || productType == ProductType.Connected;
+        return productType == ProductType.BindingChild || productType == ProductType.MixedChild;
     }
 
     /// <summary>

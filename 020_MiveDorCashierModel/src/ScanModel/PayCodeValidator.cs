@@ -21,7 +21,7 @@ namespace MiveDor.Cashier.Model.ScanModel
             PayCodeModel result = new PayCodeModel();
             result.IsOk = false;
             result.PayCode = payCode;
-            result.PayType = PaymentType.None;
+            result.PayType = PaymentType.Default;
             try
             {
                 #region 特殊场景处理
@@ -74,7 +74,7 @@ namespace MiveDor.Cashier.Model.ScanModel
                     if (quaterCode == "10" || quaterCode == "11" || quaterCode == "12" || quaterCode == "13" || quaterCode == "14" || quaterCode == "15" || quaterCode == "16")
                     {
                         result.IsOk = true;
-                        result.PayType = PaymentType.Wechat;
+                        result.PayType = PaymentType.WeChat;
                         return result;
                     }
                 }

@@ -108,10 +108,8 @@ namespace MiveDor.Cashier.Service.Promotion
             //优惠模式SQL筛选条件
             var modeCondition = promotionModes.IsNullOrEmpty() ? "" : $" AND p.poMode in ({promotionModes.Select(o => (int)o).ToCommaSeparatedString()}) ";
 
-            // Single quotes are doubled because the store id is placed directly inside a quoted
-            // SQL literal; a null store id becomes an empty string and so matches only plans for
-            // all stores.
-            var storeId = (ShareData.StoreId ?? "").Replace("'", "''");
+            // The store id is numeric, so its text can go inside the quoted SQL literal as is.
+            var storeId = ShareData.StoreId.ToString();
 
             // 已经改善成多门店只显示 【全部门店】以及 【当前门店】的优惠！！！！！！！！！
             var dal = new EntityBaseDAL<PromotionItem>();

@@ -40,7 +40,7 @@ namespace MiveDor.Cashier.Service.SaleOrder
 {
     public class OrderRefunder
     {
-        private static readonly Logger _logger = LogManager.GetCurrentClassLogger();
+        private static readonly Logger _logger = NLog.LogManager.GetCurrentClassLogger();
         private readonly SaleOrderService _saleOrderService = new SaleOrderService();
         private readonly IOrderManipulator _orderManipulator = new OrderManipulator();
         private readonly MemberApi _memberApi = new MemberApi();

@@ -9,7 +9,7 @@ using MiveDor.Cashier.Infrastructure.ExceptionHandling;
 using MiveDor.Cashier.Infrastructure.Extensions;
 using MiveDor.Cashier.Infrastructure.Helper;
 using MiveDor.Cashier.Infrastructure.IO;
-using MiveDor.Cashier.Logger.Interface;
+using NLog;
 
 namespace MiveDor.Cashier.Service.Sys
 {

@@ -32,7 +32,7 @@ using MiveDor.Cashier.Common.Print;
 using MiveDor.Cashier.Common.Toast;
 using MiveDor.Cashier.Common.Util;
 using MiveDor.Cashier.Dtos.Product;
-using MiveDor.Cashier.Logger.Interface;
+using NLog;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

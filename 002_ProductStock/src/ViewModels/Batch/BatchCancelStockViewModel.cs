@@ -40,7 +40,7 @@ using MiveDor.Cashier.Common.Toast;
 using MiveDor.Cashier.Common.Util;
 using MiveDor.Cashier.Dtos.Enums;
 using MiveDor.Cashier.Dtos.Product;
-using MiveDor.Cashier.Logger.Interface;
+using NLog;
 
 namespace Product.Stock.ViewModels.Batch
 {

@@ -33,7 +33,7 @@ using MiveDor.Cashier.Common.Toast;
 using MiveDor.Cashier.Common.Util;
 using MiveDor.Cashier.Dtos.Product;
 using MiveDor.Cashier.Dtos.Enums;
-using MiveDor.Cashier.Logger.Interface;
+using NLog;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

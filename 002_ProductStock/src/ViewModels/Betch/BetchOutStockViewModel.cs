@@ -47,7 +47,7 @@ using MiveDor.Cashier.Common.Util;
 using MiveDor.Cashier.Dtos.Enums;
 using MiveDor.Cashier.Dtos.Product;
 using MiveDor.Cashier.Logger;
-using MiveDor.Cashier.Logger.Interface;
+using NLog;
 
 namespace Product.Stock.ViewModels.Betch
 {

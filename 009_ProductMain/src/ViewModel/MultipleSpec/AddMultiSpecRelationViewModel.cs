@@ -20,7 +20,6 @@ using MiveDor.Cashier.Common.Extens;
 using MiveDor.Cashier.Common.Lits;
 using MiveDor.Cashier.Common.Toast;
 using MiveDor.Cashier.Dtos.Product;
-using MiveDor.Cashier.Logger.Interface;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -45,7 +44,7 @@ namespace Product.Main.ViewModel.MultipleSpec
         private IEventAggregator _eventAggregator;
         private readonly IDialogService _dialogService;
         private readonly IProductPackService _productPackService;
-        private readonly MiveDor.Cashier.Logger.Interface.ILogger _logger;
+        private readonly NLog.ILogger _logger;
         private bool _isFirst;
 
         private string _btnText = "请添加一个主商品(库存扣减商品)";
@@ -346,7 +345,7 @@ namespace Product.Main.ViewModel.MultipleSpec
         /// 添加多规格商品
         /// </summary>
         public AddMultiSpecRelationViewModel(IContainerProvider containerProvider, IEventAggregator eventAggregator, INavRegionManager navRegionManager, IDialogService dialogService
-            , MiveDor.Cashier.Logger.Interface.ILogger logger, IProductPackService productPackService)
+            , NLog.ILogger logger, IProductPackService productPackService)
         {
             _containerProvider = containerProvider;
             _eventAggregator = eventAggregator;

@@ -20,7 +20,7 @@ using System.Linq;
 using MiveDor.Cashier.Dtos.Product;
 using Newtonsoft.Json;
 using System.Collections.ObjectModel;
-using MiveDor.Cashier.Logger.Interface;
+using NLog;
 using Product.Model.Request.PackReq;
 using MiveDor.Cashier.Common.Net;
 using Product.Main.Common;

@@ -20,7 +20,7 @@ using Prism.Regions;
 using MiveDor.Cashier.Common.Global;
 using MiveDor.Cashier.Common.Toast;
 using MiveDor.Cashier.Common.Util;
-using MiveDor.Cashier.Logger.Interface;
+using NLog;
 using MiveDor.Cashier.Dtos;
 using Newtonsoft.Json;
 using MiveDor.Cashier.Common.Extens;

@@ -5,7 +5,7 @@ using Product.Core.Interfaces;
 using System;
 using System.Threading.Tasks;
 using Product.Model;
-using MiveDor.Cashier.Logger.Interface;
+using NLog;
 using MiveDor.Cashier.Common.Controls.Button.Tab.Event;
 using MiveDor.Cashier.Common.Controls.Button.Tab;
 using System.Windows;

@@ -3,7 +3,7 @@ using Prism.Ioc;
 using Prism.Mvvm;
 using Prism.Regions;
 using MiveDor.Cashier.Common.Toast;
-using MiveDor.Cashier.Logger.Interface;
+using NLog;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -243,6 +243,7 @@ namespace MiveDor.Cashier.Device.Transport.Port
             {
                 var retList = _bufferList.ToArray();
                 _bufferList.Clear();
+                _bytesToRead = 0;
                 return retList;
             }
         }

@@ -27,5 +27,8 @@ public enum HttpContentType
     /// Csv is 3, counting on from Json at 0.
     /// </summary>
     [EnumMeta(Name = "text/csv;charset=utf-8")]
-    Csv
+    Csv,
+
+    [EnumMeta(Name = "text/plain;charset=utf-8")]
+    PlainText
 }

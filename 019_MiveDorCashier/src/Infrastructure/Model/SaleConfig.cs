@@ -177,7 +177,7 @@ namespace MiveDor.Cashier.Infrastructure.Model
                 SetProperty(ref _showAiSetting, value);
                 // Mirrors the flag into a global on every real change; the global is not updated
                 // when the value is unchanged, and not at construction.
-                Global.IsAiEnabled = value;
+                Common.Global.Global.IsAiEnabled = value;
             }
         }
 

@@ -39,7 +39,7 @@ namespace MiveDor.Cashier.Service.Common.Context
         /// 称重商品设为特价模式
         /// </summary>
         /// <param name="products"></param>
-        public static void SetFinalSalePriceWithSpecial(List<ScaleProduct> products)
+        public static void SetFinalSalePriceWithSpecial(this List<ScaleProduct> products)
         {
             // The product's UnitPrice is replaced in place, and only when the special price passes
             // IsSpecialPriceValid.
@@ -53,7 +53,7 @@ namespace MiveDor.Cashier.Service.Common.Context
             }
         }
 
-        public static void SetFinalSalePriceWithSpecial(List<Model.DbEntity.pos_product_InBalance> products)
+        public static void SetFinalSalePriceWithSpecial(this List<Model.DbEntity.pos_product_InBalance> products)
         {
             var specialDictionary = GetProductSpecials();
             foreach (var product in products)
@@ -76,7 +76,7 @@ namespace MiveDor.Cashier.Service.Common.Context
             return specialDictionary != null && specialDictionary.TryGetValue(specId, out promotionItem) && promotionItem != null && promotionItem.SpecialPrice > 0 && promotionItem.SpecialPrice < salePrice;
         }
 
-        public static void SetFinalSalePriceWithSpecial(System.Collections.ObjectModel.ObservableCollection<Model.SelectProductModel> products)
+        public static void SetFinalSalePriceWithSpecial(this System.Collections.ObjectModel.ObservableCollection<Model.SelectProductModel> products)
         {
             var specialDictionary = GetProductSpecials();
             foreach (var product in products)

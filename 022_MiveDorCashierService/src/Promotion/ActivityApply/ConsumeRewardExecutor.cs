@@ -252,7 +252,7 @@ namespace MiveDor.Cashier.Service.Promotion.ActivityApply
         private static List<Activity> SortActivities(List<Activity> consumeActivities)
         {
             return consumeActivities
-                .OrderBy(o => o.ProductScope.MapScopePriority()) // 活动范围
+                .OrderBy(o => PromotionApplyHelper.MapScopePriority(o.ProductScope)) // 活动范围
                 .ThenBy(o => o.MinOrderAmount) // 门槛金额
                 .ThenByDescending(o => o.ModifyDate) // 后修改优先
                 .ToList();

@@ -26,7 +26,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.ActivityApply
         /// A null list gives an empty result. Activity types other than member day and newcomer are
         /// skipped, and so is any activity whose builder returns null.
         /// </summary>
-        public static List<PromotionScheme> ActivityConverToPromotionScheme(List<Activity> activities)
+        public static List<PromotionScheme> ActivityConverToPromotionScheme(this List<Activity> activities)
         {
             var promotionSchemes = new List<PromotionScheme>();
             if (activities == null)

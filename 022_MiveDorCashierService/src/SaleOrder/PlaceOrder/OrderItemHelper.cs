@@ -137,7 +137,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             }
         }
 
-        public static void RemoveRangeById(List<PosOrderItem> source, List<PosOrderItem> itemsToRemove)
+        public static void RemoveRangeById(this List<PosOrderItem> source, List<PosOrderItem> itemsToRemove)
         {
             if (source.IsNullOrEmpty() || itemsToRemove.IsNullOrEmpty()) { return; }
             // Every entry in the source whose Id matches any item to remove is taken out,
@@ -145,7 +145,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             source.RemoveAll(o => itemsToRemove.Exists(p => p.Id == o.Id));
         }
 
-        public static void RemoveRangeById(List<PosOrderItem> source, PosOrderItem toRemove)
+        public static void RemoveRangeById(this List<PosOrderItem> source, PosOrderItem toRemove)
         {
             if (source.IsNullOrEmpty() || toRemove == null) { return; }
             source.RemoveAll(o => o.Id == toRemove.Id);
@@ -157,7 +157,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         /// <param name="source"></param>
         /// <param name="inItems"></param>
         /// <returns></returns>
-        public static List<PosOrderItem> FindNotInOrderItemsById(IList<PosOrderItem> source, List<PosOrderItem> inItems)
+        public static List<PosOrderItem> FindNotInOrderItemsById(this IList<PosOrderItem> source, List<PosOrderItem> inItems)
         {
             return source.FindAll(o => !inItems.Exists(p => p.Id == o.Id)).ToList();
         }
@@ -214,7 +214,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         /// <param name="source"></param>
         /// <param name="requireCategoryPath"></param>
         /// <returns></returns>
-        public static List<PosOrderItem> FindCategoryDescendantOrderItems(List<PosOrderItem> source, string requireCategoryPath)
+        public static List<PosOrderItem> FindCategoryDescendantOrderItems(this List<PosOrderItem> source, string requireCategoryPath)
         {
             return source.FindAll(o => IsCategoryDescendant(o, requireCategoryPath));
         }
@@ -263,7 +263,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         /// <param name="source"></param>
         /// <param name="brandId"></param>
         /// <returns></returns>
-        public static List<PosOrderItem> FindOrderItemsByBrand(List<PosOrderItem> source, long brandId)
+        public static List<PosOrderItem> FindOrderItemsByBrand(this List<PosOrderItem> source, long brandId)
         {
             return source.FindAll(o => o.BrandID == brandId);
         }
@@ -278,7 +278,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             return orderItem.IsGive || orderItem.isPlus || orderItem.ManualItemPreferentialType != PreferentialType.None;
         }
 
-        public static bool IsMemberPreferential(PosOrderItem orderItem)
+        public static bool IsMemberPreferential(this PosOrderItem orderItem)
         {
             return orderItem.IsMemberPrice || orderItem.IsPlusPrice || orderItem.IsPlusSepcialPrice;
         }
@@ -298,12 +298,12 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         /// </summary>
         /// <param name="orderItems"></param>
         /// <returns></returns>
-        public static decimal GetIntegralCount(List<PosOrderItem> orderItems)
+        public static decimal GetIntegralCount(this List<PosOrderItem> orderItems)
         {
             return orderItems.Sum(o => GetIntegralCount(o));
         }
 
-        public static decimal GetIntegralCount(PosOrderItem orderItem)
+        public static decimal GetIntegralCount(this PosOrderItem orderItem)
         {
             // Weighed lines (Weightway not 0) count as one piece whatever their weight, and a zero
             // quantity also counts as one, so a split or an order never reports zero pieces.
@@ -325,7 +325,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         /// </summary>
         /// <param name="orderItems"></param>
         /// <returns></returns>
-        public static decimal CountTotalQuantityNew(List<PosOrderItem> orderItems)
+        public static decimal CountTotalQuantityNew(this List<PosOrderItem> orderItems)
         {
             if (orderItems.IsNotNullAndEmpty())
             {
@@ -528,7 +528,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         /// </summary>
         /// <param name="orderItem"></param>
         /// <param name="newReceivableAmount"></param>
-        public static void ChangeOrderItemReceivableAmount(PosOrderItem orderItem, decimal newReceivableAmount, bool isRefund = false)
+        public static void ChangeOrderItemReceivableAmount(this PosOrderItem orderItem, decimal newReceivableAmount, bool isRefund = false)
         {
             orderItem.Amount = newReceivableAmount;
             orderItem.Receivableamount = newReceivableAmount;
@@ -585,7 +585,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             return orderItem.Price != orderItem.Saleprice && orderItem.Saleprice != 0;
         }
 
-        public static void ChangeOrderItemPrice(PosOrderItem orderItem, decimal price, bool isPlusPrice = false)
+        public static void ChangeOrderItemPrice(this PosOrderItem orderItem, decimal price, bool isPlusPrice = false)
         {
             orderItem.Price = price;
             RenewReceivableAndDiscountAmountsByCurrentPrice(orderItem, isPlusPrice);

@@ -17,7 +17,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
 {
     public class OrderPaySharer
     {
-        private static readonly Logger _logger = LogManager.GetCurrentClassLogger();
+        private static readonly Logger _logger = NLog.LogManager.GetCurrentClassLogger();
 
         /// <summary>
         /// Returns one record per item and payment pair with a non-zero share; the shares are built

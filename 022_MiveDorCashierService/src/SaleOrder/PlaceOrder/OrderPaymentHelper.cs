@@ -55,7 +55,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         /// <summary>
         /// Sums only successful payments. A null list gives 0.
         /// </summary>
-        public static decimal GetAllSuccessfulAmount(List<PosOrderPay> pays)
+        public static decimal GetAllSuccessfulAmount(this List<PosOrderPay> pays)
         {
             return FindSuccessfulPays(pays).Sum(o => o.Amount);
         }
@@ -95,7 +95,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         /// </summary>
         public static List<PosOrderPay> FindSuccessfulPays(List<PosOrderPay> source)
         {
-            var arr = source?.FindAll(o => o.Status == (int) PosOrderPayStatus.已付) ??
+            var arr = source?.FindAll(o => o.Status == (int) PayStatus.Paid) ??
                       new List<PosOrderPay>();
             return arr;
         }
@@ -113,7 +113,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         /// </summary>
         public static PosOrderPay FindNotClosedMobilePayExactOne(List<PosOrderPay> source)
         {
-            var notClosedMobilePays = source.FindAll(o => o.Status != (int)PosOrderPayStatus.已关闭 && PayService.PayHelper.IsMobilePay(o.PaymentMethod));
+            var notClosedMobilePays = source.FindAll(o => o.Status != (int)PayStatus.Closed && PayService.PayHelper.IsMobilePay(o.PaymentMethod));
             Assert.True(notClosedMobilePays.Count == 1, () =>"支付流水数据错误，发现了多条未关闭状态的支付流水，当前所有支付流水：" + JsonConvert.SerializeObject(source));
             return notClosedMobilePays.First();
         }
@@ -121,14 +121,14 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         public static List<PosOrderPay> FindNoPaidMobileOrderPays(List<PosOrderPay> orderPays)
         {
             // Any status other than 已付 counts as unpaid here, including 已关闭.
-            return orderPays.FindAll(o => PayService.PayHelper.IsMobilePay(o.PaymentMethod) && o.Status != (int) PosOrderPayStatus.已付);
+            return orderPays.FindAll(o => PayService.PayHelper.IsMobilePay(o.PaymentMethod) && o.Status != (int) PayStatus.Paid);
         }
         /// <summary>
         /// Unlike FindSuccessfulPays, a null source is not accepted here.
         /// </summary>
         public static bool ExistsAnySuccessful(List<PosOrderPay> source)
         {
-            return source.Any(o => o.Status == (int)PosOrderPayStatus.已付);
+            return source.Any(o => o.Status == (int)PayStatus.Paid);
         }
 
         /// <summary>

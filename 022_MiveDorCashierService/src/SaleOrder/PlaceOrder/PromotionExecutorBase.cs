@@ -231,7 +231,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             var remainingItems = new List<PosOrderItem>();
 
             //查找作用于该促销方案的所有订单明细
-            List<PosOrderItem> originalOrderItems = this.FindIncludedOrderItems(scheme, orderItems, out var excludedItems);
+            List<PosOrderItem> originalOrderItems = FindIncludedOrderItems(scheme, orderItems, out var excludedItems);
 
             remainingItems.AddRange(excludedItems);
 
@@ -256,7 +256,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             var remainingItems = new List<PosOrderItem>();
 
             //查找作用于该促销方案的所有订单明细
-            List<PosOrderItem> originalOrderItems = this.FindIncludedOrderItems(scheme, orderItems, out var excludedItems);
+            List<PosOrderItem> originalOrderItems = FindIncludedOrderItems(scheme, orderItems, out var excludedItems);
 
             remainingItems.AddRange(excludedItems);
 
@@ -287,7 +287,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             var remainingItems = new List<PosOrderItem>();
 
             //查找作用于该促销方案的所有订单明细
-            List<PosOrderItem> originalOrderItems = this.FindIncludedOrderItems(scheme, orderItems, out var excludedItems);
+            List<PosOrderItem> originalOrderItems = FindIncludedOrderItems(scheme, orderItems, out var excludedItems);
 
             remainingItems.AddRange(excludedItems);
 
@@ -318,7 +318,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             var remainingItems = new List<PosOrderItem>();
 
             //查找作用于该促销方案的所有订单明细
-            List<PosOrderItem> originalOrderItems = this.FindIncludedOrderItems(scheme, orderItems, out var excludedItems);
+            List<PosOrderItem> originalOrderItems = FindIncludedOrderItems(scheme, orderItems, out var excludedItems);
 
             remainingItems.AddRange(excludedItems);
 

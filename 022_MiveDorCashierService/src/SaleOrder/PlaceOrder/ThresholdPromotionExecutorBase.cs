@@ -408,7 +408,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 applicableOrderItems.RemoveAll(o => o.Amount == decimal.Zero);
             }
             //满赠满返不适用于免单项
-            applicableOrderItems.RemoveAll(o => (int)o.WholePromotionType != (int)WholeOrderPreferentialType.None);
+            applicableOrderItems.RemoveAll(o => (int)o.WholePromotionType != (int)PreferentialType.None);
             // Every line not kept as applicable is passed on as remaining.
             remainingOrderItems = orderItems.Except(applicableOrderItems).ToList();
         }

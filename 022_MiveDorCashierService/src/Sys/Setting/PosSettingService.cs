@@ -141,7 +141,7 @@ namespace MiveDor.Cashier.Service.Sys.Setting
                 model = new AiSetting
                 {
                     Enabled = false,
-                    Vendor = AiVendor.UnDefined,
+                    Vendor = AiVendor.Evdaren,
                 };
             }
             return model;

@@ -7,7 +7,7 @@ using System.Windows.Media;
 using MiveDor.Cashier.Client.Assests;
 using MiveDor.Cashier.Common.Util;
 using MiveDor.Cashier.Infrastructure.Constant;
-using MiveDor.Cashier.Logger.Interface;
+using NLog;
 using MiveDor.Cashier.Model.RequestParam.Pay;
 using MiveDor.Cashier.Service.Interface;
 using MiveDor.Cashier.UI.View.Extensions;

@@ -9,6 +9,11 @@ namespace MiveDor.Cashier.Infrastructure.Http.Request
         /// 数据区（json字符串）
         /// </summary>
         public string data { get; set; }
+
+        /// <summary>
+        /// 返回信息
+        /// </summary>
+        public string message { get; set; }
     }
 
     /// <summary>

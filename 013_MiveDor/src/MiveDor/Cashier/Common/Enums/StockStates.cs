@@ -19,7 +19,19 @@ namespace MiveDor.Cashier.Common.Enums
         /// <summary>
         /// 充值
         /// </summary>
-        Recharge
+        Recharge,
+        /// <summary>
+        /// 普通流水
+        /// </summary>
+        Normal,
+        /// <summary>
+        /// 收银支付流水
+        /// </summary>
+        CashierPayNo,
+        /// <summary>
+        /// 支付订单
+        /// </summary>
+        支付订单
     }
 
     /// <summary>

@@ -1,0 +1,6 @@
+namespace Product.Infrastructure.Extensions
+{
+    public static class ObjectExtensions
+    {
+    }
+}

@@ -1,6 +1,0 @@
-namespace MiveDor.Cashier.Model.Promotion
-{
-    public class PromotionScheme
-    {
-    }
-}

@@ -1,0 +1,15 @@
+namespace EvdaRen.TorriVia.AiLogger
+{
+    /// <summary>
+    /// 日志级别
+    /// </summary>
+    public enum Level
+    {
+        TRACE,
+        DEBUG,
+        INFO,
+        WARN,
+        ERROR,
+        FATAL
+    }
+}
