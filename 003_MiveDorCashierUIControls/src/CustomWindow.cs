@@ -238,6 +238,8 @@ namespace MiveDor.Cashier.UI.Controls
 
             IsVisibleChanged += CustomWindow_IsVisibleChanged;
             KeyUp += CustomWindow_KeyUp;
+            Loaded += CustomWindow_Loaded;
+            Unloaded += CustomWindow_Unloaded;
             Icon = Util.ResourceUtil.BuildLogoBitmapImage(this.Icon);
         }
 

@@ -1,4 +1,4 @@
-using MiveDor.Cashier.UI.Prompt;
+using MiveDor.Cashier.Common.Toast;
 using System;
 using System.Windows;
 using System.Windows.Controls;

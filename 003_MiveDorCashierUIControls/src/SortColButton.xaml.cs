@@ -15,7 +15,7 @@ namespace MiveDor.Cashier.UI.Controls
         /// Column header. The XAML binds its text, font size and colour to ColName, ColFontSize and
         /// ColForeground, and a click runs SortCommand with no parameter.
         /// </summary>
-        public static readonly DependencyProperty SortTypeProperty = DependencyProperty.Register("SortType", typeof(SortType), typeof(SortColButton), new PropertyMetadata(SortType.NO));
+        public static readonly DependencyProperty SortTypeProperty = DependencyProperty.Register("SortType", typeof(SortType), typeof(SortColButton), new PropertyMetadata(SortType.Default));
 
         /// <summary>
         /// With the default null command, clicking the button does nothing.

@@ -71,7 +71,7 @@ namespace MiveDor.Cashier.UI.Controls
         public bool IsWateForgroundChange{ get; set; }
         public bool IsInputMethod { get; set; } = true;
         public string SubText { get; set; } = "天";
-        public InputCharacterMode CharacterMode { get; set; } = InputCharacterMode.CUSTOM;
+        public InputCharacterMode CharacterMode { get; set; } = InputCharacterMode.All;
         public Visibility WateVisibility { get; set; }
         public Brush MaskBackground { get; set; }
         public Thickness MaskMargin { get; set; }
@@ -584,19 +584,19 @@ namespace MiveDor.Cashier.UI.Controls
                         {
                             switch (CharacterMode)
                             {
-                                case InputCharacterMode.UPPER_ENGLISH:
+                                case InputCharacterMode.Alpha:
                                     r = StringUtils.IsAlpha(text);
                                     break;
-                                case InputCharacterMode.NUMBER:
+                                case InputCharacterMode.Number:
                                     r = StringUtils.IsNumber(text);
                                     break;
-                                case InputCharacterMode.UPPERENGLISH_NUMBER:
+                                case InputCharacterMode.AlphaNumber:
                                     r = StringUtils.IsAlphaNumber(text);
                                     break;
-                                case InputCharacterMode.PHONE:
+                                case InputCharacterMode.MobileNumber:
                                     r = StringUtils.IsMobilePhone(text);
                                     break;
-                                case InputCharacterMode.CUSTOM:
+                                case InputCharacterMode.All:
                                 default:
                                     break;
                             }

@@ -109,6 +109,30 @@ namespace MiveDor.Cashier.UI.Controls
             get { return (bool)GetValue(ShowMaskProperty); }
             set { SetValue(ShowMaskProperty, value); }
         }
+
+        public Visibility ShowMinButton
+        {
+            get { return (Visibility)GetValue(ShowMinButtonProperty); }
+            set { SetValue(ShowMinButtonProperty, value); }
+        }
+
+        public Visibility ShowMaxRestoreButton
+        {
+            get { return (Visibility)GetValue(ShowMaxRestoreButtonProperty); }
+            set { SetValue(ShowMaxRestoreButtonProperty, value); }
+        }
+
+        public bool ShowCloseButton
+        {
+            get { return (bool)GetValue(ShowCloseButtonProperty); }
+            set { SetValue(ShowCloseButtonProperty, value); }
+        }
+
+        public bool ShowBorder
+        {
+            get { return (bool)GetValue(ShowBorderProperty); }
+            set { SetValue(ShowBorderProperty, value); }
+        }
         public string ShowResult { get; set; }
         public bool AutoInitDataOnLoaded { get; set; }
         /// <summary>
@@ -159,5 +183,17 @@ namespace MiveDor.Cashier.UI.Controls
         public static readonly DependencyProperty ContentContainerMarginProperty = DependencyProperty.Register("ContentContainerMargin", typeof(Thickness), typeof(XWindow));
 
         public static readonly DependencyProperty ShowMaskProperty = DependencyProperty.Register("ShowMask", typeof(bool), typeof(XWindow));
+
+        public static readonly DependencyProperty ShowMinButtonProperty = DependencyProperty.Register("ShowMinButton", typeof(Visibility), typeof(XWindow),
+            new PropertyMetadata(Visibility.Visible));
+
+        public static readonly DependencyProperty ShowMaxRestoreButtonProperty = DependencyProperty.Register("ShowMaxRestoreButton", typeof(Visibility), typeof(XWindow),
+            new PropertyMetadata(Visibility.Visible));
+
+        public static readonly DependencyProperty ShowCloseButtonProperty = DependencyProperty.Register("ShowCloseButton", typeof(bool), typeof(XWindow),
+            new PropertyMetadata(true));
+
+        public static readonly DependencyProperty ShowBorderProperty = DependencyProperty.Register("ShowBorder", typeof(bool), typeof(XWindow),
+            new PropertyMetadata(true));
     }
 }

@@ -4,7 +4,8 @@ namespace MiveDor.Cashier.UI.Controls
 	{
 		LONG,
 		DEC,
-		STRING
+		STRING,
+		TIME
 	}
 
 	public enum DateType

@@ -80,7 +80,7 @@ namespace Product.Service
             string key = "IsFirstGuideAi";
             var sql = $@"SELECT * FROM pos_product_dic  WHERE Key='IsFirstGuideAi'";
             
-            var data = _db.SelectOne<ProductDictionaryDto>(sql);
+            var data = _db.SelectOne<pos_product_dic>(sql);
 
             if (data == null)
             {

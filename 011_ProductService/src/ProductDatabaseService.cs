@@ -124,7 +124,7 @@ namespace Product.Service
             catch (Exception ex)
             {
                 // A failed backup is only logged. Upgrade still runs the scripts afterwards.
-                _logger.Error("备份数据库出错：" + ex.Message, null);
+                _logger.Error("备份数据库出错：" + ex.Message);
             }
         }
 

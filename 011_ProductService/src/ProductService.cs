@@ -207,7 +207,7 @@ namespace Product.Service
         /// <param name="sortType"></param>
         /// <param name="enumShow"></param>
         /// <returns></returns>
-        public async Task<(List<ProductInfoDto> searchList, int count)> SearchProductsPagingAsync(
+        public async Task<(List<ProductInfoDto> productList, int totalCount)> SearchProductsPagingAsync(
             bool isFirst, int pageSize, int pageIndex, ProductSearchParam searchParam,
             ProductSortType sortType, MiveDor.Cashier.Dtos.Enums.EnumShowMode enumShow)
         {

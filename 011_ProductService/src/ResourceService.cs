@@ -11,7 +11,7 @@ namespace Product.Service
   {
     public List<string> GetFileList(string moduleName, string catalogue)
     {
-      return ((IEnumerable<string>) Assembly.LoadFrom("Modules/" + moduleName + ".dll").GetManifestResourceNames()).Where<string>((Func<string, bool>) (o => o.Contains(catalogue))).ToList<string>();
+      return ((IEnumerable<string>) ResourceService.GetResourceAssembly(moduleName).GetManifestResourceNames()).Where<string>((Func<string, bool>) (o => o.Contains(catalogue))).ToList<string>();
     }
 
     public byte[] ReadBinaryFile(string moduleName, string filePath)
@@ -31,11 +31,21 @@ namespace Product.Service
 
     public string ReadTextResource(string moduleName, string resourceName)
     {
-      using (Stream manifestResourceStream = Assembly.LoadFrom("Modules/" + moduleName + ".dll").GetManifestResourceStream(moduleName + "." + resourceName))
+      using (Stream manifestResourceStream = ResourceService.GetResourceAssembly(moduleName).GetManifestResourceStream(moduleName + "." + resourceName))
       {
         using (StreamReader streamReader = new StreamReader(manifestResourceStream))
           return streamReader.ReadToEnd();
       }
+    }
+
+    /// <summary>
+    /// 模块资源所在的程序集：已加载的程序集中含有以“模块名.”开头的资源的那个；都没有时加载Modules目录下的模块dll
+    /// </summary>
+    private static Assembly GetResourceAssembly(string moduleName)
+    {
+      string prefix = moduleName + ".";
+      Assembly assembly = AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(o => !o.IsDynamic && o.GetManifestResourceNames().Any(n => n.StartsWith(prefix)));
+      return assembly ?? Assembly.LoadFrom("Modules/" + moduleName + ".dll");
     }
   }
 }

@@ -16,7 +16,7 @@ namespace MiveDor.Cashier.DLL
         /// read only for COM ports.
         /// </summary>
         [DllImport(dll, CharSet = CharSet.Ansi, EntryPoint = "POS_Open")]
-        public static extern IntPtr POS_Open(string lpName, int nComBaudrate, int nComDataBits, int nComStopBits, int nComParity, int nParam);
+        public static extern IntPtr POS_Open(string lpName, uint nComBaudrate, int nComDataBits, int nComStopBits, int nComParity, int nParam);
 
         [DllImport(dll, EntryPoint = "POS_Close")]
         public static extern int POS_Close();

@@ -5,6 +5,7 @@ using MiveDor.Cashier.Common.Http;
 using MiveDor.Cashier.Common.Model;
 using MiveDor.Cashier.Common.Share;
 using MiveDor.Cashier.Infrastructure.Extensions;
+using MiveDor.Cashier.Infrastructure.Global;
 using MiveDor.Cashier.Infrastructure.Http;
 using MiveDor.Cashier.Infrastructure.Http.Request;
 using MiveDor.Cashier.Model;

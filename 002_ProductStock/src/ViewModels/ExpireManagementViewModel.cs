@@ -15,6 +15,7 @@ using Product.Model;
 using Product.Model.Request;
 using Product.Model.Response;
 using Product.Stock.Model;
+using Product.Detail.Model;
 using Product.Stock.Views;
 using MiveDor.Cashier.Common.Global;
 using MiveDor.Cashier.Common.Toast;

@@ -676,7 +676,7 @@ namespace Product.Stock.ViewModels
 
         /// <summary>
         /// Only one column sorts at a time, so the other column's direction is closed. If the
-        /// clicked column's direction is already Close, sorting is turned off (sortName 0). The
+        /// clicked column's direction is already None, sorting is turned off (sortName 0). The
         /// column's direction is read as the view has already set it.
         /// </summary>
         private void SortMethod(string colName)
@@ -684,8 +684,8 @@ namespace Product.Stock.ViewModels
             if (colName == "invNum")
             {
                 sortName = 1;
-                PurPrice = SortDirection.Close;
-                if (InvNum == SortDirection.Close)
+                PurPrice = SortDirection.None;
+                if (InvNum == SortDirection.None)
                 {
                     sortName = 0;
                 }
@@ -693,8 +693,8 @@ namespace Product.Stock.ViewModels
             else
             {
                 sortName = 2;
-                InvNum = SortDirection.Close;
-                if (PurPrice == SortDirection.Close)
+                InvNum = SortDirection.None;
+                if (PurPrice == SortDirection.None)
                 {
                     sortName = 0;
                 }
@@ -729,8 +729,8 @@ namespace Product.Stock.ViewModels
             StockDtos = new();
             SelectedCategory = Categorys.FirstOrDefault();
             SelectedGoodType = GoodTypes.FirstOrDefault();
-            PurPrice = SortDirection.Close;
-            InvNum = SortDirection.Close;
+            PurPrice = SortDirection.None;
+            InvNum = SortDirection.None;
             #region 平均进价/最新进价
             // SalePriceMode 1 shows the latest purchase price. Any other value, or no cache, shows
             // the average price.
@@ -807,11 +807,11 @@ namespace Product.Stock.ViewModels
             {
                 if (param.SortName == 2) //进货价
                 {
-                    param.Sort = PurPrice == SortDirection.Descending;
+                    param.Sort = PurPrice == SortDirection.Desc;
                 }
                 else if (param.SortName == 1) //库存
                 {
-                    param.Sort = InvNum == SortDirection.Descending;
+                    param.Sort = InvNum == SortDirection.Desc;
                 }
                 else
                 {

@@ -147,7 +147,7 @@ public partial class FreshSearchText : UserControl
         }
 
         // 付款中忽略非法按键
-        if (Global.PayConfig.IsPayInProgress)
+        if (Infrastructure.Global.PayConfig.IsPayInProgress)
         {
             // Marking the key handled keeps it from reaching the text box, so no text is typed
             // during payment.

@@ -144,7 +144,7 @@ public partial class OrderGoodsItem : UserControl
         }
 
         // 退货
-        if (orderType == SaleOrderType.退)
+        if (orderType == SaleOrderType.Return)
         {
             // Whole amounts drop the decimals: 12 shows as "12", while 12.5 shows as "12.50". A
             // value like 12.001 is not whole, so it shows as "12.00".

@@ -32,6 +32,11 @@ namespace Product.Controls.Controls
             set { SetValue(EndDateProperty, value); }
         }
 
+        /// <summary>
+        /// The single date the wheels show, taken by SetDateTime().
+        /// </summary>
+        public DateTime SelectDate { get; private set; } = DateTime.Now;
+
         public bool IsFristTextBlock
         {
             get { return (bool)GetValue(IsFristTextBlockProperty); }
@@ -93,6 +98,16 @@ namespace Product.Controls.Controls
             DayPriker.Update(day);
             HourPriker.Update(hour);
             MinutePriker.Update(minute);
+        }
+
+        /// <summary>
+        /// Takes the date and time on the wheels into SelectDate.
+        /// </summary>
+        public void SetDateTime()
+        {
+            if (Year == 0 || Month == 0 || Day == 0)
+                return;
+            SelectDate = new DateTime(Year, Month, Math.Min(Day, DateTime.DaysInMonth(Year, Month)), Hour, Minute, 0);
         }
 
         /// <summary>

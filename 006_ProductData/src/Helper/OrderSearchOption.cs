@@ -16,9 +16,9 @@ namespace Product.Data.Helper
     /// </summary>
     public class OrderSearchOption
     {
-        public SaleOrderType OrderType { get; set; } = SaleOrderType.None;
-        public OrderSource Source { get; set; } = OrderSource.None;
-        public OrderReceiveType ReceiveType { get; set; } = OrderReceiveType.None;
+        public SaleOrderType OrderType { get; set; } = SaleOrderType.All;
+        public OrderSource Source { get; set; } = OrderSource.All;
+        public OrderReceiveType ReceiveType { get; set; } = OrderReceiveType.All;
         public string OrderNo { get; set; }
         public DateTime StartTime { get; set; }
         public DateTime EndTime { get; set; }
@@ -29,16 +29,16 @@ namespace Product.Data.Helper
             // Global.UserInfo must be a LoginConfirmResultData or the cast throws. The store
             // filter comes first so every later line can start with "and".
             sb.AppendLine(" storeId=" + ((LoginConfirmResultData)Global.UserInfo).storeId);
-            if (OrderType != SaleOrderType.None)
+            if (OrderType != SaleOrderType.All)
             {
                 sb.AppendLine(string.Format(" and orderType={0}", (int)OrderType));
             }
-            if (Source != OrderSource.None)
+            if (Source != OrderSource.All)
             {
                 // Source and ReceiveType are compared as quoted text, unlike orderType.
                 sb.AppendLine(string.Format(" and orderSource='{0}'", (int)Source));
             }
-            if (ReceiveType != OrderReceiveType.None)
+            if (ReceiveType != OrderReceiveType.All)
             {
                 sb.AppendLine(string.Format(" and postWay='{0}'", (int)ReceiveType));
             }

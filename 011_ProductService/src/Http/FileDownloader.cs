@@ -177,7 +177,7 @@ namespace Product.Service.Http
                 {
                     if (ex is not NotFoundException)
                     {
-                        _logger.Error($"所有重试失败: {ex.Message}", null);
+                        _logger.Error($"所有重试失败: {ex.Message}");
                     }
 
                     // A returned empty string covers 404, exhausted retries, timeout and move

@@ -50,7 +50,7 @@ using MiveDor.Cashier.Model.Context;
 using MiveDor.Cashier.Service.AIR;
 using MiveDor.Cashier.Service.Interface;
 using MiveDor.Cashier.Service.Sys;
-using MiveDor.Cashier.UI.Prompt;
+using MiveDor.Cashier.Common.Toast;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -52,6 +52,12 @@ namespace MiveDor.Cashier.Device.CustomerShow
         /// 05H 送一组数据，要求上位机显示交易过程中的找零。
         /// </summary>
         [Description("找零")]
-        Change = 4
+        Change = 4,
+
+        /// <summary>
+        /// ESC @ 复位客显(指示灯全灭)，再显示所送数据。
+        /// </summary>
+        [Description("初始化")]
+        Initial = 5
     }
 }

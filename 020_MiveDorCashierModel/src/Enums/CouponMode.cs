@@ -16,6 +16,14 @@ namespace MiveDor.Cashier.Model.Enums
         /// <summary>
         /// 商品
         /// </summary>
-        Product = 2
+        Product = 2,
+
+        // Pinyin names used by the voucher-package screen for the same three modes.
+        /// <summary>默认（现金）</summary>
+        MoRen = Cash,
+        /// <summary>折扣</summary>
+        ZheKou = Discount,
+        /// <summary>商品</summary>
+        GoodsMode = Product
     }
 }

@@ -22,6 +22,18 @@ namespace MiveDor.Cashier.Model.Enums
         DownloadSystemSetting = 15,//系统设置
         DownloadViceScreen = 16,//副屏
         DownActivity = 17,//营销活动
-        DownMemberPointRule = 18//积分规则
+        DownMemberPointRule = 18,//积分规则
+
+        // Names the MQTT incremental-download handler switches on; same codes as above.
+        UpdateStore = DownloadStore,//门店
+        UpdateWare = DownloadWarehouse,//仓库
+        UpdateProActivity = DownloadPromotion,//促销活动
+        UpdateMemberGrade = DownloadMemberLevel,//会员等级
+        UpdateUserMappingRole = DownloadWorkerRole,//门店用户角色关系
+        UploadPayMethod = DownloadPayments,//支付设置
+        UpdateSetting = DownloadSystemSetting,//系统设置
+        UplaodVice = DownloadViceScreen,//副屏广告
+        DownLoadActivity = DownActivity,//营销活动
+        DownLoadPointRule = DownMemberPointRule//积分规则
     }
 }

@@ -8,7 +8,7 @@ namespace MiveDor.Cashier.Print.LabelPrinter
     /// Opens the first USB device found when constructed, so creating this printer fails fast when
     /// no USB label printer is attached.
     /// </summary>
-    public class ArgoxPrinter : LabelPrinter
+    public abstract class ArgoxPrinter : LabelPrinter
     {
         public BarcodePrinter_API.BarcodePrinter BarcodePrinter;
         public ArgoxPrinter()

@@ -264,7 +264,7 @@ namespace MiveDor.Cashier.Service.Pay
             else
             {
                 // None means both unverified (1) and verified (2).
-                if (listParam.VerificationStatus == VerificationStatus.None)
+                if (listParam.VerificationStatus == OrderVerificationStatus.None)
                 {
                     sbWhere.AppendLine("AND verificationStatus IN (1,2)");
                 }
@@ -273,7 +273,7 @@ namespace MiveDor.Cashier.Service.Pay
                     sbWhere.AppendLine($"AND verificationStatus = {(int)listParam.VerificationStatus}");
                 }
 
-                if (listParam.PayStatus != PaymentStatus.None)
+                if (listParam.PayStatus != TradeStatus.None)
                 {
                     sbWhere.AppendLine($" AND paymentStatus={(int)listParam.PayStatus}");
                 }

@@ -13,7 +13,7 @@ namespace MiveDor.Cashier.Service.PayService
     public class PayApiFactory : FactoryBase<IPayApi>
     {
         public static PayApiFactory Instance => Singleton<PayApiFactory>.Instance;
-        protected override string AssemblyName => "MiveDor.Cashier.Service";
+        protected override string AssemblyName => "MiveDor.Cashier.UI";
 
         protected override string TypeNamespace => "MiveDor.Cashier.Service.Hub.PayProvider.Channel";
 

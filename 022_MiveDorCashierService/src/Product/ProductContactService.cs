@@ -1,6 +1,7 @@
 using NLog;
 using MiveDor.Cashier.Client;
 using MiveDor.Cashier.Data.DAL;
+using MiveDor.Cashier.Dtos.Enums;
 using MiveDor.Cashier.Dtos.Product;
 using MiveDor.Cashier.Infrastructure.Extensions;
 using Product.Core.Interfaces;
@@ -37,7 +38,7 @@ namespace MiveDor.Cashier.Service.Product
             var contactItems = GlobalContainer.Resolve<IProductDetailInfoService>().GetContactedProductsBySpecIds(parentSpecIds);
             var childrenSpecIds = contactItems.Select(o => o.SlaveSpecId).ToList();
             // Child products are loaded in one batch for all parents, then matched in memory.
-            var childrenProducts = this._productService.GetProductModelsBySpecs(childrenSpecIds);
+            var childrenProducts = this._productService.GetProductModelsBySpecs(childrenSpecIds, EnumShowMode.Pay, false);
             // Output follows the order of parentSpecIds; a duplicated parent id produces a
             // duplicated entry.
             foreach (var parentId in parentSpecIds)

@@ -2,6 +2,7 @@ using Dapper;
 using Mapster;
 using NLog;
 using Product.Core.Interfaces;
+using MiveDor.Cashier.Common.Extens;
 using MiveDor.Cashier.Common.Http;
 using MiveDor.Cashier.Common.Share;
 using MiveDor.Cashier.Data.DAL;
@@ -556,6 +557,29 @@ namespace MiveDor.Cashier.Service.Product
         public async Task<ProductPLUUpdateDto> GetProductPLUinfo(List<long> specIds)
         {
             return await GetProductService().GetProductPLUinfo(specIds);
+        }
+
+        /// <summary>
+        /// 获取修改时间不早于同步点、且id大于起始id的商品，按修改时间、id升序，最多取batchSize条
+        /// </summary>
+        /// <param name="modifyDateIncluded">同步点（包含）</param>
+        /// <param name="startIdExcluded">起始id（不包含）</param>
+        /// <param name="batchSize">最多条数</param>
+        /// <param name="searchParam">商品筛选条件</param>
+        /// <returns></returns>
+        public List<ProductInfoDto> GetProdudtsByModifyDateGreaterOrEqual(DateTime modifyDateIncluded, long startIdExcluded, int batchSize, ProductSearchParam searchParam)
+        {
+            var sql = Consts.IsCGsql ? "SELECT * FROM pos_product_info /**where**/" : "SELECT * FROM pos_product /**where**/";
+            var sqlClause = BuildSearchCondition(searchParam ?? new ProductSearchParam())
+                .And("modifyDate>=@modifyDate")
+                .And("id>@id")
+                .OrderBy("modifyDate ASC, id ASC")
+                .Limit(batchSize, 1);
+            return DbHelper.SelectList<ProductInfoDto>(TemplatedSqlBuilder.Build(sql, sqlClause), new
+            {
+                modifyDate = modifyDateIncluded.ToDateTimeString(),
+                id = startIdExcluded
+            });
         }
 
         private SqlClause BuildSearchCondition(ProductSearchParam searchParam)

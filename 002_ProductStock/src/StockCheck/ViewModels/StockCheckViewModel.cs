@@ -1139,7 +1139,7 @@ namespace Product.Stock.StockCheck.ViewModels
             param.Add(Consts.ProductBarCode, barCode);
             param.Add("Action", FastAction);
 
-            _navRegionManager.NavProductRegion("MaskHost", "快速建档", nameof(Product.Stock.StockCheck.Views.FastAddProductView), string.Empty, string.Empty, param); ;
+            _navRegionManager.NavProductRegion("MaskHost", "快速建档", nameof(Product.Main.Views.FastAddProductView), string.Empty, string.Empty, param); ;
         }       
 
         private Action<SelectProductModelDto> FastAction

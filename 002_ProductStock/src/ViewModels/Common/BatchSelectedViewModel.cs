@@ -117,13 +117,13 @@ namespace Product.Stock.ViewModels.Common
             // sent as sortRule.
             if (sortFiled== "createDate")
             {
-                return CreateDate == SortDirection.asc;
+                return CreateDate == SortDirection.Asc;
             }
             else if (sortFiled == "residualNum")
             {
-                return ResidualNum == SortDirection.asc;
+                return ResidualNum == SortDirection.Asc;
             }else 
-            return ProductProductionTime == SortDirection.asc;
+            return ProductProductionTime == SortDirection.Asc;
         }
 
         /// <summary>
@@ -133,32 +133,32 @@ namespace Product.Stock.ViewModels.Common
         private void SortMethod(string colName)
         {
             // This method reads the clicked column's direction but does not change it. The other
-            // columns are reset to def so that only one column sorts, and a column at def clears
+            // columns are reset to None so that only one column sorts, and a column at None clears
             // the sort field.
             sortFiled = colName;
             if (colName== "createDate")
             {
-                ResidualNum = SortDirection.def;
-                ProductProductionTime = SortDirection.def;
-                if (CreateDate== SortDirection.def)
+                ResidualNum = SortDirection.None;
+                ProductProductionTime = SortDirection.None;
+                if (CreateDate== SortDirection.None)
                 {
                     sortFiled = "";
                 }
             }
             else if (colName== "residualNum")
             {
-                CreateDate = SortDirection.def;
-                ProductProductionTime = SortDirection.def;
-                if (ResidualNum == SortDirection.def)
+                CreateDate = SortDirection.None;
+                ProductProductionTime = SortDirection.None;
+                if (ResidualNum == SortDirection.None)
                 {
                     sortFiled = "";
                 }
             }
             else
             {
-                CreateDate = SortDirection.def;
-                ResidualNum = SortDirection.def;
-                if (ProductProductionTime == SortDirection.def)
+                CreateDate = SortDirection.None;
+                ResidualNum = SortDirection.None;
+                if (ProductProductionTime == SortDirection.None)
                 {
                     sortFiled = "";
                 }

@@ -76,6 +76,9 @@ CREATE TABLE pos_product_category (
     Memo TEXT,
     Logo TEXT,
     DataStatus INTEGER,
+    -- Not mapped by the entity: the given SQL of ProductCategoryService lists the top level with
+    -- deleteFlag=0, so rows written through the mapper default to not deleted.
+    DeleteFlag INTEGER DEFAULT 0,
     TenantId INTEGER,
     CreateUser TEXT,
     CreateDate DATETIME,

@@ -3,7 +3,7 @@ using System.Windows.Input;
 using Prism.Commands;
 using MiveDor.Cashier.Infrastructure.Extensions;
 using MiveDor.Cashier.Infrastructure.Mvvm;
-using MiveDor.Cashier.UI.Prompt;
+using MiveDor.Cashier.Common.Toast;
 using System.Windows;
 using MiveDor.Cashier.Service.Hub.Ai;
 using MiveDor.Cashier.Service.Hub.Ai.Model;

@@ -19,7 +19,7 @@ using MiveDor.Cashier.Service.Hub.Ai;
 using MiveDor.Cashier.UI.View.Extensions;
 using MiveDor.Cashier.UI.Controls;
 using MiveDor.Cashier.UI.Manage;
-using MiveDor.Cashier.UI.Prompt;
+using MiveDor.Cashier.Common.Toast;
 using MiveDor.Cashier.Infrastructure.ExceptionHandling;
 using MiveDor.Cashier.Client.Views;
 using MiveDor.Cashier.Service.Sys.Setting;

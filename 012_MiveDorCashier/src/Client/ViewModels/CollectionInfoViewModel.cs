@@ -10,7 +10,7 @@ using Product.Core.Interfaces;
 using Product.Infrastructure.Extensions;
 using MiveDor.Cashier.Client.ViewModels.Controls;
 using MiveDor.Cashier.Common.Global;
-using MiveDor.Cashier.UI.Prompt;
+using MiveDor.Cashier.Common.Toast;
 using MiveDor.Cashier.Common.Enums;
 using MiveDor.Cashier.Infrastructure.Helper;
 using MiveDor.Cashier.Model;

@@ -1,7 +1,7 @@
 using Prism.Commands;
 using MiveDor.Cashier.Client.ViewModels.Discount;
 using MiveDor.Cashier.Infrastructure.Http.Request;
-using MiveDor.Cashier.UI.Prompt;
+using MiveDor.Cashier.Common.Toast;
 using System.Windows;
 
 namespace MiveDor.Cashier.Client.ViewModels

@@ -11,7 +11,7 @@ using MiveDor.Cashier.Model.Enums.Member;
 using MiveDor.Cashier.Model.Member.Coupon;
 using MiveDor.Cashier.Service.Hub.Douyin;
 using MiveDor.Cashier.Service.Hub.Douyin.Model;
-using MiveDor.Cashier.UI.Prompt;
+using MiveDor.Cashier.Common.Toast;
 
 namespace MiveDor.Cashier.Client.ViewModels
 {

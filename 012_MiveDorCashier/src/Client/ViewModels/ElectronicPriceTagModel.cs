@@ -25,7 +25,7 @@ using MiveDor.Cashier.Model.Enums;
 using MiveDor.Cashier.UI.Controls;
 using MiveDor.Cashier.UI.Manage;
 using MiveDor.Cashier.UI.Manage.Processing;
-using MiveDor.Cashier.UI.Prompt;
+using MiveDor.Cashier.Common.Toast;
 using MiveDor.Cashier.UI.View;
 using MiveDor.Cashier.Device.CompareCalc;
 using MiveDor.Cashier.Dtos.Product;

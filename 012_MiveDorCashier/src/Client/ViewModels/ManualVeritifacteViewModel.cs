@@ -21,7 +21,7 @@ using MiveDor.Cashier.Service.Pay;
 using MiveDor.Cashier.Service.PayService;
 using MiveDor.Cashier.Service.SaleOrder;
 using MiveDor.Cashier.Service.Sys;
-using MiveDor.Cashier.UI.Prompt;
+using MiveDor.Cashier.Common.Toast;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -11,7 +11,7 @@ using MiveDor.Cashier.Service.Common.Context;
 using MiveDor.Cashier.Service.Http;
 using MiveDor.Cashier.Service.ServerService;
 using MiveDor.Cashier.UI;
-using MiveDor.Cashier.UI.Prompt;
+using MiveDor.Cashier.Common.Toast;
 using MiveDor.Cashier.UI.ViewModel;
 using System;
 using System.Collections.Generic;

@@ -53,7 +53,7 @@ using MiveDor.Cashier.Service.ServerApi.Member;
 using MiveDor.Cashier.UI.Controls;
 using MiveDor.Cashier.UI.Manage;
 using MiveDor.Cashier.UI.Manage.Processing;
-using MiveDor.Cashier.UI.Prompt;
+using MiveDor.Cashier.Common.Toast;
 using MiveDor.Cashier.ViewModel;
 using System;
 using System.Collections.Generic;

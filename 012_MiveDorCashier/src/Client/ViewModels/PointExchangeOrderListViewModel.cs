@@ -10,7 +10,7 @@ using MiveDor.Cashier.Model.Member.Point.Exchange;
 using MiveDor.Cashier.Model.Queue;
 using MiveDor.Cashier.Print;
 using MiveDor.Cashier.Service.Member;
-using MiveDor.Cashier.UI.Prompt;
+using MiveDor.Cashier.Common.Toast;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

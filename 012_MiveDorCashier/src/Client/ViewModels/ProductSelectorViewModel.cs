@@ -14,7 +14,7 @@ using System.Windows.Input;
 using MiveDor.Cashier.Dtos.Param;
 using MiveDor.Cashier.Infrastructure.Extensions;
 using MiveDor.Cashier.Model.Common.Converter;
-using MiveDor.Cashier.UI.Prompt;
+using MiveDor.Cashier.Common.Toast;
 using System.Windows;
 using MiveDor.Cashier.UI.Controls;
 

@@ -16,7 +16,7 @@ using MiveDor.Cashier.Model.Member.OnceCard;
 using MiveDor.Cashier.Print;
 using MiveDor.Cashier.Service.Common;
 using MiveDor.Cashier.Service.Member;
-using MiveDor.Cashier.UI.Prompt;
+using MiveDor.Cashier.Common.Toast;
 using static System.String;
 
 namespace MiveDor.Cashier.Client.ViewModels

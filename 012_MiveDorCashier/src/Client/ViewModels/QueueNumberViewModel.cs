@@ -7,7 +7,7 @@ using System.Windows;
 using MiveDor.Cashier.Common;
 using MiveDor.Cashier.Infrastructure.Invocation;
 using MiveDor.Cashier.UI;
-using MiveDor.Cashier.UI.Prompt;
+using MiveDor.Cashier.Common.Toast;
 
 namespace MiveDor.Cashier.Client.ViewModels
 {

@@ -20,7 +20,7 @@ using MiveDor.Cashier.Service.PayService;
 using MiveDor.Cashier.Service.SaleOrder;
 using MiveDor.Cashier.UI.Controls;
 using MiveDor.Cashier.UI.View.Extensions;
-using MiveDor.Cashier.UI.Prompt;
+using MiveDor.Cashier.Common.Toast;
 using MiveDor.Cashier.Service.HttpRequest;
 
 namespace MiveDor.Cashier.Client.ViewModels

@@ -23,7 +23,7 @@ using MiveDor.Cashier.Infrastructure.IO;
 using MiveDor.Cashier.Model;
 using MiveDor.Cashier.Service.Sys;
 using MiveDor.Cashier.UI.Controls;
-using MiveDor.Cashier.UI.Prompt;
+using MiveDor.Cashier.Common.Toast;
 using System.Windows.Shapes;
 using CornerRadius = System.Windows.CornerRadius;
 using System.Windows.Controls.Primitives;

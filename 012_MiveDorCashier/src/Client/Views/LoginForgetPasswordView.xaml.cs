@@ -1,5 +1,5 @@
 using HandyControl.Controls;
-using MiveDor.Cashier.UI.Prompt;
+using MiveDor.Cashier.Common.Toast;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

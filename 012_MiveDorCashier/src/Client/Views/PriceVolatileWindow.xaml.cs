@@ -12,7 +12,7 @@ using MiveDor.Cashier.Model.DbEntity;
 using MiveDor.Cashier.Model.Enums;
 using MiveDor.Cashier.Model.Enums.Member;
 using MiveDor.Cashier.Service.SaleOrder.PlaceOrder;
-using MiveDor.Cashier.UI.Prompt;
+using MiveDor.Cashier.Common.Toast;
 using System;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;

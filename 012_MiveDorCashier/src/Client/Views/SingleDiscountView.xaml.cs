@@ -4,7 +4,7 @@ using Prism.Commands;
 using MiveDor.Cashier.Client.ViewModels;
 using MiveDor.Cashier.Core.Event;
 using MiveDor.Cashier.Model.DbEntity;
-using MiveDor.Cashier.UI.Prompt;
+using MiveDor.Cashier.Common.Toast;
 using System;
 using System.Windows;
 using System.Windows.Controls;

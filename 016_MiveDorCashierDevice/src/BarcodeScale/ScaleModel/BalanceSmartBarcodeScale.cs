@@ -58,7 +58,7 @@ namespace MiveDor.Cashier.Device.BarcodeScale.ScaleModel
         {
             get
             {
-                return BarCodeScaleModel.OnBalance;
+                return BarCodeScaleModel.BalanceSmart;
             }
         }
         #endregion

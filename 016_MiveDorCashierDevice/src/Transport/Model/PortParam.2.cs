@@ -12,9 +12,9 @@ namespace MiveDor.Cashier.Device.Transport.Model
         /// </summary>
         None,
         EscPos,
-        Tspl,
-        Cpcl,
-        Zpl,
-        Pple,
+        TSPL2,
+        CPCL,
+        ZPL2,
+        PPLE,
     }
 }

@@ -10,7 +10,7 @@ namespace MiveDor.Cashier.Print.LabelPrinter.Process
         /// <summary>
         /// Called once before any labels, with the paper width used for the whole job.
         /// </summary>
-        void InitDevice(int paperWidth, MiveDor.Cashier.Print.PrintData printData);
+        void InitDevice(int paperWidth, PrintData printData);
 
         /// <summary>
         /// Called in pairs around each label's contents; all Print calls for a label come between

@@ -3,6 +3,7 @@ using MiveDor.Cashier.Infrastructure.Global;
 using MiveDor.Cashier.Infrastructure.Helper;
 using MiveDor.Cashier.Infrastructure.Model;
 using MiveDor.Cashier.Model;
+using MiveDor.Cashier.Service.Member;
 
 namespace MiveDor.Cashier.Service.Common.Context
 {
@@ -44,11 +45,11 @@ namespace MiveDor.Cashier.Service.Common.Context
         }
         public static bool IsWritableCard(string cardMedia)
         {
-            // Only Disc and IC media count. They are compared as the enum's numeric value in
+            // Only magnetic-stripe and IC media count. They are compared as the enum's numeric value in
             // string form.
             if (cardMedia.IsNotNullAndEmpty())
             {
-                return cardMedia == ((int)CardMedia.Disc).ToString() || cardMedia == ((int)CardMedia.IC).ToString();
+                return cardMedia == ((int)CardMediaEnum.磁条卡).ToString() || cardMedia == ((int)CardMediaEnum.IC卡).ToString();
             }
             return false;
         }

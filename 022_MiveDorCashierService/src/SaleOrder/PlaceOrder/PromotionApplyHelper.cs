@@ -153,7 +153,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                             PricingLogger.Trace("方案过滤--" + promotionSchemeTag + "由于不在可用日期内，已被移除");
                         }
                     }
-                    else if (scheme.Mode == PromotionMode.TimeDiscount
+                    else if (scheme.Mode == PromotionMode.DirectSpecial
                              && !ApplyConditionHelper.IsTimePeriodAvailableNow(scheme.PromotionStartTime,
                                  scheme.PromotionEndTime))
                     {
@@ -515,9 +515,9 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 //--现在电咖上这个接口是空接口，先由自己维护清单
                 return source.FindAll(o =>
                     o.Mode == PromotionMode.DirectDiscount
-                    || o.Mode == PromotionMode.TimeDiscount
-                    || o.Mode == PromotionMode.QuantityMetDiscount
                     || o.Mode == PromotionMode.DirectSpecial
+                    || o.Mode == PromotionMode.QuantityMetDiscount
+                    || o.Mode == PromotionMode.TimeDiscount
                     || o.Mode == PromotionMode.MembersDay
                     || o.Mode == PromotionMode.EvenSpecial
                     || o.Mode == PromotionMode.QuantityMetSpecial
@@ -544,7 +544,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
 
         public static bool IsPriceDeviceConcernedPromotion(PromotionMode mode)
         {
-            return mode == PromotionMode.TimeDiscount;
+            return mode == PromotionMode.DirectSpecial;
         }
 
 

@@ -4,6 +4,7 @@ namespace MiveDor.Cashier.Service.ServerApi.Model
     using System.Collections.Generic;
     using MiveDor.Cashier.Model;
     using MiveDor.Cashier.Model.Product;
+    using MiveDor.Cashier.Model.PurchaseProduct;
 
     /// <summary>
     /// One product line of a picking task, bound to the UI, with change notifications for selection

@@ -23,7 +23,7 @@ using MiveDor.Cashier.Service.Interface;
 using MiveDor.Cashier.Model;
 using MiveDor.Cashier.Model.RequestParam.Login;
 using MiveDor.Cashier.Model.RequestParam.Pay;
-using MiveDor.Cashier.UI.Prompt;
+using MiveDor.Cashier.Common.Toast;
 using MiveDor.Cashier.Common.Global;
 using MiveDor.Cashier.Model.DbEntity;
 using MiveDor.Cashier.Model.Enums;

@@ -6,6 +6,7 @@ using MiveDor.Cashier.Client.ViewModels.Pay.PayVerify;
 using MiveDor.Cashier.Common.Enums;
 using MiveDor.Cashier.Common.Global;
 using MiveDor.Cashier.Common.Model;
+using MiveDor.Cashier.Common.Share;
 using MiveDor.Cashier.Common.Util;
 using MiveDor.Cashier.Core.Event;
 using MiveDor.Cashier.Infrastructure.Extensions;

@@ -17,7 +17,7 @@ using MiveDor.Cashier.Model.Enum;
 using MiveDor.Cashier.Model.Enums;
 using MiveDor.Cashier.Model.ScanModel;
 using MiveDor.Cashier.Common.Global;
-using MiveDor.Cashier.UI.Prompt;
+using MiveDor.Cashier.Common.Toast;
 
 namespace MiveDor.Cashier.Client.Business.Pay
 {

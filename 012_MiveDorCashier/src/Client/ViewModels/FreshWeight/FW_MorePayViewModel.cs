@@ -34,7 +34,7 @@ using MiveDor.Cashier.Model.Pay;
 using MiveDor.Cashier.Service.Base;
 using MiveDor.Cashier.Service.Pay;
 using MiveDor.Cashier.Service.Sys;
-using MiveDor.Cashier.UI.Prompt;
+using MiveDor.Cashier.Common.Toast;
 using MiveDor.Cashier.UI.Regions;
 using MiveDor.Cashier.Interfaces;
 

@@ -1,7 +1,7 @@
 using Prism.Ioc;
 using MiveDor.Cashier.Infrastructure.Global;
 using MiveDor.Cashier.UI.Controls;
-using MiveDor.Cashier.UI.Prompt;
+using MiveDor.Cashier.Common.Toast;
 using MiveDor.Cashier.UI.View.Extensions;
 using System.Windows;
 

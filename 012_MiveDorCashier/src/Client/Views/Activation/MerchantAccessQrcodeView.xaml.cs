@@ -16,7 +16,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using System.Windows.Navigation;
-using MiveDor.Cashier.UI.Prompt;
+using MiveDor.Cashier.Common.Toast;
 using MiveDor.Cashier.Client.Assests;
 using MiveDor.Cashier.UI.View.Extensions;
 using MiveDor.Cashier.Infrastructure.Model.Login;

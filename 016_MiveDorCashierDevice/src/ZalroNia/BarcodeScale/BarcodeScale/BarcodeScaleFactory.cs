@@ -26,19 +26,19 @@ namespace ZalroNia.BarcodeScale.BarcodeScale
             switch (type)
             {
 
-                case (BarCodeScaleModel.ACLAS_LS6X):
+                case (BarCodeScaleModel.Aclas_LS6X):
                     barcodeScale = new Aclas_LS6X_BarcodeScale();
                     break;
 
-                case (BarCodeScaleModel.OnePlusOne_BarcodeScale):
+                case (BarCodeScaleModel.OnePlusOne):
                     barcodeScale = new OnePlusOne_BarcodeScale();
                     break;
 
-                case (BarCodeScaleModel.TOLEDO2087):
+                case (BarCodeScaleModel.TOLEDO):
                     barcodeScale = new TOLEDO_BarcodeScale();
                     break;
                     
-                case (BarCodeScaleModel.TOLEDO8442):
+                case (BarCodeScaleModel.TOLEDO_RL00):
                     barcodeScale = new TOLEDO_RL00();
                     break;
 
@@ -55,48 +55,48 @@ namespace ZalroNia.BarcodeScale.BarcodeScale
                     barcodeScale = new TOLEDO_bCom_BarcodeScale();
                     break;
 
-                case (BarCodeScaleModel.DAHUA_TM):
+                case (BarCodeScaleModel.DaHua_TM):
                     barcodeScale = new DaHua_TM_BarcodeScale();
                     break;
 
                 // This branch returns straight away, so the requested progress handler is never
                 // assigned to this model. Its progress goes nowhere even when a handler is
                 // supplied.
-                case (BarCodeScaleModel.HuiHongElectric_Yilai):
+                case (BarCodeScaleModel.HuiHong_1800):
                     return new HuiHong_1800_BarcodeScale();
                            
-                case (BarCodeScaleModel.HuiHongElectric_1811):
+                case (BarCodeScaleModel.HuiHong_1811):
                     barcodeScale = new HuiHong_1811_BarcodeScale();
                     break;
                     
-                case (BarCodeScaleModel.RONGTA_RLS1XXXX):
+                case (BarCodeScaleModel.RongTa_RLS1XXX):
                     barcodeScale = new RongTa_RLS1XXX_BarcodeScale();
                     break;
 
-                case (BarCodeScaleModel.SIGAIN_SM):
+                case (BarCodeScaleModel.SiGang_SM):
                     barcodeScale = new SiGang_SM_BarcodeScale();
                     break;
 
-                case (BarCodeScaleModel.DiBao_Ft):
+                case (BarCodeScaleModel.DiBao):
                     barcodeScale = new DiBao_BarcodeScale();
                     break;
-                case (BarCodeScaleModel.ZHAO_XIAO):
+                case (BarCodeScaleModel.Balance):
                     barcodeScale = new Balance_BarcodeScale();
                     break;
-                case (BarCodeScaleModel.ZHAO_XIAO_B02):
+                case (BarCodeScaleModel.BalanceSmart):
                     barcodeScale = new MiveDor.Cashier.Device.BarcodeScale.ScaleModel.BalanceSmartBarcodeScale();
                     break;
-                case (BarCodeScaleModel.YOU_SHENG):
+                case (BarCodeScaleModel.YouSheng):
                     barcodeScale = new YouSheng_BarcodeScale();
                     break;
-                case (BarCodeScaleModel.HuiHongElectric_HR00_15):
+                case (BarCodeScaleModel.HuiHongHR00_15):
                     barcodeScale = new HuiHongHR00_15();
                     break;
 
-                case (BarCodeScaleModel.YiHeng_ELS_30P):
+                case (BarCodeScaleModel.YiHengELS_30P):
                     barcodeScale = new YiHengELS_30P();
                     break;
-                case (BarCodeScaleModel.TAICO):
+                case (BarCodeScaleModel.TaiHang):
                     barcodeScale = new MiveDor.Cashier.Device.BarcodeScale.ScaleModel.TaiHangBarcodeScale();
                     break;
                 // New models must get a case added here, or every check, test and upload for them

@@ -23,7 +23,7 @@ namespace MiveDor.Cashier.Service.ElectronicPriceTag.Brands.Model
         /// <summary>
         /// 响应时间（Unix时间戳）
         /// </summary>
-        public long timestamp { get; set; }
+        public int timestamp { get; set; }
 
         /// <summary>
         /// 响应数据

@@ -11,6 +11,7 @@ using MiveDor.Cashier.Infrastructure.ExceptionHandling;
 using MiveDor.Cashier.Infrastructure.Extensions;
 using MiveDor.Cashier.Infrastructure.Validation;
 using MiveDor.Cashier.Infrastructure.Global;
+using MiveDor.Cashier.Service;
 using MiveDor.Cashier.Service.Promotion;
 using MiveDor.Cashier.Service.SaleOrder.PlaceOrder;
 using Mapster;
@@ -475,7 +476,7 @@ namespace MiveDor.Cashier.ViewModel
                 var sources = combinedOrdering.Select(o => new QuantitiveItem(o.Id.ToString(), 0));
                 // Items are passed with value 0, and EqualitySharer decides how totalPoint is
                 // spread across the group's items.
-                var sourceItems = equalityCalc.Share(sources.ToList(), totalPoint);
+                var sourceItems = equalityCalc.Share(sources.ToList(), totalPoint, 0);
                 var sourceDic = sourceItems.ToDictionary(o => o.Id, o => o.Value);
                 foreach (var orderItemDetail in combinedOrdering)
                 {

@@ -54,6 +54,7 @@ namespace MiveDor.Cashier.UI.ViewModel
             {
                 if (SetProperty(ref _buttonType, value))
                 {
+                    RaisePropertyChanged(nameof(NoButtonVisible));
                     RaisePropertyChanged(nameof(CancelButtonVisible));
                 }
             }
@@ -69,11 +70,11 @@ namespace MiveDor.Cashier.UI.ViewModel
         }
 
         /// <summary>
-        /// 是否显示否（取消）按钮
+        /// 是否显示否（取消）按钮，只有确定按钮（OK）时不显示
         /// </summary>
         public bool NoButtonVisible
         {
-            get { return _noButtonVisible; }
+            get { return _noButtonVisible && ButtonType != MessageBoxButton.OK; }
             set { SetProperty(ref _noButtonVisible, value); }
         }
 

@@ -39,7 +39,7 @@ using MiveDor.Cashier.Service.Member;
 using MiveDor.Cashier.Service.SaleOrder;
 using MiveDor.Cashier.UI;
 using MiveDor.Cashier.UI.Controls;
-using MiveDor.Cashier.UI.Prompt;
+using MiveDor.Cashier.Common.Toast;
 using System.Windows.Input;
 using Prism.Commands;
 using System.Diagnostics;

@@ -12,6 +12,7 @@ using MiveDor.Cashier.Client.ViewModels.Share;
 using MiveDor.Cashier.Client.Views;
 using MiveDor.Cashier.Client.Views.MemberView.New.RegisterLogin;
 using MiveDor.Cashier.Client.Views.Pay.Home;
+using MiveDor.Cashier.Client.Views.Remark;
 using MiveDor.Cashier.Code;
 using MiveDor.Cashier.Common.Enums;
 using MiveDor.Cashier.Common.Models;

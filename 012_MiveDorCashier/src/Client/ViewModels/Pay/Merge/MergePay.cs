@@ -6,7 +6,7 @@ using MiveDor.Cashier.Model.Pay;
 using MiveDor.Cashier.Model.Pay.Enum;
 using MiveDor.Cashier.Model.Pay.Item;
 using MiveDor.Cashier.Client.ViewModels.Pay.Home;
-using MiveDor.Cashier.UI.Prompt;
+using MiveDor.Cashier.Common.Toast;
 using MiveDor.Cashier.Interfaces;
 using MiveDor.Cashier.Interfaces.MergePay;
 using System;

@@ -28,7 +28,7 @@ using MiveDor.Cashier.UI.Action;
 using MiveDor.Cashier.UI.Command;
 using MiveDor.Cashier.UI.Controls;
 using MiveDor.Cashier.UI.Manage.Processing;
-using MiveDor.Cashier.UI.Prompt;
+using MiveDor.Cashier.Common.Toast;
 using MiveDor.Cashier.UI.View.Extensions;
 using System;
 using System.Collections.Generic;

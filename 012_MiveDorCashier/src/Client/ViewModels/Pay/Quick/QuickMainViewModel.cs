@@ -27,7 +27,7 @@ using MiveDor.Cashier.Service.Pay;
 using MiveDor.Cashier.Service.Sys;
 using MiveDor.Cashier.UI.Controls;
 using MiveDor.Cashier.UI.Mask;
-using MiveDor.Cashier.UI.Prompt;
+using MiveDor.Cashier.Common.Toast;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -10,6 +10,7 @@ using MiveDor.Cashier.Interface.DataService;
 using MiveDor.Cashier.Logger;
 using MiveDor.Cashier.Model.Entities;
 using MiveDor.Cashier.Model.Enums;
+using MiveDor.Cashier.Service.Member;
 using MiveDor.Cashier.Service.ServerApi;
 using MiveDor.Cashier.Service.ServerService;
 
@@ -72,8 +73,8 @@ namespace MiveDor.Cashier.Model.Context
         {
             if (cardMedia.IsNotNullAndEmpty())
             {
-                return cardMedia == ((int)CardMediaType.Magnetic).ToString() ||
-                       cardMedia == ((int)CardMediaType.IDCard).ToString();
+                return cardMedia == ((int)CardMediaEnum.磁条卡).ToString() ||
+                       cardMedia == ((int)CardMediaEnum.IC卡).ToString();
             }
             return false;
         }

@@ -1,6 +1,0 @@
-namespace Product.Infrastructure.Extensions
-{
-    public static class ObjectExtensions
-    {
-    }
-}

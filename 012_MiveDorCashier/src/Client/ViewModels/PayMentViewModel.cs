@@ -1,0 +1,502 @@
+using System;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Threading;
+using Prism.Commands;
+using Prism.Ioc;
+using Prism.Regions;
+using MiveDor.Cashier.Business.Context;
+using MiveDor.Cashier.Client.Mask;
+using MiveDor.Cashier.Client.ViewModels.Pay.Home;
+using MiveDor.Cashier.Client.ViewModels.Pay.PayVerify;
+using MiveDor.Cashier.Client.Views.MemberView.New.RegisterLogin;
+using MiveDor.Cashier.Client.Views.Pay.PayResult;
+using MiveDor.Cashier.Client.Views.Pay.PayVerify;
+using MiveDor.Cashier.Common.Global;
+using MiveDor.Cashier.Common.Toast;
+using MiveDor.Cashier.Device.Weight;
+using MiveDor.Cashier.Dtos.Enums;
+using MiveDor.Cashier.Dtos.Param;
+using MiveDor.Cashier.Dtos.Product;
+using MiveDor.Cashier.Interfaces;
+using MiveDor.Cashier.Model.Enums;
+using MiveDor.Cashier.Service.Product;
+using MiveDor.Cashier.UI.View.Extensions;
+using WeightStatus = MiveDor.Cashier.Common.Global.WeightStatus;
+
+namespace MiveDor.Cashier.Client.ViewModels
+{
+    /// <summary>
+    /// 收银页：扫码或输入商品加入购物车，购物车行的选择、数量与删除，商品搜索，称重数据，挂单数量与备注
+    /// </summary>
+    public class PayMentViewModel : MiveDorViewModelBase
+    {
+        private static readonly NLog.Logger _logger = NLog.LogManager.GetCurrentClassLogger();
+
+        /// <summary>
+        /// 购物车搜索结果最多显示的条数
+        /// </summary>
+        private const int SearchMaxCount = 50;
+
+        private readonly IContainerProvider _containerProvider;
+        private readonly NavManager _navManager;
+        private readonly ProductService _productService = new ProductService();
+        private readonly DispatcherTimer _weightTimer;
+        private IPricingScale _pricingScale;
+
+        public PayMentViewModel(IContainerProvider containerProvider, NavManager navManager, IRegionManager regionManager) : base(regionManager)
+        {
+            _containerProvider = containerProvider;
+            _navManager = navManager;
+            ModifyNumCommand = new DelegateCommand<string>(ModifyNum);
+            DeleteCommand = new DelegateCommand(DeleteSelectedItem);
+            AddSearchProductCommand = new DelegateCommand<PosProductModelDto>(AddSearchProduct);
+            HangOrderCommand = new DelegateCommand(HangOrder);
+            ClearOrderCommand = new DelegateCommand(ClearOrder);
+            _weightTimer = new DispatcherTimer { Interval = TimeSpan.FromMilliseconds(200) };
+            _weightTimer.Tick += (s, e) => ReadWeight();
+        }
+
+        /// <summary>
+        /// 当前订单
+        /// </summary>
+        public OrderViewModel Order => OrderViewModel.Instance;
+
+        #region 称重
+
+        private decimal _netWeight;
+
+        /// <summary>
+        /// 秤上的净重
+        /// </summary>
+        public decimal NetWeight
+        {
+            get { return _netWeight; }
+            set { SetProperty(ref _netWeight, value); }
+        }
+
+        private WeightStatus _weightStatus = WeightStatus.NoWeight;
+
+        /// <summary>
+        /// 秤的状态
+        /// </summary>
+        public WeightStatus weightStatus
+        {
+            get { return _weightStatus; }
+            set { SetProperty(ref _weightStatus, value); }
+        }
+
+        /// <summary>
+        /// 接入计价秤，之后定时读取重量；传入null时停止读取
+        /// </summary>
+        public void SetPricingScale(IPricingScale pricingScale)
+        {
+            _pricingScale = pricingScale;
+            if (pricingScale == null)
+            {
+                _weightTimer.Stop();
+                NetWeight = 0;
+                weightStatus = WeightStatus.NoWeight;
+                return;
+            }
+
+            _weightTimer.Start();
+        }
+
+        private void ReadWeight()
+        {
+            try
+            {
+                var weightData = _pricingScale?.GetWeight();
+                if (weightData == null)
+                    return;
+
+                NetWeight = weightData.Weight;
+                weightStatus = weightData.Status;
+            }
+            catch (Exception ex)
+            {
+                _logger.Error("读取计价秤重量失败", ex);
+                _weightTimer.Stop();
+            }
+        }
+
+        #endregion
+
+        #region 页面状态
+
+        private string _greetText;
+
+        /// <summary>
+        /// 问候语
+        /// </summary>
+        public string GreetText
+        {
+            get { return _greetText; }
+            set { SetProperty(ref _greetText, value); }
+        }
+
+        private Visibility _searchVisibility = Visibility.Collapsed;
+
+        /// <summary>
+        /// 商品搜索结果是否显示
+        /// </summary>
+        public Visibility SearchVisibility
+        {
+            get { return _searchVisibility; }
+            set { SetProperty(ref _searchVisibility, value); }
+        }
+
+        private ObservableCollection<PosProductModelDto> _searchProducts = new ObservableCollection<PosProductModelDto>();
+
+        /// <summary>
+        /// 商品搜索结果
+        /// </summary>
+        public ObservableCollection<PosProductModelDto> SearchProducts
+        {
+            get { return _searchProducts; }
+            set { SetProperty(ref _searchProducts, value); }
+        }
+
+        private string _orderRemark;
+
+        /// <summary>
+        /// 订单备注
+        /// </summary>
+        public string OrderRemark
+        {
+            get { return _orderRemark; }
+            set { SetProperty(ref _orderRemark, value); }
+        }
+
+        private int _hangOrderCount;
+
+        /// <summary>
+        /// 挂单数量
+        /// </summary>
+        public int HangOrderCount
+        {
+            get { return _hangOrderCount; }
+            set { SetProperty(ref _hangOrderCount, value); }
+        }
+
+        /// <summary>
+        /// 小键盘等子页面打开时为true，收银页不处理按键
+        /// </summary>
+        public bool ExitKeyBoardEvent { get; set; }
+
+        private DelegateCommand _subTitleBarCloseCommand;
+
+        /// <summary>
+        /// 子页面标题栏的关闭命令，由打开子页面的一方设置
+        /// </summary>
+        public DelegateCommand SubTitleBarCloseCommand
+        {
+            get { return _subTitleBarCloseCommand; }
+            set { SetProperty(ref _subTitleBarCloseCommand, value); }
+        }
+
+        /// <summary>
+        /// 刷新挂单数量
+        /// </summary>
+        public void RefreshHangOrderCount()
+        {
+            HangOrderCount = Order.HangOrderCount;
+        }
+
+        #endregion
+
+        #region 商品录入
+
+        /// <summary>
+        /// 回车录入：付款码发起扫码支付，会员码登录会员，预包装码与商品条码加入购物车
+        /// </summary>
+        public void DoEnter(string code)
+        {
+            code = code?.Trim();
+            if (string.IsNullOrEmpty(code))
+                return;
+
+            SearchVisibility = Visibility.Collapsed;
+            var codeType = LocalBarcodeHelper.ResolveCodeType(code);
+            _logger.Info($"收银录入：{code}，类型：{codeType}");
+            switch (codeType)
+            {
+                case EnumAnalyzeCodeType.MobilyPay:
+                    if (Order.IsEmptyOrder || Order.CurrentEntireOrder.OrderItems.Count == 0)
+                    {
+                        Toast.Show("请先添加商品");
+                        return;
+                    }
+
+                    _containerProvider.Resolve<IScanPayCode>().ScanCode(code);
+                    break;
+                case EnumAnalyzeCodeType.MemberCode:
+                    _containerProvider.Resolve<MemberViewModel>().QueryMemberByUniqueCode(code);
+                    break;
+                case EnumAnalyzeCodeType.PackagedProduct:
+                    AddPackagedProduct(code);
+                    break;
+                default:
+                    AddProductByBarcode(code);
+                    break;
+            }
+        }
+
+        private void AddPackagedProduct(string code)
+        {
+            var barcode = LocalBarcodeHelper.ResolveBarcodeInPackagedCode(code);
+            var product = FindProductsByBarcode(barcode).FirstOrDefault();
+            if (product == null)
+            {
+                Toast.Show($"商品[{barcode}]不存在", MessageBoxImage.Warning);
+                return;
+            }
+
+            var packagedCode = LocalBarcodeHelper.ResolvePackagedCode(code, product.WeightWayEnum, product.salePrice, product.puName);
+            Order.AddOrderItem(product, 0, WeightStatus.Stable, OrderItemAddSource.ScanPackingCode, packagedCode);
+        }
+
+        private void AddProductByBarcode(string code)
+        {
+            var products = FindProductsByBarcode(code);
+            if (products.Count == 0)
+            {
+                Toast.Show($"商品[{code}]不存在", MessageBoxImage.Warning);
+                return;
+            }
+
+            if (products.Count > 1)
+            {
+                // Several specs share the code, so the cashier picks one from the search list.
+                SearchProducts = new ObservableCollection<PosProductModelDto>(products);
+                SearchVisibility = Visibility.Visible;
+                return;
+            }
+
+            AddProduct(products[0], OrderItemAddSource.ScanBarcode);
+        }
+
+        private void AddSearchProduct(PosProductModelDto product)
+        {
+            SearchVisibility = Visibility.Collapsed;
+            if (product != null)
+            {
+                AddProduct(product, OrderItemAddSource.Select);
+            }
+        }
+
+        public DelegateCommand<PosProductModelDto> AddSearchProductCommand { get; }
+
+        /// <summary>
+        /// 加入购物车；称重商品用秤上稳定的重量
+        /// </summary>
+        private void AddProduct(PosProductModelDto product, OrderItemAddSource addSource)
+        {
+            if (product.WeightWayEnum == WeightWay.Weight)
+            {
+                if (weightStatus != WeightStatus.Stable || NetWeight <= 0)
+                {
+                    Toast.Show("请将称重商品放上秤台，待重量稳定后再添加", MessageBoxImage.Warning);
+                    return;
+                }
+
+                Order.AddOrderItem(product, NetWeight, weightStatus, addSource);
+                return;
+            }
+
+            Order.AddOrderItem(product, 0, WeightStatus.Stable, addSource);
+        }
+
+        private System.Collections.Generic.List<PosProductModelDto> FindProductsByBarcode(string barcode)
+        {
+            var showInfo = Pos.Instance.Data.ProductShowInfo;
+            return _productService.GetProductModelsByBarcode(barcode, showInfo?.IsShowProductSpec ?? true, EnumShowMode.Pay,
+                showInfo?.IsCheckShowWeightUnit ?? false) ?? new System.Collections.Generic.List<PosProductModelDto>();
+        }
+
+        /// <summary>
+        /// 按输入的关键字实时搜索商品
+        /// </summary>
+        public async Task SearchReal(string keyword)
+        {
+            if (string.IsNullOrWhiteSpace(keyword))
+            {
+                SearchProducts = new ObservableCollection<PosProductModelDto>();
+                SearchVisibility = Visibility.Collapsed;
+                return;
+            }
+
+            var showInfo = Pos.Instance.Data.ProductShowInfo;
+            var searchParam = new ProductSearchParam { Keyword = keyword.Trim(), OnlySalableStatus = true };
+            var products = await Task.Run(() => _productService.SearchProductModels(searchParam, ProductSortType.BarcodeAsc,
+                showInfo?.IsShowProductSpec ?? true, EnumShowMode.Pay, showInfo?.IsCheckShowWeightUnit ?? false));
+            SearchProducts = new ObservableCollection<PosProductModelDto>((products ?? new System.Collections.Generic.List<PosProductModelDto>()).Take(SearchMaxCount));
+            SearchVisibility = SearchProducts.Count > 0 ? Visibility.Visible : Visibility.Collapsed;
+        }
+
+        #endregion
+
+        #region 购物车行
+
+        /// <summary>
+        /// 数量加减："0"减一，"1"加一
+        /// </summary>
+        public DelegateCommand<string> ModifyNumCommand { get; }
+
+        /// <summary>
+        /// 删除选中的商品行
+        /// </summary>
+        public DelegateCommand DeleteCommand { get; }
+
+        /// <summary>
+        /// 挂单
+        /// </summary>
+        public DelegateCommand HangOrderCommand { get; }
+
+        /// <summary>
+        /// 清空购物车
+        /// </summary>
+        public DelegateCommand ClearOrderCommand { get; }
+
+        private void ModifyNum(string direction)
+        {
+            var orderItem = Order.SelectedOrderItem;
+            if (orderItem == null)
+                return;
+
+            if (orderItem.Weightway == (int)WeightWay.Weight)
+            {
+                Toast.Show("称重商品不能加减数量");
+                return;
+            }
+
+            var newQuantity = direction == "1" ? orderItem.Quantity + 1 : orderItem.Quantity - 1;
+            if (newQuantity <= 0)
+            {
+                DeleteSelectedItem();
+                return;
+            }
+
+            Order.ChangeQuantity(orderItem, newQuantity, null);
+        }
+
+        private void DeleteSelectedItem()
+        {
+            var orderItem = Order.SelectedOrderItem;
+            if (orderItem == null)
+                return;
+
+            Order.DeleteOrderItem(orderItem, null);
+        }
+
+        /// <summary>
+        /// 选中上一行
+        /// </summary>
+        public void MoveUpMethod()
+        {
+            if (Order.IsEmptyOrder)
+                return;
+
+            var index = Order.CurrentEntireOrder.SelectedItemIndex;
+            Order.SelectOrderItem(index <= 0 ? 0 : index - 1);
+        }
+
+        /// <summary>
+        /// 选中下一行
+        /// </summary>
+        public void MoveDownMethod()
+        {
+            if (Order.IsEmptyOrder)
+                return;
+
+            var count = Order.CurrentEntireOrder.OrderItems.Count;
+            var index = Order.CurrentEntireOrder.SelectedItemIndex;
+            Order.SelectOrderItem(index >= count - 1 ? count - 1 : index + 1);
+        }
+
+        private void HangOrder()
+        {
+            Order.HangOrder();
+            OrderRemark = "";
+            RefreshHangOrderCount();
+        }
+
+        private void ClearOrder()
+        {
+            if (Order.IsEmptyOrder)
+                return;
+
+            if (XMessageBoxConfirm("确定清空当前购物车？"))
+            {
+                Order.DeleteAllOrderItems();
+                OrderRemark = "";
+            }
+        }
+
+        private static bool XMessageBoxConfirm(string message)
+        {
+            return UI.Controls.XMessageBox.ShowMiveDorYesCancel(message, "操作提示") == true;
+        }
+
+        /// <summary>
+        /// 离开收银页前的检查：购物车还有未结算的商品时不能离开
+        /// </summary>
+        public bool CheckProductInput(object parameter)
+        {
+            if (Order.IsEmptyOrder || Order.CurrentEntireOrder.OrderItems.Count == 0)
+                return true;
+
+            Toast.Show("当前订单还未结算，请先结算、挂单或清空", MessageBoxImage.Warning);
+            return false;
+        }
+
+        #endregion
+
+        #region 付款与会员
+
+        /// <summary>
+        /// 关闭支付结果页
+        /// </summary>
+        public void ClosePayResultView()
+        {
+            if (_navManager.GetContentByName(NavNames.PayMain) is PayResultView)
+            {
+                _navManager.CloseMask(NavNames.MaskHost);
+            }
+        }
+
+        /// <summary>
+        /// 打开异常订单核销页，人工核销付款结果不明的订单
+        /// </summary>
+        public void ManualPay()
+        {
+            var view = new ErrorOrderView { DataContext = _containerProvider.Resolve<ErrorOrderViewModel>() };
+            view.ShowDialogTopmostMask();
+        }
+
+        /// <summary>
+        /// 打开会员登录
+        /// </summary>
+        public void LoginMember()
+        {
+            var parameters = new NavigationParameters
+            {
+                { "MemberOriginal", MemberSource.收银台登录 }
+            };
+            _navManager.RequestNavigate<MemberTabView>("SuperMarket_Right", parameters);
+        }
+
+        /// <summary>
+        /// 支付弹框关闭后恢复收银首页的支付快捷键
+        /// </summary>
+        public void RegisterHomePay()
+        {
+            _containerProvider.Resolve<PayHomeViewModel>().RegisterHotHey();
+        }
+
+        #endregion
+    }
+}

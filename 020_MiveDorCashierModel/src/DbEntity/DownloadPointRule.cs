@@ -1,0 +1,6 @@
+namespace MiveDor.Cashier.Model.DbEntity
+{
+    public class DownloadPointRule
+    {
+    }
+}
