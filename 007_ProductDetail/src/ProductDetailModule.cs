@@ -15,6 +15,16 @@ namespace Product.Detail
     {
         IEventAggregator eventAggregator;
         IRegionManager regionManager;
+
+        /// <summary>
+        /// The detail and price history screens, under the names the navigation calls use.
+        /// </summary>
+        public void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            containerRegistry.RegisterForNavigation<ProductDetailView>();
+            containerRegistry.RegisterForNavigation<ProductPriceHistoryInfoView>();
+        }
+
         public void OnInitialized(IContainerProvider containerProvider)
         {
             // Both fields stay null until Prism calls OnInitialized.

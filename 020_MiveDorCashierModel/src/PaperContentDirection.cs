@@ -11,6 +11,11 @@ namespace MiveDor.Cashier.Model
         /// Name values are the display captions; Order sets the listing sequence.
         /// </summary>
         [EnumMeta(Name = "竖向", Order = 0)] Portrait = 0,
-        [EnumMeta(Name = "横向", Order = 1)] Landscape = 1
+        [EnumMeta(Name = "横向", Order = 1)] Landscape = 1,
+
+        /// <summary>
+        /// 顺时针旋转90度，即横向（无 EnumMeta，不进入选择列表）
+        /// </summary>
+        CW90 = Landscape
     }
 }

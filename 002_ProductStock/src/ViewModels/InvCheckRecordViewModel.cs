@@ -486,7 +486,7 @@ public class InvCheckRecordViewModel : ProductBaseViewModel, INavigationAware
         {
             LoadingWindowHelper.CloseLoading();
             _detailQuery = false;
-            _logger.Error($"查询盘点记录详情异常,{ex}", null);
+            _logger.Error($"查询盘点记录详情异常,{ex}");
             // Only the message is kept when the exception is rethrown; the full exception is
             // logged just before.
             throw new Exception(ex.Message);

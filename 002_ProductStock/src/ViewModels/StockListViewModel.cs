@@ -714,7 +714,7 @@ namespace Product.Stock.ViewModels
                     ProductId = i,
                     ProductName = "本地插入商品" + i
                 };
-                var result = _productStockService.AddStock(stock);
+                _productStockService.AddStock(stock);
             }
         }
 

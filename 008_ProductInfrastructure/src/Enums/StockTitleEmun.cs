@@ -48,9 +48,9 @@ namespace Product.Infrastructure.Enums
         [Description("库存设置")]
         InventorySetting = 7,
         /// <summary>
-        /// 商品库存列表（数量）
+        /// 库存数量
         /// </summary>
-        [Description("商品库存")]
+        [Description("库存数量")]
         Number = 8,
     }
 }

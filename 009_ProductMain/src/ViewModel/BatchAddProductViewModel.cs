@@ -796,7 +796,7 @@ namespace Product.Main.ViewModel
             }
             if (result.Result == ButtonResult.OK)
             {
-                var parameter = new DialogParameters();
+                var parameter = new NavigationParameters();
                 parameter.Add("Action", ImgAction);
                 parameter.Add("Name", SelectedProductSource.Name);
                 _navRegionManager.NavProductRegion("MaskHost", "智能配图", "SelectImageView", "", "", parameter);

@@ -757,7 +757,7 @@ namespace Product.Main.ViewModel
             {
                 return;
             }
-            var param = new DialogParameters();
+            var param = new NavigationParameters();
             _navRegionManager.NavProductRegion("MainSecondRegion", Title, "BatchAddProductView", "", "", param);
         }
         private void OnCallback(IDialogResult result)
@@ -1212,7 +1212,7 @@ namespace Product.Main.ViewModel
                 PrudouctDefultType = (PrudouctDefultType)ProductType.IndexOf(SelectedProductType),
                 Sort = SortCale(),
                 CategoryPath = categoryPath
-            }, ref total);
+            }, out total);
 
             // Syncs the remembered search with the box after each query. Enter can clear the box
             // without going through the setter's search branch, so the pending load still searches

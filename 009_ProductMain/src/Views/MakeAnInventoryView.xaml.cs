@@ -28,7 +28,7 @@ namespace Product.Main.Views
         {
             if (this.DataContext is MakeAnInventoryViewModel viewModel)
             {
-                viewModel.UpdateAfterAvgPurchasePriceDisplay(isFocus: true);
+                viewModel.UpdateAfterAvgPurchasePriceDisplay(isFocused: true);
 
                 if (sender is TextBox textBox)
                 {
@@ -41,7 +41,7 @@ namespace Product.Main.Views
         {
             if (this.DataContext is MakeAnInventoryViewModel viewModel)
             {
-                viewModel.UpdateAfterAvgPurchasePriceDisplay(isFocus: false);
+                viewModel.UpdateAfterAvgPurchasePriceDisplay(isFocused: false);
             }
         }
 

@@ -11,22 +11,40 @@ using Prism.Unity;
 using Product.Core.DapperMapper;
 using MiveDor.Cashier.Assests;
 using MiveDor.Cashier.BusinessProcess.MqttEvent;
+using MiveDor.Cashier.Client.Business.Check;
+using MiveDor.Cashier.Client.Business.LoadData;
+using MiveDor.Cashier.Client.Business.Menu;
+using MiveDor.Cashier.Client.Business.Order;
+using MiveDor.Cashier.Client.Business.Pay;
+using MiveDor.Cashier.Client.Business.PayResult;
+using MiveDor.Cashier.Client.Business.Print;
+using MiveDor.Cashier.Client.Business.Product;
+using MiveDor.Cashier.Client.Business.ProgramUpdate;
+using MiveDor.Cashier.Client.Business.Validate;
+using MiveDor.Cashier.Client.Mask;
 using MiveDor.Cashier.Client.Business.Offline;
 using MiveDor.Cashier.Client.Monitor;
 using MiveDor.Cashier.Client.ViewModels;
+using MiveDor.Cashier.Client.ViewModels.Activation;
 using MiveDor.Cashier.Client.ViewModels.Member.New;
 using MiveDor.Cashier.Client.ViewModels.NavigationBar;
 using MiveDor.Cashier.Client.ViewModels.Order;
 using MiveDor.Cashier.Client.ViewModels.Pay;
+using MiveDor.Cashier.Client.ViewModels.Pay.Home;
 using MiveDor.Cashier.Client.ViewModels.Pay.Merge;
 using MiveDor.Cashier.Client.ViewModels.Pay.Operate;
+using MiveDor.Cashier.Client.ViewModels.Pay.PayVerify;
+using MiveDor.Cashier.Client.ViewModels.Share;
 using MiveDor.Cashier.Client.Views;
+using MiveDor.Cashier.Client.Views.Cashier;
+using MiveDor.Cashier.Client.Views.Goods;
 using MiveDor.Cashier.Client.Views.MemberView.New;
 using MiveDor.Cashier.Client.Views.MemberView.New.RegisterLogin;
 using MiveDor.Cashier.Client.Views.NavigationBar;
 using MiveDor.Cashier.Client.Views.Order;
 using MiveDor.Cashier.Client.Views.Pay.Merge;
 using MiveDor.Cashier.Client.Views.Pay.Operate;
+using MiveDor.Cashier.Client.Views.Remark;
 using MiveDor.Cashier.Common.Config;
 using MiveDor.Cashier.Common.Dapper;
 using MiveDor.Cashier.Common.Global;
@@ -46,6 +64,10 @@ using MiveDor.Cashier.Infrastructure.IO;
 using MiveDor.Cashier.Infrastructure.Logging;
 using MiveDor.Cashier.Infrastructure.Serialization.Converter;
 using MiveDor.Cashier.Infrastructure.Sound;
+using MiveDor.Cashier.Interfaces;
+using MiveDor.Cashier.Interfaces.AIR;
+using MiveDor.Cashier.Interfaces.MergePay;
+using MiveDor.Cashier.Interfaces.Product;
 using MiveDor.Cashier.Model.Context;
 using MiveDor.Cashier.Service.AIR;
 using MiveDor.Cashier.Service.Interface;
@@ -349,6 +371,79 @@ namespace MiveDor.Cashier.Client
             // 门店盘点-WebSocket推送订单
             ViewModelLocationProvider.Register<ProductIssuedView, ProductIssuedViewModel>();
             ViewModelLocationProvider.Register<BarCodeIssuedProductView, BarCodeIssuedProductViewModel>();
+        }
+
+        /// <summary>
+        /// The container is handed to GlobalContainer first, because view models and helpers
+        /// resolve from it. Objects that hold the state of the checkout (the shell, the main window,
+        /// the sell and pay screens, the menu) are single instances, so every Resolve sees the same
+        /// one. Views that are navigated to by name are registered for navigation here; NavManager
+        /// registers the views it is asked for by type.
+        /// </summary>
+        protected override void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            GlobalContainer.Initialize(containerRegistry as IContainerExtension);
+
+            // 服务
+            containerRegistry.RegisterSingleton<IDispatcherService, MiveDor.Cashier.Service.Common.DispatcherService>();
+            containerRegistry.RegisterSingleton<ILoginService, MiveDor.Cashier.Service.HttpRequest.LoginService>();
+            containerRegistry.RegisterSingleton<IVersionCheckService, MiveDor.Cashier.Service.HttpRequest.VersionCheckService>();
+            containerRegistry.RegisterSingleton<ICategoryService, MiveDor.Cashier.Service.HttpRequest.CategoryService>();
+            containerRegistry.RegisterSingleton<IN7Service, MiveDor.Cashier.Service.HttpRequest.N7Service>();
+            containerRegistry.RegisterSingleton<IMiveDorPayService, MiveDor.Cashier.Service.MiveDorPayService>();
+            containerRegistry.RegisterSingleton<IMemberService, MiveDor.Cashier.Service.MemberService>();
+            containerRegistry.RegisterSingleton<IAIService, MiveDor.Cashier.Service.AIService>();
+            containerRegistry.RegisterSingleton<SFAIHttpHelper>();
+            containerRegistry.RegisterSingleton<IAIRecognitionService, AIRecognitionService>();
+            containerRegistry.RegisterSingleton<LabelPrinteService>();
+            containerRegistry.RegisterSingleton<IWaringNotice, MiveDor.Cashier.Client.Business.Notice.WaringNotice>();
+
+            // 收银业务
+            containerRegistry.RegisterSingleton<NavManager>();
+            containerRegistry.RegisterSingleton<MenuManager>();
+            containerRegistry.RegisterSingleton<LeftNavigation>();
+            containerRegistry.RegisterSingleton<ILeftNavigation, LeftNavigation>();
+            containerRegistry.RegisterSingleton<MqttEventManager>();
+            containerRegistry.Register<IOperationCheck, ChangePriceOperationCheck>();
+            containerRegistry.Register<IPayResult, PayResultManager>();
+            containerRegistry.Register<IExecuteMergePay, MergePay>();
+            containerRegistry.Register<IMergeOfflinePay, MergeOfflinePay>();
+            containerRegistry.Register<IOrderCompletionManager, OrderCompletionManager>();
+            containerRegistry.Register<IOfflineOrder, AddOfflineOrderCheck>();
+            containerRegistry.Register<IMemberPay, MemberPayProcess>();
+            containerRegistry.Register<IMemberPayValidate, MemberPayValidator>();
+            containerRegistry.Register<IPosUpdateCheck, PosUpdateCheck>();
+            containerRegistry.Register<IRoundValidate, RoundOffValidator>();
+            containerRegistry.Register<ILoadData, LoadData>();
+            containerRegistry.Register<IOrderPrint, OrderPrint>();
+            containerRegistry.Register<IProduct, ProductManager>();
+            containerRegistry.Register<IScanPayCode, ScanPayProcess>();
+
+            // 窗体与常驻视图模型
+            containerRegistry.RegisterSingleton<MainView>();
+            containerRegistry.RegisterSingleton<NewLoginView>();
+            containerRegistry.RegisterSingleton<MainWindowViewModel>();
+            containerRegistry.RegisterSingleton<ShellViewModel>();
+            containerRegistry.RegisterSingleton<NewLoginViewModel>();
+            containerRegistry.RegisterSingleton<PayMentViewModel>();
+            containerRegistry.RegisterSingleton<SettingViewModel>();
+            containerRegistry.RegisterSingleton<MemberViewModel>();
+            containerRegistry.RegisterSingleton<MainLeftBarViewModel>();
+            containerRegistry.RegisterSingleton<MainTopBarViewModel>();
+            containerRegistry.RegisterSingleton<PayHomeViewModel>();
+            containerRegistry.RegisterSingleton<PayCommandManager>();
+            containerRegistry.RegisterSingleton<MorePayViewModel>();
+            containerRegistry.RegisterSingleton<OrderPreferentialViewModel>();
+            containerRegistry.RegisterSingleton<MiveDorSetHotKeyViewModel>();
+            containerRegistry.RegisterSingleton<ErrorOrderViewModel>();
+
+            // 按名称导航的视图
+            containerRegistry.RegisterForNavigation<MainLeftBar>();
+            containerRegistry.RegisterForNavigation<MainTopBar>();
+            containerRegistry.RegisterForNavigation<MeanView>();
+            containerRegistry.RegisterForNavigation<SelectGoodsView>();
+            containerRegistry.RegisterForNavigation<RemarkView>();
+            containerRegistry.RegisterDialog<AuthorizationVerificationView, AuthorizationVerificationViewModel>();
         }
 
         /// <summary>

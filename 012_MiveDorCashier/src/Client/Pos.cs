@@ -23,6 +23,7 @@ using MiveDor.Cashier.Service.Store;
 using MiveDor.Cashier.Service.Sys;
 using MiveDor.Cashier.Service.Sys.Setting;
 using MiveDor.Cashier.ViewModel;
+using MiveDor.Cashier.BusinessProcess.MqttEvent;
 using MiveDor.Cashier.UI.Controls;
 
 namespace MiveDor.Cashier.Client
@@ -148,6 +149,7 @@ namespace MiveDor.Cashier.Client
             lock (_loadLock)
             {
                 LoginResultInfo = NewLoginViewModel.Trans2OldData(loginResult);
+                ShiftViewModel.EnsureShift(LoginResultInfo);
 
                 LoadStoreInfo();
                 LoadPosWork();
@@ -158,6 +160,8 @@ namespace MiveDor.Cashier.Client
                 PointManager.Instance.LoadPointRelus();
                 OrderViewModel.Instance.ConfigPricerData();
             }
+
+            Application.Current.Dispatcher.Invoke(() => MainViewModel?.RefreshLoginInfo());
         }
 
         /// <summary>

@@ -38,6 +38,15 @@ namespace System;
    
            // 获取枚举成员的名称
            string name = Enum.GetName(enumType, enumObj);
+           // A value can have several names, the later ones plain aliases without attributes;
+           // the first declared field of the value is the one that carries them.
+           foreach (var field in enumType.GetFields(BindingFlags.Public | BindingFlags.Static))
+           {
+               if (Equals(field.GetValue(null), enumObj))
+               {
+                   return field;
+               }
+           }
            return enumType.GetField(name);
        }
    

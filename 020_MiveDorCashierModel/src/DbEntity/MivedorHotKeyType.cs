@@ -102,10 +102,131 @@ namespace MiveDor.Cashier.Model.DbEntity
         [Description("关闭软件")]
         B_Close, //44
         /// <summary>
-        /// N_7 has to stay last to keep 45; its name is used as it stands.
+        /// N_7 is 45; its name is used as it stands.
         /// </summary>
         [Description("碰一碰")]
-        N_7 //45
+        N_7, //45
+
+        // Shortcuts of the pay screens, the quick-pay screen and the default hotkey table that
+        // have no counterpart above. Their values continue from 46 in this order; the numbers
+        // are stored in pos_hotkey_new.hotkeyType, so append only.
+        [Description("一键锁定")]
+        一键锁定,
+        [Description("切换员工")]
+        切换员工,
+        [Description("快速收银-现金")]
+        QuickCash,
+        [Description("快速收银-扫码")]
+        QuickScan,
+        [Description("快速收银-离线码")]
+        QuickQrCode,
+        [Description("快速收银-会员")]
+        QuickMember,
+        [Description("快速收银-校园通")]
+        QuickSchool,
+        [Description("账目管理")]
+        AccountManager,
+        [Description("签退")]
+        SignOutAccount,
+        [Description("现金结算")]
+        RestCash,
+        [Description("结账")]
+        SettleAccount,
+        [Description("出入账")]
+        InOutAccount,
+        [Description("单品改价")]
+        ChangePriceIndividual,
+        [Description("商品查询")]
+        ProductOfflineSearch,
+        [Description("商品管理查询")]
+        ProductManageOfflineSearch,
+        [Description("账目查询")]
+        AccountSearch,
+        [Description("退款")]
+        Refund,
+        [Description("烟草退货")]
+        TobaccoRefund,
+        [Description("重新登录")]
+        Relogin,
+        [Description("身份证")]
+        RestIDcard,
+        [Description("磁条卡")]
+        RestMagneticCard,
+        [Description("福利卡")]
+        RestWelfareCard,
+        [Description("取货")]
+        PullGoods,
+        [Description("新增")]
+        Add,
+        [Description("销售")]
+        Sale,
+        [Description("支付")]
+        Pay,
+        [Description("零售")]
+        Retail,
+        [Description("寄存")]
+        Deposit,
+        [Description("取寄存")]
+        DepositTake,
+        [Description("下一页")]
+        FlipPageRight,
+        [Description("上一页")]
+        FlipPageLeft,
+        [Description("开下一单")]
+        OpenNextcashbill,
+        [Description("拉出收银")]
+        PullOutOpenCashier,
+        [Description("单品处理")]
+        IndividualProcessing,
+        [Description("暂存")]
+        TemporaryMemoryStorage,
+        [Description("挂单收银")]
+        PendingCashier,
+        [Description("常用商品")]
+        CommUseProduct,
+        [Description("左侧销售")]
+        LeftPaneSales,
+        [Description("现金收款")]
+        CashReceipts,
+        [Description("会员识别")]
+        MemberIdentification,
+        [Description("结算菜单")]
+        SettleAccountsMenu,
+        [Description("稍后处理")]
+        saveTheCaseForLater,
+        [Description("解锁屏幕")]
+        unlockScreen,
+
+        // Names the pay screens use for the shortcuts above; they share the stored number and
+        // the description of the first member.
+        ScanPay = P_ScanPay,
+        Scan = P_ScanPay,
+        CashPay = P_CashPay,
+        Cash = P_CashPay,
+        MemberPay = P_MemberPay,
+        SecondeTreePay = P_QRCodePay,
+        OnLine = P_QRCodePay,
+        MixedPay = P_UnionPay,
+        School = P_SchoolPay,
+        Herany = P_SchoolPay,
+        KAPay = N_7,
+        Member = B_Member,
+        改价Gj = P_WholeModifyPrice,
+        ChangePrice = P_WholeModifyPrice,
+        ChangePriceWhole = P_WholeModifyPrice,
+        抹角Mj = P_MoLingJiao,
+        MoJiao = P_MoLingJiao,
+        抹分Mf = P_MoLingFen,
+        MoFen = P_MoLingFen,
+        查看优惠券Yhq = P_Coupon,
+        DeleteCoupon = P_Coupon,
+        备注Bz = P_OrderRemark,
+        注册会员 = M_MemberRegister,
+        搜索会员 = M_MemberLogin,
+        OpenDrawer = M_OpenCash,
+        最小化 = B_Min,
+        登出 = B_LoginOut,
+        退出 = B_Close
     }
 
     /// <summary>

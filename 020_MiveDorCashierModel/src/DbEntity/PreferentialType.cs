@@ -90,6 +90,22 @@ namespace MiveDor.Cashier.Model.DbEntity
         [Description("优惠券")]
         Coupon = 36,
         [Description("积分")]
-        Point = 37
+        Point = 37,
+        [Description("会员卡支付优惠")]
+        CardPayDiscount = 38,
+        [Description("抖音核销")]
+        抖音核销 = 39,
+
+        // Names the pay screens use for the order-level discounts above (no Description of
+        // their own; GetDescription reads the first member's).
+        整单改价 = WholeBargain,
+        整单减免 = WholeReduction,
+        整单折扣 = WholeDiscount,
+        ChangePriceDiscount = WholeBargain,
+        OrderReduceDiscount = WholeReduction,
+        OrderRebateDiscount = WholeDiscount,
+        ErasionJiaoDiscount = RoundJiao,
+        ErasionFenDiscount = RoundFen,
+        CouponDiscount = Coupon
     }
 }

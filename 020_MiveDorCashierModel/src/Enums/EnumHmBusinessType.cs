@@ -21,6 +21,15 @@ namespace MiveDor.Cashier.Model.Enums
         /// <summary>
         /// 终端参数
         /// </summary>
-        TerminalPara = 4
+        TerminalPara = 4,
+
+        // Chinese names used by the campus-card (Haima) screens for the same codes. A card or
+        // scan payment reply is Pay (the device reports no other pay code); 扫码 is given the
+        // other pay code so that "刷卡 or 扫码" stays two distinct constants.
+        支付 = Pay,
+        刷卡 = Pay,
+        扫码 = PayHasGoods,
+        交易取消 = CancelPay,
+        获取终端参数 = TerminalPara
     }
 }

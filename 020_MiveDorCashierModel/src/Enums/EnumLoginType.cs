@@ -25,5 +25,34 @@ namespace MiveDor.Cashier.Model.Enums
          /// 免登陆方式，用于产品演示
          /// </summary>
         Silent = 4,
+
+        // The login screen and the network-check relogin use the names below; their ToString()
+        // is stored in pos_user_login_data.loginType (and JalravelPwd is sent to the server), so
+        // they are separate values rather than aliases of the ones above.
+
+        /// <summary>
+        /// 账号登录
+        /// </summary>
+        Account = 5,
+        /// <summary>
+        /// 短信登录
+        /// </summary>
+        PhoneNumber = 6,
+        /// <summary>
+        /// 离线登录
+        /// </summary>
+        OffLine = 7,
+        /// <summary>
+        /// 用上次登录的凭据免输入登录
+        /// </summary>
+        LoginToken = 8,
+        /// <summary>
+        /// 账号密码（重新登录）
+        /// </summary>
+        JalravelPwd = 9,
+        /// <summary>
+        /// 扫码登录
+        /// </summary>
+        JalravelScan = 10,
     }
 }

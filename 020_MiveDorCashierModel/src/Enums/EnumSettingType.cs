@@ -36,5 +36,13 @@ namespace MiveDor.Cashier.Model.Enums
         AiSetting = 21,// AI设置
         ElectronicPriceTag = 22,// 电子价签设置
         OSD = 23, // 客显设置
+
+        // Names the hardware-setting page parses from its command parameter; they open the same
+        // pages as the view names above.
+        Printer = PrinterSetView,//打印机设置
+        SecondaryScreen = ViceScreenSetView,//副屏设置
+        Clientshow = ClientShowSetView,//客显
+        CashRegister = CashBoxView,//钱箱
+        SchoolPay = SchoolPaySetView,//校园通（串口）
     }
 }

@@ -28,6 +28,24 @@ namespace MiveDor.Cashier.Model.Enums
         /// <summary>
         /// 收银登录时
         /// </summary>
-        FreshLogin = 5
+        FreshLogin = 5,
+
+        // Where the member screen was opened from (the "MemberOriginal" navigation parameter).
+        // The member views compare against these; 0 (None) is what a missing parameter gives.
+        收银台登录 = 6,
+        扫码枪输入 = 7,
+        /// <summary>
+        /// 注册会员快捷键：the member screen opens on registration.
+        /// </summary>
+        注册会员快捷键 = 8,
+        MemberReg = 注册会员快捷键,
+        /// <summary>
+        /// Member login from the quick-pay screen; after login the view returns to quick pay.
+        /// </summary>
+        FreshPay = 9,
+        QuickPayBack = FreshPay,
+        FreshMember = 10,
+        FaceMemberQuery = 11,
+        ContinueMemberPay = 12
     }
 }

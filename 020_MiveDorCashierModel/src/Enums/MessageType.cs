@@ -10,6 +10,12 @@ namespace MiveDor.Cashier.Model.Enums
         /// New is 0 and therefore the default.
         /// </summary>
         New,
-        Old
+        Old,
+
+        // Kinds the message boxes in the UI controls choose their window by (NotKnown is their
+        // default).
+        NotKnown,
+        Notice,
+        Information
     }
 }

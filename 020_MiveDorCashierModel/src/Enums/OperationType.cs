@@ -16,6 +16,14 @@ namespace MiveDor.Cashier.Model.Enums
         /// <summary>
         /// 审核
         /// </summary>
-        Audit
+        Audit,
+        /// <summary>
+        /// 勾选（组合支付选项被选中）
+        /// </summary>
+        Checked,
+        /// <summary>
+        /// 取消勾选（组合支付选项被取消）
+        /// </summary>
+        Invalid
     }
 }

@@ -39,6 +39,17 @@ namespace MiveDor.Cashier.Model.Enums
         /// 已核销
         /// </summary>
         [EnumMeta(Description = "已核销", Order = 2)]
-        Verified=2
+        Verified=2,
+
+        // Other names the pay and verification screens use for the same states. They carry no
+        // EnumMeta, so the status lists built from the metas are unchanged.
+        不需要 = Normal,
+        Unverified = Pending,
+        未核实 = Pending,
+        未核销 = Pending,
+        Verificationed = Verified,
+        CheckPassed = Verified,
+        Validated = Verified,
+        已核实 = Verified
     }
 }

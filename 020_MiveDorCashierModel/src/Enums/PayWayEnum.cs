@@ -10,6 +10,15 @@ namespace MiveDor.Cashier.Model.Enums
         QRCODE,
         CASH,
         BOOKKEEPING,
-        MEMBER_CARD //会员卡
+        MEMBER_CARD, //会员卡
+        /// <summary>
+        /// 其他支付
+        /// </summary>
+        Other,
+
+        // Names the sales-statistics screen uses for the ways above.
+        Weixin = SCAN, //扫码支付
+        AliPay = QRCODE, //离线码支付
+        Cash = CASH //现金支付
     }
 }

@@ -61,5 +61,16 @@ namespace MiveDor.Cashier.Model.Enums
         /// </summary>
         [Description("五十年卡")]
         FiftyYearMember,
+
+        // Short names the PLUS purchase ticket uses for the same cards.
+        Day = DayMember,
+        Week = WeekMember,
+        Month = MothMember,
+        Quarter = QuarterMember,
+        HalfYear = HalfYearMember,
+        Year = OneYearMember,
+        TwoYear = TwoYearMember,
+        ThreeYear = ThreeYearMember,
+        FiftyYear = FiftyYearMember,
     }
 }

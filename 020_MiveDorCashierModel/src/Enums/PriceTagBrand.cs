@@ -21,5 +21,11 @@ namespace MiveDor.Cashier.Model.Enums
 
         [EnumMeta(Name = "易捷通", Order = 3)]
         Egetong = 3,
+
+        /// <summary>
+        /// The brand that goes through the signed (UID + Seed) batch API, i.e. Fly; no EnumMeta,
+        /// so the brand list is unchanged.
+        /// </summary>
+        Evdaren = Fly,
     }
 }

@@ -88,6 +88,12 @@ namespace MiveDor.Cashier.Model.Enums
         /// 新人首单
         /// </summary>
         [Description("新人首单")]
-        NewCommer = 12
+        NewCommer = 12,
+
+        /// <summary>
+        /// 整单折扣（促销选择界面查询整单折扣促销时使用）
+        /// </summary>
+        [Description("整单折扣")]
+        OverallDiscount = 13
     }
 }

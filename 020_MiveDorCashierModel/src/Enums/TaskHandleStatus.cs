@@ -34,5 +34,15 @@ namespace MiveDor.Cashier.Model.Enums
         /// 处理失败
         /// </summary>
         Failed = 4,
+
+        /// <summary>
+        /// 未处理（同 Pending）
+        /// </summary>
+        NoHandle = Pending,
+
+        /// <summary>
+        /// 处理成功（同 Success）
+        /// </summary>
+        Succeeded = Success,
     }
 }

@@ -59,6 +59,63 @@ namespace MiveDor.Cashier.Model.Enums
         /// 会员支付
         /// </summary>
         [Description("会员支付")]
-        MemberPay
+        MemberPay,
+
+        // Business types the pay-verification handlers and the pay screens name; they have no
+        // handler or order-number code of their own among the ones above.
+
+        /// <summary>
+        /// 赊账
+        /// </summary>
+        [Description("赊账")]
+        Debt,
+
+        /// <summary>
+        /// 提货
+        /// </summary>
+        [Description("提货")]
+        PickUp,
+
+        /// <summary>
+        /// 核销
+        /// </summary>
+        [Description("核销")]
+        Writeoff,
+
+        /// <summary>
+        /// 补货
+        /// </summary>
+        [Description("补货")]
+        Replenishment,
+
+        /// <summary>
+        /// 其他
+        /// </summary>
+        [Description("其他")]
+        Other,
+
+        /// <summary>
+        /// 分期
+        /// </summary>
+        [Description("分期")]
+        installments,
+
+        /// <summary>
+        /// 预授权查询
+        /// </summary>
+        [Description("预授权查询")]
+        预授权查询,
+
+        /// <summary>
+        /// 实扫（N7 扫码待收款）
+        /// </summary>
+        [Description("实扫")]
+        实扫,
+
+        // Other names for the sale and once-card types above.
+        Normal = Sale,
+        Order = Sale,
+        SaleOrder = Sale,
+        OnceCard = BuyTimesLimitCard
     }
 }

@@ -22,6 +22,17 @@ namespace MiveDor.Cashier.Model.Enums
         [EnumMeta(Description = "部分退款", Order = 3)]
         PartialRefund = 3,
         [EnumMeta(Description = "全额退款", Order = 4)]
-        FullRefund = 4
+        FullRefund = 4,
+
+        /// <summary>
+        /// 支付结果待定（异常单核实时不再查询）；no EnumMeta, so the status lists are unchanged.
+        /// </summary>
+        Deferred = 5,
+
+        // Other names the pay screens use for the states above (no EnumMeta).
+        Opening = NotPaid,
+        Success = Paid,
+        PaySucceed = Paid,
+        Failed = Closed
     }
 }

@@ -1,6 +1,8 @@
 // Stand-in for Prism (Prism.Core): Prism.Mvvm.BindableBase, the property-change base of models and view models.
+using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
 
 namespace Prism.Mvvm
@@ -32,6 +34,19 @@ namespace Prism.Mvvm
         protected void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {
             OnPropertyChanged(new PropertyChangedEventArgs(propertyName));
+        }
+
+        /// <summary>
+        /// Raises PropertyChanged for the property the expression names, as in <c>() => Name</c>.
+        /// </summary>
+        protected void RaisePropertyChanged<T>(Expression<Func<T>> propertyExpression)
+        {
+            RaisePropertyChanged(((MemberExpression)propertyExpression.Body).Member.Name);
+        }
+
+        protected void OnPropertyChanged<T>(Expression<Func<T>> propertyExpression)
+        {
+            RaisePropertyChanged(((MemberExpression)propertyExpression.Body).Member.Name);
         }
 
         protected virtual void OnPropertyChanged(PropertyChangedEventArgs args)

@@ -43,6 +43,7 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using System.Reflection;
 using ButtonResult = Prism.Services.Dialogs.ButtonResult;
+using InvCheckListVo = Product.Model.Stock.InvCheckListVo;
 using Product.Infrastructure.Enums;
 using Product.Stock.Service;
 using Product.Infrastructure.Extensions.DataConvert;

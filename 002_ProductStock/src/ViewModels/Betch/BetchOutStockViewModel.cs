@@ -175,7 +175,7 @@ namespace Product.Stock.ViewModels.Betch
                 }catch(Exception e)
                 {
                     LoadingWindowHelper.CloseLoading();
-                    _logger.Error("批量入库选商品异常：" + e?.ToString(), null);
+                    _logger.Error("批量入库选商品异常：" + e?.ToString());
                 }
                 
             })).Completed += (sender, e) => {
@@ -385,7 +385,7 @@ namespace Product.Stock.ViewModels.Betch
             
             }catch(Exception e)
             {
-                _logger.Error("批量出库异常：" + e?.ToString(), null);
+                _logger.Error("批量出库异常：" + e?.ToString());
 
             }finally
             {
@@ -1179,7 +1179,7 @@ namespace Product.Stock.ViewModels.Betch
             catch (Exception e)
             {
                 LoadingWindowHelper.CloseLoading();
-                _logger.Error("批量出库取单异常：" + e?.ToString(), null);
+                _logger.Error("批量出库取单异常：" + e?.ToString());
             }
         }
 

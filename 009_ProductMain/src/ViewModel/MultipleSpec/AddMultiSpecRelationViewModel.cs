@@ -708,7 +708,7 @@ namespace Product.Main.ViewModel.MultipleSpec
                     catch (Exception ex)
                     {
                         LoadingWindowHelper.CloseLoading();//关闭加载进度条
-                        _logger.Error("添加多规格子商品异常：" + ex?.ToString(), null);
+                        _logger.Error("添加多规格子商品异常：" + ex?.ToString());
                     }
                 }
             });

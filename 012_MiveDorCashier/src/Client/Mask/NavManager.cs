@@ -4,6 +4,7 @@ using System.Windows;
 using Prism.Events;
 using Prism.Ioc;
 using Prism.Regions;
+using MiveDor.Cashier.Client.Business;
 using MiveDor.Cashier.Common.Event;
 
 namespace MiveDor.Cashier.Client.Mask
@@ -19,6 +20,11 @@ namespace MiveDor.Cashier.Client.Mask
         /// 未指定区域时的区域：离在线提示所在的区域
         /// </summary>
         private const string OfflineNoticeRegion = "OfflineNotice";
+
+        /// <summary>
+        /// 主界面底层的全屏区域
+        /// </summary>
+        private const string DownDataRegion = "DownData";
 
         private readonly IRegionManager _regionManager;
         private readonly IContainerExtension _container;
@@ -52,6 +58,13 @@ namespace MiveDor.Cashier.Client.Mask
         /// <param name="startRegionManager">导航前先登记界面上新出现的区域（如刚显示的视图里声明的区域）</param>
         public void RequestNavigate<T>(string regionName, NavigationParameters parameters = null, bool startRegionManager = true)
         {
+            // Regions named with the NAV_DOWN prefix all go to the full screen DownData host; the
+            // rest of the name only tells who asked.
+            if (regionName.StartsWith(StringLiterals.NAV_DOWN))
+            {
+                regionName = DownDataRegion;
+            }
+
             var viewName = typeof(T).Name;
             if (!_container.IsRegistered(typeof(object), viewName))
             {

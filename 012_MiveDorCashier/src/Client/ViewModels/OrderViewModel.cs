@@ -447,7 +447,7 @@ namespace MiveDor.Cashier.Client.ViewModels
             var orderInfo = CurrentEntireOrder.OrderInfo;
             orderInfo.TerminalTrace = payContext.TerminalTrace;
             orderInfo.TerminalTime = payContext.TerminalTime;
-            var payMode = Pos.Instance.GetPayMethods().Find(o => o.Pmsign == PaymentSigns.SchoolPay);
+            var payMode = Pos.Instance.GetPayMethods().Find(o => o.Pmsign == MiveDorPaymentSigns.SchoolPay);
             Infrastructure.Validation.Assert.NotNull(payMode, "校园卡支付方式未开启");
             AddPayment(OrderBuilder.BuildGeneralPayDetail(payMode, payContext.ReceivableAmount));
         }

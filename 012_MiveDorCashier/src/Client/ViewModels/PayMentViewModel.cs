@@ -234,7 +234,7 @@ namespace MiveDor.Cashier.Client.ViewModels
                     _containerProvider.Resolve<IScanPayCode>().ScanCode(code);
                     break;
                 case EnumAnalyzeCodeType.MemberCode:
-                    _containerProvider.Resolve<MemberViewModel>().QueryMemberByUniqueCode(code);
+                    _containerProvider.Resolve<MemberViewModel>().LoginByCode(code);
                     break;
                 case EnumAnalyzeCodeType.PackagedProduct:
                     AddPackagedProduct(code);

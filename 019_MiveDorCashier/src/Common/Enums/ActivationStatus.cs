@@ -11,5 +11,14 @@ namespace MiveDor.Cashier.Common.Enums
         Reviewing = 3,//试用 3 天申请审批中
         Reject = 4,//审批被拒绝,
         Active = 5,//已激活
+        Expired = 6,//已过期
+        Warning = 7,//试用中，剩余一天以上
+        Middle = 8,//试用中，剩余不足一天
+        // 其它写法，与上面同值
+        Activated = Active,
+        Activation = Active,
+        NotActivated = NotActive,
+        NotActivation = NotActive,
+        ExpireTrading = Expired,
     }
 }

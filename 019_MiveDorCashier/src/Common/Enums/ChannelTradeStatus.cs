@@ -29,5 +29,9 @@ public enum ChannelTradeStatus
 
     Paying,
 
-    Failed
+    Failed,
+
+    // 其它写法，与上面同值
+    Success = Paid,
+    TradeSuccess = Paid
 }

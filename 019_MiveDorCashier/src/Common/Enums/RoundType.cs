@@ -25,5 +25,17 @@ public enum RoundType
     /// <summary>
     ///     抹角到0.5
     /// </summary>
-    [Description("抹角到0.5")] RoundJiaoHalf = 3
+    [Description("抹角到0.5")] RoundJiaoHalf = 3,
+
+    /// <summary>
+    ///     抹角、抹分都可用(抹零方式).
+    /// </summary>
+    [Description("都抹除金额")] 都抹除金额 = 4,
+
+    // 其它写法，与上面同值
+    Jiao = RoundJiao,
+    Fen = RoundFen,
+    JiaoHalf = RoundJiaoHalf,
+    抹角优先 = RoundJiao,
+    抹分优先 = RoundFen
 }

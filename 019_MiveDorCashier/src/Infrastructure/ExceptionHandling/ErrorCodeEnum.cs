@@ -125,9 +125,14 @@ public enum ErrorCode
     /// <summary>
     ///     余额不足.
     /// </summary>
-    MemberBalanceNotEnough = 99800
+    MemberBalanceNotEnough = 99800,
 
     #endregion
+
+    // 其它写法，与上面同值
+    PrinterLabelConnectError = PrinterNotFound,
+    TransportLabelPrinterError = PrinterNotFound,
+    PayMode_PaymentMethodNprint = PaymentMethodMissing
 }
 
 /// <summary>
@@ -140,5 +145,7 @@ public enum MiveDorErrorCode
     /// <summary>
     ///     操作取消.
     /// </summary>
-    [EnumMeta(Description = "取消操作")] OperationCancel = 1
+    [EnumMeta(Description = "取消操作")] OperationCancel = 1,
+
+    USER_CANCEL = OperationCancel
 }

@@ -15,6 +15,11 @@ namespace MiveDor.Cashier.Model.Enums.Member
         VipPrice2 = 5,
         VipPric3 = 6,
         VipPric4 = 7,
-        VipPrice5 = 8
+        VipPrice5 = 8,
+
+        /// <summary>
+        /// Fallback name used when parsing a level's discount mode; same as None.
+        /// </summary>
+        NullValue = None
     }
 }

@@ -7,6 +7,11 @@ namespace MiveDor.Cashier.Model.Enums.PickEnum
         /// </summary>
         NotStartedYet = 0,
         Picking = 1,
-        PickingCompleted = 2
+        PickingCompleted = 2,
+
+        // Status names as the pick-task list receives them (parsed by name).
+        WAITTOPICK = NotStartedYet,
+        SEALING = Picking,
+        SUCCEED = PickingCompleted
     }
 }

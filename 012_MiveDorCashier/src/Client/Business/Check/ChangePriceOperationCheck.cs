@@ -7,6 +7,7 @@ using MiveDor.Cashier.Client.Assests;
 using MiveDor.Cashier.Client.Mask;
 using MiveDor.Cashier.Client.Dialog;
 using MiveDor.Cashier.Client.ViewModels.NavigationBar;
+using MiveDor.Cashier.Client.ViewModels.Pay.Home;
 using MiveDor.Cashier.Client.Views.Activation;
 using MiveDor.Cashier.Common.Config;
 using MiveDor.Cashier.Common.Enums;
@@ -19,6 +20,7 @@ using MiveDor.Cashier.Infrastructure.Http.Request;
 using MiveDor.Cashier.Infrastructure.Model.Login;
 using MiveDor.Cashier.Infrastructure.Print;
 using MiveDor.Cashier.Interfaces;
+using MiveDor.Cashier.UI.Controls;
 using MiveDor.Cashier.Service.Interface;
 using MiveDor.Cashier.Model;
 using MiveDor.Cashier.Model.RequestParam.Login;
@@ -250,6 +252,27 @@ namespace MiveDor.Cashier.Client.Business.Check
                 // not authorised.
                 return null;
             }
+        }
+
+        /// <summary>
+        /// 页面操作前的改价检查：收银首页已整单改价时，先确认取消改价才能继续（会员价会重新计算）
+        /// </summary>
+        public void OperationCheck<T>(T viewModel)
+        {
+            if (!(viewModel is PayHomeViewModel payHomeViewModel) || !payHomeViewModel.OrderPreferentialVM.UseChangePrice)
+            {
+                return;
+            }
+
+            var isContinue = XMessageBox.ShowMiveDorYesCancel("当前订单已整单改价，继续将取消改价，是否继续？", StringLiterals.WARNING_TIP, StringLiterals.CONTINUE, StringLiterals.RETURN);
+            if (isContinue != true)
+            {
+                throw new OperationCancelledException(MiveDorErrorCode.USER_CANCEL);
+            }
+
+            // The change price command toggles, so executing it while a change is applied
+            // removes it.
+            payHomeViewModel.OrderPreferentialVM.ChangePriceCmd.Execute();
         }
 
         /// <summary>

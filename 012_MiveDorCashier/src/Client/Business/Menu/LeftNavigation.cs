@@ -1,7 +1,6 @@
 using System.Linq;
 using MiveDor.Cashier.Common.Interface;
 using MiveDor.Cashier.Common.Model;
-using BusinessMenuType = MiveDor.Cashier.Client.Business.Model.MenuType;
 
 namespace MiveDor.Cashier.Client.Business.Menu
 {
@@ -24,13 +23,6 @@ namespace MiveDor.Cashier.Client.Business.Menu
         /// </summary>
         public void NavatagionTo(MenuType menuType)
         {
-            var target = ToBusinessMenuType(menuType);
-            if (target == null)
-            {
-                _logger.Warn($"侧边栏没有{menuType}对应的菜单");
-                return;
-            }
-
             // Before the side bar has loaded its menus nothing is selected yet; loading selects
             // the checkout menu by itself.
             if (_menuManager.CurrentMenu == null)
@@ -38,9 +30,11 @@ namespace MiveDor.Cashier.Client.Business.Menu
                 return;
             }
 
-            var menu = _menuManager.GetAll().FirstOrDefault(o => o.Type == target.Value);
+            var target = ToSideMenuType(menuType);
+            var menu = _menuManager.GetAll().FirstOrDefault(o => o.Type == target);
             if (menu?.Command == null)
             {
+                _logger.Warn($"侧边栏没有{menuType}对应的菜单");
                 return;
             }
 
@@ -57,41 +51,31 @@ namespace MiveDor.Cashier.Client.Business.Menu
         /// </summary>
         public MenuType GetSelectMenu()
         {
-            switch (_menuManager.CurrentMenu?.Type)
-            {
-                case BusinessMenuType.订单:
-                    return MenuType.Order;
-                case BusinessMenuType.会员:
-                    return MenuType.Member;
-                case BusinessMenuType.交班:
-                    return MenuType.ChangeShift;
-                case BusinessMenuType.设置:
-                    return MenuType.Setting;
-                case BusinessMenuType.报表:
-                    return MenuType.Statistics;
-                default:
-                    return MenuType.Cashier;
-            }
+            return _menuManager.CurrentMenu?.Type ?? MenuType.收银;
         }
 
-        private static BusinessMenuType? ToBusinessMenuType(MenuType menuType)
+        /// <summary>
+        /// 页面类的菜单类型对应到侧边栏的菜单
+        /// </summary>
+        private static MenuType ToSideMenuType(MenuType menuType)
         {
             switch (menuType)
             {
                 case MenuType.Cashier:
-                    return BusinessMenuType.收银;
+                case MenuType.Sale:
+                    return MenuType.收银;
                 case MenuType.Order:
-                    return BusinessMenuType.订单;
+                    return MenuType.订单;
                 case MenuType.Member:
-                    return BusinessMenuType.会员;
+                    return MenuType.会员;
                 case MenuType.ChangeShift:
-                    return BusinessMenuType.交班;
+                    return MenuType.交班;
                 case MenuType.Setting:
-                    return BusinessMenuType.设置;
+                    return MenuType.设置;
                 case MenuType.Statistics:
-                    return BusinessMenuType.报表;
+                    return MenuType.报表;
                 default:
-                    return null;
+                    return menuType;
             }
         }
     }

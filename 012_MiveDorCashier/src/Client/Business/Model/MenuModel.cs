@@ -1,5 +1,6 @@
 using Prism.Commands;
 using Prism.Mvvm;
+using MiveDor.Cashier.Common.Model;
 
 namespace MiveDor.Cashier.Client.Business.Model
 {

@@ -8,7 +8,13 @@ namespace MiveDor.Cashier.Common.Enums
     {
         Left = 0,
         Center = 1,
-        Right = 2
+        Right = 2,
+        // 打印模板里的其它写法，与上面同值
+        left = Left,
+        center = Center,
+        right = Right,
+        LEFT = Left,
+        RIGTH = Right
     }
 
     /// <summary>
@@ -25,7 +31,34 @@ namespace MiveDor.Cashier.Common.Enums
         BitMap,
         Rows,
         MuilColums,
-        TwoColumnMultiRow
+        TwoColumnMultiRow,
+        // 打印模板和小票解析里的其它写法，按行内容的类型与上面同值：
+        // 文本行
+        SingleControl = Single,
+        LabelText = Single,
+        TagContent = Single,
+        // TableDataTemplate表格
+        MultiControl = Table,
+        // Tuple<ColumnTemplate, ColumnTemplate>两列
+        DoubleText = TwoColums,
+        TagValue = TwoColums,
+        // 图片文件
+        Picture = BitMap,
+        ImageData = BitMap,
+        // List<string>多行
+        Row = Rows,
+        // List<ColumnTemplate>多列
+        MultiColumns = MuilColums,
+        SubTitle = MuilColums,
+        MultiText = MuilColums,
+        NTuple = MuilColums,
+        Group = MuilColums,
+        AutoAlignCols = MuilColums,
+        LeftRightColumn = MuilColums,
+        TABLE = MuilColums,
+        // 三列两行
+        TwoColumsMultiRow = TwoColumnMultiRow,
+        QuickCheck = TwoColumnMultiRow
     }
 
     /// <summary>
@@ -48,7 +81,15 @@ namespace MiveDor.Cashier.Common.Enums
         /// <summary>
         /// 订单统计
         /// </summary>
-        OrderAmount
+        OrderAmount,
+        /// <summary>
+        /// 票头内容(同Default)
+        /// </summary>
+        TitleContent = Default,
+        /// <summary>
+        /// 订单商品列表(同OrderItem)
+        /// </summary>
+        OrderItemContent = OrderItem
     }
     /// <summary>
     /// 数据类型
@@ -60,7 +101,19 @@ namespace MiveDor.Cashier.Common.Enums
         List,       //二维列表值
         Bitmap,     //图片
         Text,       //普通文本
-        BarCode     //条码
+        BarCode,    //条码
+        Table,      //表格行(元组)
+        Object,     //对象值
+        QRCODE,     //二维码
+        // 其它写法，与上面同值
+        UnDefine = None,
+        String = Simple,
+        Normal = Simple,
+        TEXT = Text,
+        TXTWithSingleColumn = Text,
+        Barcode = BarCode,
+        BARCODE = BarCode,
+        BarcodePerline = BarCode
     }
 
     /// <summary>
@@ -73,6 +126,20 @@ namespace MiveDor.Cashier.Common.Enums
         HeightBold, //纵向放大
         W_H_Bold,   //横纵都放大
         Bold,       //加粗
+        Headline,   //标题(横纵都放大)
+        BigHeadline,//大标题(横纵都放大)
+        Strong,     //强调(加粗)
+        // 其它写法，与上面同值
+        Normal = NomalFont,
+        Nomal = NomalFont,
+        Default = NomalFont,
+        Medium = NomalFont,
+        ONE = NomalFont,
+        NA = NomalFont,
+        Big = W_H_Bold,
+        Large = W_H_Bold,
+        FONT_TWO_BOLD = W_H_Bold,
+        BOLD = Bold,
     }
 
     /// <summary>
@@ -83,7 +150,15 @@ namespace MiveDor.Cashier.Common.Enums
         [EnumMeta(Name = "间隙纸", Order = 0)]
         Gap = 0,
         [EnumMeta(Name = "黑标纸", Order = 1)]
-        BlackMark = 1
+        BlackMark = 1,
+        Continuous = 2,   //连续纸
+        Tape = 3,         //标签带
+        UnknownTicket = 4,//未知纸张
+        // 其它写法，与上面同值
+        间隙式纸 = Gap,
+        GapPaper = Gap,
+        黑标式纸 = BlackMark,
+        BlackMarkPaper = BlackMark
     }
 
     public enum LabelPrintProductScope
@@ -134,7 +209,25 @@ namespace MiveDor.Cashier.Common.Enums
         [EnumMeta(Name = "通用（ZPL指令）")]
         ZplGeneral = 15,
         [EnumMeta(Name = "通用驱动")]
-        Common = 16
+        Common = 16,
+        // 标签打印机工厂用的型号名，各自同上面同一指令集的品牌值
+        TSC = TscWithTspl,
+        DYMO = TsplGeneral,
+        ARGOX_CPCL = HanyinWithTspl,
+        ARGOX_CPCLFORM = GprinterWithTspl,
+        TEXTPRINTER = MeiHengTong,
+        HONEYWELL = CpclGeneral,
+        ARGOX_CPCLZ = ZebraWithCpcl,
+        HONEYWELL_4206 = GprinterWithCpcl,
+        BEIDA_KT_NI = HanyinWithCpcl,
+        ARGOX_PPLB = ArgoxPPLB,
+        ARGOX_PPLZ = ArgoxPPLZ,
+        ARGOX_PPLA = ArgoxPPLA,
+        Argox_PPLC = Postek,
+        ZPL2 = ZebraWithZPL,
+        ZPL2_600DPI = HanyinWithZpl,
+        Honeywell_PD45 = ZplGeneral,
+        COMMON = Common
     }
 
     /// <summary>
@@ -146,7 +239,15 @@ namespace MiveDor.Cashier.Common.Enums
         ProductLabel,
         Prepackage,
         All,
-        Picking
+        Picking,
+        Online,
+        用料包,
+        门店称重物料标签,
+        物料条码,
+        // 其它写法，与上面同值
+        Price = ProductPriceLabel,
+        Label = ProductLabel,
+        PrePacka = Prepackage
     }
 
     public enum LineStyle
@@ -158,7 +259,17 @@ namespace MiveDor.Cashier.Common.Enums
         WellLine, //井号
         PlusLine, //+号
         UnderLine,//下划线
-
+        // 其它写法，与上面同值
+        Normal = None,
+        Nomal = None,
+        NONE = None,
+        SingleRow = None,
+        Left = None,
+        Middle = MiddleLine,
+        Dotted = MiddleLine,
+        Plecenter = MiddleLine,
+        Solid = UnderLine,
+        SOLID = UnderLine
     }
 
     /// <summary>
@@ -169,7 +280,9 @@ namespace MiveDor.Cashier.Common.Enums
     {
         Line_32_58 = 32,
         Line_40_76 = 40,
-        Line_48_80 = 48
+        Line_48_80 = 48,
+        PageA4,
+        FWide80 = Line_48_80
     }
 
     public enum PrintDirection
@@ -177,7 +290,11 @@ namespace MiveDor.Cashier.Common.Enums
         [EnumMeta(Name = "无旋转", Order = 0)]
         Rotate0 = 0,
         [EnumMeta(Name = "旋转180\u00AD°", Order = 1)]
-        Rotate180 = 1
+        Rotate180 = 1,
+        // 其它写法，与上面同值
+        Normal = Rotate0,
+        Forward = Rotate0,
+        Reverse = Rotate180
     }
     /// <summary>
     /// 打印票据类型
@@ -245,6 +362,31 @@ namespace MiveDor.Cashier.Common.Enums
         /// 报损票据
         /// </summary>
         InvWasteTicket,
+        /// <summary>
+        /// 补打(到集合付款为止的这几种不检查勾选，直接打印)
+        /// </summary>
+        补打,
+        /// <summary>
+        /// 集合付款
+        /// </summary>
+        集合付款,
+        // 其它写法，与上面同值
+        Normal = PayTicket,
+        付款单 = PayTicket,
+        CommoditySales = PayTicket,
+        Other = PlusMemberTicket,
+        QuickCheck = ProductCheckTicket,
+        PointExchangeAmountTicket = MemberStoreExChangeTicket,
+        PointExchangeGiftTicket = MemberGiftExChangedTicket,
+        PurchaseOnceCard = TimeCardConsumeTicket,
+        OnceCard = TimeCardConsumeTicket,
+        InPrintTicket = InvInTicket,
+        库存入库 = InvInTicket,
+        InvOut = InvOutTicket,
+        InvCheck = InvCheckTicket,
+        InventoryCheckTicket = InvCheckTicket,
+        WasteMechanism = InvWasteTicket,
+        库存废弃 = InvWasteTicket,
     }
 
     /// <summary>
@@ -293,6 +435,29 @@ namespace MiveDor.Cashier.Common.Enums
         Grid,
         Barcode,
         QRCode,
-        Bitmap
+        Bitmap,
+        /// <summary>
+        /// 行内容后接图片
+        /// </summary>
+        Image,
+        /// <summary>
+        /// 嵌入一行图片
+        /// </summary>
+        StartOneImage,
+        /// <summary>
+        /// 单张图片
+        /// </summary>
+        OneImage,
+        /// <summary>
+        /// 开钱箱指令
+        /// </summary>
+        OpenCashboxNum,
+        /// <summary>
+        /// ESC/POS二维码指令
+        /// </summary>
+        QrCode,
+        // 其它写法，与上面同值
+        BarCode = Barcode,
+        Picture = Bitmap
     }
 }

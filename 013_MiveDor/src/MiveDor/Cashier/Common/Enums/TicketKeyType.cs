@@ -170,7 +170,142 @@ namespace MiveDor.Cashier.Common.Enums
         /// <summary>
         /// 库存详细
         /// </summary>
-        Move
+        Move,
+        // 以下为各小票模板新用到的键
+        Cashier,//收银员
+        DeviceNo,//收银机号
+        Item,//次卡消费品项
+        Summary,//次卡消费合计
+        PayType,//支付方式
+        OrderCode,//单号
+        RechargeTime,//购买时间
+        ChargeBy,//收银员
+        SignId,//收银机
+        PresentInfo,//赠送说明
+        ShopOnceCardTypeName,//次卡类型
+        ShopOnceCardName,//次卡名称
+        ShopOnceCardTimes,//可用次数
+        RenewalAmount,//充值后余额
+        ReceiptWay,//提货方式
+        CouponKdk,//优惠券抵扣
+        Deliver,//配送费
+        OperatorScore,//支付积分
+        AmountPayment,//支付金额
+        SingularRealPayment,//本单实付金额
+        CutOriension,//收货人姓名
+        ContactMobile,//收货人电话
+        ConsigneeDetailAddress,//收货地址
+        ShopWindow30Full,//直接打印的文本行
+        SingularAmount,
+        PayOrderNo,//支付单号
+        PrePoint,//兑换前积分
+        PostPoint,//兑换后积分
+        PreAmount,//兑换前余额
+        PostAmount,//兑换后余额
+        StrRemark,//兑换信息
+        PointSpent,//消耗积分
+        AmountSpent,//兑换金额
+        PrintDate,//打印时间
+        StrGrouping,//兑换品项表头
+        ItemInfo,//兑换品项
+        ItemSummaryInfo,//兑换品项合计
+        PayTypeName,//次卡消费表格
+        CountQty,//盘点数量
+        CheckDetailList,//盘点明细
+        HeaderNo,//单号
+        AuditName,//审核人
+        SummitTimeStr,//提交时间
+        RechargeAmountGive,//充值赠送
+        GiveGoodsRemark,//赠送商品说明
+        RechargeBeforeAmount,//充值前余额
+        RechargeAfterAmount,//充值后余额
+        ShiftDate,//交班日期
+        FirstShiftTime,//首单时间
+        LastShiftTime,//末单时间
+        Meno3,
+        OrderCount,//订单数
+        SuccOrderCount,//成功订单数
+        FailOrderCount,//失败订单数
+        OrderList,//订单统计
+        QuickOrderList,//快捷收款统计
+        ProductOrderList,//商品销售统计
+        CashJOList,//现金收支
+        SmallOrderTotalCount,//小铺订单数
+        SmallOrderSaleCount,//小铺销售单数
+        SmallOrderRefundCount,//小铺退货单数
+        SmallOrderList,//小铺支付统计
+        DiffAmountBlind,//盲交溢亏
+        Memo1,
+        ShortName,//门店简称
+        UserCode,//收银员编码
+        UserName,//收银员姓名
+        payments,//支付方式表头
+        CreateUser,//操作员
+        OrderSaleTime,//下单时间
+        PayAmount,//支付金额
+        PlusPurchaseOrder,//开通Plus会员品项
+        StoreFullName,//门店全称
+        PayTime,//单据时间
+        PayChannelName,//单据类型
+        PONo,//关联单号
+        OrderOperationName,//操作人
+        OrderProducts,//单据商品
+        TotalProductKind,//商品种数
+        OrderItemContent,//结账单商品表格
+
+        // 小票模板按另一名字读取的键，与上面同值：
+        // 结账单读取收银小票设置(ReceiptDefault)里的项目
+        OrderType = TicketType,
+        SerialNo = FlowNo,
+        OperatorUser = SaleName,
+        SalesmanUser = SalesMan,
+        TotalProductCount = OrderQuantity,
+        Promotion = DisCountAmount,
+        ActualTotalAmount = ReceivedAmount,
+        PaymentDetail = PayMode,
+        ClubCardNo = MemberNo,
+        AddedIntegral = Addpoint,
+        TotalScore = TotalPoint,
+        Eelectricity = ExChangedAftAmount,
+        OrderBarcode = PrintBarCode,
+        StoreMobile = ContactPhone,
+        OrderComment = Remark,
+        NormalPriceAmount = NormalAmount,
+        ProductName = Pname,
+        ProductBarcode = BarCode,
+        UnitPrice = Price,
+        CutCount = Quantity,
+        DicountList = SalePrice,
+        ItemAmount = Amount,
+        // 次卡消费小票
+        PrintouletName = StoreName,
+        OptUserName = Cashier,
+        OptDeviceKey = DeviceNo,
+        OnceCarts = Item,
+        OnceCartsTotal = Summary,
+        // 出入库、盘点、报损票据
+        INVIN_NO = OrderNo,
+        BillNum = OrderNo,
+        INVIN_DATETIME = PayTime,
+        OperTime = PayTime,
+        INVIN_INVINTYPE = PayChannelName,
+        RawType = PayChannelName,
+        INVIN_REMARK = Remark,
+        ReasonStr = Remark,
+        INVIN_SUPPLIER = Supplier,
+        INVIN_OTHER_BILLNO = PONo,
+        RawOrderId = PONo,
+        CASHIER = OrderOperationName,
+        Operator = OrderOperationName,
+        ITEMTEMPLATE = OrderProducts,
+        GoodInfo = OrderProducts,
+        INVIN_INVINCOUNT = TotalProductKind,
+        DetailCount = TotalProductKind,
+        INVIN_INVINQTY = OrderQuantity,
+        TotalProNum = OrderQuantity,
+        TotalProductPrice = TotalAmount,
+        TOTAL = TotalAmount,
+        PRINTDATETIME = PrintTime
     }
 
 }

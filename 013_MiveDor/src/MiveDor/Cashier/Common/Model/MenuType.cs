@@ -3,7 +3,7 @@ using System.ComponentModel;
 namespace MiveDor.Cashier.Common.Model
 {
     /// <summary>
-    /// The values are explicit and contiguous 0–13, so a stored number maps back even if members
+    /// The values are explicit and contiguous 0–31, so a stored number maps back even if members
     /// move. Description gives the menu label.
     /// </summary>
     public enum MenuType
@@ -36,6 +36,46 @@ namespace MiveDor.Cashier.Common.Model
         RequireGoods = 12,
         [Description("库存")]
         Inventory = 13,
+        [Description("销售")]
+        Sale = 14,
+        [Description("盘点")]
+        StockChecking = 15,
+        [Description("报损")]
+        BatchWaste = 16,
+        [Description("收银")]
+        收银 = 17,
+        [Description("订单")]
+        订单 = 18,
+        [Description("小键盘")]
+        小键盘 = 19,
+        [Description("选择商品")]
+        选择商品 = 20,
+        [Description("报表")]
+        报表 = 21,
+        [Description("会员")]
+        会员 = 22,
+        [Description("交班")]
+        交班 = 23,
+        [Description("历史")]
+        历史 = 24,
+        [Description("现金")]
+        现金 = 25,
+        [Description("刷卡支付")]
+        刷卡支付 = 26,
+        [Description("扫码支付")]
+        扫码支付 = 27,
+        [Description("移动端支付")]
+        移动端支付 = 28,
+        [Description("微信支付")]
+        微信支付 = 29,
+        [Description("设置")]
+        设置 = 30,
+        [Description("点餐")]
+        点餐 = 31,
 
+        // 商品、库存模块里的其它写法，与上面同值
+        Product = Goods,
+        BatchInbound = WarehouseIn,
+        BetchOutStockView = WarehouseOut,
     }
 }

@@ -271,6 +271,14 @@ namespace MiveDor.Cashier.Common.Print
                 Content = content
             };
         }
+
+        /// <summary>
+        /// A centered MiddleLine row carrying the title, e.g. "-----消费信息-----".
+        /// </summary>
+        public RowTemplate BuildLine(string title)
+        {
+            return BuildLine(AlignStyle.Center, LineStyle.MiddleLine, title);
+        }
         /// <summary>
         /// 构建通用文字模板
         /// </summary>
@@ -302,6 +310,15 @@ namespace MiveDor.Cashier.Common.Print
         }
 
         /// <summary>
+        /// GenerialText row built from named arguments; left aligned, unruled and normal font unless
+        /// given.
+        /// </summary>
+        public RowTemplate BuildGeneralText(string content, AlignStyle alignStyle = AlignStyle.Left, LineStyle lineStyle = LineStyle.None, FontStyle fontStyle = FontStyle.NomalFont)
+        {
+            return BuildGeneralText(alignStyle, lineStyle, fontStyle, TicketKeyType.GenerialText, content);
+        }
+
+        /// <summary>
         /// values must be set first, or FirstOrDefault throws. Returns null when no entry matches,
         /// so callers must skip null rows. With duplicate keys the first entry wins. Key is left at
         /// its default.
@@ -320,6 +337,15 @@ namespace MiveDor.Cashier.Common.Print
                 Content = $"{prefix}：{val.Value}"
 
             };
+        }
+
+        /// <summary>
+        /// Left aligned, unruled, normal font. The templates pass the label as title or as content;
+        /// either one becomes the prefix.
+        /// </summary>
+        public RowTemplate BuildSingleData(string itemKey, string title = "", string content = "")
+        {
+            return BuildSingleData(itemKey, AlignStyle.Left, LineStyle.None, FontStyle.NomalFont, string.IsNullOrEmpty(title) ? content : title);
         }
 
         public RowTemplate BuildSingleCenter(string content, FontStyle fontStyle = FontStyle.NomalFont)

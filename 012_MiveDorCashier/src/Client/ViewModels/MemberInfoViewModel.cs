@@ -1,0 +1,36 @@
+using System;
+using MiveDor.Cashier.Model;
+
+namespace MiveDor.Cashier.Client.ViewModels
+{
+    /// <summary>
+    /// 会员资产信息：余额、积分变化后通知关心的页面
+    /// </summary>
+    public class MemberInfoViewModel : MiveDorViewModelBase
+    {
+        private QueryMemberModel _memberInfo;
+
+        /// <summary>
+        /// 会员
+        /// </summary>
+        public QueryMemberModel MemberInfo
+        {
+            get { return _memberInfo; }
+            set { SetProperty(ref _memberInfo, value); }
+        }
+
+        /// <summary>
+        /// 会员资产变化（充值、消费后）
+        /// </summary>
+        public event Action<QueryMemberModel> OnMemberAssetsChanged;
+
+        /// <summary>
+        /// 会员资产已变化：更新会员并通知
+        /// </summary>
+        public void NotifyMemberAssetsChanged(QueryMemberModel newMemberInfo)
+        {
+            MemberInfo = newMemberInfo;
+            OnMemberAssetsChanged?.Invoke(newMemberInfo);
+        }
+    }
+}
