@@ -85,5 +85,52 @@ namespace MiveDor.Cashier.Model
         /// </summary>
         [LabelShowText(Text = "数量/重量")]
         Quantity = 30,
+
+        /// <summary>
+        /// Elements the label printer handles that have no caption here (not offered as element
+        /// checkboxes): the four fixed-content texts print the template's own content, 二维码
+        /// prints it as a QR code, 物料条码标签 prints without its title.
+        /// </summary>
+        商品名称 = 31,
+        条码 = 32,
+        规格 = 33,
+        供应商名称 = 34,
+        二维码 = 35,
+        物料条码标签 = 36,
+        /// <summary>
+        /// Text element that shows its text alone.
+        /// </summary>
+        ImgUrl = 37,
+
+        // Names the label designer and the label printer use for the elements above.
+        Custom = UploadLogo,
+        SepcialText = FreeText,
+        门店名称 = StoreName,
+        打印日期 = ProduceDate,
+        产品名 = Pname,
+        保质期标签 = LifeDate,
+        编码标签 = PBarCode,
+        自编码标签 = BarCode,
+        生产地标签 = Place,
+        单位标签 = Unit,
+        称重标签 = Weight,
+        生产日期标签 = PackageDate,
+        SKU规则 = Spec,
+        零售价 = Price,
+        总金额 = Amount,
+        会员价 = VipPrice,
+        起售日期标签 = LaunchDate,
+        特价 = SpecialPrice,
+        特价有效期 = SpecialTime,
+        供应商编码 = SupplierCode,
+        供应商 = SupplierName,
+        商品类目 = CategoryName,
+        品牌 = BrandName,
+        自编码 = OwnCoding,
+        窄标签规格 = PurchaseSpec,
+        请货门店 = ProductRequester,
+        请货数量 = RequestQuantity,
+        拣货数量 = PickedQuantity,
+        数量或重量标签商品 = Quantity,
     }
 }

@@ -38,6 +38,33 @@ namespace MiveDor.Cashier.Model
         OpenCash,            //开钱箱
         [Description("整单备注")]
         OrderRemark,    //整单备注
+
+        // Entries of the operation panel's menu list (DictionaryService); values continue from
+        // OrderRemark in this order.
+        [Description("换效期查询")]
+        换效期查询,
+        [Description("订单查询")]
+        订单查询,
+        [Description("新会员")]
+        新会员,
+        [Description("充值")]
+        充值,
+        [Description("当班汇总")]
+        当班汇总,
+        [Description("结算")]
+        结算,
+        [Description("未完成订单")]
+        未完成订单,
+        [Description("收银设置")]
+        收银设置,
+        [Description("国家补贴")]
+        国家补贴,
+        [Description("卡券")]
+        卡券,
+        [Description("下单")]
+        下单,
+        [Description("顾客管理")]
+        顾客管理,
     }
 
 }

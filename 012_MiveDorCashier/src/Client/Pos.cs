@@ -158,6 +158,7 @@ namespace MiveDor.Cashier.Client
                 Data.ProductShowInfo = new ProductSettingService().GetProductShowInfo();
                 ShareData.ProductShowInfo = Data.ProductShowInfo;
                 PointManager.Instance.LoadPointRelus();
+                PrinterSetViewModel.ApplySavedPrinter();
                 OrderViewModel.Instance.ConfigPricerData();
             }
 

@@ -46,6 +46,9 @@ namespace MiveDor.Cashier.Model.DbEntity
         //业务状态
         public OrderBusinessStatus BusinessStatus { get; set; }
 
+        //交易单类型（销售、充值……），SQL 中按 businessType 过滤
+        public TradeOrderType BusinessType { get; set; }
+
         //支付状态
         public TradeStatus Paymentstatus { get; set; }
 

@@ -7,6 +7,9 @@ namespace MiveDor.Cashier.Model.DbEntity
     {
         public long Id { get; set; }
 
+        //订单ID
+        public long OrderID { get; set; }
+
         //订单号
         public string OrderNo { get; set; }
 

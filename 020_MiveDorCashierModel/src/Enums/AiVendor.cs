@@ -12,6 +12,12 @@ namespace MiveDor.Cashier.Model.Enums
         Evdaren,
 
         [EnumMeta(Name = "食方", Order = 1)]
-        SFAI
+        SFAI,
+
+        /// <summary>
+        /// Fallback the AI setting screen parses to when the selected key is unknown. It has no
+        /// EnumMeta, so it is not offered in the vendor list, and no service manager exists for it.
+        /// </summary>
+        GyAi
     }
 }

@@ -26,6 +26,11 @@ namespace MiveDor.Cashier.Model.Enums
         /// 已作废
         /// </summary>
         [Description("已作废")]
-        Invalid
+        Invalid,
+        /// <summary>
+        /// 不可用（结算时从会员券列表中移除）
+        /// </summary>
+        [Description("不可用")]
+        NoUse
     }
 }

@@ -43,6 +43,11 @@ namespace MiveDor.Cashier.Model.Enums
         /// 优惠券订单
         /// </summary>
         [EnumMeta(Name = "优惠券订单", Order = 6)]
-        Coupon=6
+        Coupon=6,
+
+        /// <summary>
+        /// 积分兑换订单（同 ExchangePoint，小票按积分支付打印）
+        /// </summary>
+        Integral = ExchangePoint
     }
 }

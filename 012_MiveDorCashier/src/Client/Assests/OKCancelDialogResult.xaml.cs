@@ -55,18 +55,26 @@ namespace MiveDor.Cashier.Client.Assests
         /// </summary>
         public Brush ConfirmButtonBackground { get; set; }
 
+        /// <summary>
+        /// 选择的结果：确认为true，取消或关闭为false，未选择为null
+        /// </summary>
+        public bool? DResult { get; private set; }
+
         private void ConfirmClick(object sender, RoutedEventArgs e)
         {
+            DResult = true;
             DialogResult = true;
         }
 
         private void CancelClick(object sender, RoutedEventArgs e)
         {
+            DResult = false;
             DialogResult = false;
         }
 
         private void CloseClick(object sender, MouseButtonEventArgs e)
         {
+            DResult = false;
             DialogResult = false;
         }
     }

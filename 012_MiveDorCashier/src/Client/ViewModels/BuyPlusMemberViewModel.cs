@@ -16,6 +16,7 @@ namespace MiveDor.Cashier.Client.ViewModels
     using MiveDor.Cashier.Common.Global;
     using MiveDor.Cashier.Common.Model;
     using MiveDor.Cashier.Common.Share;
+    using MiveDor.Cashier.Common.Toast;
     using MiveDor.Cashier.Infrastructure.ExceptionHandling;
     using MiveDor.Cashier.Infrastructure.Extensions;
     using MiveDor.Cashier.Infrastructure.Global;
@@ -68,7 +69,7 @@ namespace MiveDor.Cashier.Client.ViewModels
 
                 _curMemberInfo = value;
                 OnPropertyChanged(() => CurMemberInfo);
-                OnPropertyChanged(() => MainViewModel.OnlyShowPayContainer);
+                OnPropertyChanged(() => PosMainView.OnlyShowPayContainer);
                 OnPropertyChanged(() => PayVm.CurrentMember);
                 // A null member leaves IsPlusMember at its previous value rather than resetting
                 // it.
@@ -166,7 +167,7 @@ namespace MiveDor.Cashier.Client.ViewModels
                 // SelectPlusScheme itself, so bindings on SelectPlusScheme are refreshed only
                 // through these.
                 OnPropertyChanged(() => CurMemberInfo);
-                OnPropertyChanged(() => MainViewModel.OnlyShowPayContainer);
+                OnPropertyChanged(() => PosMainView.OnlyShowPayContainer);
                 OnPropertyChanged(() => PayVm.EmbeddedWxPayCode);
             }
         }

@@ -495,7 +495,7 @@ namespace MiveDor.Cashier.Client.ViewModels
                 }
                 else
                 {
-                    Toast.Toast.Show(result.Message ?? result.ReturnMsg);
+                    Toast.Show(result.Message ?? result.ReturnMsg);
                 }
             }
             else
@@ -521,7 +521,7 @@ namespace MiveDor.Cashier.Client.ViewModels
                 }
                 else
                 {
-                    Toast.Toast.Show(result.Message);
+                    Toast.Show(result.Message);
                 }
             }
         }
@@ -579,7 +579,7 @@ namespace MiveDor.Cashier.Client.ViewModels
                 }
                 else
                 {
-                    Toast.Toast.Show(result.Message ?? result.ReturnMsg);
+                    Toast.Show(result.Message ?? result.ReturnMsg);
                 }
             }
         }
@@ -601,7 +601,7 @@ namespace MiveDor.Cashier.Client.ViewModels
             }
             else
             {
-                Toast.Toast.Show(result.Message ?? result.ReturnMsg);
+                Toast.Show(result.Message ?? result.ReturnMsg);
             }
         }
 

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using MiveDor.Cashier.Model;
 using MiveDor.Cashier.Model.Member;
+using MemberModel = MiveDor.Cashier.Model.MemberModel;
 
 namespace MiveDor.Cashier.Client.ViewModels
 {

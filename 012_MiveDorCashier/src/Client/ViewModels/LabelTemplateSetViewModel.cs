@@ -49,6 +49,24 @@ namespace MiveDor.Cashier.Client.ViewModels
         }
 
         /// <summary>
+        /// 可选字号
+        /// </summary>
+        public List<string> FontSizes { get; } = Enumerable.Range(8, 41).Select(o => $"{o}px").ToList();
+
+        /// <summary>
+        /// 可选字重
+        /// </summary>
+        public List<string> FontWeights { get; } = new List<string> { "Normal", "Bold" };
+
+        /// <summary>
+        /// 本机字体
+        /// </summary>
+        public List<string> FontNames { get; } = System.Windows.Media.Fonts.SystemFontFamilies
+            .Select(o => o.FamilyNames.TryGetValue(System.Windows.Markup.XmlLanguage.GetLanguage("zh-cn"), out var name) ? name : o.Source)
+            .OrderBy(o => o)
+            .ToList();
+
+        /// <summary>
         /// 可选标签类型
         /// </summary>
         public ObservableCollection<QueryReportModel> LabelTypes { get; }

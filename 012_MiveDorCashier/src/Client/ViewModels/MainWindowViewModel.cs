@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Threading;
+using Prism.Commands;
 using MiveDor.Cashier.Common.Global;
 
 namespace MiveDor.Cashier.Client.ViewModels
@@ -47,6 +48,17 @@ namespace MiveDor.Cashier.Client.ViewModels
         {
             get { return _onlyShowPayContainer; }
             set { SetProperty(ref _onlyShowPayContainer, value); }
+        }
+
+        private DelegateCommand _subTitleBarCloseCommand;
+
+        /// <summary>
+        /// 子页面标题栏的关闭命令，由打开子页面的一方设置
+        /// </summary>
+        public DelegateCommand SubTitleBarCloseCommand
+        {
+            get { return _subTitleBarCloseCommand; }
+            set { SetProperty(ref _subTitleBarCloseCommand, value); }
         }
 
         /// <summary>

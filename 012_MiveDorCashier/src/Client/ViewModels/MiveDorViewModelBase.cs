@@ -136,6 +136,11 @@ namespace MiveDor.Cashier.Client.ViewModels
         /// </summary>
         protected readonly IRegionManager regionManager;
 
+        /// <summary>
+        /// 区域管理；构造时未给出时用主界面的区域管理
+        /// </summary>
+        public IRegionManager RegionManager => regionManager ?? GlobalContainer.Resolve<IRegionManager>();
+
         #region 构造函数
         /// <summary>
         /// The region manager is optional. Without it, GetView always returns null.

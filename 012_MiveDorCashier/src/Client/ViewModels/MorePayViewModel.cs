@@ -906,7 +906,7 @@ namespace MiveDor.Cashier.Client.ViewModels
                 return false;
             }
             // This takes the first mobile-pay entry on the order, assuming at most one per order.
-            PosOrderPay orderPay = OrderVM.CurrentEntireOrder.OrderPays.Find( o => o.PaymentMethod.IsMobilePay() );
+            PosOrderPay orderPay = OrderVM.CurrentEntireOrder.OrderPays.Find( o => PayHelper.IsMobilePay( o.PaymentMethod ) );
             OrderVM.SetMobilePaySuccess( OrderVM.CurrentEntireOrder.OrderInfo,orderPay,  payQueryResult );
 
             finishedOrder = OrderVM.FinishOrderSuccess( endCurrentProcess );

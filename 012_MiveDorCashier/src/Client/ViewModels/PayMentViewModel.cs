@@ -291,6 +291,17 @@ namespace MiveDor.Cashier.Client.ViewModels
         public DelegateCommand<PosProductModelDto> AddSearchProductCommand { get; }
 
         /// <summary>
+        /// 商品展示区点选的商品加入购物车
+        /// </summary>
+        public override void AddSelectedProduct(object obj)
+        {
+            if (obj is PosProductModelDto product)
+            {
+                AddProduct(product, OrderItemAddSource.Select);
+            }
+        }
+
+        /// <summary>
         /// 加入购物车；称重商品用秤上稳定的重量
         /// </summary>
         private void AddProduct(PosProductModelDto product, OrderItemAddSource addSource)

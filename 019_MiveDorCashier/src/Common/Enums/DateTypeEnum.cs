@@ -35,5 +35,9 @@ public enum DateTypeEnum
     /// <summary>
     ///     自定义.
     /// </summary>
-    Customize
+    Customize,
+
+    // 其它写法，与上面同值
+    Today = Day,
+    Custom = Customize
 }

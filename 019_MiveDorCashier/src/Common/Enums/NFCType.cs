@@ -11,7 +11,11 @@ public enum NFCType
     /// </summary>
     [Description("消费者唤起模式")] ConsumerPattern,
 
-    [Description("收银员唤起模式")] CashierMode
+    [Description("收银员唤起模式")] CashierMode,
+
+    // 其它写法，与上面同值
+    Consumer = ConsumerPattern,
+    Recharge = CashierMode
 
     #endregion
 }

@@ -24,7 +24,13 @@ public enum PaymentType
 
     [Description("其他")] Other = 14,
 
-    [Description("碰一碰")] Scan_N7 = 15
+    [Description("碰一碰")] Scan_N7 = 15,
+
+    [Description("京东支付")] JD = 16,
+
+    // 其它写法，与上面同值
+    UQrCode = YunPay,
+    碰一碰支付 = Scan_N7
 
     #endregion
 }

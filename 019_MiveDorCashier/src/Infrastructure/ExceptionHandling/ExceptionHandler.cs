@@ -58,7 +58,7 @@ namespace MiveDor.Cashier.Infrastructure.ExceptionHandling
         /// </summary>
         /// <param name="rawException">原始异常</param>
         /// <param name="messag">附加消息</param>
-        public static void Handle(Exception rawException, string messag = "")
+        public static void Handle(this Exception rawException, string messag = "")
         {
             if (rawException == null)
                 return;

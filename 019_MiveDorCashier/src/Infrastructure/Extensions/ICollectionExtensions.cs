@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 
 namespace MiveDor.Cashier.Infrastructure.Extensions
 {
@@ -68,6 +69,21 @@ namespace MiveDor.Cashier.Infrastructure.Extensions
                 {
                     collection.AddIfNotNull(value);
                 }
+            }
+        }
+
+        /// <summary>
+        /// 依次添加多个元素到ObservableCollection，每个元素各自触发一次集合变更通知；values为Null时不添加
+        /// </summary>
+        public static void AddRange<T>(this ObservableCollection<T> collection, IEnumerable<T> values)
+        {
+            if (values == null)
+            {
+                return;
+            }
+            foreach (T value in values)
+            {
+                collection.Add(value);
             }
         }
 

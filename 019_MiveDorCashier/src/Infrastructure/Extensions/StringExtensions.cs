@@ -181,5 +181,35 @@ namespace MiveDor.Cashier.Infrastructure.Extensions
         {
             return value?.Replace("'", "''");
         }
+
+        /// <summary>
+        /// 限制最大长度，超出部分截去；withEllipsis为true时截去后加"..."，null返回空字符串
+        /// </summary>
+        public static string Limit(this string value, int maxLength, bool withEllipsis)
+        {
+            if (value == null)
+            {
+                return string.Empty;
+            }
+            if (value.Length <= maxLength)
+            {
+                return value;
+            }
+            return value.Substring(0, maxLength) + (withEllipsis ? "..." : string.Empty);
+        }
+
+        /// <summary>
+        /// 字符串倒序，如"A123"为"321A"，null返回null
+        /// </summary>
+        public static string Reverse(this string value)
+        {
+            if (value == null)
+            {
+                return null;
+            }
+            var chars = value.ToCharArray();
+            Array.Reverse(chars);
+            return new string(chars);
+        }
     }
 }

@@ -7,6 +7,9 @@ namespace MiveDor.Cashier.Infrastructure.Global
     {
         Error = -1,
         Initializing = 0,
-        Initialized = 1
+        Initialized = 1,
+        // 其它写法，与上面同值
+        Opened = Initialized,
+        Success = Initialized
     }
 }

@@ -25,15 +25,23 @@ namespace MiveDor.Cashier.Infrastructure.Helper
         /// </summary>
         public static string ConvertAmountToString(decimal amount)
         {
-            return ConvertAmountDecimal(amount).ToString("0.00", CultureInfo.InvariantCulture);
+            return ConvertAmountDecimal(amount);
         }
 
         /// <summary>
-        /// 金额四舍五入保留两位小数
+        /// 金额(数字或数字文本)转为两位小数的字符串，无法转换时为"0.00"
         /// </summary>
-        public static decimal ConvertAmountDecimal(decimal amount)
+        public static string ConvertAmountToString(object amount)
         {
-            return ToRound(amount, 2);
+            return ConvertAmountDecimal(StringUtils.GetDecimal(amount));
+        }
+
+        /// <summary>
+        /// 金额四舍五入保留两位小数，转为字符串，如12.345为"12.35"
+        /// </summary>
+        public static string ConvertAmountDecimal(decimal amount)
+        {
+            return ToRound(amount, 2).ToString("0.00", CultureInfo.InvariantCulture);
         }
 
         /// <summary>
@@ -258,12 +266,12 @@ namespace MiveDor.Cashier.Infrastructure.Helper
         }
 
         /// <summary>
-        /// 参数签名：按key排序拼接为k1=v1&amp;k2=v2&amp;key=密钥，再取MD5；空值不参与签名
+        /// 参数签名：按key排序拼接为k1=v1&amp;k2=v2&amp;key=密钥，再取MD5；isSkipEmpty为true时空值不参与签名
         /// </summary>
-        public string GetSign(IDictionary<string, string> parameters, string key, bool upperCase = false, int length = 32)
+        public string GetSign(IDictionary<string, string> parameters, string key, bool upperCase = false, int length = 32, bool isSkipEmpty = false)
         {
             var signStr = string.Join("&", parameters
-                .Where(p => !string.IsNullOrEmpty(p.Value) && !"sign".Equals(p.Key, StringComparison.OrdinalIgnoreCase))
+                .Where(p => !(isSkipEmpty && string.IsNullOrEmpty(p.Value)) && !"sign".Equals(p.Key, StringComparison.OrdinalIgnoreCase))
                 .OrderBy(p => p.Key, StringComparer.Ordinal)
                 .Select(p => p.Key + "=" + p.Value));
             signStr += "&key=" + key;

@@ -100,7 +100,7 @@ namespace MiveDor.Cashier.Infrastructure.Helper
                     return PaymentType.Default;
             }
         }
-        public static string GetOnlinePaymentTypeDesc(string pay_type)
+        public static string GetOnlinePaymentTypeDesc(this string pay_type)
         {
             if (string.IsNullOrEmpty(pay_type))
                 return "";

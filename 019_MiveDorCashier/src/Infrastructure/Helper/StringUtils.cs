@@ -11,7 +11,7 @@ namespace MiveDor.Cashier.Infrastructure.Helper
     /// Static regexes are built once and shared; each is anchored, so the whole input must match,
     /// not just part of it.
     /// </summary>
-    public class StringUtils
+    public static class StringUtils
     {
         public static readonly Regex RegexNumberOnly = new Regex(@"^\d+$");
 
@@ -158,7 +158,7 @@ namespace MiveDor.Cashier.Infrastructure.Helper
             return fileData[0] == 66 && fileData[1] == 77 ? "BMP" : null;
         }
 
-        public static int GetInt(object obj)
+        public static int GetInt(this object obj)
         {
             return GetInt(obj, 0);
         }
@@ -188,7 +188,7 @@ namespace MiveDor.Cashier.Infrastructure.Helper
             return -1;
         }
 
-        public static decimal GetDecimal(object obj)
+        public static decimal GetDecimal(this object obj)
         {
             return GetDecimal(obj, decimal.Zero);
         }

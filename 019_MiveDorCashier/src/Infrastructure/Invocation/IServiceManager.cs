@@ -21,5 +21,12 @@ public enum ServiceStatus
     Starting = 0,
     Started = 1,
     Stopping = 2,
-    Stopped = 3
+    Stopped = 3,
+    /// <summary>
+    /// 定制状态：设备自带状态，不经启停
+    /// </summary>
+    定制状态 = 4,
+    // 其它写法，与上面同值
+    Running_Started = Started,
+    Connected = Started
 }

@@ -68,7 +68,7 @@ namespace MiveDor.Cashier.Infrastructure.Invocation
         /// <summary>
         /// 输入为null或空时不调用getter，返回空列表
         /// </summary>
-        public static List<T> GetListWithEmptyDefault<T, P>(IEnumerable<P> inputParams, Func<IEnumerable<P>, List<T>> getter)
+        public static List<T> GetListWithEmptyDefault<T, P>(this IEnumerable<P> inputParams, Func<IEnumerable<P>, List<T>> getter)
         {
             return inputParams.IsNotNullAndEmpty() ? getter(inputParams) : new List<T>();
         }

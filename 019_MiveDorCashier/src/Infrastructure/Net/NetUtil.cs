@@ -5,7 +5,7 @@ namespace MiveDor.Cashier.Infrastructure.Net
 {
   public static class NetUtil
   {
-    public static bool Ping(string ipOrHostName, int timeoutSeconds = 3)
+    public static bool Ping(this string ipOrHostName, int timeoutSeconds = 3)
     {
       // Only strings accepted by IsIp are pinged. Host names return false without sending
       // anything.

@@ -8,8 +8,8 @@ namespace MiveDor.Cashier.Infrastructure.Text
     public static class CharsetUtil
     {
         /// <summary>
-        /// GetEncoding throws on runtimes where these code pages are not registered, so loading
-        /// this class would fail there.
+        /// These code pages come from CodePagesEncodingProvider, which CodePagesRegistration
+        /// registers when the program assembly loads.
         /// </summary>
         public static readonly Encoding GB18030 = Encoding.GetEncoding("GB18030");
         public static readonly Encoding GBK = Encoding.GetEncoding("GBK");

@@ -12,7 +12,7 @@ namespace MiveDor.Cashier.Infrastructure.Validation
     /// </summary>
     public static class ValidationUtil
     {
-        public static void RequireNotEmpty(object value, string message)
+        public static void RequireNotEmpty(this object value, string message)
         {
             // Only the first element is fetched to prove the sequence is not empty, and the
             // enumerator is not disposed.

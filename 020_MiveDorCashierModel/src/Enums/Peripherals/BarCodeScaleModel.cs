@@ -76,7 +76,14 @@ namespace MiveDor.Cashier.Model.Enums.Peripherals
         /// Order jumps from 180 to 200, while the value 20 follows 19 on BalanceSmart.
         /// </summary>
         [EnumMeta(Description = "太航FB", Order = 200)]
-        TaiHang = 20
+        TaiHang = 20,
+
+        /// <summary>
+        /// DS643: the scale sync uploads a group of these scales in one call with all their IPs
+        /// joined by commas. No EnumMeta and no driver in the scale factory, so it is not offered
+        /// in the model list.
+        /// </summary>
+        DS643 = 21
     }
 
     /// <summary>

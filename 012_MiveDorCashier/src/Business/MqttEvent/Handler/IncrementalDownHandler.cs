@@ -1,4 +1,9 @@
 using NLog;
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using MiveDor.Cashier.Service.DataSync;
+using MiveDor.Cashier.Infrastructure.Model.Sync;
 using Prism.Events;
 using MiveDor.Cashier.Business.Model.Shift;
 using MiveDor.Cashier.Client.ViewModels;
@@ -122,6 +127,28 @@ namespace MiveDor.Cashier.Business.MqttEvent.Handler
                 System.Windows.Application.Current.Dispatcher.Invoke(() =>
                     GlobalContainer.Resolve<MiveDorSetHotKeyViewModel>().LoadHotkey()
                 );
+            });
+        }
+
+        /// <summary>
+        /// Downloads the changed rows of T in the background, then runs the action and announces
+        /// the sync.
+        /// </summary>
+        private void ExecuteAfterDataSync<T>(EnumDownType type, Action<List<Task>> afterSync)
+            where T : DownloadItem, new()
+        {
+            DataDownloader.Instance.DownloadOneSilence<T>(tasks =>
+            {
+                try
+                {
+                    afterSync(tasks);
+                }
+                catch (Exception ex)
+                {
+                    logger.Error(ex, $"增量下载{type}后的处理失败");
+                }
+
+                ExecuteAfterDataSync(type);
             });
         }
 

@@ -116,7 +116,7 @@ namespace MiveDor.Cashier.Client.Business.Check
                 return;
             }
              
-            var response = await _loginService.MerchantAccessQuery();
+            var response = await _loginService.MerchantAccessQuery(null);
             if (response == null || !response.Success || String.IsNullOrEmpty(response.data))
             {
                 // A failed or empty response always cancels, but a toast appears only when the
@@ -136,7 +136,7 @@ namespace MiveDor.Cashier.Client.Business.Check
 
             // Only the credit-enabled status returns normally; every other status navigates or
             // calls back and then throws to cancel.
-            switch (response.ReturnData.accessStatus)
+            switch ((AccessStatus)response.ReturnData.accessStatus)
             {
                 case AccessStatus.信用开启:
                     ShareData.AccessStatus = AccessStatus.信用开启;

@@ -8,6 +8,7 @@ using MiveDor.Cashier.Infrastructure.ExceptionHandling;
 using MiveDor.Cashier.Infrastructure.Logging;
 using MiveDor.Cashier.Interfaces;
 using MiveDor.Cashier.Model;
+using MiveDor.Cashier.Model.Pay;
 using MiveDor.Cashier.Service.SaleOrder;
 using MiveDor.Cashier.Service.ServerApi.Member;
 
@@ -35,7 +36,7 @@ namespace MiveDor.Cashier.Client.Business.Pay
                 await Task.Run(() => _memberHttpApi.MemberCardPay(entireOrder.MemberInfo.id, amount, string.Empty,
                     entireOrder.OrderID, entireOrder.OrderNo, false, 0m, 0m));
 
-                var payMode = CacheDataProvider.GetPayMode(Pays.Member, true);
+                var payMode = CacheDataProvider.GetPayMode(MiveDorPaymentSigns.Member, true);
                 var payDetail = OrderBuilder.BuildMemberCardPay(entireOrder.MemberInfo, payMode, amount, "");
                 _containerProvider.Resolve<MorePayViewModel>().AppendPayAndFinishIfFullyPaid(payDetail, false);
 

@@ -66,7 +66,7 @@ public static class ImageUtil
         return color.R >= 190 && color.G >= 190 && color.B >= 190;
     }
     //根据阈值判断是否不是空白颜色
-    public static bool IsNotBlankColor(Color color)
+    public static bool IsNotBlankColor(this Color color)
     {
         return !IsBlankColor(color);
     }

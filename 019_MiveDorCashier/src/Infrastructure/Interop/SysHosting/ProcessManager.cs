@@ -99,7 +99,7 @@ namespace MiveDor.Cashier.Infrastructure.Interop.SysHosting
         /// <summary>
         /// Blocks the calling thread until the started program exits.
         /// </summary>
-        public static void RunGuiExe(string fullFileName, string args, bool topmost = false)
+        public static void RunGuiExe(string fullFileName, string args = "", bool topmost = false)
         {
                         
             ProcessStartInfo psi = new ProcessStartInfo

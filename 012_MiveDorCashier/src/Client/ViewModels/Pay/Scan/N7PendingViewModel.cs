@@ -33,6 +33,7 @@ using MiveDor.Cashier.Service.Interface;
 using MiveDor.Cashier.Service.Pay;
 using MiveDor.Cashier.Service.MiveDorPay;
 using MiveDor.Cashier.UI.View.Extensions;
+using Config = MiveDor.Cashier.Common.Config;
 
 namespace MiveDor.Cashier.Client.ViewModels.Pay.Scan
 {

@@ -14,6 +14,7 @@ using System;
 using System.Windows.Input;
 using Newtonsoft.Json;
 using MiveDor.Cashier.Infrastructure.Http.Request;
+using Config = MiveDor.Cashier.Common.Config;
 
 namespace MiveDor.Cashier.Client.ViewModels.Pay.Scan
 {
@@ -123,7 +124,7 @@ namespace MiveDor.Cashier.Client.ViewModels.Pay.Scan
             }
             catch (Exception e)
             {
-                this._logger.Error(e, "获取关单响应数据失败");
+                _logger.Error(e, "获取关单响应数据失败");
             }
 
             if (responsePay == null)

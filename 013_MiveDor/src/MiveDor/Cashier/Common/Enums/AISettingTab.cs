@@ -17,6 +17,10 @@ namespace MiveDor.Cashier.Common.Enums
         /// <summary>
         /// 识别设置
         /// </summary>
-        RecognitionSetting
+        RecognitionSetting,
+        // 设置页上的标题写法，与上面同值
+        开启学习方式 = LearnManagement,
+        基础能力配置 = BaseSetting,
+        识别效果配置 = RecognitionSetting
     }
 }

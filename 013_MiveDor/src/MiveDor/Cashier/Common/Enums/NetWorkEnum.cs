@@ -9,13 +9,15 @@ namespace MiveDor.Cashier.Common.Enums
         QuickCheck,           // 快速探测
         User,                 // 用户
         PerformanceCounter,   // 性能计数器
-        BussnessHttpRequest   // 业务请求
+        BussnessHttpRequest,  // 业务请求
+        NetWorkChange         // 网络变化
     }
 
     public enum NetWorkCheckType
     {
         Ping,                 // 通道
-        Http                  // Http请求路径
+        Http,                 // Http请求路径
+        CURL = Http           // 同Http
     }
 
     /// <summary>

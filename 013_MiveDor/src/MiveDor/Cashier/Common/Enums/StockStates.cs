@@ -45,7 +45,14 @@ namespace MiveDor.Cashier.Common.Enums
         [EnumMeta(Name = "销售", Order = 0)]
         Sale = 0,
         [EnumMeta(Name = "退货", Order = 1)]
-        Return = 1
+        Return = 1,
+        /// <summary>
+        /// 结算订单
+        /// </summary>
+        AfterSettle = 2,
+        // 其它写法，与上面同值
+        Normal = Sale,
+        Refund = Return
     }
 
     /// <summary>
@@ -61,7 +68,15 @@ namespace MiveDor.Cashier.Common.Enums
         [EnumMeta(Name = "退货", Order = 1)]
         Return = 1,
         [EnumMeta(Name = "异常订单", Order = 2)]
-        Exception = 2
+        Exception = 2,
+        /// <summary>
+        /// 库存增加
+        /// </summary>
+        Income = 3,
+        /// <summary>
+        /// 库存减少
+        /// </summary>
+        Expend = 4
     }
 
     public enum OrderReceiveType
@@ -90,7 +105,9 @@ namespace MiveDor.Cashier.Common.Enums
         [EnumMeta(Name = "微pos", Order = 2)]
         TinyPos = 2,
         [EnumMeta(Name = "微商店", Order = 3)]
-        Mall = 3
+        Mall = 3,
+        // 其它写法，与上面同值
+        PosOrder = Pos
     }
 
 }

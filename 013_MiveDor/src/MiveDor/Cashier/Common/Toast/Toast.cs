@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Threading;
+using MiveDor.Cashier.Infrastructure.ExceptionHandling;
 using MiveDor.Cashier.UI.Controls;
 
 namespace MiveDor.Cashier.Common.Toast
@@ -41,6 +42,14 @@ namespace MiveDor.Cashier.Common.Toast
                     break;
             }
             ShowText(prefix + message, message);
+        }
+
+        /// <summary>
+        /// 显示异常的用户消息
+        /// </summary>
+        public static void Show(Exception exception)
+        {
+            Show(ExceptionHandler.GetFriendlyMessage(exception), MessageBoxImage.Error);
         }
 
         /// <summary>

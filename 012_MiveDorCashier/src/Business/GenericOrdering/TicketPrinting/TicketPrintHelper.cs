@@ -1,0 +1,41 @@
+using System;
+using MiveDor.Cashier.Common.Print;
+using MiveDor.Cashier.Print;
+using MiveDor.Cashier.Service.Sys;
+
+namespace MiveDor.Cashier.Business.GenericOrdering.TicketPrinting
+{
+    /// <summary>
+    /// 打印小票，收款方式设置了开钱箱时同时打开钱箱
+    /// </summary>
+    public static class TicketPrintHelper
+    {
+        private static readonly NLog.Logger _logger = NLog.LogManager.GetCurrentClassLogger();
+
+        /// <summary>
+        /// 打印小票；收款方式设置了开钱箱时打开钱箱。打印失败只记日志
+        /// </summary>
+        /// <param name="ticket">小票</param>
+        /// <param name="paymentSign">收款方式编号</param>
+        public static void PrintTicketAndOpenCashBox(TicketBase ticket, string paymentSign)
+        {
+            var result = PrintManager.Instance.DoPrint(ticket);
+            if (!result.Item1)
+            {
+                _logger.Warn($"小票打印失败：{result.Item2}");
+            }
+
+            if (!string.IsNullOrEmpty(paymentSign) && new PayConfigService().GetOpenCashBox(paymentSign))
+            {
+                try
+                {
+                    PrintManager.Instance.OpenCashBox();
+                }
+                catch (Exception ex)
+                {
+                    _logger.Error($"收款方式[{paymentSign}]打开钱箱失败", ex);
+                }
+            }
+        }
+    }
+}
