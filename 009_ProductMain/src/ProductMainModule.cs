@@ -5,15 +5,26 @@ using Product.Core.Interfaces.Stock;
 using Product.Detail.Views;
 using Product.Main.CommonHelper;
 using Product.Main.ViewModel;
+using Product.Main.ViewModel.MultipleSpec;
 using Product.Main.ViewModel.Pack;
 using Product.Main.Views;
+using Product.Main.Views.MultipleSpec;
 using Product.Main.Views.Pack;
 using Product.Service;
 using Product.Service.Http;
 using Product.Service.Stock;
+using Product.Stock.StockCheck.Views;
 using Product.Stock.StockCheckRecord.Views;
 using Product.Stock.ViewModels;
+using Product.Stock.ViewModels.Bullet;
+using Product.Stock.ViewModels.Common;
+using Product.Stock.ViewModels.StockCheck;
 using Product.Stock.Views;
+using Product.Stock.Views.Batch;
+using Product.Stock.Views.Betch;
+using Product.Stock.Views.Bullet;
+using Product.Stock.Views.Common;
+using Product.Stock.Views.StockCheck;
 
 namespace Product.Main
 {
@@ -66,12 +77,45 @@ namespace Product.Main
             containerRegistry.RegisterDialog<AddImageView, AddImageViewModel>();
             containerRegistry.RegisterDialog<ClearOrderView, ClearOrderViewModel>();
             containerRegistry.RegisterDialog<SelectedGoodsView, SelectedGoodsViewModel>();
+            containerRegistry.RegisterForNavigation<ProductPackMainView>();
+            containerRegistry.RegisterForNavigation<ProductPackList>();
+            containerRegistry.RegisterForNavigation<AddProductPack>();
+            containerRegistry.RegisterForNavigation<MultipleSpecProductListView>();
+            containerRegistry.RegisterForNavigation<AddMultiSpecRelationView>();
+            containerRegistry.RegisterDialog<AddPackType, AddPackTypeViewModel>();
+            containerRegistry.RegisterDialog<SelectAddType, SelectAddTypeViewModel>();
 
             containerRegistry.RegisterForNavigation<ExpireManagementView>();
             containerRegistry.RegisterForNavigation<BatchNoExpireWarnView>();
             containerRegistry.RegisterForNavigation<StockSellByDateWarningView>();
             containerRegistry.RegisterForNavigation<InvCheckRecordView, InvCheckRecordViewModel>();
             containerRegistry.RegisterDialog<SelectProductView, SelectProductViewModel>();
+            containerRegistry.RegisterForNavigation<StockMainView>();
+            containerRegistry.RegisterForNavigation<StockListView>();
+            containerRegistry.RegisterForNavigation<ReplenishManagementView>();
+            containerRegistry.RegisterForNavigation<BetchInStockView>();
+            containerRegistry.RegisterForNavigation<BetchOutStockView>();
+            containerRegistry.RegisterForNavigation<StockCheckView>();
+            containerRegistry.RegisterForNavigation<BatchCancelStockView>();
+            containerRegistry.RegisterForNavigation<InventorySettingView>();
+            containerRegistry.RegisterForNavigation<RecordsView>();
+            containerRegistry.RegisterForNavigation<InStockDetailView>();
+            containerRegistry.RegisterForNavigation<InvCheckDetailView>();
+            containerRegistry.RegisterForNavigation<InvWasteDetailView>();
+            containerRegistry.RegisterForNavigation<TypeSelectedView>();
+            containerRegistry.RegisterForNavigation<SupplierSelectedView>();
+            // DateSelectedView is opened both in the mask region and as a dialog.
+            containerRegistry.RegisterForNavigation<DateSelectedView>();
+            containerRegistry.RegisterDialog<DateSelectedView, DateSelectedViewModel>();
+            containerRegistry.RegisterDialog<BatchSelectedView, BatchSelectedViewModel>();
+            containerRegistry.RegisterDialog<BatchInfoView, BatchInfoViewModel>();
+            containerRegistry.RegisterDialog<OperationView, OperationViewModel>();
+            containerRegistry.RegisterDialog<RegistrationView, RegistrationViewModel>();
+            containerRegistry.RegisterDialog<SelectDateTimeView, SelectDateTimeViewModel>();
+            containerRegistry.RegisterDialog<AddSupplierView, AddSupplierViewModel>();
+            containerRegistry.RegisterDialog<AreaView, AreaViewModel>();
+            containerRegistry.RegisterDialog<ConditionAddView, ConditionAddViewModel>();
+            containerRegistry.RegisterDialog<AveragePurchasePriceTipView, AveragePurchasePriceTipViewModel>();
         }
 
 

@@ -4,6 +4,7 @@ using MiveDor.Cashier.Common.Enums;
 using MiveDor.Cashier.Common.Print;
 using MiveDor.Cashier.DLL;
 using MiveDor.Cashier.Infrastructure.Logging;
+using MiveDor.Cashier.Infrastructure.Text;
 
 namespace MiveDor.Cashier.Print
 {
@@ -83,7 +84,7 @@ namespace MiveDor.Cashier.Print
                                     if (content.Content != null &&
                                         !string.IsNullOrEmpty(content.Content.ToString()))
                                     {
-                                        var bytesContent = System.Text.Encoding.Default.GetBytes(content.Content.ToString());
+                                        var bytesContent = CharsetUtil.GB18030.GetBytes(content.Content.ToString());
                                         Pos_add_dll_Pos.POS_WriteFile((IntPtr) _IntPtr, bytesContent,
                                             (uint) bytesContent.Length);
                                     }
@@ -98,7 +99,7 @@ namespace MiveDor.Cashier.Print
                             {
                                 if (content.Content != null && !string.IsNullOrEmpty(content.Content.ToString()))
                                 {
-                                    var bytesContent = System.Text.Encoding.Default.GetBytes(content.Content.ToString());
+                                    var bytesContent = CharsetUtil.GB18030.GetBytes(content.Content.ToString());
                                     Pos_add_dll_Pos.POS_WriteFile((IntPtr) _IntPtr, bytesContent,
                                         (uint) bytesContent.Length);
                                 }
@@ -111,7 +112,7 @@ namespace MiveDor.Cashier.Print
                             {
                                 if (content.Content != null && !string.IsNullOrEmpty(content.Content.ToString()))
                                 {
-                                    var bytesContent = System.Text.Encoding.Default.GetBytes(content.Content.ToString());
+                                    var bytesContent = CharsetUtil.GB18030.GetBytes(content.Content.ToString());
                                     Pos_add_dll_Pos.POS_WriteFile((IntPtr) _IntPtr, bytesContent,
                                         (uint) bytesContent.Length);
                                 }
@@ -124,7 +125,7 @@ namespace MiveDor.Cashier.Print
                             {
                                 // A null Content throws here and ends the job; DoPrint catches it
                                 // and returns a failure.
-                                var bytesContent = System.Text.Encoding.Default.GetBytes(content.Content.ToString());
+                                var bytesContent = CharsetUtil.GB18030.GetBytes(content.Content.ToString());
                                 Pos_add_dll_Pos.POS_WriteFile((IntPtr) _IntPtr, bytesContent, (uint) bytesContent.Length);
                                 break;
                             }

@@ -4,6 +4,7 @@ using MiveDor.Cashier.Common.Enums;
 using MiveDor.Cashier.Common.Print;
 using MiveDor.Cashier.DLL;
 using MiveDor.Cashier.Infrastructure.Logging;
+using MiveDor.Cashier.Infrastructure.Text;
 using System.Threading;
 
 namespace MiveDor.Cashier.Print
@@ -95,7 +96,7 @@ namespace MiveDor.Cashier.Print
                                             if (content.Content != null &&
                                                 !string.IsNullOrEmpty(content.Content.ToString()))
                                             {
-                                                var bytesContent = System.Text.Encoding.Default.GetBytes(content.Content.ToString());
+                                                var bytesContent = CharsetUtil.GB18030.GetBytes(content.Content.ToString());
                                                 Pos_add_dll_Pos.POS_WriteFile((IntPtr)_IntPtr, bytesContent,
                                                     (uint)bytesContent.Length);
                                             }
@@ -111,7 +112,7 @@ namespace MiveDor.Cashier.Print
                                     {
                                         if (content.Content != null && !string.IsNullOrEmpty(content.Content.ToString()))
                                         {
-                                            var bytesContent = System.Text.Encoding.Default.GetBytes(content.Content.ToString());
+                                            var bytesContent = CharsetUtil.GB18030.GetBytes(content.Content.ToString());
                                             Pos_add_dll_Pos.POS_WriteFile((IntPtr)_IntPtr, bytesContent,
                                                 (uint)bytesContent.Length);
                                         }
@@ -124,7 +125,7 @@ namespace MiveDor.Cashier.Print
                                     {
                                         if (content.Content != null && !string.IsNullOrEmpty(content.Content.ToString()))
                                         {
-                                            var bytesContent = System.Text.Encoding.Default.GetBytes(content.Content.ToString());
+                                            var bytesContent = CharsetUtil.GB18030.GetBytes(content.Content.ToString());
                                             Pos_add_dll_Pos.POS_WriteFile((IntPtr)_IntPtr, bytesContent,
                                                 (uint)bytesContent.Length);
                                         }
@@ -137,7 +138,7 @@ namespace MiveDor.Cashier.Print
                                     {
                                         // Non-image rows must have Content; a null Content throws,
                                         // and the catch below stops the rest of the job.
-                                        var bytesContent = System.Text.Encoding.Default.GetBytes(content.Content.ToString());
+                                        var bytesContent = CharsetUtil.GB18030.GetBytes(content.Content.ToString());
                                         Pos_add_dll_Pos.POS_WriteFile((IntPtr)_IntPtr, bytesContent, (uint)bytesContent.Length);
                                         break;
                                     }

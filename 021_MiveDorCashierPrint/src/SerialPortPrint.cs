@@ -9,6 +9,7 @@ using System.Text.RegularExpressions;
 using MiveDor.Cashier.DLL;
 using MiveDor.Cashier.Common.Enums;
 using MiveDor.Cashier.Infrastructure.Logging;
+using MiveDor.Cashier.Infrastructure.Text;
 
 namespace MiveDor.Cashier.Print
 {
@@ -151,7 +152,7 @@ namespace MiveDor.Cashier.Print
                                 {
                                     if (content.Content != null && !string.IsNullOrEmpty(content.Content.ToString()))
                                     {
-                                        bytesContent = Encoding.Default.GetBytes(content.Content.ToString());
+                                        bytesContent = CharsetUtil.GB18030.GetBytes(content.Content.ToString());
 
                                         Pos_add_dll_Pos.POS_WriteFile((IntPtr) _IntPtr, bytesContent,
                                             (uint) bytesContent.Length);
@@ -165,7 +166,7 @@ namespace MiveDor.Cashier.Print
                             default:
                                 // Non-image rows must carry Content; a null Content throws, and
                                 // the exception is handled below, which ends the rest of the job.
-                                bytesContent = Encoding.Default.GetBytes(content.Content.ToString());
+                                bytesContent = CharsetUtil.GB18030.GetBytes(content.Content.ToString());
                                 Pos_add_dll_Pos.POS_WriteFile((IntPtr) _IntPtr, bytesContent, (uint) bytesContent.Length);
                                 break;
                         }

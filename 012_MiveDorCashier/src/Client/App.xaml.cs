@@ -436,6 +436,7 @@ namespace MiveDor.Cashier.Client
             containerRegistry.RegisterSingleton<OrderPreferentialViewModel>();
             containerRegistry.RegisterSingleton<MiveDorSetHotKeyViewModel>();
             containerRegistry.RegisterSingleton<ErrorOrderViewModel>();
+            containerRegistry.RegisterSingleton<OrderFilterViewModel>();
 
             // 按名称导航的视图
             containerRegistry.RegisterForNavigation<MainLeftBar>();
@@ -910,7 +911,7 @@ namespace MiveDor.Cashier.Client
                 ExceptionHandler.Handle(exception, context);
 
                 // 处理特定异常类型的特殊逻辑
-                if (exception is ServiceException serviceException && serviceException.ErrorCode == 401)
+                if (exception is ServiceException serviceException && (int)serviceException.ErrorCode == 401)
                 {
                     Pos.Instance.UnauthorizedHandle(exception.Message);
                 }

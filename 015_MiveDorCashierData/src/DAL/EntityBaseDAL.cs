@@ -20,7 +20,7 @@ using MiveDor.Cashier.Infrastructure.Repository;
 using MiveDor.Cashier.Model;
 using Newtonsoft.Json;
 using NLog;
-using Product.Data.Helper;
+using DBHelper = Product.Data.Helper.DBHelper;
 
 namespace MiveDor.Cashier.Data.DAL
 {

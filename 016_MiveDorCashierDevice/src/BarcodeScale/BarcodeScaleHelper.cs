@@ -1,3 +1,4 @@
+using System;
 using MiveDor.Cashier.Infrastructure.Extensions;
 using MiveDor.Cashier.Infrastructure.Validation;
 using MiveDor.Cashier.Model.Enums;

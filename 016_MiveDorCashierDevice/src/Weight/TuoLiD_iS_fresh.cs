@@ -2,6 +2,7 @@ using MiveDor.Cashier.Common.Global;
 using MiveDor.Cashier.DLL.ImportDLL;
 using MiveDor.Cashier.Infrastructure.Helper;
 using MiveDor.Cashier.Infrastructure.Logging;
+using MiveDor.Cashier.Infrastructure.Text;
 using System;
 using System.Text;
 using System.Timers;
@@ -174,7 +175,7 @@ namespace MiveDor.Cashier.Device.Weight
                     return;
                 }
                 //稳定重量为7位，status状态为1位，整个长度为16
-                string stateStr = Convert.ToString(Encoding.Default.GetBytes(data)[0], 2).PadLeft(8, '0');
+                string stateStr = Convert.ToString(CharsetUtil.GBK.GetBytes(data)[0], 2).PadLeft(8, '0');
                 string forceOverload = stateStr.Substring(5, 1);
                 string isOverload = stateStr.Substring(6, 1);
                 string isStable = stateStr.Substring(7, 1);

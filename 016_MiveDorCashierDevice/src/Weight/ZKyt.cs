@@ -2,6 +2,7 @@ using MiveDor.Cashier.Common.Global;
 using MiveDor.Cashier.DLL;
 using MiveDor.Cashier.Infrastructure.Helper;
 using MiveDor.Cashier.Infrastructure.Logging;
+using MiveDor.Cashier.Infrastructure.Text;
 using MiveDor.Cashier.Model.Entities;
 using System;
 using System.Linq;
@@ -181,7 +182,7 @@ namespace MiveDor.Cashier.Device.Weight
                 //FB 31 2e 32 32 30 30 4b 67 35 31 20 37 20 0D
                 // SB 30 31 31 2E 30 30 30 4B 47 20 20 20 20 0D
                 // SB 30 30 31 2E 33 32 35 4B 47 20 37 34 20 0D
-                byte[] arr = Encoding.Default.GetBytes(data);
+                byte[] arr = CharsetUtil.GBK.GetBytes(data);
 
                 // The status byte is rendered as 8 binary digits, most significant bit first. For
                 // example 0xFB gives "11111011", so index 5 is "0", index 6 is "1" and index 7 is

@@ -421,6 +421,18 @@ namespace MiveDor.Cashier.Dtos.Enums
         /// </summary>
         [Description("混售商品的子商品")]
         MixedChild = 6,
+
+        /// <summary>
+        /// 前台餐品（收银统计排行中排除）
+        /// </summary>
+        [Description("前台餐品")]
+        FrontMeal = 7,
+
+        /// <summary>
+        /// 自定义商品（收银统计排行中排除）
+        /// </summary>
+        [Description("自定义商品")]
+        Customize = 8,
     }
 
     /// <summary>

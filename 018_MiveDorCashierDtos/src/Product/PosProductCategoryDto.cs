@@ -1,8 +1,12 @@
+using System.Collections.Generic;
+using PropertyChanged;
+
 namespace MiveDor.Cashier.Dtos.Product
 {
     /// <summary>
     /// 商品分类
     /// </summary>
+    [AddINotifyPropertyChangedInterface]
     public class PosProductCategoryDto
     {
         /// <summary>
@@ -67,5 +71,20 @@ namespace MiveDor.Cashier.Dtos.Product
         /// 分类类型：普通或AI识别
         /// </summary>
         public ProductEnumType ProductEnumType { get; set; }
+
+        /// <summary>
+        /// 下级分类（界面展开时填充，不映射列）
+        /// </summary>
+        public List<PosProductCategoryDto> ChildNodes { get; set; }
+
+        /// <summary>
+        /// 界面上是否选中
+        /// </summary>
+        public bool IsChecked { get; set; }
+
+        /// <summary>
+        /// 界面上是否展开显示下级分类
+        /// </summary>
+        public bool IsDisplayChild { get; set; }
     }
 }

@@ -44,6 +44,11 @@ namespace MiveDor.Cashier.Dtos.Product
         public int pType { get; set; }
 
         /// <summary>
+        /// 商品类型（pType 的枚举形式，不映射列）
+        /// </summary>
+        public ProductType ProductType => (ProductType)pType;
+
+        /// <summary>
         /// 主/辅品类型 1主商品 2辅商品
         /// </summary>
         public string slaveProductType { get; set; }
@@ -249,6 +254,11 @@ namespace MiveDor.Cashier.Dtos.Product
         /// 子商品Id
         /// </summary>
         public long SlaveId { get; set; }
+
+        /// <summary>
+        /// 组合中子商品的数量
+        /// </summary>
+        public decimal SlaveNum { get; set; }
 
         /// <summary>
         /// 子商品规格Id

@@ -69,6 +69,11 @@ namespace MiveDor.Cashier.Dtos.Product
         public decimal LastPurchasePrice { get; set; }
 
         /// <summary>
+        /// 进货价
+        /// </summary>
+        public decimal PurPrice { get; set; }
+
+        /// <summary>
         /// 图片地址
         /// </summary>
         public string CoverImageAddress { get; set; }

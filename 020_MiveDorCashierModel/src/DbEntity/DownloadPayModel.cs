@@ -6,7 +6,7 @@ namespace MiveDor.Cashier.Model.DbEntity
     /// <summary>
     /// 下载的付款方式，与PosPayMode同存于pos_pay_mode
     /// </summary>
-    [DownloadDataMeta(DataCode = "PayMode", DataName = "付款方式", ApiPath = "paymode/incremental/download/list")]
+    [DownloadDataMeta(DataCode = "PayMode", DataName = "付款方式", ApiPath = "pay/master/incremental/download/listpaymaster")]
     public class DownloadPayModel : DownloadItem
     {
         //备注

@@ -1,6 +1,78 @@
+using MiveDor.Cashier.Infrastructure.Attr;
+using MiveDor.Cashier.Infrastructure.Model.Sync;
+using MiveDor.Cashier.Model.Enums;
+
 namespace MiveDor.Cashier.Model.DbEntity
 {
-    public class DownloadPointRule
+    /// <summary>
+    /// 下载的会员积分规则，与PosMemberPointRule同存于pos_member_point_rule（ID即id，modifyDate即modifydate）
+    /// </summary>
+    [DownloadDataMeta(DataCode = "MemberPointRule", DataName = "积分规则", ApiPath = "/memberpointrule/incremental/download/list")]
+    public class DownloadPointRule : DownloadItem
     {
+        /// <summary>
+        /// 应用租户Id
+        /// </summary>
+        public long tenantId { get; set; }
+        /// <summary>
+        /// 积分规则名称
+        /// </summary>
+        public string memo { get; set; }
+        /// <summary>
+        /// 会员等级Id
+        /// </summary>
+        public long memberLevelId { get; set; }
+        /// <summary>
+        /// 积分类型 
+        /// 1 消费积分 2 充值积分
+        /// </summary>
+        public PointType pointType { get; set; }
+        /// <summary>
+        /// 无条码商品也参与积分
+        /// </summary>
+        public bool noBarCodePoint { get; set; }
+        /// <summary>
+        /// 其他消费方式占比
+        /// </summary>
+        public decimal otherSale { get; set; }
+        /// <summary>
+        /// 会员生日显示倍数
+        /// </summary>
+        public decimal birthdayMultiple { get; set; }
+        /// <summary>
+        /// 会员生日当周倍数
+        /// </summary>
+        public decimal birthWeekMultiple { get; set; }
+        /// <summary>
+        /// 会员生日当月倍数
+        /// </summary>
+        public decimal birthMonthMultiple { get; set; }
+        /// <summary>
+        /// 当前规则对应 星期多倍积分
+        /// </summary>
+        public string weekDayPointDetail { get; set; }
+        /// <summary>
+        /// 当前规则对应 日期多倍积分
+        /// </summary>
+        public string weekDatePointDetail { get; set; }
+        /// <summary>
+        /// 是否删除
+        /// </summary>
+        public bool DeleteFlag { get; set; }
+        /// <summary>
+        /// 是否适用所有门店
+        /// </summary>
+        public bool matchAll { get; set; }
+        /// <summary>
+        /// 支持门店Id
+        /// </summary>
+        public long matchStoreId { get; set; }
+        /// <summary>
+        /// 是否手工赠送
+        /// </summary>
+        public bool isManual { get; set; }
+        public string createuser { get; set; }
+        public string createDate { get; set; }
+        public string modifyuser { get; set; }
     }
 }

@@ -3,6 +3,7 @@ namespace MiveDor.Cashier.Model.DbEntity
     using MiveDor.Cashier.Infrastructure.Attr;
     using MiveDor.Cashier.Infrastructure.Model;
     using MiveDor.Cashier.Infrastructure.Model.Sync;
+    using MiveDor.Cashier.Model.Enums;
 
 
 
@@ -32,7 +33,7 @@ namespace MiveDor.Cashier.Model.DbEntity
         /// 积分类型 
         /// 1 消费积分 2 充值积分
         /// </summary>
-        public int pointType { get; set; }
+        public PointType pointType { get; set; }
         /// <summary>
         /// 无条码商品也参与积分
         /// </summary>

@@ -6,7 +6,7 @@ namespace MiveDor.Cashier.Model.DbEntity
     /// <summary>
     /// 商品多条码（pos_product_code），扫码销售时由条码找商品
     /// </summary>
-    [DownloadDataMeta(DataCode = "ProductCode", DataName = "商品条码", ApiPath = "product/code/incremental/download/list")]
+    [DownloadDataMeta(DataCode = "ProductCode", DataName = "商品条码", ApiPath = "product-code/incremental/download/list")]
     public class PosProductCode : DownloadItem
     {
         public long TenantId { get; set; }

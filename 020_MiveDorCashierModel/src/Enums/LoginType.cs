@@ -10,6 +10,7 @@ namespace MiveDor.Cashier.Model.Enums
         /// </summary>
         AccountPwd, //账户+密码
         QRCode,     //二维码
-        Captcha     //手机号验证码
+        Captcha,    //手机号验证码
+        Phone = QRCode //手机扫码登录（同二维码）
     }
 }

@@ -118,7 +118,7 @@ public static class ProductHelper
     /// 据配置项获处理得到最终输出的名称
     /// 根据规格名称计算ProductShowName
     /// </summary>
-    public static string GetShowName(string productName, string specName, bool showSpec)
+    public static string GetShowName(string productName, string specName, bool showSpec = true)
     {
         if (!showSpec)
         {

@@ -1,5 +1,6 @@
 using MiveDor.Cashier.Infrastructure.Extensions;
 using MiveDor.Cashier.Infrastructure.Helper.Graphic;
+using MiveDor.Cashier.Infrastructure.Text;
 using System;
 using System.Drawing;
 using System.IO;
@@ -13,10 +14,10 @@ namespace MiveDor.Cashier.Print.ReceiptPrint
     public static class EscPosInstruction
     {
         /// <summary>
-        /// Encoding.Default is the system ANSI code page, so each command byte below 0x80 maps
+        /// GB18030, the code page receipt text is sent in, so each command byte below 0x80 maps
         /// one-to-one into a char and back when the string is sent.
         /// </summary>
-        private static readonly Encoding Encoding = Encoding.Default;
+        private static readonly Encoding Encoding = CharsetUtil.GB18030;
 
         private const byte HT = 0x09;
         private const byte LF = 0x0A;

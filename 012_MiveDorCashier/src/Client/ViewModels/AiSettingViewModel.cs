@@ -429,7 +429,7 @@ namespace MiveDor.Cashier.Client.ViewModels
 
         private void CopyTextBoxValue(string value)
         {
-            value.Copy();
+            ClipboardHelper.Copy(value);
         }
 
         #endregion Private Method

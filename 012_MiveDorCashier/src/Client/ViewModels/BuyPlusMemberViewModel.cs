@@ -609,7 +609,7 @@ namespace MiveDor.Cashier.Client.ViewModels
             // The local order is marked paid before server activation, so a failed activation
             // leaves a paid local order; a missing pay time falls back to the current time.
             _plusService.SetPlusOrderPaySuccess(plusPurchaseOrder.Id, completedArgs.PayQueryResult.PayTime ?? DateTime.Now);
-            var type = plusPurchaseOrder.PayMethodType.ConvertPaymentMethodToUsualPayType().ToInt();
+            var type = PayHelper.ConvertPaymentMethodToUsualPayType(plusPurchaseOrder.PayMethodType).ToInt();
             try
             {
                 var param = new OpenPlusPurchaseParameter

@@ -34,6 +34,7 @@ using MiveDor.Cashier.Infrastructure.ExceptionHandling;
 using MiveDor.Cashier.Infrastructure.Helper;
 using MiveDor.Cashier.Infrastructure.Invocation;
 using MiveDor.Cashier.Infrastructure.Model;
+using MiveDor.Cashier.Infrastructure.Extensions;
 using MiveDor.Cashier.Interfaces.CompareCalc;
 using MiveDor.Cashier.Service.ElectronicPriceTag;
 using MiveDor.Cashier.Service.Sys.Setting;

@@ -1,4 +1,5 @@
 using System.Windows;
+using Prism.Regions;
 
 namespace MiveDor.Cashier.Client.Views
 {
@@ -11,5 +12,25 @@ namespace MiveDor.Cashier.Client.Views
         {
             InitializeComponent();
         }
+
+        /// <summary>
+        /// 标题
+        /// </summary>
+        public string ClassicalTitle { get; set; }
+
+        /// <summary>
+        /// 名称标签
+        /// </summary>
+        public string ClassicalName { get; set; }
+
+        /// <summary>
+        /// 输入的分类名称
+        /// </summary>
+        public string ClassicalText { get; set; }
+
+        /// <summary>
+        /// 父窗体传递过来的RegionManager
+        /// </summary>
+        public IRegionManager TRegionManager { get; set; }
     }
 }

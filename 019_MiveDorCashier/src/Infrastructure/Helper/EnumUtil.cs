@@ -46,7 +46,7 @@ namespace MiveDor.Cashier.Infrastructure.Helper
             return GetEnumMetas(enumType).Select(o => new KeyValueItem(o.Value.ToString(), o.Name)).ToList();
         }
 
-        public static T Parse<T>(string enumValue, T defaultValue = default) where T : struct
+        public static T Parse<T>(this string enumValue, T defaultValue = default) where T : struct
         {
             bool hasOption = System.Enum.TryParse(enumValue, out T result);
             return hasOption ? result : defaultValue;

@@ -1,3 +1,4 @@
+using System;
 using MiveDor.Cashier.Client;
 using MiveDor.Cashier.Client.ViewModels;
 using MiveDor.Cashier.Common.Enums;

@@ -20,6 +20,7 @@ using MiveDor.Cashier.Common.Util;
 using MiveDor.Cashier.Dtos.Param;
 using MiveDor.Cashier.Dtos.Product;
 using MiveDor.Cashier.Infrastructure.Invocation;
+using MiveDor.Cashier.Infrastructure.Extensions;
 using MiveDor.Cashier.Interfaces.AIR;
 using MiveDor.Cashier.Model.Product;
 using MiveDor.Cashier.Model.Product.Category;
@@ -332,7 +333,7 @@ namespace MiveDor.Cashier.Client.ViewModels.AIRecognition
                 //未选择商品
                 if (SelectedProductSource == null || SelectedProductSource.SpecId == 0)
                 {
-                    _containerProvider.Resolve<INavRegionManager>().NavProductRegion("MaskHost", "", view: nameof(NotSelectedView));
+                    _containerProvider.Resolve<INavRegionManager>().NavProductRegion("MaskHost", "", ViewName: nameof(NotSelectedView));
                     return;
                 }
                 //达到可学习次数

@@ -16,7 +16,7 @@ namespace MiveDor.Cashier.Common.Util
         /// <summary>
         /// 商品图片(OSS相对路径或网络地址)转为界面可加载的地址：相对路径拼上OSS地址，开启本地缓存时为缓存地址；为空时为缺省图片
         /// </summary>
-        public static string BuildOssmapImageUrl(string url)
+        public static string BuildOssmapImageUrl(this string url)
         {
             return UserContextHelper.GetProductImageAbsoluteUriWithDefault(url);
         }

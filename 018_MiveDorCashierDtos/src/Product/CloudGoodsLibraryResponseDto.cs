@@ -1,6 +1,4 @@
-using MiveDor.Cashier.Dtos.Product;
-
-namespace MiveDor.Cashier.Dtos.Param
+namespace MiveDor.Cashier.Dtos.Product
 {
     /// <summary>
     /// 云商品库查询返回；data为商品信息的Json，解析后放在ObjData
