@@ -1,7 +1,5 @@
 using MiveDor.Cashier.Infrastructure.ExceptionHandling;
 using MiveDor.Cashier.Infrastructure.Extensions;
-using MiveDor.Cashier.Infrastructure.State;
-using MiveDor.Cashier.Model.Dtos.Product;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,4 +1,3 @@
-using MiveDor.Cashier.Model.Dtos.Product;
 using System.Windows.Controls;
 
 namespace MiveDor.Cashier.UI.Controls

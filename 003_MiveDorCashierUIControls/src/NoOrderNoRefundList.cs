@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using MiveDor.Cashier.Infrastructure.ExceptionHandling;
-using MiveDor.Cashier.Infrastructure.State;
-using MiveDor.Cashier.Model.Dtos.Question;
 
 namespace MiveDor.Cashier.UI.Controls
 {

@@ -3,8 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using MiveDor.Cashier.Infrastructure.Extensions;
-using MiveDor.Cashier.Infrastructure.Resources;
-using MiveDor.Cashier.Model.Dtos.Promotions;
 
 namespace MiveDor.Cashier.UI.Controls
 {

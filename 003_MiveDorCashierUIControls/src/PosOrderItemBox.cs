@@ -1,4 +1,3 @@
-using MiveDor.Cashier.Infrastructure.A4Printing;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

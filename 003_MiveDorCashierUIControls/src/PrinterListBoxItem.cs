@@ -1,4 +1,3 @@
-using MiveDor.Cashier.Model.UI.Printing;
 using System;
 using System.Windows.Controls;
 

@@ -1,4 +1,3 @@
-using MiveDor.Cashier.Infrastructure.XMLManager;
 using System.Windows;
 using System.Windows.Automation;
 using System.Windows.Controls;

@@ -1,8 +1,5 @@
 using MiveDor.Cashier.Infrastructure.ExceptionHandling;
 using MiveDor.Cashier.Infrastructure.Extensions;
-using MiveDor.Cashier.Infrastructure.Interfaces;
-using MiveDor.Cashier.Model.Dtos.QuickCheck;
-using MiveDor.Cashier.Model.Response.QuickCheck;
 using System.Windows;
 using System.Windows.Automation;
 using System.Windows.Controls;

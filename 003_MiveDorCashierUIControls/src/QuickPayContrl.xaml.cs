@@ -1,7 +1,4 @@
 using NLog.Targets;
-using MiveDor.Cashier.Common.Base;
-using MiveDor.Cashier.Common.Utils;
-using MiveDor.Cashier.Infrastructure.Utils;
 using MiveDor.Cashier.Model.Pay;
 using System.Windows;
 using System.Windows.Controls;

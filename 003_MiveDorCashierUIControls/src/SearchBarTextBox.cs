@@ -1,4 +1,3 @@
-using MiveDor.Cashier.UI.Common;
 using System;
 using System.Windows;
 using System.Windows.Automation.Peers;

@@ -1,6 +1,5 @@
 using MiveDor.Cashier.Infrastructure.Invocation;
 using MiveDor.Cashier.UI.Controls.Paginition;
-using MiveDor.Cashier.UI.Helpers;
 using MiveDor.Cashier.UI.Models;
 using System;
 using System.Collections;

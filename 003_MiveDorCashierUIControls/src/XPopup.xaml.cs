@@ -1,4 +1,3 @@
-using MiveDor.Cashier.Common.Logger;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -6,7 +6,6 @@ using Product.Model.Request.PackReq;
 using Product.Model.Response;
 using Product.Model.Response.PackReq;
 using Product.Model.Response.PackRes;
-using Product.Model.SubOrder;
 
 /// <summary>
 /// Local pack and combine records are paged through an out total, while the region methods call

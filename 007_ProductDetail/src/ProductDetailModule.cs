@@ -3,7 +3,6 @@ using Prism.Modularity;
 
 using Prism.Events;
 using System.Windows;
-using Product.Service.Interface;
 using Product.Model;
 using MiveDor.Cashier.Common;
 using Product.Detail.Views;

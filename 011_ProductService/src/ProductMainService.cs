@@ -6,24 +6,17 @@ using System.Linq;
 using System.Text;
 using Dapper;
 using Product.Core.Interfaces;
-using Product.Data.DAL.Base;
 using Product.Data.Helper;
-using Product.Data.Sqlites;
 using Product.Infrastructure.Extensions;
 using Product.Model.Product;
 using MiveDor.Cashier.Data.DAL;
 using MiveDor.Cashier.Dtos.Enums;
-using Product.Data.Logger;
 using MiveDor.Cashier.Dtos.Param;
-using Product.Infrastructure.Models;
 using MiveDor.Cashier.Dtos.Product;
-using MiveDor.Cashier.Dtos.Response.Product;
 using MiveDor.Cashier.Common.Config;
 using MiveDor.Cashier.Common.Global;
 using MiveDor.Cashier.Common.Model;
-using MiveDor.Cashier.Dtos.Request.Product;
 using Product.Data.Sql;
-using MiveDor.Cashier.Dtos.Response;
 
 namespace Product.Service
 {

@@ -1,7 +1,6 @@
 using Prism.Regions;
 using Product.Core.Events;
 using Product.Core.Interfaces;
-using Product.Model.Navigate;
 
 
 namespace Product.Service

@@ -25,7 +25,6 @@ using System.Linq;
 using System.Net.Http;
 using System.Reflection;
 using System.Threading.Tasks;
-using static System.JsonExtensions;
 
 namespace Product.Service
 {

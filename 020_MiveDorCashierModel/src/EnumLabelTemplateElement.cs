@@ -87,24 +87,22 @@ namespace MiveDor.Cashier.Model
         Quantity = 30,
 
         /// <summary>
-        /// Elements the label printer handles that have no caption here (not offered as element
-        /// checkboxes): the four fixed-content texts print the template's own content, 二维码
-        /// prints it as a QR code, 物料条码标签 prints without its title.
+        /// 二维码：the label printer prints the element's content as a QR code. No caption.
         /// </summary>
-        商品名称 = 31,
-        条码 = 32,
-        规格 = 33,
-        供应商名称 = 34,
-        二维码 = 35,
-        物料条码标签 = 36,
-        /// <summary>
-        /// Text element that shows its text alone.
-        /// </summary>
-        ImgUrl = 37,
+        二维码 = 31,
 
-        // Names the label designer and the label printer use for the elements above.
+        // Names the label designer and the label printer use for the elements above. The label
+        // printer prints the template content itself for the custom and free-text elements, so
+        // its four fixed-content names sit on those values; 物料条码标签 only drops the title and
+        // ImgUrl only marks a text element, so they share values without changing output.
         Custom = UploadLogo,
+        ImgUrl = UploadLogo,
         SepcialText = FreeText,
+        商品名称 = Custom1,
+        条码 = Custom2,
+        规格 = Custom3,
+        供应商名称 = FreeText,
+        物料条码标签 = Custom1,
         门店名称 = StoreName,
         打印日期 = ProduceDate,
         产品名 = Pname,

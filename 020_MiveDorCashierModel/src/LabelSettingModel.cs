@@ -2,7 +2,6 @@ using System;
 
 using MiveDor.Cashier.Common.Enums;
 using MiveDor.Cashier.Infrastructure.Model;
-using MiveDor.Cashier.Infrastructure.Mvvm;
 
 namespace MiveDor.Cashier.Model
 {

@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using MiveDor.Cashier.Infrastructure.Model;
-using MiveDor.Cashier.Model.Entity.Enum;
 using MiveDor.Cashier.Model.Enum;
 
 namespace MiveDor.Cashier.Model

@@ -1,14 +1,7 @@
-using MiveDor.Cashier.Model.Entity;
-using MiveDor.Cashier.Model.Entity.Enum;
 using System;
 using System.Collections.Concurrent;
-using System.Data.Entity;
-using System.Data.Entity.Validation;
-using System.Linq.Dynamic;
 using System.Linq.Expressions;
-using MiveDor.Cashier.Model.Handler;
 using MiveDor.Cashier.Infrastructure.Model;
-using MiveDor.Cashier.Infrastructure.Util;
 
 namespace MiveDor.Cashier.Model
 {

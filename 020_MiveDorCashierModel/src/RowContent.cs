@@ -3,7 +3,6 @@ using Newtonsoft.Json;
 namespace MiveDor.Cashier.Model
 {
     using MiveDor.Cashier.Common.Enums;
-    using Infrastructure.Utility;
 
     /// <summary>
     /// 小票内容行

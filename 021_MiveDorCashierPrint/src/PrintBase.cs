@@ -4,7 +4,6 @@ using MiveDor.Cashier.Common.Enums;
 using MiveDor.Cashier.Common.Print;
 using MiveDor.Cashier.Infrastructure.ExceptionHandling;
 using MiveDor.Cashier.Model.Enums;
-using MiveDor.Cashier.Print.FinancialMonitor;
 using MiveDor.Cashier.Print.LabelPrinter;
 using MiveDor.Cashier.Print.ReceiptPrint;
 using System;

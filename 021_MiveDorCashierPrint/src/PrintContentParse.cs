@@ -2,7 +2,6 @@ using BarcodeLib;
 using MiveDor.Cashier.Common;
 using MiveDor.Cashier.Common.Enums;
 using MiveDor.Cashier.Common.Print;
-using MiveDor.Cashier.Dtos.Printer;
 using MiveDor.Cashier.Infrastructure.Helper.Graphic;
 using MiveDor.Cashier.Infrastructure.Logging;
 using MiveDor.Cashier.Infrastructure.Security;

@@ -5,10 +5,6 @@ using MiveDor.Cashier.Common.Http;
 using MiveDor.Cashier.Common.Share;
 using MiveDor.Cashier.Infrastructure;
 using MiveDor.Cashier.Infrastructure.Http.Request;
-using MiveDor.Cashier.Model.Bizs;
-using MiveDor.Cashier.Model.Bizs.Param;
-using MiveDor.Cashier.Model.Bizs.Request;
-using MiveDor.Cashier.Model.Bizs.Response;
 using MiveDor.Cashier.Service.Interface;
 using System.Net.Http;
 

@@ -7,18 +7,15 @@ using MiveDor.Cashier.Common.Http;
 using MiveDor.Cashier.Common.Share;
 using MiveDor.Cashier.Infrastructure.Http.Request;
 using MiveDor.Cashier.Model.RequestParam.Pay;
-using MiveDor.Cashier.Model.ResponseParms.Pay;
 using MiveDor.Cashier.Service.Interface;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using MiveDor.Cashier.Infrastructure.Global;
-using MiveDor.Cashier.Infrastructure.Serializable;
 using System.Net.Http;
 using MiveDor.Cashier.Common.Model;
 using MiveDor.Cashier.Common.Global;
 using MiveDor.Cashier.Infrastructure.Http;
-using MiveDor.Cashier.Infrastructure.Http.ErrorInfo;
 using MiveDor.Cashier.Common.Util;
 using MiveDor.Cashier.Infrastructure.Extensions;
 

@@ -1,7 +1,6 @@
 using Product.Infrastructure.Extensions;
 using Product.Model;
 using Product.Model.Stock;
-using MiveDor.Cashier.Common.DataEdit;
 using MiveDor.Cashier.Common.Enums;
 using MiveDor.Cashier.Common.Global;
 using System;

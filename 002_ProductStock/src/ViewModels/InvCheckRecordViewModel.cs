@@ -6,7 +6,6 @@ using Prism.Regions;
 using Prism.Services.Dialogs;
 using Product.Core;
 using Product.Core.Events;
-using Product.Core.Extension;
 using Product.Core.Interfaces;
 using Product.Infrastructure.Extensions;
 using Product.Model;

@@ -5,7 +5,6 @@ using Prism.Ioc;
 using Prism.Regions;
 using Product.Controls.Controls;
 using Product.Core.Interfaces;
-using Product.Infrastructure.Const;
 using Product.Infrastructure.Extensions;
 using Product.Infrastructure.Utils;
 using Product.Model;

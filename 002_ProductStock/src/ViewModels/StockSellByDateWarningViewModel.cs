@@ -4,7 +4,6 @@ using System.Windows;
 using Newtonsoft.Json;
 using Prism.Regions;
 using Prism.Ioc;
-using Product.Core.Extensions;
 using Product.Core.Interfaces;
 using Product.Infrastructure.Extensions;
 using Product.Model;

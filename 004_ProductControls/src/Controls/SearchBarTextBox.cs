@@ -1,4 +1,3 @@
-using Product.Infrastructure.Utility;
 
 using System;
 using System.Windows;

@@ -6,7 +6,6 @@ using Product.Model.Product;
 using Product.Model.Request;
 using Product.Model.Response;
 using Product.Model.Stock;
-using Product.Model.SubOrder;
 using MiveDor.Cashier.Dtos.LabelPrint;
 
 namespace Product.Core.Events

@@ -27,7 +27,6 @@ using Product.Model;
 using Product.Model.Request;
 using Product.Model.Response;
 using Product.Service;
-using Product.Service.Interfaces;
 using Newtonsoft.Json;
 
 

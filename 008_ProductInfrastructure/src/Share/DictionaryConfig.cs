@@ -1,5 +1,4 @@
 using MiveDor.Cashier.Common.Config;
-using MiveDor.Cashier.Common.Data;
 
 namespace Product.Infrastructure.Share
 {

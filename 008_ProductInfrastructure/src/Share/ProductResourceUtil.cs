@@ -1,4 +1,3 @@
-using MiveDor.Cashier.Common.Security;
 using MiveDor.Cashier.Common.Util;
 using System;
 

@@ -6,7 +6,6 @@ using Prism.Regions;
 using Product.Controls.Controls;
 using Product.Core.Events;
 using Product.Core.Interfaces;
-using Product.Data.Repositories;
 using Product.Detail.Model;
 using Product.Infrastructure.Enums;
 using Product.Infrastructure.Extensions;

@@ -4,8 +4,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using Product.Core.Events;
 using Product.Model;
-using Product.Model.Data;
-using Product.Model.Token;
 using Product.Core.Interfaces;
 using Prism.Commands;
 using Prism.Events;
@@ -18,7 +16,6 @@ using MiveDor.Cashier.Common.Toast;
 using System.Windows;
 using MiveDor.Cashier.Common.Util;
 using Prism.Regions;
-using MiveDor.Cashier.Logger;
 
 namespace Product.Main.ViewModel
 {

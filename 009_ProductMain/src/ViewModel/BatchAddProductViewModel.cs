@@ -3,7 +3,6 @@ using Prism.Events;
 using Prism.Mvvm;
 using Prism.Regions;
 using Prism.Services.Dialogs;
-using Product.Controls.Constants;
 using Product.Controls.Controls;
 using Product.Core.Events;
 using Product.Core.Interfaces;

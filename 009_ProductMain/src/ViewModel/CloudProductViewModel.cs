@@ -3,7 +3,6 @@ using Prism.Regions;
 using Product.Core.Interfaces;
 using Product.Model;
 using Product.Model.Request;
-using MiveDor.Cashier.Logger;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -7,7 +7,6 @@ using Product.Core.Interfaces;
 using Product.Infrastructure.Enums;
 using Product.Infrastructure.Extensions;
 using Product.Main.CommonHelper;
-using Product.Main.Dialog.EditProduct;
 using Product.Main.Behavior;
 using Product.Model;
 using Product.Model.Product;

@@ -7,7 +7,6 @@ using Product.Core.Interfaces;
 using Product.Infrastructure.Extensions;
 using Product.Model;
 using MiveDor.Cashier.Common.Event;
-using MiveDor.Cashier.Common.Extensions;
 using MiveDor.Cashier.Common.Global;
 using MiveDor.Cashier.Common.Toast;
 using MiveDor.Cashier.Dtos.LabelPrint;

@@ -14,7 +14,6 @@ using Product.Model.Response;
 using Product.Model.Stock;
 using MiveDor.Cashier.Common.Event;
 using MiveDor.Cashier.Common.Http;
-using MiveDor.Cashier.Common.Maths;
 using MiveDor.Cashier.Common.Toast;
 using MiveDor.Cashier.Common.Util;
 using System;

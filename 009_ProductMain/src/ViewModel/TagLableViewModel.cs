@@ -7,7 +7,6 @@ using Prism.Regions;
 using Product.Core.Interfaces;
 using Product.Model;
 using MiveDor.Cashier.Common.Toast;
-using Product.Core.IRepository;
 using System.Collections.ObjectModel;
 using MiveDor.Cashier.Dtos.Product;
 using Product.Controls.Controls;

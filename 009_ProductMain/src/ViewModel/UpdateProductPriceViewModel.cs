@@ -12,8 +12,6 @@ using Product.Model.Request;
 using MiveDor.Cashier.Common;
 using MiveDor.Cashier.Common.Event;
 using MiveDor.Cashier.Common.Toast;
-using MiveDor.Cashier.Logger;
-using MiveDor.Cashier.Manager;
 using System;
 using System.Collections.Generic;
 using System.Windows;

@@ -463,6 +463,24 @@ namespace MiveDor.Cashier.Assests
             lastMouseUpTime = now;
         }
 
+        /// <summary>
+        /// 标签元素的大小随展示文本变化(文本在1,1处，四周各留1像素给边框)
+        /// </summary>
+        void UpdateContentLayout(object sender, SizeChangedEventArgs e)
+        {
+            Width = e.NewSize.Width + 2;
+            Height = e.NewSize.Height + 2;
+        }
+
+        /// <summary>
+        /// 标签元素的大小随输入框变化
+        /// </summary>
+        void InputContentBox_SizeChanged(object sender, SizeChangedEventArgs e)
+        {
+            Width = e.NewSize.Width;
+            Height = e.NewSize.Height;
+        }
+
         void InputContentBox_KeyDown(object sender, KeyEventArgs e)
         {
             if (e.Key == Key.Return)

@@ -69,6 +69,13 @@ CREATE TABLE pos_activity_store (
     StoreId INTEGER
 );
 
+CREATE TABLE pos_worker_role (
+    ID INTEGER PRIMARY KEY,
+    RoleID INTEGER,
+    RoleName TEXT,
+    modifyDate DATETIME
+);
+
 CREATE TABLE pos_data_sync_point (
     Id INTEGER PRIMARY KEY,
     DataCode TEXT,
@@ -100,6 +107,29 @@ CREATE TABLE pos_pay_mode (
     createuser TEXT,
     createDate TEXT,
     modifyuser TEXT
+);
+
+CREATE TABLE pos_member_point_rule (
+    ID INTEGER PRIMARY KEY,
+    tenantId INTEGER,
+    memo TEXT,
+    memberLevelId INTEGER,
+    pointType INTEGER,
+    noBarCodePoint BOOLEAN,
+    otherSale DECIMAL,
+    birthdayMultiple DECIMAL,
+    birthWeekMultiple DECIMAL,
+    birthMonthMultiple DECIMAL,
+    weekDayPointDetail TEXT,
+    weekDatePointDetail TEXT,
+    DeleteFlag BOOLEAN,
+    matchAll BOOLEAN,
+    matchStoreId INTEGER,
+    isManual BOOLEAN,
+    createuser TEXT,
+    createDate TEXT,
+    modifyuser TEXT,
+    modifyDate DATETIME
 );
 
 CREATE TABLE pos_error_order (
@@ -621,29 +651,6 @@ CREATE TABLE pos_member_oncecard_order (
     endDate TEXT
 );
 
-CREATE TABLE pos_member_point_rule (
-    id INTEGER PRIMARY KEY,
-    tenantId INTEGER,
-    memo TEXT,
-    memberLevelId INTEGER,
-    pointType INTEGER,
-    noBarCodePoint BOOLEAN,
-    otherSale DECIMAL,
-    birthdayMultiple DECIMAL,
-    birthWeekMultiple DECIMAL,
-    birthMonthMultiple DECIMAL,
-    weekDayPointDetail TEXT,
-    weekDatePointDetail TEXT,
-    DeleteFlag BOOLEAN,
-    matchAll BOOLEAN,
-    matchStoreId INTEGER,
-    isManual BOOLEAN,
-    createuser TEXT,
-    createDate TEXT,
-    modifyuser TEXT,
-    modifydate TEXT
-);
-
 CREATE TABLE pos_member_point_rule_detail (
     ID TEXT PRIMARY KEY,
     Amount DECIMAL,
@@ -728,6 +735,7 @@ CREATE TABLE pos_order (
     SerialNo INTEGER,
     QueueNumber TEXT,
     BusinessStatus INTEGER,
+    BusinessType INTEGER,
     Paymentstatus INTEGER,
     VerificationStatus INTEGER,
     IsQuickOrder BOOLEAN,
@@ -820,6 +828,7 @@ CREATE TABLE pos_order (
 
 CREATE TABLE pos_order_discount (
     Id INTEGER PRIMARY KEY,
+    OrderID INTEGER,
     OrderNo TEXT,
     PreferentialType INTEGER,
     DiscountName TEXT,
@@ -1166,7 +1175,72 @@ CREATE TABLE pos_worker (
 );
 
 CREATE TABLE pos_product_info (
-    Id INTEGER PRIMARY KEY
+    Id INTEGER PRIMARY KEY,
+    TenantId INTEGER,
+    StoreId INTEGER,
+    ProductId INTEGER,
+    SpecId INTEGER,
+    pName TEXT,
+    pType INTEGER,
+    slaveProductType TEXT,
+    pStatus INTEGER,
+    BarCode TEXT,
+    SubNo TEXT,
+    MnemonicCode TEXT,
+    SpecName TEXT,
+    UnitId INTEGER,
+    puName TEXT,
+    BrandId INTEGER,
+    BrandName TEXT,
+    SupplierId INTEGER,
+    SupplierCode TEXT,
+    SupplierName TEXT,
+    CategoryId INTEGER,
+    CategoryName TEXT,
+    CategoryNo TEXT,
+    CategoryPath TEXT,
+    WeightWay INTEGER,
+    ManagerType INTEGER,
+    StockFlag BOOLEAN,
+    QuickInventoryFlag BOOLEAN,
+    PointFlag BOOLEAN,
+    PointValue DECIMAL,
+    SteelyardCode TEXT,
+    CoverImageAddress TEXT,
+    TimePriceFlag BOOLEAN,
+    ProductArea TEXT,
+    ProductionDate DATETIME,
+    Expire BOOLEAN,
+    ExpireDays INTEGER,
+    overSellFlag TEXT,
+    AllowDecimal INTEGER,
+    BarcodeLabel TEXT,
+    packageType INTEGER,
+    specType INTEGER,
+    PurchaseSpec DECIMAL,
+    SalePrice DECIMAL,
+    VipPrice DECIMAL,
+    VipPrice2 DECIMAL,
+    VipPrice3 DECIMAL,
+    VipPrice4 DECIMAL,
+    VipPrice5 DECIMAL,
+    PurPrice DECIMAL,
+    PostPrice DECIMAL,
+    MinPrice DECIMAL,
+    MaxPrice DECIMAL,
+    invQuantity DECIMAL,
+    ppcId INTEGER,
+    SlaveId INTEGER,
+    SlaveNum DECIMAL,
+    SlaveSpecId INTEGER,
+    MasterId INTEGER,
+    MasterSpecId INTEGER,
+    MasterInvQuantity DECIMAL,
+    MasterOverSellFlag TEXT,
+    MasterPuName TEXT,
+    CreateUser TEXT,
+    CreateDate DATETIME,
+    ModifyDate DATETIME
 );
 
 CREATE TABLE pos_raw_product (
@@ -1303,12 +1377,6 @@ CREATE TABLE pos_system_setting (
     createDate TEXT,
     modifyuser TEXT,
     modifyDate DATETIME
-);
-
-CREATE TABLE pos_worker_role (
-    ID INTEGER PRIMARY KEY,
-    RoleID INTEGER,
-    RoleName TEXT
 );
 
 CREATE TABLE dictionary_table (

@@ -16,7 +16,6 @@ using MiveDor.Cashier.Infrastructure.Extensions;
 using MiveDor.Cashier.Infrastructure.Invocation;
 using MiveDor.Cashier.Infrastructure.Logging;
 using System.Reflection;
-using MiveDor.Cashier.Infrastructure.Repository;
 using MiveDor.Cashier.Model;
 using Newtonsoft.Json;
 using NLog;

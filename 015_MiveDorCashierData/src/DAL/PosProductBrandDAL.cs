@@ -1,6 +1,5 @@
 using Dapper;
 using DapperExtensions;
-using MiveDor.Cashier.Infrastructure.Provider;
 using MiveDor.Cashier.Model;
 using MiveDor.Cashier.Model.DbEntity;
 

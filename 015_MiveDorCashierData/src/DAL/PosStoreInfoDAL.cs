@@ -1,7 +1,6 @@
 using Dapper;
 using DapperExtensions;
 using MiveDor.Cashier.Infrastructure.Model;
-using MiveDor.Cashier.Infrastructure.Repository;
 using MiveDor.Cashier.Model;
 
 namespace MiveDor.Cashier.Data.DAL

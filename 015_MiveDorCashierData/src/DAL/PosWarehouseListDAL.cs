@@ -1,6 +1,5 @@
 using Dapper;
 using DapperExtensions;
-using MiveDor.Cashier.Infrastructure.Repository;
 using MiveDor.Cashier.Model;
 using MiveDor.Cashier.Model.DbEntity;
 

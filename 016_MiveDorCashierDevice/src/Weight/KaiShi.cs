@@ -1,5 +1,4 @@
 using MiveDor.Cashier.Infrastructure.Logging;
-using MiveDor.Cashier.Infrastructure.Handler;
 using System;
 using System.Linq;
 using MiveDor.Cashier.Common.Global;

@@ -1,5 +1,4 @@
 using MiveDor.Cashier.Common.Global;
-using MiveDor.Cashier.Infrastructure.Handler;
 using MiveDor.Cashier.Infrastructure.Helper;
 using MiveDor.Cashier.Infrastructure.Logging;
 using System;

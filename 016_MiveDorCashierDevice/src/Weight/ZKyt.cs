@@ -3,7 +3,6 @@ using MiveDor.Cashier.DLL;
 using MiveDor.Cashier.Infrastructure.Helper;
 using MiveDor.Cashier.Infrastructure.Logging;
 using MiveDor.Cashier.Infrastructure.Text;
-using MiveDor.Cashier.Model.Entities;
 using System;
 using System.Linq;
 using System.Text;

@@ -1,7 +1,7 @@
 namespace MiveDor.Cashier.Model.DbEntity
 {
     /// <summary>
-    /// 订单折扣（pos_order_discount），按订单号对应订单
+    /// 订单折扣（pos_order_discount），按订单ID（orderId）或订单号对应订单
     /// </summary>
     public class PosOrderDiscount
     {

@@ -1,9 +1,7 @@
 using MiveDor.Cashier.Common.Enums;
 using MiveDor.Cashier.Infrastructure.Attr;
 using MiveDor.Cashier.Infrastructure.Model;
-using MiveDor.Cashier.Infrastructure.Utils;
 using MiveDor.Cashier.Model.Enums;
-using MiveDor.Cashier.Model.Enums.GiftCard;
 using MiveDor.Cashier.Model.Enums.Member;
 using MiveDor.Cashier.Model.Member.Pay;
 using System.ComponentModel.DataAnnotations.Schema;

@@ -1,7 +1,6 @@
 using MiveDor.Cashier.Common.Extens;
 using MiveDor.Cashier.Data.DAL;
 using MiveDor.Cashier.Infrastructure.Extensions;
-using MiveDor.Cashier.Logger;
 using MiveDor.Cashier.Model.DbEntity;
 using Newtonsoft.Json;
 using System;

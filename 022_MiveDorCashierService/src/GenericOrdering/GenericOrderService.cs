@@ -3,7 +3,6 @@ using MiveDor.Cashier.Common.Extens;
 using MiveDor.Cashier.Data.DAL;
 using MiveDor.Cashier.Data.Provider;
 using MiveDor.Cashier.Infrastructure.Extensions;
-using MiveDor.Cashier.Logger;
 using MiveDor.Cashier.Model.DbEntity;
 using MiveDor.Cashier.Model.Enums;
 using System;

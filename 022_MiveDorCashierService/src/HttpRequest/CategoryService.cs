@@ -11,7 +11,6 @@ using MiveDor.Cashier.Common.Util;
 using MiveDor.Cashier.Common.Share;
 using MiveDor.Cashier.Infrastructure.Http.Request;
 using System.Net.Http;
-using MiveDor.Cashier.Infrastructure.Extensions.Json;
 using MiveDor.Cashier.Service.Interface;
 using MiveDor.Cashier.Infrastructure.Http;
 

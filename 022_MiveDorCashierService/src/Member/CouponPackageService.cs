@@ -17,7 +17,6 @@ using MiveDor.Cashier.Model.DbEntity;
 using MiveDor.Cashier.Infrastructure.Global;
 using MiveDor.Cashier.Infrastructure.Extensions;
 using MiveDor.Cashier.Model.Enums;
-using MiveDor.Cashier.Common.Utils;
 
 namespace MiveDor.Cashier.Service.Member
 {

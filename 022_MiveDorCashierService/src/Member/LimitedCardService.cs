@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 using NLog;
 using MiveDor.Cashier.Common.Share;
 using MiveDor.Cashier.Data.DAL;
-using MiveDor.Cashier.Common.Utils;
 using MiveDor.Cashier.Infrastructure.Global;
 using MiveDor.Cashier.Model;
 using MiveDor.Cashier.Model.DbEntity;

@@ -5,7 +5,6 @@ using MiveDor.Cashier.Infrastructure.Extensions;
 using MiveDor.Cashier.Infrastructure.Helper;
 using MiveDor.Cashier.Model;
 using MiveDor.Cashier.Model.DbEntity;
-using MiveDor.Cashier.Model.Dto.Device;
 using MiveDor.Cashier.Model.Enums;
 using MiveDor.Cashier.Model.Member;
 using MiveDor.Cashier.Model.MemberModel;
@@ -13,7 +12,6 @@ using MiveDor.Cashier.Model.Peripheral.Printing;
 using MiveDor.Cashier.Service.Common;
 using MiveDor.Cashier.Service.Common.Db;
 using MiveDor.Cashier.Service.Product;
-using MiveDor.Cashier.Data.LocalDb;
 using System.Linq;
 using System.Collections.Generic;
 

@@ -1,7 +1,4 @@
-using MiveDor.Cashier.Common.Helpers;
 using MiveDor.Cashier.Device;
-using MiveDor.Cashier.Model.Event;
-using MiveDor.Cashier.Service.Sale;
 
 namespace MiveDor.Cashier.Service.NFC
 {

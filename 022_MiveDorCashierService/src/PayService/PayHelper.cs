@@ -1,17 +1,13 @@
 using System;
 using MiveDor.Cashier.Common.Enums;
 using MiveDor.Cashier.Infrastructure.ExceptionHandling;
-using MiveDor.Cashier.Dtos.PayReq;
-using MiveDor.Cashier.Common.Utils;
 using MiveDor.Cashier.Infrastructure.Helper;
 using Mapster;
 using MiveDor.Cashier.Common.Model;
 using MiveDor.Cashier.Model.DbEntity;
 using MiveDor.Cashier.Model.Enums;
 using MiveDor.Cashier.Infrastructure.Extensions;
-using MiveDor.Cashier.Model.NoticeReqModel;
 using System.Collections.Generic;
-using MiveDor.Cashier.Service.PayService.Payments;
 
 namespace MiveDor.Cashier.Service.PayService
 {

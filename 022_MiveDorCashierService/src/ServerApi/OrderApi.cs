@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 using MiveDor.Cashier.Common.Enums;
 using MiveDor.Cashier.Common.Extens;
 using MiveDor.Cashier.Common.Global;
-using MiveDor.Cashier.Common.Localization.Properties;
 using MiveDor.Cashier.Common.Share;
 using MiveDor.Cashier.Infrastructure.Global;
 using MiveDor.Cashier.Infrastructure.Model;

@@ -1,6 +1,5 @@
 using MiveDor.Cashier.Common.Share;
 using MiveDor.Cashier.Infrastructure;
-using MiveDor.Cashier.Infrastructure.Caching;
 using MiveDor.Cashier.Infrastructure.Global;
 using MiveDor.Cashier.Infrastructure.Model;
 using MiveDor.Cashier.Model;

@@ -13,12 +13,10 @@ using Prism.Events;
 using Prism.Ioc;
 using Prism.Regions;
 using Prism.Services.Dialogs;
-using Product.Controls.Modal;
 using Product.Core.Events;
 using Product.Core.Interfaces;
 using Product.Core.Interfaces.Stock;
 using Product.Data.Helper;
-using Product.Data.Helper.Convert;
 using Product.Infrastructure;
 using Product.Infrastructure.Enums;
 using Product.Infrastructure.Extensions;
@@ -35,7 +33,6 @@ using Product.Stock.Model;
 using Product.Stock.ViewModels.Common;
 using MiveDor.Cashier.Common.Enums;
 using MiveDor.Cashier.Common.Event;
-using MiveDor.Cashier.Common.EventParameters;
 using MiveDor.Cashier.Common.Extens;
 using MiveDor.Cashier.Common.Global;
 using MiveDor.Cashier.Common.Interface;
@@ -46,7 +43,6 @@ using MiveDor.Cashier.Common.Toast;
 using MiveDor.Cashier.Common.Util;
 using MiveDor.Cashier.Dtos.Enums;
 using MiveDor.Cashier.Dtos.Product;
-using MiveDor.Cashier.Logger;
 using NLog;
 
 namespace Product.Stock.ViewModels.Betch

@@ -17,7 +17,6 @@ using Prism.Ioc;
 using Prism.Regions;
 using Prism.Services.Dialogs;
 using MiveDor.Cashier.Common.Extens;
-using MiveDor.Cashier.Common.Lits;
 using MiveDor.Cashier.Common.Toast;
 using MiveDor.Cashier.Dtos.Product;
 using System;

@@ -2,8 +2,6 @@ using Prism.Commands;
 using Prism.Events;
 using Prism.Regions;
 using Prism.Services.Dialogs;
-using Product.Main.Dialogs;
-using Product.Main.Dialogs.SelectedGoods;
 using Product.Model;
 using Product.Model.Pack;
 using Product.Model.Response;
@@ -22,8 +20,6 @@ using Newtonsoft.Json;
 using System.Collections.ObjectModel;
 using NLog;
 using Product.Model.Request.PackReq;
-using MiveDor.Cashier.Common.Net;
-using Product.Main.Common;
 
 namespace Product.Main.ViewModel.Pack
 {

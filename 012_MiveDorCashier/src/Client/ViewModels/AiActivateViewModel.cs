@@ -2,7 +2,6 @@ using System;
 using System.Windows.Input;
 using Prism.Commands;
 using MiveDor.Cashier.Infrastructure.Extensions;
-using MiveDor.Cashier.Infrastructure.Mvvm;
 using MiveDor.Cashier.Common.Toast;
 using System.Windows;
 using MiveDor.Cashier.Service.Hub.Ai;

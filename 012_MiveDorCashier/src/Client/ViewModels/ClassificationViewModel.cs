@@ -6,7 +6,6 @@ using MiveDor.Cashier.Client.Assests;
 using MiveDor.Cashier.Client.Mask;
 using MiveDor.Cashier.Client.Views;
 using MiveDor.Cashier.Common.Model;
-using MiveDor.Cashier.Common.Response;
 using MiveDor.Cashier.Common.Toast;
 using MiveDor.Cashier.Interfaces;
 using MiveDor.Cashier.Model;
@@ -21,9 +20,7 @@ using MiveDor.Cashier.Client.Views.Cashier;
 using Product.Core.Interfaces;
 using Product.Core;
 using MiveDor.Cashier.Dtos.Product;
-using MiveDor.Cashier.Client.Converter;
 using System.Windows;
-using static Product.Core.ProductEnum;
 using System.Windows.Media;
 
 namespace MiveDor.Cashier.Client.ViewModels

@@ -8,7 +8,6 @@ using Prism.Commands;
 using Prism.Regions;
 using Product.Core.Interfaces;
 using Product.Infrastructure.Extensions;
-using MiveDor.Cashier.Client.ViewModels.Controls;
 using MiveDor.Cashier.Common.Global;
 using MiveDor.Cashier.Common.Toast;
 using MiveDor.Cashier.Common.Enums;
@@ -23,6 +22,7 @@ using MiveDor.Cashier.Service.Member;
 using MiveDor.Cashier.Service.SaleOrder;
 using MiveDor.Cashier.Common.Model;
 using MiveDor.Cashier.Dtos.Product;
+using ProductType = MiveDor.Cashier.Dtos.Enums.ProductType;
 
 namespace MiveDor.Cashier.Client.ViewModels
 {

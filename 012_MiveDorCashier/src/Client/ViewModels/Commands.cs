@@ -1,5 +1,4 @@
 using Prism.Commands;
-using MiveDor.Cashier.Client.ViewModels.Discount;
 using MiveDor.Cashier.Infrastructure.Http.Request;
 using MiveDor.Cashier.Common.Toast;
 using System.Windows;

@@ -12,7 +12,6 @@ using Prism.Services.Dialogs;
 using MiveDor.Cashier.Client.Assests;
 using MiveDor.Cashier.Client.Business.Pay;
 using MiveDor.Cashier.Client.Mask;
-using MiveDor.Cashier.Client.Pages.Components;
 using MiveDor.Cashier.Client.ViewModels.NFC;
 using MiveDor.Cashier.Client.Views;
 using MiveDor.Cashier.Client.Views.Cashier;

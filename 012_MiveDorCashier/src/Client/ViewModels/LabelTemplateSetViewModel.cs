@@ -134,17 +134,17 @@ namespace MiveDor.Cashier.Client.ViewModels
         /// <summary>
         /// 设计画布宽度（像素）
         /// </summary>
-        public double BorderWidth { get; private set; }
+        public int BorderWidth { get; private set; }
 
         /// <summary>
         /// 设计画布高度（像素）
         /// </summary>
-        public double BorderHeight { get; private set; }
+        public int BorderHeight { get; private set; }
 
         /// <summary>
         /// 记录设计画布的尺寸
         /// </summary>
-        public void SetCanvasSize(double width, double height)
+        public void SetCanvasSize(int width, int height)
         {
             BorderWidth = width;
             BorderHeight = height;

@@ -3,7 +3,6 @@ using Newtonsoft.Json;
 using Prism.Commands;
 using MiveDor.Cashier.BusinessProcess.Pay;
 using MiveDor.Cashier.Client.Business.Order;
-using MiveDor.Cashier.Client.Business.SysService;
 using MiveDor.Cashier.Client.Views;
 using MiveDor.Cashier.Common.Enums;
 using MiveDor.Cashier.Core.Event;

@@ -1,9 +1,7 @@
-using MiveDor.Cashier.Infrastructure.Log;
 using MiveDor.Cashier.Model;
 using MiveDor.Cashier.Model.Enums;
 using MiveDor.Cashier.Model.Member.Pay;
 using MiveDor.Cashier.Model.Member.Setting;
-using MiveDor.Cashier.Service.Ext;
 using MiveDor.Cashier.Service.Member;
 using MiveDor.Cashier.Service.Member.Balance.Pay;
 

@@ -1,6 +1,4 @@
 using Prism.Regions;
-using Product.Core.Utilities;
-using MiveDor.Cashier.Common.QCLoginLib;
 using MiveDor.Cashier.Common.Share;
 using MiveDor.Cashier.Common.Util;
 using MiveDor.Cashier.Infrastructure;

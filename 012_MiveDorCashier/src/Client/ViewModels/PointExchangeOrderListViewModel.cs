@@ -1,13 +1,11 @@
 using Prism.Commands;
 using MiveDor.Cashier.Business.GenericOrdering.TicketPrinting;
-using MiveDor.Cashier.Business.GenericOrdering.TicketPrinting.Menu;
 using MiveDor.Cashier.Common.Print;
 using MiveDor.Cashier.Infrastructure.Global;
 using MiveDor.Cashier.Model;
 using MiveDor.Cashier.Model.DbEntity;
 using MiveDor.Cashier.Model.Member.Point;
 using MiveDor.Cashier.Model.Member.Point.Exchange;
-using MiveDor.Cashier.Model.Queue;
 using MiveDor.Cashier.Print;
 using MiveDor.Cashier.Service.Member;
 using MiveDor.Cashier.Common.Toast;

@@ -2,7 +2,6 @@ using Prism.Commands;
 using Prism.Regions;
 
 using MiveDor.Cashier.Client.Views;
-using MiveDor.Cashier.Infrastructure.Mvvm;
 using MiveDor.Cashier.Dtos.Product;
 using System;
 

@@ -2,7 +2,6 @@ using Prism.Commands;
 using Prism.Mvvm;
 using Prism.Regions;
 using MiveDor.Cashier.Client.Mask;
-using MiveDor.Cashier.Client.Model.State;
 using MiveDor.Cashier.Common.Global;
 using MiveDor.Cashier.Dtos.Enums;
 using MiveDor.Cashier.Infrastructure;
@@ -11,7 +10,6 @@ using MiveDor.Cashier.Infrastructure.Global;
 using MiveDor.Cashier.Infrastructure.Helper;
 using MiveDor.Cashier.Interfaces;
 using MiveDor.Cashier.Model.Product;
-using MiveDor.Cashier.Service.Interfaces;
 using MiveDor.Cashier.UI.Controls;
 using System;
 using System.Windows;
@@ -419,7 +417,7 @@ namespace MiveDor.Cashier.Client.ViewModels
             // them.
             if (_weightWay == WeightWay.Weight)
             {
-                DataType = DataType.Number;
+                DataType = DataType.DEC;
                 Decimals = 3;
                 PointEnabled = true;
                 QuantityWindowTitle = "商品重量";
@@ -434,7 +432,7 @@ namespace MiveDor.Cashier.Client.ViewModels
             }
             else
             {
-                DataType = DataType.Integer;
+                DataType = DataType.LONG;
                 Decimals = 0;
                 PointEnabled = false;
                 QuantityWindowTitle = "商品数量";

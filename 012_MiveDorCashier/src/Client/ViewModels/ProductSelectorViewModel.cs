@@ -1,6 +1,4 @@
 using Prism.Commands;
-using MiveDor.Cashier.Common.Helper;
-using MiveDor.Cashier.Infrastructure.Mvvm;
 using MiveDor.Cashier.Interfaces;
 using MiveDor.Cashier.Modules.ViewModels;
 using System;

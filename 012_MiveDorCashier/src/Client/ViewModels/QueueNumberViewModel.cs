@@ -2,7 +2,6 @@ using System;
 using System.Windows.Input;
 using Prism.Commands;
 using MiveDor.Cashier.Infrastructure.Extensions;
-using MiveDor.Cashier.Infrastructure.Mvvm;
 using System.Windows;
 using MiveDor.Cashier.Common;
 using MiveDor.Cashier.Infrastructure.Invocation;

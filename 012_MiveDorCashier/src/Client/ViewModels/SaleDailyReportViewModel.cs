@@ -5,16 +5,12 @@ using System.Windows;
 using System.Windows.Threading;
 using Prism.Commands;
 using Prism.Events;
-using MiveDor.Cashier.Client.Commands;
-using MiveDor.Cashier.Client.Utility;
 using MiveDor.Cashier.Core.Event;
-using MiveDor.Cashier.Core.Selector;
 using MiveDor.Cashier.Data.DAL;
 using MiveDor.Cashier.Infrastructure.Helper;
 using MiveDor.Cashier.Infrastructure.Logging;
 using MiveDor.Cashier.Model;
 using MiveDor.Cashier.Service.SaleOrder;
-using MiveDor.Cashier.UI.Model;
 
 namespace MiveDor.Cashier.Client.ViewModels
 {

@@ -1,11 +1,9 @@
 using Prism.Regions;
-using MiveDor.Cashier.Client.Common;
 using MiveDor.Cashier.Client.Mask;
 using MiveDor.Cashier.Client.Views;
 using MiveDor.Cashier.Core;
 using MiveDor.Cashier.Infrastructure;
 using MiveDor.Cashier.Interfaces;
-using MiveDor.Cashier.Logger;
 using System.Windows;
 
 namespace MiveDor.Cashier.Client.ViewModels

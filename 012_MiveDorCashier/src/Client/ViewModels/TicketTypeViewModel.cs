@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 using Prism.Commands;
 using Prism.Ioc;
 using Prism.Regions;
-using MiveDor.Cashier.Core.Ioc;
 using MiveDor.Cashier.Data.DAL;
 using MiveDor.Cashier.Infrastructure;
 using MiveDor.Cashier.Infrastructure.Extensions;

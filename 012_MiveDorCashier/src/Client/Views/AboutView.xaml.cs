@@ -1,7 +1,6 @@
 using System.Windows;
 using MiveDor.Cashier.Client.ViewModels;
 using MiveDor.Cashier.Infrastructure.Helper;
-using MiveDor.Cashier.Logger;
 using MiveDor.Cashier.Model;
 using MiveDor.Cashier.Model.OEM;
 using MiveDor.Cashier.Service;

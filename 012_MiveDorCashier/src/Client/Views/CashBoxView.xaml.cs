@@ -1,12 +1,7 @@
 using System.Windows;
 using MiveDor.Cashier.Infrastructure.Helper;
-using MiveDor.Cashier.Infrastructure.Props;
-using MiveDor.Cashier.Logger;
 using MiveDor.Cashier.Model;
 using MiveDor.Cashier.Service;
-using MiveDor.Cashier.Interfaces.Export;
-using MiveDor.Cashier.Interfaces.AsyncAction;
-using MiveDor.Cashier.Interfaces.Events;
 using MiveDor.Cashier.UI.Controls;
 using MiveDor.Cashier.Client.ViewModels;
 using Prism.Ioc;

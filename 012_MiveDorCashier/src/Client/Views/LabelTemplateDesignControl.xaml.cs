@@ -668,13 +668,17 @@ namespace MiveDor.Cashier.Client.Views
             // template passes the size that was just computed instead.
             double canvasHei = canvasHeight == 0 ? GetCanvasHeight() : canvasHeight;
             int paperHeight = ViewModel.CurLabelTemplateMode.Height;
+            // Same ratio as the preview: canvas pixels per template dot, 0 without a DotWidth.
+            double canvasWid = canvasWidth == 0 ? workArea.Width : canvasWidth;
+            int dotWidth = ViewModel.CurLabelTemplateMode.DotWidth;
             LabelElement labelElement = LabelPreviewHelper.AddLabelElementToCanvas(
                     canvas,
                     ViewModel.TemplateLabelType,
                     templateElement,
                     isLoadHistory,
                     canvasHei,
-                    paperHeight);
+                    paperHeight,
+                    dotWidth > 0 ? canvasWid / dotWidth : 0);
             labelElement.MouseLeftButtonDown += LabelElement_MouseLeftButtonDown;
             labelElement.Focus();
         }

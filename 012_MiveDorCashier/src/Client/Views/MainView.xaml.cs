@@ -178,6 +178,25 @@ public partial class MainView
             startPoint = new Point();
     }
 
+    private void MainWin_MouseMove(object sender, System.Windows.Input.MouseEventArgs e)
+    {
+        // Tracks the swipe only while it started at the left edge and the button is held.
+        if (startPoint == default(Point) || e.LeftButton != MouseButtonState.Pressed) return;
+        endPoint = e.GetPosition(this);
+    }
+
+    private void MainWin_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+    {
+        if (startPoint == default(Point)) return;
+        endPoint = e.GetPosition(this);
+        var dx = endPoint.X - startPoint.X;
+        var dy = Math.Abs(endPoint.Y - startPoint.Y);
+        startPoint = new Point();
+        // A swipe to the right from the left edge, mostly horizontal, opens the side menu.
+        if (dx > 0 && dx > dy * multiple)
+            _containerProvider.Resolve<NavManager>().RequestNavigate<NavigationBar.CategoryMenuView>("MaskHost");
+    }
+
     private void ContentControl_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
     {
         // While a payment is in progress, a backdrop tap asks the payment to close instead of

@@ -1,7 +1,6 @@
 using Prism.Commands;
 using MiveDor.Cashier.Assests;
 using MiveDor.Cashier.Client.ViewModels;
-using MiveDor.Cashier.Common.Enumerator;
 using MiveDor.Cashier.Infrastructure;
 using MiveDor.Cashier.Infrastructure.Extensions;
 using MiveDor.Cashier.UI.Controls;

@@ -1,6 +1,5 @@
 using Prism.Commands;
 using Prism.Ioc;
-using MiveDor.Cashier.Client.UserControlBar;
 using MiveDor.Cashier.Client.ViewModels;
 using MiveDor.Cashier.Common;
 using MiveDor.Cashier.Infrastructure;

@@ -1,15 +1,6 @@
 using MiveDor.Cashier.Client.ViewModels;
-using MiveDor.Cashier.Dtos.Refund;
 using MiveDor.Cashier.Infrastructure.Helper;
-using MiveDor.Cashier.Infrastructure.Props;
-using MiveDor.Cashier.Interfaces.AsyncAction;
-using MiveDor.Cashier.Interfaces.Domain.Pay;
-using MiveDor.Cashier.Interfaces.Events;
-using MiveDor.Cashier.Interfaces.Export;
-using MiveDor.Cashier.Interfaces.Regions;
-using MiveDor.Cashier.Logger;
 using MiveDor.Cashier.Model;
-using MiveDor.Cashier.Model.Const;
 using MiveDor.Cashier.Model.Enums;
 using MiveDor.Cashier.Service;
 using MiveDor.Cashier.UI.Controls;

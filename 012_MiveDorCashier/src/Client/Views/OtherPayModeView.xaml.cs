@@ -1,7 +1,6 @@
 using MiveDor.Cashier.Assests;
 using MiveDor.Cashier.Client.ViewModels;
 using MiveDor.Cashier.Core.Event;
-using MiveDor.Cashier.Infrastructure.Consts;
 using MiveDor.Cashier.Infrastructure.ExceptionHandling;
 using MiveDor.Cashier.Infrastructure.Extensions;
 using MiveDor.Cashier.UI.Controls;

@@ -1,6 +1,4 @@
 using MiveDor.Cashier.Client.ViewModels;
-using MiveDor.Cashier.Core.Managment.Device;
-using MiveDor.Cashier.UI.Prompt;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,15 +1,9 @@
-using MiveDor.Cashier.Common.Events;
 using System.Windows;
 using System.Windows.Controls;
-using MiveDor.Cashier.Service.Services;
 using MiveDor.Cashier.Modules.ViewModels;
 using MiveDor.Cashier.Model.Enums;
-using MiveDor.Cashier.Modules.ProductShow;
-using MiveDor.Cashier.Common.Helpers;
 using System.Windows.Input;
-using MiveDor.Cashier.Modules.Core;
 using MiveDor.Cashier.Dtos;
-using MiveDor.Cashier.Modules.Pubilc.Controls;
 using System.Windows.Media.Animation;
 using MiveDor.Cashier.Modules.Resources.Assests;
 using MiveDor.Cashier.UI.Controls;

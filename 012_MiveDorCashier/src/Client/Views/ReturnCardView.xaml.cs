@@ -1,4 +1,3 @@
-using MiveDor.Cashier.Common.Enumerator;
 using System;
 using System.Data.Common;
 using System.Windows;

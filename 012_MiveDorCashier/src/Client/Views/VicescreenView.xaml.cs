@@ -26,7 +26,7 @@ namespace MiveDor.Cashier.Client.Views
 
             this.Activated += ViceScreenView_Activated;
 
-            this.Icon = Cashier.UI.Util.ResourceUtil.BuildLogoBitmapImage(Icon);
+            this.Icon = MiveDor.Cashier.UI.Util.ResourceUtil.BuildLogoBitmapImage(Icon);
 
         }
         /// <summary>

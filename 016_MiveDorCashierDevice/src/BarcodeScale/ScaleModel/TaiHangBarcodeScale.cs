@@ -17,7 +17,6 @@ using MiveDor.Cashier.Model.Enums.Peripherals;
 using MiveDor.Cashier.Model.Peripherals.BarcodeScales;
 using MiveDor.Cashier.Model.Product;
 using MiveDor.Cashier.Model.Product.Item;
-using MiveDor.Cashier.Model.Resource;
 
 namespace MiveDor.Cashier.Device.BarcodeScale.ScaleModel
 {

@@ -1,4 +1,3 @@
-using MiveDor.Cashier.Common.Utility;
 using MiveDor.Cashier.Common;
 using MiveDor.Cashier.Common.Enums;
 

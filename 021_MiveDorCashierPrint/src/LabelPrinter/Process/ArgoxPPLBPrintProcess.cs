@@ -2,7 +2,6 @@ using System.IO;
 using BarcodePrinter_API.Emulation.PPLB;
 using NLog;
 using MiveDor.Cashier.Common.Enums;
-using MiveDor.Cashier.Device.Data;
 using MiveDor.Cashier.Infrastructure.ExceptionHandling;
 using MiveDor.Cashier.Infrastructure.Extensions;
 using MiveDor.Cashier.Infrastructure.Helper;

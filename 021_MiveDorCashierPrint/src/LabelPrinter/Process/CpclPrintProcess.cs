@@ -4,9 +4,6 @@ using MiveDor.Cashier.Device.Transport;
 using MiveDor.Cashier.Device.Transport.Model;
 using MiveDor.Cashier.Print.LabelPrinter.Instruction;
 using MiveDor.Cashier.Print.LabelPrinter.Model;
-using  MiveDor.Cashier.Print.LabelPrinter.Print;
-using MiveDor.Cashier.Print.LabelPrinter.Render;
-using MiveDor.Cashier.Print.Printer.Expansion;
 
 namespace MiveDor.Cashier.Print.LabelPrinter.Process
 {

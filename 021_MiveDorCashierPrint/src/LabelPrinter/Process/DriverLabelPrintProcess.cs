@@ -11,7 +11,6 @@ using System.Threading;
 using MiveDor.Cashier.Infrastructure.IO;
 using MiveDor.Cashier.Common.Config;
 using MiveDor.Cashier.Common.Enums;
-using MiveDor.Cashier.Common.Utility;
 using MiveDor.Cashier.Model;
 using MiveDor.Cashier.Print.LabelPrinter.Model;
 using MiveDor.Cashier.Infrastructure.Text;

@@ -10,7 +10,6 @@ using MiveDor.Cashier.Model.Pay;
 using MiveDor.Cashier.Model.Promotion;
 using MiveDor.Cashier.Model.SaleOrder.PlaceOrder;
 using MiveDor.Cashier.Model.Sys.Ai;
-using MiveDor.Cashier.Model.Sys.Setting;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -12,7 +12,6 @@ using MiveDor.Cashier.Infrastructure.ExceptionHandling;
 using MiveDor.Cashier.Infrastructure.Invocation;
 using MiveDor.Cashier.Infrastructure.Security;
 using MiveDor.Cashier.Infrastructure.Validation;
-using MiveDor.Cashier.Interfaces.Logging;
 using MiveDor.Cashier.Model.Common.Event;
 using MiveDor.Cashier.Model.Common.Event.Progressing;
 using MiveDor.Cashier.Service.Sys;

@@ -5,7 +5,6 @@ using NLog;
 using MiveDor.Cashier.Infrastructure.Extensions;
 using MiveDor.Cashier.Infrastructure.Invocation;
 using MiveDor.Cashier.Infrastructure.Validation;
-using MiveDor.Cashier.Interfaces.Logging;
 using MiveDor.Cashier.Model.Common.Event;
 using MiveDor.Cashier.Model.Common.Event.Progressing;
 

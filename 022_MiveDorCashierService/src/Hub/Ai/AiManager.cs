@@ -12,7 +12,6 @@ using MiveDor.Cashier.Infrastructure.Invocation;
 using MiveDor.Cashier.Model.Common;
 using MiveDor.Cashier.Model.Common.Event;
 using MiveDor.Cashier.Model.Product;
-using MiveDor.Cashier.Model.Product.Param;
 using MiveDor.Cashier.Service.Hub.Ai.Model;
 using MiveDor.Cashier.Service.LocalService;
 using MiveDor.Cashier.Service.Product;

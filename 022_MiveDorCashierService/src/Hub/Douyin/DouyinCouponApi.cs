@@ -2,13 +2,10 @@ using MiveDor.Cashier.Service.Http;
 using System.Collections.Generic;
 using MiveDor.Cashier.Infrastructure.ExceptionHandling;
 using MiveDor.Cashier.Infrastructure.Extensions;
-using MiveDor.Cashier.Common.Consts;
-using MiveDor.Cashier.Common.Utils;
 using MiveDor.Cashier.Infrastructure.Helper;
 using MiveDor.Cashier.Service.Hub.Douyin.Model;
 using MiveDor.Cashier.Model.MemberModel;
 using MiveDor.Cashier.Service.ServerService;
-using MiveDor.Cashier.Service.Server;
 
 namespace MiveDor.Cashier.Service.Hub.Douyin
 {

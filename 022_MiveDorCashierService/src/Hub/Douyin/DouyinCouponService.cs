@@ -3,7 +3,6 @@ using MiveDor.Cashier.Infrastructure.ExceptionHandling;
 using MiveDor.Cashier.Infrastructure.Extensions;
 using MiveDor.Cashier.Service.Hub.Douyin.Model;
 using MiveDor.Cashier.Model.MemberModel;
-using MiveDor.Cashier.Common.Consts;
 using MiveDor.Cashier.Common.Extens;
 using MiveDor.Cashier.Infrastructure.Helper;
 using System;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Mapster;
 using MiveDor.Cashier.Common.Extens;
-using MiveDor.Cashier.Common.Shared;
 using MiveDor.Cashier.Infrastructure.Extensions;
 using MiveDor.Cashier.Model.DbEntity;
 using MiveDor.Cashier.Model.Enums;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using MiveDor.Cashier.Common;
-using MiveDor.Cashier.Common.Constants;
 using MiveDor.Cashier.Common.Enums;
 using MiveDor.Cashier.Infrastructure.Extensions;
 using MiveDor.Cashier.Model;

@@ -5,7 +5,6 @@ using Newtonsoft.Json;
 using NLog;
 using MiveDor.Cashier.Dtos.Enums;
 using MiveDor.Cashier.Dtos.Product;
-using MiveDor.Cashier.Interfaces.SaleOrder;
 using MiveDor.Cashier.Infrastructure.Extensions;
 using MiveDor.Cashier.Model.DbEntity;
 using MiveDor.Cashier.Model.Product;

@@ -1,6 +1,5 @@
 using MiveDor.Cashier.Common;
 
-using MiveDor.Cashier.Common.Constants;
 using MiveDor.Cashier.Infrastructure.Extensions;
 using MiveDor.Cashier.Model;
 using MiveDor.Cashier.Model.DbEntity;

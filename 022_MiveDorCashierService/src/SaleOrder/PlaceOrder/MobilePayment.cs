@@ -1,18 +1,15 @@
 using System;
 using System.Collections.Generic;
 using MiveDor.Cashier.Common;
-using MiveDor.Cashier.Common.Constants;
 using System.Linq;
 
 using MiveDor.Cashier.Client;
-using MiveDor.Cashier.Common.CustomEventArgs;
 using MiveDor.Cashier.Common.Enums;
 using MiveDor.Cashier.Common.Global;
 using MiveDor.Cashier.Common.Print;
 using MiveDor.Cashier.Common.Util;
 
 using MiveDor.Cashier.Common.Extens;
-using MiveDor.Cashier.Infrastructure.Data;
 using MiveDor.Cashier.Infrastructure.ExceptionHandling;
 using MiveDor.Cashier.Infrastructure.Extensions;
 using MiveDor.Cashier.Infrastructure.Helper;

@@ -1,8 +1,6 @@
 using MiveDor.Cashier.Common.Global;
-using MiveDor.Cashier.Data.Services.NetLog;
 using MiveDor.Cashier.Model;
 using MiveDor.Cashier.Model.DbEntity;
-using MiveDor.Cashier.Model.Dtos;
 using Global = MiveDor.Cashier.Common.Global.Global;
 
 namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder

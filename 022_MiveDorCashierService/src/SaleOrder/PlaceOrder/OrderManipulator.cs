@@ -16,7 +16,6 @@ using MiveDor.Cashier.Model.Common.Converter;
 using MiveDor.Cashier.Model.DbEntity;
 using MiveDor.Cashier.Model.Enums;
 using MiveDor.Cashier.Model.Enums.Member;
-using MiveDor.Cashier.Model.Pos;
 using MiveDor.Cashier.Model.SaleOrder;
 using MiveDor.Cashier.Service.Product;
 using MiveDor.Cashier.Service.ServerApi.Member;

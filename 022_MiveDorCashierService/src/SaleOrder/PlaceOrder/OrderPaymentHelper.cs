@@ -1,30 +1,18 @@
 using Dapper;
 using System.Collections.Generic;
-using System.Windows.Forms;
 using System.Linq;
-using MiveDor.Cashier.Infrastructure.Debugging;
 using MiveDor.Cashier.Infrastructure.Extensions;
 using MiveDor.Cashier.Infrastructure.Validation;
 using MiveDor.Cashier.Model;
 using MiveDor.Cashier.Model.DbEntity;
 using MiveDor.Cashier.Model.Enums;
 using Newtonsoft.Json;
-using MiveDor.Cashier.Model.Marketing;
 using MiveDor.Cashier.Data;
-using MiveDor.Cashier.Common.Configs;
 using MiveDor.Cashier.Common.Enums;
 using MiveDor.Cashier.Service.SaleOrder.PlaceOrder;
-using MiveDor.Cashier.Common.Common;
 using MiveDor.Cashier.Device.Weight;
-using MiveDor.Cashier.Infrastructure.Log;
-using MiveDor.Cashier.Device.Beep;
-using MiveDor.Cashier.Infrastructure.Send;
 
-using MiveDor.Cashier.Model.Dtos;
 using MiveDor.Cashier.Service;
-using MiveDor.Cashier.Service.Refund;
-using MiveDor.Cashier.Service.Scanner;
-using MiveDor.Cashier.Service.SubPrint;
 namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
 {
     using System.ComponentModel.Design;

@@ -1,7 +1,6 @@
 using MiveDor.Cashier.Common.Share;
 using MiveDor.Cashier.Infrastructure.Extensions;
 using MiveDor.Cashier.Infrastructure.Validation;
-using MiveDor.Cashier.Logger;
 using MiveDor.Cashier.Model.DbEntity;
 using MiveDor.Cashier.Model.Enums;
 using MiveDor.Cashier.Model.Product;

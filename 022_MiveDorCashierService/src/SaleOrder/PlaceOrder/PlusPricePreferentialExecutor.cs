@@ -5,7 +5,6 @@ using MiveDor.Cashier.Model;
 using MiveDor.Cashier.Model.DbEntity;
 using MiveDor.Cashier.Model.Enums;
 using MiveDor.Cashier.Model.Product;
-using MiveDor.Cashier.Service.Messaging;
 using System.Collections.Generic;
 using System.Linq;
 using System;

@@ -1,4 +1,3 @@
-using MiveDor.Cashier.Common.Constants;
 
 using MiveDor.Cashier.Infrastructure.Extensions;
 using MiveDor.Cashier.Model;
@@ -7,7 +6,6 @@ using MiveDor.Cashier.Model.Enums;
 using MiveDor.Cashier.Model.Pay;
 using MiveDor.Cashier.Model.Enums.Member;
 
-using MiveDor.Cashier.Service.DysmsService;
 using MiveDor.Cashier.Service.ServerApi.Member;
 
 namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using MiveDor.Cashier.Client;
 using MiveDor.Cashier.Common;
-using MiveDor.Cashier.Common.Constants;
 using MiveDor.Cashier.Common.Enums;
 using MiveDor.Cashier.Common.Extens;
 using MiveDor.Cashier.Common.Global;

@@ -1,4 +1,3 @@
-using MiveDor.Cashier.DbDapper.Sqlite.Extension;
 using MiveDor.Cashier.Infrastructure.Algorithm;
 using MiveDor.Cashier.Infrastructure.Extensions;
 using MiveDor.Cashier.Infrastructure.Model.Algorithm;
@@ -9,9 +8,7 @@ using MiveDor.Cashier.Model.Promotion;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using MiveDor.Cashier.Model.Cashier;
 using System.Data;
-using MiveDor.Cashier.Infrastructure.Logger;
 using MiveDor.Cashier.Service.SaleOrder.PlaceOrder;
 namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
 {

@@ -1,13 +1,11 @@
 using Newtonsoft.Json;
 using MiveDor.Cashier.Common.Share;
-using MiveDor.Cashier.Core.StateMachine;
 using MiveDor.Cashier.Data;
 using MiveDor.Cashier.Infrastructure.ExceptionHandling;
 using MiveDor.Cashier.Infrastructure.Extensions;
 using MiveDor.Cashier.Infrastructure.Global;
 using MiveDor.Cashier.Model.MemberModel;
 using MiveDor.Cashier.Service.Http;
-using MiveDor.Cashier.Service.Model;
 using MiveDor.Cashier.Service.ServerApi.Model;
 using MiveDor.Cashier.Service.ServerApi.Model.Api;
 using MiveDor.Cashier.Service.ServerService;

@@ -1,5 +1,4 @@
 using NLog;
-using Product.Core.Validation;
 using MiveDor.Cashier.Device.CardReader;
 using MiveDor.Cashier.Infrastructure.ExceptionHandling;
 using MiveDor.Cashier.Infrastructure.Global;

@@ -1,6 +1,5 @@
 using MiveDor.Cashier.Common.Config;
 using MiveDor.Cashier.Common.Global;
-using MiveDor.Cashier.Infrastructure.Defines.Constants;
 using MiveDor.Cashier.Infrastructure.Extensions;
 using MiveDor.Cashier.Infrastructure.Model;
 using MiveDor.Cashier.Model;

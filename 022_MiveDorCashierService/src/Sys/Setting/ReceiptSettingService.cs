@@ -2,12 +2,8 @@ using MiveDor.Cashier.Common.Enums;
 using MiveDor.Cashier.Common.Global;
 using MiveDor.Cashier.Common.Print;
 using MiveDor.Cashier.Infrastructure.Extensions;
-using MiveDor.Cashier.Infrastructure.Utility.Common;
-using MiveDor.Cashier.Infrastructure.Defines.Constants;
 using MiveDor.Cashier.Print;
 using MiveDor.Cashier.Service.Common.Context;
-using MiveDor.Cashier.Service.Common.Helper;
-using MiveDor.Cashier.Service.Sys.PrintTemplate;
 using System.Collections.Generic;
 
 namespace MiveDor.Cashier.Service.Sys.Setting

@@ -7,7 +7,6 @@ using MiveDor.Cashier.Model.DbEntity;
 using System.Collections.Generic;
 using System.Linq;
 using MiveDor.Cashier.Model.Common.Converter;
-using MiveDor.Cashier.Model.SqlAccessLayer;
 
 namespace MiveDor.Cashier.Service.Sys.Setting
 {

@@ -4,7 +4,6 @@ using MiveDor.Cashier.Common.Config;
 using MiveDor.Cashier.Common.Enums;
 using MiveDor.Cashier.Common.Global;
 using MiveDor.Cashier.Common.Http;
-using MiveDor.Cashier.Common.Models;
 using MiveDor.Cashier.Common.Share;
 using MiveDor.Cashier.Data.DAL;
 using MiveDor.Cashier.Infrastructure;

@@ -1,9 +1,6 @@
 using NLog;
 using MiveDor.Cashier.Common.Enums;
 using MiveDor.Cashier.Core.Event;
-using MiveDor.Cashier.Core.Utilities;
-using MiveDor.Cashier.Infrastructure.Events;
-using MiveDor.Cashier.Event;
 using MiveDor.Cashier.Service.Pay;
 
 namespace MiveDor.Cashier.Business.Pay.BusinessHandlers

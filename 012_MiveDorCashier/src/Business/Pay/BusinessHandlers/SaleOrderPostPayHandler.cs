@@ -1,4 +1,3 @@
-using MiveDor.Cashier.Client.Hub.SyncService;
 using MiveDor.Cashier.Client.ViewModels;
 using MiveDor.Cashier.Common.Enums;
 using MiveDor.Cashier.Infrastructure.ExceptionHandling;
@@ -9,7 +8,6 @@ using MiveDor.Cashier.Service;
 using MiveDor.Cashier.Service.Hub.PayProvider.Model;
 using MiveDor.Cashier.Service.PayService;
 using MiveDor.Cashier.Service.SaleOrder;
-using MiveDor.Cashier.Sync;
 
 namespace MiveDor.Cashier.Business.Pay.BusinessHandlers
 {

@@ -4,8 +4,6 @@ using MiveDor.Cashier.Data.DAL;
 using MiveDor.Cashier.Infrastructure.ExceptionHandling;
 using MiveDor.Cashier.Infrastructure.Extensions;
 using MiveDor.Cashier.Model.DbEntity;
-using MiveDor.Cashier.Model.InputModel;
-using MiveDor.Cashier.Service.BackStage;
 using MiveDor.Cashier.Common.Global;
 using MiveDor.Cashier.Service.Interface;
 using MiveDor.Cashier.Service.Sys;

@@ -6,8 +6,6 @@ using MiveDor.Cashier.Common.Enums;
 using MiveDor.Cashier.Device;
 using MiveDor.Cashier.Device.ThridPay;
 using MiveDor.Cashier.Device.Transport.Model;
-using MiveDor.Cashier.Device.Transport.SerialPort;
-using MiveDor.Cashier.Infrastructure.Common;
 using MiveDor.Cashier.Infrastructure.Extensions;
 using MiveDor.Cashier.Infrastructure.Global;
 using MiveDor.Cashier.Model.Context;

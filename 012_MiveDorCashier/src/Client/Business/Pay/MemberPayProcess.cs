@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using Prism.Ioc;
 using MiveDor.Cashier.Business.Context;
 using MiveDor.Cashier.Client.ViewModels;
-using MiveDor.Cashier.Common.Consts;
 using MiveDor.Cashier.Infrastructure.ExceptionHandling;
 using MiveDor.Cashier.Infrastructure.Logging;
 using MiveDor.Cashier.Interfaces;

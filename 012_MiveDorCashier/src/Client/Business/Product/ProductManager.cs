@@ -4,7 +4,6 @@ using Product.Core.Interfaces;
 using MiveDor.Cashier.Client.ViewModels;
 using MiveDor.Cashier.Client.Views;
 using MiveDor.Cashier.Common.Share;
-using MiveDor.Cashier.Core.Services;
 using MiveDor.Cashier.Infrastructure.Global;
 using MiveDor.Cashier.Infrastructure.Logging;
 using MiveDor.Cashier.Interfaces.Product;

@@ -18,7 +18,6 @@ using MiveDor.Cashier.Client.Assests;
 using MiveDor.Cashier.Client.ViewModels.NavigationBar;
 using System.Windows;
 using System.Windows.Media.Imaging;
-using MiveDor.Cashier.Client.Assests.Converter;
 
 namespace MiveDor.Cashier.Client.ViewModels.Activation
 {

@@ -13,8 +13,6 @@ using MiveDor.Cashier.Model;
 using MiveDor.Cashier.Model.Activation;
 using MiveDor.Cashier.Model.Context;
 using MiveDor.Cashier.Model.RequestParam.Login;
-using MiveDor.Cashier.Model.RequestParam.Transaction;
-using MiveDor.Cashier.Service.Dtos;
 using MiveDor.Cashier.Service.Interface;
 using System;
 using System.Collections.Generic;
@@ -26,10 +24,8 @@ using System.Windows.Controls;
 using MiveDor.Cashier.Client.Mask;
 using MiveDor.Cashier.UI.View.Extensions;
 using MiveDor.Cashier.Client.Assests;
-using MiveDor.Cashier.UI.Behaviors;
 using MiveDor.Cashier.Infrastructure.Model.Login;
 using System.Threading;
-using static MiveDor.Cashier.Model.Constant.Constants;
 
 namespace MiveDor.Cashier.Client.ViewModels.Activation
 {

@@ -10,13 +10,11 @@ using Prism.Events;
 using Prism.Ioc;
 using Prism.Regions;
 using MiveDor.Cashier.Client.Business.HotKey;
-using MiveDor.Cashier.Client.Common.Convert;
 using MiveDor.Cashier.Client.Mask;
 using MiveDor.Cashier.Client.ViewModels.Pay.Home;
 using MiveDor.Cashier.Client.ViewModels.Share;
 using MiveDor.Cashier.Client.Views.FreshWeight;
 using MiveDor.Cashier.Client.Views.FreshWeight.Pay;
-using MiveDor.Cashier.Common.Extends;
 using MiveDor.Cashier.Common.Global;
 using MiveDor.Cashier.Core.Event;
 using MiveDor.Cashier.Core.Model;
@@ -31,11 +29,9 @@ using MiveDor.Cashier.Model.DbEntity;
 using MiveDor.Cashier.Model.Enums;
 using MiveDor.Cashier.Model.Home;
 using MiveDor.Cashier.Model.Pay;
-using MiveDor.Cashier.Service.Base;
 using MiveDor.Cashier.Service.Pay;
 using MiveDor.Cashier.Service.Sys;
 using MiveDor.Cashier.Common.Toast;
-using MiveDor.Cashier.UI.Regions;
 using MiveDor.Cashier.Interfaces;
 
 namespace MiveDor.Cashier.Client.ViewModels.FreshWeight

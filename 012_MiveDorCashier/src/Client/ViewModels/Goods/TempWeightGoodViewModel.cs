@@ -14,7 +14,6 @@ using System.Security.Policy;
 using System.Windows;
 using MiveDor.Cashier.Client.Views.Goods;
 using Product.Infrastructure.Extensions;
-using MiveDor.Cashier.Common.Extensions;
 using MiveDor.Cashier.Common.Global;
 using MiveDor.Cashier.Common.Toast;
 using MiveDor.Cashier.Dtos.Product;

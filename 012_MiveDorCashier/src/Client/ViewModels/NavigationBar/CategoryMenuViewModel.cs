@@ -1,23 +1,8 @@
 using Prism.Commands;
 using Prism.Ioc;
 using Prism.Regions;
-using MiveDor.Cashier.Client.Property;
-using MiveDor.Cashier.Client.Views.AI;
-using MiveDor.Cashier.Client.Views.HardWare;
-using MiveDor.Cashier.Client.Views.Inventory;
-using MiveDor.Cashier.Client.Views.MemManage;
 using MiveDor.Cashier.Client.Views.Offline;
 using MiveDor.Cashier.Client.Views.Offline.Message;
-using MiveDor.Cashier.Client.Views.SalesManage;
-using MiveDor.Cashier.Client.Views.SalesManage.ProductsFile;
-using MiveDor.Cashier.Client.Views.SalesManage.Promotions;
-using MiveDor.Cashier.Client.Views.SalesManage.UnitFile;
-using MiveDor.Cashier.Client.Views.Setting;
-using MiveDor.Cashier.Client.Views.Statistics;
-using MiveDor.Cashier.Client.Views.Student;
-using MiveDor.Cashier.Client.Views.SyStem;
-using MiveDor.Cashier.Client.Views.YFsystem;
-using MiveDor.Cashier.Client.Views.招行问策支付;
 using MiveDor.Cashier.Common.Interface;
 using MiveDor.Cashier.Common.Model;
 using MiveDor.Cashier.Interfaces;
@@ -29,7 +14,6 @@ using MiveDor.Cashier.Core.Event;
 using MiveDor.Cashier.Model.Enum;
 using MiveDor.Cashier.Service.Sys.Setting;
 using MiveDor.Cashier.UI.Controls;
-using MiveDor.Cashier.UI.Prompt;
 using MiveDor.Cashier.UI.View.Extensions;
 
 namespace MiveDor.Cashier.Client.ViewModels.NavigationBar

@@ -8,7 +8,6 @@ using MiveDor.Cashier.Client.Mask;
 using MiveDor.Cashier.Client.Views;
 using MiveDor.Cashier.Client.Views.Activation;
 using MiveDor.Cashier.Client.Views.Head;
-using MiveDor.Cashier.Client.Views.Member.View;
 using MiveDor.Cashier.Client.Views.NavigationBar;
 using MiveDor.Cashier.Client.Views.Offline.Message;
 using MiveDor.Cashier.Common.Enums;
@@ -33,8 +32,6 @@ using Prism.Mvvm;
 using Prism.Regions;
 using TKeyboard.Share;
 using NLog;
-using MiveDor.Cashier.Client.Error;
-using MiveDor.Cashier.Client.Views.Error;
 
 namespace MiveDor.Cashier.Client.ViewModels.NavigationBar
 {

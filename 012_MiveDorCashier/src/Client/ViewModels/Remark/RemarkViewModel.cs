@@ -44,7 +44,7 @@ namespace MiveDor.Cashier.Client.ViewModels.Remark
         #endregion
 
         #region 变量、属性
-        public IRegionManager TRegionManager => _regionManager;
+        public IRegionManager TRegionManager => regionManager;
 
         private string remark;
         /// <summary>

@@ -1,12 +1,9 @@
 using Prism.Regions;
-using MiveDor.Cashier.Common.NLog;
 using MiveDor.Cashier.Infrastructure;
 using MiveDor.Cashier.Infrastructure.Enums;
 using MiveDor.Cashier.Infrastructure.Extensions;
 using MiveDor.Cashier.Infrastructure.Global;
 using MiveDor.Cashier.Infrastructure.Helper;
-using MiveDor.Cashier.Infrastructure.Http.Axios;
-using MiveDor.Cashier.Infrastructure.Http.ExceptionHandler;
 using MiveDor.Cashier.Infrastructure.Http.Request;
 using MiveDor.Cashier.Model.RequestParam.Login;
 using MiveDor.Cashier.Service.Interface;

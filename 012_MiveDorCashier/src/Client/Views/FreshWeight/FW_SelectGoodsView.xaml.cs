@@ -1,14 +1,8 @@
 using Newtonsoft.Json;
 using Prism.Events;
 using Prism.Regions;
-using MiveDor.Cashier.Common.Helper;
 using MiveDor.Cashier.Core.Event;
-using MiveDor.Cashier.Model.ApiEntity.Pos;
-using MiveDor.Cashier.Modules.Resources.Config;
-using MiveDor.Cashier.Modules.Resources.Helper;
 using MiveDor.Cashier.Service.Sys.Setting;
-using MiveDor.Cashier.UI.ViewModel.Goods;
-using MiveDor.Cashier.UI.ViewModel.Resource;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

@@ -11,7 +11,6 @@ using MiveDor.Cashier.Client.ViewModels;
 using MiveDor.Cashier.Model;
 using MiveDor.Cashier.Infrastructure.Helper;
 using MiveDor.Cashier.Client.Assests;
-using MiveDor.Cashier.UI.View.Notify.Padding;
 using MiveDor.Cashier.UI.View.Extensions;
 
 namespace MiveDor.Cashier.Client.Views.Goods

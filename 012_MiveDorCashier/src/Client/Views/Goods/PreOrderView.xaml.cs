@@ -1,5 +1,3 @@
-using MiveDor.Cashier.UI.Controls.Numerical;
-using MiveDor.Cashier.UI.Resources.Controls;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

@@ -1,7 +1,5 @@
 using Prism.Events;
 using MiveDor.Cashier.Client.Business.Product;
-using MiveDor.Cashier.Modules.Callbacks.Event;
-using MiveDor.Cashier.Modules.Infrastructure.ViewModels.Goods;
 using MiveDor.Cashier.UI.Controls;
 using System.Windows;
 using System.Windows.Controls;

@@ -7,7 +7,6 @@ using NLog;
 using Prism.Events;
 using MiveDor.Cashier.Client.Business.Product;
 using MiveDor.Cashier.Client.ViewModels;
-using MiveDor.Cashier.Client.Views.Bill;
 using MiveDor.Cashier.Common.Event;
 using MiveDor.Cashier.Core.Event;
 using MiveDor.Cashier.Infrastructure;

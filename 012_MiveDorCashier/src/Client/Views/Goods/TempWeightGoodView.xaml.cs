@@ -1,4 +1,3 @@
-using MiveDor.Cashier.Common.Utils;
 using MiveDor.Cashier.Device;
 using System.Windows;
 using System.Windows.Controls;

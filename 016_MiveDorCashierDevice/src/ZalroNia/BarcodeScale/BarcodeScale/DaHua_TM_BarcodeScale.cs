@@ -6,7 +6,6 @@ using System.IO;
 using System.Net.NetworkInformation;
 using MiveDor.Cashier.Infrastructure.Helper;
 using MiveDor.Cashier.Model.Peripherals.BarcodeScales;
-using MiveDor.Cashier.Infrastructure.ProcessHandling;
 using MiveDor.Cashier.Device.BarcodeScale;
 using MiveDor.Cashier.Infrastructure.ExceptionHandling;
 using MiveDor.Cashier.Model.Product.Item;

@@ -1,6 +1,5 @@
 using NLog;
 using MiveDor.Cashier.Common.Config;
-using MiveDor.Cashier.Common.Core;
 using MiveDor.Cashier.Infrastructure.ExceptionHandling;
 using SharpCompress.Archives.Rar;
 using SharpCompress.Archives.Tar;

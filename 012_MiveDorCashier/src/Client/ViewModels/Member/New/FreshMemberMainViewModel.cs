@@ -6,21 +6,12 @@ using System.Windows;
 using System.Windows.Controls;
 
 using MiveDor.Cashier.Client.Mask;
-using MiveDor.Cashier.Client.ViewModels.Base;
-using MiveDor.Cashier.Client.Views.Member.New;
-using MiveDor.Cashier.Member;
 using MiveDor.Cashier.Infrastructure.Global;
 using MiveDor.Cashier.Common.Global;
-using MiveDor.Cashier.Member.New;
 using MiveDor.Cashier.Infrastructure.Extensions;
-using MiveDor.Cashier.Client.Views.Member.View;
 using MiveDor.Cashier.Core.Event;
-using MiveDor.Cashier.Common.Model.New;
-using MiveDor.Cashier.Client.Event;
 using MiveDor.Cashier.Model.Enum;
-using MiveDor.Cashier.Infrastructure.Log;
 using MiveDor.Cashier.Client.ViewModels.NavigationBar;
-using MiveDor.Cashier.Client.Views.Member.View.HistoryOrder;
 using MiveDor.Cashier.Client.Views;
 namespace MiveDor.Cashier.Client.ViewModels.Member.New
 {

@@ -1,17 +1,11 @@
 using NLog;
-using MiveDor.Cashier.Business.DSPLog;
-using MiveDor.Cashier.Client.Commond;
 using MiveDor.Cashier.Client.Mask;
 using MiveDor.Cashier.Client.ViewModels.Pay.Home;
-using MiveDor.Cashier.Common.Share.Global.Event;
 using MiveDor.Cashier.Core.Event;
-using MiveDor.Cashier.Core.Extensions;
 using MiveDor.Cashier.Infrastructure.Extensions;
 using MiveDor.Cashier.Infrastructure.Http.Request;
 using MiveDor.Cashier.Interfaces;
-using MiveDor.Cashier.Logger;
 using MiveDor.Cashier.Model;
-using MiveDor.Cashier.Model.ExDapper.Impl;
 using MiveDor.Cashier.Model.Member.Profile;
 using MiveDor.Cashier.Service.Interface;
 using Prism.Commands;

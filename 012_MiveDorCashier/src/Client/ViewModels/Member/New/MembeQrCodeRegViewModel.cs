@@ -1,4 +1,3 @@
-using MiveDor.Cashier.Infrastructure.Event;
 using MiveDor.Cashier.Infrastructure.Helper;
 using MiveDor.Cashier.Service.Interface;
 using Prism.Commands;
@@ -6,7 +5,6 @@ using Prism.Regions;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using MiveDor.Cashier.Interfaces;
-using MiveDor.Cashier.Base;
 
 namespace MiveDor.Cashier.Client.ViewModels.Member.New
 {

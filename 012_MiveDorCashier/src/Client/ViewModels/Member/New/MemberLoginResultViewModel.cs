@@ -1,15 +1,12 @@
 using NLog.LayoutRenderers;
 using MiveDor.Cashier.Business.Context;
 using MiveDor.Cashier.Client.Mask;
-using MiveDor.Cashier.Client.ViewModels.Pay.Payment;
 using MiveDor.Cashier.Client.Views;
 using MiveDor.Cashier.Core.Event;
-using MiveDor.Cashier.Core.Extensions;
 using MiveDor.Cashier.Infrastructure.Global;
 using MiveDor.Cashier.Infrastructure.Model;
 using MiveDor.Cashier.Model.DbEntity;
 using MiveDor.Cashier.Model.Member.Profile;
-using MiveDor.Cashier.UI.Extensions;
 using MiveDor.Cashier.UI.View.Extensions;
 using Prism.Commands;
 using Prism.Events;

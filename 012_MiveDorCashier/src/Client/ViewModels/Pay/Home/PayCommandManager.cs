@@ -9,7 +9,6 @@ using MiveDor.Cashier.Client.Business.Pay;
 using MiveDor.Cashier.Client.Extension;
 using MiveDor.Cashier.Client.Mask;
 using MiveDor.Cashier.Client.Views;
-using MiveDor.Cashier.Client.ViewModels.Pay.Main;
 using MiveDor.Cashier.Client.Views.Offline.Message;
 using MiveDor.Cashier.Client.Views.Pay.Cash;
 using MiveDor.Cashier.Client.Views.Pay.Member;
@@ -260,7 +259,7 @@ namespace MiveDor.Cashier.Client.ViewModels.Pay.Home
                     PayDetail payDetail = OrderBuilder.BuildCashPayDetail(posPayMode, receivable);
                     payDetail.IsCashAutoFullyPaid = false;
                     OrderViewModel.Instance.AddPayment(payDetail);
-                    _containerProvider.Resolve<MorePayViewModel>().FinishOrderIfFullyPaid(MiveDorPaymentMethod.现金收款, isCheckReceptionConfig: false);
+                    _containerProvider.Resolve<MorePayViewModel>().FinishOrderIfFullyPaid(MiveDorPaymentMethod.现金收款, false);
                 }
                 else
                 {

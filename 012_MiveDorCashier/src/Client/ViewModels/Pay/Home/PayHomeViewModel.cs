@@ -838,7 +838,7 @@ namespace MiveDor.Cashier.Client.ViewModels.Pay.Home
                     })
                 }
             };
-            _regionManager.RequestNavigate("MaskHost", nameof(RemarkView), parameters);
+            regionManager.RequestNavigate("MaskHost", nameof(RemarkView), parameters);
         }
 
 
@@ -1064,7 +1064,7 @@ namespace MiveDor.Cashier.Client.ViewModels.Pay.Home
                     })
                 }
             };
-            _regionManager.RequestNavigate("MaskHost", nameof(RemarkView), parameters);
+            regionManager.RequestNavigate("MaskHost", nameof(RemarkView), parameters);
         }
 
         private string _tipText;

@@ -21,7 +21,6 @@ using MiveDor.Cashier.Model.DbEntity;
 using MiveDor.Cashier.Service.Member;
 using MiveDor.Cashier.Service.Pay;
 using MiveDor.Cashier.Service.Sys;
-using MiveDor.Cashier.UI.Common;
 
 namespace MiveDor.Cashier.Client.ViewModels.Pay.Home
 {

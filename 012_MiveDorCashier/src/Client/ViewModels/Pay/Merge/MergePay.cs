@@ -3,7 +3,6 @@ using Prism.Logging;
 using MiveDor.Cashier.Model;
 using MiveDor.Cashier.Model.Enums;
 using MiveDor.Cashier.Model.Pay;
-using MiveDor.Cashier.Model.Pay.Enum;
 using MiveDor.Cashier.Model.Pay.Item;
 using MiveDor.Cashier.Client.ViewModels.Pay.Home;
 using MiveDor.Cashier.Common.Toast;

@@ -1,6 +1,4 @@
 using MiveDor.Cashier.UI.Controls.Pay.Merge;
-using MiveDor.Cashier.UI.Controls.Pay.Only;
-using MiveDor.Cashier.UI.VisualPanel.Pay;
 using System.Collections.Generic;
 
 namespace MiveDor.Cashier.Client.ViewModels.Pay.Merge

@@ -4,7 +4,6 @@ using System.Windows.Input;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Regions;
-using MiveDor.Cashier.Client.Business.Event;
 using MiveDor.Cashier.Client.Business.Order;
 using MiveDor.Cashier.Client.Mask;
 using MiveDor.Cashier.Client.ViewModels.Pay.Home;
@@ -19,7 +18,6 @@ using MiveDor.Cashier.Model.DbEntity;
 using MiveDor.Cashier.Model.Enums;
 using MiveDor.Cashier.Model.Home;
 using MiveDor.Cashier.Model.Enum;
-using MiveDor.Cashier.Model.Operates;
 
 namespace MiveDor.Cashier.Client.ViewModels.Pay.Operate
 {

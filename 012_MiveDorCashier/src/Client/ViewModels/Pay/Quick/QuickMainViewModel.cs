@@ -26,7 +26,6 @@ using MiveDor.Cashier.Model.SaleOrder;
 using MiveDor.Cashier.Service.Pay;
 using MiveDor.Cashier.Service.Sys;
 using MiveDor.Cashier.UI.Controls;
-using MiveDor.Cashier.UI.Mask;
 using MiveDor.Cashier.Common.Toast;
 using System;
 using System.Collections.Generic;
@@ -35,10 +34,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
-using MiveDor.Cashier.Common.Date;
 using MiveDor.Cashier.Interfaces;
 using MiveDor.Cashier.Interfaces.HotKey;
-using MiveDor.Cashier.Infrastructure.ExceptionHandling.ErrorHandling;
 using MiveDor.Cashier.Service.Member;
 
 

@@ -13,7 +13,6 @@ using Prism.Regions;
 using MiveDor.Cashier.Client.Assests;
 using MiveDor.Cashier.Client.Mask;
 using MiveDor.Cashier.Client.Views.Pay.Scan;
-using MiveDor.Cashier.Client.Views.Pay.UnionWeChat;
 using MiveDor.Cashier.Common.Config;
 using MiveDor.Cashier.Common.Enums;
 using MiveDor.Cashier.Common.Extens;

@@ -2,7 +2,6 @@ using Prism.Commands;
 using Prism.Events;
 using Prism.Regions;
 using MiveDor.Cashier.Client.Mask;
-using MiveDor.Cashier.Client.ModuleNames;
 using MiveDor.Cashier.Client.Views.Pay.Scan;
 using MiveDor.Cashier.Common.Http;
 using MiveDor.Cashier.Core.Event;

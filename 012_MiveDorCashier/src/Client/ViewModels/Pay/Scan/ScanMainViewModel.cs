@@ -372,7 +372,7 @@ namespace MiveDor.Cashier.Client.ViewModels.Pay.Scan
             // can still write PayCode after this page has been left.
             if (GlobalObject.SaleConfig.IsNFC)
             {
-                _containerProvider.Resolve<NfcCasher>().NfcCasherPay("0", OperateType.CASH_CANCEL, true, (result, barCode, codeType, errorMsg) =>
+                _containerProvider.Resolve<NfcCasher>().NfcCasherPay("0", OperateType.Pop, true, (result, barCode, codeType, errorMsg) =>
                 {
                     if (result && codeType == "nfccashier")  //业务确认无错误则执行实体方法
                     {
@@ -433,7 +433,7 @@ namespace MiveDor.Cashier.Client.ViewModels.Pay.Scan
             {
                 // The NFC callback may run off the UI thread, so validation is sent to the
                 // dispatcher. IsOpen and the code type keep stale or foreign reads out.
-                _containerProvider.Resolve<NfcCasher>().NfcCasherPay(ReceivableMoney.ToString(), OperateType.CASH_INPUT, true, (result, barCode, codeType, errorMsg) =>
+                _containerProvider.Resolve<NfcCasher>().NfcCasherPay(ReceivableMoney.ToString(), OperateType.Show, true, (result, barCode, codeType, errorMsg) =>
                 {
                     if (result && IsOpen && codeType == GlobalNfc.NFCcashier)  //业务确认无错误则执行实体方法
                     {
@@ -448,7 +448,7 @@ namespace MiveDor.Cashier.Client.ViewModels.Pay.Scan
 
             LoadAuth();
 
-            var view = _regionManager.Regions["PayMain"].ActiveViews.OfType<ScanMainView>().FirstOrDefault();
+            var view = regionManager.Regions["PayMain"].ActiveViews.OfType<ScanMainView>().FirstOrDefault();
             if (view != null)
             {
                 _scanMain = view;

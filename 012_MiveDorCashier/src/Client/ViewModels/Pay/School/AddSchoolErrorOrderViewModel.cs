@@ -2,7 +2,6 @@ using Prism.Commands;
 using Prism.Events;
 using Prism.Regions;
 using MiveDor.Cashier.Client.Mask;
-using MiveDor.Cashier.Client.Views.Pay.Common;
 using MiveDor.Cashier.Client.Views.Pay.School;
 using MiveDor.Cashier.Core.Event;
 using MiveDor.Cashier.Model.Content;

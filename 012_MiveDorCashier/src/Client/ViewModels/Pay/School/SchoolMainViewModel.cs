@@ -4,7 +4,6 @@ using Prism.Regions;
 using MiveDor.Cashier.Client.Business.Pay;
 using MiveDor.Cashier.Client.Mask;
 using MiveDor.Cashier.Client.Views.Pay.School;
-using MiveDor.Cashier.Common.Extensions;
 using MiveDor.Cashier.Common.Toast;
 using MiveDor.Cashier.Core.Event;
 using MiveDor.Cashier.Infrastructure.Global;

@@ -1,14 +1,8 @@
-using MiveDor.Cashier.Common.Crypt;
 using MiveDor.Cashier.Common.Extens;
 using MiveDor.Cashier.Infrastructure.Helper;
-using MiveDor.Cashier.Data.Repository;
 using MiveDor.Cashier.Infrastructure.Extensions;
 using MiveDor.Cashier.Infrastructure.Global;
 using MiveDor.Cashier.Infrastructure.Model;
-using MiveDor.Cashier.Infrastructure.Repository;
-using MiveDor.Cashier.Interface.DataService;
-using MiveDor.Cashier.Logger;
-using MiveDor.Cashier.Model.Entities;
 using MiveDor.Cashier.Model.Enums;
 using MiveDor.Cashier.Service.Member;
 using MiveDor.Cashier.Service.ServerApi;

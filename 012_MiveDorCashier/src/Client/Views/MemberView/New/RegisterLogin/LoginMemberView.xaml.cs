@@ -1,4 +1,3 @@
-using MiveDor.Cashier.Modules.Callbacks.Event;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,12 +1,8 @@
 using System.Collections.Generic;
 using MiveDor.Cashier.Common.Extens;
-using MiveDor.Cashier.Common.Helper;
 using MiveDor.Cashier.Infrastructure.Extensions;
 using MiveDor.Cashier.Model.DbEntity;
 using MiveDor.Cashier.Model.Enums;
-using MiveDor.Cashier.Service.DbExtension;
-using MiveDor.Cashier.Service.SaleOrder.PlaceOrder.Preferential.Executing.Assit;
-using MiveDor.Cashier.Service.SelfAdaptive;
 
 namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder.Preferential.Executing.Executor
 {
