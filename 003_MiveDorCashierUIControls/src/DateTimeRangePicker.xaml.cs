@@ -86,9 +86,9 @@ namespace MiveDor.Cashier.UI.Controls
             set { SetValue(EndTimeStringProperty,  value);}
         }
 
-        public DateTime StartTime { get { return StartTimeString.ToDateTime(); } }
+        public DateTime StartTime { get { return StartTimeString; } }
 
-        public DateTime EndTime { get { return EndTimeString.ToDateTime(); } }
+        public DateTime EndTime { get { return EndTimeString; } }
 
         /// <summary>
         /// The handler indexes this list by SelectedIndex, not by the Index field, which skips 6.

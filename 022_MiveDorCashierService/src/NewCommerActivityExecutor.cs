@@ -18,7 +18,7 @@ namespace MiveDor.Cashier.Service
             orderItem.IsPromotion = false;
             orderItem.IsActivity = true;
             orderItem.PromotionMode = PromotionMode.None;
-            orderItem.ActivityType = MarketingActivityType.NewCommer;
+            orderItem.ActivityType = MarketingActivityType.特价活动;
             orderItem.ActivityId = promotionItem?.PromotionId ?? 0;
             orderItem.ActivityProductId = promotionItem?.Id ?? 0;
 
@@ -28,7 +28,7 @@ namespace MiveDor.Cashier.Service
                 foreach (var PreferentialShared in orderItem.PreferentialShareds)
                 {
                     PreferentialShared.ActivityId = promotionItem?.PromotionId ?? 0;
-                    PreferentialShared.ActivityType = MarketingActivityType.NewCommer;
+                    PreferentialShared.ActivityType = MarketingActivityType.特价活动;
                     PreferentialShared.ActivityProductId = promotionItem?.Id ?? 0;
 
                     PreferentialShared.PromotionId = 0;

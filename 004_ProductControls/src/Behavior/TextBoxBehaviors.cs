@@ -1,5 +1,6 @@
 using Product.Controls.Controls;
 using Product.Infrastructure.Utils;
+using MiveDor.Cashier.Infrastructure.IO.KeyboardInputting;
 using System;
 using System.Linq;
 using System.Text.RegularExpressions;

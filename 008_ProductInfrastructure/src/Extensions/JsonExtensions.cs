@@ -22,5 +22,13 @@ namespace Product.Infrastructure.Extensions
         {
             return MiveDor.Cashier.Infrastructure.Extensions.StringExtensions.GetObject<T>(json);
         }
+
+        /// <summary>
+        /// json转对象
+        /// </summary>
+        public static T ToObject<T>(this string json)
+        {
+            return ObjectExtensions.ToObject<T>(json);
+        }
     }
 }

@@ -33,6 +33,7 @@ using System.Windows;
 using System.Windows.Threading;
 using Newtonsoft.Json;
 using NLog;
+using MiveDor.Cashier.Infrastructure.Extensions;
 
 namespace Product.Main.ViewModel
 {

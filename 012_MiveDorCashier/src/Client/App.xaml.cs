@@ -26,6 +26,7 @@ using MiveDor.Cashier.Client.Business.Offline;
 using MiveDor.Cashier.Client.Monitor;
 using MiveDor.Cashier.Client.ViewModels;
 using MiveDor.Cashier.Client.ViewModels.Activation;
+using MiveDor.Cashier.Client.ViewModels.AIHelper;
 using MiveDor.Cashier.Client.ViewModels.Member.New;
 using MiveDor.Cashier.Client.ViewModels.NavigationBar;
 using MiveDor.Cashier.Client.ViewModels.Order;
@@ -36,6 +37,7 @@ using MiveDor.Cashier.Client.ViewModels.Pay.Operate;
 using MiveDor.Cashier.Client.ViewModels.Pay.PayVerify;
 using MiveDor.Cashier.Client.ViewModels.Share;
 using MiveDor.Cashier.Client.Views;
+using MiveDor.Cashier.Client.Views.AIHelper;
 using MiveDor.Cashier.Client.Views.Cashier;
 using MiveDor.Cashier.Client.Views.Goods;
 using MiveDor.Cashier.Client.Views.MemberView.New;
@@ -44,7 +46,9 @@ using MiveDor.Cashier.Client.Views.NavigationBar;
 using MiveDor.Cashier.Client.Views.Order;
 using MiveDor.Cashier.Client.Views.Pay.Merge;
 using MiveDor.Cashier.Client.Views.Pay.Operate;
+using MiveDor.Cashier.Client.Views.OperationArea;
 using MiveDor.Cashier.Client.Views.Remark;
+using MiveDor.Cashier.Client.Views.Report;
 using MiveDor.Cashier.Common.Config;
 using MiveDor.Cashier.Common.Dapper;
 using MiveDor.Cashier.Common.Global;
@@ -371,6 +375,13 @@ namespace MiveDor.Cashier.Client
             // 门店盘点-WebSocket推送订单
             ViewModelLocationProvider.Register<ProductIssuedView, ProductIssuedViewModel>();
             ViewModelLocationProvider.Register<BarCodeIssuedProductView, BarCodeIssuedProductViewModel>();
+
+            // 视图与视图模型不在对应的命名空间或不同名
+            ViewModelLocationProvider.Register<MainView, ShellViewModel>();
+            ViewModelLocationProvider.Register<AIVIew, AIViewModel>();
+            ViewModelLocationProvider.Register<DeviceInfoView, DeviceInfoViewModel>();
+            ViewModelLocationProvider.Register<StatisticalDataView, StatisticalDataViewModel>();
+            ViewModelLocationProvider.Register<ChoiceSaleOrderView, ChoiceSaleOrderModel>();
         }
 
         /// <summary>
@@ -444,6 +455,9 @@ namespace MiveDor.Cashier.Client
             containerRegistry.RegisterForNavigation<MeanView>();
             containerRegistry.RegisterForNavigation<SelectGoodsView>();
             containerRegistry.RegisterForNavigation<RemarkView>();
+            // 商品模块按名称导航到的本程序视图
+            containerRegistry.RegisterForNavigation<ClassificationView>();
+            containerRegistry.RegisterForNavigation<LabelTemplateSetView>();
             containerRegistry.RegisterDialog<AuthorizationVerificationView, AuthorizationVerificationViewModel>();
         }
 

@@ -105,6 +105,9 @@ namespace MiveDor.Cashier.Dtos.Enums
         /// </summary>
         [Description("系统自动添加捆绑、混售子商品")]
         ChildAutoAdd = 5,
+
+        // Other names the service code (022) uses for the members above.
+        Decompose = ChildAutoAdd,
     }
 
     /// <summary>
@@ -309,6 +312,9 @@ namespace MiveDor.Cashier.Dtos.Enums
         /// 修改时间
         /// </summary>
         UpdateTime = 3,
+
+        // Other names the service code (022) uses for the members above.
+        默认 = CreateTimeDesc,
     }
 
 
@@ -383,6 +389,15 @@ namespace MiveDor.Cashier.Dtos.Enums
         /// 同Count
         /// </summary>
         Quantity = Count,
+
+        // Other names the service code (022) uses for the members above.
+        LooseWeighingProduct = Weight,
+        Custom = Count,
+
+        // Names the service code (022) uses that match no member above; next free values.
+        AveragingWeight = 3,
+        Optional = 4,
+        Combine = 5,
     }
 
     /// <summary>
@@ -433,6 +448,12 @@ namespace MiveDor.Cashier.Dtos.Enums
         /// </summary>
         [Description("自定义商品")]
         Customize = 8,
+
+        // Names the service code (022) uses that match no member above; next free values.
+        WeightedMeatParent = 9,
+        WeightedMeatChildren = 10,
+        ComplexProductParent = 11,
+        ComplexProductChildren = 12,
     }
 
     /// <summary>

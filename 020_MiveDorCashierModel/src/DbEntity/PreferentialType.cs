@@ -106,6 +106,35 @@ namespace MiveDor.Cashier.Model.DbEntity
         OrderRebateDiscount = WholeDiscount,
         ErasionJiaoDiscount = RoundJiao,
         ErasionFenDiscount = RoundFen,
-        CouponDiscount = Coupon
+        CouponDiscount = Coupon,
+
+        // Other names the service code (022) uses for the members above.
+        MakePresentable = ManualGive,
+        IntegralChange = ManualChangeSubtotal,
+        IsMember30Month = PlusSpecialPrice,
+        ReduceAmount = WholeReduction,
+        WholeRoundingCorner = RoundJiao,
+        MallFrist = RoundFen,
+        CouponSettlementOff = Coupon,
+        WholeIntegralChange = Point,
+        Invalid = None,
+        ManualCurrentPriceAdjust = ManualAdjustPrice,
+        ManualWholeDiscount = WholeDiscount,
+        ManualItemDiscount = ManualDiscount,
+        ManualOrderDiscount = WholeDiscount,
+        ManualWholePrice = WholeBargain,
+        FullDiscount = WholeDiscount,
+        PriceChangeDiscount = ManualAdjustPrice,
+        UpdateDiscount = ManualDiscount,
+        CombinationDiscount = WholeBargain,
+        VipPriceDiscount = Member,
+        合计打折优惠 = WholeDiscount,
+        定额减免 = Coupon,
+
+        // Names the service code (022) uses that match no member above; next free values.
+        ManualPlus = 40,
+        ManualWipeOff = 41,
+        SpecialItemDiscount = 42,
+        合计折扣优惠 = 43,
     }
 }

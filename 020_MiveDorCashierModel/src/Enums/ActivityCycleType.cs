@@ -27,6 +27,9 @@ namespace MiveDor.Cashier.Model.Enums
         /// 每日
         /// </summary>
         [Description("每日")]
-        Days = 3
+        Days = 3,
+
+        // Other names the service code (022) uses for the members above.
+        RegularTime = Days,
     }
 }

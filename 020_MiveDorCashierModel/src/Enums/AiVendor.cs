@@ -18,6 +18,10 @@ namespace MiveDor.Cashier.Model.Enums
         /// Fallback the AI setting screen parses to when the selected key is unknown. It has no
         /// EnumMeta, so it is not offered in the vendor list, and no service manager exists for it.
         /// </summary>
-        GyAi
+        GyAi,
+
+        // Names the service code (022) uses that match no member above; next free values.
+        Baidu = 3,
+        UnDefined = 4,
     }
 }

@@ -18,7 +18,14 @@ namespace MiveDor.Cashier.Model.Enums
         /// <summary>
         /// 全局抹分
         /// </summary>
-        Global
+        Global,
+
+        // Other names the service code (022) uses for the members above.
+        PayFull = Disabled,
+        抹零到角 = Global,
+        GlobalottomTrimming = Global,
+        抹零到角只修正Cash = OnlyCash,
+        TrimFree = OnlyCash,
     }
 
 

@@ -36,6 +36,13 @@ namespace MiveDor.Cashier.Model.Enums
         /// <summary>大华：二维码简码</summary>
         ERX = CODE_18_WEIGHT_AMOUNT,
         /// <summary>大华：二十四条码</summary>
-        TwentyFour = CODE_18_WEIGHT_PRICE
+        TwentyFour = CODE_18_WEIGHT_PRICE,
+
+        // Other names the service code (022) uses for the members above.
+        Loose = CODE_13_AMOUNT,
+        Weight = CODE_13_WEIGHT,
+        Quantity = CODE_18_WEIGHT_AMOUNT,
+        PriceAndWeight = CODE_18_WEIGHT_PRICE,
+        PackagedBarCode = CODE_13_AMOUNT,
     }
 }

@@ -18,6 +18,13 @@ namespace MiveDor.Cashier.Model.Enums
         /// <summary>
         /// 无法识别
         /// </summary>
-        Unrecognized
+        Unrecognized,
+
+        // Other names the service code (022) uses for the members above.
+        Normal = Written,
+        Invalid = Unrecognized,
+
+        // Names the service code (022) uses that match no member above; next free values.
+        None = 3,
     }
 }

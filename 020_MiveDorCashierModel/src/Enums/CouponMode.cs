@@ -24,6 +24,10 @@ namespace MiveDor.Cashier.Model.Enums
         /// <summary>折扣</summary>
         ZheKou = Discount,
         /// <summary>商品</summary>
-        GoodsMode = Product
+        GoodsMode = Product,
+
+        // Other names the service code (022) uses for the members above.
+        ExchangeGift = Product,
+        Reduce = Cash,
     }
 }

@@ -19,6 +19,9 @@ namespace MiveDor.Cashier.Model.Enums
         [Description("输入金额直接销售无码商品")]
         NoBarcode = 3,
         [Description("会员码")]
-        MemberCode = 4
+        MemberCode = 4,
+
+        // Other names the service code (022) uses for the members above.
+        BarCode = Product,
     }
 }

@@ -33,5 +33,13 @@ namespace MiveDor.Cashier.Model.Enums
         /// 待取件
         /// </summary>
         WaitReceiving = 7,
+
+        // Other names the service code (022) uses for the members above.
+        WaitForReceive = WaitConfirm,
+        Received = Completed,
+
+        // Names the service code (022) uses that match no member above; next free values.
+        Delivered = 8,
+        Cancelled = 9,
     }
 }

@@ -41,6 +41,17 @@ namespace MiveDor.Cashier.Model.Enums
         /// <summary>
         /// 已退货
         /// </summary>
-        RETURNED =9
+        RETURNED =9,
+
+        // Other names the service code (022) uses for the members above.
+        Created = ORDERED,
+        Delivering = SHIPPED,
+
+        // Names the service code (022) uses that match no member above; next free values.
+        Accepted = 10,
+        Exported = 11,
+        Delivered = 12,
+        Received = 13,
+        Evaluated = 14,
     }
 }

@@ -6,6 +6,11 @@ namespace MiveDor.Cashier.Model.Enums
         /// UnitPrice is 0 and therefore the default.
         /// </summary>
         UnitPrice,
-        ItemAmount
+        ItemAmount,
+
+        // Other names the service code (022) uses for the members above.
+        AlterPrice = UnitPrice,
+        Single = UnitPrice,
+        Total = ItemAmount,
     }
 }

@@ -17,5 +17,14 @@ namespace MiveDor.Cashier.Model.Enums
         ConsumeReward = 10,
         [Description("会员日")]
         MembersDay = 11,
+
+        // Other names the service code (022) uses for the members above.
+        UnexpectedMarketingActivity = NewCommer,
+        MemberActivity = MembersDay,
+        特价活动 = NewCommer,
+
+        // Names the service code (022) uses that match no member above; next free values.
+        SpecialOffer = 12,
+        ChargeLift = 13,
     }
 }

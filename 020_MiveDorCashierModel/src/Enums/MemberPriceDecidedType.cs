@@ -11,7 +11,12 @@ namespace MiveDor.Cashier.Model.Enums
             None = -1, //正常价
             Member = 0, //会员价
             PlusMember = 1, //PLUS会员价
-            PlusSpecialPrice = 2 //PLUS会员特价
+            PlusSpecialPrice = 2, //PLUS会员特价
+
+            // Other names the service code (022) uses for the members above.
+            MemberLevel = Member,
+            PlusMember30Day = PlusSpecialPrice,
+            FixedCycle = PlusSpecialPrice,
 
         }
 }

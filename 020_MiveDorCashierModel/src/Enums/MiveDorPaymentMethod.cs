@@ -156,5 +156,14 @@ namespace MiveDor.Cashier.Model.Enums
         N7_HBFQ = N7,
         UseBluetooth = N7,
         花呗分期 = N7,
+
+        // Other names the service code (022) uses for the members above.
+        Wechat = Scan,
+        Douyin = Scan,
+        Mobilepayment = Scan,
+        Balance = Member,
+        MemberWallet = Member,
+        MiveDorMemberCard = Member,
+        Wallet = Member,
     }
 }

@@ -12,7 +12,14 @@ namespace MiveDor.Cashier.Model.Enums
         /// </summary>
         Created=0,//已创建 默认
         Success=1,//成功
-        Cancelled=2//已取消
+        Cancelled=2,//已取消
+
+        // Other names the service code (022) uses for the members above.
+        Completed = Success,
+        Unfinished = Created,
+
+        // Names the service code (022) uses that match no member above; next free values.
+        ToWaitingPay = 3,
     }
 
     /// <summary>
@@ -50,6 +57,13 @@ namespace MiveDor.Cashier.Model.Enums
         Verificationed = Verified,
         CheckPassed = Verified,
         Validated = Verified,
-        已核实 = Verified
+        已核实 = Verified,
+
+        // Other names the service code (022) uses for the members above.
+        Abnormal = Pending,
+        NoNeedVerify = Normal,
+
+        // Names the service code (022) uses that match no member above; next free values.
+        AllVerified = 3,
     }
 }

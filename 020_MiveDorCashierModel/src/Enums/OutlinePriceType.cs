@@ -13,5 +13,8 @@ namespace MiveDor.Cashier.Model.Enums
         /// 促销价
         /// </summary>
         Promotion = 1,
+
+        // Names the service code (022) uses that match no member above; next free values.
+        ProductUnitPrice = 2,
     }
 }

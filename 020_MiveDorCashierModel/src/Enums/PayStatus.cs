@@ -7,6 +7,10 @@ namespace MiveDor.Cashier.Model.Enums
     {
         NotPaid = 0,
         Paid = 1,
-        Closed = 2
+        Closed = 2,
+
+        // Names the service code (022) uses that match no member above; next free values.
+        Paying = 3,
+        Prepaid = 4,
     }
 }

@@ -13,6 +13,13 @@ namespace MiveDor.Cashier.Model.Enums
         /// <summary>
         /// 折扣计算
         /// </summary>
-        Discount = 1
+        Discount = 1,
+
+        // Other names the service code (022) uses for the members above.
+        SpecialPrice = PriceDirect,
+        EachPricing = Discount,
+
+        // Names the service code (022) uses that match no member above; next free values.
+        None = 2,
     }
 }

@@ -27,5 +27,8 @@ namespace MiveDor.Cashier.Model.Enums
         /// so the brand list is unchanged.
         /// </summary>
         Evdaren = Fly,
+
+        // Other names the service code (022) uses for the members above.
+        Uerp = Fly,
     }
 }

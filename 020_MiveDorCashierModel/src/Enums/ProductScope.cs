@@ -20,6 +20,19 @@ namespace MiveDor.Cashier.Model.Enums
         Product = 2,
 
         [Description("品牌")]
-        Brand = 3
+        Brand = 3,
+
+        // Other names the service code (022) uses for the members above.
+        OrderScope = All,
+        SpecialProduct = Product,
+        SpecScope = Product,
+        Single = Product,
+        AppointedProductAndAppointedCategoryExcluded = Product,
+        不参与 = All,
+        Department = All,
+        Payable = Category,
+
+        // Names the service code (022) uses that match no member above; next free values.
+        Item = 4,
     }
 }

@@ -94,6 +94,32 @@ namespace MiveDor.Cashier.Model.Enums
         /// 整单折扣（促销选择界面查询整单折扣促销时使用）
         /// </summary>
         [Description("整单折扣")]
-        OverallDiscount = 13
+        OverallDiscount = 13,
+
+        // Other names the service code (022) uses for the members above.
+        Special = DirectSpecial,
+        时段特价 = TimeDiscount,
+
+        // Names the service code (022) uses that match no member above; next free values.
+        PreferentialActivityRedEnvelope = 14,
+        PreferentialActivityCoupon = 15,
+        CommodityScopeMarkDown = 16,
+        MemberScopeMarkDown = 17,
+        BrandScopeMarkDown = 18,
+        OrderScopeMarkDown = 19,
+        SingleProductOperation = 20,
+        BrandScopePledgeScarcing = 21,
+        OrderCategoryScopeMarkDown = 22,
+        CommodityScopeMarkDownByEndTime = 23,
+        FullReduction = 24,
+        Allowance = 25,
+        Combined = 26,
+        MixAndMatch = 27,
+        NthItemDiscount = 28,
+        SubtotalReduct = 29,
+        文本版 = 30,
+        超市版 = 31,
+        文本版8000 = 32,
+        超市版8000 = 33,
     }
 }

@@ -44,5 +44,9 @@ namespace MiveDor.Cashier.Model.Enums
         /// 处理成功（同 Success）
         /// </summary>
         Succeeded = Success,
+
+        // Other names the service code (022) uses for the members above.
+        TaskExecuted = Success,
+        UnCalculate = Pending,
     }
 }

@@ -13,6 +13,9 @@ namespace MiveDor.Cashier.Model.Enums
         /// <summary>
         /// 限定期限
         /// </summary>
-        Limited = 1
+        Limited = 1,
+
+        // Other names the service code (022) uses for the members above.
+        Date = Limited,
     }
 }

@@ -116,6 +116,12 @@ namespace MiveDor.Cashier.Model.Enums
         Normal = Sale,
         Order = Sale,
         SaleOrder = Sale,
-        OnceCard = BuyTimesLimitCard
+        OnceCard = BuyTimesLimitCard,
+
+        // Other names the service code (022) uses for the members above.
+        All = None,
+        COUPON_PACKAGE_ORDER = BuyCouponPackage,
+        RetailOrder = Sale,
+        SaleSale = Sale,
     }
 }

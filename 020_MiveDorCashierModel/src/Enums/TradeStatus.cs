@@ -33,6 +33,10 @@ namespace MiveDor.Cashier.Model.Enums
         Opening = NotPaid,
         Success = Paid,
         PaySucceed = Paid,
-        Failed = Closed
+        Failed = Closed,
+
+        // Other names the service code (022) uses for the members above.
+        NotStart = NotPaid,
+        Wait = NotPaid,
     }
 }

@@ -72,7 +72,7 @@ namespace MiveDor.Cashier.Service.CardReader
         /// </summary>
         public CardFillState GetCardFillState(byte[] keyA)
         {
-            var result = CardFillState.Unrecognized;
+            var result = CardFillState.None;
             OperateDevice((cardAccessor, handle) =>
             {
                 result = cardAccessor.GetCardFillState(handle, keyA);

@@ -23,7 +23,7 @@ namespace MiveDor.Cashier.Service.Common
         /// </summary>
         public static EnumAnalyzeCodeType ResolveCodeType(string code, Infrastructure.Model.SaleConfig saleConfig, Model.Barcode.BarCodeConfig barCodeConfig)
         {
-            var type = EnumAnalyzeCodeType.Product;
+            var type = EnumAnalyzeCodeType.BarCode;
 
             // A null or empty code is treated as a plain barcode.
             if (code.IsNullOrEmpty())
@@ -92,7 +92,7 @@ namespace MiveDor.Cashier.Service.Common
             {
                 switch (barCodeConfig.BarCodeType)
                 {
-                    case BarCodeType.CODE_13_AMOUNT:
+                    case BarCodeType.PackagedBarCode:
                     case BarCodeType.CODE_13_WEIGHT:
                         // Amount and weight labels are 12 or 13 digits, allowing for an optional
                         // check digit.
@@ -152,7 +152,7 @@ namespace MiveDor.Cashier.Service.Common
 
             switch (barCodeConfig.BarCodeType)
             {
-                case BarCodeType.CODE_13_AMOUNT:
+                case BarCodeType.PackagedBarCode:
                     //金额包装码，获取包装码中金额
                     packagedCode.Amount = ComputeRealValueByAccuracy(intBarCodeValue, barCodeConfig.BarCodeAmountAccuracy);
                     // The amount is scaled by the ratio between the product unit and the
@@ -243,7 +243,7 @@ namespace MiveDor.Cashier.Service.Common
         private static decimal ComputeRealValueByAccuracy(decimal value, int accuracy, WeightWay productWeightWay = WeightWay.Weight)
         {
             // Custom weigh ways keep the raw integer, so for example 00003 means 3 units.
-            if (productWeightWay== WeightWay.Count)
+            if (productWeightWay== WeightWay.Custom)
             {
                 return value;
             }

@@ -43,7 +43,7 @@ namespace MiveDor.Cashier.Service.Common
 
         public static string GenerateSaleOrderNo()
         {
-            return GenerateOrderNo(Model.Enums.TradeOrderType.Sale);
+            return GenerateOrderNo(Model.Enums.TradeOrderType.SaleSale);
         }
 
         public static string GenerateShiftNo()
@@ -51,7 +51,7 @@ namespace MiveDor.Cashier.Service.Common
             return GenerateOrderNo(ShiftBizCode);
         }
 
-        public static string GenerateOrderNo(Model.Enums.TradeOrderType tradeOrderType = Model.Enums.TradeOrderType.Sale)
+        public static string GenerateOrderNo(Model.Enums.TradeOrderType tradeOrderType = Model.Enums.TradeOrderType.SaleSale)
         {
             // For example type 1 gives business code "01".
             var businessCode = ((int)tradeOrderType).ToString().PadLeft(2, '0');

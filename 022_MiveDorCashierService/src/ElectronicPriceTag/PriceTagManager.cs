@@ -94,7 +94,7 @@ namespace MiveDor.Cashier.Service.ElectronicPriceTag
             _logger.Info($"准备同步商品到电子价签中，商品数：{products.Count}");
             // Uerp goes through the signed batch API service; every other brand gets a fresh
             // IPriceTagApi with this Setting and progress handler.
-            if (Setting.TagBrand== PriceTagBrand.Fly)
+            if (Setting.TagBrand== PriceTagBrand.Uerp)
 			{
                 // The PriceTagResult is discarded, so a vendor failure here is not reported to the
                 // caller.
@@ -212,7 +212,7 @@ namespace MiveDor.Cashier.Service.ElectronicPriceTag
             return $"OutwardProductSync:PriceTag:{Setting.Id}";
         }
 
-        public ServiceStatus Status => ServiceStatus.Started;
+        public ServiceStatus Status => ServiceStatus.Running;
 
         public object TargetObject
         {

@@ -49,12 +49,12 @@ namespace MiveDor.Cashier.Service.GenericOrdering
             var nowString = now.ToDateTimeString();
 
             order.BusinessStatus = OrderBusinessStatus.Success;
-            order.PayStatus = TradeStatus.Paid;
+            order.PayStatus = TradeStatus.Success;
             order.Valid = true;
             order.OrderTime = now;
             order.ModifyTime = now;
 
-            pay.PayStatus = TradeStatus.Paid;
+            pay.PayStatus = TradeStatus.Success;
             pay.PayTime = now;
             pay.Valid = true;
 
@@ -81,7 +81,7 @@ namespace MiveDor.Cashier.Service.GenericOrdering
             {
                 shiftId = shiftId,
                 orderType = (int)orderType,
-                payStatus = (int)TradeStatus.Paid,
+                payStatus = (int)TradeStatus.Success,
 
             });
         }

@@ -14,6 +14,7 @@ using MiveDor.Cashier.Infrastructure.ExceptionHandling;
 using MiveDor.Cashier.Infrastructure.Extensions;
 using MiveDor.Cashier.Infrastructure.Http;
 using Newtonsoft.Json;
+using JsonExtensions = MiveDor.Cashier.Infrastructure.Extensions.StringExtensions;
 
 namespace MiveDor.Cashier.Service.HttpRequest
 {

@@ -12,23 +12,23 @@ namespace MiveDor.Cashier.Service.MallOrdering
         {
             switch (orderStatus)
             {
-                case MallOrderStatus.ORDERED:
-                    return MallOrderOperateStatus.WaitConfirm;
-                case MallOrderStatus.CONFIRMED:
+                case MallOrderStatus.Created:
+                    return MallOrderOperateStatus.WaitForReceive;
+                case MallOrderStatus.Accepted:
                     return MallOrderOperateStatus.WaitShip;
-                case MallOrderStatus.WAIT_SHIP:
-                case MallOrderStatus.SHIPPED:
+                case MallOrderStatus.Exported:
+                case MallOrderStatus.Delivering:
                 case MallOrderStatus.WAIT_TAKE:
                     return MallOrderOperateStatus.WaitTake;
-                case MallOrderStatus.RETURNED:
-                    return MallOrderOperateStatus.WaitReceiving;
-                case MallOrderStatus.TAKEN:
-                case MallOrderStatus.REJECTED:
-                    return MallOrderOperateStatus.Completed;
+                case MallOrderStatus.Delivered:
+                    return MallOrderOperateStatus.Delivered;
+                case MallOrderStatus.Received:
+                case MallOrderStatus.Evaluated:
+                    return MallOrderOperateStatus.Received;
                 case MallOrderStatus.CANCELED:
-                    return MallOrderOperateStatus.Rejected;
+                    return MallOrderOperateStatus.Cancelled;
                 default:
-                    return MallOrderOperateStatus.WaitConfirm;
+                    return MallOrderOperateStatus.WaitForReceive;
             }
         }
 

@@ -235,14 +235,14 @@ namespace MiveDor.Cashier.Service.Member
             Predicate<PosOrderItem> match = o => details.Exists(detail => detail.specId.ToLong(0L) == o.SpecID);
             // For Department scope, the details list items to exclude; every other eligible item
             // stays in scope.
-            if (ctype == ProductScope.All)
+            if (ctype == ProductScope.Department)
             {
                 if (details.IsNotNullAndEmpty<CouponDetailsItem>())
                 {
                     list.RemoveAll(match);
                 }
             }
-            else if (ctype == ProductScope.Category)
+            else if (ctype == ProductScope.Payable)
             {
                 if (details.IsNotNullAndEmpty<CouponDetailsItem>())
                 {

@@ -221,7 +221,7 @@ namespace MiveDor.Cashier.Service.Member
                     id = IdWorker.Instance.nextId(),
                     tenantId = ShareData.TenantId,
                     storeId = ShareData.StoreId,
-                    orderNo = OrderNoService.GenerateOrderNo(TradeOrderType.BuyCouponPackage),
+                    orderNo = OrderNoService.GenerateOrderNo(TradeOrderType.COUPON_PACKAGE_ORDER),
                     workerId = ShareData.UserId,
                     workerName = ShareData.UserName,
 

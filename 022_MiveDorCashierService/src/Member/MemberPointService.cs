@@ -76,7 +76,7 @@ namespace MiveDor.Cashier.Service.Member
             {
                 id = exchangeOrderId,
                 tradeTime = tradeTime.ToDateTimeString(),
-                tradeStatus = TradeStatus.Paid
+                tradeStatus = TradeStatus.Success
             });
         }
 

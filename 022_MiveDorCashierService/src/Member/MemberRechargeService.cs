@@ -163,7 +163,7 @@ SET channelPayNo=@channelPayNo WHERE id=@id;";
                 memberName = flow.memberName,
                 memberMobile = flow.memberMobile,
 
-                tradeStatus = EnumUtil.Parse(flow.tradeStatus, TradeStatus.NotPaid),
+                tradeStatus = EnumUtil.Parse(flow.tradeStatus, TradeStatus.Wait),
                 valid = flow.valid,
                 orderPayNo = flow.OrderPayNo,
                 channelPayNo = flow.ChannelPayNo,

@@ -272,7 +272,7 @@ WHERE odr.storeId=@storeId  and tradeStatus=1
         public void SetPlusOrderPaySuccess(long orderId, DateTime tradeTime)
         {
             var sql = @"UPDATE pos_plus_order SET tradeStatus=@tradeStatus, tradeTime=@tradeTime, valid=1  WHERE id=@id;";
-            _plusDal.ExecuteNonQuery(sql, new { id = orderId, tradeTime = tradeTime.ToDateTimeString(), tradeStatus = TradeStatus.Paid });
+            _plusDal.ExecuteNonQuery(sql, new { id = orderId, tradeTime = tradeTime.ToDateTimeString(), tradeStatus = TradeStatus.Success });
         }
 
         /// <summary>

@@ -127,14 +127,14 @@ namespace MiveDor.Cashier.Service.PayService
             {
                 if (topCode == "51")
                 {
-                    return Tuple.Create(true, "12", OnlinePaymentMethodType.BestPay);
+                    return Tuple.Create(true, "12", OnlinePaymentMethodType.Douyin);
                 }
             }
             // Only this prefix is accepted at any length of 18 or more; every other provider needs
             // exactly 18 digits.
             if (topCode == "62")
             {
-                return Tuple.Create(true, "11", OnlinePaymentMethodType.YunShanFu);
+                return Tuple.Create(true, "11", OnlinePaymentMethodType.MobilePay);
             }
             return Tuple.Create(false, "未知支付码", OnlinePaymentMethodType.None);
         }
@@ -193,8 +193,8 @@ namespace MiveDor.Cashier.Service.PayService
             {
                 case OnlinePaymentMethodType.Wechat: return "01";
                 case OnlinePaymentMethodType.Alipay: return "01";
-                case OnlinePaymentMethodType.BestPay: return "01";
-                case OnlinePaymentMethodType.YunShanFu: return "01";
+                case OnlinePaymentMethodType.Douyin: return "01";
+                case OnlinePaymentMethodType.MobilePay: return "01";
                 case OnlinePaymentMethodType.QrCode: return "04";
                 case OnlinePaymentMethodType.Other: return "N7";
             }
@@ -222,10 +222,10 @@ namespace MiveDor.Cashier.Service.PayService
         public static string ConvertPaymentMethodToUsualPayType(MiveDorPaymentMethod paymentMethod)
         {
             if (paymentMethod == MiveDorPaymentMethod.Cash ||
-                paymentMethod == MiveDorPaymentMethod.Scan ||
-                paymentMethod == MiveDorPaymentMethod.Scan ||
-                paymentMethod == MiveDorPaymentMethod.Scan ||
-                paymentMethod == MiveDorPaymentMethod.Scan)
+                paymentMethod == MiveDorPaymentMethod.Douyin ||
+                paymentMethod == MiveDorPaymentMethod.Alipay ||
+                paymentMethod == MiveDorPaymentMethod.Wechat ||
+                paymentMethod == MiveDorPaymentMethod.Mobilepayment)
             {
                 // Returns "1" for cash and the listed mobile methods, and an empty string for
                 // everything else.
@@ -253,7 +253,7 @@ namespace MiveDor.Cashier.Service.PayService
         {
             // Closed counts as a failed final state along with Fail. Any other status is still
             // pending.
-            return tradeStatus == ChannelTradeStatus.Paid || IsStatusFailed(tradeStatus);
+            return tradeStatus == ChannelTradeStatus.Success || IsStatusFailed(tradeStatus);
         }
 
         public static bool IsStatusFailed(ChannelTradeStatus tradeStatus)

@@ -684,7 +684,7 @@ namespace MiveDor.Cashier.Service.Product
                 case ProductSortType.PriceAsc:
                     sortStr = "salePrice ASC, id ASC";
                     break;
-                case ProductSortType.CreateTimeDesc:
+                case ProductSortType.默认:
                 default:
                     // Unknown sort types fall back to newest-first.
                     sortStr = "createDate DESC, id ASC";

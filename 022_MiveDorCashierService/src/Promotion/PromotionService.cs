@@ -33,7 +33,7 @@ namespace MiveDor.Cashier.Service.Promotion
         {
             PromotionMode[] promodes = new PromotionMode[]
             {
-                PromotionMode.DirectSpecial
+                PromotionMode.Special
             };
             List<PromotionItem> promotionItems = GetValidPromotionItemsByModes(promodes);
 
@@ -170,10 +170,10 @@ WHERE p.poStatus = 1 {modeCondition}
             //更新一下混合搭配和第X件折扣商品的范围
             foreach (var promotionItem in promotionItems)
             {
-                // Mix-and-match and Nth-item discounts act on the whole order, but this product has
-                // no promotion mode of its own for them, so only a row without a mode (None) is
-                // widened to All; this runs before the Product-scope normalisation below.
-                if (promotionItem.Mode is PromotionMode.None)
+                // These two modes act on the whole order, so their scope is widened to All
+                // whatever the stored plan says; this runs before the Product-scope marking below,
+                // so their rows are never marked excluded there.
+                if (promotionItem.Mode is PromotionMode.MixAndMatch or PromotionMode.NthItemDiscount)
                 {
                     //这两种方案是针对整单的，所以设置为全部
                     promotionItem.Scope = ProductScope.All;
@@ -182,12 +182,12 @@ WHERE p.poStatus = 1 {modeCondition}
 
 
             //其中的满减满赠需要再单独处理，它的会员只会对底下的第一行细项生效
-            var reductGroups = promotionItems.FindAll(o => o.Mode == PromotionMode.TimeDiscount).GroupBy(o => o.Mode);
+            var reductGroups = promotionItems.FindAll(o => o.Mode == PromotionMode.SubtotalReduct).GroupBy(o => o.Mode);
             if (reductGroups.Any())
             {
                 foreach (var reductGroup in reductGroups)
                 {
-                    // Rows of one time-discount plan are split by whether both item times are
+                    // Rows of one subtotal-reduction plan are split by whether both item times are
                     // set; a row with either time missing is treated as having no time window.
                     var itemsWithTimes = reductGroup.Where(x =>
                         !string.IsNullOrEmpty(x.ItemStartTime) && !string.IsNullOrEmpty(x.ItemEndTime)).ToList();
@@ -197,7 +197,7 @@ WHERE p.poStatus = 1 {modeCondition}
                     if (itemsWithTimes.IsNullOrEmpty())
                     {
                         // The break leaves the whole loop, not just this group; since the grouping
-                        // is by Mode and only TimeDiscount rows are kept, there is at most one
+                        // is by Mode and only SubtotalReduct rows are kept, there is at most one
                         // group, so it simply means no expansion happens when either side is
                         // empty.
                         break;
@@ -371,7 +371,7 @@ WHERE p.poStatus = 1 {modeCondition}
 SELECT pd.specId, p.modifyDate as ModifiedTime
 FROM pos_p_plan p
     INNER JOIN pos_p_plan_detail pd on pd.masterId=p.id
-WHERE p.poMode={(int)PromotionMode.DirectSpecial}
+WHERE p.poMode={(int)PromotionMode.Special}
   AND p.modifyDate>=@modifyDate
   AND pd.id>@id
 ORDER BY p.modifyDate, pd.id;",

@@ -65,7 +65,7 @@ namespace MiveDor.Cashier.Service.SaleOrder
                     id = IdWorker.Instance.nextId(),
                     orderNo = CurrentEntireOrder.OrderNo,
                     orderId = CurrentEntireOrder.OrderID,
-                    systemType = EnumSystemType.WindowsPOS,
+                    systemType = EnumSystemType.POS,
                     abnormalType = enumAbnormalType,
                     accreditUser = UserInfo.IsAdmin() ? "-" : accreditUser,
                     accreditUserId =posWorker==null? UserInfo.userId.ToLong():posWorker.ID,
@@ -208,17 +208,17 @@ namespace MiveDor.Cashier.Service.SaleOrder
         {
             switch (preferentialType)
             {
-                case PreferentialType.WholeDiscount:
+                case PreferentialType.FullDiscount:
                     return EnumAbnormalType.UseDiscount;
-                case PreferentialType.ManualAdjustPrice:
+                case PreferentialType.SpecialItemDiscount:
                     return EnumAbnormalType.DiscountUpdatePrice;
-                case PreferentialType.ManualChangeSubtotal:
+                case PreferentialType.PriceChangeDiscount:
                     return EnumAbnormalType.DiscountUpdatePrice;
-                case PreferentialType.ManualDiscount:
+                case PreferentialType.UpdateDiscount:
                     return EnumAbnormalType.DiscountReplace;
-                case PreferentialType.WholeBargain:
+                case PreferentialType.CombinationDiscount:
                     return EnumAbnormalType.DiscountReplaceCombination;
-                case PreferentialType.Member:
+                case PreferentialType.VipPriceDiscount:
                     return EnumAbnormalType.DiscountReplaceVipP;
                 default:
                     return EnumAbnormalType.None;
@@ -249,7 +249,7 @@ namespace MiveDor.Cashier.Service.SaleOrder
                         id = IdWorker.Instance.nextId(),
                         orderNo = CurrentEntireOrder.OrderNo,
                         orderId = CurrentEntireOrder.OrderID,
-                        systemType = EnumSystemType.WindowsPOS,
+                        systemType = EnumSystemType.POS,
                         abnormalType = enumAbnormalType,
                         accreditUser = preferential.AccreditUser,
                         accreditUserId = preferential.AccreditUserId,
@@ -309,8 +309,8 @@ namespace MiveDor.Cashier.Service.SaleOrder
                     itemPreferentials.AddRange(o.PreferentialShareds);
                 });
                 itemPreferentials = itemPreferentials
-                    .Where(o => o.PreferentialType == PreferentialType.WholeBargain ||
-                                o.PreferentialType == PreferentialType.ManualDiscount).ToList();
+                    .Where(o => o.PreferentialType == PreferentialType.CombinationDiscount ||
+                                o.PreferentialType == PreferentialType.UpdateDiscount).ToList();
                 var enumAbnormalType = ConvertEnumAbnormalType(preferentialType);
                 // An unmapped type returns before anything is written.
                 if (enumAbnormalType == EnumAbnormalType.None) return;
@@ -320,7 +320,7 @@ namespace MiveDor.Cashier.Service.SaleOrder
                     id = IdWorker.Instance.nextId(),
                     orderNo = CurrentEntireOrder.OrderNo,
                     orderId = CurrentEntireOrder.OrderID,
-                    systemType = EnumSystemType.WindowsPOS,
+                    systemType = EnumSystemType.POS,
                     abnormalType = enumAbnormalType,
                     createDate = orderDate,
                     workUser = UserInfo.accountName,

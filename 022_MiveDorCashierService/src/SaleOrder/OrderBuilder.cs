@@ -61,7 +61,7 @@ namespace MiveDor.Cashier.Service.SaleOrder
             var now = DateTime.Now.ToDateTimeString();
             // Return-goods orders take their number from the return sequence. Every other
             // SaleOrderType, including Normal, uses the Sale sequence.
-            var orderNo = OrderNoUtil.GetOrderNo(orderType == SaleOrderType.Return ? SysOrderType.Return : SysOrderType.Sale);
+            var orderNo = OrderNoUtil.GetOrderNo(orderType == SaleOrderType.ReturnGoodsOrder ? SysOrderType.ReturnGoodsOrder : SysOrderType.Sale);
             // Both Prepoint and Aftpoint start at the member's current points, with Addpoint at 0,
             // so points balance until later steps change them. PlusDiscount converts the member's
             // percentage only when isPlusMemberPrice is true; otherwise it is 1, a multiplier that
@@ -107,8 +107,8 @@ namespace MiveDor.Cashier.Service.SaleOrder
                 Addpoint = 0,
                 PreCardAmount = member?.totalBalanceAmount ?? 0,
                 Aftamount = member?.totalBalanceAmount ?? 0,
-                Postway = OrderReceiveType.SelfTaken,
-                Ordersource = OrderSource.Pos,
+                Postway = OrderReceiveType.office,
+                Ordersource = OrderSource.StoreReceive,
                 OrderType = orderType,
                 PaidCardAmount = 0,
                 Refundpoint = 0,
@@ -127,7 +127,7 @@ namespace MiveDor.Cashier.Service.SaleOrder
                 ChannelPayNo = "",
                 OrderRefundNo = "",
                 ChannelRefundNo = "",
-                VerificationStatus = OrderVerificationStatus.Normal,
+                VerificationStatus = OrderVerificationStatus.AllVerified,
                 WarehouseID = warehouseId,
                 Createdate = now,
                 ActualReceivable = 0,
@@ -158,16 +158,16 @@ namespace MiveDor.Cashier.Service.SaleOrder
                 MallOrderNo = "",
                 Modifydate = now,
                 Modifyuser = Global.UserInfo.accountName,
-                Paymentstatus = TradeStatus.NotPaid,
+                Paymentstatus = TradeStatus.NotStart,
                 SerialNo = 0,
                 Totalquantity = 0,
                 CancelUserId = 0,
                 CancelTime = Consts.NullDateTime.ToString("yyyy-MM-dd HH:mm:ss"),
-                BusinessStatus = OrderBusinessStatus.Created,
+                BusinessStatus = OrderBusinessStatus.Unfinished,
                 CancelReason = "",
                 HasMobilePay = false,
                 QueueNumber = queueNumber,
-                ConsumeRewardState = TaskHandleStatus.Pending,
+                ConsumeRewardState = TaskHandleStatus.UnCalculate,
                 ConsumeRewardCouponsJson = "",
                 MaskedMemberIdentity = "",
             };
@@ -412,7 +412,7 @@ namespace MiveDor.Cashier.Service.SaleOrder
             // Pricing way and its category always start as None; this builder never sets them from
             // promotionItem.
             orderItemPreferential.PricingWay = PreferentialPricingWay.None;
-            orderItemPreferential.PricingWayCategory = PreferentialPricingWayCategory.PriceDirect;
+            orderItemPreferential.PricingWayCategory = PreferentialPricingWayCategory.None;
 
             orderItemPreferential.PrePrice = prePrice;
             orderItemPreferential.PreAmount = preAmount;
@@ -499,7 +499,7 @@ namespace MiveDor.Cashier.Service.SaleOrder
                 PaidAmount = payDetail.Amount + payDetail.ChangeAmount,
                 Amount = payDetail.Amount,
                 Status = (int)payStatus,
-                OrderType = SaleOrderType.Sale,
+                OrderType = SaleOrderType.Normal,
                 PayTime = now,
                 FinishDate = now,
                 ChangeAmount = payDetail.ChangeAmount,
@@ -815,8 +815,8 @@ namespace MiveDor.Cashier.Service.SaleOrder
             errorOrder.ModifyTime = DateTime.Now;
             errorOrder.ModifyUserName = ShareData.UserName;
             errorOrder.ChannelPayNo = "";
-            errorOrder.PaymentStatus = TradeStatus.NotPaid;
-            errorOrder.VerificationStatus = OrderVerificationStatus.Pending;
+            errorOrder.PaymentStatus = TradeStatus.NotStart;
+            errorOrder.VerificationStatus = OrderVerificationStatus.Unverified;
             errorOrder.VerifiedShiftId = 0;
             errorOrder.VerifiedTime = null;
             errorOrder.VerifierId = 0;

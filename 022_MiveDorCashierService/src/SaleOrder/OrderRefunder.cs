@@ -264,7 +264,7 @@ namespace MiveDor.Cashier.Service.SaleOrder
                 decimal balanceRefund = refundItemPays.FindAll(o =>
                 {
                     var originalOrderPay = originalOrderPays.Find(p => p.Id == o.OriginalOrderPayId);
-                    return originalOrderPay != null && originalOrderPay.PaymentMethod == MiveDorPaymentMethod.Member && originalOrderPay.MemberId == memberInfo.id;
+                    return originalOrderPay != null && originalOrderPay.PaymentMethod == MiveDorPaymentMethod.MiveDorMemberCard && originalOrderPay.MemberId == memberInfo.id;
                 }).Sum(o => o.SharedAmount);
                 //退款后，会员卡余额要增加
                 memberInfo.balanceAmount += balanceRefund;
@@ -588,14 +588,14 @@ namespace MiveDor.Cashier.Service.SaleOrder
                 }
             }
             refundEntireOrder = OrderBuilder.BuildEntireOrder(warehouse, localInfo, shift,
-                memberInfo, SaleOrderType.Return, originalOrder.QueueNumber, originalOrder);
+                memberInfo, SaleOrderType.TypeRefund, originalOrder.QueueNumber, originalOrder);
             var refundOrder = refundEntireOrder.OrderInfo;
 
             refundOrder = refundEntireOrder.OrderInfo;
             refundOrder.Saledate = DateTime.Now.ToDateTimeString();
             refundOrder.Finishdate = DateTime.Now.ToDateTimeString();
-            refundOrder.Paymentstatus = TradeStatus.Paid;
-            refundOrder.BusinessStatus = OrderBusinessStatus.Created;
+            refundOrder.Paymentstatus = TradeStatus.Success;
+            refundOrder.BusinessStatus = OrderBusinessStatus.ToWaitingPay;
             refundOrder.OrgtradeID = originalOrder.Id;
             refundOrder.Orgtradeno = originalOrder.Orderno;
             refundOrder.OrgSaleDate = originalOrder.Saledate;

@@ -22,8 +22,8 @@ namespace MiveDor.Cashier.Service.SaleOrder
 
         public List<PromotionMode> IncludedPromotionModes { get; set; } = new List<PromotionMode>
         {
-            PromotionMode.DirectDiscount,
-            PromotionMode.DirectSpecial
+            PromotionMode.Allowance,
+            PromotionMode.Combined
         };
 
 
@@ -116,7 +116,7 @@ namespace MiveDor.Cashier.Service.SaleOrder
                 CategoryPath = orderItem.CategoryPath,
                 OriginalPrice = orderItem.Saleprice,
                 Price = orderItem.Price,
-                PricingType = OutlinePriceType.Promotion,
+                PricingType = OutlinePriceType.ProductUnitPrice,
                 PromotionDateDescription = GetPromotionDateDescription(promotionItem)
             };
         }

@@ -66,7 +66,7 @@ namespace MiveDor.Cashier.Service.SaleOrder
             // rows then share the number.
             if (alreadyExistWithSameOrderNoOrder != null
                 && alreadyExistWithSameOrderNoOrder.Id != order.Id
-                && alreadyExistWithSameOrderNoOrder.Paymentstatus != TradeStatus.Paid)
+                && alreadyExistWithSameOrderNoOrder.Paymentstatus != TradeStatus.Success)
             {
                 _orderDal.DeleteById(alreadyExistWithSameOrderNoOrder);
                 DeleteOrderItemsByOrderId(alreadyExistWithSameOrderNoOrder.Id);
@@ -281,9 +281,9 @@ namespace MiveDor.Cashier.Service.SaleOrder
         public void SetNoVerification(PosOrder order)
         {
             order.HasMobilePay = false;
-            order.VerificationStatus = OrderVerificationStatus.None;
+            order.VerificationStatus = OrderVerificationStatus.NoNeedVerify;
             var sql = "UPDATE pos_order set verificationStatus=@verificationStatus, hasMobilePay=0 WHERE id=@orderId";
-            DbHelper.ExecuteNonQuery(sql, new { orderId = order.Id, verificationStatus = (int)OrderVerificationStatus.None });
+            DbHelper.ExecuteNonQuery(sql, new { orderId = order.Id, verificationStatus = (int)OrderVerificationStatus.NoNeedVerify });
         }
 
         /// <summary>
@@ -586,7 +586,7 @@ ORDER BY p.Saledate DESC
 {SqlHelper.BuildLimit(pageSize, pageIndex)}";
 
             var result = DbHelper.SelectList<PayMentStateModel>(sql);
-            result.ForEach(o => o.BusinessType = TradeOrderType.Sale);
+            result.ForEach(o => o.BusinessType = TradeOrderType.RetailOrder);
             return result;
         }
 
@@ -595,13 +595,13 @@ ORDER BY p.Saledate DESC
         /// </summary>
         /// <param name="shiftId"></param>
         /// <returns></returns>
-        public List<PosOrder> GetOrdersByShiftId(long shiftId, int limit = 0, TradeOrderType orderType = TradeOrderType.Sale)
+        public List<PosOrder> GetOrdersByShiftId(long shiftId, int limit = 0, TradeOrderType orderType = TradeOrderType.RetailOrder)
         {
             var builder = SqlConditions.GetStoreStringBuilder()
             .AppendLine("and workerId='" + ((MiveDor.Cashier.Common.Model.LoginConfirmResultData)Global.UserInfo).userId + "'")
             .AppendLine("and paymentStatus=1")
             .AppendLine($"and shiftId={shiftId}");
-            if (orderType != TradeOrderType.None)
+            if (orderType != TradeOrderType.All)
                 builder.AppendLine($"and businessType={(int)orderType}");
 
             builder.AppendLine("order by Saledate desc");
@@ -677,13 +677,13 @@ ORDER BY p.Saledate DESC
         /// </summary>
         /// <param name="shiftId"></param>
         /// <returns></returns>
-        public List<PosOrder> GetOrdersByTime(long shiftId, int limit = 0, TradeOrderType orderType = TradeOrderType.Sale)
+        public List<PosOrder> GetOrdersByTime(long shiftId, int limit = 0, TradeOrderType orderType = TradeOrderType.RetailOrder)
         {
             var builder = SqlConditions.GetStoreStringBuilder()
             .AppendLine($"and workerId='{ShareData.UserId}'")
             .AppendLine("and paymentStatus=1")
             .AppendLine($"and shiftId={shiftId}");
-            if (orderType != TradeOrderType.None)
+            if (orderType != TradeOrderType.All)
                 builder.AppendLine($"and businessType={(int)orderType}");
 
             builder.AppendLine("order by Saledate desc");

@@ -610,7 +610,7 @@ namespace MiveDor.Cashier.Service.SaleOrder
                 // The promotion id comes from the first preferential with any promotion mode. The
                 // detail id needs Single scope as well; either stays 0 when nothing matches.
                 promotionOrderId = itemPreferentials.FirstOrDefault(o => o.PromotionMode != Model.Enums.PromotionMode.None)?.PromotionId ?? 0;
-                promotionDetailId = itemPreferentials.FirstOrDefault(o => o.PromotionMode != Model.Enums.PromotionMode.None && o.Scope == Model.Enums.ProductScope.Product)?.PromotionItemId ?? 0;
+                promotionDetailId = itemPreferentials.FirstOrDefault(o => o.PromotionMode != Model.Enums.PromotionMode.None && o.Scope == Model.Enums.ProductScope.Single)?.PromotionItemId ?? 0;
             }
 
             var orderDetail = new OrderDetails
@@ -672,8 +672,8 @@ namespace MiveDor.Cashier.Service.SaleOrder
                 activityId = item.ActivityId,
                 activityProductId = item.ActivityProductId,
                 activityType = item.ActivityType.ToIntEx(),
-                manualDiscountAmount = item.IsManualPrice || item.ManualWholePreferentialType == Model.DbEntity.PreferentialType.WholeDiscount || item.ManualWholePreferentialType == Model.DbEntity.PreferentialType.WholeBargain ? item.Discountamount : 0,
-                manualDiscountRate = item.IsManualPrice || item.ManualWholePreferentialType == Model.DbEntity.PreferentialType.WholeDiscount || item.ManualWholePreferentialType == Model.DbEntity.PreferentialType.WholeBargain ? PriceHelper.ComputeDiscountValuePercentage(item.Totalamount, item.Receivableamount) : new decimal(100),
+                manualDiscountAmount = item.IsManualPrice || item.ManualWholePreferentialType == Model.DbEntity.PreferentialType.ManualWholeDiscount || item.ManualWholePreferentialType == Model.DbEntity.PreferentialType.ManualWholePrice ? item.Discountamount : 0,
+                manualDiscountRate = item.IsManualPrice || item.ManualWholePreferentialType == Model.DbEntity.PreferentialType.ManualWholeDiscount || item.ManualWholePreferentialType == Model.DbEntity.PreferentialType.ManualWholePrice ? PriceHelper.ComputeDiscountValuePercentage(item.Totalamount, item.Receivableamount) : new decimal(100),
                 kitchenPrinting = item.kitchenPrinting ? 1 : 0
 
             };

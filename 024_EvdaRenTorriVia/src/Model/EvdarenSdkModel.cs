@@ -138,6 +138,9 @@ namespace EvdaRen.TorriVia.Model
         /// 数量
         /// </summary>
         Number = 1,
+
+        // Other names the service code (022) uses for the members above.
+        JIN = Weight,
     }
 
     /// <summary>
@@ -176,6 +179,12 @@ namespace EvdaRen.TorriVia.Model
         /// 学习模式
         /// </summary>
         StudyMode = 9,
+
+        // Other names the service code (022) uses for the members above.
+        Recognition = MatchOut,
+
+        // Names the service code (022) uses that match no member above; next free values.
+        Manual = 10,
     }
 
     /// <summary>
@@ -191,6 +200,9 @@ namespace EvdaRen.TorriVia.Model
         /// 强制识别
         /// </summary>
         Forcibly=1,
+
+        // Names the service code (022) uses that match no member above; next free values.
+        Weigh = 2,
     }
 
     /// <summary>
@@ -237,5 +249,12 @@ namespace EvdaRen.TorriVia.Model
         /// 负重
         /// </summary>
         Underload = 4,
+
+        // Other names the service code (022) uses for the members above.
+        Moving = Unstable,
+
+        // Names the service code (022) uses that match no member above; next free values.
+        None = 5,
+        ZeroLoad = 6,
     }
 }

@@ -20,6 +20,7 @@ using Newtonsoft.Json;
 using System.Collections.ObjectModel;
 using NLog;
 using Product.Model.Request.PackReq;
+using MiveDor.Cashier.Infrastructure.Extensions;
 
 namespace Product.Main.ViewModel.Pack
 {

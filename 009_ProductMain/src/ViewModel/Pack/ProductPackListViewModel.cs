@@ -25,6 +25,7 @@ using MiveDor.Cashier.Dtos;
 using Newtonsoft.Json;
 using MiveDor.Cashier.Common.Extens;
 using Product.Infrastructure.Utils;
+using MiveDor.Cashier.Infrastructure.Extensions;
 
 namespace Product.Main.ViewModel.Pack
 {

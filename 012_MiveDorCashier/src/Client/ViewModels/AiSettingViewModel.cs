@@ -23,7 +23,7 @@ using MiveDor.Cashier.Common.Toast;
 using MiveDor.Cashier.Infrastructure.ExceptionHandling;
 using MiveDor.Cashier.Client.Views;
 using MiveDor.Cashier.Service.Sys.Setting;
-using MiveDor.Cashier.Common.Annotations;
+using JetBrains.Annotations;
 using MiveDor.Cashier.Common.Util;
 using MiveDor.Cashier.Core.Event;
 using MiveDor.Cashier.Infrastructure.Interop.SysHosting;

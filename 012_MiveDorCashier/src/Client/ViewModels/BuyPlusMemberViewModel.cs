@@ -70,7 +70,7 @@ namespace MiveDor.Cashier.Client.ViewModels
                 _curMemberInfo = value;
                 OnPropertyChanged(() => CurMemberInfo);
                 OnPropertyChanged(() => PosMainView.OnlyShowPayContainer);
-                OnPropertyChanged(() => PayVm.CurrentMember);
+                OnPropertyChanged("CurrentMember");
                 // A null member leaves IsPlusMember at its previous value rather than resetting
                 // it.
                 if (value != null) IsPlusMember = value.isPlusMember;
@@ -168,7 +168,7 @@ namespace MiveDor.Cashier.Client.ViewModels
                 // through these.
                 OnPropertyChanged(() => CurMemberInfo);
                 OnPropertyChanged(() => PosMainView.OnlyShowPayContainer);
-                OnPropertyChanged(() => PayVm.EmbeddedWxPayCode);
+                OnPropertyChanged("EmbeddedWxPayCode");
             }
         }
 

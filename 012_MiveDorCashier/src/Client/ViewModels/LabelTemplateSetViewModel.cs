@@ -167,9 +167,11 @@ namespace MiveDor.Cashier.Client.ViewModels
         /// </summary>
         public List<LabelTemplateElement> GetLabelTemplateElements()
         {
-            return Enum.GetValues(typeof(EnumLabelTemplateElement)).Cast<EnumLabelTemplateElement>()
+            // A value with several names is listed once; values without a caption are left out.
+            return Enum.GetValues(typeof(EnumLabelTemplateElement)).Cast<EnumLabelTemplateElement>().Distinct()
                 .Where(o => o != EnumLabelTemplateElement.SepcialText)
                 .Select(o => LabelTemplateElement.FromKeyContent(o, ""))
+                .Where(o => !string.IsNullOrEmpty(o.Text))
                 .ToList();
         }
 

@@ -231,9 +231,9 @@ namespace MiveDor.Cashier.Client.ViewModels
         {
             IList<PrintTicketConfig> tickets = new List<PrintTicketConfig>();
 
-            // GetFields also returns the enum's value__ field, whose type is int, so the IsEnum
-            // check skips it.
-            var printTickets = typeof(PrintTicketEnum).GetFields();
+            // Only the static fields are the enum's members; a value with several names (the
+            // aliases after the main members) is taken once, under its first name.
+            var printTickets = typeof(PrintTicketEnum).GetFields(BindingFlags.Public | BindingFlags.Static).GroupBy(o => o.GetValue(null)).Select(o => o.First());
             //1.获取默认的小票配置
             PrintTicketEnum enumTest = PrintTicketEnum.CommoditySales;
             bool defaultChecked = false;

@@ -43,7 +43,7 @@ namespace MiveDor.Cashier.Client.Views
                 // The comparison is case-sensitive: a name ending ".TXT" is rejected with a toast.
                 if (!dialog.FileName.EndsWith(".txt"))
                 {
-                    UI.Prompt.Toast.Show("当前只支持txt文档,请确认!");
+                    MiveDor.Cashier.Common.Toast.Toast.Show("当前只支持txt文档,请确认!");
                     return;
                 }
                 this.txtPath.Text = path;

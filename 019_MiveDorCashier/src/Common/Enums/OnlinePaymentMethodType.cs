@@ -19,5 +19,9 @@ public enum OnlinePaymentMethodType
 
     Other = 14,
 
-    Scan_N7 = 15
+    Scan_N7 = 15,
+
+    // Other names the service code (022) uses for the members above.
+    Douyin = BestPay,
+    MobilePay = YunShanFu,
 }

@@ -132,7 +132,15 @@ public enum ErrorCode
     // 其它写法，与上面同值
     PrinterLabelConnectError = PrinterNotFound,
     TransportLabelPrinterError = PrinterNotFound,
-    PayMode_PaymentMethodNprint = PaymentMethodMissing
+    PayMode_PaymentMethodNprint = PaymentMethodMissing,
+
+    // Other names the service code (022) uses for the members above.
+    OpMustOnlineModel = NotOnlineLoginMode,
+
+    // Names the service code (022) uses that match no member above; next free values.
+    ERROR_LOGIN = 99801,
+    Failed = 99802,
+    UnknownError = 99803,
 }
 
 /// <summary>

@@ -28,5 +28,8 @@ public enum ServiceStatus
     定制状态 = 4,
     // 其它写法，与上面同值
     Running_Started = Started,
-    Connected = Started
+    Connected = Started,
+
+    // Other names the service code (022) uses for the members above.
+    Running = Started,
 }

@@ -26,5 +26,8 @@ public enum BusinessVersion
     Standard = Retail,
     生鲜版 = Fresh,
     鲜生版 = Fresh,
-    FreshWeight = Fresh
+    FreshWeight = Fresh,
+
+    // Other names the service code (022) uses for the members above.
+    GroceryVersion = Retail,
 }

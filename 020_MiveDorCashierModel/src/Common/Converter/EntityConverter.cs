@@ -109,7 +109,7 @@ namespace MiveDor.Cashier.Model.Common.Converter
         /// <summary>
         /// 以原价金额（售价×数量）为权重的分配项，Id为订单项Id
         /// </summary>
-        public static List<WeightedItem> ToWeightedItemsOriginalAmountBased(List<PosOrderItem> orderItems)
+        public static List<WeightedItem> ToWeightedItemsOriginalAmountBased(this List<PosOrderItem> orderItems)
         {
             return orderItems.Select(o => new WeightedItem
             {

@@ -12,6 +12,11 @@ namespace MiveDor.Cashier.Model.Enums.Member
         OrderReward = 0,
         RevokeOrderReward = 8,
         PointPay = 12,
-        PointRefund = 13
+        PointRefund = 13,
+
+        // Other names the service code (022) uses for the members above.
+        OrderRefund = RevokeOrderReward,
+        PosBarGerePayment = PointPay,
+        PosBarGerePaymentSupplement = PointRefund,
     }
 }

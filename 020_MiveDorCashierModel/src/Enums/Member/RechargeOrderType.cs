@@ -17,6 +17,9 @@ namespace MiveDor.Cashier.Model.Enums.Member
         ReverseRecharge = 1,
 
         [EnumMeta(Description = "退充值", Order = 2)]
-        Return = 2
+        Return = 2,
+
+        // Other names the service code (022) uses for the members above.
+        ReverseBack = ReverseRecharge,
     }
 }

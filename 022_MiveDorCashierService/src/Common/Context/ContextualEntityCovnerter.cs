@@ -2,6 +2,7 @@ using MiveDor.Cashier.Common.Extens;
 using MiveDor.Cashier.Common.Share;
 using MiveDor.Cashier.Dtos.Product;
 using MiveDor.Cashier.Infrastructure.Global;
+using MiveDor.Cashier.Infrastructure.Extensions;
 using MiveDor.Cashier.Model;
 using MiveDor.Cashier.Model.Product;
 using System.Collections.Generic;
@@ -55,13 +56,13 @@ namespace MiveDor.Cashier.Service.Common.Context
                 if ((showMode == Dtos.Enums.EnumShowMode.StockList || showMode == Dtos.Enums.EnumShowMode.StockInit))
                 {
                     isJinWeight = true;
-                    isJinPrice = (info.WeightWay == Dtos.Enums.WeightWay.Weight) && ShareData.ProductShowInfo != null ? ShareData.ProductShowInfo.IsCheckWeightUnit : false;
+                    isJinPrice = (info.WeightWay == Dtos.Enums.WeightWay.Optional) && ShareData.ProductShowInfo != null ? ShareData.ProductShowInfo.IsCheckWeightUnit : false;
                 }
                 else if (showMode == Dtos.Enums.EnumShowMode.ShoppingList || showMode == Dtos.Enums.EnumShowMode.ShoppingWindowUpdate)
                 {
                     // Shopping modes keep isJinWeight false, so the unit comes from
                     // showWeightUnit. They are gated by IsCheckShowWeightUnit instead.
-                    isJinPrice = (info.WeightWay == Dtos.Enums.WeightWay.Weight) && ShareData.ProductShowInfo != null ? ShareData.ProductShowInfo.IsCheckShowWeightUnit : false;
+                    isJinPrice = (info.WeightWay == Dtos.Enums.WeightWay.Optional) && ShareData.ProductShowInfo != null ? ShareData.ProductShowInfo.IsCheckShowWeightUnit : false;
                 }
             }
             if (info != null)

@@ -98,7 +98,7 @@ namespace MiveDor.Cashier.Service.Common.Context
             var allPromotionSchemes = ServiceConfig.PromotionLoader?.Invoke();
             if (allPromotionSchemes.IsNotNullAndEmpty())
             {
-                var promotionSchemes = PromotionApplyHelper.FindAndSortAvailablePromotions(PromotionApplyHelper.FindPromotionsForPriceDevice(allPromotionSchemes).FindAll(o => o.Mode == Model.Enums.PromotionMode.DirectSpecial), 0L, null);
+                var promotionSchemes = PromotionApplyHelper.FindAndSortAvailablePromotions(PromotionApplyHelper.FindPromotionsForPriceDevice(allPromotionSchemes).FindAll(o => o.Mode == Model.Enums.PromotionMode.Special), 0L, null);
                 List<PromotionItem> allItems = new List<PromotionItem>();
                 foreach (var promotionScheme in promotionSchemes)
                 {

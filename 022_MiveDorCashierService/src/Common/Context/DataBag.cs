@@ -45,7 +45,7 @@ namespace MiveDor.Cashier.Service.Common.Context
         /// <summary>
         /// AI识别配置（Ai开启才记载）- 这个属性添加主要是兼容称盘
         /// </summary>
-        public AiSetting AiRecognizeSetting { get; set; } = new AiSetting { Enabled = false, Vendor = AiVendor.SFAI };
+        public AiSetting AiRecognizeSetting { get; set; } = new AiSetting { Enabled = false, Vendor = AiVendor.Baidu };
 
         // 价签打印自定义参数设置
         public PriceTagSetting PriceTagSetting { get; set; } = null;

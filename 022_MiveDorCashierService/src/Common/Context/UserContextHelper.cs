@@ -39,7 +39,7 @@ namespace MiveDor.Cashier.Service.Common.Context
         /// types are left alone. Id is filled only when it is 0 or empty. Tenant, store, creator
         /// and create date are always overwritten.
         /// </summary>
-        public static void SetEntityCommonProperties<T>(T entity)
+        public static void SetEntityCommonProperties<T>(this T entity)
         {
             var entityPropertyInfoArray = entity.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance);
             foreach (var item in entityPropertyInfoArray)
@@ -118,8 +118,8 @@ namespace MiveDor.Cashier.Service.Common.Context
             // it returns silently.
             if (Global.UserInfo != null && !GlobalData.Instance.IsOnline)
             {
-                _logger.Info(ErrorCode.NotOnlineLoginMode);
-                throw new ServiceException(ErrorCode.NotOnlineLoginMode);
+                _logger.Info(ErrorCode.OpMustOnlineModel);
+                throw new ServiceException(ErrorCode.OpMustOnlineModel);
             }
         }
         /// <param name="url">传空，返回传递的值；传入http，返回http的值【PC端网络请求】；

@@ -119,7 +119,7 @@ namespace MiveDor.Cashier.Service.ElectronicPriceTag.Brands
                 Price = normalPrice,
                 Price1 = usePrice,
                 Sku = productId.ToString(),
-                Unit = extProduct.WeightWay == WeightWay.Weight ? Setting.IsCheckWeightUnit ? Setting.weightUnit : "kg" : extProduct.puName,
+                Unit = extProduct.WeightWay == WeightWay.AveragingWeight ? Setting.IsCheckWeightUnit ? Setting.weightUnit : "kg" : extProduct.puName,
                 UsePrice = extProduct.HasSpecialPrice ? 3 : hasVipPriceValid ? 2 : 1
             };
 

@@ -94,7 +94,7 @@ namespace MiveDor.Cashier.Service.Hub.Ai
 
         public void Stop(Action onStopped)
         {
-            if(Target == null || Target.Status != ServiceStatus.Started)
+            if(Target == null || Target.Status != ServiceStatus.Running)
             {
                 return;
             }
@@ -147,7 +147,7 @@ namespace MiveDor.Cashier.Service.Hub.Ai
             {
                 WeightOrCount = true
             };
-            var products = _productService.SearchProducts(searchParam, ProductSortType.CreateTimeDesc);
+            var products = _productService.SearchProducts(searchParam, ProductSortType.CreateDate);
             var aiProducts = products.Select(o => new AiProduct
             {
                 BarCode = o.BarCode,

@@ -121,10 +121,10 @@ namespace MiveDor.Cashier.Service.Hub.Douyin
                     switch (item.sku.groupon_type)
                     {
                         case 1:
-                            info.Mode = CouponMode.Product;
+                            info.Mode = CouponMode.ExchangeGift;
                             break;
                         case 2:
-                            info.Mode = CouponMode.Cash;
+                            info.Mode = CouponMode.Reduce;
                             break;
                         // Other groupon types leave Mode at its default.
                         default: break;

@@ -400,7 +400,7 @@ namespace MiveDor.Cashier.Service.Peripheral.BarcodeScales
             var scaleOperateResult = SyncProductsCore(scaleItem, scaleProductList, false);
             var result = new ObjectResult
             {
-                ErrorCode = scaleOperateResult.Success ? ErrorCode.Success : ErrorCode.SystemError,
+                ErrorCode = scaleOperateResult.Success ? ErrorCode.Success : ErrorCode.Failed,
                 ErrorMessage = scaleOperateResult.ErrorMessage,
                 Data = scaleOperateResult
             };

@@ -35,7 +35,7 @@ namespace MiveDor.Cashier.Service.Promotion.ActivityApply
             }
             // An order whose reward state is NoNeed or TaskExecuted never qualifies again, so the
             // receipt cannot trigger a second reward for the same order.
-            if (order.OrderInfo.ConsumeRewardState == TaskHandleStatus.Needless || order.OrderInfo.ConsumeRewardState == TaskHandleStatus.Success)
+            if (order.OrderInfo.ConsumeRewardState == TaskHandleStatus.Needless || order.OrderInfo.ConsumeRewardState == TaskHandleStatus.TaskExecuted)
             {
                 // 订单运行到这里之前已经执行了工单，不应重复计算
                 if (_logger.IsTraceEnabled)
@@ -192,7 +192,7 @@ namespace MiveDor.Cashier.Service.Promotion.ActivityApply
                     break;
                 // Item scope adds nothing, so its threshold total is always 0 and only a
                 // MinOrderAmount of 0 or less passes.
-                case ProductScope.Brand:
+                case ProductScope.Item:
                     break;
             }
             return orderItemsScoped.Sum(o => o.Receivableamount);

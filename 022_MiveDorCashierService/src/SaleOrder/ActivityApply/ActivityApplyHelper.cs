@@ -40,7 +40,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.ActivityApply
                     var promotionScheme = MemberDayActivitysBuildPromotions(activity);
                     if (promotionScheme != null) promotionSchemes.Add(promotionScheme);
                 }
-                else if (activity.ActivityType == MarketingActivityType.NewCommer)
+                else if (activity.ActivityType == MarketingActivityType.UnexpectedMarketingActivity)
                 {
                     var promotionScheme = NewCommerActivitysBuildPromotions(activity);
                     if (promotionScheme != null) promotionSchemes.Add(promotionScheme);
@@ -129,7 +129,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.ActivityApply
 
             // Works on a clone, so the caller's activity is never changed.
             var activity = act.AdaptClone();
-            if (activity.ActivityType != MarketingActivityType.NewCommer) return null;
+            if (activity.ActivityType != MarketingActivityType.UnexpectedMarketingActivity) return null;
 
             // Scope is AppointedProductAndAppointedCategoryExcluded, so no catch-all item is added
             // and only the listed activity items take part. MemberLevelALL is always true here,
@@ -164,7 +164,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.ActivityApply
                 MemberLevelALL = true,
                 MemberLevelIds = activity.MemberLevelAll ? new List<long>() : activity.MemberLevelIdString.SpileStringToLongList(),
                 Mode = PromotionMode.NewCommer,
-                Scope = ProductScope.Product,
+                Scope = ProductScope.AppointedProductAndAppointedCategoryExcluded,
                 ConfirmDate = activity.ModifyDate,
                 Discount = activity.OrderDiscountEnabled ? activity.OrderDiscount : 100,
                 AllowPreferential = false,
@@ -304,7 +304,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.ActivityApply
                     return CheckWeeksDayCanUse(promotionScheme.CycleValue.CommaSeperatedValueToList());
                 // RegularTime compares only the time of day, so the date parts of start and end
                 // are ignored here.
-                case ActivityCycleType.Days:
+                case ActivityCycleType.RegularTime:
                     return IsTimePeriodAvailableNow(promotionScheme.PromotionStartDate, promotionScheme.PromotionEndDate);
                 default:
                     return true;
@@ -325,7 +325,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.ActivityApply
                         .Exists(o => o == currentDate.Day.ToString());
                 case ActivityCycleType.Weeks:
                     return CheckWeeksDayCanUse(activity.CycleValue.CommaSeperatedValueToList());
-                case ActivityCycleType.Days:
+                case ActivityCycleType.RegularTime:
                     return IsTimePeriodAvailableNow(activity.StartDate, activity.EndDate);
                 default:
                     return true;

@@ -71,8 +71,8 @@ namespace MiveDor.Cashier.Service.SaleOrder.Events
         {
             // Any change type other than AlterPrice is shown as a subtotal change, together with
             // the item's Amount.
-            var typeText = changeType == ManualPriceChangeType.UnitPrice ? "改单价" : "改小计";
-            var changedValue = changeType == ManualPriceChangeType.UnitPrice ? orderItem.Price : orderItem.Amount;
+            var typeText = changeType == ManualPriceChangeType.AlterPrice ? "改单价" : "改小计";
+            var changedValue = changeType == ManualPriceChangeType.AlterPrice ? orderItem.Price : orderItem.Amount;
             ShowText($"{Prefix}{typeText}：{GetProductInfo(orderItem)}，从{preValue}改为{changedValue}");
         }
 
@@ -197,7 +197,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.Events
             }
 
             // Only the first wallet payment is read. OrderPays must not be null.
-            var walletPays = entireOrder.OrderPays.Find(o => o.PaymentMethod == MiveDorPaymentMethod.Member);
+            var walletPays = entireOrder.OrderPays.Find(o => o.PaymentMethod == MiveDorPaymentMethod.Wallet);
 
             // Nothing is shown when there is no wallet payment or its amount is not positive.
             if (walletPays != null && walletPays.WalletAmount > 0)

@@ -23,7 +23,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         {
             List<PosOrderPay> posOrderPays = new List<PosOrderPay>();
             // PayFull: no rounding; cash is measured against the order's unreceived amount.
-            if (context.FractionTrimMode == AmountFractionTrimMode.Disabled)
+            if (context.FractionTrimMode == AmountFractionTrimMode.PayFull)
             {
                 decimal totalCashPaid = 0;
                 if (payDetail.IsCashAutoFullyPaid)
@@ -61,8 +61,8 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 decimal fractionAmount = decimal.Zero;
                 // Rounding applies only to normal, non-quick orders in TrimFree mode with a
                 // positive receivable.
-                if (!entireOrder.OrderInfo.IsQuickOrder && entireOrder.OrderType == SaleOrderType.Sale
-                    && context.FractionTrimMode == AmountFractionTrimMode.OnlyCash &&
+                if (!entireOrder.OrderInfo.IsQuickOrder && entireOrder.OrderType == SaleOrderType.Normal
+                    && context.FractionTrimMode == AmountFractionTrimMode.TrimFree &&
                     entireOrder.ReceivableAmount > decimal.Zero)
                 {
                     var result = MaLing.Execute(needCashPayAmount, context.FractionTrimType);

@@ -51,16 +51,16 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 var appliedReceivableamount = 0m;
                 foreach (var childrenProduct in parentWithChildren.Children)
                 {
-                    var child = OrderBuilder.BuildOrderItem(order, childrenProduct.Product, OrderItemAddSource.ChildAutoAdd);
+                    var child = OrderBuilder.BuildOrderItem(order, childrenProduct.Product, OrderItemAddSource.Decompose);
                     child.ParentID = parentItem.Id;
                     child.OrderType = parentItem.OrderType;
                     switch ((ProductType) parentItem.Producttype)
                     {
-                        case ProductType.Binding:
-                            child.Producttype = (int)ProductType.BindingChild;
+                        case ProductType.WeightedMeatParent:
+                            child.Producttype = (int)ProductType.WeightedMeatChildren;
                             break;
-                        case ProductType.Mixed:
-                            child.Producttype = (int)ProductType.MixedChild;
+                        case ProductType.ComplexProductParent:
+                            child.Producttype = (int)ProductType.ComplexProductChildren;
                             break;
                         default:
                             _logger.Error("数据错误，待分解的父商品非父子商品类型，分解的条目为：" + parentItem.ToJson());

@@ -30,7 +30,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             // use ItemDiscount per item.
             return new PricingWayDecision
             {
-                PricingWayCategory = PreferentialPricingWayCategory.Discount,
+                PricingWayCategory = PreferentialPricingWayCategory.EachPricing,
                 PriceOrPercentageDiscount = promotionItem.Discount
             };
         }
@@ -55,7 +55,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         {
             return new PricingWayDecision
             {
-                PricingWayCategory = PreferentialPricingWayCategory.Discount,
+                PricingWayCategory = PreferentialPricingWayCategory.EachPricing,
                 PriceOrPercentageDiscount = promotionItem.ItemDiscount
             };
         }

@@ -75,7 +75,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 // 手工改价标记的是最后一次手工改成的价格
                 orderItem.IsManualPrice = false;
                 // （重新计算金额前）抹掉手工类优惠并重新设置优惠部分优惠属性，避免后续处理中使用该值造成影响
-                orderItem.ManualItemPreferentialType = PreferentialType.None;
+                orderItem.ManualItemPreferentialType = PreferentialType.Invalid;
                 orderItem.ManualItemPreferentialValue = 0;
 
                 var lastPref = orderItem.PreferentialShareds.LastOrDefault();
@@ -85,7 +85,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 // The counters, the first type and the promotion text are rebuilt from the
                 // remaining entries, because the removed entry had added to all of them.
                 orderItem.PreferentialCount = orderItem.PreferentialShareds.Count;
-                orderItem.FirstPreferentialType = orderItem.PreferentialShareds.FirstOrDefault()?.PreferentialType ?? PreferentialType.None;
+                orderItem.FirstPreferentialType = orderItem.PreferentialShareds.FirstOrDefault()?.PreferentialType ?? PreferentialType.Invalid;
                 orderItem.IsPreferential = orderItem.PreferentialShareds.Any();
 
                 var promotionInfo = "";

@@ -114,7 +114,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                         {
                             if (!memberPriceDictionary.ContainsKey(orderItem.SpecID))
                             {
-                                memberPriceDictionary.Add(orderItem.SpecID, Tuple.Create(MemberPriceDecidedType.PlusSpecialPrice, tmpPeriodicSpecialMemberPrice));
+                                memberPriceDictionary.Add(orderItem.SpecID, Tuple.Create(MemberPriceDecidedType.FixedCycle, tmpPeriodicSpecialMemberPrice));
                                 continue;
                             }
                         }
@@ -152,7 +152,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                         exceedLimit = true;
                     }
 
-                    memberPriceDictionary.Add(orderItem.SpecID, Tuple.Create(MemberPriceDecidedType.Member, memberPrice));
+                    memberPriceDictionary.Add(orderItem.SpecID, Tuple.Create(MemberPriceDecidedType.MemberLevel, memberPrice));
                 }
             }
             // Specs collected here lose their member price, because a promotion price below it
@@ -255,7 +255,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                     {
                         if (!memberPriceDictionary.ContainsKey(orderItem.SpecID))
                         {
-                            memberPriceDictionary.Add(orderItem.SpecID, Tuple.Create(MemberPriceDecidedType.PlusSpecialPrice, tmpPeriodicSpecialMemberPrice));
+                            memberPriceDictionary.Add(orderItem.SpecID, Tuple.Create(MemberPriceDecidedType.FixedCycle, tmpPeriodicSpecialMemberPrice));
                             continue;
                         }
                     }
@@ -273,7 +273,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 }
                 else if (!memberPriceDictionary.ContainsKey(orderItem.SpecID))
                 {
-                    memberPriceDictionary.Add(orderItem.SpecID, Tuple.Create(MemberPriceDecidedType.Member, memberPrice));
+                    memberPriceDictionary.Add(orderItem.SpecID, Tuple.Create(MemberPriceDecidedType.MemberLevel, memberPrice));
                 }
             }
 
@@ -499,7 +499,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             }
 
             // 过滤出“限时特价”类型的activity
-            var specialActivities = activities.FindAll(o => o.activityType == (int)MarketingActivityType.NewCommer);
+            var specialActivities = activities.FindAll(o => o.activityType == (int)MarketingActivityType.SpecialOffer);
 
             var available = new List<DownloadActivity>();
 

@@ -46,7 +46,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         {
             // Called for its check of the pay mode; the result is not used.
             EnsurePayMode(context, payDetail.PmSign);
-            var posOrderPay = OrderBuilder.BuildOrderPay(payDetail, entireOrder.OrderInfo, PayStatus.NotPaid);
+            var posOrderPay = OrderBuilder.BuildOrderPay(payDetail, entireOrder.OrderInfo, PayStatus.Paying);
             return new List<PosOrderPay>
             {
                 posOrderPay,
@@ -66,7 +66,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 order.OrderRefundNo = outRefundNo;
             }
 
-            var terminalTrace = OrderNoUtil.GetTerminalTrace(SysOrderType.Return, false);
+            var terminalTrace = OrderNoUtil.GetTerminalTrace(SysOrderType.RefundOrder, false);
             var terminalTime = DateTime.Now.FormatyyyyMMddHHmmss();
 
             var paom =new MiveDorRefundParam();

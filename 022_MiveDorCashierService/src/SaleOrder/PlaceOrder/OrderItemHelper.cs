@@ -357,8 +357,8 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             {
                 foreach (var preferential in posOrderItem.PreferentialShareds)
                 {
-                    if (preferential.PreferentialType != PreferentialType.WholeDiscount &&
-                        preferential.PreferentialType != PreferentialType.WholeBargain)
+                    if (preferential.PreferentialType != PreferentialType.合计打折优惠 &&
+                        preferential.PreferentialType != PreferentialType.合计折扣优惠)
                     {
                         return true;
                     }

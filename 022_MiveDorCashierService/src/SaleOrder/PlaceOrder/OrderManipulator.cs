@@ -162,14 +162,14 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             //计算异常单
             var preferentials = itemPreferentials.Where(o =>
                 o.PreferentialType == PreferentialType.ManualDiscount ||
-                o.PreferentialType == PreferentialType.ManualAdjustPrice ||
-                o.PreferentialType == PreferentialType.ManualChangeSubtotal ||
-                o.PreferentialType == PreferentialType.WholeDiscount ||
-                o.PreferentialType == PreferentialType.ManualGive).ToList();
+                o.PreferentialType == PreferentialType.ManualPlus ||
+                o.PreferentialType == PreferentialType.ManualCurrentPriceAdjust ||
+                o.PreferentialType == PreferentialType.ManualWholeDiscount ||
+                o.PreferentialType == PreferentialType.ManualItemDiscount).ToList();
             //手动抹零 手动整单折
             var wholeOrderPreferential = orderPreferentials.FirstOrDefault(o =>
-                o.PreferentialType == PreferentialType.WholeBargain ||
-                o.PreferentialType == PreferentialType.WholeDiscount);
+                o.PreferentialType == PreferentialType.ManualWipeOff ||
+                o.PreferentialType == PreferentialType.ManualOrderDiscount);
             #region  支付分摊
 
             // Pay shares are computed after completion info is set, so they see the final pays and
@@ -188,7 +188,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             // save below does not wait for them.
             Task.Run(() =>
             {
-                if (entireOrder.OrderInfo.OrderType == SaleOrderType.Sale)
+                if (entireOrder.OrderInfo.OrderType == SaleOrderType.Common)
                 {
                     if (preferentials != null && preferentials.Count > 0)
                     {
@@ -216,7 +216,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             var existsOrder = _saleOrderService.GetOrderById(orderToCancel.Id);
             if (existsOrder != null)
             {
-                if (orderToCancel.Paymentstatus == TradeStatus.Paid)
+                if (orderToCancel.Paymentstatus == TradeStatus.Success)
                 {
                     throw new ServiceException("订单已支付，不支持取消");
                 }
@@ -246,7 +246,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 var absPoint = Math.Abs(refundEntireOrder.OrderInfo.Addpoint);
                 Task.Factory.StartNew(() =>
                 {
-                    _memberApi.ChangePoint(MemberPointChangeSource.RevokeOrderReward, refundEntireOrder.OrderInfo.MemberID,
+                    _memberApi.ChangePoint(MemberPointChangeSource.OrderRefund, refundEntireOrder.OrderInfo.MemberID,
                         absPoint, refundEntireOrder.OrderID, refundEntireOrder.OrderNo, refundEntireOrder.ReceivableAmount);
                 });
             }
@@ -327,7 +327,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
 
             // Stock is adjusted after the transaction commits and outside it. A failure here does
             // not roll back the saved orders.
-            if (refundEntireOrder.OrderInfo.OrderType == SaleOrderType.Sale)
+            if (refundEntireOrder.OrderInfo.OrderType == SaleOrderType.Common)
             {
                 // A Common order reduces stock and a Return order adds it back. Other order types
                 // leave stock untouched.
@@ -483,10 +483,10 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         {
             var order = entireOrder.OrderInfo;
 
-            order.BusinessStatus = OrderBusinessStatus.Success;
-            order.Paymentstatus = TradeStatus.Paid;
+            order.BusinessStatus = OrderBusinessStatus.Completed;
+            order.Paymentstatus = TradeStatus.Success;
             order.Finishdate = DateTime.Now.ToDateTimeString();
-            order.VerificationStatus = entireOrder.OrderInfo.IsExceptionOrder ? OrderVerificationStatus.Pending : OrderVerificationStatus.Normal;
+            order.VerificationStatus = entireOrder.OrderInfo.IsExceptionOrder ? OrderVerificationStatus.Abnormal : OrderVerificationStatus.Normal;
             // The wipe-off amount is the sum of pays whose PayNo is "06". With none, it becomes 0.
             order.Malingamount = entireOrder.OrderPays.FindAll(o => o.PayNo == "06").Sum(o => o.Amount);
             // ActualReceivable is copied before Receivedamount is recomputed at the end, so it
@@ -501,7 +501,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 //订单积分
                 var point = 0.0M;
                 var orderRewardPoint =
-                    entireOrder.OrderInfo.OrderType == SaleOrderType.Sale
+                    entireOrder.OrderInfo.OrderType == SaleOrderType.Common
                         ? point
                         : -point;//要加负号
 
@@ -519,14 +519,14 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 var paidCardAmount = 0.0M;//该笔订单使用会员卡储值支付抵现金额
                 var orderCardAmount = 0.0M;//用于消费的会员卡金额
                 // Only wallet pays made by this order's own member count as stored-value payment.
-                var memberPayModel = entireOrder.OrderPays.Find(o => o.PaymentMethod == MiveDorPaymentMethod.Member && o.MemberId == memberInfo.id);
+                var memberPayModel = entireOrder.OrderPays.Find(o => o.PaymentMethod == MiveDorPaymentMethod.MemberWallet && o.MemberId == memberInfo.id);
                 if (memberPayModel != null)
                 {
                     paidCardAmount = memberPayModel.Amount;
                     // Non-Common orders negate the wallet amount. For example, with a balance of
                     // 100 and a wallet pay of 30, a Common order gets PreCardAmount 130 and
                     // Aftamount 100.
-                    orderCardAmount = entireOrder.OrderInfo.OrderType == SaleOrderType.Sale
+                    orderCardAmount = entireOrder.OrderInfo.OrderType == SaleOrderType.Common
                         ? memberPayModel.Amount
                         : -memberPayModel.Amount;//负单变为负数储值支付
                 }

@@ -153,7 +153,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 }
                 // When the trim applies to cash only, the cash-only mode is chosen so other
                 // payments keep their exact amounts.
-                varFractionTrimMode = isAmountTailTrimOnlyCash ? AmountFractionTrimMode.OnlyCash : AmountFractionTrimMode.Global;
+                varFractionTrimMode = isAmountTailTrimOnlyCash ? AmountFractionTrimMode.抹零到角只修正Cash : AmountFractionTrimMode.抹零到角;
             }
             return varFractionTrimMode;
         }

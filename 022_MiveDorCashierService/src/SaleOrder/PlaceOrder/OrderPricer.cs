@@ -192,7 +192,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             // carries. Every later weighing check uses the overridden value.
             if (posProduct.ptype == 2 && posProduct.slaveProductType == "11")
             {
-                weightWay = WeightWay.Weight;//强制设置为称重商品
+                weightWay = WeightWay.LooseWeighingProduct;//强制设置为称重商品
                 _logger.Info("当前商品为组合称重，强制设置为称重商品");
             }
             string packagedCodeMsg = packagedCode != null ? "，包装码信息：" + packagedCode.ToJson() : "";
@@ -209,7 +209,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             decimal packingAmount = 0;
             decimal parWeightUnitPrice;
             decimal finalPrice;
-            var isWeightCategory = weightWay == WeightWay.Weight; //称重品
+            var isWeightCategory = weightWay == WeightWay.LooseWeighingProduct; //称重品
             var ispricedbyJin = false;
             var srcPosProduct = posProduct;
             // IsJinPrice is written onto the caller's product object here and later copied onto
@@ -232,7 +232,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 packingCode = packagedCode.PackingCode;
                 switch (packagedCode.CodeType)
                 {
-                    case BarCodeType.CODE_13_AMOUNT: //金额码
+                    case BarCodeType.Loose: //金额码
                         // The amount is rounded to the money precision before the zero check, so
                         // an amount that rounds to zero is also refused.
                         packingAmount = PriceHelper.RoundAmount(packagedCode.Amount);
@@ -269,13 +269,13 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                         }
                         break;
 
-                    case BarCodeType.CODE_13_WEIGHT: //重量码
+                    case BarCodeType.Weight: //重量码
                         quantity = packagedCode.Quantity;
                         Assert.True(quantity > 0, "包装码中的" + "重量为0，不允许销售。请检查包装码是否正确");
                         break;
 
-                    case BarCodeType.CODE_18_WEIGHT_AMOUNT: //数量码
-                    case BarCodeType.CODE_18_WEIGHT_PRICE: //混合码
+                    case BarCodeType.Quantity: //数量码
+                    case BarCodeType.PriceAndWeight: //混合码
                         parWeightUnitPrice = packagedCode.Price;
 
                         var parQuantity = packagedCode.Quantity;
@@ -316,7 +316,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
 
                 // Only weighed, combined or PLUS-gift items take their quantity from the weight
                 // argument. Every other scan adds exactly 1.
-                quantity = (isWeightCategory || isPlusGiveQty || (weightWay == WeightWay.Count)) ? weight : 1;
+                quantity = (isWeightCategory || isPlusGiveQty || (weightWay == WeightWay.Combine)) ? weight : 1;
             }
 
             // This check covers every path, so a zero or negative weight and any packaged-code
@@ -460,7 +460,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             var residueOrderItems = new List<PosOrderItem>();
             // Promotions and member comparisons only run for sale orders. Other order types only
             // get stripping and merging.
-            if (EntireOrder.OrderInfo.OrderType == SaleOrderType.Sale)
+            if (EntireOrder.OrderInfo.OrderType == SaleOrderType.Order)
             {
                 var notSplitActivityItems = new List<PosOrderItem>();
                 if (EntireOrder.IsMember)
@@ -483,7 +483,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                             _promotionSchemeSet.Activities,
                             stripedAutomatableItems,
                             EntireOrder.MemberInfo,
-                            MarketingActivityType.MembersDay, ref notSplitActivityItems);
+                            MarketingActivityType.ChargeLift, ref notSplitActivityItems);
 
 
                     // Member prices are compared per line. Lines that got a member price are both
@@ -600,7 +600,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             {
                 // Lines with a manually changed total or a member price add their discounted
                 // Amount. All other lines add the pre-discount Totalamount.
-                if (item.FirstPreferentialType == PreferentialType.ManualChangeSubtotal)
+                if (item.FirstPreferentialType == PreferentialType.IntegralChange)
                 {
                     totalAmount += item.Amount;
                 }
@@ -760,7 +760,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             {
                 // Normal and PLUS decisions map to their own price types. Every other decision is
                 // run as the 30-month/30-day type.
-                var executor = PreferentialExecutorFactory.CreatePreferentialExecutor(decidedItem.DecidedType == MemberPriceDecidedType.Member ? PreferentialType.Member : decidedItem.DecidedType == MemberPriceDecidedType.PlusMember ? PreferentialType.PlusPrice : PreferentialType.PlusSpecialPrice);
+                var executor = PreferentialExecutorFactory.CreatePreferentialExecutor(decidedItem.DecidedType == MemberPriceDecidedType.Member ? PreferentialType.Member : decidedItem.DecidedType == MemberPriceDecidedType.PlusMember ? PreferentialType.PlusPrice : PreferentialType.IsMember30Month);
                 var context = new PreferentialExecutingContext()
                 {
                     Member = EntireOrder.MemberInfo,
@@ -780,7 +780,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 // When the 30-day free benefit leaves quantity unpriced, the remainder is compared
                 // with promotions. If promotions win, the remainder is left for them. Otherwise
                 // the PLUS price is tried, then the normal member price.
-                if (decidedItem.DecidedType == MemberPriceDecidedType.PlusSpecialPrice && result.RemainingOrderItems.Count > 0)
+                if (decidedItem.DecidedType == MemberPriceDecidedType.PlusMember30Day && result.RemainingOrderItems.Count > 0)
                 {
                     // 剩余的商品，可以选择1.自动比价，一次与30天免费，一次与是否PLUS会员价对比 2.直接执行PLUS会员价
                     var otherCompareResidues = new List<PosOrderItem>();
@@ -998,7 +998,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                     EntireOrder.MemberInfo, _allMemberLevels, _promotionSchemeSet, exceedLimitAmount); //只有会员优惠的集合
             foreach (var decidedItem in memberPriceDecidedItems)
             {
-                var executor = PreferentialExecutorFactory.CreatePreferentialExecutor(decidedItem.DecidedType == MemberPriceDecidedType.Member ? PreferentialType.Member : decidedItem.DecidedType == MemberPriceDecidedType.PlusMember ? PreferentialType.PlusPrice : PreferentialType.PlusSpecialPrice);
+                var executor = PreferentialExecutorFactory.CreatePreferentialExecutor(decidedItem.DecidedType == MemberPriceDecidedType.Member ? PreferentialType.Member : decidedItem.DecidedType == MemberPriceDecidedType.PlusMember ? PreferentialType.PlusPrice : PreferentialType.IsMember30Month);
                 var context = new PreferentialExecutingContext()
                 {
                     Member = EntireOrder.MemberInfo,
@@ -1014,7 +1014,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 }
                 // This branch only runs for members with PLUS pricing. For other members, a 30-day
                 // remainder is neither re-priced nor added to the residues.
-                if (decidedItem.DecidedType == MemberPriceDecidedType.PlusSpecialPrice && result.RemainingOrderItems.Count > 0
+                if (decidedItem.DecidedType == MemberPriceDecidedType.PlusMember30Day && result.RemainingOrderItems.Count > 0
                     && EntireOrder.MemberInfo.isPlusMemberPrice==true)
                 {
                     if (EntireOrder.MemberInfo.isPlusMemberPrice==true)
@@ -1093,8 +1093,8 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             // Automatic global rounding-down applies only to non-quick sale orders with a positive
             // receivable amount. It only stores the trim amount and does not change any line.
             if (!EntireOrder.OrderInfo.IsQuickOrder
-                && EntireOrder.OrderType == SaleOrderType.Sale
-                && _orderConfig.FractionTrimMode == AmountFractionTrimMode.Global
+                && EntireOrder.OrderType == SaleOrderType.Order
+                && _orderConfig.FractionTrimMode == AmountFractionTrimMode.GlobalottomTrimming
                 && EntireOrder.ReceivableAmount > 0)  //全局向下抹零
             {
                 // 计算抹零金额
@@ -1236,7 +1236,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             var oldPrice = orderItem.Price;
             ExecuteOneItemPreferential(orderItem, PreferentialType.ManualAdjustPrice, executingContext);
 
-            Singleton<OrderEventMonitor>.Instance.OnItemPriceChanged(orderItem, ManualPriceChangeType.UnitPrice, oldPrice);
+            Singleton<OrderEventMonitor>.Instance.OnItemPriceChanged(orderItem, ManualPriceChangeType.Single, oldPrice);
         }
 
         /// <summary>
@@ -1253,9 +1253,9 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 Accreditor = accreditor
             };
             var oldAmount = orderItem.Amount;
-            ExecuteOneItemPreferential(orderItem, PreferentialType.ManualChangeSubtotal, executingContext);
+            ExecuteOneItemPreferential(orderItem, PreferentialType.IntegralChange, executingContext);
 
-            Singleton<OrderEventMonitor>.Instance.OnItemPriceChanged(orderItem, ManualPriceChangeType.ItemAmount, oldAmount);
+            Singleton<OrderEventMonitor>.Instance.OnItemPriceChanged(orderItem, ManualPriceChangeType.Total, oldAmount);
         }
 
         /// <summary>
@@ -1349,7 +1349,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             var orderInfo = EntireOrder;
             var oldReceivableAmount = orderInfo.ReceivableAmount;
 
-            ExecuteWholePreferential(PreferentialType.WholeReduction, newTotal, accreditor);
+            ExecuteWholePreferential(PreferentialType.ReduceAmount, newTotal, accreditor);
 
             Singleton<OrderEventMonitor>.Instance.OnOrderWholeBargain(orderInfo, oldReceivableAmount);
         }
@@ -1373,7 +1373,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         {
             var orderInfo = EntireOrder;
 
-            ExecuteWholePreferential(PreferentialType.RoundJiao, newDiscountPercentage, accreditor);
+            ExecuteWholePreferential(PreferentialType.WholeRoundingCorner, newDiscountPercentage, accreditor);
 
             Singleton<OrderEventMonitor>.Instance.OnOrderWholeDiscount(orderInfo, newDiscountPercentage);
         }
@@ -1385,7 +1385,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         {
             var orderInfo = EntireOrder;
 
-            ExecuteWholePreferential(PreferentialType.RoundFen, newDiscountPercentage, accreditor);
+            ExecuteWholePreferential(PreferentialType.MallFrist, newDiscountPercentage, accreditor);
 
             Singleton<OrderEventMonitor>.Instance.OnOrderWholeDiscount(orderInfo, newDiscountPercentage);
         }
@@ -1397,7 +1397,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         {
             var orderInfo = EntireOrder;
 
-            ExecuteWholePreferential(PreferentialType.Point, newDiscountPercentage, accreditor);
+            ExecuteWholePreferential(PreferentialType.WholeIntegralChange, newDiscountPercentage, accreditor);
 
             Singleton<OrderEventMonitor>.Instance.OnOrderWholeDiscount(orderInfo, newDiscountPercentage);
         }
@@ -1408,7 +1408,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         public void ManualCoupon(decimal newDiscountPercentage, PosWorker accreditor)
         {
             var orderInfo = EntireOrder;
-            ExecuteWholePreferential(PreferentialType.Coupon, newDiscountPercentage, accreditor);
+            ExecuteWholePreferential(PreferentialType.CouponSettlementOff, newDiscountPercentage, accreditor);
 
             Singleton<OrderEventMonitor>.Instance.OnOrderWholeDiscount(orderInfo, newDiscountPercentage);
         }
@@ -1584,7 +1584,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         /// <param name="posWorker"></param>
         public void SetFree(PosOrderItem orderItem, string giveReason, PosWorker posWorker)
         {
-            ExecuteOneItemPreferential(orderItem, PreferentialType.ManualGive, new PreferentialExecutingContext() { IsGive = true, GiveReason = giveReason, Accreditor = posWorker });
+            ExecuteOneItemPreferential(orderItem, PreferentialType.MakePresentable, new PreferentialExecutingContext() { IsGive = true, GiveReason = giveReason, Accreditor = posWorker });
 
             Singleton<OrderEventMonitor>.Instance.OnItemPresented(orderItem);
         }
@@ -1595,7 +1595,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         /// <param name="orderItem"></param>
         public void CancelFree(PosOrderItem orderItem)
         {
-            ExecuteOneItemPreferential(orderItem, PreferentialType.ManualGive, new PreferentialExecutingContext() { IsGive = false });
+            ExecuteOneItemPreferential(orderItem, PreferentialType.MakePresentable, new PreferentialExecutingContext() { IsGive = false });
 
             Singleton<OrderEventMonitor>.Instance.OnItemPresentedCancelled(orderItem);
         }
@@ -1734,7 +1734,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 // gift balance.
                 if (EntireOrder.MemberInfo.id == payDetail.MemberId)
                 {
-                    if (payDetail.PaymentMethod == MiveDorPaymentMethod.Member)
+                    if (payDetail.PaymentMethod == MiveDorPaymentMethod.Balance)
                     {
                         var cardDeductResult = payDetail.CardDeductResult;
                         if (cardDeductResult?.IsDeductedProportional == true)//如果是赠送余额的话
@@ -1789,7 +1789,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
 
             // Deleting a balance payment gives back exactly what AddPayment took, using the same
             // proportional split.
-            if (EntireOrder.MemberInfo?.id == orderPay.MemberId && orderPay.PaymentMethod == MiveDorPaymentMethod.Member)
+            if (EntireOrder.MemberInfo?.id == orderPay.MemberId && orderPay.PaymentMethod == MiveDorPaymentMethod.Balance)
             {
                 var cardDeductResult = orderPay.CardDeductResult;
                 if (cardDeductResult?.IsDeductedProportional == true)//如果是赠送余额
@@ -1936,7 +1936,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 return;
             }
 
-            if (EntireOrder.OrderInfo.OrderType==SaleOrderType.Sale)
+            if (EntireOrder.OrderInfo.OrderType==SaleOrderType.Order)
             {
                 // Payment totals are refreshed before a sale order is settled. Other order types
                 // settle with the totals they already have.
@@ -1949,7 +1949,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             // The settled order returned by the manipulator replaces the current one, and the
             // event is chosen by order type: success for sales, refund otherwise.
             EntireOrder = settledOrder;
-            if (EntireOrder.OrderInfo.OrderType == SaleOrderType.Sale)
+            if (EntireOrder.OrderInfo.OrderType == SaleOrderType.Order)
             {
                 Singleton<OrderEventMonitor>.Instance.OnOrderSuccess(settledOrder);
             }

@@ -33,7 +33,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             PayingContext Context)
         {
             // Deducts the order's UsePoint total, not this record's CardChangePoint.
-            _memberApi.ChangePoint(MemberPointChangeSource.PointPay,
+            _memberApi.ChangePoint(MemberPointChangeSource.PosBarGerePayment,
               entireOrder.MemberInfo.id,
                  entireOrder.OrderInfo.UsePoint,
                   entireOrder.OrderID,
@@ -44,7 +44,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         protected override void RefundCore(PosOrderPay orderPay, EntireOrder entireOrder, PayingContext context)
         {
             // Gives back the points recorded on this payment.
-            _memberApi.ChangePoint(MemberPointChangeSource.PointRefund,
+            _memberApi.ChangePoint(MemberPointChangeSource.PosBarGerePaymentSupplement,
               entireOrder.MemberInfo.id,
                  orderPay.CardChangePoint,
                   entireOrder.OrderID,

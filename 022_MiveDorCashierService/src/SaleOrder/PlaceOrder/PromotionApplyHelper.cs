@@ -22,10 +22,10 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         /// </summary>
         public static readonly List<ProductScope> ScopePriority = new List<ProductScope>()
         {
-            ProductScope.Product //--当同个购物篮下同时设置"指定款式"和"整单"或者"指定商品属性"范围的促销，优先处理"指定款式"的促销。
+            ProductScope.SpecScope //--当同个购物篮下同时设置"指定款式"和"整单"或者"指定商品属性"范围的促销，优先处理"指定款式"的促销。
             , ProductScope.Category //--按商品类别（包括商品属性范围、品牌范围），商品类别优先。
             , ProductScope.Brand  // -- 其次是品牌优先，促销范围是品牌的优先按品牌促销；
-            , ProductScope.All //--再次是整单促销；促销范围是整单的排在最后执行，如果返回的结果表明影响了其他更具体的促销目标，那么取消整单促销。
+            , ProductScope.OrderScope //--再次是整单促销；促销范围是整单的排在最后执行，如果返回的结果表明影响了其他更具体的促销目标，那么取消整单促销。
         };
         /// <summary>
         /// 从会员信息、购物篮信息、适用时间来处理促销优先级
@@ -77,7 +77,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                     PromotionScheme schemeCopy = scheme.AdaptClone();
                     switch (scheme.Scope)
                     {
-                        case ProductScope.All:
+                        case ProductScope.OrderScope:
                             //--整单范围逐个计算即可
                             schemeCopy.AllItems = scheme.AllItems.Select(o => o).ToList();
                             schemeCopy.IncludedItems = scheme.IncludedItems.Select(o => o).ToList();
@@ -101,7 +101,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                                 continue;
                             }
                             break;
-                        case ProductScope.Product:
+                        case ProductScope.SpecScope:
                             //--商品范围--需要按顺序给款式明细排序
                             schemeCopy.AllItems = FindOrderedPromotionItemsBySpec(scheme.AllItems, orderedSpecIds);
                             schemeCopy.IncludedItems = FindOrderedPromotionItemsBySpec(scheme.IncludedItems, orderedSpecIds);
@@ -145,7 +145,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                     // CheckActivityOfPromotionScheme) skip the date and weekday checks and are
                     // judged by ActivityApplyHelper instead.
                     if (!CheckActivityOfPromotionScheme(scheme.Mode) //--红包作为营销促销，不需要传入和校验该条件
-                        && !ApplyConditionHelper.IsTimeAvailableNow(TimeLimitType.Limited, scheme.PromotionStartDate, scheme.PromotionEndDate))
+                        && !ApplyConditionHelper.IsTimeAvailableNow(TimeLimitType.Date, scheme.PromotionStartDate, scheme.PromotionEndDate))
                     {
                         //--判断日期是否在这个促销期间内
                         if (PricingLogger.IsTraceEnabled)
@@ -153,7 +153,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                             PricingLogger.Trace("方案过滤--" + promotionSchemeTag + "由于不在可用日期内，已被移除");
                         }
                     }
-                    else if (scheme.Mode == PromotionMode.DirectSpecial
+                    else if (scheme.Mode == PromotionMode.CommodityScopeMarkDown
                              && !ApplyConditionHelper.IsTimePeriodAvailableNow(scheme.PromotionStartTime,
                                  scheme.PromotionEndTime))
                     {
@@ -209,13 +209,13 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 List<PromotionItem> allItemsToRemove = new List<PromotionItem>();
                 // Order-scope schemes take no part in the overlap check. They pass straight
                 // through to the final list below.
-                var rangedSchemes = sortedCopiesToWorkOn.FindAll(o => o.Scope != ProductScope.All);
+                var rangedSchemes = sortedCopiesToWorkOn.FindAll(o => o.Scope != ProductScope.OrderScope);
                 foreach (PromotionScheme scheme in rangedSchemes)
                 {
                     //--先监测品类、款式促销方案，然后监察商品类别促销方案
                     string schemeTag = GetPromotionTag(scheme);
                     List<PromotionItem> currentSchemeProductItems = new List<PromotionItem>();
-                    if (scheme.Scope == ProductScope.Product)
+                    if (scheme.Scope == ProductScope.SpecScope)
                     {
                         currentSchemeProductItems = scheme.IncludedItems.FindAll(IsProductScopeItem);
                     }
@@ -282,13 +282,13 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                     }
                     switch (act.Scope)
                     {
-                        case ProductScope.All:
+                        case ProductScope.OrderScope:
                         finalPromotionOrders.Add(act);
                         break;
                         case ProductScope.Category:
                         AddSchemeIfValid(finalPromotionOrders, act, IsCatetoryScopeItem);
                         break;
-                        case ProductScope.Product:
+                        case ProductScope.SpecScope:
                         AddSchemeIfValid(finalPromotionOrders, act, IsProductScopeItem);
                         break;
                         case ProductScope.Brand:
@@ -323,8 +323,8 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         /// <returns></returns>
         public static bool CheckActivityOfPromotionScheme(PromotionMode promotionMode)
         {
-            return promotionMode == PromotionMode.MembersDay
-                   || promotionMode == PromotionMode.NewCommer;
+            return promotionMode == PromotionMode.PreferentialActivityRedEnvelope
+                   || promotionMode == PromotionMode.PreferentialActivityCoupon;
         }
 
         /// <summary>
@@ -412,7 +412,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 case ProductScope.Category:
                     key += String.Format("_{0}", item.CategoryId);
                     break;
-                case ProductScope.Product:
+                case ProductScope.SpecScope:
                     key += String.Format("_{0}", item.SpecId);
                     break;
                 case ProductScope.Brand:
@@ -514,15 +514,15 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             {
                 //--现在电咖上这个接口是空接口，先由自己维护清单
                 return source.FindAll(o =>
-                    o.Mode == PromotionMode.DirectDiscount
-                    || o.Mode == PromotionMode.DirectSpecial
-                    || o.Mode == PromotionMode.QuantityMetDiscount
-                    || o.Mode == PromotionMode.TimeDiscount
-                    || o.Mode == PromotionMode.MembersDay
-                    || o.Mode == PromotionMode.EvenSpecial
-                    || o.Mode == PromotionMode.QuantityMetSpecial
-                    || o.Mode == PromotionMode.QuantityMetFixedPrice
-                    || o.Mode == PromotionMode.AmountMetMoneyOff
+                    o.Mode == PromotionMode.BrandScopeMarkDown
+                    || o.Mode == PromotionMode.CommodityScopeMarkDown
+                    || o.Mode == PromotionMode.OrderScopeMarkDown
+                    || o.Mode == PromotionMode.SingleProductOperation
+                    || o.Mode == PromotionMode.MemberScopeMarkDown
+                    || o.Mode == PromotionMode.BrandScopePledgeScarcing
+                    || o.Mode == PromotionMode.OrderCategoryScopeMarkDown
+                    || o.Mode == PromotionMode.CommodityScopeMarkDownByEndTime
+                    || o.Mode == PromotionMode.FullReduction
                 );
             }
             return promotions;
@@ -544,7 +544,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
 
         public static bool IsPriceDeviceConcernedPromotion(PromotionMode mode)
         {
-            return mode == PromotionMode.DirectSpecial;
+            return mode == PromotionMode.CommodityScopeMarkDown;
         }
 
 
@@ -626,7 +626,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             if (!scheme.AllowPreferential)
             {
                 //--会员折扣时，仅享受过一次会员优惠的单品仍可参与
-                var isMemberMarkDown = scheme.Mode == PromotionMode.MembersDay; //--会员身份折扣或等级折扣
+                var isMemberMarkDown = scheme.Mode == PromotionMode.MemberScopeMarkDown; //--会员身份折扣或等级折扣
                 if (isMemberMarkDown)
                 {
                     // Under a non-stacking member discount, an item whose single prior discount

@@ -201,7 +201,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 case ProductScope.Category: //品类范围的促销方案
                     return this.ApplyCategoryScopePromotion(scheme, orderItems, context, this.DecideCategoryScopePricingWay);
 
-                case ProductScope.Product: //货品范围的促销方案
+                case ProductScope.SpecialProduct: //货品范围的促销方案
                     return this.ApplyProductScopePromotion(scheme, orderItems, context, this.DecideProductScopePricingWay);
 
                 case ProductScope.Brand: //品牌范围的促销方案
@@ -358,7 +358,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 perOrderLimit = PriceHelper.RoundQuantity(perOrderLimit * 2);
             }
 
-            if (pricingWayCategory == PreferentialPricingWayCategory.PriceDirect)
+            if (pricingWayCategory == PreferentialPricingWayCategory.SpecialPrice)
             {
                 discountedPrice = priceOrPercentageDiscount;
 
@@ -438,7 +438,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         {
             return new PricingWayDecision()
             {
-                PricingWayCategory = PreferentialPricingWayCategory.PriceDirect,
+                PricingWayCategory = PreferentialPricingWayCategory.SpecialPrice,
                 PriceOrPercentageDiscount = promotionItem.SpecialPrice
             };
         }

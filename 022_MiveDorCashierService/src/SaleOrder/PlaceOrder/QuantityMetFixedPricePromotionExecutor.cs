@@ -3,6 +3,7 @@ using MiveDor.Cashier.Infrastructure.Extensions;
 using MiveDor.Cashier.Infrastructure.Model.Algorithm;
 using MiveDor.Cashier.Infrastructure.Validation;
 using MiveDor.Cashier.Model.DbEntity;
+using MiveDor.Cashier.Model.Common.Converter;
 using MiveDor.Cashier.Model.Enums;
 using MiveDor.Cashier.Model.Promotion;
 using System;

@@ -37,7 +37,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             var payDetailNew = OrderBuilder.BuildGeneralPayDetail(EnsurePayMode(context, "10"), payDetail.Amount);
             payDetailNew.TerminalTime = payDetail.TerminalTime;
             payDetailNew.TerminalTrace = payDetail.TerminalTrace;
-            var posOrderPay = OrderBuilder.BuildOrderPay(payDetailNew, entireOrder.OrderInfo, PayStatus.NotPaid);
+            var posOrderPay = OrderBuilder.BuildOrderPay(payDetailNew, entireOrder.OrderInfo, PayStatus.Paying);
             result.Add(posOrderPay);
             return result;
         }
@@ -57,7 +57,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
 
             // A fresh trace and time identify this refund request; they are stored on the payment
             // below.
-            var terminalTrace = OrderNoUtil.GetTerminalTrace(SysOrderType.Return, false);
+            var terminalTrace = OrderNoUtil.GetTerminalTrace(SysOrderType.RefundOrder, false);
             var terminalTime = DateTime.Now.FormatyyyyMMddHHmmss();
 
             var form = new SchoolPayRefundParam

@@ -400,7 +400,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             PromotionApplyHelper.RemovePromotionConflictingOrderItems(scheme, ref applicableOrderItems);
             // Zero-amount lines stay eligible only in these four modes. In every other mode they
             // are dropped.
-            if (scheme.Mode != Model.Enums.PromotionMode.QuantityMetGift&& scheme.Mode != Model.Enums.PromotionMode.QuantityMetMoneyOff && scheme.Mode != Model.Enums.PromotionMode.QuantityMetDiscount && scheme.Mode != Model.Enums.PromotionMode.QuantityMetFixedPrice)
+            if (scheme.Mode != Model.Enums.PromotionMode.文本版&& scheme.Mode != Model.Enums.PromotionMode.超市版 && scheme.Mode != Model.Enums.PromotionMode.文本版8000 && scheme.Mode != Model.Enums.PromotionMode.超市版8000)
             {
                 applicableOrderItems.RemoveAll(o => o.Amount == decimal.Zero);
             }

@@ -23,7 +23,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         /// </summary>
         public override PromotionMode PromotionMode
         {
-            get { return PromotionMode.TimeDiscount; }
+            get { return PromotionMode.时段特价; }
         }
 
         /// <summary>
@@ -81,7 +81,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         private static PricingWayDecision FindCurrentDecision(PromotionScheme scheme)
         {
             var items = scheme.IncludedItems;
-            if (scheme.Scope == ProductScope.All)
+            if (scheme.Scope == ProductScope.不参与)
             {
                 // Under the 不参与 scope, the time-slot rows are kept in ExcludedItems.
                 items = scheme.ExcludedItems;
@@ -139,7 +139,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         protected override List<PromotionItem> FindIncludedPromotionItems(PromotionScheme scheme)
         {
             //时段的这里特殊处理一下，要进行筛选（默认要当成全部范围来筛选）
-            if (scheme.Scope == ProductScope.All)
+            if (scheme.Scope == ProductScope.不参与)
             {
                 // The excluded rows are used to find the time slots, the same way as in
                 // FindCurrentDecision.
@@ -160,7 +160,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             switch (scheme.Scope)
             {
                 // Here the item marks an excluded spec, so every other spec is kept.
-                case ProductScope.All:
+                case ProductScope.不参与:
                     var matchedNonExcludedItems = new List<PosOrderItem>();
                     foreach (var orderItem  in scopedOrderItems)
                     {

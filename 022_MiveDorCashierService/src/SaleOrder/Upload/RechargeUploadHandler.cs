@@ -49,7 +49,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.Upload
                     };
                     _memberApi.UploadRecharge(args);
                     break;
-                case RechargeOrderType.ReverseRecharge:
+                case RechargeOrderType.ReverseBack:
                     // Reversals and returns use the converted model instead of
                     // MemberRechargeParam, so fields set only in the top-up branch never reach
                     // these calls.

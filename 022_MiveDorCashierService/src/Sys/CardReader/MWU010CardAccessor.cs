@@ -147,7 +147,7 @@ namespace MiveDor.Cashier.Service.Sys.CardReader
 
         public override CardFillState GetCardFillState(int handle, byte[] keyA)
         {
-            var state = CardFillState.Unrecognized;
+            var state = CardFillState.Invalid;
             //以出厂密码读取扇区0
             var resResult = LoadKeyAndAuthSector0(handle, Mwrf32.FactoryKeyA);
             if (MifareCardUtils.IsSuccess(resResult))
@@ -160,7 +160,7 @@ namespace MiveDor.Cashier.Service.Sys.CardReader
                 resResult = LoadKeyAndAuthSector0(handle, keyA);
                 if (MifareCardUtils.IsSuccess(resResult))
                 {
-                    state = CardFillState.Written;
+                    state = CardFillState.Normal;
                 }
             }
             ResetDevice(handle);

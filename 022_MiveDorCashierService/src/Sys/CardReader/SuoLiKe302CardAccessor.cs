@@ -110,7 +110,7 @@ namespace MiveDor.Cashier.Service.Sys.CardReader
             var result = ReadCardNo(handle, keyA, false);
             if (result.Item1)
             {
-                return result.Item2.IsNotNullAndEmpty() ? CardFillState.Written : CardFillState.Empty;
+                return result.Item2.IsNotNullAndEmpty() ? CardFillState.Normal : CardFillState.Empty;
             }
             throw new ServiceException(result.Item2);
         }

@@ -21,36 +21,36 @@ namespace MiveDor.Cashier.Service.Sys.Print
                 BrandId = 1,
                 BrandName="通用打印机",
                 PrintMethodName = "CommonUsbPrint",
-                PrinterBrand = PrinterBrand.CommonBrand,
-                PortType = PortType.USB
+                PrinterBrand = PrinterBrand.Posprn,
+                PortType = PortType.Usb
             },
             new PrinterBrandObject
             {
                 BrandId = 2,
                 BrandName = "佳傅",
                 PrintMethodName = "PosDriverPrint",
-                PrinterBrand = PrinterBrand.CommonBrand
+                PrinterBrand = PrinterBrand.Posprn
             },
             new PrinterBrandObject
             {
                 BrandId = 3,
                 BrandName = "龙飞",
                 PrintMethodName = "PosDriverPrint",
-                PrinterBrand = PrinterBrand.CommonBrand
+                PrinterBrand = PrinterBrand.Posprn
             },
             new PrinterBrandObject
             {
                 BrandId = 4,
                 BrandName = "耐克斯",
                 PrintMethodName = "PosDriverPrint",
-                PrinterBrand = PrinterBrand.CommonBrand
+                PrinterBrand = PrinterBrand.Posprn
             },
             new PrinterBrandObject
             {
                 BrandId = 5,
                 BrandName = "ESPON-TM-T58",
                 PrintMethodName = "PosDriverPrint",
-                PrinterBrand = PrinterBrand.CommonBrand
+                PrinterBrand = PrinterBrand.Posprn
             },
             new PrinterBrandObject
             {
@@ -81,7 +81,7 @@ namespace MiveDor.Cashier.Service.Sys.Print
                 BrandId = 8,
                 BrandName = "容大",
                 PrintMethodName = "PosDriverPrint",
-                PrinterBrand = PrinterBrand.CommonBrand
+                PrinterBrand = PrinterBrand.Posprn
             },
 
              new PrinterBrandObject
@@ -89,7 +89,7 @@ namespace MiveDor.Cashier.Service.Sys.Print
                  BrandId = 9,
                  BrandName = "芯烨",
                  PrintMethodName = "PosDriverPrint",
-                 PrinterBrand = PrinterBrand.CommonBrand
+                 PrinterBrand = PrinterBrand.Posprn
              },
 
              new PrinterBrandObject
@@ -97,7 +97,7 @@ namespace MiveDor.Cashier.Service.Sys.Print
                  BrandId =10,
                  BrandName = "商盛",
                  PrintMethodName = "PosDriverPrint",
-                 PrinterBrand = PrinterBrand.CommonBrand
+                 PrinterBrand = PrinterBrand.Posprn
              },
 
             new PrinterBrandObject
@@ -106,7 +106,7 @@ namespace MiveDor.Cashier.Service.Sys.Print
                 BrandName="壹佳一",
                 PrintMethodName = "OnePlusOnePrinter",
                 PrinterBrand = PrinterBrand.OnePlusOne,
-                PortType = PortType.USB
+                PortType = PortType.Usb
             }
             };
         }

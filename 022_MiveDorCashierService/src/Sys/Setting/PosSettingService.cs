@@ -31,7 +31,7 @@ namespace MiveDor.Cashier.Service.Sys.Setting
             {
                 config = new SaleConfig
                 {
-                    BusinessVersion = BusinessVersion.Retail,
+                    BusinessVersion = BusinessVersion.GroceryVersion,
                     WeightType = "0"
                 };
             }
@@ -140,7 +140,7 @@ namespace MiveDor.Cashier.Service.Sys.Setting
                 model = new AiSetting
                 {
                     Enabled = false,
-                    Vendor = AiVendor.Evdaren,
+                    Vendor = AiVendor.UnDefined,
                 };
             }
             return model;

@@ -120,13 +120,13 @@ namespace MiveDor.Cashier.Service.Sys.Setting
             switch (cloudSetting.type)
             {
                 case 1:
-                    localTemplate.pageType = PagerType.Line_48_80;
+                    localTemplate.pageType = PagerType._80mmTicket;
                     break;
                 case 3:
-                    localTemplate.pageType = PagerType.Line_40_76;
+                    localTemplate.pageType = PagerType._Ordertype;
                     break;
                 default:
-                    localTemplate.pageType = PagerType.Line_32_58;
+                    localTemplate.pageType = PagerType._58mmTicket;
                     break;
             }
             localTemplate.WeightProductShowKG = cloudSetting.show_weight;
@@ -222,7 +222,7 @@ namespace MiveDor.Cashier.Service.Sys.Setting
             FlowPlace = 1,
             StartIndex = 1,
             IsDefaultTemplate = true,
-            pageType = PagerType.Line_32_58,
+            pageType = PagerType._58mmTicket,
             Size_58_isChecked = true,
             Size_76_isChecked = false,
             Size_80_isChecked = false,

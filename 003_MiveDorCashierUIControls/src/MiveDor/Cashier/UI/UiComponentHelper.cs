@@ -11,7 +11,7 @@ namespace MiveDor.Cashier.UI
         /// <summary>
         /// 在 parent 的可视树中（深度优先）查找名称为 name 的 T 类型元素，找不到返回 null
         /// </summary>
-        public static T FindVisualChildItem<T>(DependencyObject parent, string name) where T : FrameworkElement
+        public static T FindVisualChildItem<T>(this DependencyObject parent, string name) where T : FrameworkElement
         {
             if (parent == null)
             {

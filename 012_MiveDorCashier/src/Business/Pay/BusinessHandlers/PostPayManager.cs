@@ -2,6 +2,7 @@ using System;
 using MiveDor.Cashier.Client;
 using MiveDor.Cashier.Client.ViewModels;
 using MiveDor.Cashier.Common.Enums;
+using MiveDor.Cashier.Common.Services;
 using MiveDor.Cashier.Infrastructure.Extensions;
 using MiveDor.Cashier.Infrastructure.ExceptionHandling;
 using MiveDor.Cashier.Model;

@@ -1,6 +1,9 @@
 using System.Linq;
 using MiveDor.Cashier.Common.Interface;
 using MiveDor.Cashier.Common.Model;
+using MiveDor.Cashier.Client.Business.Model;
+using MiveDor.Cashier.Client.Mask;
+using Prism.Regions;
 
 namespace MiveDor.Cashier.Client.Business.Menu
 {
@@ -12,10 +15,12 @@ namespace MiveDor.Cashier.Client.Business.Menu
         private static readonly NLog.Logger _logger = NLog.LogManager.GetCurrentClassLogger();
 
         private readonly MenuManager _menuManager;
+        private readonly IRegionManager _regionManager;
 
-        public LeftNavigation(MenuManager menuManager)
+        public LeftNavigation(MenuManager menuManager, IRegionManager regionManager)
         {
             _menuManager = menuManager;
+            _regionManager = regionManager;
         }
 
         /// <summary>
@@ -27,6 +32,20 @@ namespace MiveDor.Cashier.Client.Business.Menu
             // the checkout menu by itself.
             if (_menuManager.CurrentMenu == null)
             {
+                return;
+            }
+
+            // 商品、库存是商品模块的主界面（模块按视图类型名登记导航），在主工作区打开
+            var moduleView = ToModuleViewName(menuType);
+            if (moduleView != null)
+            {
+                foreach (var item in _menuManager.GetAll())
+                {
+                    item.IsChecked = false;
+                }
+
+                _menuManager.SetCurrentMenu(new MenuModel { Type = menuType, ViewName = moduleView });
+                _regionManager.RequestNavigate(NavRegion.MainViewRegion, moduleView);
                 return;
             }
 
@@ -52,6 +71,22 @@ namespace MiveDor.Cashier.Client.Business.Menu
         public MenuType GetSelectMenu()
         {
             return _menuManager.CurrentMenu?.Type ?? MenuType.收银;
+        }
+
+        /// <summary>
+        /// 商品模块的主界面：商品列表、库存
+        /// </summary>
+        private static string ToModuleViewName(MenuType menuType)
+        {
+            switch (menuType)
+            {
+                case MenuType.Goods:
+                    return "ProductListView";
+                case MenuType.Inventory:
+                    return "StockMainView";
+                default:
+                    return null;
+            }
         }
 
         /// <summary>

@@ -323,6 +323,15 @@ namespace MiveDor.Cashier.Client.Business.Menu
         }
 
         /// <summary>
+        /// 切换到侧边栏以外的页面（商品、库存模块）后记下当前菜单，侧边栏菜单随后可再次进入
+        /// </summary>
+        public void SetCurrentMenu(MenuModel menu)
+        {
+            _currentMenu = menu;
+            SendMenuMessage();
+        }
+
+        /// <summary>
         /// 发送菜单消息
         /// </summary>
         private void SendMenuMessage()

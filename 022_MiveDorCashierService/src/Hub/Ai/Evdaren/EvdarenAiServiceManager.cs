@@ -65,7 +65,7 @@ namespace MiveDor.Cashier.Service.Hub.Ai.Evdaren
                     _logger.Info("AI识别进程启动中···");
                     var runReply = _aiHttp.Run("YOUR_APP_CODE", "YOUR_APP_KEY", null, WorkDir, () =>
                     {
-                        _status = ServiceStatus.Started;
+                        _status = ServiceStatus.Running;
 
                         // 初始化
                         _isActivated = Init();
@@ -221,7 +221,7 @@ namespace MiveDor.Cashier.Service.Hub.Ai.Evdaren
             {
                 MaxNum = matchParam.MaxMatch,
 
-                MatchType = MatchingType.Auto,
+                MatchType = MatchingType.Weigh,
                 Stable = ConverToWeightStatusType(matchParam.WeightStatus),
                 Weight = (1000*matchParam.Weight).ToInt() // AI需要的是g
             });
@@ -247,16 +247,16 @@ namespace MiveDor.Cashier.Service.Hub.Ai.Evdaren
         {
             switch (weightStatus)
             {
-                case MiveDor.Cashier.Common.Global.WeightStatus.Weighting:
+                case MiveDor.Cashier.Common.Global.WeightStatus.Moving:
+                    return WeightStatusType.Moving;
+                case MiveDor.Cashier.Common.Global.WeightStatus.InvalidValue:
                     return WeightStatusType.Unstable;
-                case MiveDor.Cashier.Common.Global.WeightStatus.Error:
-                    return WeightStatusType.Unstable;
-                case MiveDor.Cashier.Common.Global.WeightStatus.OverLoad:
+                case MiveDor.Cashier.Common.Global.WeightStatus.Overload:
                     return WeightStatusType.Overload;
-                case MiveDor.Cashier.Common.Global.WeightStatus.NoWeight:
-                    return WeightStatusType.Underload;
+                case MiveDor.Cashier.Common.Global.WeightStatus.ZeroLoad:
+                    return WeightStatusType.ZeroLoad;
                 default:
-                    return WeightStatusType.Error;
+                    return WeightStatusType.None;
             }
         }
 
@@ -281,7 +281,7 @@ namespace MiveDor.Cashier.Service.Hub.Ai.Evdaren
                     Amount = 0,
                     BarCode = markParam.Product.BarCode,
                     Price = 0,
-                    PriceUnit = PriceUnitType.Weight,
+                    PriceUnit = PriceUnitType.JIN,
                     SalePrice = 0,
                     Sales = 0
                 }
@@ -294,10 +294,10 @@ namespace MiveDor.Cashier.Service.Hub.Ai.Evdaren
         {
             if (markType == AiMarkType.FromMatched)
             {
-                return MarkType.MatchOut;
+                return MarkType.Recognition;
             }
 
-            return MarkType.StudyMode;
+            return MarkType.Manual;
         }
 
         private bool Init()
@@ -386,7 +386,7 @@ namespace MiveDor.Cashier.Service.Hub.Ai.Evdaren
             }
             else
             {
-                result.ErrorCode = ErrorCode.SystemError;
+                result.ErrorCode = ErrorCode.UnknownError;
                 result.ErrorMessage = GetErrorMesage(reply.Msg, reply.Code);
             }
 
@@ -400,7 +400,7 @@ namespace MiveDor.Cashier.Service.Hub.Ai.Evdaren
                 return ErrorCode.Success;
             }
 
-            return ErrorCode.SystemError;
+            return ErrorCode.UnknownError;
         }
 
         private bool IsSuccess(ReplyCodeType codeType)

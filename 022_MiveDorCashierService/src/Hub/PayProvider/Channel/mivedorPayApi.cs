@@ -266,7 +266,7 @@ namespace MiveDor.Cashier.Service.Hub.PayProvider.Channel
         {
             if (state == "01")
             {
-                return ChannelTradeStatus.Paid;
+                return ChannelTradeStatus.Success;
             }
             else if (state == "03")
             {

@@ -745,7 +745,7 @@ namespace MiveDor.Cashier.ViewModel
             var activities = new ActivityService().GetAllEffectiveActivities();
             // Only the most recently modified member-day activity is considered, even if an older
             // one would apply.
-            var memberActivity = activities?.Where(o => o.ActivityType == MarketingActivityType.MembersDay).OrderByDescending(o => o.ModifyDate).ToList();
+            var memberActivity = activities?.Where(o => o.ActivityType == MarketingActivityType.MemberActivity).OrderByDescending(o => o.ModifyDate).ToList();
             if (memberActivity != null && memberActivity.Count > 0)
             {
                 var activity = memberActivity.FirstOrDefault();

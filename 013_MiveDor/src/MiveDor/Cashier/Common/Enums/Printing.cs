@@ -89,7 +89,12 @@ namespace MiveDor.Cashier.Common.Enums
         /// <summary>
         /// 订单商品列表(同OrderItem)
         /// </summary>
-        OrderItemContent = OrderItem
+        OrderItemContent = OrderItem,
+
+        // Other names the service code (022) uses for the members above.
+        None = Default,
+        Goods = OrderItem,
+        Paymodes = PayItems,
     }
     /// <summary>
     /// 数据类型
@@ -282,7 +287,14 @@ namespace MiveDor.Cashier.Common.Enums
         Line_40_76 = 40,
         Line_48_80 = 48,
         PageA4,
-        FWide80 = Line_48_80
+        FWide80 = Line_48_80,
+
+        // Other names the service code (022) uses for the members above.
+        _58mmTicket = Line_32_58,
+        _80mmTicket = Line_48_80,
+
+        // Names the service code (022) uses that match no member above; next free values.
+        _Ordertype = 50,
     }
 
     public enum PrintDirection
@@ -404,7 +416,10 @@ namespace MiveDor.Cashier.Common.Enums
         /// <summary>
         /// 系统打印机
         /// </summary>
-        WinPlatform
+        WinPlatform,
+
+        // Other names the service code (022) uses for the members above.
+        Posprn = CommonBrand,
     }
     /// <summary>
     /// 二维码尺寸

@@ -31,7 +31,12 @@ namespace MiveDor.Cashier.Common.Enums
         /// <summary>
         /// 支付订单
         /// </summary>
-        支付订单
+        支付订单,
+
+        // Other names the service code (022) uses for the members above.
+        Refund = Return,
+        RefundOrder = Return,
+        ReturnGoodsOrder = Return,
     }
 
     /// <summary>
@@ -52,7 +57,13 @@ namespace MiveDor.Cashier.Common.Enums
         AfterSettle = 2,
         // 其它写法，与上面同值
         Normal = Sale,
-        Refund = Return
+        Refund = Return,
+
+        // Other names the service code (022) uses for the members above.
+        Common = Sale,
+        Order = Sale,
+        ReturnGoodsOrder = Return,
+        TypeRefund = Return,
     }
 
     /// <summary>
@@ -88,7 +99,10 @@ namespace MiveDor.Cashier.Common.Enums
         [EnumMeta(Name = "到店自提", Order = 1)]
         SelfTaken = 1,
         [EnumMeta(Name = "快递配送", Order = 2)]
-        Express = 2
+        Express = 2,
+
+        // Names the service code (022) uses that match no member above; next free values.
+        office = 3,
     }
 
     /// <summary>
@@ -107,7 +121,10 @@ namespace MiveDor.Cashier.Common.Enums
         [EnumMeta(Name = "微商店", Order = 3)]
         Mall = 3,
         // 其它写法，与上面同值
-        PosOrder = Pos
+        PosOrder = Pos,
+
+        // Other names the service code (022) uses for the members above.
+        StoreReceive = Pos,
     }
 
 }

@@ -74,7 +74,7 @@ namespace MiveDor.Cashier.Common.Extens
         /// 日期 转换成unix时间戳
         /// </summary>
         public static int ToUnixTimestamp(this DateTime dateTime) =>
-            Convert.ToInt32((dateTime - Consts.UnixTimestampStartLocal).TotalSeconds);
+            Convert.ToInt32((dateTime - Share.Consts.UnixTimestampStartLocal).TotalSeconds);
 
         /// <summary>
         /// 获取当前时间 yyyyMMddHHmmss

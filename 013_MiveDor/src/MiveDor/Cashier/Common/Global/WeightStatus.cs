@@ -130,5 +130,10 @@ namespace MiveDor.Cashier.Common.Global
         Under = Underload,
         欠载 = Underload,
         Lack = Underload,
+
+        // Other names the service code (022) uses for the members above.
+        InvalidValue = Error,
+        Moving = Weighting,
+        ZeroLoad = NoWeight,
     }
 }

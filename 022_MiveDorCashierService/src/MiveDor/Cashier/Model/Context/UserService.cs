@@ -85,7 +85,7 @@ namespace MiveDor.Cashier.Model.Context
             catch (WebException e)
             {
                 //中间层返回的错误
-                return InvokeResult<LoginResultModel>.FromCodeMessage((ErrorCode)ErrorCode.Unauthorized, e.Message);
+                return InvokeResult<LoginResultModel>.FromCodeMessage((ErrorCode)ErrorCode.ERROR_LOGIN, e.Message);
             }
             catch (Exception e)
             {
@@ -149,7 +149,7 @@ namespace MiveDor.Cashier.Model.Context
                 ServiceAddress = ApplicationConfig.ServerLoginAddress,
                 ReqEntity = Newtonsoft.Json.JsonConvert.SerializeObject(requestModel),
                 ReqAddress = "account/poslogin"
-            }, enableLog: true, printErrorJson: false);
+            });
             //返回的数据处理
             HttpReturnData<LoginResultModel> loginResponse = null;
             try

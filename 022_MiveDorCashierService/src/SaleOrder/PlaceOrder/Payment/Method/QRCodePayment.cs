@@ -50,7 +50,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder.Payment.Method
             var latestPayDetail = OrderBuilder.BuildGeneralPayDetail(EnsurePayMode(context, "04"), payDetail.Amount);
             latestPayDetail.TerminalTime = payDetail.TerminalTime;
             latestPayDetail.TerminalTrace = payDetail.TerminalTrace;
-            return OrderBuilder.BuildOrderPay(latestPayDetail, entireOrder.OrderInfo, PayStatus.NotPaid);
+            return OrderBuilder.BuildOrderPay(latestPayDetail, entireOrder.OrderInfo, PayStatus.Prepaid);
         }
 
         protected override void RefundCore(PosOrderPay orderPay, EntireOrder entireOrder, PayingContext context)
@@ -66,7 +66,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder.Payment.Method
                 order.OrderRefundNo = newRefundNo;
             }
 
-            string terminalTrace = OrderNoUtil.GetTerminalTrace(MiveDor.Cashier.Common.Enums.SysOrderType.Return);
+            string terminalTrace = OrderNoUtil.GetTerminalTrace(MiveDor.Cashier.Common.Enums.SysOrderType.Refund);
             string terminalTime = DateTime.Now.FormatyyyyMMddHHmmss();
 
             MiveDorRefundParam request = new MiveDorRefundParam();

@@ -71,7 +71,7 @@ namespace MiveDor.Cashier.Model.SaleOrder.Search
                 sb.AppendLine(" and salesmanNo='" + Uno.Escape() + "'");
             }
 
-            if (BusinessType!=TradeOrderType.None)
+            if (BusinessType!=TradeOrderType.All)
             {
                 sb.AppendLine($" and businessType={(int) BusinessType}");
             }

@@ -16,7 +16,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder.Preferential.Executing.Ex
         {
             get
             {
-                return PreferentialType.Coupon;
+                return PreferentialType.定额减免;
             }
         }
 

@@ -1,0 +1,107 @@
+using System;
+using System.Collections.Generic;
+using MiveDor.Cashier.Model.Enums;
+
+namespace MiveDor.Cashier.Model.Promotion
+{
+    /// <summary>
+    /// 促销方案级字段（pos_p_plan），促销明细的每行都带着
+    /// </summary>
+    public class PromotionBody
+    {
+        /// <summary>
+        /// 促销方案id
+        /// </summary>
+        public long PromotionId { get; set; }
+
+        /// <summary>
+        /// 促销方案名称
+        /// </summary>
+        public string PromotionName { get; set; }
+
+        /// <summary>
+        /// 促销单号
+        /// </summary>
+        public string PromotionNo { get; set; }
+
+        /// <summary>
+        /// 促销开始日期
+        /// </summary>
+        public DateTime PromotionStartDate { get; set; }
+
+        /// <summary>
+        /// 促销结束日期
+        /// </summary>
+        public DateTime PromotionEndDate { get; set; }
+
+        /// <summary>
+        /// 促销开始时段
+        /// </summary>
+        public string PromotionStartTime { get; set; }
+
+        /// <summary>
+        /// 促销结束时段
+        /// </summary>
+        public string PromotionEndTime { get; set; }
+
+        /// <summary>
+        /// 促销适用的星期
+        /// </summary>
+        public string PromotionWeekday { get; set; }
+
+        /// <summary>
+        /// 仅会员可用
+        /// </summary>
+        public bool OnlyMemberFlag { get; set; }
+
+        /// <summary>
+        /// 是否所有会员等级
+        /// </summary>
+        public bool MemberLevelALL { get; set; }
+
+        /// <summary>
+        /// 适用的会员等级id
+        /// </summary>
+        public List<long> MemberLevelIds { get; set; } = new List<long>();
+
+        /// <summary>
+        /// 促销模式
+        /// </summary>
+        public PromotionMode Mode { get; set; }
+
+        /// <summary>
+        /// 促销范围
+        /// </summary>
+        public ProductScope Scope { get; set; }
+
+        /// <summary>
+        /// 方案折扣（如88表示88%）
+        /// </summary>
+        public decimal Discount { get; set; }
+
+        /// <summary>
+        /// 审核日期
+        /// </summary>
+        public DateTime ConfirmDate { get; set; }
+
+        /// <summary>
+        /// 是否允许与其他优惠叠加
+        /// </summary>
+        public bool AllowPreferential { get; set; }
+
+        /// <summary>
+        /// 是否允许使用优惠券
+        /// </summary>
+        public bool AllowUseCoupon { get; set; }
+
+        /// <summary>
+        /// 是否允许积分
+        /// </summary>
+        public bool AllowRewardPoint { get; set; }
+
+        /// <summary>
+        /// 是否倍数促销
+        /// </summary>
+        public bool Multiple { get; set; }
+    }
+}
