@@ -1,6 +1,5 @@
 using Prism.Events;
 using Product.Controls.Controls;
-using Product.Service.Interface;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;

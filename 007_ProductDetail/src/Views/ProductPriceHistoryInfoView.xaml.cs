@@ -1,6 +1,5 @@
 using Product.Controls.Controls;
 using Product.Detail.ViewModels;
-using Product.Infrastructure.Models;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

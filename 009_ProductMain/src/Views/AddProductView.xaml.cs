@@ -7,7 +7,6 @@ using System.Windows.Input;
 using Product.Core.Events;
 using Prism.Events;
 using HandyControl.Controls;
-using Product.Service.IService;
 using System.Windows.Shapes;
 using Product.Core.Interfaces;
 using Path = System.IO.Path;

@@ -1,7 +1,6 @@
 using Product.Core.Events;
 using Product.Main.ViewModel;
 using Prism.Events;
-using MiveDor.Cashier.Common.Configs;
 using MiveDor.Cashier.Common.Event;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,6 +1,5 @@
 using Product.Main.ViewModel;
 using MiveDor.Cashier.Common.Util;
-using MiveDor.Cashier.Logger;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -160,6 +160,7 @@ namespace MiveDor.Cashier.Client
             Pos.Instance.SettingViewModel = Container.Resolve<SettingViewModel>();
             Pos.MqttEventManager = Container.Resolve<MqttEventManager>();
             Pos.Instance.ShellViewModel = Container.Resolve<ShellViewModel>();
+            Pos.Instance.BarCodeBalanceViewModel = Container.Resolve<BarCodeBalanceViewModel>();
             var deviceId = ManagementHelper.GetDeviceId();
             Pos.Instance.MainView = Container.Resolve<MainView>();
             // The handler is static, so this static event keeps no App instance alive.
@@ -448,6 +449,7 @@ namespace MiveDor.Cashier.Client
             containerRegistry.RegisterSingleton<MiveDorSetHotKeyViewModel>();
             containerRegistry.RegisterSingleton<ErrorOrderViewModel>();
             containerRegistry.RegisterSingleton<OrderFilterViewModel>();
+            containerRegistry.RegisterSingleton<BarCodeBalanceViewModel>();
 
             // 按名称导航的视图
             containerRegistry.RegisterForNavigation<MainLeftBar>();

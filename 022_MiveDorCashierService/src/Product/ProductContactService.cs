@@ -7,7 +7,6 @@ using MiveDor.Cashier.Infrastructure.Extensions;
 using Product.Core.Interfaces;
 using System.Collections.Generic;
 using System.Linq;
-using IConfiguration = MiveDor.Cashier.Infrastructure.IConfiguration;
 
 namespace MiveDor.Cashier.Service.Product
 {

@@ -35,7 +35,6 @@ namespace MiveDor.Cashier.Client.ViewModels
     using MiveDor.Cashier.Service.SaleOrder.PlaceOrder;
     using MiveDor.Cashier.Service.ServerApi.Member;
     using MiveDor.Cashier.UI.Controls;
-    using MiveDor.Cashier.UI.Prompt;
 
     /// <summary>
     /// Staff-facing dialog for selling a PLUS membership: it lists plans, describes the chosen

@@ -2,10 +2,8 @@ using System;
 using System.Windows;
 using System.Windows.Input;
 using Prism.Commands;
-using MiveDor.Cashier.Client.Common.Controls;
 using MiveDor.Cashier.Infrastructure.Extensions;
 using MiveDor.Cashier.Model;
-using MiveDor.Cashier.UI.Prompt;
 
 namespace MiveDor.Cashier.Client.ViewModels
 {

@@ -2,7 +2,6 @@ using Prism.Commands;
 using MiveDor.Cashier.Common.Extens;
 using MiveDor.Cashier.Infrastructure.Extensions;
 using MiveDor.Cashier.Infrastructure.Http.DownLoad;
-using MiveDor.Cashier.Infrastructure.Messages;
 using MiveDor.Cashier.Model.CheckUpdate;
 using MiveDor.Cashier.Update;
 using System;

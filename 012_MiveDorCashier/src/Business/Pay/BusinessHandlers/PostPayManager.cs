@@ -7,15 +7,11 @@ using MiveDor.Cashier.Infrastructure.Extensions;
 using MiveDor.Cashier.Infrastructure.ExceptionHandling;
 using MiveDor.Cashier.Model;
 using MiveDor.Cashier.Model.Enums;
-using MiveDor.Cashier.Print.Mapping.Mapper;
 using MiveDor.Cashier.Service;
 using MiveDor.Cashier.Service.Hub.PayProvider.Model;
 using MiveDor.Cashier.Service.PayService;
 using MiveDor.Cashier.Service.SaleOrder;
 using MiveDor.Cashier.Infrastructure.Validation;
-using OrderService = MiveDor.Cashier.Service.Sale.OrderService;
-using PaymentService = MiveDor.Cashier.Service.UserPay.PaymentService;
-using UserPayService = MiveDor.Cashier.Service.UserPay.UserPayService;
 using MiveDor.Cashier.Model.DbEntity;
 
 namespace MiveDor.Cashier.Business.Pay.BusinessHandlers

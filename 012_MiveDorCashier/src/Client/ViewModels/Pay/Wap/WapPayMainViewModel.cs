@@ -52,7 +52,6 @@ using MiveDor.Cashier.Service.Pay;
 using MiveDor.Cashier.UI.View.Extensions;
 using Application = System.Windows.Application;
 using TextBox = System.Windows.Controls.TextBox;
-using MessageBoxButton = MiveDor.Cashier.UI.Assets.MessageBoxButton;
 
 namespace MiveDor.Cashier.Client.ViewModels.Pay.Wap
 {

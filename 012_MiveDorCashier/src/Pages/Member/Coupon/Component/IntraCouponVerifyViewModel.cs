@@ -6,15 +6,10 @@ using MiveDor.Cashier.Model.MemberModel;
 using MiveDor.Cashier.Service.ServerApi.Member;
 using MiveDor.Cashier.Infrastructure.Extensions;
 using MiveDor.Cashier.Model.Member.Coupon;
-using MiveDor.Cashier.Infrastructure.Dispatcher;
-using MiveDor.Cashier.Client.Coupon;
 using MiveDor.Cashier.Infrastructure.ExceptionHandling;
 using MiveDor.Cashier.Infrastructure.Logging;
 using MiveDor.Cashier.Model.Enums;
-using MiveDor.Cashier.UI.Mvvm;
-using MiveDor.Cashier.UI.UserControls;
 using MiveDor.Cashier.Infrastructure.Validation;
-using MiveDor.Cashier.Client.ViewModels.Operation;
 using MiveDor.Cashier.Infrastructure.Resource;
 
 namespace MiveDor.Cashier.Pages.Member.Coupon.Component

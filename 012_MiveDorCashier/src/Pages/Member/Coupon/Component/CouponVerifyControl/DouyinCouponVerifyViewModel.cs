@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
-using MiveDor.Cashier.Client.Base.Coupon.Douyin;
 using MiveDor.Cashier.Client.ViewModels;
-using MiveDor.Cashier.Common.Extensions;
 using MiveDor.Cashier.Infrastructure.Extensions;
 using MiveDor.Cashier.Infrastructure.ExceptionHandling;
 using MiveDor.Cashier.Infrastructure.Invocation;
@@ -13,7 +11,6 @@ using MiveDor.Cashier.Service.Hub.Douyin;
 using MiveDor.Cashier.Service.Hub.Douyin.Model;
 using MiveDor.Cashier.Infrastructure.Resource;
 using MiveDor.Cashier.Model.Enums.Member;
-using MiveDor.Cashier.UI.Mvvm;
 
 namespace MiveDor.Cashier.Pages.Member.Coupon.Component.CouponVerifyControl
 {
