@@ -397,6 +397,9 @@ namespace MiveDor.Cashier.Client
             GlobalContainer.Initialize(containerRegistry as IContainerExtension);
 
             // 服务
+            containerRegistry.RegisterInstance<global::NLog.ILogger>(global::NLog.LogManager.GetLogger("MiveDor.Cashier"));
+            // One product.db helper for the services and their DALs, so their calls share its transactions.
+            containerRegistry.RegisterSingleton<Product.Data.Helper.DBHelper>();
             containerRegistry.RegisterSingleton<IDispatcherService, MiveDor.Cashier.Service.Common.DispatcherService>();
             containerRegistry.RegisterSingleton<ILoginService, MiveDor.Cashier.Service.HttpRequest.LoginService>();
             containerRegistry.RegisterSingleton<IVersionCheckService, MiveDor.Cashier.Service.HttpRequest.VersionCheckService>();
