@@ -73,15 +73,20 @@ namespace DapperExtensions
                 }
                 foreach (var type in types)
                 {
-                    if (type.IsAbstract || type.IsGenericTypeDefinition || type.GetConstructor(Type.EmptyTypes) == null)
+                    if (type.IsAbstract || type.IsGenericTypeDefinition)
                     {
                         continue;
                     }
+                    // The constructor is looked at only on mappers: reading the constructors of
+                    // other types loads their parameter types, which need not be loadable here.
                     for (var baseType = type.BaseType; baseType != null; baseType = baseType.BaseType)
                     {
                         if (baseType.IsGenericType && baseType.GetGenericTypeDefinition() == typeof(ClassMapper<>))
                         {
-                            result[baseType.GetGenericArguments()[0]] = type;
+                            if (type.GetConstructor(Type.EmptyTypes) != null)
+                            {
+                                result[baseType.GetGenericArguments()[0]] = type;
+                            }
                             break;
                         }
                     }

@@ -8,7 +8,7 @@ using Unity.Registration;
 
 namespace Prism.Unity
 {
-    internal sealed class UnityContainerExtension : IContainerExtension
+    public sealed class UnityContainerExtension : IContainerExtension
     {
         public UnityContainerExtension()
         {

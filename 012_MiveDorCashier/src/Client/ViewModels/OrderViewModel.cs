@@ -15,6 +15,7 @@ using MiveDor.Cashier.Model.Product;
 using MiveDor.Cashier.Common.Enums;
 using MiveDor.Cashier.Common.Global;
 using MiveDor.Cashier.Common.Toast;
+using MiveDor.Cashier.Business.Context;
 using MiveDor.Cashier.Client.Business.Order;
 using MiveDor.Cashier.Model.RequestParam.Pay;
 using MiveDor.Cashier.Service.Hub.PayProvider.Model;
@@ -607,6 +608,19 @@ namespace MiveDor.Cashier.Client.ViewModels
             }
 
             return finishedOrder;
+        }
+
+        /// <summary>
+        /// 无单退货：当前订单改为退货单，应收金额以现金退给顾客并结算（退货单以负数保存），返回结算后的退货单
+        /// </summary>
+        public EntireOrder FinishNoOrderRefund()
+        {
+            CurrentEntireOrder.OrderInfo.OrderType = SaleOrderType.Return;
+            var amount = CurrentEntireOrder.ReceivableAmount;
+            AddPayment(OrderBuilder.BuildCashPayDetailFully(CacheDataProvider.GetPayMode("02", true), amount, amount)); //现金
+            var refundOrder = FinishOrderSuccess(true);
+            OnOrderSuccessComplete();
+            return refundOrder;
         }
 
         /// <summary>

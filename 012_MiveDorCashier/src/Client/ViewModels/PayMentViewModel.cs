@@ -1,19 +1,40 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
+using System.Windows.Input;
 using System.Windows.Threading;
 using Prism.Commands;
+using Prism.Events;
 using Prism.Ioc;
 using Prism.Regions;
+using Prism.Services.Dialogs;
 using MiveDor.Cashier.Business.Context;
+using MiveDor.Cashier.Client.Business.HotKey;
 using MiveDor.Cashier.Client.Mask;
 using MiveDor.Cashier.Client.ViewModels.Pay.Home;
 using MiveDor.Cashier.Client.ViewModels.Pay.PayVerify;
 using MiveDor.Cashier.Client.Views.MemberView.New.RegisterLogin;
 using MiveDor.Cashier.Client.Views.Pay.PayResult;
 using MiveDor.Cashier.Client.Views.Pay.PayVerify;
+using MiveDor.Cashier.Client.Views;
+using MiveDor.Cashier.Client.Views.Goods;
+using MiveDor.Cashier.Client.Views.Pay.Home;
+using MiveDor.Cashier.Client.Views.Pay.Quick;
+using MiveDor.Cashier.Common.Interface;
+using MiveDor.Cashier.Common.Model;
+using MiveDor.Cashier.Core.Event;
+using MiveDor.Cashier.Data.DAL;
+using MiveDor.Cashier.Infrastructure.Extensions;
+using MiveDor.Cashier.Infrastructure.Global;
+using MiveDor.Cashier.Infrastructure.Model;
+using MiveDor.Cashier.Model;
+using MiveDor.Cashier.Model.Context;
+using MiveDor.Cashier.Model.DbEntity;
+using MiveDor.Cashier.Model.Enum;
+using MiveDor.Cashier.Service.Sys;
 using MiveDor.Cashier.Common.Global;
 using MiveDor.Cashier.Common.Toast;
 using MiveDor.Cashier.Device.Weight;
@@ -204,6 +225,11 @@ namespace MiveDor.Cashier.Client.ViewModels
         public void RefreshHangOrderCount()
         {
             HangOrderCount = Order.HangOrderCount;
+            foreach (var button in OperationButtons.Where(o => o.OperationType == OperationMenus.HangOrder))
+            {
+                button.HangOrderCount = HangOrderCount;
+                button.Badge = HangOrderCount;
+            }
         }
 
         #endregion
@@ -462,6 +488,203 @@ namespace MiveDor.Cashier.Client.ViewModels
 
             Toast.Show("当前订单还未结算，请先结算、挂单或清空", MessageBoxImage.Warning);
             return false;
+        }
+
+        #endregion
+
+        #region 操作面板
+
+        /// <summary>
+        /// 操作按钮的快捷键：收银台快捷键设置里对应的热键
+        /// </summary>
+        private static readonly Dictionary<OperationMenus, MivedorHotKeyType> _operationHotKeys = new Dictionary<OperationMenus, MivedorHotKeyType>
+        {
+            { OperationMenus.HangOrder, MivedorHotKeyType.M_HangOrder },
+            { OperationMenus.QuickPay, MivedorHotKeyType.M_QuickPay },
+            { OperationMenus.SelectGoods, MivedorHotKeyType.M_SelectGoods },
+            { OperationMenus.TempGoods, MivedorHotKeyType.M_TempGoods },
+            { OperationMenus.StockCheck, MivedorHotKeyType.M_StockCheck },
+            { OperationMenus.QuickModifyPrice, MivedorHotKeyType.M_QuickModifyPrice },
+            { OperationMenus.OpenCash, MivedorHotKeyType.M_OpenCash },
+            { OperationMenus.OrderRemark, MivedorHotKeyType.P_OrderRemark },
+            { OperationMenus.订单查询, MivedorHotKeyType.B_Order },
+            { OperationMenus.新会员, MivedorHotKeyType.M_MemberRegister },
+            { OperationMenus.结算, MivedorHotKeyType.SettleAccountsMenu },
+            { OperationMenus.卡券, MivedorHotKeyType.P_Coupon }
+        };
+
+        private ObservableCollection<ButtonBindingInfo> _operationButtons;
+
+        /// <summary>
+        /// 收银页的操作按钮，首次显示时按操作菜单（已保存的排序，未保存时为默认菜单）生成
+        /// </summary>
+        public ObservableCollection<ButtonBindingInfo> OperationButtons => _operationButtons ?? (_operationButtons = LoadOperationButtons());
+
+        /// <summary>
+        /// 按操作菜单生成按钮；没有处理的操作（购物袋、离线订单、退货、国家补贴、下单）不显示
+        /// </summary>
+        private ObservableCollection<ButtonBindingInfo> LoadOperationButtons()
+        {
+            var commands = GetOperationCommands();
+            var buttons = new ObservableCollection<ButtonBindingInfo>();
+            foreach (var menu in new DictionaryService().GetOperationMenus().Where(commands.ContainsKey))
+            {
+                buttons.Add(new ButtonBindingInfo
+                {
+                    Sort = buttons.Count,
+                    Content = menu.GetDescription(),
+                    OperationType = menu,
+                    Command = commands[menu]
+                });
+            }
+
+            _operationButtons = buttons;
+            ShowOperationHotKey();
+            RefreshHangOrderCount();
+            _containerProvider.Resolve<IEventAggregator>().GetEvent<ShowCommUseHotKeyEvent>().Subscribe(ShowOperationHotKey);
+            return buttons;
+        }
+
+        /// <summary>
+        /// 各操作的命令：收银页、左侧导航、交班和设置里已有的处理
+        /// </summary>
+        private Dictionary<OperationMenus, ICommand> GetOperationCommands()
+        {
+            var payHome = _containerProvider.Resolve<PayHomeViewModel>();
+            var leftNavigation = _containerProvider.Resolve<ILeftNavigation>();
+            return new Dictionary<OperationMenus, ICommand>
+            {
+                { OperationMenus.HangOrder, new DelegateCommand(HangOrRecallOrder) },
+                { OperationMenus.QuickPay, new DelegateCommand(OpenQuickPay) },
+                { OperationMenus.SelectGoods, new DelegateCommand(OpenSelectGoods) },
+                { OperationMenus.TempGoods, new DelegateCommand(() => AddTempGoods(false)) },
+                { OperationMenus.TempWeightGoods, new DelegateCommand(() => AddTempGoods(true)) },
+                { OperationMenus.StockCheck, new DelegateCommand(() => leftNavigation.NavatagionTo(MenuType.Inventory)) },
+                { OperationMenus.QuickModifyPrice, new DelegateCommand(() => leftNavigation.NavatagionTo(MenuType.Goods)) },
+                { OperationMenus.OpenCash, new DelegateCommand(OpenCashBox) },
+                { OperationMenus.OrderRemark, payHome.InputRemarkCmd },
+                { OperationMenus.换效期查询, new DelegateCommand(() => leftNavigation.NavatagionTo(MenuType.Inventory)) },
+                { OperationMenus.订单查询, new DelegateCommand(() => leftNavigation.NavatagionTo(MenuType.Order)) },
+                { OperationMenus.新会员, new DelegateCommand(payHome.MemberRegisterHotKey) },
+                { OperationMenus.当班汇总, new DelegateCommand(() => _containerProvider.Resolve<ShellViewModel>().LoadSecondPage(new ShiftReportView(), "当班汇总")) },
+                { OperationMenus.结算, new DelegateCommand(() => _navManager.RequestNavigate<PayHomeView>("SuperMarket_Right")) },
+                { OperationMenus.收银设置, new DelegateCommand(() => leftNavigation.NavatagionTo(MenuType.Setting)) },
+                { OperationMenus.卡券, payHome.OrderPreferentialVM.ShowConponsCmd }
+            };
+        }
+
+        /// <summary>
+        /// 显示操作按钮的快捷键；不显示快捷键时清空
+        /// </summary>
+        private void ShowOperationHotKey()
+        {
+            var isShow = new UserService().IsShowShortcutKey();
+            var list = new EntityBaseDAL<pos_hotkey_new>().GetAll();
+            foreach (var button in OperationButtons)
+            {
+                button.ShortcutKey = isShow && _operationHotKeys.TryGetValue(button.OperationType, out var hotKeyType)
+                    ? HotKeyManager.GetHotKeyStr(list, hotKeyType)
+                    : string.Empty;
+            }
+        }
+
+        /// <summary>
+        /// 挂单/取单：购物车有商品时挂起当前订单，没有商品时打开挂单列表取单
+        /// </summary>
+        private void HangOrRecallOrder()
+        {
+            if (!Order.IsEmptyOrder && Order.CurrentEntireOrder.OrderItems.Count > 0)
+            {
+                HangOrder();
+                return;
+            }
+
+            if (Order.HangOrderCount == 0)
+            {
+                Toast.Show("当前没有挂单");
+                return;
+            }
+
+            // 取单页关闭时清空的区域：超市版为选择商品区域，其他为遮罩层
+            _navManager.RequestNavigate<GetOrderView>(GlobalObject.SaleConfig.BusinessVersion == BusinessVersion.SuperMarket ? "SuperMarket_SelectGoods" : "MaskHost");
+        }
+
+        /// <summary>
+        /// 快速收银：支付遮罩层里打开快速收款
+        /// </summary>
+        private void OpenQuickPay()
+        {
+            _navManager.RequestNavigate<PayMainView>("MaskHost");
+            _navManager.RequestNavigate<QuickMainView>("PayMain");
+        }
+
+        /// <summary>
+        /// 选商品：收银页右侧展开商品选择，背景变暗
+        /// </summary>
+        private void OpenSelectGoods()
+        {
+            _navManager.RequestNavigate<SelectGoodsView>("SuperMarket_SelectGoods");
+            _containerProvider.Resolve<IEventAggregator>().GetEvent<SelectedGoodsMessageEvent>().Publish(new MessageBase(MessageOpType.Added));
+        }
+
+        /// <summary>
+        /// 临时商品/临时称重：输入价格（称重时还有重量）后，以临时商品（条码999999、999998中对应计价方式的一个）加入购物车
+        /// </summary>
+        private void AddTempGoods(bool isWeightGoods)
+        {
+            var showInfo = Pos.Instance.Data.ProductShowInfo;
+            var product = _productService.GetTemporaryProduct(new[] { "999999", "999998" }, showInfo?.IsShowProductSpec ?? true, EnumShowMode.Pay,
+                showInfo?.IsCheckShowWeightUnit ?? false).FirstOrDefault(o => (o.WeightWayEnum == WeightWay.Weight) == isWeightGoods);
+            if (product == null)
+            {
+                Toast.Show("临时商品不存在", MessageBoxImage.Warning);
+                return;
+            }
+
+            var parameters = new NavigationParameters
+            {
+                { "IsWeightGoods", isWeightGoods },
+                { "ProductWeight", product },
+                {
+                    "Action", new Action<IDialogResult>(result =>
+                    {
+                        if (result.Result != ButtonResult.OK)
+                            return;
+
+                        if (isWeightGoods)
+                        {
+                            product.salePrice = result.Parameters.GetValue<string>("Price").ToDecimal();
+                            Order.AddOrderItem(product, result.Parameters.GetValue<string>("Weight").ToDecimal(), WeightStatus.Stable);
+                            return;
+                        }
+
+                        product.salePrice = result.Parameters.GetValue<string>("Amount").ToDecimal();
+                        Order.AddOrderItem(product, 0, WeightStatus.Stable);
+                    })
+                }
+            };
+            if (isWeightGoods)
+            {
+                _navManager.RequestNavigate<TempWeightGoodView>("MaskHost", parameters);
+            }
+            else
+            {
+                _navManager.RequestNavigate<TemporaryGoodsView>("MaskHost", parameters);
+            }
+        }
+
+        /// <summary>
+        /// 开钱箱：授权后通过小票打印机打开
+        /// </summary>
+        private void OpenCashBox()
+        {
+            AuthorityManager.Instance.Authorize(AuthorityKey.OpenTheCashBox, args =>
+            {
+                if (args != null)
+                {
+                    SettingViewModel.OpenCashBox(true);
+                }
+            });
         }
 
         #endregion

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using MiveDor.Cashier.Infrastructure.ExceptionHandling;
 using MiveDor.Cashier.Infrastructure.IO;
 
@@ -27,6 +28,8 @@ namespace MiveDor.Cashier.Infrastructure.Business
                 //数据库不存在
                 if (FileUtil.NotExists(databasePath))
                 {
+                    // SQLite creates the file but not its folder.
+                    FileUtil.EnsureDirectory(Path.GetDirectoryName(databasePath));
                     // A freshly created database is not upgraded in the same call.
                     InitDataBase(InitSqlPath);
                     return;

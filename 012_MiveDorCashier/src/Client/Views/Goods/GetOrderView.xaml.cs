@@ -176,6 +176,7 @@ namespace MiveDor.Cashier.Client.Views.Goods
         private void GetOneOrder(PosOrder order)
         {
             OrderViewModel.Instance.CheckOutPosOrderItem(order);
+            GlobalContainer.Resolve<PayMentViewModel>().RefreshHangOrderCount();
             GlobalContainer.Resolve<PayMentViewModel>().SearchVisibility = Visibility.Collapsed;
             GlobalContainer.Resolve<PayMentViewModel>().OrderRemark = order.Remark;
             GlobalContainer.Resolve<MiveDor.Cashier.Client.ViewModels.Pay.Home.PayHomeViewModel>().Remark = order.Remark;

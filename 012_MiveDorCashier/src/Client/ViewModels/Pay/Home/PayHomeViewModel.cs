@@ -994,7 +994,7 @@ namespace MiveDor.Cashier.Client.ViewModels.Pay.Home
             return true;
         }
 
-        private void MemberRegisterHotKey()
+        public void MemberRegisterHotKey()
         {
             var parameters = new NavigationParameters
             {

@@ -1,0 +1,15 @@
+// Stand-in for the SaaS back end: the endpoint groups the server serves. A new group is a static
+// class with Register(BackEndServer) that Maps its paths; add its Register call here.
+namespace SaasBackEnd
+{
+    public sealed partial class BackEndServer
+    {
+        private void RegisterEndpoints()
+        {
+            LoginEndpoints.Register(this);
+            ActivationEndpoints.Register(this);
+            DownloadEndpoints.Register(this);
+            MemberEndpoints.Register(this);
+        }
+    }
+}

@@ -1,0 +1,177 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+using System.Threading.Tasks;
+using MiveDor.Cashier.BusinessProcess.MqttEvent;
+using MiveDor.Cashier.Client;
+using MiveDor.Cashier.Core.Event;
+using MiveDor.Cashier.Data.DAL;
+using MiveDor.Cashier.Infrastructure.Model;
+using MiveDor.Cashier.Infrastructure.Model.Sync;
+using MiveDor.Cashier.Infrastructure.Mqtt;
+using MiveDor.Cashier.Model.DbEntity;
+using MiveDor.Cashier.Model.Enums;
+using MiveDor.Cashier.Service.DataSync;
+using MiveDor.Cashier.Service.DataSync.Download;
+using MiveDor.Cashier.Tests.Support;
+using Prism.Events;
+using SaasBackEnd;
+using Xunit;
+
+namespace MiveDor.Cashier.Tests.DataSync
+{
+    /// <summary>
+    /// Job 15: base data downloaded from the back-end stand-in into pos.db through the program's
+    /// DataDownloader and DownloadDataStorer, increments from the last sync point, and the MQTT
+    /// increment handler the program registers.
+    /// </summary>
+    [Collection("Program")]
+    public class DataSyncTests : IDisposable
+    {
+        private const string WorkerPath = "user/incremental/download/list";
+        private static readonly TimeSpan Wait = TimeSpan.FromSeconds(20);
+
+        private readonly BackEndServer _server = BackEnd.Start();
+        private readonly EntityBaseDAL<PosWorker> _workerDal = new EntityBaseDAL<PosWorker>();
+        private readonly DataSyncPointService _syncPoints = new DataSyncPointService();
+
+        public DataSyncTests()
+        {
+            // a fresh start: no sync points, no workers
+            _syncPoints.ResetAll();
+            _workerDal.DeleteAll();
+            BackEnd.Login(_server).GetAwaiter().GetResult();
+        }
+
+        public void Dispose()
+        {
+            BackEnd.EndSession();
+            _server.Dispose();
+        }
+
+        [Fact]
+        public async Task Downloading_base_data_stores_the_back_ends_rows_and_their_sync_points()
+        {
+            PutWorker(7001, "张三", "2024-05-01 08:00:00");
+            PutWorker(7002, "李四", "2024-05-02 09:30:00");
+            _server.Data.PutDownloadRow("store/incremental/download/list", new JsonObject
+            {
+                ["id"] = BackEnd.StoreId,
+                ["modifyDate"] = "2024-04-01 10:00:00",
+                ["tel"] = "020-12345678",
+                ["address"] = "一号路1号"
+            });
+
+            // (StartDownloadAll runs on a SerialAsyncTask, whose callback path names the WPF
+            // dispatcher: not runnable here; the same download runs one data type at a time)
+            await Download<PosWorker>();
+            await Download<PosStoreInfo>();
+
+            Assert.Empty(_server.Unserved);
+            Assert.Equal(new[] { "张三", "李四" }, _workerDal.GetAll().OrderBy(w => w.ID).Select(w => w.Uname));
+            var store = new EntityBaseDAL<PosStoreInfo>().GetById(BackEnd.StoreId);
+            Assert.Equal("020-12345678", store.Tel);
+            Assert.Equal(new DateTime(2024, 5, 2, 9, 30, 0), _syncPoints.GetByDataCode("PosWorker").LastSync);
+            Assert.Equal(new DateTime(2024, 4, 1, 10, 0, 0), _syncPoints.GetByDataCode("Store").LastSync);
+        }
+
+        [Fact]
+        public async Task An_increment_asks_from_the_last_sync_point_and_updates_and_adds_rows()
+        {
+            PutWorker(7001, "张三", "2024-05-01 08:00:00");
+            await DownloadWorkers();
+
+            PutWorker(7001, "张三丰", "2024-06-01 08:00:00");
+            PutWorker(7003, "王五", "2024-06-01 08:00:05");
+            await DownloadWorkers();
+
+            Assert.Equal("2024-05-01 08:00:00", _server.ReceivedAt(WorkerPath).Last().Query["date"]);
+            Assert.Equal(new[] { "张三丰", "王五" }, _workerDal.GetAll().OrderBy(w => w.ID).Select(w => w.Uname));
+            Assert.Equal(new DateTime(2024, 6, 1, 8, 0, 5), _syncPoints.GetByDataCode("PosWorker").LastSync);
+        }
+
+        [Fact]
+        public async Task A_download_of_several_pages_stores_every_page()
+        {
+            // the program asks 2000 rows a page
+            for (var i = 0; i < 2001; i++)
+            {
+                PutWorker(10000 + i, "员工" + i, "2024-05-01 08:00:00");
+            }
+
+            await DownloadWorkers();
+
+            Assert.Equal(new[] { "1", "2" }, _server.ReceivedAt(WorkerPath).Select(r => r.Query["pageNum"]));
+            Assert.Equal(2001, _workerDal.GetAll().Count);
+        }
+
+        [Fact]
+        public async Task A_refused_download_stores_nothing_and_keeps_the_sync_point()
+        {
+            PutWorker(7001, "张三", "2024-05-01 08:00:00");
+            await DownloadWorkers();
+            PutWorker(7002, "李四", "2024-06-01 08:00:00");
+
+            // the session's token is no longer valid on the back end
+            _server.Data.Tokens.Clear();
+            await DownloadWorkers();
+
+            Assert.Equal(new long[] { 7001 }, _workerDal.GetAll().Select(w => w.ID));
+            Assert.Equal(new DateTime(2024, 5, 1, 8, 0, 0), _syncPoints.GetByDataCode("PosWorker").LastSync);
+        }
+
+        [Fact]
+        public async Task An_MQTT_increment_message_downloads_the_changed_data_and_announces_the_sync()
+        {
+            PutWorker(7005, "赵六", "2024-07-01 08:00:00");
+            var synced = new TaskCompletionSource<EnumDownType>();
+            var syncedEvent = GlobalContainer.Resolve<IEventAggregator>().GetEvent<DataSyncedEvent>();
+            var token = syncedEvent.Subscribe(t => synced.TrySetResult(t), ThreadOption.PublisherThread, true);
+            try
+            {
+                GlobalContainer.Resolve<MqttEventManager>().Dispatch(new MqttMessage
+                {
+                    Topic = "2001/3001/TERM0001/" + MqttEventManager.IncrementalDownTopic,
+                    Content = "{\"type\":\"" + (int)EnumDownType.UpdateUserMappingRole + "\"}"
+                });
+
+                Assert.Equal(EnumDownType.UpdateUserMappingRole, await synced.Task.WaitAsync(Wait));
+            }
+            finally
+            {
+                syncedEvent.Unsubscribe(token);
+            }
+
+            Assert.Equal("赵六", _workerDal.GetById(7005).Uname);
+        }
+
+        private void PutWorker(long id, string name, string modifyDate)
+        {
+            _server.Data.PutDownloadRow(WorkerPath, new JsonObject
+            {
+                ["id"] = id,
+                ["modifyDate"] = modifyDate,
+                ["storeId"] = BackEnd.StoreId,
+                ["uno"] = "u" + id,
+                ["uname"] = name,
+                ["ustatus"] = "1",
+                ["tenantId"] = "2001",
+                ["roleType"] = 20
+            });
+        }
+
+        private static Task DownloadWorkers()
+        {
+            return Download<PosWorker>();
+        }
+
+        private static async Task Download<T>()
+            where T : DownloadItem, new()
+        {
+            var done = new TaskCompletionSource<List<Task>>();
+            DataDownloader.Instance.DownloadOneSilence<T>(tasks => done.TrySetResult(tasks));
+            await done.Task.WaitAsync(Wait);
+        }
+    }
+}
