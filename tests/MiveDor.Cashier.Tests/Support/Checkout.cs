@@ -50,12 +50,21 @@ namespace MiveDor.Cashier.Tests.Support
         }
 
         /// <summary>
-        /// A new, empty sale order set on the pricer, as OrderViewModel.EnsureOrderStarted sets it.
+        /// A new, empty order as OrderViewModel.EnsureOrderStarted builds it (the current warehouse,
+        /// this device, the shift).
+        /// </summary>
+        public static EntireOrder NewOrder(SaleOrderType orderType = SaleOrderType.Sale)
+        {
+            return OrderBuilder.BuildEntireOrder(new StoreService().GetCurrentWarehouse(), ShareData.DeviceInfo,
+                Shift, null, orderType);
+        }
+
+        /// <summary>
+        /// A new order set on the pricer.
         /// </summary>
         public static EntireOrder BeginOrder(OrderPricer pricer, SaleOrderType orderType = SaleOrderType.Sale)
         {
-            var entireOrder = OrderBuilder.BuildEntireOrder(new StoreService().GetCurrentWarehouse(), ShareData.DeviceInfo,
-                Shift, null, orderType);
+            var entireOrder = NewOrder(orderType);
             pricer.SetOrder(entireOrder);
             return entireOrder;
         }

@@ -115,6 +115,7 @@ namespace MiveDor.Cashier.Tests.Support
             containerRegistry.Register<IDatabaseVersionService, ProductDatabaseService>();
             containerRegistry.Register<IResourceService, ResourceService>();
             containerRegistry.Register<IProductService, ProductService>();
+            containerRegistry.Register<IProductCategoryService, ProductCategoryService>();
         }
 
         /// <summary>

@@ -30,6 +30,10 @@ namespace MiveDor.Cashier.Tests.Support
             Directory.CreateDirectory(Root);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Root, "local"));
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Root, "config"));
+            // Environment.GetFolderPath gives "" for a folder that doesn't exist yet (the program
+            // would then keep its data under the working directory).
+            Directory.CreateDirectory(Path.Combine(Root, "local"));
+            Directory.CreateDirectory(Path.Combine(Root, "config"));
 
             ConfigFile = Path.Combine(Root, "MiveDor.Cashier.UI.dll.config");
             new XDocument(new XElement("configuration", new XElement("appSettings"))).Save(ConfigFile);

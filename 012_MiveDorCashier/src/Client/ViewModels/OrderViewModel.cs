@@ -155,7 +155,7 @@ namespace MiveDor.Cashier.Client.ViewModels
         {
             EnsureOrderStarted();
             _orderPricer.AddOrderItem(posProduct, addSource, weight, status, packagedCode);
-            _orderPricer.Save();
+            SaveOrder();
             RaiseOrderDataChanged();
         }
 
@@ -199,7 +199,7 @@ namespace MiveDor.Cashier.Client.ViewModels
                 return;
             }
 
-            _orderPricer.Save();
+            SaveOrder();
             RaiseOrderDataChanged();
         }
 
@@ -212,7 +212,7 @@ namespace MiveDor.Cashier.Client.ViewModels
                 return;
 
             _orderPricer.ChangeQuantity(orderItem, newQuantity, accreditor);
-            _orderPricer.Save();
+            SaveOrder();
             RaiseOrderDataChanged();
         }
 
@@ -224,7 +224,7 @@ namespace MiveDor.Cashier.Client.ViewModels
             var orderItem = SelectedOrderItem;
             Infrastructure.Validation.Assert.NotNull(orderItem, "请先选择商品");
             _orderPricer.ManualChangeItemDiscount(orderItem, discount, accreditor);
-            _orderPricer.Save();
+            SaveOrder();
             RaiseOrderDataChanged();
         }
 
@@ -261,7 +261,7 @@ namespace MiveDor.Cashier.Client.ViewModels
             if (!IsEmptyOrder)
             {
                 _orderPricer.ApplyMember(member);
-                _orderPricer.Save();
+                SaveOrder();
             }
 
             RaiseOrderDataChanged();
@@ -276,7 +276,7 @@ namespace MiveDor.Cashier.Client.ViewModels
             if (!IsEmptyOrder && CurrentEntireOrder.MemberInfo != null)
             {
                 _orderPricer.CancelMember();
-                _orderPricer.Save();
+                SaveOrder();
             }
 
             RaiseOrderDataChanged();
@@ -395,7 +395,7 @@ namespace MiveDor.Cashier.Client.ViewModels
 
             _logger.Info($"{CurrentEntireOrder.ReadableIdentity}执行{name}，扣减金额：{deductedAmount}");
             action();
-            _orderPricer.Save();
+            SaveOrder();
             RaiseOrderDataChanged();
         }
 
@@ -409,7 +409,7 @@ namespace MiveDor.Cashier.Client.ViewModels
         public PaymentPaidResult AddPayment(PayDetail payDetail)
         {
             var result = _orderPricer.AddPayment(payDetail);
-            _orderPricer.Save();
+            SaveOrder();
             RaiseOrderDataChanged();
             return result;
         }
@@ -421,7 +421,7 @@ namespace MiveDor.Cashier.Client.ViewModels
         {
             var orderPay = CurrentEntireOrder.OrderPays.Find(o => o.Id == orderPayId);
             _orderPricer.DeletePayment(orderPay);
-            _orderPricer.Save();
+            SaveOrder();
             RaiseOrderDataChanged();
         }
 
@@ -470,7 +470,7 @@ namespace MiveDor.Cashier.Client.ViewModels
                 orderPay.ChannelOrderNo = responsePay.channel_order_no;
             }
 
-            _orderPricer.Save();
+            SaveOrder();
         }
 
         /// <summary>
@@ -487,7 +487,7 @@ namespace MiveDor.Cashier.Client.ViewModels
                 orderPay.ChannelOrderNo = payQueryResult.ChannelOrderNo;
             }
 
-            _orderPricer.Save();
+            SaveOrder();
         }
 
         /// <summary>
@@ -503,7 +503,7 @@ namespace MiveDor.Cashier.Client.ViewModels
                 CurrentEntireOrder.OrderInfo.VerificationStatus = OrderVerificationStatus.Pending;
             }
 
-            _orderPricer.Save();
+            SaveOrder();
         }
 
         /// <summary>
@@ -523,7 +523,7 @@ namespace MiveDor.Cashier.Client.ViewModels
             }
 
             _orderPricer.DeletePayment(orderPay);
-            _orderPricer.Save();
+            SaveOrder();
             RaiseOrderDataChanged();
         }
 
@@ -538,7 +538,7 @@ namespace MiveDor.Cashier.Client.ViewModels
             var orderPay = CurrentEntireOrder.OrderPays.LastOrDefault(o => o.Status != 1) ?? CurrentEntireOrder.OrderPays.LastOrDefault();
             Infrastructure.Validation.Assert.NotNull(orderPay, "当前订单没有付款信息，无法记录异常订单");
             order.VerificationStatus = OrderVerificationStatus.Pending;
-            _orderPricer.Save();
+            SaveOrder();
 
             var errorOrder = OrderBuilder.BuildErrorOrder(order, orderPay);
             errorOrder.ShiftId = ShiftViewModel.PosShiftLog.ID;
@@ -573,7 +573,7 @@ namespace MiveDor.Cashier.Client.ViewModels
                 salePrice = amount
             };
             _orderPricer.AddOrderItem(quickProduct, OrderItemAddSource.QuickOrderAutoAdd, 0, WeightStatus.Stable, null, false);
-            _orderPricer.Save();
+            SaveOrder();
             RaiseOrderDataChanged();
         }
 
@@ -725,7 +725,7 @@ namespace MiveDor.Cashier.Client.ViewModels
             _logger.Info($"取单：{entireOrder.ReadableIdentity}");
             StartWith(entireOrder);
             _orderPricer.RecalculateAllPreferentialsAndSummarize();
-            _orderPricer.Save();
+            SaveOrder();
             RaiseOrderDataChanged();
         }
 
@@ -762,6 +762,17 @@ namespace MiveDor.Cashier.Client.ViewModels
         }
 
         #endregion
+
+        /// <summary>
+        /// 保存当前订单到本地；保存订单要有支付流水，还没有付款时不保存
+        /// </summary>
+        private void SaveOrder()
+        {
+            if (CurrentEntireOrder.OrderPays.Any())
+            {
+                _orderPricer.Save();
+            }
+        }
 
         private void RaiseOrderDataChanged()
         {

@@ -367,7 +367,7 @@ namespace MiveDor.Cashier.Client.ViewModels
             }
 
             var showInfo = Pos.Instance.Data.ProductShowInfo;
-            var searchParam = new ProductSearchParam { Keyword = keyword.Trim(), OnlySalableStatus = true };
+            var searchParam = new ProductSearchParam { Keyword = keyword.Trim(), KeywordAccuracy = SearchAccuracy.Vague, OnlySalableStatus = true };
             var products = await Task.Run(() => _productService.SearchProductModels(searchParam, ProductSortType.BarcodeAsc,
                 showInfo?.IsShowProductSpec ?? true, EnumShowMode.Pay, showInfo?.IsCheckShowWeightUnit ?? false));
             SearchProducts = new ObservableCollection<PosProductModelDto>((products ?? new System.Collections.Generic.List<PosProductModelDto>()).Take(SearchMaxCount));
@@ -505,6 +505,7 @@ namespace MiveDor.Cashier.Client.ViewModels
             { OperationMenus.TempGoods, MivedorHotKeyType.M_TempGoods },
             { OperationMenus.StockCheck, MivedorHotKeyType.M_StockCheck },
             { OperationMenus.QuickModifyPrice, MivedorHotKeyType.M_QuickModifyPrice },
+            { OperationMenus.ReturnGoods, MivedorHotKeyType.Refund },
             { OperationMenus.OpenCash, MivedorHotKeyType.M_OpenCash },
             { OperationMenus.OrderRemark, MivedorHotKeyType.P_OrderRemark },
             { OperationMenus.订单查询, MivedorHotKeyType.B_Order },
@@ -521,7 +522,7 @@ namespace MiveDor.Cashier.Client.ViewModels
         public ObservableCollection<ButtonBindingInfo> OperationButtons => _operationButtons ?? (_operationButtons = LoadOperationButtons());
 
         /// <summary>
-        /// 按操作菜单生成按钮；没有处理的操作（购物袋、离线订单、退货、国家补贴、下单）不显示
+        /// 按操作菜单生成按钮；没有处理的操作（购物袋、离线订单、国家补贴、下单）不显示
         /// </summary>
         private ObservableCollection<ButtonBindingInfo> LoadOperationButtons()
         {
@@ -546,9 +547,9 @@ namespace MiveDor.Cashier.Client.ViewModels
         }
 
         /// <summary>
-        /// 各操作的命令：收银页、左侧导航、交班和设置里已有的处理
+        /// 各操作的命令：收银页、左侧导航、交班和设置里已有的处理（收银页的操作快捷键也绑定到这些命令）
         /// </summary>
-        private Dictionary<OperationMenus, ICommand> GetOperationCommands()
+        public Dictionary<OperationMenus, ICommand> GetOperationCommands()
         {
             var payHome = _containerProvider.Resolve<PayHomeViewModel>();
             var leftNavigation = _containerProvider.Resolve<ILeftNavigation>();
@@ -561,6 +562,7 @@ namespace MiveDor.Cashier.Client.ViewModels
                 { OperationMenus.TempWeightGoods, new DelegateCommand(() => AddTempGoods(true)) },
                 { OperationMenus.StockCheck, new DelegateCommand(() => leftNavigation.NavatagionTo(MenuType.Inventory)) },
                 { OperationMenus.QuickModifyPrice, new DelegateCommand(() => leftNavigation.NavatagionTo(MenuType.Goods)) },
+                { OperationMenus.ReturnGoods, new DelegateCommand(OpenRefundGoods) },
                 { OperationMenus.OpenCash, new DelegateCommand(OpenCashBox) },
                 { OperationMenus.OrderRemark, payHome.InputRemarkCmd },
                 { OperationMenus.换效期查询, new DelegateCommand(() => leftNavigation.NavatagionTo(MenuType.Inventory)) },
@@ -671,6 +673,14 @@ namespace MiveDor.Cashier.Client.ViewModels
             {
                 _navManager.RequestNavigate<TemporaryGoodsView>("MaskHost", parameters);
             }
+        }
+
+        /// <summary>
+        /// 退货：超市版在右侧区域打开退货页，其他版本在遮罩层打开
+        /// </summary>
+        private void OpenRefundGoods()
+        {
+            _navManager.RequestNavigate<RefundGoodsView>(GlobalObject.SaleConfig.BusinessVersion == BusinessVersion.SuperMarket ? "SuperMarket_Right" : "MaskHost");
         }
 
         /// <summary>

@@ -21,6 +21,7 @@ using MiveDor.Cashier.Infrastructure.Global;
 using MiveDor.Cashier.Infrastructure.Model;
 using MiveDor.Cashier.Interfaces;
 using MiveDor.Cashier.Interfaces.HotKey;
+using MiveDor.Cashier.Model;
 using MiveDor.Cashier.Model.Context;
 using MiveDor.Cashier.Model.DbEntity;
 using MiveDor.Cashier.Model.Enum;
@@ -915,7 +916,10 @@ namespace MiveDor.Cashier.Client.ViewModels.Pay.Home
                 MivedorHotKeyType.最小化,
                 MivedorHotKeyType.退出,
                 MivedorHotKeyType.切换员工,
-                MivedorHotKeyType.登出
+                MivedorHotKeyType.登出,
+                MivedorHotKeyType.OpenDrawer,
+                MivedorHotKeyType.SettleAccountsMenu,
+                MivedorHotKeyType.Refund
             };
             if (GlobalObject.SaleConfig.BusinessVersion == BusinessVersion.新零售)
             {
@@ -970,6 +974,12 @@ namespace MiveDor.Cashier.Client.ViewModels.Pay.Home
 
             HotKeyManager.BindMainHotKey(rows, MivedorHotKeyType.查看优惠券Yhq,
                 OrderPreferentialVM.ShowConponsCmd);
+
+            // 快捷键设置里有的操作面板操作（开钱箱、结算、退货），与操作按钮同一处理
+            var operationCommands = _containerProvider.Resolve<PayMentViewModel>().GetOperationCommands();
+            HotKeyManager.BindMainHotKey(rows, MivedorHotKeyType.OpenDrawer, operationCommands[OperationMenus.OpenCash]);
+            HotKeyManager.BindMainHotKey(rows, MivedorHotKeyType.SettleAccountsMenu, operationCommands[OperationMenus.结算]);
+            HotKeyManager.BindMainHotKey(rows, MivedorHotKeyType.Refund, operationCommands[OperationMenus.ReturnGoods]);
 
             // The top-bar and account view models are resolved from the container, and their
             // commands are bound to the keys here.
