@@ -158,7 +158,7 @@ public class PayTicket : TicketBase
 				case TicketKeyType.OrderNo:
 					variableValueTemplate.Value = info.Orderno;
 					break;
-				case TicketKeyType.OrderTime:
+				case TicketKeyType.SaleTime:
 					variableValueTemplate.Value = info.Finishdate;
 					break;
 				case TicketKeyType.ClubCardNo:
@@ -340,7 +340,7 @@ public class PayTicket : TicketBase
 		AppendRow(TicketKeyType.OrderNo, null, FontStyle.Medium, AlignStyle.Left);
 		AppendRow(TicketKeyType.OperatorUser, null, FontStyle.Medium, AlignStyle.Left);
 		AppendRow(TicketKeyType.SalesmanUser, null, FontStyle.Medium, AlignStyle.Left);
-		AppendRow(TicketKeyType.OrderTime, null, FontStyle.Medium, AlignStyle.Left);
+		AppendRow(TicketKeyType.SaleTime, null, FontStyle.Medium, AlignStyle.Left);
 		if (base.OrderSource == OrderSource.Mall)
 		{
 			AppendRowAlways(TicketKeyType.DeliveryTime, "", null, FontStyle.Medium, AlignStyle.Left);

@@ -395,6 +395,7 @@ namespace MiveDor.Cashier.Print
                     {
                         var columns = para.RowData as List<ColumnTemplate>;
                         sb = GetLineBreak(columns, sb, MaxLength);
+                        sb.AppendLine();
                     }
                 }
             }

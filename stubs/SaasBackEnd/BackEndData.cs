@@ -76,6 +76,27 @@ namespace SaasBackEnd
         /// </summary>
         public List<JsonObject> MemberOperations { get; } = new List<JsonObject>();
 
+        /// <summary>
+        /// What the member benefit services hold: once cards, coupon packages, PLUS schemes.
+        /// </summary>
+        public MemberBenefitData Benefits { get; } = new MemberBenefitData();
+
+        /// <summary>
+        /// What the goods (product) service holds: products, price history, stock, suppliers,
+        /// categories.
+        /// </summary>
+        public GoodsData Goods { get; } = new GoodsData();
+
+        /// <summary>
+        /// What the shift and statistics services hold: shift tickets, the stores' sale lines.
+        /// </summary>
+        public ReportData Report { get; } = new ReportData();
+
+        /// <summary>
+        /// What the pay gateway and the order service hold: trades, uploaded orders.
+        /// </summary>
+        public SaleData Sale { get; } = new SaleData();
+
         public Account AccountByToken(string token)
         {
             return token != null && Tokens.TryGetValue(token, out var account) ? account : null;
@@ -120,6 +141,13 @@ namespace SaasBackEnd
             public string StoreType { get; set; } = "100";
             public string TerminalNo { get; set; }
             public string PosNo { get; set; }
+
+            /// <summary>
+            /// The terminal's account on the MQTT broker, handed out with the login (systemData).
+            /// </summary>
+            public string MqttClientId { get; set; }
+            public string MqttUser { get; set; }
+            public string MqttPassword { get; set; }
         }
 
         /// <summary>

@@ -10,6 +10,12 @@ namespace SaasBackEnd
             ActivationEndpoints.Register(this);
             DownloadEndpoints.Register(this);
             MemberEndpoints.Register(this);
+            OnceCardEndpoints.Register(this);
+            CouponPackageEndpoints.Register(this);
+            PlusEndpoints.Register(this);
+            GoodsEndpoints.Register(this);
+            ReportEndpoints.Register(this);
+            SaleEndpoints.Register(this);
         }
     }
 }

@@ -197,6 +197,12 @@ namespace SaasBackEnd
 
             if (headers.TryGetValue("Content-Encoding", out var contentEncoding) && contentEncoding.Contains("gzip", StringComparison.OrdinalIgnoreCase))
             {
+                // the program's HttpHelper sends the gzip bytes as Base64 text
+                if (body.Length > 1 && !(body[0] == 0x1f && body[1] == 0x8b))
+                {
+                    body = Convert.FromBase64String(Encoding.ASCII.GetString(body));
+                }
+
                 using (var gzip = new System.IO.Compression.GZipStream(new MemoryStream(body), System.IO.Compression.CompressionMode.Decompress))
                 using (var plain = new MemoryStream())
                 {

@@ -104,7 +104,10 @@ namespace SaasBackEnd
                 ["apiUrl"] = server.BaseAddress.TrimEnd('/'),
                 ["homeUrl"] = server.BaseAddress,
                 ["loginUrl"] = server.BaseAddress,
-                ["ossUrl"] = server.BaseAddress
+                ["ossUrl"] = server.BaseAddress,
+                ["mqttClientId"] = data.StoreOf(account)?.MqttClientId,
+                ["mqttUser"] = data.StoreOf(account)?.MqttUser,
+                ["mqttPassword"] = data.StoreOf(account)?.MqttPassword
             };
             Sign(result, data);
             return BackEndResponse.Ok(result);

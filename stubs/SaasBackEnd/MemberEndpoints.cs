@@ -1,6 +1,7 @@
-// Stand-in for the SaaS back end's member service: look-up by member number, mobile, card number
-// or id, registration, recharges and their reversal, and point changes, on the members the server
-// holds (BackEndData.Members). Every call needs a login token the server handed out.
+// Stand-in for the SaaS back end's member service: look-up by member number, mobile, card number,
+// id or the member code the member's app shows (memberCode), registration, recharges and their
+// reversal, and point changes, on the members the server holds (BackEndData.Members). Every call
+// needs a login token the server handed out.
 using System;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -75,7 +76,7 @@ namespace SaasBackEnd
             }));
         }
 
-        private static BackEndResponse Authorized(BackEndData data, BackEndRequest request, Func<BackEndResponse> answer)
+        internal static BackEndResponse Authorized(BackEndData data, BackEndRequest request, Func<BackEndResponse> answer)
         {
             return data.AccountByToken(request.Header("Authorization")) == null
                 ? BackEndResponse.Fail(LoginEndpoints.CodeUnauthorized, "登录已失效")
@@ -131,16 +132,16 @@ namespace SaasBackEnd
 
         private static string[] Keys(JsonObject member)
         {
-            return new[] { member["id"]?.ToString(), (string)member["memberNo"], (string)member["mobile"], (string)member["cardNo"] }
+            return new[] { member["id"]?.ToString(), (string)member["memberNo"], (string)member["mobile"], (string)member["cardNo"], (string)member["memberCode"] }
                 .Where(k => !string.IsNullOrEmpty(k)).ToArray();
         }
 
-        private static JsonObject ById(BackEndData data, JsonNode id)
+        internal static JsonObject ById(BackEndData data, JsonNode id)
         {
             return id == null ? null : data.Members.FirstOrDefault(m => m["id"]?.ToString() == id.ToString());
         }
 
-        private static void Record(BackEndData data, BackEndRequest request, JsonObject body)
+        internal static void Record(BackEndData data, BackEndRequest request, JsonObject body)
         {
             var operation = (JsonObject)body.DeepClone();
             operation["path"] = request.Path;

@@ -406,6 +406,7 @@ namespace MiveDor.Cashier.Client
             containerRegistry.RegisterSingleton<ICategoryService, MiveDor.Cashier.Service.HttpRequest.CategoryService>();
             containerRegistry.RegisterSingleton<IN7Service, MiveDor.Cashier.Service.HttpRequest.N7Service>();
             containerRegistry.RegisterSingleton<IMiveDorPayService, MiveDor.Cashier.Service.MiveDorPayService>();
+            containerRegistry.RegisterSingleton<IMiveDorRefundService, MiveDor.Cashier.Service.MiveDorRefundService>();
             containerRegistry.RegisterSingleton<IMemberService, MiveDor.Cashier.Service.MemberService>();
             containerRegistry.RegisterSingleton<IAIService, MiveDor.Cashier.Service.AIService>();
             containerRegistry.RegisterSingleton<SFAIHttpHelper>();
@@ -1001,6 +1002,7 @@ namespace MiveDor.Cashier.Client
             }
 
             this.memoryMonitor?.Dispose();
+            MqttClientManager.Instance.Stop();
             base.OnExit(e);
             // The process ends even if foreground threads are still running.
             Environment.Exit(0);

@@ -15,6 +15,7 @@ using MiveDor.Cashier.Infrastructure.Model;
 using MiveDor.Cashier.Model.Context;
 using MiveDor.Cashier.Model.DbEntity;
 using MiveDor.Cashier.Model.RequestParam.Pay;
+using MiveDor.Cashier.Print;
 using MiveDor.Cashier.Service.Common.Context;
 using MiveDor.Cashier.Service.Member;
 using MiveDor.Cashier.Service.Product;
@@ -149,6 +150,7 @@ namespace MiveDor.Cashier.Client
             lock (_loadLock)
             {
                 LoginResultInfo = NewLoginViewModel.Trans2OldData(loginResult);
+                MqttClientManager.Instance.Start(loginResult);
                 ShiftViewModel.EnsureShift(LoginResultInfo);
 
                 LoadStoreInfo();
@@ -159,6 +161,9 @@ namespace MiveDor.Cashier.Client
                 ShareData.ProductShowInfo = Data.ProductShowInfo;
                 PointManager.Instance.LoadPointRelus();
                 PrinterSetViewModel.ApplySavedPrinter();
+                PrintManager.Instance.TicketTemplate = new ReceiptSettingService().GetReceiptSettingForUse();
+                TicketTypeViewModel.LoadTicketsSettingWithCompensation();
+                SettingViewModel.ApplySavedCustomerShow();
                 OrderViewModel.Instance.ConfigPricerData();
             }
 

@@ -56,9 +56,7 @@ namespace MiveDor.Cashier.Service.Pay
         /// <returns></returns>
         public bool DeleteErrorOrderById(long orderId)
         {
-            // The argument is named orderId but is compared against the row Id, not the OrderId
-            // column.
-            var predicate = Predicates.Field<ErrorOrderModel>(o => o.Id, Operator.Eq, Convert.ToInt64(orderId));
+            var predicate = Predicates.Field<ErrorOrderModel>(o => o.OrderId, Operator.Eq, Convert.ToInt64(orderId));
             return _errOrderDal.DeleteByPredicate(predicate);
         }
 

@@ -43,7 +43,10 @@ namespace MiveDor.Cashier.Tests.Support
                 StoreCode = "S3001",
                 StoreName = "一号店",
                 TerminalNo = "TERM0001",
-                PosNo = "POS0001"
+                PosNo = "POS0001",
+                MqttClientId = "pos-TERM0001",
+                MqttUser = "mqtt-S3001",
+                MqttPassword = "mqtt-secret"
             });
             server.Data.Accounts.Add(new BackEndData.Account
             {

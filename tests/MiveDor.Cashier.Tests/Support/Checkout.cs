@@ -1,5 +1,6 @@
 using System;
 using MiveDor.Cashier.Client;
+using MiveDor.Cashier.Client.ViewModels;
 using MiveDor.Cashier.Common.Enums;
 using MiveDor.Cashier.Common.Global;
 using MiveDor.Cashier.Data.DAL;
@@ -11,6 +12,7 @@ using MiveDor.Cashier.Model.DbEntity;
 using MiveDor.Cashier.Service.SaleOrder;
 using MiveDor.Cashier.Service.SaleOrder.PlaceOrder;
 using MiveDor.Cashier.Service.Store;
+using MiveDor.Cashier.Service.Sys;
 using ProductDb = Product.Data.Helper.DBHelper;
 
 namespace MiveDor.Cashier.Tests.Support
@@ -26,12 +28,13 @@ namespace MiveDor.Cashier.Tests.Support
         public const long WarehouseId = 4001;
 
         /// <summary>
-        /// The shift orders are taken in (ShiftViewModel.PosShiftLog after login).
+        /// The shift orders are taken in: the logged-in cashier's open shift (PrepareStore).
         /// </summary>
-        public static readonly PosShiftLog Shift = new PosShiftLog { ID = 6001, No = "BC0001", Name = "默认班次" };
+        public static PosShiftLog Shift => ShiftViewModel.PosShiftLog;
 
         /// <summary>
-        /// Puts the logged-in store's warehouse in pos.db (as the warehouse download does).
+        /// Puts the logged-in store's warehouse and pay modes in pos.db (as the downloads do) and
+        /// loads the till (LoadTill).
         /// </summary>
         public static void PrepareStore()
         {
@@ -46,7 +49,34 @@ namespace MiveDor.Cashier.Tests.Support
                 Wstatus = "1",
                 TenantID = "2001"
             });
-            ShareData.ShiftGetter = () => Shift;
+            // the logged-in cashier among the store's workers (the worker download), and the
+            // shift Pos.LoadData opens for the login (ShiftViewModel.EnsureShift)
+            var workers = new EntityBaseDAL<PosWorker>();
+            workers.DeleteByIds(new[] { ShareData.UserId });
+            workers.Insert(new PosWorker { ID = ShareData.UserId, StoreId = BackEnd.StoreId, Uno = "u" + ShareData.UserId, Uname = BackEnd.UserName, Ustatus = "1", TenantId = "2001" });
+            ShiftViewModel.EnsureShift(new LoginResultModel
+            {
+                userId = ShareData.UserId,
+                userName = BackEnd.UserName,
+                storeId = BackEnd.StoreId,
+                storeCode = "S3001",
+                posNo = "POS0001",
+                tenantId = 2001
+            });
+            PutPayModes();
+            LoadTill();
+        }
+
+        /// <summary>
+        /// What Pos.LoadData loads from pos.db after login (pay modes, settings, member levels,
+        /// promotions, activities, the product display settings) and hands to the sell screen's
+        /// pricer (OrderViewModel.ConfigPricerData).
+        /// </summary>
+        public static void LoadTill()
+        {
+            Pos.Instance.LoadServerSideData();
+            ShareData.ProductShowInfo = new ProductSettingService().GetProductShowInfo();
+            OrderViewModel.Instance.ConfigPricerData();
         }
 
         /// <summary>
@@ -67,6 +97,20 @@ namespace MiveDor.Cashier.Tests.Support
             var entireOrder = NewOrder(orderType);
             pricer.SetOrder(entireOrder);
             return entireOrder;
+        }
+
+        /// <summary>
+        /// The store's pay modes in pos.db (as the pay master download leaves them): cash "02",
+        /// scan pay "01", member card "03", fraction trim "06".
+        /// </summary>
+        public static void PutPayModes()
+        {
+            var payModes = new EntityBaseDAL<PosPayMode>();
+            payModes.DeleteAll();
+            payModes.Insert(new PosPayMode { ID = 1, Pmname = "现金", Pmsign = "02", Pmreception = true, Sort = 1 });
+            payModes.Insert(new PosPayMode { ID = 2, Pmname = "扫码支付", Pmsign = "01", Pmreception = true, Sort = 2 });
+            payModes.Insert(new PosPayMode { ID = 3, Pmname = "会员卡", Pmsign = "03", Pmreception = true, Sort = 3 });
+            payModes.Insert(new PosPayMode { ID = 6, Pmname = "抹零", Pmsign = "06", Pmreception = true, Sort = 6 });
         }
 
         /// <summary>

@@ -80,6 +80,9 @@ namespace MiveDor.Cashier.Tests.Support
             container.RegisterInstance<IEventAggregator>(new EventAggregator());
             RegisterTypes(container);
 
+            // App.InitializeShell: the MQTT messages' dispatcher
+            Pos.MqttEventManager = container.Resolve<MqttEventManager>();
+
             // App.CreateShell
             DapperConfig.Init(new DapperExtensionsConfiguration(
                 typeof(PluralizedAutoClassMapper<>),
@@ -116,6 +119,16 @@ namespace MiveDor.Cashier.Tests.Support
             containerRegistry.Register<IResourceService, ResourceService>();
             containerRegistry.Register<IProductService, ProductService>();
             containerRegistry.Register<IProductCategoryService, ProductCategoryService>();
+            containerRegistry.Register<IHttpClientFactory, Product.Service.Http.HttpClientFactory>();
+            containerRegistry.Register<IProductAdd, ProductAddService>();
+            containerRegistry.Register<IProductMainService, ProductMainService>();
+            containerRegistry.Register<IProductDetailInfoService, ProductDetailInfoService>();
+            containerRegistry.Register<IProductStockService, ProductStockService>();
+            containerRegistry.Register<Product.Core.Interfaces.Stock.IProductStockList, Product.Service.Stock.ProductStockListService>();
+            containerRegistry.Register<IProductPackService, ProductPackService>();
+            containerRegistry.Register<IProductAIService, ProductAIService>();
+            // App: the cashier's category service, which CategoryManagementService uploads through
+            containerRegistry.RegisterSingleton<ICategoryService, CategoryService>();
         }
 
         /// <summary>

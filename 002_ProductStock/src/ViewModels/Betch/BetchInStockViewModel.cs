@@ -750,6 +750,10 @@ public class BetchInStockViewModel : ProductBaseViewModel, INavigationAware, IHa
                     inventoryInfoReq.AvgPurchasePrice = si.PurPrice;
                     inventoryInfoReq.LastPurchasePrice = si.LastPurchasePrice.ToString();
                     inventoryInfoReq.InvQuantity = (si.InStockNumber.ToDecimal() + si.CurrentStock).ToString();
+                    inventoryInfoReq.ProductId = si.Id;
+                    inventoryInfoReq.ProductSpecId = si.SpcId;
+                    inventoryInfoReq.StoreId = Global.UserInfo.user_info.storeId;
+                    inventoryInfoReq.TenantId = Global.UserInfo.user_info.tenantId;
                     qtyArray.Add(inventoryInfoReq);
                 }
 

@@ -348,7 +348,11 @@ namespace Product.Stock.ViewModels.Betch
                         {
                             AvgPurchasePrice = p.PurPrice,
                             LastPurchasePrice = p.LastPurchasePrice.ToString(),
-                            InvQuantity = (p.CurrentStock - p.InStockNumber.ToDecimal()).ToString()
+                            InvQuantity = (p.CurrentStock - p.InStockNumber.ToDecimal()).ToString(),
+                            ProductId = p.Id,
+                            ProductSpecId = p.SpcId,
+                            StoreId = Global.UserInfo.user_info.storeId,
+                            TenantId = Global.UserInfo.user_info.tenantId
                         };
                         _list.Add(v);
                     }

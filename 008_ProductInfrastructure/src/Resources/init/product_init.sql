@@ -146,7 +146,7 @@ CREATE TABLE pos_product_extra (
     BarcodeLabel TEXT,
     DataStatus INTEGER,
     ExpireType TEXT,
-    TimePriceFlag TEXT,
+    TimePriceFlag INTEGER,
     PackageType INTEGER,
     SpecType INTEGER,
     GoodsWeight TEXT,

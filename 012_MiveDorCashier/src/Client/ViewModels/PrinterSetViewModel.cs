@@ -18,7 +18,7 @@ namespace MiveDor.Cashier.Client.ViewModels
         /// <summary>
         /// 小票打印机的保存键
         /// </summary>
-        private const string PrinterConfigKey = "receiptPrinters";
+        private const string PrinterConfigKey = "usingPriters";
 
         private static readonly DictionaryService _dictionaryService = new DictionaryService();
 

@@ -42,7 +42,7 @@ namespace MiveDor.Cashier.Client.ViewModels
         /// <summary>
         /// 读卡器设置的保存键
         /// </summary>
-        private const string CardReaderConfigKey = "cardReaderBrand";
+        private const string CardReaderConfigKey = "CardReaderBrand";
 
         private readonly PosSettingService _posSettingService = new PosSettingService();
         private readonly ProductSettingService _productSettingService = new ProductSettingService();
@@ -300,6 +300,24 @@ namespace MiveDor.Cashier.Client.ViewModels
         }
 
         /// <summary>
+        /// 把保存的客显设置交给客显
+        /// </summary>
+        public static void ApplySavedCustomerShow()
+        {
+            var setting = new DictionaryService().GetConfigModel<CustomerShowSetting>(CustomerShowConfigKey);
+            if (setting == null)
+            {
+                return;
+            }
+
+            var customerShow = CustomerShowUtils.Instance;
+            customerShow.Close();
+            customerShow.IsEnabled = setting.IsEnabled;
+            customerShow.PortName = setting.PortName;
+            customerShow.BaudRate = setting.BaudRate > 0 ? setting.BaudRate : 2400;
+        }
+
+        /// <summary>
         /// 客显设置
         /// </summary>
         private class CustomerShowSetting
@@ -349,13 +367,13 @@ namespace MiveDor.Cashier.Client.ViewModels
         /// </summary>
         public void InitCard()
         {
-            var value = _dictionaryService.GetConfigInt(CardReaderConfigKey, (int)CardReadBrandEnum.None);
-            SelectedCardReader = (CardReadBrandEnum)value;
+            var setting = _dictionaryService.GetConfigModel<CardReadItemSetting>(CardReaderConfigKey);
+            SelectedCardReader = Enum.TryParse(setting?.BrandName, out CardReadBrandEnum brand) ? brand : CardReadBrandEnum.None;
         }
 
         private void SaveCardReader()
         {
-            _dictionaryService.SaveConfig(CardReaderConfigKey, ((int)SelectedCardReader).ToString());
+            _dictionaryService.SaveConfigJson(CardReaderConfigKey, new CardReadItemSetting { BrandName = SelectedCardReader.ToString() });
             Toast.Show("读卡器设置已保存");
         }
 

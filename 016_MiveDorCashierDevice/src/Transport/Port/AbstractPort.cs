@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using System.Threading.Tasks;
 using MiveDor.Cashier.Device.Transport.Model;
 
 namespace MiveDor.Cashier.Device.Transport.Port
@@ -114,12 +115,12 @@ namespace MiveDor.Cashier.Device.Transport.Port
         public Encoding DataEncoding { get; set; } = Encoding.UTF8;
 
         /// <summary>
-        /// Handlers run on a thread-pool thread through the delegate's BeginInvoke, so they must
+        /// Handlers run on a thread-pool thread, so they must
         /// not assume the caller's thread or any ordering between two notifications.
         /// </summary>
         protected void NotifyDataReceivedAsync(PortDataReceivedEventArgs eventArgs)
         {
-            OnDataReceived?.BeginInvoke(this, eventArgs, null, null);
+            Task.Run(() => OnDataReceived?.Invoke(this, eventArgs));
         }
 
         /// <summary>

@@ -49,7 +49,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             // preferentials and pay shares, so only the negated versions reach the database.
             if (entireOrder.OrderInfo.OrderType == SaleOrderType.Return)
             {
-                entireOrderToSave = ChangeToReturnOrder(entireOrder, orderPreferentials, orderItemPays, out orderPreferentialsToSave, out orderItemPaysToSave);
+                entireOrderToSave = ChangeToReturnOrder(entireOrder, orderPreferentials ?? new List<OrderPreferential>(), orderItemPays ?? new List<OrderItemPay>(), out orderPreferentialsToSave, out orderItemPaysToSave);
             }
 
             //计算货称处理

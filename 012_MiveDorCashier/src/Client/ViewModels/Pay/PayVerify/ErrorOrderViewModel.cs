@@ -757,7 +757,7 @@ namespace MiveDor.Cashier.Client.ViewModels.Pay.PayVerify
                 {
                     // The row is removed from the list only after storage reports that the delete
                     // succeeded.
-                    Orders.Remove(Orders.FirstOrDefault(o => o.Id == obj.Value));
+                    Orders.Remove(Orders.FirstOrDefault(o => o.OrderId == obj.Value));
                 }
             }
         }

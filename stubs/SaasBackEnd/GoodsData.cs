@@ -1,0 +1,100 @@
+// Stand-in for the SaaS back end's goods (product) service: the data it holds. The merchant's
+// products as the goods service keeps them, their price changes, the stock of each spec with the
+// receipts that changed it, suppliers and categories. Tests put in products and read back what the
+// program sent.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace SaasBackEnd
+{
+    public sealed class GoodsData
+    {
+        private long _nextId = 900000;
+
+        /// <summary>
+        /// The products: productId, specId, pName, barCodes (array), categoryId, unitId,
+        /// salePrice, vipPrice, purPrice, spStatus (1 on sale, 0 off), deleted.
+        /// </summary>
+        public List<JsonObject> Products { get; } = new List<JsonObject>();
+
+        /// <summary>
+        /// Price changes: productId, priceHistoryType (RetailPrice, MemberPrice,
+        /// AverageImportPrice), beforePrice, afterPrice, diffPrice, createUser, createDate.
+        /// </summary>
+        public List<JsonObject> PriceChanges { get; } = new List<JsonObject>();
+
+        /// <summary>
+        /// The stock of each spec (productSpecId → quantity).
+        /// </summary>
+        public Dictionary<long, decimal> Stock { get; } = new Dictionary<long, decimal>();
+
+        /// <summary>
+        /// Stock receipts (in, out, check, waste) as received, with the path and the receipt
+        /// number handed out.
+        /// </summary>
+        public List<JsonObject> Receipts { get; } = new List<JsonObject>();
+
+        /// <summary>
+        /// Suppliers: supplierId, supplierName, contacts, phone, address.
+        /// </summary>
+        public List<JsonObject> Suppliers { get; } = new List<JsonObject>();
+
+        /// <summary>
+        /// Categories: id, pcName, pcLevel, parentId, showNumber, deleted.
+        /// </summary>
+        public List<JsonObject> Categories { get; } = new List<JsonObject>();
+
+        public long NextId()
+        {
+            return ++_nextId;
+        }
+
+        /// <summary>
+        /// Adds a product the merchant already has (as if added earlier), with its stock.
+        /// </summary>
+        public JsonObject PutProduct(long productId, long specId, string name, string barCode, decimal salePrice, decimal vipPrice = 0, decimal purPrice = 0, decimal stock = 0)
+        {
+            var product = new JsonObject
+            {
+                ["productId"] = productId,
+                ["specId"] = specId,
+                ["pName"] = name,
+                ["barCodes"] = new JsonArray(string.IsNullOrEmpty(barCode) ? new JsonNode[0] : new JsonNode[] { barCode }),
+                ["salePrice"] = salePrice,
+                ["vipPrice"] = vipPrice,
+                ["purPrice"] = purPrice,
+                ["spStatus"] = 1,
+                ["deleted"] = false
+            };
+            Products.Add(product);
+            Stock[specId] = stock;
+            return product;
+        }
+
+        public JsonObject Product(long productId)
+        {
+            return Products.FirstOrDefault(p => (long)p["productId"] == productId && !(bool)p["deleted"]);
+        }
+
+        public JsonObject ProductBySpec(long specId)
+        {
+            return Products.FirstOrDefault(p => (long)p["specId"] == specId && !(bool)p["deleted"]);
+        }
+
+        /// <summary>
+        /// The product (not deleted, other than exceptProductId) that has the barcode, or null.
+        /// </summary>
+        public JsonObject ProductByBarCode(string barCode, long exceptProductId = 0)
+        {
+            return Products.FirstOrDefault(p => !(bool)p["deleted"] && (long)p["productId"] != exceptProductId
+                && p["barCodes"].AsArray().Any(c => (string)c == barCode));
+        }
+
+        public decimal StockOf(long specId)
+        {
+            return Stock.TryGetValue(specId, out var quantity) ? quantity : 0m;
+        }
+    }
+}
