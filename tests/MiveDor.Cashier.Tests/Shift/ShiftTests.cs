@@ -1,0 +1,196 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using MiveDor.Cashier.Data.DAL;
+using MiveDor.Cashier.Infrastructure.ExceptionHandling;
+using MiveDor.Cashier.Infrastructure.Interop.SysHosting;
+using MiveDor.Cashier.Infrastructure.Model;
+using MiveDor.Cashier.Model.DbEntity;
+using MiveDor.Cashier.Model.Enums;
+using MiveDor.Cashier.Model.Statistical;
+using MiveDor.Cashier.Service.HttpRequest;
+using MiveDor.Cashier.Service.SaleOrder;
+using MiveDor.Cashier.Service.ServerApi;
+using MiveDor.Cashier.Service.Shift;
+using MiveDor.Cashier.Tests.Support;
+using SaasBackEnd;
+using Xunit;
+
+namespace MiveDor.Cashier.Tests.Shift
+{
+    /// <summary>
+    /// Job 10: shift and reports. The cashier's shift over pos.db (ShiftService: opened at login,
+    /// closed with its takings, handed over to the back end as SaleOrderUploader.UploadShifts
+    /// does), the daily report's promotion summary of the orders in pos.db
+    /// (SaleOrderReportService), and the statistics the back end computes (StatisticalService).
+    /// </summary>
+    [Collection("Program")]
+    public class ShiftTests : IDisposable
+    {
+        private readonly BackEndServer _server = BackEnd.Start();
+        private readonly ShiftService _shiftService = new ShiftService();
+        private readonly LocalInfo _localInfo = new LocalInfo { DeviceId = "TEST-DEVICE-0001", ComputerName = "TEST-POS", Ip = "127.0.0.1" };
+
+        public ShiftTests()
+        {
+            BackEnd.Login(_server).GetAwaiter().GetResult();
+        }
+
+        public void Dispose()
+        {
+            BackEnd.EndSession();
+            _server.Dispose();
+        }
+
+        [Fact]
+        public void A_cashier_keeps_one_open_shift_until_it_is_closed_and_handed_over()
+        {
+            var login = Login(7701);
+            var worker = new PosWorker { ID = 7701, Uno = "0701", Uname = "张三" };
+
+            var shift = _shiftService.GetOrAddShift(login, worker, _localInfo, out var isNew);
+            Assert.True(isNew);
+            Assert.Equal((7701L, "张三", 0, BackEnd.StoreId, "TEST-DEVICE-0001"), (shift.WorkerID, shift.Workername, shift.Status, shift.StoreID, shift.DeviceId));
+            Assert.StartsWith(DateTime.Today.ToString("yyMMdd"), shift.No);
+            var again = _shiftService.GetOrAddShift(login, worker, _localInfo, out isNew);
+            Assert.False(isNew);
+            Assert.Equal(shift.ID, again.ID);
+            var other = _shiftService.GetOrAddShift(Login(7702), new PosWorker { ID = 7702, Uname = "李四" }, _localInfo, out isNew);
+            Assert.True(isNew);
+            Assert.NotEqual(shift.ID, other.ID);
+
+            // the hand-over: the shift closed with its takings by pay mode and its products
+            shift.Status = 1;
+            shift.Shifttime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+            shift.ShiftAmount = 130m;
+            _shiftService.SaveShift(shift,
+                new List<ShiftItem>
+                {
+                    new ShiftItem { PaymentMethodName = "现金", PayDirection = 1, Quantity = 3, Amount = 150m },
+                    new ShiftItem { PaymentMethodName = "现金", PayDirection = -1, Quantity = 1, Amount = 20m }
+                },
+                new List<ShiftProductItem> { new ShiftProductItem { SpecId = 2001, ProductName = "可口可乐", Quantity = 4, Price = 3.5m, Amount = 14m } });
+
+            var items = _shiftService.GetShiftItemsByShiftId(shift.ID);
+            Assert.Equal(new[] { 150m, 20m }, items.Select(i => i.Amount));
+            Assert.All(items, i => Assert.Equal((shift.ID, BackEnd.StoreId, ProductCatalog.TenantId), (i.ShiftId, i.StoreId, i.TenantId)));
+            Assert.Equal("可口可乐", Assert.Single(_shiftService.GetShiftProductItems(shift.ID)).ProductName);
+            Assert.Equal(new[] { shift.ID }, _shiftService.GetShiftLogsForUpload().Select(s => s.ID));
+
+            // handed over to the back end as SaleOrderUploader.UploadShifts does: a refused upload
+            // is tried again later
+            _server.Data.Report.ShiftUploadRefusal = "服务繁忙";
+            Upload();
+            Assert.Equal(1, _shiftService.GetShiftLogsForUpload().Single().Trycount);
+            _server.Data.Report.ShiftUploadRefusal = null;
+            Upload();
+            Assert.Empty(_shiftService.GetShiftLogsForUpload());
+            var ticket = Assert.Single(_server.Data.Report.ShiftTickets);
+            Assert.Equal((shift.No, 130m, 2), ((string)ticket["shiftNo"], (decimal)ticket["shiftAmount"], ticket["shiftItems"].AsArray().Count));
+
+            // the next login opens a new shift
+            Assert.NotEqual(shift.ID, _shiftService.GetOrAddShift(login, worker, _localInfo, out isNew).ID);
+            Assert.True(isNew);
+        }
+
+        [Fact]
+        public void The_daily_report_sums_the_discounts_of_the_stores_paid_orders_in_the_period()
+        {
+            // orders of the report's day (fixed, apart from the other tests' orders)
+            AddOrder(9100001, "2024-03-01 10:00:00", (PreferentialType.Member, 5m), (PreferentialType.WholeDiscount, 10m));
+            AddOrder(9100002, "2024-03-01 18:30:00", (PreferentialType.Member, 5m));
+            AddOrder(9100003, "2024-03-01 11:00:00", TradeStatus.NotPaid, BackEnd.StoreId, (PreferentialType.Member, 100m));
+            AddOrder(9100004, "2024-03-01 11:00:00", TradeStatus.Paid, 9999, (PreferentialType.Member, 100m));
+            AddOrder(9100005, "2024-02-29 23:00:00", (PreferentialType.Member, 100m));
+
+            var summary = new SaleOrderReportService().GetOrderPromotionsWithSummary("2024-03-01 00:00:00", "2024-03-01 23:59:59");
+
+            var byType = summary.ToDictionary(s => s.PromotionType, s => (s.PromotionAmount, s.Count, Percent: decimal.Parse(s.Percent.TrimEnd('%'))));
+            Assert.Equal((10m, 2, 50m), byType[PreferentialType.Member]);
+            Assert.Equal((10m, 1, 50m), byType[PreferentialType.WholeDiscount]);
+            Assert.Equal((20m, 3), (summary[0].TotalPromotionAmount, summary[0].TotalCount));
+            Assert.Empty(new SaleOrderReportService().GetOrderPromotionsWithSummary("2024-03-02 00:00:00", "2024-03-02 23:59:59"));
+        }
+
+        [Fact]
+        public async Task Statistics_show_the_back_ends_takings_and_sales_ranking_of_the_period()
+        {
+            var today = DateTime.Today;
+            var report = _server.Data.Report;
+            report.PutSaleLine(BackEnd.StoreId, "S1", today.ToString("yyyy-MM-dd 09:00:00"), "可口可乐", "饮料", 3, 10.5m, 0.5m);
+            report.PutSaleLine(BackEnd.StoreId, "S1", today.ToString("yyyy-MM-dd 09:00:00"), "薯片", "零食", 1, 6m);
+            report.PutSaleLine(BackEnd.StoreId, "S2", today.ToString("yyyy-MM-dd 10:00:00"), "可口可乐", "饮料", 2, 7m);
+            report.PutSaleLine(BackEnd.StoreId, "R1", today.ToString("yyyy-MM-dd 11:00:00"), "可口可乐", "饮料", 1, 3.5m, refund: true);
+            report.PutSaleLine(BackEnd.StoreId, "S0", today.AddDays(-40).ToString("yyyy-MM-dd 09:00:00"), "薯片", "零食", 9, 54m);
+            report.PutSaleLine(9999, "X1", today.ToString("yyyy-MM-dd 09:00:00"), "薯片", "零食", 9, 54m);
+
+            // as CollectionInfoViewModel asks for today
+            var statistics = new StatisticalService();
+            var info = new SaleInfo { StoreId = BackEnd.StoreId, CurrentDate = today.ToString("yyyy-MM-dd 23:59:59"), ReportType = "day", SalesType = "product" };
+            var business = await statistics.GetDoBusinessInfo(info);
+            var income = business.OperatingIncome;
+            Assert.Equal((23.5m, 2, 3.5m, 1, 0.5m), (income.ReceivedAmount, income.SalesNumber, income.RefundAmount, income.ReturnNumber, income.DiscountAmount));
+
+            var byProduct = await statistics.GetSalesInfo(info);
+            Assert.Equal(new[] { ("可口可乐", 4m, 14m), ("薯片", 1m, 6m) }, byProduct.Select(p => (p.ProductName, p.SalesQuantity, p.PaidAmount)));
+            Assert.Equal(70m, byProduct[0].SalesPercentage);
+
+            info.SalesType = "category";
+            var byCategory = await statistics.GetSalesInfo(info);
+            Assert.Equal(new[] { "饮料", "零食" }, byCategory.Select(c => c.CategoryName));
+        }
+
+        private void Upload()
+        {
+            var orderApi = new OrderApi();
+            foreach (var shiftLog in _shiftService.GetShiftLogsForUpload())
+            {
+                try
+                {
+                    if (orderApi.UploadShiftLog(shiftLog, _shiftService.GetShiftItemsByShiftId(shiftLog.ID)))
+                    {
+                        _shiftService.SetShiftUploaded(shiftLog);
+                    }
+                    else
+                    {
+                        _shiftService.IncreaseTryCount(shiftLog);
+                    }
+                }
+                catch (ServiceException)
+                {
+                    // a refusal the program's HTTP layer raises
+                    _shiftService.IncreaseTryCount(shiftLog);
+                }
+            }
+        }
+
+        private static LoginResultModel Login(long userId)
+        {
+            return new LoginResultModel
+            {
+                userId = userId,
+                userName = "cashier" + userId,
+                storeId = BackEnd.StoreId,
+                storeCode = "S3001",
+                posNo = "POS0001",
+                tenantId = ProductCatalog.TenantId
+            };
+        }
+
+        private static void AddOrder(long id, string finishDate, params (PreferentialType Type, decimal Amount)[] preferentials)
+        {
+            AddOrder(id, finishDate, TradeStatus.Paid, BackEnd.StoreId, preferentials);
+        }
+
+        private static void AddOrder(long id, string finishDate, TradeStatus status, long storeId, params (PreferentialType Type, decimal Amount)[] preferentials)
+        {
+            new EntityBaseDAL<PosOrder>().Insert(new PosOrder { Id = id, Orderno = "NO" + id, StoreID = storeId, TenantID = ProductCatalog.TenantId, Paymentstatus = status, Finishdate = finishDate });
+            var dal = new EntityBaseDAL<OrderPreferential>();
+            foreach (var preferential in preferentials)
+            {
+                dal.Insert(new OrderPreferential { OrderId = id, StoreId = storeId, PreferentialType = preferential.Type, PreferentialAmount = preferential.Amount });
+            }
+        }
+    }
+}
