@@ -20,6 +20,7 @@ using MiveDor.Cashier.Service.Common.Context;
 using MiveDor.Cashier.Service.Member;
 using MiveDor.Cashier.Service.Product;
 using MiveDor.Cashier.Service.Promotion;
+using MiveDor.Cashier.Service.SaleOrder;
 using MiveDor.Cashier.Service.Store;
 using MiveDor.Cashier.Service.Sys;
 using MiveDor.Cashier.Service.Sys.Setting;
@@ -151,6 +152,7 @@ namespace MiveDor.Cashier.Client
             {
                 LoginResultInfo = NewLoginViewModel.Trans2OldData(loginResult);
                 MqttClientManager.Instance.Start(loginResult);
+                SaleOrderUploader.Instance.Start();
                 ShiftViewModel.EnsureShift(LoginResultInfo);
 
                 LoadStoreInfo();

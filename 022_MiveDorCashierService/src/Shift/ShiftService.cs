@@ -8,9 +8,11 @@ using MiveDor.Cashier.Infrastructure.Global;
 using MiveDor.Cashier.Infrastructure.Interop.SysHosting;
 using MiveDor.Cashier.Infrastructure.Model;
 using MiveDor.Cashier.Infrastructure.Model.Sync;
+using MiveDor.Cashier.Common.Enums;
 using MiveDor.Cashier.Model.DbEntity;
 using MiveDor.Cashier.Service.Common;
 using MiveDor.Cashier.Service.Common.Context;
+using MiveDor.Cashier.Service.SaleOrder;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -22,6 +24,7 @@ namespace MiveDor.Cashier.Service.Shift
         private readonly EntityBaseDAL<PosShiftLog> _shiftLogDAL = new EntityBaseDAL<PosShiftLog>();
         private readonly EntityBaseDAL<ShiftItem> _shiftItemDal = new EntityBaseDAL<ShiftItem>();
         private readonly EntityBaseDAL<ShiftProductItem> _shiftProductItemDal = new EntityBaseDAL<ShiftProductItem>();
+        private readonly SaleOrderService _saleOrderService = new SaleOrderService();
 
         private static readonly Logger s_logger = LogManager.GetCurrentClassLogger();
 
@@ -46,6 +49,68 @@ namespace MiveDor.Cashier.Service.Shift
                     _shiftProductItemDal.Insert(item);
                 });
             });
+        }
+
+        /// <summary>
+        /// 交班：汇总班次内已支付订单的收款与商品销售，记下首末笔时间和交班金额，关闭班次并保存
+        /// </summary>
+        /// <returns>班次内已支付的订单（含退货单）</returns>
+        public List<PosOrder> ChangeShift(PosShiftLog shiftLog)
+        {
+            var orders = _saleOrderService.GetOrdersByShiftId(shiftLog.ID);
+            var shiftItems = BuildShiftItems(orders);
+            var now = DateTime.Now.ToDateTimeString();
+            shiftLog.Status = 1;
+            shiftLog.Shifttime = now;
+            shiftLog.Firstdealtime = orders.Select(o => o.Saledate).DefaultIfEmpty("").Min();
+            shiftLog.Enddealtime = orders.Select(o => o.Saledate).DefaultIfEmpty("").Max();
+            shiftLog.ShiftAmount = shiftItems.Sum(o => o.PayDirection * o.Amount);
+            SaveShift(shiftLog, shiftItems, BuildShiftProductItems(orders));
+            s_logger.Info("班次[" + shiftLog.No + "]交班：交班金额=" + shiftLog.ShiftAmount);
+            return orders;
+        }
+
+        /// <summary>
+        /// 订单的收款按业务和支付方式汇总：销售收款为营业额(Income)，退货单的退款为退款单(Expense)；
+        /// 笔数为订单数，金额为收/退的金额
+        /// </summary>
+        public List<ShiftItem> BuildShiftItems(List<PosOrder> orders)
+        {
+            var refundOrderIds = orders.Where(o => o.OrderType == SaleOrderType.Return).Select(o => o.Id).ToList();
+            return _saleOrderService.GetOrderPaysByOrderIds(orders.Select(o => o.Id))
+                .Where(o => o.Status == 1)
+                .GroupBy(o => new { IsRefund = refundOrderIds.Contains(o.OrderID), o.No, o.Name, o.PaymentTypeCode, o.PaymentType })
+                .Select(g => new ShiftItem
+                {
+                    BusinessType = g.Key.IsRefund ? "Expense" : "Income",
+                    PayDirection = g.Key.IsRefund ? -1 : 1,
+                    PaymentMethodNo = g.Key.No,
+                    PaymentMethodName = g.Key.Name,
+                    PaymentTypeCode = g.Key.PaymentTypeCode,
+                    PaymentType = g.Key.PaymentType,
+                    Quantity = g.Select(o => o.OrderID).Distinct().Count(),
+                    Amount = Math.Abs(g.Sum(o => o.Amount))
+                })
+                .ToList();
+        }
+
+        /// <summary>
+        /// 订单的商品按规格汇总销售数量和金额，退货单的数量和金额冲减
+        /// </summary>
+        public List<ShiftProductItem> BuildShiftProductItems(List<PosOrder> orders)
+        {
+            return orders.SelectMany(o => _saleOrderService.GetPosOrderItemsByOrderId(o.Id)
+                    .Select(item => new { Item = item, Sign = o.OrderType == SaleOrderType.Return ? -1 : 1 }))
+                .GroupBy(o => o.Item.SpecID)
+                .Select(g => new ShiftProductItem
+                {
+                    SpecId = g.Key,
+                    ProductName = g.First().Item.Productname,
+                    Price = g.First().Item.Price,
+                    Quantity = g.Sum(o => o.Sign * Math.Abs(o.Item.Quantity)),
+                    Amount = g.Sum(o => o.Sign * Math.Abs(o.Item.Receivableamount))
+                })
+                .ToList();
         }
 
         public PosShiftLog GetOrAddShift(LoginResultModel loginInfo,

@@ -1,18 +1,36 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
+using MiveDor.Cashier.Client;
+using MiveDor.Cashier.Client.ViewModels;
+using MiveDor.Cashier.Common.Enums;
+using MiveDor.Cashier.Common.Global;
 using MiveDor.Cashier.Data.DAL;
+using MiveDor.Cashier.Dtos.Enums;
 using MiveDor.Cashier.Infrastructure.ExceptionHandling;
 using MiveDor.Cashier.Infrastructure.Interop.SysHosting;
+using MiveDor.Cashier.Infrastructure.Global;
 using MiveDor.Cashier.Infrastructure.Model;
+using MiveDor.Cashier.Infrastructure.Text;
+using MiveDor.Cashier.Model;
 using MiveDor.Cashier.Model.DbEntity;
 using MiveDor.Cashier.Model.Enums;
+using MiveDor.Cashier.Model.SaleOrder;
 using MiveDor.Cashier.Model.Statistical;
+using MiveDor.Cashier.Print;
 using MiveDor.Cashier.Service.HttpRequest;
+using MiveDor.Cashier.Service.Product;
 using MiveDor.Cashier.Service.SaleOrder;
 using MiveDor.Cashier.Service.ServerApi;
+using MiveDor.Cashier.Service.ServerApi.Member;
 using MiveDor.Cashier.Service.Shift;
+using MiveDor.Cashier.Service.Store;
+using MiveDor.Cashier.Service.Sys;
+using MiveDor.Cashier.Service.Sys.Print;
 using MiveDor.Cashier.Tests.Support;
 using SaasBackEnd;
 using Xunit;
@@ -22,7 +40,9 @@ namespace MiveDor.Cashier.Tests.Shift
     /// <summary>
     /// Job 10: shift and reports. The cashier's shift over pos.db (ShiftService: opened at login,
     /// closed with its takings, handed over to the back end as SaleOrderUploader.UploadShifts
-    /// does), the daily report's promotion summary of the orders in pos.db
+    /// does), the change of shift of the change-shift screen (ShiftViewModel.ChangeShift: the
+    /// takings of the shift's orders saved, the shift ticket printed, the shift uploaded), the
+    /// daily report's promotion summary of the orders in pos.db
     /// (SaleOrderReportService), and the statistics the back end computes (StatisticalService).
     /// </summary>
     [Collection("Program")]
@@ -39,6 +59,10 @@ namespace MiveDor.Cashier.Tests.Shift
 
         public void Dispose()
         {
+            OrderViewModel.Instance.DropOrder();
+            PrintManager.Instance.CurPrinterObject = null;
+            new DictionaryService().DeleteByKey("tickets");
+            Pos.Instance.LoginResultInfo = null;
             BackEnd.EndSession();
             _server.Dispose();
         }
@@ -95,6 +119,86 @@ namespace MiveDor.Cashier.Tests.Shift
         }
 
         [Fact]
+        public void Change_of_shift_saves_the_takings_of_the_shifts_paid_orders_less_refunds_prints_and_uploads_the_shift()
+        {
+            // the till after login (Pos.LoadData): the uploader, the shift, the ticket types, a
+            // receipt printer writing to a file
+            SaleOrderUploader.Instance.Start();
+            // a shift of its own: the one the cashier sold in in other tests is taken as handed over
+            var earlier = _shiftService.GetCurrentShiftLogByUser(BackEnd.StoreId, ShareData.UserId);
+            if (earlier != null)
+            {
+                earlier.Status = 1;
+                _shiftService.SetShiftUploaded(earlier);
+            }
+
+            Checkout.PrepareStore();
+            Checkout.ClearProducts();
+            Checkout.PutProduct(101, 1101, "6901234567890", "可口可乐", 3.5m);
+            Checkout.PutProduct(102, 1102, "6909876543210", "乐事薯片", 8m);
+            _server.Data.Members.Add(new JsonObject { ["id"] = 8201, ["memberNo"] = "M8201", ["mobile"] = "13900000201", ["mname"] = "王会员", ["mstatus"] = "1", ["balanceAmount"] = 20, ["giftAmount"] = 0, ["totalBalanceAmount"] = 20 });
+            Pos.Instance.LoginResultInfo = new LoginResultModel { storeName = "一号店", storeId = BackEnd.StoreId, posNo = "POS0001" };
+            TicketTypeViewModel.LoadTicketsSettingWithCompensation();
+            var printerFile = Path.Combine(TestDataFolder.Root, Guid.NewGuid().ToString("N") + ".prn");
+            var brand = new ReceiptPrintService().GetSupportedBrands().Single(o => o.BrandName == "佳傅");
+            PrintManager.Instance.CurPrinterObject = new PrinterObject { Id = 1, BrandId = brand.BrandId, BrandName = brand.BrandName, PrintMethodName = brand.PrintMethodName, PortType = PortType.DRIVE, COM_PORT_NAME = printerFile, PageType = PagerType._58mmTicket };
+            var shift = Checkout.Shift;
+
+            // two cokes for 10.00 cash; a coke and chips, 5.00 from the member's card and 6.50 cash;
+            // one coke of the first order given back (3.50 cash); an order left unpaid
+            var first = Sell(null, ("6901234567890", 2, 10m, "02"));
+            var member = new MemberApi().SearchMemberByKeyword("M8201");
+            new MemberApi().MemberCardPay(member.id, 5m, "", 0, "", false, 0, 0);
+            Sell(member, ("6901234567890", 1, 5m, "03"), ("6909876543210", 1, 6.5m, "02"));
+            var orders = new SaleOrderService();
+            var coke = orders.GetRefundModelsByOrderId(first.OrderID).Single();
+            new OrderRefunder().Refund(orders.GetSharedEntireOrderByOrderId(first.OrderID),
+                new List<ImpactRefundItem> { new ImpactRefundItem { OriginalOrderItemId = coke.Id, RefundQuantity = 1, SpecId = 1101 } },
+                new StoreService().GetCurrentWarehouse(), ShareData.DeviceInfo, shift, "质量问题");
+            new EntityBaseDAL<PosOrder>().Insert(new PosOrder { Id = 9200001, Orderno = "NO9200001", StoreID = BackEnd.StoreId, TenantID = ProductCatalog.TenantId, ShiftID = shift.ID, WorkerId = ShareData.UserId, Paymentstatus = TradeStatus.NotPaid });
+            new EntityBaseDAL<PosOrderPay>().Insert(new PosOrderPay { Id = 9200002, OrderID = 9200001, No = "02", Name = "现金", Status = 0, Amount = 50m, ShiftId = shift.ID });
+
+            // the change-shift screen shows the shift's takings so far, then its command changes
+            // shift (without its confirmation and the logout)
+            var screen = new ShiftViewModel();
+            screen.InitShift(false);
+            Assert.Equal(15m, screen.TotalAmount);
+            screen.ChangeShift();
+
+            var items = _shiftService.GetShiftItemsByShiftId(shift.ID);
+            Assert.Equal(new[] { ("Income", "现金", 2, 13.5m), ("Income", "会员卡", 1, 5m), ("Expense", "现金", 1, 3.5m) }.OrderBy(o => o.ToString()),
+                items.Select(o => (o.BusinessType, o.PaymentMethodName, o.Quantity, o.Amount)).OrderBy(o => o.ToString()));
+            Assert.Equal(new[] { ("可口可乐", 2m, 7m), ("乐事薯片", 1m, 8m) }.OrderBy(o => o.ToString()),
+                _shiftService.GetShiftProductItems(shift.ID).Select(o => (o.ProductName, o.Quantity, o.Amount)).OrderBy(o => o.ToString()));
+            var closed = new EntityBaseDAL<PosShiftLog>().GetById(shift.ID);
+            Assert.Equal((1, 15m), (closed.Status, closed.ShiftAmount));
+            Assert.False(string.IsNullOrEmpty(closed.Shifttime));
+            Assert.StartsWith(DateTime.Today.ToString("yyyy-MM-dd"), closed.Firstdealtime);
+            Assert.True(string.CompareOrdinal(closed.Firstdealtime, closed.Enddealtime) <= 0);
+
+            // the shift ticket, printed as its ticket type is ticked
+            var lines = Regex.Replace(CharsetUtil.GB18030.GetString(File.ReadAllBytes(printerFile)), "\u001b[!a].", "")
+                .Split('\n').Select(o => string.Join(" ", o.Split(new[] { ' ', '\u3000' }, StringSplitOptions.RemoveEmptyEntries))).ToList();
+            Assert.Equal("交班对账", lines.First(o => o.Length > 0));
+            Assert.Contains("门店：一号店", lines);
+            Assert.Contains("交易笔数：3", lines);
+            Assert.Contains("退款笔数：1", lines);
+            Assert.Contains("现金 2 13.50", lines);
+            Assert.Contains("会员卡 1 5.00", lines);
+            Assert.Contains("现金(退款) 1 -3.50", lines);
+
+            // handed over to the back end before the screen logs out
+            var ticket = Assert.Single(_server.Data.Report.ShiftTickets, t => (long)t["id"] == shift.ID);
+            Assert.Equal((shift.No, 15m, 3), ((string)ticket["shiftNo"], (decimal)ticket["shiftAmount"], ticket["shiftItems"].AsArray().Count));
+            Assert.Empty(_shiftService.GetShiftLogsForUpload());
+
+            // the next login opens the next shift (Pos.LoadData)
+            ShiftViewModel.EnsureShift(new LoginResultModel { userId = ShareData.UserId, userName = BackEnd.UserName, storeId = BackEnd.StoreId, posNo = "POS0001", tenantId = ProductCatalog.TenantId });
+            Assert.NotEqual(shift.ID, Checkout.Shift.ID);
+            Assert.Equal(0, Checkout.Shift.Status);
+        }
+
+        [Fact]
         public void The_daily_report_sums_the_discounts_of_the_stores_paid_orders_in_the_period()
         {
             // orders of the report's day (fixed, apart from the other tests' orders)
@@ -139,6 +243,39 @@ namespace MiveDor.Cashier.Tests.Shift
             info.SalesType = "category";
             var byCategory = await statistics.GetSalesInfo(info);
             Assert.Equal(new[] { "饮料", "零食" }, byCategory.Select(c => c.CategoryName));
+        }
+
+        /// <summary>
+        /// A sale as the sell screen makes it (OrderViewModel): the lines (barcode, quantity), each
+        /// paid by its pay mode, settled.
+        /// </summary>
+        private static EntireOrder Sell(QueryMemberModel member, params (string Barcode, decimal Quantity, decimal Pay, string PayMode)[] lines)
+        {
+            var order = OrderViewModel.Instance;
+            order.StartWith(Checkout.NewOrder());
+            if (member != null)
+            {
+                order.ApplyOrderMember(member);
+            }
+
+            foreach (var line in lines)
+            {
+                order.AddOrderItem(new ProductService().GetProductModelsByBarcode(line.Barcode, true, EnumShowMode.Pay, false).Single(), 0, WeightStatus.Stable);
+                if (line.Quantity != 1)
+                {
+                    order.ChangeQuantity(order.SelectedOrderItem, line.Quantity, null);
+                }
+            }
+
+            foreach (var line in lines)
+            {
+                var payMode = Pos.Instance.GetPayMethods().Single(o => o.Pmsign == line.PayMode);
+                order.AddPayment(line.PayMode == "03" ? OrderBuilder.BuildMemberCardPay(member, payMode, line.Pay) : OrderBuilder.BuildCashPayDetail(payMode, line.Pay));
+            }
+
+            var settled = order.FinishOrderSuccess(true);
+            order.OnOrderSuccessComplete();
+            return settled;
         }
 
         private void Upload()

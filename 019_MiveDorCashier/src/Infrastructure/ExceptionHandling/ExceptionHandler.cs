@@ -18,7 +18,7 @@ namespace MiveDor.Cashier.Infrastructure.ExceptionHandling
         private static readonly Logger _logger = LogManager.GetCurrentClassLogger();
 
         /// <summary>
-        /// Raised with BeginInvoke, so handlers run on a thread-pool thread and must marshal to the
+        /// Raised on a thread-pool thread (Task.Run), so handlers must marshal to the
         /// UI themselves.
         /// </summary>
         public static event Action<Exception> OnUnknownError;
@@ -90,7 +90,7 @@ namespace MiveDor.Cashier.Infrastructure.ExceptionHandling
             {
                 // The try/catch keeps a failure to start the event handlers from escaping Handle.
                 if (!IsWellknownError(rootException))
-                    OnUnknownError?.BeginInvoke(rootException, null, null);
+                    System.Threading.Tasks.Task.Run(() => OnUnknownError?.Invoke(rootException));
             }
             catch { }
         }
@@ -102,7 +102,7 @@ namespace MiveDor.Cashier.Infrastructure.ExceptionHandling
             if (errorMessage.IsNullOrEmpty())
                 return;
             _logger.Error(errorMessage);
-            OnUnknownError?.BeginInvoke(new ServiceException(errorMessage), null, null);
+            System.Threading.Tasks.Task.Run(() => OnUnknownError?.Invoke(new ServiceException(errorMessage)));
         }
 
         /// <summary>

@@ -70,7 +70,7 @@ namespace MiveDor.Cashier.Service.Hub.Ai.Evdaren
                         // 初始化
                         _isActivated = Init();
                         
-                        onStarted?.BeginInvoke(null, null);
+                        Task.Run(() => onStarted?.Invoke());
                     });
 
 

@@ -1,0 +1,298 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using MiveDor.Cashier.Client;
+using MiveDor.Cashier.Client.Business.Print;
+using MiveDor.Cashier.Client.ViewModels;
+using MiveDor.Cashier.Common.Enums;
+using MiveDor.Cashier.Common.Print;
+using MiveDor.Cashier.Infrastructure.Text;
+using MiveDor.Cashier.Model;
+using MiveDor.Cashier.Model.DbEntity;
+using MiveDor.Cashier.Model.Enums;
+using MiveDor.Cashier.Print;
+using MiveDor.Cashier.Service.SaleOrder;
+using MiveDor.Cashier.Service.Sys;
+using MiveDor.Cashier.Service.Sys.Print;
+using MiveDor.Cashier.Service.Sys.Setting;
+using MiveDor.Cashier.Tests.Support;
+using SaasBackEnd;
+using Xunit;
+
+namespace MiveDor.Cashier.Tests.Printing
+{
+    /// <summary>
+    /// Job 7: receipts built by the program's receipt template (PayTicket with the receipt settings
+    /// ReceiptSettingService gives) and shift tickets, turned into ESC/POS by PrintManager and the
+    /// printer class of a driver printer brand (PosDriverPrint). The printer is this machine's file
+    /// (the TSC driver's file mode off Windows), so the test reads the bytes the printer gets.
+    /// </summary>
+    [Collection("Program")]
+    public class ReceiptPrintingTests : IDisposable
+    {
+        private readonly BackEndServer _server = BackEnd.Start();
+        private readonly string _printerFile = Path.Combine(TestDataFolder.Root, Guid.NewGuid().ToString("N") + ".prn");
+
+        public ReceiptPrintingTests()
+        {
+            BackEnd.Login(_server).GetAwaiter().GetResult();
+            // A receipt printer as the printer settings add one: a brand that prints through the
+            // printer's driver, named by this machine's printer (here a file), 58 mm paper.
+            var brand = new ReceiptPrintService().GetSupportedBrands().Single(o => o.BrandName == "佳傅");
+            PrintManager.Instance.CurPrinterObject = new PrinterObject
+            {
+                Id = 1,
+                BrandId = brand.BrandId,
+                BrandName = brand.BrandName,
+                PrintMethodName = brand.PrintMethodName,
+                PortType = PortType.DRIVE,
+                COM_PORT_NAME = _printerFile,
+                PageType = PagerType._58mmTicket,
+                Usage = ReceiptPrinterUsage.CustomerReceipt
+            };
+        }
+
+        public void Dispose()
+        {
+            PrintManager.Instance.CurPrinterObject = null;
+            PrintManager.Instance.TicketTemplate = null;
+            new DictionaryService().DeleteByKey("TicketTeplate");
+            new DictionaryService().DeleteByKey("tickets");
+            BackEnd.EndSession();
+            _server.Dispose();
+        }
+
+        [Fact]
+        public void A_sale_receipt_prints_the_store_the_items_each_on_its_own_line_the_totals_and_payments_in_GB18030()
+        {
+            var template = new ReceiptSettingService().GetReceiptSettingForUse();
+
+            var result = PayTicketViewModel.Print(Sale(), template, false, false, false, false);
+
+            Assert.True(result.Item1, result.Item2);
+            var bytes = File.ReadAllBytes(_printerFile);
+            var lines = Lines(bytes);
+            // the store name and the ticket type head the receipt, centred and double size
+            Assert.Equal("一号店", lines[0]);
+            Assert.Equal("结账单", lines[1]);
+            Assert.Contains(Esc("27,33,48,27,97,1") + "     一号店     ", CharsetUtil.GB18030.GetString(bytes));
+            Assert.Contains("流水号：7", lines);
+            Assert.Contains("单号：SO20260801001", lines);
+            Assert.Contains("收银员：[收银员一]", lines);
+            Assert.Contains("销售时间：2026-08-01 10:00:00", lines);
+            // an item's name, then its quantity, sale price and amount on the next line
+            Assert.Equal(new[] { "1.000", "5.5", "5.50" }, Words(lines[lines.IndexOf("苹果") + 1]));
+            Assert.Equal(new[] { "2.000", "10", "20.00" }, Words(lines[lines.IndexOf("牛奶") + 1]));
+            Assert.Contains("共3件商品", lines);
+            AssertRow(lines, "原价金额：", "25.50");
+            AssertRow(lines, "优惠金额：", "-1.50");
+            AssertRow(lines, "实付金额：", "24.00");
+            AssertRow(lines, "现金：", "30.00");
+            AssertRow(lines, "找", "零：", "6.00");
+            // Chinese goes out in GB18030 (一号店 = D2 BB BA C5 B5 EA)
+            Assert.True(Contains(bytes, new byte[] { 0xD2, 0xBB, 0xBA, 0xC5, 0xB5, 0xEA }));
+        }
+
+        [Fact]
+        public async Task A_reprint_of_a_stored_order_is_marked_as_such_and_leaves_the_tills_template_alone()
+        {
+            // after login the till takes the receipt template to use (Pos.LoadData)
+            PrintManager.Instance.TicketTemplate = new ReceiptSettingService().GetReceiptSettingForUse();
+            Pos.Instance.Data.ProductShowInfo = new ProductSettingService().GetProductShowInfo();
+            var order = Sale();
+            var orders = new SaleOrderService();
+            orders.SaveOrder(order.OrderInfo);
+            orders.SaveOrderItems(order.OrderItems);
+            orders.SaveOrderPays(order.OrderPays);
+
+            new OrderPrint().AgainPrint(order.OrderInfo.Id);
+
+            var lines = await PrintedLines();
+            Assert.Equal("一号店", lines[0]);
+            Assert.Equal("称重订单(补打)", lines[1]);
+            Assert.Contains("单号：SO20260801001", lines);
+            Assert.Equal(new[] { "2.000", "10", "20.00" }, Words(lines[lines.IndexOf("牛奶") + 1]));
+            Assert.False(PrintManager.Instance.TicketTemplate.IsReprinting);
+            Assert.Equal("结账单", ((PayTicket)PrintManager.Instance.TicketTemplate).OrderType);
+        }
+
+        [Fact]
+        public void A_receipt_template_saved_on_this_till_is_used_and_its_unticked_lines_are_left_out()
+        {
+            var settings = new ReceiptSettingService();
+            var template = settings.GetDefaultReceipt();
+            template.Contents.Single(o => o.TicketKeyType == TicketKeyType.OrderNo).IsChecked = false;
+            template.Contents.Single(o => o.TicketKeyType == TicketKeyType.BarCode).IsChecked = true;
+            settings.SaveLocalReceiptSetting(template);
+
+            var result = PayTicketViewModel.Print(Sale(), settings.GetReceiptSettingForUse(), false, false, false, false);
+
+            Assert.True(result.Item1, result.Item2);
+            var lines = Lines(File.ReadAllBytes(_printerFile));
+            Assert.DoesNotContain(lines, o => o.StartsWith("单号"));
+            Assert.Contains("苹果(6901234567890)", lines);
+            Assert.Contains("收银员：[收银员一]", lines);
+        }
+
+        [Fact]
+        public void A_shift_ticket_prints_when_its_ticket_type_is_ticked_and_is_refused_once_it_is_unticked()
+        {
+            // after login the till loads the ticket types (Pos.LoadData); shift tickets are ticked
+            // by default
+            TicketTypeViewModel.LoadTicketsSettingWithCompensation();
+
+            var result = PrintManager.Instance.DoPrint(Shift(), false);
+
+            Assert.True(result.Item1, result.Item2);
+            var lines = Lines(File.ReadAllBytes(_printerFile));
+            Assert.Equal("交班对账", lines[0]);
+            Assert.Contains("门店：一号店", lines);
+            Assert.Contains("收银员：收银员一", lines);
+            Assert.Contains("末笔：2026-08-01 20:00:00", lines);
+            AssertRow(lines, "现金", "12", "360.50");
+            AssertRow(lines, "扫码支付", "3", "88.00");
+            AssertRow(lines, "备用金", "200.00");
+            Assert.Contains("交班备注：无", lines);
+
+            // the cashier unticks shift tickets in the ticket type settings
+            var ticketTypes = new TicketTypeViewModel();
+            var shiftType = ticketTypes.PrintTicketConfigs.Single(o => o.PrintTicketEnum == PrintTicketEnum.ShiftTicket);
+            shiftType.IsChecked = false;
+            shiftType.CheckedCommand.Execute(null);
+            File.Delete(_printerFile);
+
+            Assert.Equal(Tuple.Create(false, "未选择收银小票类型，请在设置中勾选"), PrintManager.Instance.DoPrint(Shift(), false));
+            TicketTypeViewModel.LoadTicketsSettingWithCompensation();
+            Assert.False(PrintManager.Instance.DoPrint(Shift(), false).Item1);
+            Assert.False(File.Exists(_printerFile));
+            // a receipt of a sale is printed whatever is ticked
+            Assert.True(PayTicketViewModel.Print(Sale(), new ReceiptSettingService().GetReceiptSettingForUse(), false, false, false, false).Item1);
+        }
+
+        /// <summary>
+        /// A paid sale: two items (25.50), 1.50 off, 30 in cash, 6 change.
+        /// </summary>
+        private static EntireOrder Sale()
+        {
+            const long orderId = 880001;
+            return new EntireOrder
+            {
+                OrderInfo = new PosOrder
+                {
+                    Id = orderId,
+                    Orderno = "SO20260801001",
+                    SerialNo = 7,
+                    OrderType = SaleOrderType.Sale,
+                    Paymentstatus = TradeStatus.Success,
+                    Createuser = "收银员一",
+                    Finishdate = "2026-08-01 10:00:00",
+                    Totalquantity = 3,
+                    Amount = 25.50m,
+                    Receivableamount = 24.00m,
+                    Receivedamount = 24.00m,
+                    Discountamount = 1.50m
+                },
+                OrderItems = new List<PosOrderItem>
+                {
+                    new PosOrderItem { Id = orderId * 10 + 1, OrderID = orderId, Orderno = "SO20260801001", Productname = "苹果", Barcode = "6901234567890", Price = 5.5m, Saleprice = 5.5m, Quantity = 1, TotalQuantity = 1, Amount = 5.5m },
+                    new PosOrderItem { Id = orderId * 10 + 2, OrderID = orderId, Orderno = "SO20260801001", Productname = "牛奶", Barcode = "6909876543210", Price = 10m, Saleprice = 10m, Quantity = 2, TotalQuantity = 2, Amount = 18.5m }
+                },
+                OrderPays = new List<PosOrderPay>
+                {
+                    new PosOrderPay { Id = orderId * 10 + 3, OrderID = orderId, OrderNo = "SO20260801001", Name = "现金", PayNo = "02", PaymentMethod = MiveDorPaymentMethod.Cash, Status = 1, Amount = 24.00m, PaidAmount = 30.00m, ChangeAmount = 6.00m }
+                }
+            };
+        }
+
+        /// <summary>
+        /// A shift ticket with the values its template reads.
+        /// </summary>
+        private static ShiftTicket Shift()
+        {
+            return new ShiftTicket
+            {
+                values = new List<VariableValueTemplate>
+                {
+                    Value(TicketKeyType.ShortName, "一号店"),
+                    Value(TicketKeyType.UserCode, "POS0001"),
+                    Value(TicketKeyType.UserName, "收银员一"),
+                    Value(TicketKeyType.ShiftDate, "2026-08-01"),
+                    Value(TicketKeyType.FirstShiftTime, "2026-08-01 08:00:00"),
+                    Value(TicketKeyType.LastShiftTime, "2026-08-01 20:00:00"),
+                    Value(TicketKeyType.OrderCount, "15"),
+                    Value(TicketKeyType.SuccOrderCount, "15"),
+                    Value(TicketKeyType.FailOrderCount, "0"),
+                    Value(TicketKeyType.OrderList, new List<Tuple<string, string, string>> { Tuple.Create("现金", "12", "360.50"), Tuple.Create("扫码支付", "3", "88.00") }),
+                    Value(TicketKeyType.QuickOrderList, new List<Tuple<string, string, string>>()),
+                    Value(TicketKeyType.CashJOList, new List<Tuple<string, string>> { Tuple.Create("备用金", "200.00") }),
+                    Value(TicketKeyType.Memo1, "无")
+                }
+            };
+        }
+
+        private static VariableValueTemplate Value(TicketKeyType key, object value)
+        {
+            return new VariableValueTemplate { Key = key.ToString(), Value = value };
+        }
+
+        /// <summary>
+        /// The printed lines as read on paper: GB18030 text without the ESC ! and ESC a commands,
+        /// trimmed.
+        /// </summary>
+        private static List<string> Lines(byte[] bytes)
+        {
+            var text = Regex.Replace(CharsetUtil.GB18030.GetString(bytes), "\u001b[!a].", "");
+            return text.Split('\n').Select(o => o.Trim().Trim('\u3000').Trim()).Where(o => o.Length > 0).ToList();
+        }
+
+        /// <summary>
+        /// A printed line whose words (split at the padding) are the given ones.
+        /// </summary>
+        private static void AssertRow(List<string> lines, params string[] words)
+        {
+            Assert.True(lines.Any(o => Words(o).SequenceEqual(words)), "no line \"" + string.Join(" ", words) + "\" in:\n" + string.Join("\n", lines));
+        }
+
+        private static string[] Words(string line)
+        {
+            return line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        }
+
+        private static string Esc(string command)
+        {
+            return EscPosCommand.ParseEscPosCommand(command);
+        }
+
+        private static bool Contains(byte[] bytes, byte[] part)
+        {
+            return Enumerable.Range(0, bytes.Length - part.Length + 1).Any(i => bytes.Skip(i).Take(part.Length).SequenceEqual(part));
+        }
+
+        /// <summary>
+        /// The lines of a job the print queue prints, once the printer has the whole ticket.
+        /// </summary>
+        private async Task<List<string>> PrintedLines()
+        {
+            var watch = Stopwatch.StartNew();
+            while (watch.Elapsed < TimeSpan.FromSeconds(10))
+            {
+                if (File.Exists(_printerFile))
+                {
+                    var lines = Lines(File.ReadAllBytes(_printerFile));
+                    if (lines.Any(o => o.StartsWith("付款方式")) && lines.Last().Contains("---"))
+                    {
+                        return lines;
+                    }
+                }
+
+                await Task.Delay(20);
+            }
+
+            throw new TimeoutException("the printer got no receipt");
+        }
+    }
+}
