@@ -126,7 +126,7 @@ namespace Product.Service
             if (string.IsNullOrWhiteSpace(key))
                 return string.Empty;
 
-            const string sql = "select * from pos_dic_table where [Key] = '{key}'";
+            const string sql = "select * from pos_product_dic where [Key] = '{key}'";
             // The key is escaped before it replaces the placeholder, so a quote in the key cannot
             // end the literal.
             var result = _dictionaryDal.GetBySql(sql.Replace("{key}", EscapeSql(key)));

@@ -1,4 +1,5 @@
 using DapperExtensions.Mapper;
+using Product.Model;
 using Product.Model.Product;
 
 namespace Product.Core.DapperMapper
@@ -144,6 +145,20 @@ namespace Product.Core.DapperMapper
             Map(o => o.ProductSpecId).Key(KeyType.Identity);
             AutoMap();
 
+        }
+    }
+
+    /// <summary>
+    /// The product module's key/value settings (DictionaryService), in pos_product_dic, the table
+    /// ProductAIService's SQL reads and writes.
+    /// </summary>
+    public class PosProductDicClassMapper : ClassMapper<pos_product_dic>
+    {
+        public PosProductDicClassMapper()
+        {
+            Table("pos_product_dic");
+            Map(o => o.id).Key(KeyType.Identity);
+            AutoMap();
         }
     }
 }

@@ -12,6 +12,7 @@ using MiveDor.Cashier.Infrastructure.ExceptionHandling;
 using MiveDor.Cashier.Infrastructure.Global;
 using MiveDor.Cashier.Infrastructure.Interop.SysHosting;
 using MiveDor.Cashier.Infrastructure.Model;
+using MiveDor.Cashier.Model.Barcode;
 using MiveDor.Cashier.Model.Context;
 using MiveDor.Cashier.Model.DbEntity;
 using MiveDor.Cashier.Model.RequestParam.Pay;
@@ -166,6 +167,8 @@ namespace MiveDor.Cashier.Client
                 PrintManager.Instance.TicketTemplate = new ReceiptSettingService().GetReceiptSettingForUse();
                 TicketTypeViewModel.LoadTicketsSettingWithCompensation();
                 SettingViewModel.ApplySavedCustomerShow();
+                ElectronicBalanceViewModel.ApplySavedScale();
+                LoadBarCodeConfig();
                 OrderViewModel.Instance.ConfigPricerData();
             }
 
@@ -196,6 +199,14 @@ namespace MiveDor.Cashier.Client
             {
                 ShellViewModel?.LoadLoginStoreInfo(LoginResultInfo, PosStoreInfo);
             }
+        }
+
+        /// <summary>
+        /// 加载条码秤的条码配置（扫码时按它识别秤码，传秤时按它设置秤），未保存时用默认配置
+        /// </summary>
+        public void LoadBarCodeConfig()
+        {
+            Data.BarCodeConfig = new DictionaryService().GetConfigModel<BarCodeConfig>(nameof(BarCodeConfig)) ?? new BarCodeConfig();
         }
 
         /// <summary>

@@ -1116,7 +1116,7 @@ CREATE TABLE pos_supplier (
     modifyDate DATETIME
 );
 
-CREATE TABLE pos_vicescreen_ad (
+CREATE TABLE pos_vice_screen_ad (
     ID INTEGER PRIMARY KEY,
     title TEXT,
     mediaType TEXT,
@@ -1243,7 +1243,12 @@ CREATE TABLE pos_product_info (
     MasterPuName TEXT,
     CreateUser TEXT,
     CreateDate DATETIME,
-    ModifyDate DATETIME
+    ModifyDate DATETIME,
+    -- the names the search, barcode-scale and report queries read
+    productName TEXT,
+    unitName TEXT,
+    productStatus INTEGER,
+    labelNo TEXT
 );
 
 CREATE TABLE pos_raw_product (
@@ -1607,6 +1612,11 @@ CREATE TABLE pos_user_login_data (
 
 -- Named only by the delete of ClearStoreDataService.
 CREATE TABLE pos_barcode_scale_item_ip (
+    id INTEGER PRIMARY KEY
+);
+
+-- Named only by the delete of ClearStoreDataService.
+CREATE TABLE pos_product_category (
     id INTEGER PRIMARY KEY
 );
 

@@ -129,6 +129,16 @@ namespace MiveDor.Cashier.Service.DataSync
                     SaveItems(items);
                 }
 
+                // 商品与条码保存后，刷新这些规格在商品信息表中的行
+                if (items is List<RawProduct> products)
+                {
+                    RefreshProductInfos(products.Select(o => o.ID).ToList());
+                }
+                else if (items is List<PosProductCode> codes)
+                {
+                    RefreshProductInfos(codes.Select(o => o.SpecID).Distinct().ToList());
+                }
+
                 // 同步点推进到本页数据的最大修改时间
                 var maxModifyDate = items.Max(o => o.modifyDate);
                 _dataSyncPointService.CreateOrUpdate(dataMeta.DataCode, maxModifyDate, ComputeIdsHash(items));
@@ -146,6 +156,39 @@ namespace MiveDor.Cashier.Service.DataSync
             var dal = new EntityBaseDAL<TEntity>();
             dal.DeleteByIds(items.Cast<object>().Select(GetId).ToList());
             dal.BatchInsert(items);
+        }
+
+        /// <summary>
+        /// 商品信息（pos_product_info，每个规格一行，Id为规格Id）：由下载的商品（pos_raw_product）
+        /// 联查单位、品牌、供应商、组合关系生成，关键字含名称、条码、自编码、助记码和多条码
+        /// </summary>
+        private static void RefreshProductInfos(List<long> specIds)
+        {
+            const string sql = @"
+DELETE FROM pos_product_info WHERE Id IN @specIds;
+INSERT INTO pos_product_info (Id, TenantId, StoreId, ProductId, SpecId, pName, productName, pType, pStatus, productStatus,
+       BarCode, SubNo, MnemonicCode, keyword, SpecName, UnitId, puName, unitName, BrandId, BrandName,
+       SupplierId, SupplierCode, SupplierName, CategoryId, CategoryPath, WeightWay, ManagerType, StockFlag,
+       QuickInventoryFlag, PointFlag, PointValue, SteelyardCode, ProductArea, ProductionDate, Expire, ExpireDays,
+       AllowDecimal, labelNo, PurchaseSpec, SalePrice, VipPrice, VipPrice2, VipPrice3, VipPrice4, VipPrice5,
+       PurPrice, PostPrice, MinPrice, MaxPrice, ppcId, SlaveId, SlaveSpecId, SlaveNum, CreateUser, CreateDate, ModifyDate)
+SELECT r.ID, r.tenantId, r.storeId, r.productId, r.ID, r.pname, r.pname, r.ptype, r.spStatus, r.spStatus,
+       r.barCode, r.subNo, r.mnemonicCode,
+       IFNULL(r.pname, '') || ' ' || IFNULL(r.barCode, '') || ' ' || IFNULL(r.subNo, '') || ' ' || IFNULL(r.mnemonicCode, '')
+           || IFNULL(' ' || (SELECT group_concat(c.Barcode, ' ') FROM pos_product_code c WHERE c.SpecID = r.ID AND c.DeleteFlag = 0), ''),
+       r.specName, r.unitId, u.PuName, u.PuName, r.brandId, b.PbName,
+       r.supplierId, s.Sno, s.Sname, r.categoryId, r.categoryPath, r.weightWay, r.managerType, r.stockFlag,
+       r.quickInventoryFlag, r.pointFlag, r.pointValue, r.steelyardCode, r.productArea, NULLIF(r.productionDate, ''), r.expire, r.expireDays,
+       r.allowDecimal, r.labelNo, r.purchaseSpec, r.salePrice, r.vipPrice, r.vipPrice2, r.vipPrice3, r.vipPrice4, r.vipPrice5,
+       r.purPrice, r.postPrice, r.minPrice, r.maxPrice, ppc.ID, ppc.SlaveId, ppc.SlaveSpecId, ppc.SlaveNum, r.createUser, r.createDate, r.modifyDate
+FROM pos_raw_product r
+         LEFT JOIN pos_product_unit u ON u.ID = r.unitId AND u.DataStatus = 1
+         LEFT JOIN pos_product_brand b ON b.ID = r.brandId AND b.DeleteFlag = 0
+         LEFT JOIN pos_supplier s ON s.ID = r.supplierId AND s.DeleteFlag = 0
+         LEFT JOIN pos_product_contact ppc ON ppc.MasterSpecId = r.ID AND ppc.DataStatus <> 99
+WHERE r.ID IN @specIds
+GROUP BY r.ID;";
+            DbHelper.ExecuteNonQuery(sql, new { specIds });
         }
 
         private static long GetId(object item)

@@ -7,6 +7,9 @@ using MiveDor.Cashier.BusinessProcess.MqttEvent;
 using MiveDor.Cashier.Client;
 using MiveDor.Cashier.Core.Event;
 using MiveDor.Cashier.Data.DAL;
+using MiveDor.Cashier.Dtos.Enums;
+using MiveDor.Cashier.Dtos.Param;
+using MiveDor.Cashier.Dtos.Product;
 using MiveDor.Cashier.Infrastructure.Model;
 using MiveDor.Cashier.Infrastructure.Model.Sync;
 using MiveDor.Cashier.Infrastructure.Mqtt;
@@ -14,6 +17,7 @@ using MiveDor.Cashier.Model.DbEntity;
 using MiveDor.Cashier.Model.Enums;
 using MiveDor.Cashier.Service.DataSync;
 using MiveDor.Cashier.Service.DataSync.Download;
+using MiveDor.Cashier.Service.Product;
 using MiveDor.Cashier.Tests.Support;
 using Prism.Events;
 using SaasBackEnd;
@@ -122,6 +126,40 @@ namespace MiveDor.Cashier.Tests.DataSync
         }
 
         [Fact]
+        public async Task Downloaded_products_and_their_extra_codes_become_rows_of_the_product_view_the_till_searches()
+        {
+            new EntityBaseDAL<RawProduct>().DeleteAll();
+            new EntityBaseDAL<ProductInfoDto>().DeleteAll();
+            new EntityBaseDAL<PosProductCode>().DeleteAll();
+            new EntityBaseDAL<PosSupplier>().DeleteAll();
+            _server.Data.PutDownloadRow("supplier/incremental/download/list", new JsonObject
+            {
+                ["id"] = 901, ["modifyDate"] = "2024-05-01 08:00:00", ["sno"] = "S01", ["sname"] = "饮料供应商"
+            });
+            PutProduct(8101, 101, "可口可乐", "6901234567890", 3.5m, 1, "2024-05-01 08:00:00");
+            PutProduct(8102, 102, "停售饮料", "6900000000002", 5m, 2, "2024-05-01 08:00:00");
+            // the extra code comes after its product: the product's row takes it in
+            _server.Data.PutDownloadRow("product-code/incremental/download/list", new JsonObject
+            {
+                ["id"] = 1, ["modifyDate"] = "2024-05-01 08:00:00", ["productId"] = 101, ["specId"] = 8101, ["barcode"] = "6901111111111"
+            });
+
+            await Download<PosSupplier>();
+            await Download<RawProduct>();
+            await Download<PosProductCode>();
+
+            var found = Assert.Single(Find(new ProductSearchParam { Keyword = "6901111111111", KeywordAccuracy = SearchAccuracy.Vague }));
+            Assert.Equal((8101L, 101L, "可口可乐", "饮料供应商", 3.5m), (found.Id, found.ProductId, found.pName, found.SupplierName, found.SalePrice));
+            // goods no longer on sale are not among the salable ones
+            Assert.Equal(new long[] { 8101 }, Find(new ProductSearchParam { OnlySalableStatus = true }).Select(o => o.Id));
+
+            // a new price downloaded later replaces the row
+            PutProduct(8101, 101, "可口可乐", "6901234567890", 4m, 1, "2024-06-01 08:00:00");
+            await Download<RawProduct>();
+            Assert.Equal(4m, Assert.Single(Find(new ProductSearchParam { Keyword = "6901111111111", KeywordAccuracy = SearchAccuracy.Vague })).SalePrice);
+        }
+
+        [Fact]
         public async Task An_MQTT_increment_message_downloads_the_changed_data_and_announces_the_sync()
         {
             PutWorker(7005, "赵六", "2024-07-01 08:00:00");
@@ -159,6 +197,28 @@ namespace MiveDor.Cashier.Tests.DataSync
                 ["tenantId"] = "2001",
                 ["roleType"] = 20
             });
+        }
+
+        private void PutProduct(long specId, long productId, string name, string barCode, decimal salePrice, int status, string modifyDate)
+        {
+            _server.Data.PutDownloadRow("product/incremental/download/list", new JsonObject
+            {
+                ["id"] = specId,
+                ["modifyDate"] = modifyDate,
+                ["tenantId"] = 2001,
+                ["storeId"] = BackEnd.StoreId,
+                ["productId"] = productId,
+                ["pname"] = name,
+                ["barCode"] = barCode,
+                ["supplierId"] = 901,
+                ["salePrice"] = salePrice,
+                ["spStatus"] = status
+            });
+        }
+
+        private static List<ProductInfoDto> Find(ProductSearchParam searchParam)
+        {
+            return new ProductService().GetProdudtsByModifyDateGreaterOrEqual(DateTime.MinValue, 0, 10, searchParam);
         }
 
         private static Task DownloadWorkers()

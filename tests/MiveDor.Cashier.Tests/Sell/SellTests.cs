@@ -13,6 +13,7 @@ using MiveDor.Cashier.Model.Enums;
 using MiveDor.Cashier.Service.Product;
 using MiveDor.Cashier.Service.SaleOrder;
 using MiveDor.Cashier.Service.SaleOrder.PlaceOrder;
+using MiveDor.Cashier.Service.Sys;
 using MiveDor.Cashier.Tests.Support;
 using SaasBackEnd;
 using Xunit;
@@ -51,6 +52,7 @@ namespace MiveDor.Cashier.Tests.Sell
             _order.DropOrder();
             _order.DeleteAllPosOrders();
             Pos.Instance.Data.BarCodeConfig = null;
+            new DictionaryService().DeleteByKey(nameof(BarCodeConfig));
             BackEnd.EndSession();
             _server.Dispose();
         }
@@ -159,8 +161,8 @@ namespace MiveDor.Cashier.Tests.Sell
         public void Scale_labels_are_read_into_weight_or_amount_of_the_weighed_goods()
         {
             // weighed goods whose scale code (PLU) is 12345, 10.00 a kilogram; the scale prints
-            // 13-digit labels starting with "2" (nothing in the program fills the till's barcode
-            // settings yet, so the test sets them where the sell screen reads them)
+            // 13-digit labels starting with "2" (the test sets the till's barcode settings where
+            // the sell screen reads them)
             Checkout.PutProduct(106, 1106, "12345", "五花肉", 10m, unit: "kg", weightWay: 1);
             Pos.Instance.Data.BarCodeConfig = new BarCodeConfig { BarCodeIdentification = "2", BarCodeType = BarCodeType.CODE_13_AMOUNT };
             _order.StartWith(Checkout.NewOrder());
@@ -181,6 +183,30 @@ namespace MiveDor.Cashier.Tests.Sell
 
             // a plain code of the same length is a barcode
             Assert.Equal(EnumAnalyzeCodeType.BarCode, LocalBarcodeHelper.ResolveCodeType("6912345012348"));
+        }
+
+        [Fact]
+        public void The_barcode_settings_loaded_after_login_decide_which_codes_are_scale_labels()
+        {
+            // weighed goods whose scale code (PLU) is 23456, 40.00 a kilogram
+            Checkout.PutProduct(109, 1109, "23456", "牛肉", 40m, unit: "kg", weightWay: 1);
+            _order.StartWith(Checkout.NewOrder());
+
+            // none saved: the settings' own defaults, 13-digit amount labels starting with "7"
+            Pos.Instance.LoadBarCodeConfig();
+            var amountLabel = "7023456025009";
+            Assert.Equal(EnumAnalyzeCodeType.PackagedProduct, LocalBarcodeHelper.ResolveCodeType(amountLabel));
+            AddLabel(amountLabel);
+
+            // saved ones: weight labels starting with "2"; a "7" code is a barcode again
+            new DictionaryService().SaveConfigJson(nameof(BarCodeConfig), new BarCodeConfig { BarCodeIdentification = "2", BarCodeType = BarCodeType.CODE_13_WEIGHT });
+            Pos.Instance.LoadBarCodeConfig();
+            Assert.Equal(EnumAnalyzeCodeType.BarCode, LocalBarcodeHelper.ResolveCodeType(amountLabel));
+            AddLabel("2023456007503");
+
+            var lines = _order.CurrentEntireOrder.OrderItems;
+            Assert.Equal(new[] { 0.625m, 0.75m }, lines.Select(o => o.Quantity));
+            Assert.Equal(new[] { 25m, 30m }, lines.Select(o => o.Amount));
         }
 
         [Fact]

@@ -25,7 +25,10 @@ namespace MiveDor.Cashier.Client.ViewModels
 
         private readonly DictionaryService _dictionaryService = new DictionaryService();
         private readonly PayMentViewModel _payMentViewModel;
-        private PricingScale _openedScale;
+        /// <summary>
+        /// 已打开的计价秤（登录后按保存的设置打开，或在设置页保存时打开）
+        /// </summary>
+        private static PricingScale _openedScale;
 
         public ElectronicBalanceViewModel(PayMentViewModel payMentViewModel)
         {
@@ -134,10 +137,9 @@ namespace MiveDor.Cashier.Client.ViewModels
                 return;
             }
 
-            var scale = (PricingScale)Activator.CreateInstance(scaleType);
-            if (!scale.Open(new PortParam { PortType = PortType.SerialPort, PortName = PortName, ComBaudRate = BaudRate, ComParity = Parity.None, ComDataBits = 8, ComStopBits = StopBits.One }))
+            var scale = OpenScale(scaleType, PortName, BaudRate);
+            if (scale == null)
             {
-                _logger.Warn($"计价秤打开失败：{SelectedScaleType}，{PortName}，{BaudRate}");
                 Toast.Show("计价秤连接失败，请检查串口设置");
                 return;
             }
@@ -145,6 +147,49 @@ namespace MiveDor.Cashier.Client.ViewModels
             _openedScale = scale;
             _payMentViewModel.SetPricingScale(scale);
             Toast.Show("计价秤已连接");
+        }
+
+        /// <summary>
+        /// 登录后打开保存的计价秤（与保存设置时一样），收银页开始读取重量
+        /// </summary>
+        public static void ApplySavedScale()
+        {
+            var setting = new DictionaryService().GetConfigModel<ScaleSetting>(ScaleConfigKey);
+            if (setting == null)
+            {
+                return;
+            }
+
+            var payMentViewModel = Pos.Instance.PayMentViewModel;
+            payMentViewModel?.SetPricingScale(null);
+            _openedScale?.Close();
+            _openedScale = null;
+            var scaleType = typeof(PricingScale).Assembly.GetTypes().FirstOrDefault(o => o.Name == setting.ScaleType);
+            if (!setting.IsEnabled || scaleType == null || string.IsNullOrEmpty(setting.PortName))
+            {
+                return;
+            }
+
+            _openedScale = OpenScale(scaleType, setting.PortName, setting.BaudRate);
+            if (_openedScale != null)
+            {
+                payMentViewModel?.SetPricingScale(_openedScale);
+            }
+        }
+
+        /// <summary>
+        /// 创建该型号的秤并打开串口，打开失败时返回null
+        /// </summary>
+        private static PricingScale OpenScale(Type scaleType, string portName, int baudRate)
+        {
+            var scale = (PricingScale)Activator.CreateInstance(scaleType);
+            if (!scale.Open(new PortParam { PortType = PortType.SerialPort, PortName = portName, ComBaudRate = baudRate, ComParity = Parity.None, ComDataBits = 8, ComStopBits = StopBits.One }))
+            {
+                _logger.Warn($"计价秤打开失败：{scaleType.Name}，{portName}，{baudRate}");
+                return null;
+            }
+
+            return scale;
         }
 
         /// <summary>
