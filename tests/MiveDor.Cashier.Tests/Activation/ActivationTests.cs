@@ -45,6 +45,8 @@ namespace MiveDor.Cashier.Tests.Activation
             var refused = Assert.Throws<ServiceException>(() => userService.MivedorTerminalActivate("ABCD EFGH 1234".Replace(" ", "")));
 
             Assert.Equal(ActivationEndpoints.Refused, refused.Message);
+            // LoadingShowExecutor hands ActivationSuccess this text; the view model shows it as ErrText
+            Assert.Equal(ActivationEndpoints.Refused, ExceptionHandler.GetFriendlyMessage(refused));
             Assert.Single(_server.ReceivedAt("device/code/apply"));
             Assert.False(ShareData.IsActivation);
             // what InitUserContext reads at the next start
@@ -74,6 +76,8 @@ namespace MiveDor.Cashier.Tests.Activation
             var bound = await loginService.BindMerchant(new BindingMerchant { Id = 1, AuthCode = "123456" });
 
             Assert.False(query.Success);
+            // the refusal toast of ChangePriceOperationCheck.AccessCheck, MerchantAccessView,
+            // MerchantAccessQrcodeView and AccessStatusViewModel
             Assert.Equal(ActivationEndpoints.AccessRefused, query.ReturnMsg);
             Assert.Null(bound);
             Assert.Single(_server.ReceivedAt("open/merchant/bind"));

@@ -119,9 +119,9 @@ namespace MiveDor.Cashier.Client.Business.Check
             {
                 // A failed or empty response always cancels, but a toast appears only when the
                 // server sent a message.
-                if (!String.IsNullOrEmpty(response?.message))
+                if (!String.IsNullOrEmpty(response?.ReturnMsg))
                 {
-                    Toast.Show(StringLiterals.ENQUERY_ACCESSS_STATUS_FAIL + response.message);
+                    Toast.Show(StringLiterals.ENQUERY_ACCESSS_STATUS_FAIL + response.ReturnMsg);
                 }
                 throw new OperationCancelledException(MiveDorErrorCode.USER_CANCEL);
             }

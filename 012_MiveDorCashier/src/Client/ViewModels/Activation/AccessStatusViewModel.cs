@@ -72,10 +72,10 @@ namespace MiveDor.Cashier.Client.ViewModels.Activation
             {
                 var result = await _loginService.MerchantAccessQuery(null);
                 // On a failed or empty query the mask stays open so the merchant can retry;
-                // result.message is passed as null when result itself is null.
+                // result.ReturnMsg is passed as null when result itself is null.
                 if (result == null||!result.Success||string.IsNullOrEmpty(result.data))
                 {
-                    Toast.Show(result?.message);
+                    Toast.Show(result?.ReturnMsg);
                     return;
                 }
                 result.ReturnData=result.data.ToObject<MerchantAccessResultData>();

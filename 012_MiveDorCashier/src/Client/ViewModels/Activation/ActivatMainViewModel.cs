@@ -293,9 +293,14 @@ namespace MiveDor.Cashier.Client.ViewModels.Activation
             }
             else
             {
-                // The server's error message is shown in place of the fixed length hint.
-                ErrText = result.ErrorMessage;
-                HasErr = true;
+                // The server's error message is shown in place of the fixed length hint. Like the
+                // success branch it is queued on the dispatcher: this callback runs on a pool
+                // thread, and HasErr makes the border brush.
+                _dispatcherService.BeginInvoke(() =>
+                {
+                    ErrText = result.ErrorMessage;
+                    HasErr = true;
+                });
             }
         }
 

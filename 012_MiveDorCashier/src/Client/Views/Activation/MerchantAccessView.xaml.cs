@@ -74,7 +74,7 @@ namespace MiveDor.Cashier.Client.Views.Activation
                 if (result == null||!result.Success || string.IsNullOrEmpty(result.data))
                 {
                     // 失败
-                    Toast.Show(result?.message, MessageBoxImage.None);
+                    Toast.Show(result?.ReturnMsg, MessageBoxImage.None);
                     return;
                 }
                 //成功
