@@ -48,6 +48,7 @@ using MiveDor.Cashier.Service.Sys.Setting;
 using MiveDor.Cashier.UI.Controls;
 using MiveDor.Cashier.Common.Toast;
 using MiveDor.Cashier.UI.View.Extensions;
+using TKeyboard.Main.Views;
 using PasswordBox = HandyControl.Controls.PasswordBox;
 
 namespace MiveDor.Cashier.Client.ViewModels
@@ -976,6 +977,12 @@ namespace MiveDor.Cashier.Client.ViewModels
             Init();
             RegistRegionManager();
             JumpCmdMethod(typeof(LoginMessageView).Name);
+            // In keyboard mode (the flag ConfigLoadedEvent carries) the on-screen keyboard sits
+            // under the login form.
+            if (GlobalObject.SaleConfig.KeyboardMode == "1")
+            {
+                _navManager.RequestNavigate<KeyboardView>(RegionNames.LoginMivedorKeyBoardRegion);
+            }
 
             if (new UserService().IsLoginOut() == false && _lastLoginResult != null)
             {

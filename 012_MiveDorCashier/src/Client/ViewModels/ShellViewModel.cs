@@ -33,6 +33,7 @@ using MiveDor.Cashier.Interfaces;
 using MiveDor.Cashier.Client.ViewModels.NFC;
 using MiveDor.Cashier.Infrastructure.Global;
 using MiveDor.Cashier.Client.Views.AIHelper;
+using TKeyboard.Main.Views;
 using MiveDor.Cashier.Interfaces.AIR;
 using MiveDor.Cashier.Service.Interface;
 using MiveDor.Cashier.Client.Mask;
@@ -188,6 +189,11 @@ namespace MiveDor.Cashier.Client.ViewModels
 
             this.RegionManager.RequestNavigate("MainLeftRegion", typeof(MainLeftBar).Name);
             this.RegionManager.RequestNavigate("MianTopRegion", typeof(MainTopBar).Name);
+            // In keyboard mode the on-screen keyboard is shown at the bottom of the main window.
+            if (GlobalObject.SaleConfig.KeyboardMode == "1")
+            {
+                this._navManager.RequestNavigate<KeyboardView>(RegionNames.MivedorKeyBoardRegion);
+            }
 
             GlobalContainer.Resolve<IEventAggregator>().GetEvent<HideLeftNavMessageEvent>().Subscribe(OnHideMenu);
             LeftNavVisibility = Visibility.Visible;
