@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using MiveDor.Cashier.Business.Context;
 using MiveDor.Cashier.Client;
@@ -9,7 +10,11 @@ using MiveDor.Cashier.Dtos.Param;
 using MiveDor.Cashier.Dtos.Product;
 using MiveDor.Cashier.Infrastructure.ExceptionHandling;
 using MiveDor.Cashier.Model.Barcode;
+using MiveDor.Cashier.Model;
+using MiveDor.Cashier.Model.DbEntity;
 using MiveDor.Cashier.Model.Enums;
+using MiveDor.Cashier.Model.Enums.Member;
+using MiveDor.Cashier.Model.Promotion;
 using MiveDor.Cashier.Service.Product;
 using MiveDor.Cashier.Service.SaleOrder;
 using MiveDor.Cashier.Service.SaleOrder.PlaceOrder;
@@ -51,6 +56,7 @@ namespace MiveDor.Cashier.Tests.Sell
         {
             _order.DropOrder();
             _order.DeleteAllPosOrders();
+            Checkout.LoadTill();
             Pos.Instance.Data.BarCodeConfig = null;
             new DictionaryService().DeleteByKey(nameof(BarCodeConfig));
             BackEnd.EndSession();
@@ -74,20 +80,60 @@ namespace MiveDor.Cashier.Tests.Sell
             _order.ChangeQuantity(cart.OrderItems[0], 4, null);
             Assert.Equal(22m, _order.CurrentEntireOrder.ReceivableAmount);
 
-            // the chips line selected, at 80%
+            // the chips line selected, at 80% as SingleDiscountView hands on what was typed
             _order.SelectOrderItem(1);
-            _order.ManualChangeItemDiscount(0.8m, null);
+            _order.ManualChangeItemDiscount(80, null);
             var chips = _order.CurrentEntireOrder.OrderItems.Single(o => o.Barcode == Chips);
             Assert.Equal(6.4m, chips.Price);
+            Assert.Equal(6.4m, chips.Amount);
             Assert.Equal(20.4m, _order.CurrentEntireOrder.ReceivableAmount);
+
+            // the cola line's price changed by hand (SingleChangePriceView)
+            _order.SelectOrderItem(0);
+            _order.ManualChangeItemPrice(3m, null);
+            Assert.Equal(12m, _order.CurrentEntireOrder.OrderItems[0].Amount);
+            Assert.Equal(18.4m, _order.CurrentEntireOrder.ReceivableAmount);
 
             _order.DeleteOrderItem(chips, null);
             Assert.Equal(new[] { Cola }, _order.CurrentEntireOrder.OrderItems.Select(o => o.Barcode));
-            Assert.Equal(14m, _order.CurrentEntireOrder.ReceivableAmount);
+            Assert.Equal(12m, _order.CurrentEntireOrder.ReceivableAmount);
 
             // removing the last line ends the order
             _order.DeleteOrderItem(_order.CurrentEntireOrder.OrderItems[0], null);
             Assert.True(_order.IsEmptyOrder);
+        }
+
+        [Fact]
+        public void A_member_pays_the_promotion_price_where_it_is_below_the_member_price()
+        {
+            // cola 3.50, 3.00 for members; a promotion of 8 折 on cola makes it 2.80
+            Checkout.PutProduct(101, 1101, Cola, "可口可乐", 3.5m, pinyin: "KKKL", subNo: "1001", vipPrice: 3m);
+            var data = Pos.Instance.Data;
+            data.AllMemberLevels = new List<PosMemberLevel>
+            {
+                new PosMemberLevel { ID = 51, Mlname = "金卡", Discountmode = ((int)MemberLevelPriceType.VipPrice).ToString(), Discountrate = 100 }
+            };
+            var item = new PromotionItem { Id = 91, PromotionId = 9, Mode = PromotionMode.DirectDiscount, Scope = ProductScope.Product, SpecId = 1101, ItemDiscount = 80 };
+            data.AllPromotionSchemes = new List<PromotionScheme>
+            {
+                new PromotionScheme
+                {
+                    PromotionId = 9, PromotionName = "可乐8折", Mode = PromotionMode.DirectDiscount, Scope = ProductScope.Product, MemberLevelALL = true,
+                    PromotionStartDate = DateTime.Today.AddDays(-1), PromotionEndDate = DateTime.Today.AddDays(1), ConfirmDate = DateTime.Today,
+                    PromotionWeekday = "{\"1\":true,\"2\":true,\"3\":true,\"4\":true,\"5\":true,\"6\":true,\"7\":true}",
+                    AllItems = new List<PromotionItem> { item }, IncludedItems = new List<PromotionItem> { item }, ExcludedItems = new List<PromotionItem>()
+                }
+            };
+            _order.ConfigPricerData();
+
+            _order.StartWith(Checkout.NewOrder());
+            _order.AddOrderItem(Scan(Cola), 0, WeightStatus.Stable, OrderItemAddSource.ScanBarcode);
+            _order.AddOrderItem(Scan(Chips), 0, WeightStatus.Stable, OrderItemAddSource.ScanBarcode);
+            _order.ApplyOrderMember(new QueryMemberModel { id = 7001, memberNo = "M7001", mname = "王会员", memberLevelId = 51 });
+
+            var cola = _order.CurrentEntireOrder.OrderItems.Single(o => o.Barcode == Cola);
+            Assert.Equal(2.8m, cola.Price);
+            Assert.Equal(10.8m, _order.CurrentEntireOrder.ReceivableAmount);
         }
 
         [Fact]

@@ -219,11 +219,24 @@ namespace MiveDor.Cashier.Client.ViewModels
         /// <summary>
         /// 选中商品行的单品折扣
         /// </summary>
+        /// <param name="discount">折扣百分比，如80为8折；计价器要的是折扣率（0.8）</param>
         public void ManualChangeItemDiscount(decimal discount, PosWorker accreditor)
         {
             var orderItem = SelectedOrderItem;
             Infrastructure.Validation.Assert.NotNull(orderItem, "请先选择商品");
-            _orderPricer.ManualChangeItemDiscount(orderItem, discount, accreditor);
+            _orderPricer.ManualChangeItemDiscount(orderItem, discount / 100, accreditor);
+            SaveOrder();
+            RaiseOrderDataChanged();
+        }
+
+        /// <summary>
+        /// 选中商品行的单品改价
+        /// </summary>
+        public void ManualChangeItemPrice(decimal newPrice, PosWorker accreditor)
+        {
+            var orderItem = SelectedOrderItem;
+            Infrastructure.Validation.Assert.NotNull(orderItem, "请先选择商品");
+            _orderPricer.ManualChangePrice(orderItem, newPrice, accreditor);
             SaveOrder();
             RaiseOrderDataChanged();
         }

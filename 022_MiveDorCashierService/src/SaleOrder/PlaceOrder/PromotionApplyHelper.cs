@@ -513,16 +513,12 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             if (!source.IsNullOrEmpty())
             {
                 //--现在电咖上这个接口是空接口，先由自己维护清单
+                //--本版本的价格类促销：折扣、特价、时段折扣、满减
                 return source.FindAll(o =>
-                    o.Mode == PromotionMode.BrandScopeMarkDown
-                    || o.Mode == PromotionMode.CommodityScopeMarkDown
-                    || o.Mode == PromotionMode.OrderScopeMarkDown
-                    || o.Mode == PromotionMode.SingleProductOperation
-                    || o.Mode == PromotionMode.MemberScopeMarkDown
-                    || o.Mode == PromotionMode.BrandScopePledgeScarcing
-                    || o.Mode == PromotionMode.OrderCategoryScopeMarkDown
-                    || o.Mode == PromotionMode.CommodityScopeMarkDownByEndTime
-                    || o.Mode == PromotionMode.FullReduction
+                    o.Mode == PromotionMode.DirectDiscount
+                    || o.Mode == PromotionMode.DirectSpecial
+                    || o.Mode == PromotionMode.TimeDiscount
+                    || o.Mode == PromotionMode.AmountMetMoneyOff
                 );
             }
             return promotions;
