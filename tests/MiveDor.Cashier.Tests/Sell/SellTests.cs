@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Mapster;
 using MiveDor.Cashier.Business.Context;
 using MiveDor.Cashier.Client;
 using MiveDor.Cashier.Client.ViewModels;
@@ -14,6 +15,7 @@ using MiveDor.Cashier.Model;
 using MiveDor.Cashier.Model.DbEntity;
 using MiveDor.Cashier.Model.Enums;
 using MiveDor.Cashier.Model.Enums.Member;
+using MiveDor.Cashier.Model.Product;
 using MiveDor.Cashier.Model.Promotion;
 using MiveDor.Cashier.Service.Product;
 using MiveDor.Cashier.Service.SaleOrder;
@@ -173,6 +175,26 @@ namespace MiveDor.Cashier.Tests.Sell
             var line = _order.CurrentEntireOrder.OrderItems.Single();
             Assert.Equal(1105, line.SpecID);
             Assert.Equal(3.5m, line.Amount);
+        }
+
+        [Fact]
+        public void The_specs_of_one_product_sharing_a_barcode_go_to_the_spec_chooser_and_the_chosen_one_is_sold()
+        {
+            Checkout.PutProduct(110, 1110, "6900000000110", "矿泉水", 2m, specName: "550ml");
+            Checkout.PutProduct(110, 1111, "6900000000110", "矿泉水", 3.5m, specName: "1.5L");
+            var specs = _products.GetProductModelsByBarcode("6900000000110", true, EnumShowMode.Pay, false);
+            Assert.True(ProductHelper.IsMultiSpecProduct(specs));
+
+            // PayMentViewModel.AddProductByBarcode: the chooser starts on the first spec; the
+            // cashier moves to the next one and takes it
+            var chooser = new MultiSpecProductChooseViewModel { ProductName = specs[0].name, Products = specs.Adapt<List<SelectableProductModel>>() };
+            chooser.SelectFirstItem();
+            chooser.MoveRightCommand.Execute(null);
+            _order.StartWith(Checkout.NewOrder());
+            _order.AddOrderItem(chooser.SelectedProduct, 0, WeightStatus.Stable, OrderItemAddSource.ScanBarcode);
+
+            var line = _order.CurrentEntireOrder.OrderItems.Single();
+            Assert.Equal((specs[1].specId, specs[1].salePrice), (line.SpecID, line.Amount));
         }
 
         [Fact]

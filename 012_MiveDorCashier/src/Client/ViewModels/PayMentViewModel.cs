@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
+using Mapster;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Ioc;
@@ -22,6 +23,7 @@ using MiveDor.Cashier.Client.Views.Pay.PayVerify;
 using MiveDor.Cashier.Client.Views;
 using MiveDor.Cashier.Client.Views.Goods;
 using MiveDor.Cashier.Client.Views.Pay.Home;
+using MiveDor.Cashier.Client.Views.Pay.Operate;
 using MiveDor.Cashier.Client.Views.Pay.Quick;
 using MiveDor.Cashier.Common.Interface;
 using MiveDor.Cashier.Common.Model;
@@ -43,7 +45,9 @@ using MiveDor.Cashier.Dtos.Param;
 using MiveDor.Cashier.Dtos.Product;
 using MiveDor.Cashier.Interfaces;
 using MiveDor.Cashier.Model.Enums;
+using MiveDor.Cashier.Model.Product;
 using MiveDor.Cashier.Service.Product;
+using MiveDor.Cashier.UI.Manage;
 using MiveDor.Cashier.UI.View.Extensions;
 using WeightStatus = MiveDor.Cashier.Common.Global.WeightStatus;
 
@@ -76,6 +80,9 @@ namespace MiveDor.Cashier.Client.ViewModels
             AddSearchProductCommand = new DelegateCommand<PosProductModelDto>(AddSearchProduct);
             HangOrderCommand = new DelegateCommand(HangOrder);
             ClearOrderCommand = new DelegateCommand(ClearOrder);
+            ItemDiscountCommand = new DelegateCommand(OpenItemDiscount);
+            ItemPriceCommand = new DelegateCommand(OpenItemPrice);
+            ChangeItemPriceCommand = new DelegateCommand(ChangeItemPrice);
             _weightTimer = new DispatcherTimer { Interval = TimeSpan.FromMilliseconds(200) };
             _weightTimer.Tick += (s, e) => ReadWeight();
         }
@@ -294,9 +301,26 @@ namespace MiveDor.Cashier.Client.ViewModels
                 return;
             }
 
+            if (products.Count > 1 && ProductHelper.IsMultiSpecProduct(products))
+            {
+                // 同一商品的多个规格共用条码：弹出规格选择
+                var chooser = new MultiSpecProductChooseViewModel
+                {
+                    ProductName = products[0].name,
+                    Products = products.Adapt<List<SelectableProductModel>>()
+                };
+                chooser.SelectFirstItem();
+                if (WindowManager.ShowDialogTopmostMask<MultiSpecProductChooseView>(chooser) == true && chooser.SelectedProduct != null)
+                {
+                    AddProduct(chooser.SelectedProduct, OrderItemAddSource.ScanBarcode);
+                }
+
+                return;
+            }
+
             if (products.Count > 1)
             {
-                // Several specs share the code, so the cashier picks one from the search list.
+                // Several goods share the code, so the cashier picks one from the search list.
                 SearchProducts = new ObservableCollection<PosProductModelDto>(products);
                 SearchVisibility = Visibility.Visible;
                 return;
@@ -397,6 +421,81 @@ namespace MiveDor.Cashier.Client.ViewModels
         /// 清空购物车
         /// </summary>
         public DelegateCommand ClearOrderCommand { get; }
+
+        /// <summary>
+        /// 选中商品行的单品折扣
+        /// </summary>
+        public DelegateCommand ItemDiscountCommand { get; }
+
+        /// <summary>
+        /// 选中商品行的单品改价
+        /// </summary>
+        public DelegateCommand ItemPriceCommand { get; }
+
+        /// <summary>
+        /// 确认单品改价
+        /// </summary>
+        public DelegateCommand ChangeItemPriceCommand { get; }
+
+        private string _itemPriceText;
+
+        /// <summary>
+        /// 单品改价输入的新价格
+        /// </summary>
+        public string ItemPriceText
+        {
+            get { return _itemPriceText; }
+            set { SetProperty(ref _itemPriceText, value); }
+        }
+
+        /// <summary>
+        /// 单品折扣：授权后在遮罩层打开折扣输入，输入的折扣由SingleDiscountView交给订单
+        /// </summary>
+        private void OpenItemDiscount()
+        {
+            if (Order.SelectedOrderItem == null)
+                return;
+
+            AuthorityManager.Instance.Authorize(AuthorityKey.Discount, args =>
+            {
+                if (args != null)
+                {
+                    _containerProvider.Resolve<ShellViewModel>().LoadSubContent(new SingleDiscountView { DataContext = PosMainView }, NavNames.MaskHost);
+                }
+            });
+        }
+
+        /// <summary>
+        /// 单品改价：授权后在遮罩层打开改价输入
+        /// </summary>
+        private void OpenItemPrice()
+        {
+            if (Order.SelectedOrderItem == null)
+                return;
+
+            AuthorityManager.Instance.Authorize(AuthorityKey.ChangePrice, args =>
+            {
+                if (args != null)
+                {
+                    ItemPriceText = "";
+                    SubTitleBarCloseCommand = new DelegateCommand(() => _containerProvider.Resolve<ShellViewModel>().CloseSubContent());
+                    _navManager.RequestNavigate<SingleChangePriceView>(NavNames.MaskHost);
+                }
+            });
+        }
+
+        private void ChangeItemPrice()
+        {
+            var priceText = ItemPriceText?.Trim();
+            if (string.IsNullOrEmpty(priceText))
+            {
+                Toast.Show("价格输入为空,请确认!");
+                return;
+            }
+
+            Order.ManualChangeItemPrice(priceText.ToDecimal(), null);
+            _containerProvider.Resolve<ShellViewModel>().CloseSubContent();
+        }
 
         private void ModifyNum(string direction)
         {
@@ -508,6 +607,7 @@ namespace MiveDor.Cashier.Client.ViewModels
             { OperationMenus.ReturnGoods, MivedorHotKeyType.Refund },
             { OperationMenus.OpenCash, MivedorHotKeyType.M_OpenCash },
             { OperationMenus.OrderRemark, MivedorHotKeyType.P_OrderRemark },
+            { OperationMenus.ArgueOrder, MivedorHotKeyType.M_ArgueOrder },
             { OperationMenus.订单查询, MivedorHotKeyType.B_Order },
             { OperationMenus.新会员, MivedorHotKeyType.M_MemberRegister },
             { OperationMenus.结算, MivedorHotKeyType.SettleAccountsMenu },
@@ -522,7 +622,7 @@ namespace MiveDor.Cashier.Client.ViewModels
         public ObservableCollection<ButtonBindingInfo> OperationButtons => _operationButtons ?? (_operationButtons = LoadOperationButtons());
 
         /// <summary>
-        /// 按操作菜单生成按钮；没有处理的操作（购物袋、离线订单、国家补贴、下单）不显示
+        /// 按操作菜单生成按钮；没有处理的操作（购物袋、未完成订单、国家补贴、下单）不显示
         /// </summary>
         private ObservableCollection<ButtonBindingInfo> LoadOperationButtons()
         {
@@ -562,12 +662,14 @@ namespace MiveDor.Cashier.Client.ViewModels
                 { OperationMenus.TempWeightGoods, new DelegateCommand(() => AddTempGoods(true)) },
                 { OperationMenus.StockCheck, new DelegateCommand(() => leftNavigation.NavatagionTo(MenuType.Inventory)) },
                 { OperationMenus.QuickModifyPrice, new DelegateCommand(() => leftNavigation.NavatagionTo(MenuType.Goods)) },
+                { OperationMenus.ArgueOrder, new DelegateCommand(ManualPay) },
                 { OperationMenus.ReturnGoods, new DelegateCommand(OpenRefundGoods) },
                 { OperationMenus.OpenCash, new DelegateCommand(OpenCashBox) },
                 { OperationMenus.OrderRemark, payHome.InputRemarkCmd },
                 { OperationMenus.换效期查询, new DelegateCommand(() => leftNavigation.NavatagionTo(MenuType.Inventory)) },
                 { OperationMenus.订单查询, new DelegateCommand(() => leftNavigation.NavatagionTo(MenuType.Order)) },
                 { OperationMenus.新会员, new DelegateCommand(payHome.MemberRegisterHotKey) },
+                { OperationMenus.充值, new DelegateCommand(() => _containerProvider.Resolve<MorePayViewModel>().MemberRecharge()) },
                 { OperationMenus.当班汇总, new DelegateCommand(() => _containerProvider.Resolve<ShellViewModel>().LoadSecondPage(new ShiftReportView(), "当班汇总")) },
                 { OperationMenus.结算, new DelegateCommand(() => _navManager.RequestNavigate<PayHomeView>("SuperMarket_Right")) },
                 { OperationMenus.收银设置, new DelegateCommand(() => leftNavigation.NavatagionTo(MenuType.Setting)) },

@@ -1,5 +1,7 @@
 using System;
 using System.Diagnostics;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -32,8 +34,27 @@ namespace MiveDor.Cashier.Client.Views.Goods
             Loaded += ShoppingCartView_Loaded;
             _payMentViewModel = GlobalContainer.Resolve<PayMentViewModel>();
             txt.PreviewKeyDown += Txt_PreviewKeyDown;
+            txt.TextChanged += Txt_TextChanged;
         }
         private DateTime _lastKeyDown;
+        private CancellationTokenSource _searchCts;
+
+        /// <summary>
+        /// 输入框文字改变时实时搜索商品（首字母/名称/条码），停止输入300ms后查询，扫码枪连续输入只查最后一次
+        /// </summary>
+        private async void Txt_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            _searchCts?.Cancel();
+            _searchCts = new CancellationTokenSource();
+            try
+            {
+                await Task.Delay(300, _searchCts.Token);
+                await _payMentViewModel.SearchReal(txt.Text);
+            }
+            catch (TaskCanceledException)
+            {
+            }
+        }
 
         private void ShoppingCartView_Loaded(object sender, RoutedEventArgs e)
         {
@@ -124,6 +145,9 @@ namespace MiveDor.Cashier.Client.Views.Goods
                 {
                     await GlobalContainer.Resolve<Interfaces.IOperationCheck>().ActivetionCheck(Model.OperationType.Barcode);
                     var val = txtvalue;
+                    // 清空输入框，下一次扫码不会接在这次的条码后面；清空不再触发搜索，搜索结果由DoEnter处理
+                    txt.Clear();
+                    _searchCts?.Cancel();
                     _payMentViewModel.DoEnter(val);
                    
                     e.Handled = true;
