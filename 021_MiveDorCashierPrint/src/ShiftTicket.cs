@@ -190,8 +190,6 @@ namespace MiveDor.Cashier.Print
             //充值明细
             var quickOrder = values.FirstOrDefault(o => o.Key == TicketKeyType.QuickOrderList.ToString()).Value as List<Tuple<string, string, string>>;
             // The recharge section, header and all, is skipped when the list is missing or empty.
-            // Product reconciliation sits inside this block, so it prints only when there are
-            // recharge rows as well as PrintProductOrderShift being set.
             if (quickOrder != null && quickOrder.Count > 0)
             {
                 rowTemplate = base.BuildGeneralText(AlignStyle.Left, LineStyle.Normal, FontStyle.Normal, TicketKeyType.Meno3, "充值明细");
@@ -221,40 +219,40 @@ namespace MiveDor.Cashier.Print
                 {
                     RowTemplateDatas.Add(rowTemplate);
                 }
+            }
 
-                //商品对账
-                if (PrintProductOrderShift)
+            //商品对账
+            if (PrintProductOrderShift)
+            {
+                var productOrder = values.FirstOrDefault(o => o.Key == TicketKeyType.ProductOrderList.ToString()).Value as List<Tuple<string, string, string>>;
+                if (productOrder != null && productOrder.Count > 0)
                 {
-                    var productOrder = values.FirstOrDefault(o => o.Key == TicketKeyType.ProductOrderList.ToString()).Value as List<Tuple<string, string, string>>;
-                    if (productOrder != null && productOrder.Count > 0)
+                    rowTemplate = base.BuildGeneralText(AlignStyle.Left, LineStyle.Normal, FontStyle.Normal, TicketKeyType.Meno3, "商品对账");
+                    if (null != rowTemplate)
                     {
-                        rowTemplate = base.BuildGeneralText(AlignStyle.Left, LineStyle.Normal, FontStyle.Normal, TicketKeyType.Meno3, "商品对账");
-                        if (null != rowTemplate)
-                        {
-                            RowTemplateDatas.Add(rowTemplate);
-                        }
-                        rowTemplate = BuildPayModeHeader(Tuple.Create("商品名称", "销售数量", "金额"));
-                        if (null != rowTemplate)
-                        {
-                            RowTemplateDatas.Add(rowTemplate);
-                        }
+                        RowTemplateDatas.Add(rowTemplate);
+                    }
+                    rowTemplate = BuildPayModeHeader(Tuple.Create("商品名称", "销售数量", "金额"));
+                    if (null != rowTemplate)
+                    {
+                        RowTemplateDatas.Add(rowTemplate);
+                    }
 
-                        if (productOrder != null)
+                    if (productOrder != null)
+                    {
+                        foreach (var item in productOrder)
                         {
-                            foreach (var item in productOrder)
+                            rowTemplate = BuildPayModeList(item);
+                            if (null != rowTemplate)
                             {
-                                rowTemplate = BuildPayModeList(item);
-                                if (null != rowTemplate)
-                                {
-                                    RowTemplateDatas.Add(rowTemplate);
-                                }
+                                RowTemplateDatas.Add(rowTemplate);
                             }
                         }
-                        rowTemplate = base.BuildLine(AlignStyle.Center, LineStyle.Solid, "");
-                        if (null != rowTemplate)
-                        {
-                            RowTemplateDatas.Add(rowTemplate);
-                        }
+                    }
+                    rowTemplate = base.BuildLine(AlignStyle.Center, LineStyle.Solid, "");
+                    if (null != rowTemplate)
+                    {
+                        RowTemplateDatas.Add(rowTemplate);
                     }
                 }
             }

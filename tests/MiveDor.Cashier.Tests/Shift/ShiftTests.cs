@@ -17,6 +17,7 @@ using MiveDor.Cashier.Infrastructure.Global;
 using MiveDor.Cashier.Infrastructure.Model;
 using MiveDor.Cashier.Infrastructure.Text;
 using MiveDor.Cashier.Model;
+using MiveDor.Cashier.Model.Context;
 using MiveDor.Cashier.Model.DbEntity;
 using MiveDor.Cashier.Model.Enums;
 using MiveDor.Cashier.Model.SaleOrder;
@@ -62,6 +63,7 @@ namespace MiveDor.Cashier.Tests.Shift
             OrderViewModel.Instance.DropOrder();
             PrintManager.Instance.CurPrinterObject = null;
             new DictionaryService().DeleteByKey("tickets");
+            new DictionaryService().DeleteByKey("IsPrintShiftGoods");
             Pos.Instance.LoginResultInfo = null;
             BackEnd.EndSession();
             _server.Dispose();
@@ -159,7 +161,8 @@ namespace MiveDor.Cashier.Tests.Shift
             new EntityBaseDAL<PosOrderPay>().Insert(new PosOrderPay { Id = 9200002, OrderID = 9200001, No = "02", Name = "现金", Status = 0, Amount = 50m, ShiftId = shift.ID });
 
             // the change-shift screen shows the shift's takings so far, then its command changes
-            // shift (without its confirmation and the logout)
+            // shift (without its confirmation and the logout); the shift's goods are to be printed
+            new UserService().SavePrintShiftGoods(true);
             var screen = new ShiftViewModel();
             screen.InitShift(false);
             Assert.Equal(15m, screen.TotalAmount);
@@ -186,6 +189,9 @@ namespace MiveDor.Cashier.Tests.Shift
             Assert.Contains("现金 2 13.50", lines);
             Assert.Contains("会员卡 1 5.00", lines);
             Assert.Contains("现金(退款) 1 -3.50", lines);
+            // the goods sold, though the shift has no member business
+            Assert.DoesNotContain("充值明细", lines);
+            Assert.Equal(new[] { "可口可乐 2 7.00", "乐事薯片 1 8.00" }.OrderBy(o => o), lines.SkipWhile(o => o != "商品对账").Skip(2).Take(2).OrderBy(o => o));
 
             // handed over to the back end before the screen logs out
             var ticket = Assert.Single(_server.Data.Report.ShiftTickets, t => (long)t["id"] == shift.ID);
@@ -243,6 +249,30 @@ namespace MiveDor.Cashier.Tests.Shift
             info.SalesType = "category";
             var byCategory = await statistics.GetSalesInfo(info);
             Assert.Equal(new[] { "饮料", "零食" }, byCategory.Select(c => c.CategoryName));
+        }
+
+        [Fact]
+        public async Task Statistics_of_yesterday_show_the_takings_of_the_day_before()
+        {
+            var yesterday = DateTime.Today.AddDays(-1);
+            var report = _server.Data.Report;
+            report.PutSaleLine(BackEnd.StoreId, "Y1", yesterday.ToString("yyyy-MM-dd 09:00:00"), "可口可乐", "饮料", 2, 7m);
+            report.PutSaleLine(BackEnd.StoreId, "Y0", yesterday.AddDays(-1).ToString("yyyy-MM-dd 09:00:00"), "薯片", "零食", 1, 6m);
+            report.PutSaleLine(BackEnd.StoreId, "T1", DateTime.Today.ToString("yyyy-MM-dd 09:00:00"), "薯片", "零食", 3, 18m);
+
+            // the statistics screen's 昨日
+            var screen = new CollectionInfoViewModel(null);
+            screen.QueryOrderDetailCommand.Execute(DateTypeEnum.Yesterday);
+
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            while (screen.RankingModels == null && watch.Elapsed < TimeSpan.FromSeconds(10))
+            {
+                await Task.Delay(20);
+            }
+
+            Assert.Equal(yesterday.ToString("yyyy-MM-dd"), screen.DateTitle);
+            Assert.Equal(("7.00", "1笔"), (screen.SalesAmount, screen.SalesNumb));
+            Assert.Equal("可口可乐", Assert.Single(screen.RankingModels).Name);
         }
 
         /// <summary>

@@ -205,7 +205,7 @@ namespace MiveDor.Cashier.Client.ViewModels
             info.CurrentDate = times.Item2;
             List<ProductSales> salesResult;
             List<RankingModel> rankingModels;
-            if (datetime == DateTypeEnum.Today)
+            if (datetime == DateTypeEnum.Today || datetime == DateTypeEnum.Yesterday)
             {
                 DateTitle = CommonMethods.ConvertStringToData(times.Item1);
                 info.ReportType = "day";
