@@ -8,13 +8,20 @@ using System.Threading.Tasks;
 using MiveDor.Cashier.Client;
 using MiveDor.Cashier.Client.Business.Print;
 using MiveDor.Cashier.Client.ViewModels;
+using MiveDor.Cashier.Client.ViewModels.Goods;
 using MiveDor.Cashier.Common.Enums;
+using MiveDor.Cashier.Common.Global;
 using MiveDor.Cashier.Common.Print;
+using MiveDor.Cashier.Data.DAL;
+using MiveDor.Cashier.Dtos.Enums;
+using MiveDor.Cashier.Infrastructure.Global;
+using MiveDor.Cashier.Infrastructure.Model;
 using MiveDor.Cashier.Infrastructure.Text;
 using MiveDor.Cashier.Model;
 using MiveDor.Cashier.Model.DbEntity;
 using MiveDor.Cashier.Model.Enums;
 using MiveDor.Cashier.Print;
+using MiveDor.Cashier.Service.Product;
 using MiveDor.Cashier.Service.SaleOrder;
 using MiveDor.Cashier.Service.Sys;
 using MiveDor.Cashier.Service.Sys.Print;
@@ -28,13 +35,18 @@ namespace MiveDor.Cashier.Tests.Printing
     /// <summary>
     /// Job 7: receipts built by the program's receipt template (PayTicket with the receipt settings
     /// ReceiptSettingService gives) and shift tickets, turned into ESC/POS by PrintManager and the
-    /// printer class of a driver printer brand (PosDriverPrint). The printer is this machine's file
-    /// (the TSC driver's file mode off Windows), so the test reads the bytes the printer gets.
+    /// printer class of a driver printer brand (PosDriverPrint); the receipt and cash box of a sale
+    /// as it finishes (OrderViewModel.FinishOrderSuccess, OrderPrint) and of a refund (the refund
+    /// screen). The printer is this machine's file (the TSC driver's file mode off Windows), so the
+    /// test reads the bytes the printer gets.
     /// </summary>
     [Collection("Program")]
     public class ReceiptPrintingTests : IDisposable
     {
+        private static readonly byte[] OpenDrawer = { 27, 112, 0, 60, 120, 27, 112, 1, 60, 120 };
+
         private readonly BackEndServer _server = BackEnd.Start();
+        private readonly SaleConfig _saleConfig = GlobalObject.SaleConfig;
         private readonly string _printerFile = Path.Combine(TestDataFolder.Root, Guid.NewGuid().ToString("N") + ".prn");
 
         public ReceiptPrintingTests()
@@ -58,6 +70,9 @@ namespace MiveDor.Cashier.Tests.Printing
 
         public void Dispose()
         {
+            OrderViewModel.Instance.DropOrder();
+            new DictionaryService().DeleteByKey("payParament");
+            GlobalObject.SaleConfig = _saleConfig;
             PrintManager.Instance.CurPrinterObject = null;
             PrintManager.Instance.TicketTemplate = null;
             new DictionaryService().DeleteByKey("TicketTeplate");
@@ -173,6 +188,103 @@ namespace MiveDor.Cashier.Tests.Printing
             Assert.True(PayTicketViewModel.Print(Sale(), new ReceiptSettingService().GetReceiptSettingForUse(), false, false, false, false).Item1);
         }
 
+        [Fact]
+        public async Task A_paid_order_prints_its_receipt_and_opens_the_cash_box_unless_the_settings_switch_them_off()
+        {
+            // the till after login (Pos.LoadData): the store, the receipt template, the ticket
+            // types; cash set to open the cash box (pay mode download), a printer that drives it,
+            // the cash box settings as the settings screen loads them (CashBoxView)
+            Checkout.PrepareStore();
+            Checkout.ClearProducts();
+            Checkout.PutProduct(101, 1101, "6901234567890", "可口可乐", 3.5m);
+            Checkout.PutProduct(102, 1102, "6909876543210", "乐事薯片", 8m);
+            PrintManager.Instance.TicketTemplate = new ReceiptSettingService().GetReceiptSettingForUse();
+            Pos.Instance.Data.ProductShowInfo = new ProductSettingService().GetProductShowInfo();
+            TicketTypeViewModel.LoadTicketsSettingWithCompensation();
+            var payModes = new EntityBaseDAL<PosPayMode>();
+            var cash = payModes.GetById(1);
+            cash.openCashBox = true;
+            payModes.UpdateById(cash);
+            PrintManager.Instance.CurPrinterObject.OpenCashbox = true;
+            var settings = new SettingViewModel(null);
+            settings.QueryCashBoxConfig();
+
+            // two colas and chips (15.00), 20.00 in cash, settled as the pay screens settle it
+            var sale = Sell(20m);
+
+            var bytes = await Printed(o => EndsWith(o, OpenDrawer));
+            var lines = Lines(bytes);
+            Assert.Equal("结账单", lines[1]);
+            Assert.Contains("单号：" + sale.OrderNo, lines);
+            Assert.Equal(new[] { "2.000", "3.5", "7.00" }, Words(lines[lines.IndexOf("可口可乐") + 1]));
+            AssertRow(lines, "现金：", "20");
+            AssertRow(lines, "找", "零：", "5.00");
+            Assert.Single(Occurrences(bytes, OpenDrawer));
+
+            // receipts unticked in the ticket types, the cash box set not to open
+            var payTicket = new TicketTypeViewModel().PrintTicketConfigs.Single(o => o.PrintTicketEnum == PrintTicketEnum.PayTicket);
+            payTicket.IsChecked = false;
+            payTicket.CheckedCommand.Execute(null);
+            settings.SaleConfig.CashBoxSelected = "不弹出";
+            settings.SaveSaleConfigCommand.Execute();
+            File.Delete(_printerFile);
+            Sell(15m);
+            // the queue prints one job after the other: once the next job is out, the sale's are done
+            PrintManager.Instance.TestPrint(PrintManager.Instance.CurPrinterObject, Shift());
+
+            bytes = await Printed(o => Lines(o).Contains("交班对账"));
+            Assert.DoesNotContain("结账单", Lines(bytes));
+            Assert.Empty(Occurrences(bytes, OpenDrawer));
+        }
+
+        [Fact]
+        public async Task Goods_returned_without_their_order_print_a_refund_ticket()
+        {
+            Checkout.PrepareStore();
+            Checkout.ClearProducts();
+            Checkout.PutProduct(101, 1101, "6901234567890", "可口可乐", 3.5m);
+            PrintManager.Instance.TicketTemplate = new ReceiptSettingService().GetReceiptSettingForUse();
+            Pos.Instance.Data.ProductShowInfo = new ProductSettingService().GetProductShowInfo();
+            TicketTypeViewModel.LoadTicketsSettingWithCompensation();
+
+            // OrderViewModel.FinishNoOrderRefund: the cart turned into a return order, its amount
+            // paid back in cash and settled (its cash pay mode is looked up through WPF resource
+            // strings there, so it is taken here as the till loaded it)
+            var order = OrderViewModel.Instance;
+            order.StartWith(Checkout.NewOrder());
+            order.AddOrderItem(new ProductService().GetProductModelsByBarcode("6901234567890", true, EnumShowMode.Pay, false).Single(), 0, WeightStatus.Stable);
+            order.ChangeQuantity(order.SelectedOrderItem, 2, null);
+            order.CurrentEntireOrder.OrderInfo.OrderType = SaleOrderType.Return;
+            var amount = order.CurrentEntireOrder.ReceivableAmount;
+            order.AddPayment(OrderBuilder.BuildCashPayDetailFully(Pos.Instance.GetPayMethods().Single(o => o.Pmsign == "02"), amount, amount));
+            var refund = order.FinishOrderSuccess(true);
+
+            var lines = await PrintedLines();
+            Assert.Equal("退款单", lines[1]);
+            Assert.Contains("单号：" + refund.OrderNo, lines);
+            Assert.Equal(new[] { "-2.000", "3.5", "-7.00" }, Words(lines[lines.IndexOf("可口可乐") + 1]));
+            AssertRow(lines, "现金：", "-7.00");
+            Assert.Equal("结账单", ((PayTicket)PrintManager.Instance.TicketTemplate).OrderType);
+        }
+
+        /// <summary>
+        /// Two colas and chips (15.00) sold on the sell screen (OrderViewModel) and paid in cash,
+        /// settled as MorePayViewModel.FinishOrderIfFullyPaid settles a fully paid order.
+        /// </summary>
+        private static EntireOrder Sell(decimal cash)
+        {
+            var order = OrderViewModel.Instance;
+            order.StartWith(Checkout.NewOrder());
+            var products = new ProductService();
+            order.AddOrderItem(products.GetProductModelsByBarcode("6901234567890", true, EnumShowMode.Pay, false).Single(), 0, WeightStatus.Stable);
+            order.ChangeQuantity(order.SelectedOrderItem, 2, null);
+            order.AddOrderItem(products.GetProductModelsByBarcode("6909876543210", true, EnumShowMode.Pay, false).Single(), 0, WeightStatus.Stable);
+            order.AddPayment(OrderBuilder.BuildCashPayDetail(Pos.Instance.GetPayMethods().Single(o => o.Pmsign == "02"), cash));
+            var settled = order.FinishOrderSuccess(true);
+            order.OnOrderSuccessComplete();
+            return settled;
+        }
+
         /// <summary>
         /// A paid sale: two items (25.50), 1.50 off, 30 in cash, 6 change.
         /// </summary>
@@ -269,7 +381,17 @@ namespace MiveDor.Cashier.Tests.Printing
 
         private static bool Contains(byte[] bytes, byte[] part)
         {
-            return Enumerable.Range(0, bytes.Length - part.Length + 1).Any(i => bytes.Skip(i).Take(part.Length).SequenceEqual(part));
+            return Occurrences(bytes, part).Any();
+        }
+
+        private static List<int> Occurrences(byte[] bytes, byte[] part)
+        {
+            return Enumerable.Range(0, Math.Max(0, bytes.Length - part.Length + 1)).Where(i => bytes.Skip(i).Take(part.Length).SequenceEqual(part)).ToList();
+        }
+
+        private static bool EndsWith(byte[] bytes, byte[] end)
+        {
+            return bytes.Length >= end.Length && bytes.Skip(bytes.Length - end.Length).SequenceEqual(end);
         }
 
         /// <summary>
@@ -277,22 +399,30 @@ namespace MiveDor.Cashier.Tests.Printing
         /// </summary>
         private async Task<List<string>> PrintedLines()
         {
+            return Lines(await Printed(o => Lines(o).Any(l => l.StartsWith("付款方式")) && Lines(o).Last().Contains("---")));
+        }
+
+        /// <summary>
+        /// What the print queue has sent the printer, once done says it is all there.
+        /// </summary>
+        private async Task<byte[]> Printed(Func<byte[], bool> done)
+        {
             var watch = Stopwatch.StartNew();
             while (watch.Elapsed < TimeSpan.FromSeconds(10))
             {
                 if (File.Exists(_printerFile))
                 {
-                    var lines = Lines(File.ReadAllBytes(_printerFile));
-                    if (lines.Any(o => o.StartsWith("付款方式")) && lines.Last().Contains("---"))
+                    var bytes = File.ReadAllBytes(_printerFile);
+                    if (done(bytes))
                     {
-                        return lines;
+                        return bytes;
                     }
                 }
 
                 await Task.Delay(20);
             }
 
-            throw new TimeoutException("the printer got no receipt");
+            throw new TimeoutException("the printer did not get the expected jobs");
         }
     }
 }

@@ -17,6 +17,7 @@ using MiveDor.Cashier.Common.Global;
 using MiveDor.Cashier.Common.Toast;
 using MiveDor.Cashier.Business.Context;
 using MiveDor.Cashier.Client.Business.Order;
+using MiveDor.Cashier.Client.Business.Print;
 using MiveDor.Cashier.Model.RequestParam.Pay;
 using MiveDor.Cashier.Service.Hub.PayProvider.Model;
 using MiveDor.Cashier.Service.Pay;
@@ -594,7 +595,7 @@ namespace MiveDor.Cashier.Client.ViewModels
         #region 订单完成
 
         /// <summary>
-        /// 结算当前订单，返回结算后的订单
+        /// 结算当前订单，打印小票并按设置打开钱箱，返回结算后的订单
         /// </summary>
         /// <param name="endCurrentProcess">结算后是否结束当前订单（清空为空单）</param>
         public EntireOrder FinishOrderSuccess(bool endCurrentProcess)
@@ -607,6 +608,7 @@ namespace MiveDor.Cashier.Client.ViewModels
                 ResetOrder(true);
             }
 
+            new OrderPrint().Print(finishedOrder);
             return finishedOrder;
         }
 

@@ -272,7 +272,7 @@ namespace MiveDor.Cashier.Infrastructure.Model
         /// <summary>
         /// 钱箱开启
         /// </summary>
-        private string cashBoxSelected = "确认收款弹出";
+        private string cashBoxSelected = "支付完成后弹出";
 
         /// <summary>
         /// 钱箱开启

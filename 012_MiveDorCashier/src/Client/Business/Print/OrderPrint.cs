@@ -1,3 +1,8 @@
+using System;
+using System.Linq;
+using MiveDor.Cashier.Business.GenericOrdering.TicketPrinting;
+using MiveDor.Cashier.Infrastructure.ExceptionHandling;
+using MiveDor.Cashier.Infrastructure.Global;
 using MiveDor.Cashier.Print;
 using MiveDor.Cashier.Service.SaleOrder;
 using MiveDor.Cashier.Service.Sys.Setting;
@@ -31,6 +36,33 @@ namespace MiveDor.Cashier.Client.Business.Print
             receiptTicket.IsReprinting = true;
             PayTicketViewModel.Print(entire, receiptTicket, false, false,
                 Pos.Instance.Data.ProductShowInfo.IsCheckShowWeightUnit, true);
+        }
+
+        /// <summary>
+        /// 订单结算后：小票类型勾选了结账小票时打印小票（退货单为退款单），再按钱箱设置打开钱箱。打印失败只记日志
+        /// </summary>
+        public void Print(EntireOrder finishedOrder)
+        {
+            try
+            {
+                var receiptTicket = PrintManager.Instance.CloneReceiptTicketTemplate();
+                if (finishedOrder.OrderInfo.OrderType == SaleOrderType.Refund)
+                {
+                    receiptTicket.OrderType = "退款单";
+                }
+
+                if (PrintManager.Instance.CanPrint(receiptTicket))
+                {
+                    PayTicketViewModel.Print(finishedOrder, receiptTicket, false, GlobalObject.SaleConfig.IsPracticeModel,
+                        Pos.Instance.Data.ProductShowInfo.IsCheckShowWeightUnit, true);
+                }
+            }
+            catch (Exception ex)
+            {
+                ExceptionHandler.Handle(ex, $"{finishedOrder.ReadableIdentity}小票打印失败");
+            }
+
+            TicketPrintHelper.OpenCashBox(finishedOrder.SuccessfulOrderPays.Select(o => o.No).ToArray());
         }
     }
 }

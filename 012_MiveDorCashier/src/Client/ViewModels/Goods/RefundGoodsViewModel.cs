@@ -8,6 +8,7 @@ using Prism.Commands;
 using Prism.Ioc;
 using Prism.Mvvm;
 using Prism.Regions;
+using MiveDor.Cashier.Client.Business.Print;
 using MiveDor.Cashier.Client.Views;
 using MiveDor.Cashier.Client.Views.Pay.Home;
 using MiveDor.Cashier.Common.Enums;
@@ -18,6 +19,7 @@ using MiveDor.Cashier.Infrastructure.Global;
 using MiveDor.Cashier.Infrastructure.Invocation;
 using MiveDor.Cashier.Infrastructure.Model;
 using MiveDor.Cashier.Infrastructure.Validation;
+using MiveDor.Cashier.Interfaces;
 using MiveDor.Cashier.Model;
 using MiveDor.Cashier.Model.DbEntity;
 using MiveDor.Cashier.Model.Enums;
@@ -46,6 +48,7 @@ namespace MiveDor.Cashier.Client.ViewModels.Goods
         private readonly IContainerProvider _containerProvider;
         private readonly SaleOrderService _saleOrderService = new SaleOrderService();
         private readonly OrderRefunder _orderRefunder = new OrderRefunder();
+        private readonly IOrderPrint _orderPrint = new OrderPrint();
         private readonly StoreService _storeService = new StoreService();
         private readonly SystemSettingService _systemSettingService = new SystemSettingService();
         private readonly AbnormalOrderService _abnormalOrderService = new AbnormalOrderService();
@@ -271,7 +274,7 @@ namespace MiveDor.Cashier.Client.ViewModels.Goods
         }
 
         /// <summary>
-        /// 按单退货：退货数量大于0的行，授权后退货，原付款方式退款
+        /// 按单退货：退货数量大于0的行，授权后退货，原付款方式退款，打印退款小票
         /// </summary>
         private void Refund()
         {
@@ -321,6 +324,7 @@ namespace MiveDor.Cashier.Client.ViewModels.Goods
                     refundOrder = _orderRefunder.Refund(originalEntireOrder, impactRefundItems, _storeService.GetCurrentWarehouse(),
                         Pos.Instance.LocalInfo, ShiftViewModel.PosShiftLog, refundCause);
                     Singleton<OrderEventMonitor>.Instance.OnRefund(refundOrder);
+                    _orderPrint.Print(refundOrder);
                 }, () => InvocationHelper.DispatchInUiThread(() =>
                 {
                     Toast.Show($"退货成功，退款金额：{Math.Abs(refundOrder.ReceivableAmount)}");
