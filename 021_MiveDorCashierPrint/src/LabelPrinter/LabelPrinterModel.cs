@@ -13,9 +13,9 @@ namespace MiveDor.Cashier.Print.LabelPrinter
         public LabelPrinterBrand Brand { get; set; }
 
         /// <summary>
-        /// 连接方式
+        /// 连接方式：设置界面填的是驱动打印机名称，默认经打印机驱动
         /// </summary>
-        public PortType PortType { get; set; }
+        public PortType PortType { get; set; } = PortType.DRIVE;
 
         /// <summary>
         /// 驱动打印机名称(或LPT/USB端口名)

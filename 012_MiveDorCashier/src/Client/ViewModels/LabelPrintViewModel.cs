@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Controls;
@@ -5,6 +6,7 @@ using Prism.Commands;
 using MiveDor.Cashier.Assests;
 using MiveDor.Cashier.Common.Enums;
 using MiveDor.Cashier.Common.Toast;
+using MiveDor.Cashier.Infrastructure.Helper;
 using MiveDor.Cashier.Model;
 using MiveDor.Cashier.Print.LabelPrinter;
 using MiveDor.Cashier.Service.Sys;
@@ -59,6 +61,12 @@ namespace MiveDor.Cashier.Client.ViewModels
         /// 标签打印机
         /// </summary>
         public LabelPrinterModel LabelPrinter { get; }
+
+        /// <summary>
+        /// 可选的打印机品牌（决定打印指令）
+        /// </summary>
+        public List<KeyValuePair<LabelPrinterBrand, string>> Brands { get; } = EnumUtil.GetEnumMetas(typeof(LabelPrinterBrand))
+            .Select(o => new KeyValuePair<LabelPrinterBrand, string>((LabelPrinterBrand)o.Value, o.Name)).ToList();
 
         /// <summary>
         /// 该类型的模板
