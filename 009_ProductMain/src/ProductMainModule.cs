@@ -45,6 +45,8 @@ namespace Product.Main
             containerRegistry.Register<IProductAdd, ProductAddService>();
             containerRegistry.Register<IProductMainService, ProductMainService>();
             containerRegistry.Register<IProductCategoryService, ProductCategoryService>();
+            // The program's category service, through which the add screens (AddTypeHelper) create categories.
+            containerRegistry.Register<ICategoryManagementService, MiveDor.Cashier.Service.Product.CategoryManagementService>();
             containerRegistry.Register<IProductDetailInfoService, ProductDetailInfoService>();
             containerRegistry.Register<IProductStockService, ProductStockService>();
             containerRegistry.Register<IProductStockList, ProductStockListService>();

@@ -7,9 +7,11 @@ using MiveDor.Cashier.Common.Global;
 using MiveDor.Cashier.Dtos.Enums;
 using MiveDor.Cashier.Dtos.Param;
 using MiveDor.Cashier.Service.Interface;
+using MiveDor.Cashier.Service.Product;
 using MiveDor.Cashier.Tests.Support;
 using Product.Core.Interfaces;
 using Product.Infrastructure.Enums;
+using Product.Main.CommonHelper;
 using Product.Model;
 using Product.Model.Pack;
 using SaasBackEnd;
@@ -188,6 +190,18 @@ namespace MiveDor.Cashier.Tests.Products
             // a deleted category is kept with status 99 and no longer listed
             _categoryService.UpdateCategory(childId, "苹果", 1, 99);
             Assert.Equal(new[] { "水果" }, _categoryService.GetAllCategoryItemsByTenanId(0).Select(c => c.PcName));
+        }
+
+        [Fact]
+        public void The_add_screens_services_resolve_with_the_category_service_their_helper_creates_categories_through()
+        {
+            // the parameters of AddProductViewModel and FastAddProductViewModel that need no WPF;
+            // AddTypeHelper adds a cloud product's unknown category (CategoryManagementService.AddCategory
+            // names a WPF toast type, so it can't run here)
+            Assert.IsType<CategoryManagementService>(GlobalContainer.Resolve<ICategoryManagementService>());
+            Assert.NotNull(GlobalContainer.Resolve<AddTypeHelper>());
+            Assert.All(new[] { typeof(IProductAdd), typeof(IProductDetailInfoService), typeof(IProductService), typeof(IProductCategoryService) },
+                t => Assert.NotNull(GlobalContainer.ContainerProvider.Resolve(t)));
         }
 
         [Fact]

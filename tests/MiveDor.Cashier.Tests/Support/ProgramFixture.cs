@@ -119,6 +119,7 @@ namespace MiveDor.Cashier.Tests.Support
             containerRegistry.Register<IResourceService, ResourceService>();
             containerRegistry.Register<IProductService, ProductService>();
             containerRegistry.Register<IProductCategoryService, ProductCategoryService>();
+            containerRegistry.Register<ICategoryManagementService, MiveDor.Cashier.Service.Product.CategoryManagementService>();
             containerRegistry.Register<IHttpClientFactory, Product.Service.Http.HttpClientFactory>();
             containerRegistry.Register<IProductAdd, ProductAddService>();
             containerRegistry.Register<IProductMainService, ProductMainService>();
