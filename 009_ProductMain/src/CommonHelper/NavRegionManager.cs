@@ -39,8 +39,8 @@ namespace Product.Main.CommonHelper
             if (!_regionManager.Regions.ContainsRegionWithName(RegionName))
                 return;
 
-            // The title goes into the caller's parameters. Reusing one NavigationParameters object
-            // across calls would throw on the duplicate "Title" key.
+            // The title goes into the caller's parameters; a "Title" the caller added itself comes
+            // first, so it is the one the view reads.
             if (Params != null)
                 Params.Add("Title", Title);
 

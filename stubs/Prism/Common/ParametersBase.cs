@@ -40,15 +40,10 @@ namespace Prism.Common
         public object this[string key] => _entries.FirstOrDefault(e => e.Key == key).Value;
 
         /// <summary>
-        /// Adds a value; a key that is already present throws.
+        /// Adds a value; a key may be added more than once (GetValue reads the first, GetValues all).
         /// </summary>
         public virtual void Add(string key, object value)
         {
-            if (ContainsKey(key))
-            {
-                throw new ArgumentException($"The key '{key}' is already present.", nameof(key));
-            }
-
             AddEntry(key, value);
         }
 
@@ -120,7 +115,7 @@ namespace Prism.Common
         }
 
         /// <summary>
-        /// Adds without the duplicate check (query pairs, merged parameters).
+        /// Adds a pair (query pairs, merged parameters).
         /// </summary>
         internal void AddEntry(string key, object value)
         {
