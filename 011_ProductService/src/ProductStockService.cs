@@ -273,8 +273,8 @@ namespace Product.Service
                                 sqliteConn.Execute(sql, new
                                 {
                                     dataVersion = "0",
-                                    item.AvgPurchasePrice,
-                                    item.InvQuantity,
+                                    avgPurchasePrice = item.AvgPurchasePrice,
+                                    invQuantity = item.InvQuantity,
                                     item.LastPurchasePrice,
                                     item.ProductId,
                                     item.ProductSpecId,

@@ -802,16 +802,16 @@ namespace Product.Stock.ViewModels
             param.IsLastPrice = isLastPrice;
 
             // SortName 1 sorts by stock and 2 by purchase price. Sort set to true means
-            // descending. Without a sort column, Sort stays false.
+            // ascending. Without a sort column, Sort stays false.
             if (param.SortName > 0)
             {
                 if (param.SortName == 2) //进货价
                 {
-                    param.Sort = PurPrice == SortDirection.Desc;
+                    param.Sort = PurPrice == SortDirection.Asc;
                 }
                 else if (param.SortName == 1) //库存
                 {
-                    param.Sort = InvNum == SortDirection.Desc;
+                    param.Sort = InvNum == SortDirection.Asc;
                 }
                 else
                 {

@@ -9,11 +9,16 @@ using MiveDor.Cashier.Common.Print;
 using MiveDor.Cashier.Tests.Support;
 using Product.Core.Interfaces;
 using Product.Core.Interfaces.Stock;
+using Product.Controls.Controls;
+using Prism.Events;
 using Product.Data.Helper;
+using Product.Model;
+using Product.Model.Response;
 using Product.Model.Stock;
 using Product.Print;
 using Product.Stock.Business;
 using Product.Stock.Model;
+using Product.Stock.ViewModels;
 using SaasBackEnd;
 using Xunit;
 
@@ -144,6 +149,44 @@ namespace MiveDor.Cashier.Tests.Stock
             Assert.Equal(new[] { "薯片" }, _stockList.SearchProductStocksPaging(20, 0, Param(text: "6901004")).Item1.Select(s => s.pName));
             Assert.Empty(_stockList.SearchProductStocksPaging(20, 0, Param(text: "690100")).Item1);
             Assert.Equal(new[] { "百事可乐" }, _stockList.SearchProductStocksPaging(20, 0, Param(text: "BS")).Item1.Select(s => s.pName));
+        }
+
+        [Fact]
+        public void The_stock_list_pages_in_the_direction_its_quantity_column_shows()
+        {
+            for (var i = 1; i <= 22; i++)
+            {
+                ProductCatalog.AddProduct(3000 + i, 4000 + i, "商品" + i, "69030" + i.ToString("00"), 1m, stock: 100 + i);
+            }
+
+            var screen = new StockListViewModel(GlobalContainer.Resolve<IProductStockService>(), null, null, GlobalContainer.Resolve<IEventAggregator>(),
+                null, _stockList, GlobalContainer.Resolve<IProductAdd>(), GlobalContainer.Resolve<IProductCategoryService>());
+            screen.SelectedCategory = new ComboxItemModel { Id = "-1" };
+            screen.SelectedGoodType = screen.GoodTypes[0];
+            // the column's SortButton shows ascending, then runs the command
+            screen.InvNum = SortDirection.Asc;
+            screen.SortCommand.Execute("invNum");
+            // the first page (QueryFirst fills it on the UI thread), then the second of 25 rows
+            screen.StockDtos.Add(new StockListInfo());
+            screen.NextPage();
+
+            Assert.Equal(new[] { "118", "119", "120", "121", "122" }, screen.StockDtos.Skip(1).Select(s => s.invQuantity));
+        }
+
+        [Fact]
+        public void A_batch_stock_write_overwrites_the_stock_rows_and_adds_those_a_spec_lacks()
+        {
+            // as BetchInStockViewModel once the back end accepts a stock-in: each spec's new figures
+            GlobalContainer.Resolve<IProductStockService>().UpdateCoverBatchSync(new List<InventoryInfoReq>
+            {
+                new InventoryInfoReq { ProductId = 1001, ProductSpecId = 2001, StoreId = BackEnd.StoreId, TenantId = ProductCatalog.TenantId, InvQuantity = "15", AvgPurchasePrice = "2.1", LastPurchasePrice = "2.2" },
+                new InventoryInfoReq { ProductId = 1002, ProductSpecId = 2002, StoreId = BackEnd.StoreId, TenantId = ProductCatalog.TenantId, InvQuantity = "4", AvgPurchasePrice = "4", LastPurchasePrice = "4.5" }
+            });
+
+            var cola = StockRow("可口可乐");
+            Assert.Equal((15m, 2.1m, 2.2m), (cola.invQuantity, cola.AvgPurchasePrice, cola.LastPurchasePrice));
+            var crisps = StockRow("薯片");
+            Assert.Equal((4m, 4m, 4.5m), (crisps.invQuantity, crisps.AvgPurchasePrice, crisps.LastPurchasePrice));
         }
 
         [Fact]
