@@ -1495,6 +1495,7 @@ namespace Product.Main.ViewModel
 
             IsLastPage = false;
             var product = RequestProducts(out var totalcount, out var level);
+            ProductCount = totalcount;
             // The total goes to the node that drove the query, so each category shows its own
             // product count.
             if (level == 1 || selectSecondLevelCategory == null)
