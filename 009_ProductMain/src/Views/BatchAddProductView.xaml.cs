@@ -7,6 +7,7 @@ using Product.Main.ViewModel;
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 using System.Windows.Threading;
 using Window = System.Windows.Window;
 
@@ -50,6 +51,12 @@ namespace Product.Main.Views
                 checkbox.Focus();
             }), DispatcherPriority.ApplicationIdle);
             viewModel.CloseSearch();
+        }
+
+        private void Row_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            // The unit, category and image pickers a row's buttons open write to the selected row.
+            ((ListBoxItem)sender).IsSelected = true;
         }
 
         private void SearchText_GotFocus(object sender, RoutedEventArgs e)
