@@ -14,6 +14,12 @@ namespace SaasBackEnd
 
         public string Body { get; set; }
 
+        /// <summary>
+        /// Headers sent besides Content-Length (a Content-Type here replaces the JSON one).
+        /// </summary>
+        public System.Collections.Generic.Dictionary<string, string> Headers { get; } =
+            new System.Collections.Generic.Dictionary<string, string>(System.StringComparer.OrdinalIgnoreCase);
+
         public static BackEndResponse Json(JsonNode body, HttpStatusCode status = HttpStatusCode.OK)
         {
             return new BackEndResponse { Status = status, Body = body?.ToJsonString() ?? "" };

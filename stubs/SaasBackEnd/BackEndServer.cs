@@ -23,13 +23,14 @@ namespace SaasBackEnd
             new ConcurrentDictionary<string, Func<BackEndRequest, BackEndResponse>>(StringComparer.OrdinalIgnoreCase);
 
         /// <summary>
-        /// Starts the server with every endpoint group registered (see BackEndServer.Endpoints.cs).
+        /// Starts the server with every endpoint group registered (see BackEndServer.Endpoints.cs),
+        /// on the port given (0: a free one).
         /// </summary>
-        public BackEndServer(BackEndData data = null)
+        public BackEndServer(BackEndData data = null, int port = 0)
         {
             Data = data ?? new BackEndData();
             RegisterEndpoints();
-            _listener = new TcpListener(IPAddress.Loopback, 0);
+            _listener = new TcpListener(IPAddress.Loopback, port);
             _listener.Start();
             Port = ((IPEndPoint)_listener.LocalEndpoint).Port;
             Task.Run(AcceptLoop);
@@ -59,7 +60,8 @@ namespace SaasBackEnd
 
         /// <summary>
         /// Serves a path (any method; compared without case, leading slash optional). A later Map
-        /// of the same path replaces the earlier one.
+        /// of the same path replaces the earlier one. A path ending in "/*" serves every path under
+        /// it that no other Map serves (the longest such prefix first).
         /// </summary>
         public void Map(string path, Func<BackEndRequest, BackEndResponse> handler)
         {
@@ -130,6 +132,14 @@ namespace SaasBackEnd
         private BackEndResponse Answer(BackEndRequest request)
         {
             if (!_routes.TryGetValue(request.Path, out var handler))
+            {
+                handler = _routes.Where(r => r.Key.EndsWith("/*") && request.Path.StartsWith(r.Key.Substring(0, r.Key.Length - 1), StringComparison.OrdinalIgnoreCase))
+                    .OrderByDescending(r => r.Key.Length)
+                    .Select(r => r.Value)
+                    .FirstOrDefault();
+            }
+
+            if (handler == null)
             {
                 Unserved.Enqueue(request);
                 return BackEndResponse.Json(new System.Text.Json.Nodes.JsonObject
@@ -292,7 +302,8 @@ namespace SaasBackEnd
         {
             var body = Encoding.UTF8.GetBytes(response.Body ?? string.Empty);
             var head = $"HTTP/1.1 {(int)response.Status} {response.Status}\r\n" +
-                       "Content-Type: application/json; charset=utf-8\r\n" +
+                       (response.Headers.ContainsKey("Content-Type") ? "" : "Content-Type: application/json; charset=utf-8\r\n") +
+                       string.Concat(response.Headers.Select(h => $"{h.Key}: {h.Value}\r\n")) +
                        $"Content-Length: {body.Length}\r\n" +
                        "Connection: close\r\n\r\n";
             var headBytes = Encoding.ASCII.GetBytes(head);

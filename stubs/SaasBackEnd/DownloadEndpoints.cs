@@ -1,9 +1,15 @@
 // Stand-in for the SaaS back end's incremental download service: each base-data path hands out,
 // page by page, the rows it holds (BackEndData.Downloads) that were modified at or after the date
-// the program asks from (its last sync point), oldest first.
+// the program asks from (its last sync point), oldest first. And for the product files the back end
+// keeps on its file store for the product module's download (under FileStorePath): each table's
+// rows made from the goods service's products (BackEndData.Goods), versioned as they change.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Net;
+using System.Security.Cryptography;
+using System.Text;
 using System.Text.Json.Nodes;
 
 namespace SaasBackEnd
@@ -33,12 +39,137 @@ namespace SaasBackEnd
             "product/incremental/download/list",
         };
 
+        /// <summary>
+        /// The file store's path on the server (the program's Goods_OSS_Address is
+        /// BaseAddress + FileStorePath + "/").
+        /// </summary>
+        public const string FileStorePath = "oss";
+
+        /// <summary>
+        /// The product files the back end writes for a store, by module name (the file's name
+        /// without ".csv"): each table's rows (their CSV columns) made from the goods service's
+        /// products.
+        /// </summary>
+        private static readonly Dictionary<string, Func<JsonObject, BackEndData.Store, JsonObject>> ProductTables =
+            new Dictionary<string, Func<JsonObject, BackEndData.Store, JsonObject>>(StringComparer.OrdinalIgnoreCase)
+            {
+                ["Product"] = (p, store) => new JsonObject
+                {
+                    ["id"] = (long)p["productId"],
+                    ["tenantId"] = store.TenantId,
+                    ["storeId"] = store.StoreId,
+                    ["pName"] = (string)p["pName"],
+                    ["barCode"] = (string)p["barCodes"].AsArray().FirstOrDefault(),
+                    ["categoryId"] = (long?)p["categoryId"] ?? 0,
+                    ["unitId"] = ((long?)p["unitId"] ?? 0).ToString(CultureInfo.InvariantCulture),
+                    ["pStatus"] = (bool)p["deleted"] ? Deleted : (int)p["spStatus"]
+                },
+                ["ProductSpec"] = (p, store) => new JsonObject
+                {
+                    ["id"] = (long)p["specId"],
+                    ["tenantId"] = store.TenantId,
+                    ["productId"] = (long)p["productId"],
+                    ["psStatus"] = (bool)p["deleted"] ? Deleted : 1
+                },
+                ["StoreProduct"] = (p, store) => new JsonObject
+                {
+                    ["id"] = (long)p["specId"],
+                    ["tenantId"] = store.TenantId,
+                    ["storeId"] = store.StoreId,
+                    ["productId"] = (long)p["productId"],
+                    ["specId"] = (long)p["specId"],
+                    ["salePrice"] = (decimal)p["salePrice"],
+                    ["vipPrice"] = (decimal)p["vipPrice"],
+                    ["purPrice"] = (decimal)p["purPrice"],
+                    ["spStatus"] = (bool)p["deleted"] ? Deleted : (int)p["spStatus"]
+                }
+            };
+
+        /// <summary>
+        /// The status of a deleted product's rows.
+        /// </summary>
+        private const int Deleted = 99;
+
         public static void Register(BackEndServer server)
         {
             foreach (var path in Paths)
             {
                 server.Map(path, r => Download(server.Data, path, r));
             }
+
+            server.Map(FileStorePath + "/*", r => ProductFile(server.Data, r));
+        }
+
+        /// <summary>
+        /// A product file of a store, {md5_16(tenantId)}/{md5_16(storeId)}/product/{module}.csv
+        /// with every row of the table, or {module}_incrData.csv with the rows changed after the
+        /// table was first published; the headers x-oss-meta-min-version and x-oss-meta-latest-version
+        /// name the versions the file covers (HEAD answers them without the file). A module or
+        /// store the back end has no rows for is not on the store (404).
+        /// </summary>
+        private static BackEndResponse ProductFile(BackEndData data, BackEndRequest request)
+        {
+            const string incrementSuffix = "_incrData.csv";
+            var parts = request.Path.Split('/', StringSplitOptions.RemoveEmptyEntries);
+            var store = parts.Length == 5 && parts[3] == "product"
+                ? data.Stores.FirstOrDefault(s => Md5_16(s.TenantId.ToString(CultureInfo.InvariantCulture)) == parts[1]
+                    && Md5_16(s.StoreId.ToString(CultureInfo.InvariantCulture)) == parts[2])
+                : null;
+            var fileName = parts.LastOrDefault() ?? "";
+            var incremental = fileName.EndsWith(incrementSuffix, StringComparison.OrdinalIgnoreCase);
+            var module = incremental ? fileName.Substring(0, fileName.Length - incrementSuffix.Length)
+                : fileName.EndsWith(".csv", StringComparison.OrdinalIgnoreCase) ? fileName.Substring(0, fileName.Length - 4) : "";
+            if (store == null || !ProductTables.TryGetValue(module, out var toRow))
+            {
+                return new BackEndResponse { Status = HttpStatusCode.NotFound };
+            }
+
+            var rows = data.Goods.Publish(module, data.Goods.Products.Select(p => toRow(p, store)).ToList());
+            if (rows.Count == 0)
+            {
+                return new BackEndResponse { Status = HttpStatusCode.NotFound };
+            }
+
+            var minVersion = data.Goods.FirstVersion(module);
+            var latestVersion = rows.Max(r => (long)r["version"]);
+            var file = incremental ? rows.Where(r => (long)r["version"] > minVersion).ToList() : rows;
+            var response = new BackEndResponse { Body = request.Method == "HEAD" ? "" : Csv(file) };
+            response.Headers["Content-Type"] = "text/csv; charset=utf-8";
+            response.Headers["x-oss-meta-min-version"] = minVersion.ToString(CultureInfo.InvariantCulture);
+            response.Headers["x-oss-meta-latest-version"] = latestVersion.ToString(CultureInfo.InvariantCulture);
+            return response;
+        }
+
+        /// <summary>
+        /// Rows as CSV: a header of the rows' column names, then one line a row.
+        /// </summary>
+        private static string Csv(List<JsonObject> rows)
+        {
+            var columns = rows.SelectMany(r => r.Select(c => c.Key)).Distinct().ToList();
+            var text = new StringBuilder();
+            text.Append(string.Join(",", columns)).Append("\r\n");
+            foreach (var row in rows)
+            {
+                text.Append(string.Join(",", columns.Select(c => CsvValue(row[c])))).Append("\r\n");
+            }
+
+            return text.ToString();
+        }
+
+        private static string CsvValue(JsonNode value)
+        {
+            var text = value == null ? "" : value is JsonValue v && v.TryGetValue<string>(out var s) ? s : value.ToJsonString();
+            return text.IndexOfAny(new[] { ',', '"', '\r', '\n' }) < 0 ? text : "\"" + text.Replace("\"", "\"\"") + "\"";
+        }
+
+        /// <summary>
+        /// The first 16 of the 32 lowercase hex digits of the text's MD5 (UTF-8), as the file
+        /// store's folders are named.
+        /// </summary>
+        private static string Md5_16(string text)
+        {
+            var hash = MD5.HashData(Encoding.UTF8.GetBytes(text));
+            return string.Concat(hash.Select(b => b.ToString("x2"))).Substring(0, 16);
         }
 
         private static BackEndResponse Download(BackEndData data, string path, BackEndRequest request)

@@ -1,7 +1,7 @@
 // Stand-in for the SaaS back end's goods (product) service: the data it holds. The merchant's
 // products as the goods service keeps them, their price changes, the stock of each spec with the
-// receipts that changed it, suppliers and categories. Tests put in products and read back what the
-// program sent.
+// receipts that changed it, suppliers and categories, and the versions of the product files' rows (the
+// file store the product download reads). Tests put in products and read back what the program sent.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -49,6 +49,51 @@ namespace SaasBackEnd
         public long NextId()
         {
             return ++_nextId;
+        }
+
+        /// <summary>
+        /// The rows of the product files as last published: "module/id" → the row and its version.
+        /// </summary>
+        private readonly Dictionary<string, Tuple<string, long>> _publishedRows = new Dictionary<string, Tuple<string, long>>();
+
+        private readonly Dictionary<string, long> _firstVersions = new Dictionary<string, long>();
+
+        private long _lastVersion;
+
+        /// <summary>
+        /// The lowest version a product file had when it was first published with rows (0 before).
+        /// </summary>
+        public long FirstVersion(string module)
+        {
+            return _firstVersions.TryGetValue(module, out var version) ? version : 0;
+        }
+
+        /// <summary>
+        /// Publishes a product file's rows as they are now: a row new or changed since it was last
+        /// published gets the next version, the others keep theirs. Answers the rows with their
+        /// "version".
+        /// </summary>
+        public List<JsonObject> Publish(string module, List<JsonObject> rows)
+        {
+            foreach (var row in rows)
+            {
+                var key = module + "/" + row["id"];
+                var text = row.ToJsonString();
+                if (!_publishedRows.TryGetValue(key, out var published) || published.Item1 != text)
+                {
+                    published = Tuple.Create(text, ++_lastVersion);
+                    _publishedRows[key] = published;
+                }
+
+                row["version"] = published.Item2;
+            }
+
+            if (!_firstVersions.ContainsKey(module) && rows.Count > 0)
+            {
+                _firstVersions[module] = rows.Min(r => (long)r["version"]);
+            }
+
+            return rows;
         }
 
         /// <summary>

@@ -281,8 +281,24 @@ namespace MiveDor.Cashier.Service.DataSync
         #endregion
 
         #region 按需下载（商品 和 版本号）
+        /// <summary>
+        /// 商品由商品模块按版本下载到商品库（product.db），收银的商品查询读的就是它；完成（或失败）后回调
+        /// </summary>
         public void StartDownloadProduct(Action onCompleted)
         {
+            Task.Run(async () =>
+            {
+                try
+                {
+                    await MiveDor.Cashier.Client.GlobalContainer.Resolve<global::Product.Core.Interfaces.IProductDownloadService>().InitAsync();
+                }
+                catch (Exception ex)
+                {
+                    ExceptionHandler.Handle(ex, "下载商品数据出错");
+                }
+
+                onCompleted?.Invoke();
+            });
         }
         #endregion
 

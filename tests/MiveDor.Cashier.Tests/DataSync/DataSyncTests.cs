@@ -27,8 +27,9 @@ namespace MiveDor.Cashier.Tests.DataSync
 {
     /// <summary>
     /// Job 15: base data downloaded from the back-end stand-in into pos.db through the program's
-    /// DataDownloader and DownloadDataStorer, increments from the last sync point, and the MQTT
-    /// increment handler the program registers.
+    /// DataDownloader and DownloadDataStorer, increments from the last sync point, the products the
+    /// product module downloads from the back end's file store into product.db (the store the sell
+    /// screen scans from), and the MQTT increment handler the program registers.
     /// </summary>
     [Collection("Program")]
     public class DataSyncTests : IDisposable
@@ -50,6 +51,8 @@ namespace MiveDor.Cashier.Tests.DataSync
 
         public void Dispose()
         {
+            // the products downloaded into product.db are not left for the other jobs' tests
+            ProductCatalog.Clear();
             BackEnd.EndSession();
             _server.Dispose();
         }
@@ -160,9 +163,57 @@ namespace MiveDor.Cashier.Tests.DataSync
         }
 
         [Fact]
+        public async Task After_login_the_product_download_fills_the_store_the_sell_screen_scans_from()
+        {
+            ProductCatalog.Clear();
+            _server.Data.Goods.PutProduct(101, 8101, "可口可乐", "6901234567890", 3.5m, vipPrice: 3m);
+            _server.Data.Goods.PutProduct(102, 8102, "停售饮料", "6900000000002", 5m)["spStatus"] = 0;
+
+            // what the download page runs after the base data (DownDataViewModel)
+            await DownloadProducts();
+
+            var cola = Assert.Single(Scan("6901234567890"));
+            Assert.Equal(("可口可乐", 8101L, 3.5m, 3m), (cola.name, cola.specId, cola.salePrice, cola.vipPrice));
+            // goods the back end took off sale are not sold
+            Assert.Empty(Scan("6900000000002"));
+        }
+
+        [Fact]
+        public async Task An_MQTT_product_increment_downloads_only_the_changed_products()
+        {
+            ProductCatalog.Clear();
+            _server.Data.Goods.PutProduct(101, 8101, "可口可乐", "6901234567890", 3.5m);
+            await DownloadProducts();
+
+            _server.Data.Goods.Product(101)["salePrice"] = 4m;
+            _server.Data.Goods.PutProduct(103, 8103, "雪碧", "6901234567893", 3m);
+            var files = _server.Received.Count;
+            Assert.Equal(EnumDownType.DownloadProductIncremental, await DispatchIncrement(EnumDownType.DownloadProductIncremental));
+
+            Assert.Equal(4m, Assert.Single(Scan("6901234567890")).salePrice);
+            Assert.Equal("雪碧", Assert.Single(Scan("6901234567893")).name);
+            // the changes came as increments, not as the whole tables again
+            var asked = _server.Received.Skip(files).Where(r => r.Method == "GET").Select(r => r.Path.Substring(r.Path.LastIndexOf('/') + 1)).ToList();
+            Assert.Contains("Product_incrData.csv", asked);
+            Assert.DoesNotContain("Product.csv", asked);
+        }
+
+        [Fact]
         public async Task An_MQTT_increment_message_downloads_the_changed_data_and_announces_the_sync()
         {
             PutWorker(7005, "赵六", "2024-07-01 08:00:00");
+
+            Assert.Equal(EnumDownType.UpdateUserMappingRole, await DispatchIncrement(EnumDownType.UpdateUserMappingRole));
+
+            Assert.Equal("赵六", _workerDal.GetById(7005).Uname);
+        }
+
+        /// <summary>
+        /// An increment notice handed to the program's MQTT dispatcher; gives the type of the sync
+        /// the program then announces.
+        /// </summary>
+        private static async Task<EnumDownType> DispatchIncrement(EnumDownType type)
+        {
             var synced = new TaskCompletionSource<EnumDownType>();
             var syncedEvent = GlobalContainer.Resolve<IEventAggregator>().GetEvent<DataSyncedEvent>();
             var token = syncedEvent.Subscribe(t => synced.TrySetResult(t), ThreadOption.PublisherThread, true);
@@ -171,17 +222,30 @@ namespace MiveDor.Cashier.Tests.DataSync
                 GlobalContainer.Resolve<MqttEventManager>().Dispatch(new MqttMessage
                 {
                     Topic = "2001/3001/TERM0001/" + MqttEventManager.IncrementalDownTopic,
-                    Content = "{\"type\":\"" + (int)EnumDownType.UpdateUserMappingRole + "\"}"
+                    Content = "{\"type\":\"" + (int)type + "\"}"
                 });
 
-                Assert.Equal(EnumDownType.UpdateUserMappingRole, await synced.Task.WaitAsync(Wait));
+                return await synced.Task.WaitAsync(Wait);
             }
             finally
             {
                 syncedEvent.Unsubscribe(token);
             }
+        }
 
-            Assert.Equal("赵六", _workerDal.GetById(7005).Uname);
+        /// <summary>
+        /// The sell screen's lookup by barcode (PayMentViewModel.FindProductsByBarcode).
+        /// </summary>
+        private static List<PosProductModelDto> Scan(string barcode)
+        {
+            return new ProductService().GetProductModelsByBarcode(barcode, true, EnumShowMode.Pay, false);
+        }
+
+        private static async Task DownloadProducts()
+        {
+            var done = new TaskCompletionSource<bool>();
+            DataDownloader.Instance.StartDownloadProduct(() => done.TrySetResult(true));
+            await done.Task.WaitAsync(Wait);
         }
 
         private void PutWorker(long id, string name, string modifyDate)

@@ -25,7 +25,8 @@ namespace MiveDor.Cashier.Tests.Support
         /// <summary>
         /// A server holding one merchant store with its cash register and one account
         /// (UserName/Password) that may log in to it. The program's back-end settings
-        /// (ApplicationConfig addresses, LoginSignPrivateKey) point at it. Dispose it at the end of
+        /// (ApplicationConfig addresses, the file store's Goods_OSS_Address, LoginSignPrivateKey)
+        /// point at it. Dispose it at the end of
         /// the test.
         /// </summary>
         public static BackEndServer Start()
@@ -63,6 +64,8 @@ namespace MiveDor.Cashier.Tests.Support
             {
                 ProgramSettings.Set(key, server.BaseAddress);
             }
+
+            ProgramSettings.Set("Goods_OSS_Address", server.BaseAddress + DownloadEndpoints.FileStorePath + "/");
 
             ProgramSettings.Set("LoginSignPrivateKey", server.Data.SignPrivateKey);
             GlobalData.Instance.IsOnline = true;

@@ -116,6 +116,7 @@ namespace MiveDor.Cashier.Tests.Support
 
             // ProductMainModule
             containerRegistry.Register<IDatabaseVersionService, ProductDatabaseService>();
+            containerRegistry.Register<IProductDownloadService, ProductDownloadService>();
             containerRegistry.Register<IResourceService, ResourceService>();
             containerRegistry.Register<IProductService, ProductService>();
             containerRegistry.Register<IProductCategoryService, ProductCategoryService>();

@@ -110,6 +110,10 @@ namespace MiveDor.Cashier.Business.MqttEvent.Handler
                 case EnumDownType.DownLoadPointRule://下载积分规则
                     ExecuteAfterDataSync<DownloadPointRule>(type, a => System.Windows.Application.Current.Dispatcher.Invoke(() => PointManager.Instance.LoadPointRelus()));
                     break;
+                case EnumDownType.DownloadProductCode://商品条码
+                case EnumDownType.DownloadProductIncremental://商品资料（增量）
+                    DataDownloader.Instance.StartDownloadProduct(() => ExecuteAfterDataSync(type));
+                    break;
             }
         }
 
