@@ -380,6 +380,7 @@ namespace MiveDor.Cashier.Client
             // 视图与视图模型不在对应的命名空间或不同名
             ViewModelLocationProvider.Register<MainView, ShellViewModel>();
             ViewModelLocationProvider.Register<AIVIew, AIViewModel>();
+            ViewModelLocationProvider.Register<Views.AIRecognition.AICameraSettingsView, AiSettingViewModel>();
             ViewModelLocationProvider.Register<DeviceInfoView, DeviceInfoViewModel>();
             ViewModelLocationProvider.Register<StatisticalDataView, StatisticalDataViewModel>();
             ViewModelLocationProvider.Register<ChoiceSaleOrderView, ChoiceSaleOrderModel>();

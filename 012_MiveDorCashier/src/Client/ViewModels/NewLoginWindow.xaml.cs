@@ -1763,12 +1763,20 @@ namespace MiveDor.Cashier.Client.ViewModels
             });
         }
 
-        private void LoadLocalDownloadDependentData(UserInfo loginResult)
+        /// <summary>
+        /// 加载登录后收银要用的本地设置：AI设置（开启时也作AI识别配置）、价签设置
+        /// </summary>
+        public static void LoadLocalDownloadDependentData(UserInfo loginResult)
         {
             PosSettingService _posSettingService = new PosSettingService();
             InvocationHelper.ExecuteSuppressing(() =>
             {
                 Pos.Instance.Data.AiSetting = _posSettingService.GetAiSetting(true);
+                var aiRecognizeSetting = _posSettingService.GetAiSetting(true);
+                if (aiRecognizeSetting.Enabled)
+                {
+                    Pos.Instance.Data.AiRecognizeSetting = aiRecognizeSetting;
+                }
             }, "发生错误");
             InvocationHelper.ExecuteSuppressing(() =>
             {

@@ -43,6 +43,8 @@ using MiveDor.Cashier.Dtos.Param;
 using MiveDor.Cashier.Dtos.Product;
 using MiveDor.Cashier.Interfaces;
 using MiveDor.Cashier.Model.Enums;
+using MiveDor.Cashier.Service.Hub.Ai;
+using MiveDor.Cashier.Service.Hub.Ai.Model;
 using MiveDor.Cashier.Service.Product;
 using MiveDor.Cashier.UI.View.Extensions;
 using WeightStatus = MiveDor.Cashier.Common.Global.WeightStatus;
@@ -134,14 +136,72 @@ namespace MiveDor.Cashier.Client.ViewModels
                 if (weightData == null)
                     return;
 
+                var wasStable = weightStatus == WeightStatus.Stable;
                 NetWeight = weightData.Weight;
                 weightStatus = weightData.Status;
+                if (!wasStable && weightStatus == WeightStatus.Stable && NetWeight > 0)
+                {
+                    RecognizeWeighedGoods();
+                }
             }
             catch (Exception ex)
             {
                 _logger.Error("读取计价秤重量失败", ex);
                 _weightTimer.Stop();
             }
+        }
+
+        #endregion
+
+        #region AI识别
+
+        /// <summary>
+        /// AI识别最多给出的商品数
+        /// </summary>
+        private const int AiMaxMatch = 5;
+
+        /// <summary>
+        /// 列在搜索结果中的AI识别结果，选中商品后据此标记
+        /// </summary>
+        private AiMatchResult _aiMatch;
+
+        /// <summary>
+        /// 秤上重量稳定后由AI（已激活时）识别商品，识别出的商品列在搜索结果中供选择
+        /// </summary>
+        private async void RecognizeWeighedGoods()
+        {
+            if (!AiManager.Instance.IsActivated)
+                return;
+
+            var matchParam = new AiMatchParam { MaxMatch = AiMaxMatch, Weight = NetWeight, WeightStatus = weightStatus };
+            var match = await Task.Run(() => AiManager.Instance.Match(matchParam));
+            var products = match.Success
+                ? match.MatchedProducts.SelectMany(o => FindProductsByBarcode(o.BarCode)).ToList()
+                : new List<PosProductModelDto>();
+            if (products.Count == 0)
+                return;
+
+            _aiMatch = match;
+            SearchProducts = new ObservableCollection<PosProductModelDto>(products);
+            SearchVisibility = Visibility.Visible;
+        }
+
+        /// <summary>
+        /// 从AI识别结果中选中的商品标记给AI，之后识别更准
+        /// </summary>
+        private void MarkAiMatch(PosProductModelDto product)
+        {
+            var match = _aiMatch;
+            _aiMatch = null;
+            if (match == null || !match.MatchedProducts.Any(o => o.BarCode == product.barCode))
+                return;
+
+            AiManager.Instance.MarkAsync(new AiMarkParam
+            {
+                MatchId = match.MatchId,
+                Product = new MiveDor.Cashier.Model.Product.AiProduct { BarCode = product.barCode, ProductName = product.name },
+                MarkType = AiMarkType.FromMatched
+            });
         }
 
         #endregion
@@ -311,6 +371,7 @@ namespace MiveDor.Cashier.Client.ViewModels
             if (product != null)
             {
                 AddProduct(product, OrderItemAddSource.Select);
+                MarkAiMatch(product);
             }
         }
 
