@@ -1,6 +1,6 @@
 // Stand-in for the SaaS back end's sale services: member card (stored value) payment and its
-// refund on the members the server holds, the pay gateway's trade query and refund (signed
-// requests, on the trades it holds, BackEndData.Sale), and the order upload.
+// refund on the members the server holds, the pay gateway's barcode pay, trade query and refund
+// (signed requests, on the trades it holds, BackEndData.Sale), and the order upload.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,12 +15,14 @@ namespace SaasBackEnd
         public const int CodeBalanceShort = 99800;
         public const string BalanceShort = "会员卡余额不足";
         public const string BadSign = "签名错误";
+        public const string NoSuchTrade = "订单信息不存在";
 
         public static void Register(BackEndServer server)
         {
             var data = server.Data;
             server.Map("member/memberpay", r => Authorized(data, r, () => CardPay(data, r, -1)));
             server.Map("member/memberpay/refund", r => Authorized(data, r, () => CardPay(data, r, 1)));
+            server.Map("pay/open/barcodepay", r => Gateway(data, r, () => BarcodePay(data.Sale, r.Json)));
             server.Map("pay/open/query", r => Gateway(data, r, () => Query(data.Sale, r.Json)));
             server.Map("pay/open/refund", r => Gateway(data, r, () => Refund(data.Sale, r.Json)));
             server.Map("order/upload", r => Authorized(data, r, () => UploadOrder(data.Sale, r.Json)));
@@ -99,6 +101,32 @@ namespace SaasBackEnd
         }
 
         /// <summary>
+        /// A customer's pay code charged for the terminal's trade: the trade is made from the request
+        /// (terminal_trace, terminal_time, total_fee in fen, auth_no) and paid, result_code "01".
+        /// </summary>
+        private static JsonObject BarcodePay(SaleData sale, JsonObject body)
+        {
+            var terminalTrace = (string)body["terminal_trace"];
+            var trade = sale.PutTrade(terminalTrace, SaleData.Amount(body["total_fee"]) / 100);
+            trade["pay_time"] = (string)body["terminal_time"];
+            trade["auth_no"] = (string)body["auth_no"];
+            return new JsonObject
+            {
+                ["result_code"] = "01",
+                ["return_msg"] = "支付成功",
+                ["merchant_no"] = (string)body["merchant_no"],
+                ["terminal_trace"] = terminalTrace,
+                ["terminal_time"] = (string)body["terminal_time"],
+                ["pay_trace"] = terminalTrace,
+                ["pay_time"] = (string)body["terminal_time"],
+                ["total_fee"] = trade["total_fee"]?.DeepClone(),
+                ["out_trade_no"] = (string)trade["out_trade_no"],
+                ["channel_trade_no"] = (string)trade["channel_trade_no"],
+                ["channel_order_no"] = (string)trade["channel_order_no"]
+            };
+        }
+
+        /// <summary>
         /// The state of a trade, by the channel's number (out_trade_no) or by the terminal's
         /// trace and time (pay_trace, pay_time): result_code "01" paid, "03" not paid yet, "02"
         /// closed or unknown.
@@ -109,7 +137,7 @@ namespace SaasBackEnd
             var trade = !string.IsNullOrEmpty(outTradeNo) ? sale.TradeByOutTradeNo(outTradeNo) : sale.TradeByTrace((string)body["pay_trace"]);
             if (trade == null)
             {
-                return new JsonObject { ["result_code"] = "02", ["return_msg"] = "订单不存在", ["terminal_trace"] = (string)body["pay_trace"] };
+                return new JsonObject { ["result_code"] = "02", ["return_msg"] = NoSuchTrade, ["terminal_trace"] = (string)body["pay_trace"] };
             }
 
             var state = (string)trade["trade_state"];

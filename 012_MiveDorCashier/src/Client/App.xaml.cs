@@ -31,6 +31,7 @@ using MiveDor.Cashier.Client.ViewModels.Member.New;
 using MiveDor.Cashier.Client.ViewModels.NavigationBar;
 using MiveDor.Cashier.Client.ViewModels.Order;
 using MiveDor.Cashier.Client.ViewModels.Pay;
+using MiveDor.Cashier.Client.ViewModels.Pay.Cash;
 using MiveDor.Cashier.Client.ViewModels.Pay.Home;
 using MiveDor.Cashier.Client.ViewModels.Pay.Merge;
 using MiveDor.Cashier.Client.ViewModels.Pay.Operate;
@@ -44,6 +45,8 @@ using MiveDor.Cashier.Client.Views.MemberView.New;
 using MiveDor.Cashier.Client.Views.MemberView.New.RegisterLogin;
 using MiveDor.Cashier.Client.Views.NavigationBar;
 using MiveDor.Cashier.Client.Views.Order;
+using MiveDor.Cashier.Client.Views.FreshWeight.Pay;
+using MiveDor.Cashier.Client.Views.Pay;
 using MiveDor.Cashier.Client.Views.Pay.Merge;
 using MiveDor.Cashier.Client.Views.Pay.Operate;
 using MiveDor.Cashier.Client.Views.OperationArea;
@@ -347,6 +350,9 @@ namespace MiveDor.Cashier.Client
             ViewModelLocationProvider.Register<PayMainView, PayMainViewModel>();
             ViewModelLocationProvider.Register<FreshChangePriceMainView, ChangePriceViewModel>();
             ViewModelLocationProvider.Register<MergePayView, MergePayViewModel>();
+            ViewModelLocationProvider.Register<FW_MergePayView, MergePayViewModel>();
+            ViewModelLocationProvider.Register<FW_CashView, CashMainViewModel>();
+            ViewModelLocationProvider.Register<CashPaymentView, CashMainViewModel>();
             ViewModelLocationProvider.Register<MemberTabView, MemberTabViewModel>();
 
             // 会员

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Prism.Events;
 using Prism.Mvvm;
 using MiveDor.Cashier.Dtos.Enums;
 using MiveDor.Cashier.Dtos.Product;
@@ -15,6 +16,8 @@ using MiveDor.Cashier.Model.Product;
 using MiveDor.Cashier.Common.Enums;
 using MiveDor.Cashier.Common.Global;
 using MiveDor.Cashier.Common.Toast;
+using MiveDor.Cashier.Core.Event;
+using MiveDor.Cashier.Device.CustomerShow;
 using MiveDor.Cashier.Business.Context;
 using MiveDor.Cashier.Client.Business.Order;
 using MiveDor.Cashier.Model.RequestParam.Pay;
@@ -157,6 +160,7 @@ namespace MiveDor.Cashier.Client.ViewModels
             _orderPricer.AddOrderItem(posProduct, addSource, weight, status, packagedCode);
             SaveOrder();
             RaiseOrderDataChanged();
+            CustomerShowUtils.Instance.DisplayDataAsync(CustomerDisplayType.Price, SelectedOrderItem?.Price.ToString("0.00"));
         }
 
         /// <summary>
@@ -602,6 +606,8 @@ namespace MiveDor.Cashier.Client.ViewModels
             _orderPricer.Settle();
             var finishedOrder = CurrentEntireOrder;
             _logger.Info($"{finishedOrder.ReadableIdentity}结算完成");
+            GlobalContainer.Resolve<IEventAggregator>().GetEvent<OrderSuccessEvent>().Publish();
+            CustomerShowUtils.Instance.DisplayDataAsync(CustomerDisplayType.Change, finishedOrder.ChangeAmount.ToString("0.00"));
             if (endCurrentProcess)
             {
                 ResetOrder(true);
@@ -754,11 +760,12 @@ namespace MiveDor.Cashier.Client.ViewModels
         #region 副屏
 
         /// <summary>
-        /// 刷新副屏显示的应收金额
+        /// 刷新副屏和客显显示的应收金额
         /// </summary>
         public void RefreshViceScreenInfo(string receivableAmount)
         {
             ViceScreenViewModel.Instance.RefreshReceivable(receivableAmount);
+            CustomerShowUtils.Instance.DisplayDataAsync(CustomerDisplayType.Total, receivableAmount);
         }
 
         #endregion

@@ -48,13 +48,15 @@ namespace MiveDor.Cashier.Client.Business.Pay
             _logger.Info("进入支付宝扫码方式 code=" + code);
             //Step 1 验证二维码格式是否合法
             var payCodeModel = _payCodeValidator.ValidatePayCode(code);
-            // A code that fails validation goes straight to the failure view as root.
+            // A code that fails validation goes straight to the failure view as root of the pay
+            // popup.
             if (!payCodeModel.IsOk)
             {
                 _logger.Info("验证－》 payCode=" + payCodeModel.PayCode + "不是合法的二维码");
                 Global.Unlock();
-                const string toView = nameof(PayFailView);
-                var parameter = new NavigationParameters { { "IsRoot", true }, { "Message", "付款码识别失败" } };
+                const string toView = NavNames.PayMain;
+                var parameter = new NavigationParameters { { "IsPrePayFail", true }, { "PayFailMsg", "付款码识别失败" } };
+                _navManager.RequestNavigate<PayMainView>(Consts.PayPopup, null);
                 _navManager.RequestNavigate<PayFailView>(toView, parameter);
                 return;
             }
@@ -86,7 +88,7 @@ namespace MiveDor.Cashier.Client.Business.Pay
             // The pay popup is opened before the pending view so the pending view has a host
             // region.
             _navManager.RequestNavigate<PayMainView>(Consts.PayPopup, null);
-            const string leftToView = nameof(PayPendingView);
+            const string leftToView = NavNames.PayMain;
             // This context and the option it fills are never navigated with; the pending view gets
             // currentContext.
             var context = new PayContext { ReceivableAmount = _payHomeViewModel.ReceivableMoney };
@@ -104,7 +106,7 @@ namespace MiveDor.Cashier.Client.Business.Pay
                 PayCode = code,
                 PayType = payCodeModel.PayType
             };
-            var parameters = new NavigationParameters { { "context", currentContext }, { "IsScanCode", true } };
+            var parameters = new NavigationParameters { { "ScanPayContext", currentContext }, { "IsPay", true } };
             _navManager.RequestNavigate<PayPendingView>(leftToView, parameters);
         }
     }

@@ -26,7 +26,7 @@ namespace MiveDor.Cashier.Client.Business.PayResult
         /// </summary>
         public void SetPayResult(PayResultObject @object)
         {
-            var parameters = new NavigationParameters { { "Object", @object } };
+            var parameters = new NavigationParameters { { "PayResultObj", @object } };
             if (@object.Result)
             {
                 PaySuccess(@object, parameters);
@@ -65,7 +65,7 @@ namespace MiveDor.Cashier.Client.Business.PayResult
             // object on the main screen.
             var viceScreenPay = pay.AdaptClone();
             viceScreenPay.IsPrimary = false;
-            viceParameters.Add("Object", viceScreenPay);
+            viceParameters.Add("PayResultObj", viceScreenPay);
             _navManager.RequestNavigate<PayResultView>(Consts.SubRegionResult, viceParameters);
         }
     }

@@ -3,11 +3,14 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using Mapster;
 using Prism.Commands;
+using Prism.Events;
 using Prism.Regions;
 using MiveDor.Cashier.Client.Mask;
 using MiveDor.Cashier.Client.ViewModels.Pay.Home;
+using MiveDor.Cashier.Client.Views;
 using MiveDor.Cashier.Client.Views.Pay.Scan;
 using MiveDor.Cashier.Common.Toast;
+using MiveDor.Cashier.Core.Event;
 using MiveDor.Cashier.Interfaces;
 using MiveDor.Cashier.Model;
 using MiveDor.Cashier.Model.Content;
@@ -19,7 +22,7 @@ namespace MiveDor.Cashier.Client.ViewModels.Pay.Merge
 {
     /// <summary>
     /// 组合支付：把应收金额分到几种收款方式上。含扫码支付时先去扫码，扫码成功后再收其余部分；
-    /// 不含时直接收各部分并完成订单
+    /// 不含时直接收各部分并完成订单。生鲜版的组合支付（FW_MergePayView）在左侧勾选收款方式，勾选经事件传来
     /// </summary>
     public class MergePayViewModel : MiveDorViewModelBase, INavigationAware
     {
@@ -27,14 +30,17 @@ namespace MiveDor.Cashier.Client.ViewModels.Pay.Merge
         private readonly PayHomeViewModel _payHomeViewModel;
         private readonly MorePayViewModel _morePayViewModel;
         private readonly IExecuteMergePay _executeMergePay;
+        private readonly IEventAggregator _eventAggregator;
         private QueryMemberModel _memberInfo;
+        private bool _isFreshWeight;
 
-        public MergePayViewModel(NavManager navManager, PayHomeViewModel payHomeViewModel, MorePayViewModel morePayViewModel, IExecuteMergePay executeMergePay)
+        public MergePayViewModel(NavManager navManager, PayHomeViewModel payHomeViewModel, MorePayViewModel morePayViewModel, IExecuteMergePay executeMergePay, IEventAggregator eventAggregator)
         {
             _navManager = navManager;
             _payHomeViewModel = payHomeViewModel;
             _morePayViewModel = morePayViewModel;
             _executeMergePay = executeMergePay;
+            _eventAggregator = eventAggregator;
             AddPayCommand = new DelegateCommand<MiveDorPosPayMode>(AddPay);
             RemovePayCommand = new DelegateCommand<MiveDorPosPayMode>(RemovePay);
             ConfirmCommand = new DelegateCommand(Confirm);
@@ -90,6 +96,17 @@ namespace MiveDor.Cashier.Client.ViewModels.Pay.Merge
             }
 
             RaisePropertyChanged(nameof(UnallocatedMoney));
+
+            // The fresh edition opens this view with its amount and ticks the pay modes on its own
+            // pay screen.
+            _isFreshWeight = navigationContext.Parameters.ContainsKey("FWPayAmount");
+            if (_isFreshWeight)
+            {
+                _eventAggregator.GetEvent<FWMergePayOperationEvent>().Unsubscribe(OnFreshWeightPayOperation);
+                _eventAggregator.GetEvent<FWMergePayOperationEvent>().Subscribe(OnFreshWeightPayOperation);
+                _eventAggregator.GetEvent<FWMergePayClearEvent>().Unsubscribe(OnFreshWeightPayClear);
+                _eventAggregator.GetEvent<FWMergePayClearEvent>().Subscribe(OnFreshWeightPayClear);
+            }
         }
 
         public bool IsNavigationTarget(NavigationContext navigationContext)
@@ -99,6 +116,29 @@ namespace MiveDor.Cashier.Client.ViewModels.Pay.Merge
 
         public void OnNavigatedFrom(NavigationContext navigationContext)
         {
+            _eventAggregator.GetEvent<FWMergePayOperationEvent>().Unsubscribe(OnFreshWeightPayOperation);
+            _eventAggregator.GetEvent<FWMergePayClearEvent>().Unsubscribe(OnFreshWeightPayClear);
+        }
+
+        /// <summary>
+        /// 生鲜版勾选（加入）或取消勾选（移出）一种收款方式
+        /// </summary>
+        private void OnFreshWeightPayOperation((Model.Enums.OperationType OpType, PaymentOption Option) operation)
+        {
+            var payMode = operation.Option?.CommandParameter as MiveDorPosPayMode;
+            if (operation.OpType == Model.Enums.OperationType.Checked)
+            {
+                AddPay(payMode);
+                return;
+            }
+
+            RemovePay(SelectedPays.FirstOrDefault(o => o.Pmsign == payMode?.Pmsign));
+        }
+
+        private void OnFreshWeightPayClear()
+        {
+            SelectedPays.Clear();
+            RaisePropertyChanged(nameof(UnallocatedMoney));
         }
 
         /// <summary>
@@ -153,6 +193,12 @@ namespace MiveDor.Cashier.Client.ViewModels.Pay.Merge
                 // The scan part is collected first; the pending screen collects the rest once the
                 // scan has succeeded.
                 var payContext = new PayContext { ReceivableAmount = scanPay.MergeReceivableMoney, Remark = _payHomeViewModel.Remark };
+                if (_isFreshWeight)
+                {
+                    // The fresh edition's pay screen is no pay popup: the scan screen gets one.
+                    _navManager.RequestNavigate<PayMainView>(NavNames.MaskHost, null, false);
+                }
+
                 var parameters = new NavigationParameters
                 {
                     { "ScanPayContext", payContext },

@@ -5,6 +5,7 @@ using Prism.Mvvm;
 using Prism.Regions;
 using MiveDor.Cashier.Device.CustomerShow;
 using MiveDor.Cashier.Client.Mask;
+using MiveDor.Cashier.Common.Share;
 using MiveDor.Cashier.Model.Pay;
 using MiveDor.Cashier.Model.Pay.Item;
 using MiveDor.Cashier.Core.Event;
@@ -155,8 +156,8 @@ namespace MiveDor.Cashier.Client.ViewModels.Pay.PayResult
             System.Windows.Application.Current.Dispatcher.Invoke(() =>
             {
                 CustomerShowUtils.Instance.DisplayDataAsync(CustomerDisplayType.Initial, "0.00");
-                _provider.Resolve<NavManager>().CloseSubNavigate("PayResultRegion");
-                _provider.Resolve<NavManager>().CloseMask("SecondaryPayResultRegion");
+                _provider.Resolve<NavManager>().CloseSubNavigate(Consts.PayResult);
+                _provider.Resolve<NavManager>().CloseMask(Consts.SubRegionResult);
             });
             // Only a result without a main title asks the main screen to refresh the order.
             if (string.IsNullOrEmpty(MainTitle))

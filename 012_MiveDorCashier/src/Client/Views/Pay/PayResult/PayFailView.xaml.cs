@@ -1,6 +1,7 @@
 using Prism.Events;
 using MiveDor.Cashier.Client.Mask;
 using MiveDor.Cashier.Client.ViewModels.Pay;
+using MiveDor.Cashier.Common.Share;
 using MiveDor.Cashier.Core.Event;
 using MiveDor.Cashier.Model.Enum;
 using System;
@@ -55,7 +56,7 @@ namespace MiveDor.Cashier.Client.Views.Pay.PayResult
             // thread.
             this.Dispatcher.Invoke(() =>
             {
-                GlobalContainer.Resolve<NavManager>().CloseMask("SecondaryPayResultRegion");
+                GlobalContainer.Resolve<NavManager>().CloseMask(Consts.SubRegionResult);
             });
             // This tells the main screen to drop its own overlay after the secondary result region
             // is closed.

@@ -76,9 +76,9 @@ namespace MiveDor.Cashier.Common.Share
         public const string PayPopup = "MaskHost";
 
         /// <summary>
-        /// 支付结果区域
+        /// 支付结果区域：支付弹窗关闭后结果显示在同一蒙版区域
         /// </summary>
-        public const string PayResult = "PayMain";
+        public const string PayResult = "MaskHost";
 
         /// <summary>
         /// 副屏支付结果区域
