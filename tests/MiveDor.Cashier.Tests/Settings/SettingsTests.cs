@@ -7,6 +7,7 @@ using MiveDor.Cashier.Client.ViewModels;
 using MiveDor.Cashier.Common.Enums;
 using MiveDor.Cashier.Common.Print;
 using MiveDor.Cashier.Common.Global;
+using MiveDor.Cashier.Common.Model;
 using MiveDor.Cashier.Common.Share;
 using MiveDor.Cashier.Data.DAL;
 using MiveDor.Cashier.Infrastructure.ExceptionHandling;
@@ -21,6 +22,7 @@ using MiveDor.Cashier.Service.Sys;
 using MiveDor.Cashier.Service.Sys.Print;
 using MiveDor.Cashier.Service.Sys.Setting;
 using Newtonsoft.Json;
+using Prism.Events;
 using Xunit;
 
 namespace MiveDor.Cashier.Tests.Settings
@@ -47,6 +49,7 @@ namespace MiveDor.Cashier.Tests.Settings
             PrintManager.Instance.CurPrinterObject = null;
             PrintManager.Instance.printCount = 1;
             GlobalData.Instance.IsOnline = true;
+            Global.UserInfo = null;
         }
 
         [Fact]
@@ -138,6 +141,29 @@ namespace MiveDor.Cashier.Tests.Settings
         }
 
         [Fact]
+        public void Hardware_settings_are_saved_and_read_back_and_an_n7_box_bound_by_another_user_is_let_go()
+        {
+            var posSettings = new PosSettingService();
+            var config = posSettings.GetSaleConfig();
+            config.N7DHCode = "AA-BB-CC";
+            config.N7UserId = "2002";
+            posSettings.SaveSaleConfig(config);
+            Global.UserInfo = new UserInfo { userId = "1001" };
+
+            var page = OpenedHardwareSettings();
+            Assert.True(page.IsConsumer);
+            Assert.Null(page.N7DHCode);
+            // the N5/N6 card reading switched from the consumer mode to the recharge mode
+            page.IsConsumer = false;
+
+            Assert.False(OpenedHardwareSettings().IsConsumer);
+            var saved = posSettings.GetSaleConfig();
+            Assert.Equal(NFCType.Recharge, saved.NFCType);
+            Assert.Null(saved.N7DHCode);
+            Assert.Equal("", saved.N7UserId);
+        }
+
+        [Fact]
         public void Sale_settings_start_from_their_defaults_and_saving_offline_mode_takes_the_till_offline()
         {
             var posSettings = new PosSettingService();
@@ -184,6 +210,16 @@ namespace MiveDor.Cashier.Tests.Settings
             Assert.False(ProductSetting.IsFastRecord);
             Assert.Equal("1", saved.GoodsShowType);
             Assert.False(saved.showPrice);
+        }
+
+        /// <summary>
+        /// The hardware settings page as navigating to it opens it.
+        /// </summary>
+        private static HardwareSettingViewModel OpenedHardwareSettings()
+        {
+            var page = new HardwareSettingViewModel(null, null, null, GlobalContainer.Resolve<IEventAggregator>(), null, null, null);
+            page.OnNavigatedTo(null);
+            return page;
         }
 
         private static PrinterObject Printer(long id, string name, ReceiptPrinterUsage usage = ReceiptPrinterUsage.CustomerReceipt)

@@ -609,6 +609,38 @@ namespace MiveDor.Cashier.Client.ViewModels
                     _navManager.RequestNavigate<SecondView>("MainSecondRegion", navigationParameters,false);
                     _navManager.RequestNavigate<SchoolPaySetView>("MainSecondWorkRegion",null, false);
                     break;
+                case EnumSettingType.PaymentParaView:
+
+                    navigationParameters.Add("Title", "支付参数");
+                    _navManager.RequestNavigate<SecondView>("MainSecondRegion", navigationParameters,false);
+                    _navManager.RequestNavigate<PaymentParaView>("MainSecondWorkRegion",null, false);
+                    break;
+                case EnumSettingType.ProductSetView:
+
+                    navigationParameters.Add("Title", "商品展示");
+                    _navManager.RequestNavigate<SecondView>("MainSecondRegion", navigationParameters,false);
+                    _navManager.RequestNavigate<ProductSetView>("MainSecondWorkRegion",null, false);
+                    break;
+                case EnumSettingType.FunctionKeyView:
+
+                    navigationParameters.Add("Title", "快捷键设置");
+                    _navManager.RequestNavigate<SecondView>("MainSecondRegion", navigationParameters,false);
+                    _navManager.RequestNavigate<MiveDorSetHotKeyView>("MainSecondWorkRegion",null, false);
+                    break;
+                case EnumSettingType.CardReaderSettingView:
+
+                    navigationParameters.Add("Title", "离线会员卡读卡器");
+                    _navManager.RequestNavigate<SecondView>("MainSecondRegion", navigationParameters,false);
+                    _navManager.RequestNavigate<CardReaderSettingView>("MainSecondWorkRegion",null, false);
+                    break;
+                // These two pages have their own title and close the overlay region themselves
+                // (TicketTypeViewModel.ReturnCommand, ModifyPwdView's UnLoadSubContentEvent).
+                case EnumSettingType.TicketTypeView:
+                    _navManager.RequestNavigate<TicketTypeView>("OverlayRegion",null, false);
+                    break;
+                case EnumSettingType.ModifyPwdView:
+                    _navManager.RequestNavigate<ModifyPwdView>("OverlayRegion",null, false);
+                    break;
             }
         }
 

@@ -7,6 +7,8 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using Prism.Commands;
+using MiveDor.Cashier.Client.Mask;
+using MiveDor.Cashier.Client.Views;
 using MiveDor.Cashier.Common.Global;
 using MiveDor.Cashier.Common.Toast;
 using MiveDor.Cashier.Device.CustomerShow;
@@ -59,7 +61,13 @@ namespace MiveDor.Cashier.Client.ViewModels
             SaveCardReaderCommand = new DelegateCommand(SaveCardReader);
             TestCardReaderCommand = new DelegateCommand(TestCardReader);
             OpenCashBoxCommand = new DelegateCommand(() => OpenCashBox(false));
+            HardwareSettingCommand = new DelegateCommand(() => GlobalContainer.Resolve<NavManager>().RequestNavigate<HardwareSettingView>(NavRegion.MainViewRegion));
         }
+
+        /// <summary>
+        /// 打开硬件设置页（其余设置页由硬件设置页按 EnumSettingType 打开）
+        /// </summary>
+        public DelegateCommand HardwareSettingCommand { get; }
 
         #region 收银参数
 
