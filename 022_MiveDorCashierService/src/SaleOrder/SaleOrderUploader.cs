@@ -70,6 +70,11 @@ namespace MiveDor.Cashier.Service.SaleOrder
         private DateTime _lastUploadedTime;
 
         /// <summary>
+        /// 最近一次上传开始的时间
+        /// </summary>
+        private DateTime _lastUploadStartedTime;
+
+        /// <summary>
         /// 构造函数
         /// </summary>
         public SaleOrderUploader()
@@ -132,8 +137,8 @@ namespace MiveDor.Cashier.Service.SaleOrder
                     }
                     return;
                 }
-                // A Thread can be started only once, so later Start calls skip this and only
-                // restart the timer.
+                // A Thread can be started only once, so later Start calls (a new login, the network
+                // back) skip this, restart the timer and wake the thread for the orders kept meanwhile.
                 if ((_uploadThread.ThreadState & ThreadState.Unstarted) == ThreadState.Unstarted)
                 {
                     _uploadThread.Start();
@@ -146,6 +151,7 @@ namespace MiveDor.Cashier.Service.SaleOrder
                     InitializeTimer();
                 }
                 _timer!.Start();
+                WakeUp();
             }
             catch (Exception ex)
             {
@@ -203,7 +209,8 @@ namespace MiveDor.Cashier.Service.SaleOrder
             {
                 return;
             }
-            // Taken before WakeUp, so only a pass that ends after this request can end the wait.
+            // Taken before WakeUp, so only a pass that starts after this request (and has ended)
+            // can end the wait; a pass already under way may have missed what was just saved.
             var requestTime = DateTime.Now;
             WakeUp();
 
@@ -219,7 +226,7 @@ namespace MiveDor.Cashier.Service.SaleOrder
                 {
                     _logger.Debug("正在等待数据上传完成");
                 }
-            } while (waitedMs < MaxWaitOneDoneMs && _lastUploadedTime <= requestTime);//等待数据一次完成
+            } while (waitedMs < MaxWaitOneDoneMs && (_lastUploadStartedTime < requestTime || _lastUploadedTime < _lastUploadStartedTime));//等待数据一次完成
 
             if (_logger.IsDebugEnabled)
             {
@@ -242,6 +249,7 @@ namespace MiveDor.Cashier.Service.SaleOrder
                     // Several WakeUp calls made during a pass therefore add up to a single further
                     // pass.
                     _workSignal.WaitOne();//等待指令
+                    _lastUploadStartedTime = DateTime.Now;
                     _logger.Debug("收到上传指令，开始执行上传");
 
                     // Orders, then shifts, then recharges. Each step suppresses its own errors, so

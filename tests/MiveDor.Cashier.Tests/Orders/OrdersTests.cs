@@ -1,9 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
 using System.Text.Json.Nodes;
+using System.Threading;
 using MiveDor.Cashier.Client;
 using MiveDor.Cashier.Client.ViewModels;
+using MiveDor.Cashier.Client.ViewModels.Order;
+using MiveDor.Cashier.Common.Extens;
 using MiveDor.Cashier.Common.Enums;
 using MiveDor.Cashier.Common.Global;
 using MiveDor.Cashier.Data.DAL;
@@ -192,6 +196,54 @@ namespace MiveDor.Cashier.Tests.Orders
         }
 
         [Fact]
+        public void An_order_kept_offline_goes_up_when_the_till_is_online_again_and_one_sold_online_at_once()
+        {
+            // the uploader running since a login online
+            SaleOrderUploader.Instance.Start();
+            SaleOrderUploader.Instance.WakeUpAndWaitOneDone();
+            GlobalData.Instance.IsOnline = false;
+            var offline = Sell(null, 5m, ("6901234567890", 1));
+
+            // the network back: the till is loaded again (TriggerNetworkCheckPolicy, Pos.LoadData),
+            // which starts the uploader
+            GlobalData.Instance.IsOnline = true;
+            SaleOrderUploader.Instance.Start();
+            Assert.NotNull(UploadedWithoutWaking(offline.OrderNo));
+
+            var online = Sell(null, 10m, ("6909876543210", 1));
+            Assert.NotNull(UploadedWithoutWaking(online.OrderNo));
+        }
+
+        [Fact]
+        public void The_order_flow_with_all_chosen_lists_orders_of_every_business_and_a_type_narrows_it()
+        {
+            var sale = Sell(null, 5m, ("6901234567890", 1));
+            var onceCard = new PosOrder
+            {
+                Id = 9300001,
+                Orderno = "NO9300001",
+                StoreID = BackEnd.StoreId,
+                TenantID = ProductCatalog.TenantId,
+                BusinessType = TradeOrderType.BuyTimesLimitCard,
+                Paymentstatus = TradeStatus.Success,
+                Saledate = DateTime.Now.ToDateTimeString()
+            };
+            new EntityBaseDAL<PosOrder>().DeleteByIds(new[] { onceCard.Id });
+            new EntityBaseDAL<PosOrder>().Insert(onceCard);
+
+            // the order flow screen with its filter as it opens: today, every type and source
+            var filter = new OrderFilterViewModel();
+            var flow = new OrderFlowViewModel(filter, null);
+            filter.SearchCommand.Execute();
+            Assert.Contains(sale.OrderNo, flow.Orders.Select(o => o.Orderno));
+            Assert.Contains(onceCard.Orderno, flow.Orders.Select(o => o.Orderno));
+
+            filter.OrderType = SaleOrderType.Return;
+            filter.SearchCommand.Execute();
+            Assert.DoesNotContain(flow.Orders, o => o.Orderno == sale.OrderNo || o.Orderno == onceCard.Orderno);
+        }
+
+        [Fact]
         public void An_order_whose_pay_is_uncertain_is_kept_once_as_an_error_order_until_it_is_verified()
         {
             _order.StartWith(Checkout.NewOrder());
@@ -274,6 +326,20 @@ namespace MiveDor.Cashier.Tests.Orders
             for (var i = 0; i < 5 && _server.Data.Sale.OrderByNo(orderNo) == null; i++)
             {
                 SaleOrderUploader.Instance.WakeUpAndWaitOneDone();
+            }
+
+            return _server.Data.Sale.OrderByNo(orderNo);
+        }
+
+        /// <summary>
+        /// The order as the back end has it once the uploader took it up by itself (no WakeUp).
+        /// </summary>
+        private JsonObject UploadedWithoutWaking(string orderNo)
+        {
+            var watch = Stopwatch.StartNew();
+            while (_server.Data.Sale.OrderByNo(orderNo) == null && watch.Elapsed < TimeSpan.FromSeconds(10))
+            {
+                Thread.Sleep(50);
             }
 
             return _server.Data.Sale.OrderByNo(orderNo);

@@ -1956,6 +1956,9 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             else {
                 Singleton<OrderEventMonitor>.Instance.OnRefund(settledOrder);
             }
+
+            //订单结算保存后，唤醒上传线程上传到服务端
+            Singleton<SaleOrderUploader>.Instance.WakeUp();
         }
 
         /// <summary>

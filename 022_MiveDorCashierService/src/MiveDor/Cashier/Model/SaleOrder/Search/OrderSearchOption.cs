@@ -37,7 +37,7 @@ namespace MiveDor.Cashier.Model.SaleOrder.Search
         /// <summary>
         /// 业务类型
         /// </summary>
-        public TradeOrderType BusinessType { get; set; }
+        public TradeOrderType BusinessType { get; set; } = TradeOrderType.All;
         
         /// <summary>
         /// Builds a WHERE body without the WHERE keyword. It always limits results to the current
