@@ -453,6 +453,7 @@ namespace MiveDor.Cashier.Client
             containerRegistry.RegisterSingleton<MiveDorSetHotKeyViewModel>();
             containerRegistry.RegisterSingleton<ErrorOrderViewModel>();
             containerRegistry.RegisterSingleton<OrderFilterViewModel>();
+            containerRegistry.RegisterSingleton<MemberRechargeViewModel>();
             containerRegistry.RegisterSingleton<BarCodeBalanceViewModel>();
 
             // 按名称导航的视图

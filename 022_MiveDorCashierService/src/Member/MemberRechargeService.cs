@@ -84,6 +84,14 @@ SET channelPayNo=@channelPayNo WHERE id=@id;";
         }
 
 
+        /// <summary>
+        /// Saves a new top-up not yet paid; paying it is recorded by SetRechargePaySuccess.
+        /// </summary>
+        public void AddRecharge(pos_member_recharge_flow recharge)
+        {
+            _rechargeDal.Insert(recharge);
+        }
+
         public pos_member_recharge_flow GetOrderById(long orderId)
         {
             return _rechargeDal.GetById(orderId);

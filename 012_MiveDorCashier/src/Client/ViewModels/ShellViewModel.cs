@@ -73,6 +73,11 @@ namespace MiveDor.Cashier.Client.ViewModels
             }
         }
 
+        /// <summary>
+        /// 更多支付：其弹出内容（会员充值等）显示在主窗体最上层
+        /// </summary>
+        public MorePayViewModel MorePayVM => _provider.Resolve<MorePayViewModel>();
+
         public Window mainWindow
         {
             get
