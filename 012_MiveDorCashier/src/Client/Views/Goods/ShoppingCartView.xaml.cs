@@ -35,6 +35,8 @@ namespace MiveDor.Cashier.Client.Views.Goods
             _payMentViewModel = GlobalContainer.Resolve<PayMentViewModel>();
             txt.PreviewKeyDown += Txt_PreviewKeyDown;
             txt.TextChanged += Txt_TextChanged;
+            // 购物车行是订单里原地修改的普通List，订单变化后在UI线程重新生成列表，新行和新金额才会显示
+            _payMentViewModel.Order.OnOrderDataChanged += order => Dispatcher.BeginInvoke(new Action(() => posOrderItem.Items.Refresh()));
         }
         private DateTime _lastKeyDown;
         private CancellationTokenSource _searchCts;
