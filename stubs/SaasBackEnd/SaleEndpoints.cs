@@ -1,6 +1,7 @@
 // Stand-in for the SaaS back end's sale services: member card (stored value) payment and its
 // refund on the members the server holds, the pay gateway's barcode pay, trade query and refund
-// (signed requests, on the trades it holds, BackEndData.Sale), and the order upload.
+// (signed requests, on the trades it holds, BackEndData.Sale), the order service's refund of a
+// gateway trade (open/POS/orderRefund), and the order upload.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,6 +17,7 @@ namespace SaasBackEnd
         public const string BalanceShort = "会员卡余额不足";
         public const string BadSign = "签名错误";
         public const string NoSuchTrade = "订单信息不存在";
+        public const int CodeRefundRefused = 99801;
 
         public static void Register(BackEndServer server)
         {
@@ -25,6 +27,7 @@ namespace SaasBackEnd
             server.Map("pay/open/barcodepay", r => Gateway(data, r, () => BarcodePay(data.Sale, r.Json)));
             server.Map("pay/open/query", r => Gateway(data, r, () => Query(data.Sale, r.Json)));
             server.Map("pay/open/refund", r => Gateway(data, r, () => Refund(data.Sale, r.Json)));
+            server.Map("open/POS/orderRefund", r => Authorized(data, r, () => OrderRefund(data, r.Json)));
             server.Map("order/upload", r => Authorized(data, r, () => UploadOrder(data.Sale, r.Json)));
         }
 
@@ -87,17 +90,51 @@ namespace SaasBackEnd
         /// </summary>
         private static BackEndResponse Gateway(BackEndData data, BackEndRequest request, Func<JsonObject> answer)
         {
-            var body = request.Json;
+            return BackEndResponse.Json(GatewayAnswer(data, request.Json, answer));
+        }
+
+        private static JsonObject GatewayAnswer(BackEndData data, JsonObject body, Func<JsonObject> answer)
+        {
             var store = data.Stores.FirstOrDefault(s => s.MerchantNo == (string)body["merchant_no"] && s.TerminalNo == (string)body["terminal_id"]);
             var fields = body.Where(p => p.Key != "key_sign").ToDictionary(p => p.Key, p => p.Value is JsonValue v && v.TryGetValue<string>(out var s) ? s : p.Value?.ToJsonString());
             if (store == null || !string.Equals((string)body["key_sign"], Sign(fields, data.Sale.PayToken), StringComparison.OrdinalIgnoreCase))
             {
-                return BackEndResponse.Json(new JsonObject { ["return_code"] = "02", ["return_msg"] = BadSign });
+                return new JsonObject { ["return_code"] = "02", ["return_msg"] = BadSign };
             }
 
             var result = answer();
             result["return_code"] ??= "01";
-            return BackEndResponse.Json(result);
+            return result;
+        }
+
+        /// <summary>
+        /// The order service's refund of a gateway trade: the gateway's signed refund request
+        /// travels as JSON text in "data" (phone_id and auth_code are added after signing). The
+        /// answer is the service's envelope, code 200 with the refund as JSON text in data
+        /// (resultCode "01"), or a refusal with the gateway's reason as msg (resultCode "02").
+        /// </summary>
+        private static BackEndResponse OrderRefund(BackEndData data, JsonObject body)
+        {
+            var request = JsonNode.Parse((string)body["data"]).AsObject();
+            request.Remove("phone_id");
+            request.Remove("auth_code");
+            var answer = GatewayAnswer(data, request, () => Refund(data.Sale, request));
+            var refunded = (string)answer["result_code"] == "01";
+            var refund = new JsonObject
+            {
+                ["resultCode"] = refunded ? "01" : "02",
+                ["returnMsg"] = (string)answer["return_msg"],
+                ["terminalTrace"] = (string)request["terminal_trace"],
+                ["outTradeNo"] = (string)request["out_trade_no"],
+                ["refundFee"] = (string)request["refund_fee"],
+                ["outRefundNo"] = (string)answer["out_refund_no"]
+            };
+            return BackEndResponse.Json(new JsonObject
+            {
+                ["code"] = refunded ? BackEndResponse.CodeSuccess : CodeRefundRefused,
+                ["msg"] = refunded ? "success" : (string)answer["return_msg"],
+                ["data"] = refund.ToJsonString()
+            });
         }
 
         /// <summary>

@@ -16,6 +16,7 @@ using MiveDor.Cashier.Service.Hub.PayProvider.Model;
 using MiveDor.Cashier.Service.PayService;
 using MiveDor.Cashier.Service.Product;
 using MiveDor.Cashier.Service.SaleOrder;
+using MiveDor.Cashier.Service.SaleOrder.PlaceOrder;
 using MiveDor.Cashier.Service.ServerApi.Member;
 using MiveDor.Cashier.Service.Sys;
 using MiveDor.Cashier.Tests.Support;
@@ -195,6 +196,41 @@ namespace MiveDor.Cashier.Tests.Pay
             PosInfo.Token = "wrong";
             var stranger = PayApiFactory.Instance.GetPayApi(new PayConfigService().GetOnlinePayConfig(true));
             Assert.Throws<ServiceException>(() => stranger.PayQuery(new PayQueryParam { MerchantTradeNo = "T1001", OrderTime = DateTime.Now }));
+        }
+
+        [Fact]
+        public void A_scan_pay_is_refunded_through_the_order_service_and_a_refused_refund_shows_the_back_ends_reason()
+        {
+            PosInfo.Token = _server.Data.Sale.PayToken;
+            var trade = _server.Data.Sale.PutTrade("T2001", 8m);
+            var refundOrder = Checkout.NewOrder(SaleOrderType.Return);
+
+            // what OrderManipulator.ExecuteActualRefund does for each pay of a refund
+            var payment = PaymentFactory.CreatePayment(MiveDorPaymentMethod.Scan);
+            var pay = PaidByScan(trade, 5m);
+            payment.Refund(pay, refundOrder, new PayingContext());
+            Assert.Equal(500L, (long)trade["refund_fee"]);
+            Assert.Equal("RF" + pay.RefundTerminalTrace, pay.ChannelRefundNo);
+
+            // more than is left of the trade: the refund screen is told the back end's reason
+            var refused = Assert.Throws<ServiceException>(() => payment.Refund(PaidByScan(trade, 5m), refundOrder, new PayingContext()));
+            Assert.Equal("退款金额超过可退金额", refused.Message);
+            Assert.Equal(500L, (long)trade["refund_fee"]);
+        }
+
+        /// <summary>
+        /// A scan pay of the gateway's trade, as the pay screen keeps it on the order.
+        /// </summary>
+        private static PosOrderPay PaidByScan(JsonObject trade, decimal amount)
+        {
+            return new PosOrderPay
+            {
+                PaymentMethod = MiveDorPaymentMethod.Scan,
+                Amount = amount,
+                OutTradeNo = (string)trade["out_trade_no"],
+                TerminalTrace = (string)trade["terminal_trace"],
+                TerminalTime = (string)trade["pay_time"]
+            };
         }
 
         private void StartOrder(params (string Barcode, decimal Quantity)[] lines)

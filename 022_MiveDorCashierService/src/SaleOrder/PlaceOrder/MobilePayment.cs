@@ -108,8 +108,8 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             else
             {
                 //验证码错误就不要轮询
-                if (!string.IsNullOrEmpty(response.message) && response.message.Contains("验证码错误"))
-                    throw new ServiceException(response.message ?? "退款失败");
+                if (!string.IsNullOrEmpty(response.ReturnMsg) && response.ReturnMsg.Contains("验证码错误"))
+                    throw new ServiceException(response.ReturnMsg ?? "退款失败");
             }
 
 
@@ -144,7 +144,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             else
             {
                 _logger.Info("查询退款结果失败");
-                throw new ServiceException(response.message ?? "退款失败");
+                throw new ServiceException(response.ReturnMsg ?? "退款失败");
             }
         }
 

@@ -149,7 +149,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             }
             else
             {
-                throw new ServiceException(response.message ?? "退款失败");
+                throw new ServiceException(response.ReturnMsg ?? "退款失败");
             }
         }
 

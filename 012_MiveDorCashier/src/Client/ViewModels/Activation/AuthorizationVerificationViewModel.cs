@@ -88,7 +88,7 @@ namespace MiveDor.Cashier.Client.ViewModels.Activation
             }
             else
             {
-                _logger.Info("支付认证失败：" + result?.message);
+                _logger.Info("支付认证失败：" + result?.ReturnMsg);
             }
         }
 

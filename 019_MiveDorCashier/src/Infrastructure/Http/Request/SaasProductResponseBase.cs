@@ -1,3 +1,5 @@
+using System.Runtime.Serialization;
+
 namespace MiveDor.Cashier.Infrastructure.Http.Request
 {
     /// <summary>
@@ -11,9 +13,14 @@ namespace MiveDor.Cashier.Infrastructure.Http.Request
         public string data { get; set; }
 
         /// <summary>
-        /// 返回信息
+        /// 直接反序列化（MiveDorHttpClient.SendAsync后GetObject）时，Success和ReturnMsg按返回的code、msg填写，与HttpClientRequest一致
         /// </summary>
-        public string message { get; set; }
+        [OnDeserialized]
+        private void OnDeserialized(StreamingContext context)
+        {
+            Success = Code == 200;
+            ReturnMsg = Message;
+        }
     }
 
     /// <summary>

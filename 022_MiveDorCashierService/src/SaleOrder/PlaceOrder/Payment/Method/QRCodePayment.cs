@@ -121,7 +121,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder.Payment.Method
                 }
 
                 //if顺序不能变
-                if (response?.message != "验证码错误")
+                if (response?.ReturnMsg != "验证码错误")
                 {
                     throw new ServiceException(response.ReturnMsg);
                 }
@@ -153,7 +153,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder.Payment.Method
                     {
                         logger.Info("查询退款结果失败");
                         // Raises with the first refund response's message, not the query's.
-                        throw new ServiceException(response.message ?? "退款失败");
+                        throw new ServiceException(response.ReturnMsg ?? "退款失败");
                     }
                 }
             }
