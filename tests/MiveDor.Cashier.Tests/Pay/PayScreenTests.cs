@@ -20,6 +20,7 @@ using MiveDor.Cashier.Dtos.Enums;
 using MiveDor.Cashier.Infrastructure.ExceptionHandling;
 using MiveDor.Cashier.Infrastructure.Helper;
 using MiveDor.Cashier.Model.Content;
+using MiveDor.Cashier.Model.DbEntity;
 using MiveDor.Cashier.Model.Enums;
 using MiveDor.Cashier.Model.Pay;
 using MiveDor.Cashier.Model.RequestParam.Pay;
@@ -156,6 +157,23 @@ namespace MiveDor.Cashier.Tests.Pay
             Assert.NotNull(answer);
             Assert.Equal(("01", "01", context.TerminalTrace, "800"), (answer.ReturnCode, answer.ResultCode, answer.pay_trace, answer.total_fee));
             Assert.Equal(((string)trade["channel_trade_no"], (string)trade["out_trade_no"]), (answer.channel_trade_no, answer.out_trade_no));
+        }
+
+        [Fact]
+        public void The_pay_home_is_told_the_receivable_as_the_goods_change_it_and_zero_once_the_order_is_emptied()
+        {
+            var told = new List<decimal>();
+            var payAmount = GlobalContainer.Resolve<IEventAggregator>().GetEvent<UpdatePayAmountEvent>();
+            var subscription = payAmount.Subscribe(told.Add, ThreadOption.PublisherThread, true);
+
+            StartOrder(2);
+            // the pay home's own round-off on the order, and a pay, leave the receivable as it is
+            _order.AddOrderDiscount(PreferentialType.ErasionJiaoDiscount, 0.5m);
+            _order.AddPayment(OrderBuilder.BuildCashPayDetail(Pos.Instance.GetPayMethods().Single(o => o.Pmsign == "02"), 10m));
+            _order.DropOrder();
+            payAmount.Unsubscribe(subscription);
+
+            Assert.Equal(new[] { 8m, 16m, 0m }, told);
         }
 
         /// <summary>

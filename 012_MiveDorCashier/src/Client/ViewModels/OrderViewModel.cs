@@ -57,6 +57,11 @@ namespace MiveDor.Cashier.Client.ViewModels
         /// </summary>
         private QueryMemberModel _pendingMember;
 
+        /// <summary>
+        /// 最近一次通知收款页的应收金额
+        /// </summary>
+        private decimal _publishedReceivableAmount;
+
         private OrderViewModel()
         {
         }
@@ -801,6 +806,21 @@ namespace MiveDor.Cashier.Client.ViewModels
             RaisePropertyChanged(nameof(CurrentEntireOrder));
             RaisePropertyChanged(nameof(CurMemberInfo));
             OnOrderDataChanged?.Invoke(CurrentEntireOrder);
+            PublishPayAmount();
+        }
+
+        /// <summary>
+        /// 应收金额变了（商品、改价、会员价、取单、清空）才通知收款页（PayHomeViewModel）的应收，0表示订单已清空；
+        /// 收款页的抹零等整单优惠和付款不改应收，不再通知，收款页算好的应收不会被覆盖
+        /// </summary>
+        private void PublishPayAmount()
+        {
+            var receivableAmount = CurrentEntireOrder.ReceivableAmount;
+            if (receivableAmount == _publishedReceivableAmount)
+                return;
+
+            _publishedReceivableAmount = receivableAmount;
+            GlobalContainer.Resolve<IEventAggregator>().GetEvent<UpdatePayAmountEvent>().Publish(receivableAmount);
         }
     }
 }
