@@ -467,6 +467,7 @@ namespace MiveDor.Cashier.Client
             containerRegistry.RegisterForNavigation<MainTopBar>();
             containerRegistry.RegisterForNavigation<MeanView>();
             containerRegistry.RegisterForNavigation<SelectGoodsView>();
+            containerRegistry.RegisterForNavigation<CashPaymentView>();
             containerRegistry.RegisterForNavigation<RemarkView>();
             // 商品模块按名称导航到的本程序视图
             containerRegistry.RegisterForNavigation<ClassificationView>();

@@ -201,8 +201,8 @@ namespace MiveDor.Cashier.Client.Business.Menu
         /// <summary>
         /// Builds the full catalogue of side menu entries. Each entry holds a grey, white and green
         /// icon path. The select-goods entry uses the keypad command, so both entries run
-        /// MeanCmdExecute and navigate by their own ViewName. The history entry carries no command
-        /// and is marked CanNotSelected.
+        /// MeanCmdExecute and navigate by their own ViewName; so do the cash and card pay entries
+        /// (CashPaymentView). The history entry carries no command and is marked CanNotSelected.
         /// </summary>
         private void InitData()
         {
@@ -216,8 +216,8 @@ namespace MiveDor.Cashier.Client.Business.Menu
                 new MenuModel{Type = MenuType.会员, ViewName = typeof(MiveDorMemberView).Name, Source_W = "Assets/Images/Icon/弹框_会员页面_灰.png", Source_B = "Assets/Images/Icon/弹框_会员页面_白.png", Source_S = "Assets/Images/Icon/弹框_会员页面_绿.png", Command = MemberCmd },
                 new MenuModel{Type = MenuType.交班, ViewName = typeof(ChangeShiftView).Name, Source_W = "Assets/Images/Icon/弹框_交班管理_灰.png", Source_B = "Assets/Images/Icon/弹框_交班管理_白.png", Source_S = "Assets/Images/Icon/弹框_交班管理_绿.png", Command = ChangeShiftCmd },
                 new MenuModel{Type = MenuType.历史, ViewName = typeof(OrderListView).Name, Source_W = "Assets/Images/Icon/弹框_历史订单_灰.png", Source_B = "Assets/Images/Icon/弹框_历史订单_白.png", Source_S = "Assets/Images/Icon/弹框_历史订单_绿.png",CanNotSelected=true },
-                new MenuModel{Type = MenuType.现金, ViewName = typeof(CashPaymentView).Name, Source_W = "Assets/Images/Icon/弹框_现金_灰.png", Source_B = "Assets/Images/Icon/弹框_现金_白.png", Source_S = "Assets/Images/Icon/弹框_现金_绿.png" },
-                new MenuModel{Type = MenuType.刷卡支付, ViewName = typeof(CashPaymentView).Name, Source_W = "Assets/Images/Icon/弹框_刷卡支付_灰.png", Source_B = "Assets/Images/Icon/弹框_刷卡支付_白.png", Source_S = "Assets/Images/Icon/弹框_刷卡支付_绿.png" },
+                new MenuModel{Type = MenuType.现金, ViewName = typeof(CashPaymentView).Name, Source_W = "Assets/Images/Icon/弹框_现金_灰.png", Source_B = "Assets/Images/Icon/弹框_现金_白.png", Source_S = "Assets/Images/Icon/弹框_现金_绿.png", Command = MeanCmd },
+                new MenuModel{Type = MenuType.刷卡支付, ViewName = typeof(CashPaymentView).Name, Source_W = "Assets/Images/Icon/弹框_刷卡支付_灰.png", Source_B = "Assets/Images/Icon/弹框_刷卡支付_白.png", Source_S = "Assets/Images/Icon/弹框_刷卡支付_绿.png", Command = MeanCmd },
                 new MenuModel{Type = MenuType.扫码支付, ViewName = typeof(OrderListView).Name, Source_W = "Assets/Images/Icon/弹框_扫码支付_灰.png", Source_B = "Assets/Images/Icon/弹框_扫码支付_白.png", Source_S = "Assets/Images/Icon/弹框_扫码支付_绿.png" },
                 new MenuModel{Type = MenuType.移动端支付, ViewName = typeof(OrderListView).Name, Source_W = "Assets/Images/Icon/弹框_APP支付_灰.png", Source_B = "Assets/Images/Icon/弹框_APP支付_白.png", Source_S = "Assets/Images/Icon/弹框_扫码支付_绿.png" },
                 new MenuModel{Type = MenuType.微信支付, ViewName = typeof(OrderListView).Name, Source_W = "Assets/Images/Icon/弹框_微信扫码支付_灰.png", Source_B = "Assets/Images/Icon/弹框_微信扫码支付_白.png", Source_S = "Assets/Images/Icon/弹框_扫码支付_绿.png" },
