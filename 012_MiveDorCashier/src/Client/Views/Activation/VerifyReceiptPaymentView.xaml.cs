@@ -73,7 +73,7 @@ namespace MiveDor.Cashier.Client.Views.Activation
 
                 num = null;
             }
-            (DataContext as VerifyReceiptPaymentViewModel).CodeKeyDown(num);
+            (DataContext as VerifyReceiptPaymentViewModel).KeyDownCommand.Execute(num);
             // Handled keeps the digit from also being typed into the focused text box.
             e.Handled = true;
         }
