@@ -43,12 +43,6 @@ namespace MiveDor.Cashier.Service.BarCode
             {
                 throw new ObjectDisposedException("BarcodeScanner");
             }
-            // Strips "D" from digit key names: D5 becomes "5".
-            string keyText = key.ToString().Replace("D", "");
-            // The key is queued before the Return check, so the Return key's text is part of the
-            // string passed to BarcodeScanned.
-            keyQueue.Enqueue(keyText); //将扫描的每一个KeyEventArgs对象存储的按键Key枚举转换为字符
-
             DateTime currentTime = DateTime.Now;
 
             //获取按键值，////判断是回车键，完成扫码
@@ -58,6 +52,10 @@ namespace MiveDor.Cashier.Service.BarCode
                 CompleteInput();
                 return;
             }
+
+            // Strips "D" from digit key names: D5 becomes "5".
+            string keyText = key.ToString().Replace("D", "");
+            keyQueue.Enqueue(keyText); //将扫描的每一个KeyEventArgs对象存储的按键Key枚举转换为字符
 
             // Not updated for Return, because CompleteInput has already stopped the timer.
             lastKeyPressTime = currentTime;

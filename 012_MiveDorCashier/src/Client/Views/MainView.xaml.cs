@@ -26,6 +26,7 @@ using MiveDor.Cashier.Infrastructure.Model;
 using MiveDor.Cashier.Infrastructure.Global;
 using MiveDor.Cashier.Infrastructure.Helper;
 using MiveDor.Cashier.Model.Enum;
+using MiveDor.Cashier.Service.BarCode;
 using MiveDor.Cashier.UI;
 using Point = System.Windows.Point;
 
@@ -38,6 +39,11 @@ public partial class MainView
 {
     private readonly IContainerProvider _containerProvider;
     private readonly IEventAggregator _eventAggregator;
+
+    /// <summary>
+    /// 扫码枪输入：主窗体收到的按键拼成条码
+    /// </summary>
+    private readonly BarcodeScanner _barcodeScanner = new BarcodeScanner();
 
     private bool IsAIOpen;
 
@@ -61,6 +67,7 @@ public partial class MainView
         _eventAggregator = eventAggregator;
         InitializeComponent();
         Loaded += MainView_Loaded;
+        _barcodeScanner.BarcodeScanned += OnBarcodeScanned;
         if (!ApplicationConfig.Debug.ShowFullScreen)
         {
             WindowState = WindowState.Normal;
@@ -91,6 +98,20 @@ public partial class MainView
         dragThumb.Margin = new Thickness(-d, this.DesiredSize.Height*0.8, 0, 0);
 
 
+    }
+
+    private void MainWin_PreviewKeyDown(object sender, System.Windows.Input.KeyEventArgs e)
+    {
+        _barcodeScanner.ProcessKeyInput(e.Key);
+    }
+
+    /// <summary>
+    /// A scanned barcode goes to the shell's scan command, which publishes it to the screen shown.
+    /// </summary>
+    private void OnBarcodeScanned(string barcode)
+    {
+        if (DataContext is ShellViewModel viewModel)
+            viewModel.ScanCommand.Execute(barcode);
     }
 
     private void UIElement_OnMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
