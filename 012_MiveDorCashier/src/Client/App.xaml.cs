@@ -361,6 +361,7 @@ namespace MiveDor.Cashier.Client
             ViewModelLocationProvider.Register<RegMemberView, RegMemberViewModel>();
             ViewModelLocationProvider.Register<FreshMemberMainView, FreshMemberMainViewModel>();
             ViewModelLocationProvider.Register<MemberLoginResultView, MemberLoginResultViewModel>();
+            ViewModelLocationProvider.Register<MiveDorMemberInfoView, MemberInfoViewModel>();
 
             ViewModelLocationProvider.Register<CategoryMenuView, CategoryMenuViewModel>();
 
@@ -454,6 +455,8 @@ namespace MiveDor.Cashier.Client
             containerRegistry.RegisterSingleton<MainLeftBarViewModel>();
             containerRegistry.RegisterSingleton<MainTopBarViewModel>();
             containerRegistry.RegisterSingleton<PayHomeViewModel>();
+            // 交班页与其交班对账、商品盘点页共用一个交班视图模型
+            containerRegistry.RegisterSingleton<ShiftViewModel>();
             containerRegistry.RegisterSingleton<PayCommandManager>();
             containerRegistry.RegisterSingleton<MorePayViewModel>();
             containerRegistry.RegisterSingleton<OrderPreferentialViewModel>();

@@ -160,12 +160,15 @@ namespace MiveDor.Cashier.Tests.Shift
             new EntityBaseDAL<PosOrder>().Insert(new PosOrder { Id = 9200001, Orderno = "NO9200001", StoreID = BackEnd.StoreId, TenantID = ProductCatalog.TenantId, ShiftID = shift.ID, WorkerId = ShareData.UserId, Paymentstatus = TradeStatus.NotPaid });
             new EntityBaseDAL<PosOrderPay>().Insert(new PosOrderPay { Id = 9200002, OrderID = 9200001, No = "02", Name = "现金", Status = 0, Amount = 50m, ShiftId = shift.ID });
 
-            // the change-shift screen shows the shift's takings so far, then its command changes
-            // shift (without its confirmation and the logout); the shift's goods are to be printed
+            // the change-shift screen shows the shift's takings and goods sold so far, then its
+            // command changes shift (without its confirmation and the logout); the shift's goods
+            // are to be printed
             new UserService().SavePrintShiftGoods(true);
             var screen = new ShiftViewModel();
             screen.InitShift(false);
             Assert.Equal(15m, screen.TotalAmount);
+            Assert.Equal(new[] { ("可口可乐", 2m), ("乐事薯片", 1m) }.OrderBy(o => o.ToString()),
+                screen.ShiftProductItems.Select(o => (o.ProductName, o.Quantity)).OrderBy(o => o.ToString()));
             screen.ChangeShift();
 
             var items = _shiftService.GetShiftItemsByShiftId(shift.ID);

@@ -1,13 +1,26 @@
 using System;
+using Prism.Commands;
+using Prism.Regions;
+using MiveDor.Cashier.Client.Mask;
 using MiveDor.Cashier.Model;
 
 namespace MiveDor.Cashier.Client.ViewModels
 {
     /// <summary>
-    /// 会员资产信息：余额、积分变化后通知关心的页面
+    /// 会员资产信息：会员详情页（导航参数MemberInfo）；余额、积分变化后通知关心的页面
     /// </summary>
-    public class MemberInfoViewModel : MiveDorViewModelBase
+    public class MemberInfoViewModel : MiveDorViewModelBase, INavigationAware
     {
+        public MemberInfoViewModel()
+        {
+            CloseCommand = new DelegateCommand(() => GlobalContainer.Resolve<NavManager>().CloseMask("OverlayRegion"));
+        }
+
+        /// <summary>
+        /// 关闭会员详情
+        /// </summary>
+        public DelegateCommand CloseCommand { get; }
+
         private QueryMemberModel _memberInfo;
 
         /// <summary>
@@ -31,6 +44,20 @@ namespace MiveDor.Cashier.Client.ViewModels
         {
             MemberInfo = newMemberInfo;
             OnMemberAssetsChanged?.Invoke(newMemberInfo);
+        }
+
+        public bool IsNavigationTarget(NavigationContext navigationContext)
+        {
+            return true;
+        }
+
+        public void OnNavigatedFrom(NavigationContext navigationContext)
+        {
+        }
+
+        public void OnNavigatedTo(NavigationContext navigationContext)
+        {
+            MemberInfo = navigationContext.Parameters.GetValue<QueryMemberModel>("MemberInfo");
         }
     }
 }

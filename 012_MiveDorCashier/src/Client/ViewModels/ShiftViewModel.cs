@@ -57,6 +57,17 @@ namespace MiveDor.Cashier.Client.ViewModels
             set { SetProperty(ref _shiftItems, value); }
         }
 
+        private ObservableCollection<ShiftProductItem> _shiftProductItems = new ObservableCollection<ShiftProductItem>();
+
+        /// <summary>
+        /// 班次内的商品销售（商品盘点）
+        /// </summary>
+        public ObservableCollection<ShiftProductItem> ShiftProductItems
+        {
+            get { return _shiftProductItems; }
+            set { SetProperty(ref _shiftProductItems, value); }
+        }
+
         private decimal _totalAmount;
 
         /// <summary>
@@ -84,7 +95,7 @@ namespace MiveDor.Cashier.Client.ViewModels
         }
 
         /// <summary>
-        /// 加载当前班次及其收款汇总
+        /// 加载当前班次及其收款汇总、商品销售
         /// </summary>
         /// <param name="reloadShift">是否重新从本地读取当前班次</param>
         public void InitShift(bool reloadShift)
@@ -94,8 +105,10 @@ namespace MiveDor.Cashier.Client.ViewModels
                 EnsureShift(Pos.Instance.LoginResultInfo);
             }
 
-            var items = _shiftService.BuildShiftItems(_saleOrderService.GetOrdersByShiftId(PosShiftLog.ID));
+            var orders = _saleOrderService.GetOrdersByShiftId(PosShiftLog.ID);
+            var items = _shiftService.BuildShiftItems(orders);
             ShiftItems = new ObservableCollection<ShiftItem>(items);
+            ShiftProductItems = new ObservableCollection<ShiftProductItem>(_shiftService.BuildShiftProductItems(orders));
             TotalAmount = items.Sum(o => o.PayDirection < 0 ? -o.Amount : o.Amount);
             RaisePropertyChanged(nameof(CurrentShift));
         }

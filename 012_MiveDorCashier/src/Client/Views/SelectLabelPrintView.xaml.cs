@@ -1,7 +1,14 @@
+using System;
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using Prism.Events;
+using Product.Core.Events;
 using MiveDor.Cashier.Client.ViewModels;
+using MiveDor.Cashier.Common.Enums;
+using MiveDor.Cashier.Dtos.LabelPrint;
+using MiveDor.Cashier.Dtos.Product;
 using MiveDor.Cashier.UI.Controls;
 using Prism.Commands;
 using MiveDor.Cashier.Model;
@@ -39,6 +46,32 @@ namespace MiveDor.Cashier.Client.Views
         }
         private void PosTextButton_Click(object sender, RoutedEventArgs e)
         {
+            _ = GlobalContainer.Resolve<PayMentViewModel>().SearchReal(searchText.Text);
+        }
+
+        /// <summary>
+        /// 按标签类型的默认模板打印所选商品的一张标签
+        /// </summary>
+        private void Print_Click(object sender, RoutedEventArgs e)
+        {
+            if (!((sender as FrameworkElement)?.DataContext is PosProductModelDto product))
+                return;
+
+            var label = new LabelPrintDto
+            {
+                name = product.name,
+                PBarCode = product.barCode,
+                CategoryName = product.categoryName,
+                BrandName = product.brandName,
+                Spec = product.specName,
+                Unit = product.puName,
+                Place = product.productArea,
+                Price = product.salePrice,
+                VipPrice = product.vipPrice,
+                PrintCountString = "1"
+            };
+            GlobalContainer.Resolve<IEventAggregator>().GetEvent<PritingProductsEvent>()
+                .Publish(new Tuple<List<LabelPrintDto>, int>(new List<LabelPrintDto> { label }, (int)LabelType.Label));
         }
 
         private void Button_Click(object sender, RoutedEventArgs e)

@@ -32,7 +32,7 @@ namespace MiveDor.Cashier.Client.Business.Product
             };
             // The two empty strings are passed as they stand; the barcode reaches the target view
             // only through navigationParameters.
-            _navManager.NavProductRegion(nameof(HomeView), nameof(ProductPreviewView), nameof(ProductCoreView), "", "",
+            _navManager.NavProductRegion("MaskHost", "快速建档", "FastAddProductView", "", "",
                 navigationParameters);
         }
     }
