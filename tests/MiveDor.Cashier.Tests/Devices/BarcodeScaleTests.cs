@@ -6,9 +6,11 @@ using System.Net;
 using System.Text;
 using System.Threading.Tasks;
 using MiveDor.Cashier.Client;
+using MiveDor.Cashier.Client.ViewModels;
 using MiveDor.Cashier.Data.DAL;
 using MiveDor.Cashier.Device.BarcodeScale;
 using MiveDor.Cashier.Dtos.Product;
+using MiveDor.Cashier.Infrastructure.ExceptionHandling;
 using MiveDor.Cashier.Model;
 using MiveDor.Cashier.Model.Barcode;
 using MiveDor.Cashier.Model.DbEntity;
@@ -21,6 +23,8 @@ using MiveDor.Cashier.Service.Common.Context;
 using MiveDor.Cashier.Service.Peripheral.BarcodeScales;
 using MiveDor.Cashier.Service.Product;
 using MiveDor.Cashier.Tests.Support;
+using Prism.Events;
+using Prism.Regions;
 using SaasBackEnd;
 using Xunit;
 
@@ -28,10 +32,11 @@ namespace MiveDor.Cashier.Tests.Devices
 {
     /// <summary>
     /// Job 14: a barcode scale added to the store (pos_electronic_balance with its addresses, set
-    /// through BarcodeScaleService), weighed products issued to it (ProductService), and the
-    /// transfer BarcodeScaleSyncManager runs through the scale's driver. The networked scale
-    /// (BalanceSmart) takes its goods table over HTTP on port 2405 of its address: the scale's
-    /// address is this machine, where the test answers as the scale.
+    /// through BarcodeScaleService, or by the scale pages' view models), weighed products issued to
+    /// it (ProductService, the issuing page), the transfer BarcodeScaleSyncManager runs through the
+    /// scale's driver with the sync status it records, and a scale's products moved to another.
+    /// The networked scale (BalanceSmart) takes its goods table over HTTP on port 2405 of its
+    /// address: the scale's address is this machine, where the test answers as the scale.
     /// </summary>
     [Collection("Program")]
     public class BarcodeScaleTests : IDisposable
@@ -51,15 +56,16 @@ namespace MiveDor.Cashier.Tests.Devices
             Pos.Instance.Data.BarCodeConfig = new BarCodeConfig { BarCodeIdentification = "21", BarCodeType = BarCodeType.PeopleCount };
 
             ProductCatalog.AddUnit(1, "千克", type: 1);
-            ProductCatalog.AddProduct(1001, 2001, "散装苹果", "100001", 12.8m, vipPrice: 11.5m, unitId: 1, pinYin: "SZPG", weightWay: 1);
-            ProductCatalog.AddProduct(1002, 2002, "鲜牛肉", "100002", 68m, unitId: 1, pinYin: "XNR", weightWay: 1);
-            ProductCatalog.AddProduct(1003, 2003, "进口车厘子", "6901234567890", 99m, unitId: 1, pinYin: "JKCLZ", weightWay: 1);
+            ProductCatalog.AddCategory(1, "生鲜");
+            ProductCatalog.AddProduct(1001, 2001, "散装苹果", "100001", 12.8m, vipPrice: 11.5m, categoryId: 1, unitId: 1, pinYin: "SZPG", weightWay: 1);
+            ProductCatalog.AddProduct(1002, 2002, "鲜牛肉", "100002", 68m, categoryId: 1, unitId: 1, pinYin: "XNR", weightWay: 1);
+            ProductCatalog.AddProduct(1003, 2003, "进口车厘子", "6901234567890", 99m, categoryId: 1, unitId: 1, pinYin: "JKCLZ", weightWay: 1);
         }
 
         public void Dispose()
         {
             new EntityBaseDAL<pos_electronic_balance>().DeleteAll();
-            new ProductService().DeleteScaleProducts(ScaleId);
+            ProductCatalog.Execute("DELETE FROM pos_product_inscale");
             ProductCatalog.Clear();
             Pos.Instance.Data.BarCodeConfig = null;
             ServiceConfig.DataLoader = null;
@@ -104,6 +110,79 @@ namespace MiveDor.Cashier.Tests.Devices
 
             Assert.Contains(_states, o => o != null && o.Contains("传秤失败：传秤失败，秤接口返回了错误，http状态码：409"));
             Assert.DoesNotContain(_states, o => o != null && o.Contains("传秤成功"));
+            Assert.Equal(2, new BarcodeScaleService().GetBarcodeScaleGroups().Single().sendStatus);
+        }
+
+        [Fact]
+        public async Task A_scale_added_on_its_page_takes_the_products_chosen_for_it_and_shows_it_was_synced()
+        {
+            // the scale codes the products carry become their PLU on the scale
+            ProductCatalog.Execute("UPDATE pos_product SET steelyardCode = CAST(Id - 1000 AS TEXT)");
+            var add = new AddBarCodeScaleManualViewModel(null);
+            add.OnNavigatedTo(Navigation("ScaleModel", AddBarCodeScaleViewModel.ScaleModels.Single(o => o.Key == ((int)BarCodeScaleModel.BalanceSmart).ToString())));
+            add.BalanceName = "生鲜秤";
+            add.Ip = " ";
+            add.Port = "2405";
+            Assert.Equal("请输入条码秤IP地址", Assert.Throws<ServiceException>(() => add.Save()).Message);
+            Assert.Empty(new BarcodeScaleService().GetBarcodeScaleGroups());
+
+            add.Ip = "127.0.0.1";
+            add.Save();
+            var scale = Assert.Single(new BarcodeScaleService().GetBarcodeScaleGroups());
+            Assert.Equal(("生鲜秤", (long)BarCodeScaleModel.BalanceSmart, 1, 0), (scale.balanceName, scale.balanceBrandId, scale.connStatus, scale.sendStatus));
+            Assert.Equal("127.0.0.1:2405", scale.listAddress.Single().ip + ":" + scale.listAddress.Single().port);
+
+            var events = GlobalContainer.Resolve<IEventAggregator>();
+            var issued = new BarCodeIssuedProductViewModel(null, events);
+            issued.OnNavigatedTo(Navigation("Scale", scale));
+            var choose = new ProductIssuedViewModel(null, events);
+            choose.OnNavigatedTo(Navigation("Scale", scale));
+            Assert.Equal(3, choose.Products.Count(o => !o.IsChecked));
+            foreach (var product in choose.Products.Where(o => o.productBarCode != "6901234567890"))
+            {
+                product.IsChecked = true;
+            }
+            choose.Save();
+            Assert.Equal(new[] { "1", "2" }, issued.Products.Select(o => o.inBalanceCode).OrderBy(o => o));
+
+            using (var device = new NetworkScale())
+            {
+                await Task.Run(() => BarcodeScaleSyncManager.Instance.SyncProductsInteractive(new BarcodeScaleService().GetBarcodeScaleGroups(), true, e => _states.Add(e.State)));
+                Assert.Equal(new[]
+                {
+                    "1,散装苹果,kg,SZPG,100001,21,12.80,0,0,07,11.50,12.80,0",
+                    "2,鲜牛肉,kg,XNR,100002,21,68.00,0,0,07,68.00,68.00,0"
+                }, device.Requests.Last().Body.Split("\r\n", StringSplitOptions.RemoveEmptyEntries).Skip(1));
+            }
+
+            var list = new BarcodeScaleViewModel(null);
+            list.OnNavigatedTo(Navigation("Title", "条码秤"));
+            Assert.Equal(1, list.Scales.Single().sendStatus);
+        }
+
+        [Fact]
+        public void A_scale_s_products_move_to_the_scale_chosen_and_none_it_already_has_is_added_twice()
+        {
+            AddScale(BarCodeScaleModel.BalanceSmart);
+            IssueProducts();
+            var add = new AddBarCodeScaleManualViewModel(null);
+            add.OnNavigatedTo(Navigation("ScaleModel", AddBarCodeScaleViewModel.ScaleModels.First()));
+            add.Ip = "127.0.0.1";
+            add.Save();
+            var groups = new BarcodeScaleService().GetBarcodeScaleGroups();
+            var target = groups.Single(o => o.balanceId != ScaleId);
+            var products = new ProductService();
+            Assert.True(products.InsertScaleProducts(new PosProductInBalanceDto { balanceId = target.balanceId, productId = "1001", inBalanceCode = "9" }));
+
+            var transfer = new TransferScaleViewModel(null);
+            transfer.OnNavigatedTo(Navigation("Scale", groups.Single(o => o.balanceId == ScaleId)));
+            Assert.Equal("请选择转入的条码秤", Assert.Throws<ValidationException>(() => transfer.Transfer()).Message);
+            transfer.TargetScale = transfer.TargetScales.Single();
+            transfer.Transfer();
+
+            Assert.Empty(products.GetBarcodeScaleProdutsByBalanceId(ScaleId));
+            Assert.Equal(new[] { "1001:9", "1002:2", "1003:3" },
+                products.GetBarcodeScaleProdutsByBalanceId(target.balanceId).Select(o => o.productId + ":" + o.inBalanceCode).OrderBy(o => o));
         }
 
         [Fact]
@@ -146,6 +225,13 @@ namespace MiveDor.Cashier.Tests.Devices
             Assert.Equal(new[] { "5,1" }, File.ReadAllLines(Path.Combine(data, "hotkey.txt"), Encoding.GetEncoding("GB18030")));
             // the vendor's upload library is not on this machine
             Assert.False(driver.CheckDll());
+        }
+
+        private static NavigationContext Navigation(string key, object value)
+        {
+            var parameters = new NavigationParameters();
+            parameters.Add(key, value);
+            return new NavigationContext(null, null, parameters);
         }
 
         /// <summary>

@@ -100,11 +100,23 @@ namespace MiveDor.Cashier.Service.Peripheral.BarcodeScales
                     },
                     "商品",false);
                 NotifySummaryResult(results);
+                RecordSyncStatus(results);
             }
             finally
             {
                 ProgressingHandler = null;
                 _standbySyncer.ProgressingHandler = null;
+            }
+        }
+
+        /// <summary>
+        /// 记录各条码秤组的传秤状态：组内的秤都传秤成功为1，否则为2
+        /// </summary>
+        private void RecordSyncStatus(List<ScaleItemOperateResult> results)
+        {
+            foreach (var group in results.Where(o => o != null).GroupBy(o => o.Id))
+            {
+                _barcodeScaleService.UpdateSyncStatus(group.Key.ToLong(), group.All(o => o.Success) ? 1 : 2);
             }
         }
 
