@@ -14,6 +14,7 @@ using MiveDor.Cashier.Client.Business.Pay;
 using MiveDor.Cashier.Client.Mask;
 using MiveDor.Cashier.Client.ViewModels.NFC;
 using MiveDor.Cashier.Client.Views;
+using MiveDor.Cashier.Client.Views.AIRecognition;
 using MiveDor.Cashier.Client.Views.Cashier;
 using MiveDor.Cashier.Common.Config;
 using MiveDor.Cashier.Common.Enums;
@@ -633,13 +634,24 @@ namespace MiveDor.Cashier.Client.ViewModels
                     _navManager.RequestNavigate<SecondView>("MainSecondRegion", navigationParameters,false);
                     _navManager.RequestNavigate<CardReaderSettingView>("MainSecondWorkRegion",null, false);
                     break;
-                // These two pages have their own title and close the overlay region themselves
-                // (TicketTypeViewModel.ReturnCommand, ModifyPwdView's UnLoadSubContentEvent).
+                case EnumSettingType.LabelTemplateSetView:
+
+                    navigationParameters.Add("Title", "标签模板设置");
+                    _navManager.RequestNavigate<SecondView>("MainSecondRegion", navigationParameters,false);
+                    _navManager.RequestNavigate<LabelTemplateSetView>("MainSecondWorkRegion",null, false);
+                    break;
+                // These pages have their own title and close the overlay region themselves
+                // (TicketTypeViewModel.ReturnCommand, ModifyPwdView's UnLoadSubContentEvent,
+                // AiSettingViewModel.ReturnCommand).
                 case EnumSettingType.TicketTypeView:
                     _navManager.RequestNavigate<TicketTypeView>("OverlayRegion",null, false);
                     break;
                 case EnumSettingType.ModifyPwdView:
                     _navManager.RequestNavigate<ModifyPwdView>("OverlayRegion",null, false);
+                    break;
+                case EnumSettingType.AISettingView:
+                case EnumSettingType.AiSetting:
+                    _navManager.RequestNavigate<AISettingsView>("OverlayRegion",null, false);
                     break;
             }
         }
