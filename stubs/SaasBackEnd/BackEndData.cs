@@ -97,6 +97,12 @@ namespace SaasBackEnd
         /// </summary>
         public SaleData Sale { get; } = new SaleData();
 
+        /// <summary>
+        /// The stores' devices (storeId, terminalModel, terminalNo, terminalMac), as the device
+        /// list hands them out.
+        /// </summary>
+        public List<JsonObject> Devices { get; } = new List<JsonObject>();
+
         public Account AccountByToken(string token)
         {
             return token != null && Tokens.TryGetValue(token, out var account) ? account : null;

@@ -16,6 +16,7 @@ namespace SaasBackEnd
             GoodsEndpoints.Register(this);
             ReportEndpoints.Register(this);
             SaleEndpoints.Register(this);
+            DeviceEndpoints.Register(this);
         }
     }
 }

@@ -473,6 +473,7 @@ namespace MiveDor.Cashier.Client
             containerRegistry.RegisterForNavigation<ClassificationView>();
             containerRegistry.RegisterForNavigation<LabelTemplateSetView>();
             containerRegistry.RegisterDialog<AuthorizationVerificationView, AuthorizationVerificationViewModel>();
+            containerRegistry.RegisterDialog<N7BindingView, N7BindingViewModel>();
         }
 
         /// <summary>

@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.Json.Nodes;
+using System.Threading.Tasks;
 using MiveDor.Cashier.Client;
 using MiveDor.Cashier.Client.Business.HotKey;
 using MiveDor.Cashier.Client.ViewModels;
+using MiveDor.Cashier.Client.Views;
 using MiveDor.Cashier.Common.Enums;
 using MiveDor.Cashier.Common.Print;
 using MiveDor.Cashier.Common.Global;
@@ -17,12 +20,15 @@ using MiveDor.Cashier.Model.DbEntity;
 using MiveDor.Cashier.Model.Enums;
 using MiveDor.Cashier.Print;
 using MiveDor.Cashier.Service.CardReader;
+using MiveDor.Cashier.Service.HttpRequest;
 using MiveDor.Cashier.Service.Interface;
 using MiveDor.Cashier.Service.Sys;
 using MiveDor.Cashier.Service.Sys.Print;
 using MiveDor.Cashier.Service.Sys.Setting;
 using Newtonsoft.Json;
+using MiveDor.Cashier.Tests.Support;
 using Prism.Events;
+using Prism.Services.Dialogs;
 using Xunit;
 
 namespace MiveDor.Cashier.Tests.Settings
@@ -164,6 +170,33 @@ namespace MiveDor.Cashier.Tests.Settings
         }
 
         [Fact]
+        public async Task Binding_an_n7_box_stores_the_terminal_chosen_from_the_stores_devices()
+        {
+            using var server = BackEnd.Start();
+            server.Data.Devices.Add(new JsonObject { ["storeId"] = BackEnd.StoreId, ["terminalModel"] = "N7", ["terminalNo"] = "N7-0001", ["terminalMac"] = "AA-01" });
+            server.Data.Devices.Add(new JsonObject { ["storeId"] = BackEnd.StoreId, ["terminalModel"] = "N7", ["terminalNo"] = "N7-0002", ["terminalMac"] = "AA-02" });
+            server.Data.Devices.Add(new JsonObject { ["storeId"] = 9999L, ["terminalModel"] = "N7", ["terminalNo"] = "N7-0009", ["terminalMac"] = "AA-09" });
+            var user = await BackEnd.Login(server);
+
+            var dialog = new N7BindingViewModel(new N7Service());
+            await dialog.LoadTerminals();
+            Assert.Equal(new[] { "N7-0001", "N7-0002" }, dialog.Terminals.Select(o => o.TerminalNo));
+            dialog.SelectedTerminal = dialog.Terminals[1];
+
+            // 绑定 on the hardware settings page, the dialog confirmed
+            var page = new HardwareSettingViewModel(null, null, null, GlobalContainer.Resolve<IEventAggregator>(), null, new ConfirmedDialog(dialog), null);
+            page.OnNavigatedTo(null);
+            page.EditN7Command.Execute();
+
+            Assert.Equal("AA-02", page.N7DHCode);
+            var saved = new PosSettingService().GetSaleConfig();
+            Assert.Equal("AA-02", saved.N7DHCode);
+            Assert.Equal("N7-0002", saved.N7TerminalId);
+            Assert.Equal(user.userId, saved.N7UserId);
+            BackEnd.EndSession();
+        }
+
+        [Fact]
         public void Sale_settings_start_from_their_defaults_and_saving_offline_mode_takes_the_till_offline()
         {
             var posSettings = new PosSettingService();
@@ -220,6 +253,31 @@ namespace MiveDor.Cashier.Tests.Settings
             var page = new HardwareSettingViewModel(null, null, null, GlobalContainer.Resolve<IEventAggregator>(), null, null, null);
             page.OnNavigatedTo(null);
             return page;
+        }
+
+        /// <summary>
+        /// The dialog service showing the N7 binding dialog and its 确定 pressed.
+        /// </summary>
+        private sealed class ConfirmedDialog : IDialogService
+        {
+            private readonly N7BindingViewModel _dialog;
+
+            public ConfirmedDialog(N7BindingViewModel dialog)
+            {
+                _dialog = dialog;
+            }
+
+            public void Show(string name, IDialogParameters parameters, Action<IDialogResult> callback)
+            {
+                throw new NotSupportedException();
+            }
+
+            public void ShowDialog(string name, IDialogParameters parameters, Action<IDialogResult> callback)
+            {
+                Assert.Equal(nameof(N7BindingView), name);
+                _dialog.RequestClose += callback;
+                _dialog.ConfirmCommand.Execute();
+            }
         }
 
         private static PrinterObject Printer(long id, string name, ReceiptPrinterUsage usage = ReceiptPrinterUsage.CustomerReceipt)
