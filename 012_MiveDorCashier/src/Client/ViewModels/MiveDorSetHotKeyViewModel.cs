@@ -305,8 +305,8 @@ namespace MiveDor.Cashier.Client.ViewModels
                         }
                     }
 
-                    // Leaving the screen clears MainSecondRegion, while a successful save clears
-                    // OverlayRegion.
+                    // Leaving the screen, like a successful save, clears MainSecondRegion (the
+                    // SecondView page this screen is shown in).
                     GlobalContainer.Resolve<IRegionManager>().Regions["MainSecondRegion"].RemoveAll();
                 });
             }
@@ -662,7 +662,7 @@ namespace MiveDor.Cashier.Client.ViewModels
                 // has been written.
                 GlobalContainer.Resolve<IEventAggregator>().GetEvent<ShowCommUseHotKeyEvent>().Publish();
                 ShowToast("快捷键保存成功");
-                GlobalContainer.Resolve<IRegionManager>().Regions["OverlayRegion"].RemoveAll();
+                GlobalContainer.Resolve<IRegionManager>().Regions["MainSecondRegion"].RemoveAll();
             }
             catch (Exception e)
             {

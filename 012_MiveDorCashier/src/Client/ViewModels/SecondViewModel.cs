@@ -1,5 +1,7 @@
+using Prism.Commands;
 using Prism.Mvvm;
 using Prism.Regions;
+using MiveDor.Cashier.Client.Mask;
 
 namespace MiveDor.Cashier.Client.ViewModels
 {
@@ -8,6 +10,17 @@ namespace MiveDor.Cashier.Client.ViewModels
     /// </summary>
     public class SecondViewModel : BindableBase, INavigationAware
     {
+        public SecondViewModel(NavManager navManager)
+        {
+            // 返回关闭整个二级页面，与分类管理的返回（ClassificationViewModel.CancelMethod）相同
+            ReturnCommand = new DelegateCommand(() => navManager.CloseSubNavigate("MainSecondRegion"));
+        }
+
+        /// <summary>
+        /// 返回
+        /// </summary>
+        public DelegateCommand ReturnCommand { get; }
+
         private string _title;
 
         /// <summary>
