@@ -54,8 +54,7 @@ namespace MiveDor.Cashier.Tests.Settings
             new ProductSettingService().GetProductShowInfo();
             PrintManager.Instance.CurPrinterObject = null;
             PrintManager.Instance.printCount = 1;
-            GlobalData.Instance.IsOnline = true;
-            Global.UserInfo = null;
+            BackEnd.EndSession();
         }
 
         [Fact]
@@ -193,7 +192,6 @@ namespace MiveDor.Cashier.Tests.Settings
             Assert.Equal("AA-02", saved.N7DHCode);
             Assert.Equal("N7-0002", saved.N7TerminalId);
             Assert.Equal(user.userId, saved.N7UserId);
-            BackEnd.EndSession();
         }
 
         [Fact]
