@@ -11,19 +11,23 @@ namespace SaasBackEnd
 {
     public sealed class BackEndData
     {
+        /// <summary>
+        /// Data with new random keys (each instance its own).
+        /// </summary>
         public BackEndData()
+            : this(NewPrivateKey(), NewPrivateKey())
         {
-            using (var rsa = RSA.Create(2048))
-            {
-                PasswordPublicKey = Convert.ToBase64String(rsa.ExportSubjectPublicKeyInfo());
-                PasswordPrivateKey = Convert.ToBase64String(rsa.ExportPkcs8PrivateKey());
-            }
+        }
 
-            using (var rsa = RSA.Create(2048))
-            {
-                SignPublicKey = Convert.ToBase64String(rsa.ExportSubjectPublicKeyInfo());
-                SignPrivateKey = Convert.ToBase64String(rsa.ExportPkcs8PrivateKey());
-            }
+        /// <summary>
+        /// Data with the keys given (Base64 PKCS#8 private keys; the public halves are derived).
+        /// </summary>
+        public BackEndData(string passwordPrivateKey, string signPrivateKey)
+        {
+            PasswordPrivateKey = passwordPrivateKey;
+            PasswordPublicKey = PublicKeyOf(passwordPrivateKey);
+            SignPrivateKey = signPrivateKey;
+            SignPublicKey = PublicKeyOf(signPrivateKey);
         }
 
         /// <summary>
@@ -56,6 +60,17 @@ namespace SaasBackEnd
         /// Login tokens handed out, and whose they are.
         /// </summary>
         public Dictionary<string, Account> Tokens { get; } = new Dictionary<string, Account>();
+
+        /// <summary>
+        /// The last SMS code sent to each phone (login by SMS, forgotten password); a code is
+        /// used once.
+        /// </summary>
+        public Dictionary<string, string> SmsCodes { get; } = new Dictionary<string, string>();
+
+        /// <summary>
+        /// The tokens of forgotten-password requests, and the phone each was asked for.
+        /// </summary>
+        public Dictionary<string, string> ResetTokens { get; } = new Dictionary<string, string>();
 
         /// <summary>
         /// The rows each incremental download path hands out (path without leading slash, e.g.
@@ -100,6 +115,23 @@ namespace SaasBackEnd
         public Account AccountByToken(string token)
         {
             return token != null && Tokens.TryGetValue(token, out var account) ? account : null;
+        }
+
+        private static string NewPrivateKey()
+        {
+            using (var rsa = RSA.Create(2048))
+            {
+                return Convert.ToBase64String(rsa.ExportPkcs8PrivateKey());
+            }
+        }
+
+        private static string PublicKeyOf(string privateKey)
+        {
+            using (var rsa = RSA.Create())
+            {
+                rsa.ImportPkcs8PrivateKey(Convert.FromBase64String(privateKey), out _);
+                return Convert.ToBase64String(rsa.ExportSubjectPublicKeyInfo());
+            }
         }
 
         public Store StoreOf(Account account)
@@ -159,10 +191,26 @@ namespace SaasBackEnd
             public string UserName { get; set; }
             public string Phone { get; set; }
 
+            private string _password;
+
             /// <summary>
             /// The password in clear; the program sends its MD5 (lower-case hex), encrypted.
             /// </summary>
-            public string Password { get; set; }
+            public string Password
+            {
+                get { return _password; }
+                set
+                {
+                    _password = value;
+                    PasswordMd5 = LoginEndpoints.Md5(value);
+                }
+            }
+
+            /// <summary>
+            /// The MD5 of the password, which login checks; a password changed or reset through
+            /// the program is kept here only.
+            /// </summary>
+            public string PasswordMd5 { get; set; }
 
             public string AccountName { get; set; }
             public long StoreId { get; set; }

@@ -1,7 +1,7 @@
 // Stand-in for the SaaS back end (login, activation, data download, members and the other services
-// the program calls over HTTP): a small HTTP/1.1 server on 127.0.0.1, on a free port, that answers
-// the endpoints registered with Map from the data it holds (Data). Each connection carries one
-// request and is closed after the answer.
+// the program calls over HTTP): a small HTTP/1.1 server on 127.0.0.1, on a free port (or on the
+// address and port given), that answers the endpoints registered with Map from the data it holds
+// (Data). Each connection carries one request and is closed after the answer.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -26,10 +26,18 @@ namespace SaasBackEnd
         /// Starts the server with every endpoint group registered (see BackEndServer.Endpoints.cs).
         /// </summary>
         public BackEndServer(BackEndData data = null)
+            : this(data, IPAddress.Loopback, 0)
+        {
+        }
+
+        /// <summary>
+        /// Starts the server on the address and port given (port 0: a free one).
+        /// </summary>
+        public BackEndServer(BackEndData data, IPAddress address, int port)
         {
             Data = data ?? new BackEndData();
             RegisterEndpoints();
-            _listener = new TcpListener(IPAddress.Loopback, 0);
+            _listener = new TcpListener(address, port);
             _listener.Start();
             Port = ((IPEndPoint)_listener.LocalEndpoint).Port;
             Task.Run(AcceptLoop);
@@ -43,9 +51,9 @@ namespace SaasBackEnd
         public int Port { get; }
 
         /// <summary>
-        /// "http://127.0.0.1:port/"
+        /// "http://address:port/", e.g. "http://127.0.0.1:5000/"
         /// </summary>
-        public string BaseAddress => "http://127.0.0.1:" + Port + "/";
+        public string BaseAddress => "http://" + ((IPEndPoint)_listener.LocalEndpoint).Address + ":" + Port + "/";
 
         /// <summary>
         /// Every request received, in order.

@@ -1,5 +1,6 @@
 using System.Threading.Tasks;
 using MiveDor.Cashier.Client;
+using MiveDor.Cashier.Client.ViewModels;
 using MiveDor.Cashier.Common.Global;
 using MiveDor.Cashier.Common.Model;
 using MiveDor.Cashier.Common.Share;
@@ -25,8 +26,8 @@ namespace MiveDor.Cashier.Tests.Support
         /// <summary>
         /// A server holding one merchant store with its cash register and one account
         /// (UserName/Password) that may log in to it. The program's back-end settings
-        /// (ApplicationConfig addresses, LoginSignPrivateKey) point at it. Dispose it at the end of
-        /// the test.
+        /// (ApplicationConfig addresses, LoginRsaPublicKey, LoginSignPrivateKey) point at it. Dispose
+        /// it at the end of the test.
         /// </summary>
         public static BackEndServer Start()
         {
@@ -59,19 +60,29 @@ namespace MiveDor.Cashier.Tests.Support
                 Resources = { "sale", "member", "refund" }
             });
 
+            PointAt(server);
+            ProgramSettings.Set("LoginRsaPublicKey", server.Data.PasswordPublicKey);
+            ProgramSettings.Set("LoginSignPrivateKey", server.Data.SignPrivateKey);
+            return server;
+        }
+
+        /// <summary>
+        /// Points the program's back-end addresses (ApplicationConfig) at the server.
+        /// </summary>
+        public static void PointAt(BackEndServer server)
+        {
             foreach (var key in new[] { "ServerLoginAddress", "GoodsAddress", "Pay", "OrderAddress", "AdvertisingAddress", "VersionCheckAddress", "StatisticalAddress" })
             {
                 ProgramSettings.Set(key, server.BaseAddress);
             }
 
-            ProgramSettings.Set("LoginSignPrivateKey", server.Data.SignPrivateKey);
             GlobalData.Instance.IsOnline = true;
-            return server;
         }
 
         /// <summary>
         /// Account login as NewLoginViewModel.LoginOnline sends it (the password's MD5, encrypted
-        /// with the back end's key), through the program's ILoginService.
+        /// with the key of its settings, NewLoginViewModel.RsaPublicKey), through the program's
+        /// ILoginService.
         /// </summary>
         public static Task<SaasResponseBase<UserInfo>> RequestLogin(BackEndServer server, string userName, string password)
         {
@@ -79,7 +90,7 @@ namespace MiveDor.Cashier.Tests.Support
             {
                 userName = userName,
                 loginType = "1",
-                password = RsaUtil.EncryptBase64(Md5Util.Md5(password, false), server.Data.PasswordPublicKey)
+                password = RsaUtil.EncryptBase64(Md5Util.Md5(password, false), NewLoginViewModel.RsaPublicKey)
             };
             return GlobalContainer.Resolve<ILoginService>().Login(request);
         }

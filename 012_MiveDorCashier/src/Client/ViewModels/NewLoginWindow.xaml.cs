@@ -58,7 +58,17 @@ namespace MiveDor.Cashier.Client.ViewModels
     public class NewLoginViewModel : BindableBase, INavigationAware
     {
         #region 变量
-        internal const string RsaPublicKey = "MIIBIjANBgkqhkiG9w0BAQEFAAOCAQ8AMIIBCgKCAQEAhPY3q+IEZDRfW4IN8OSMqdZf+lOWJECJYBad2S6nZQ1rMLMbq2Wze6yx5JTveJ4Zy4T0OvcdlEA/y5LfJZOS6rLJiaZfL67FIYAUwrXJddxEgox1YRSXEL4V5jakQPf+KKqsiB/841DHouqmiVhLUTNP0T8xdDRF5xYLoig+FvQz425DGN6v/gHcBu4ty3C5plvTbY9sSALGlJQc39A3WVehxTgOIix4GvFdPTnAFsGE3+C+4BKzu1ed7LOKu8BRsluBtbGA/shXVYuM+g+MHCCq9OMnmsdvYl8GR5kPbIYy2snSXaKi835HV7chK/KKwZAiEHnDrFDyZyWB1PDPkQIDAQAB";
+        /// <summary>
+        /// 登录密码加密公钥，取自程序配置LoginRsaPublicKey，未配置时用程序自带的公钥
+        /// </summary>
+        public static string RsaPublicKey
+        {
+            get
+            {
+                var key = ConfigUtils.GetConfig("LoginRsaPublicKey");
+                return string.IsNullOrEmpty(key) ? "MIIBIjANBgkqhkiG9w0BAQEFAAOCAQ8AMIIBCgKCAQEAhPY3q+IEZDRfW4IN8OSMqdZf+lOWJECJYBad2S6nZQ1rMLMbq2Wze6yx5JTveJ4Zy4T0OvcdlEA/y5LfJZOS6rLJiaZfL67FIYAUwrXJddxEgox1YRSXEL4V5jakQPf+KKqsiB/841DHouqmiVhLUTNP0T8xdDRF5xYLoig+FvQz425DGN6v/gHcBu4ty3C5plvTbY9sSALGlJQc39A3WVehxTgOIix4GvFdPTnAFsGE3+C+4BKzu1ed7LOKu8BRsluBtbGA/shXVYuM+g+MHCCq9OMnmsdvYl8GR5kPbIYy2snSXaKi835HV7chK/KKwZAiEHnDrFDyZyWB1PDPkQIDAQAB" : key;
+            }
+        }
 
         System.Windows.Window loginView = null;
         private readonly MiveDor.Cashier.Model.Context.UserService _userService = new MiveDor.Cashier.Model.Context.UserService();
