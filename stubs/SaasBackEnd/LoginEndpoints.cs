@@ -1,6 +1,7 @@
-// Stand-in for the SaaS back end's sign-in service (/saas/...): account and password login, the
-// choice of one of several accounts (login confirm), token refresh, the account's permissions and
-// logout, answered from the stores and accounts the server holds. Login answers carry the keySign
+// Stand-in for the SaaS back end's sign-in service (/saas/...): account and password login, SMS
+// login, the choice of one of several accounts (login confirm), token refresh, the account's
+// permissions, logout, forgotten password and password change, answered from the stores and
+// accounts the server holds. The SMS codes it "sends" are kept in BackEndData.SmsCodes. Login answers carry the keySign
 // the program verifies: the MD5 of the answer's plain fields, encrypted with SignPublicKey.
 using System;
 using System.Collections.Generic;
@@ -16,6 +17,9 @@ namespace SaasBackEnd
         public const int CodeLoginFailed = 10001;
         public const int CodeUnauthorized = 401;
         public const string WrongPassword = "账号或密码错误";
+        public const string WrongCode = "验证码错误";
+        public const string WrongOldPassword = "原密码错误";
+        public const string UnknownPhone = "该手机号未注册";
 
         public static void Register(BackEndServer server)
         {
@@ -41,6 +45,23 @@ namespace SaasBackEnd
                     ["function_list"] = new JsonObject()
                 });
             });
+            server.Map("saas/sendSmsCode", r => SendCode(data, (string)r.Json["phone"]) == null
+                ? BackEndResponse.Fail(CodeLoginFailed, UnknownPhone)
+                : BackEndResponse.Ok());
+            server.Map("saas/getResetpwdAuthCode", r =>
+            {
+                var phone = (string)r.Json["smsCodeInfo"];
+                if (SendCode(data, phone) == null)
+                {
+                    return BackEndResponse.Fail(CodeLoginFailed, UnknownPhone);
+                }
+
+                var token = Guid.NewGuid().ToString("N");
+                data.ResetTokens[token] = phone;
+                return BackEndResponse.Ok(new JsonObject { ["smsCodeInfo"] = phone, ["token"] = token });
+            });
+            server.Map("saas/resetpwd", r => ResetPassword(data, r.Json));
+            server.Map("saas/updatepwd", r => UpdatePassword(data, r));
             server.Map("saas/logout", r =>
             {
                 var token = r.Header("Authorization");
@@ -55,33 +76,37 @@ namespace SaasBackEnd
 
         /// <summary>
         /// loginType 1: userName and password (the MD5 of the password, encrypted with
-        /// PasswordPublicKey). Every enabled account of that user name may be chosen (userList).
+        /// PasswordPublicKey); loginType 2: the phone (userName) and the SMS code last sent to it
+        /// (password), used once. Every enabled account of that user name or phone may be chosen
+        /// (userList).
         /// </summary>
         private static BackEndResponse Login(BackEndServer server, BackEndRequest request)
         {
             var data = server.Data;
             var body = request.Json;
             var userName = (string)body["userName"];
-            if ((string)body["loginType"] != "1")
+            List<BackEndData.Account> accounts;
+            switch ((string)body["loginType"])
             {
-                return BackEndResponse.Fail(CodeLoginFailed, "不支持的登录方式");
-            }
+                case "1":
+                    var passwordMd5 = DecryptOrNull((string)body["password"], data.PasswordPrivateKey);
+                    accounts = data.Accounts.Where(a => a.UserName == userName && string.Equals(a.PasswordMd5, passwordMd5, StringComparison.OrdinalIgnoreCase)).ToList();
+                    if (accounts.Count == 0)
+                    {
+                        return BackEndResponse.Fail(CodeLoginFailed, WrongPassword);
+                    }
 
-            var accounts = data.Accounts.Where(a => a.UserName == userName).ToList();
-            string passwordMd5;
-            try
-            {
-                passwordMd5 = Decrypt((string)body["password"], data.PasswordPrivateKey);
-            }
-            catch (Exception ex) when (ex is CryptographicException || ex is FormatException || ex is ArgumentNullException)
-            {
-                return BackEndResponse.Fail(CodeLoginFailed, WrongPassword);
-            }
+                    break;
+                case "2":
+                    if (!UseCode(data, userName, (string)body["password"]))
+                    {
+                        return BackEndResponse.Fail(CodeLoginFailed, WrongCode);
+                    }
 
-            accounts = accounts.Where(a => string.Equals(Md5(a.Password), passwordMd5, StringComparison.OrdinalIgnoreCase)).ToList();
-            if (accounts.Count == 0)
-            {
-                return BackEndResponse.Fail(CodeLoginFailed, WrongPassword);
+                    accounts = data.Accounts.Where(a => a.Phone == userName).ToList();
+                    break;
+                default:
+                    return BackEndResponse.Fail(CodeLoginFailed, "不支持的登录方式");
             }
 
             accounts = accounts.Where(a => a.Enabled).ToList();
@@ -114,7 +139,8 @@ namespace SaasBackEnd
         }
 
         /// <summary>
-        /// The account chosen from the login's userList, by the token that login handed out.
+        /// The account chosen from the login's userList (of the same user name, or phone), by the
+        /// token that login handed out.
         /// </summary>
         private static BackEndResponse LoginConfirm(BackEndServer server, BackEndRequest request)
         {
@@ -126,7 +152,8 @@ namespace SaasBackEnd
             }
 
             var userId = (string)request.Json["userId"];
-            var account = data.Accounts.FirstOrDefault(a => a.UserId == userId && a.UserName == loggedIn.UserName && a.Enabled);
+            var account = data.Accounts.FirstOrDefault(a => a.UserId == userId && a.Enabled
+                && (a.UserName == loggedIn.UserName || (a.Phone != null && a.Phone == loggedIn.Phone)));
             if (account == null)
             {
                 return BackEndResponse.Fail(CodeLoginFailed, "账号不存在");
@@ -218,6 +245,102 @@ namespace SaasBackEnd
             {
                 rsa.ImportSubjectPublicKeyInfo(Convert.FromBase64String(data.SignPublicKey), out _);
                 result["keySign"] = Convert.ToBase64String(rsa.Encrypt(Encoding.UTF8.GetBytes(Md5(signText)), RSAEncryptionPadding.Pkcs1));
+            }
+        }
+
+        /// <summary>
+        /// Sends a new code to the phone of an account (kept in SmsCodes); null when no account
+        /// has the phone.
+        /// </summary>
+        private static string SendCode(BackEndData data, string phone)
+        {
+            if (string.IsNullOrEmpty(phone) || !data.Accounts.Any(a => a.Phone == phone))
+            {
+                return null;
+            }
+
+            var code = RandomNumberGenerator.GetInt32(0, 1000000).ToString("D6");
+            data.SmsCodes[phone] = code;
+            return code;
+        }
+
+        /// <summary>
+        /// True when the code is the one last sent to the phone; the code is then used up.
+        /// </summary>
+        private static bool UseCode(BackEndData data, string phone, string code)
+        {
+            if (phone == null || string.IsNullOrEmpty(code) || !data.SmsCodes.TryGetValue(phone, out var sent) || sent != code)
+            {
+                return false;
+            }
+
+            data.SmsCodes.Remove(phone);
+            return true;
+        }
+
+        /// <summary>
+        /// Forgotten password: the token of the code request, the code sent with it and the new
+        /// password (its MD5, encrypted) for every account of the phone.
+        /// </summary>
+        private static BackEndResponse ResetPassword(BackEndData data, JsonObject body)
+        {
+            var token = (string)body["token"];
+            if (token == null || !data.ResetTokens.TryGetValue(token, out var phone) || !UseCode(data, phone, (string)body["authCode"]))
+            {
+                return BackEndResponse.Fail(CodeLoginFailed, WrongCode);
+            }
+
+            var passwordMd5 = DecryptOrNull((string)body["password"], data.PasswordPrivateKey);
+            if (passwordMd5 == null)
+            {
+                return BackEndResponse.Fail(CodeLoginFailed, "密码格式错误");
+            }
+
+            data.ResetTokens.Remove(token);
+            data.Accounts.Where(a => a.Phone == phone).ToList().ForEach(a => a.PasswordMd5 = passwordMd5);
+            return BackEndResponse.Ok();
+        }
+
+        /// <summary>
+        /// Password change of the logged-in account: the old password must be its own.
+        /// </summary>
+        private static BackEndResponse UpdatePassword(BackEndData data, BackEndRequest request)
+        {
+            var account = data.AccountByToken(request.Header("Authorization"));
+            if (account == null)
+            {
+                return BackEndResponse.Fail(CodeUnauthorized, "登录已失效");
+            }
+
+            var body = request.Json;
+            var oldMd5 = DecryptOrNull((string)body["oldPassword"], data.PasswordPrivateKey);
+            if (!string.Equals(oldMd5, account.PasswordMd5, StringComparison.OrdinalIgnoreCase))
+            {
+                return BackEndResponse.Fail(CodeLoginFailed, WrongOldPassword);
+            }
+
+            var newMd5 = DecryptOrNull((string)body["newPassword"], data.PasswordPrivateKey);
+            if (newMd5 == null)
+            {
+                return BackEndResponse.Fail(CodeLoginFailed, "密码格式错误");
+            }
+
+            account.PasswordMd5 = newMd5;
+            return BackEndResponse.Ok();
+        }
+
+        /// <summary>
+        /// The text encrypted with the key, or null when it is no such text.
+        /// </summary>
+        private static string DecryptOrNull(string cipherBase64, string privateKey)
+        {
+            try
+            {
+                return Decrypt(cipherBase64, privateKey);
+            }
+            catch (Exception ex) when (ex is CryptographicException || ex is FormatException || ex is ArgumentNullException)
+            {
+                return null;
             }
         }
 
