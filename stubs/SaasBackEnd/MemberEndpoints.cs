@@ -1,7 +1,8 @@
 // Stand-in for the SaaS back end's member service: look-up by member number, mobile, card number,
-// id or the member code the member's app shows (memberCode), registration, recharges and their
-// reversal, and point changes, on the members the server holds (BackEndData.Members). Every call
-// needs a login token the server handed out.
+// id or the member code the member's app shows (memberCode), registration, recharges, their
+// reversal and refund, point changes, on the members the server holds (BackEndData.Members), and
+// the address of the store's member registration page (its QR code). Every call needs a login
+// token the server handed out.
 using System;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -25,7 +26,7 @@ namespace SaasBackEnd
             {
                 var keyword = (string)r.Json["searchValue"] ?? "";
                 var found = data.Members.Where(m => Keys(m).Any(k => k.Contains(keyword))).Select(m => (JsonNode)m.DeepClone()).ToArray();
-                return BackEndResponse.Ok(new JsonObject { ["list"] = new JsonArray(found), ["total"] = found.Length });
+                return BackEndResponse.Ok(new JsonObject { ["records"] = new JsonArray(found), ["total"] = found.Length.ToString() });
             }));
             server.Map("member/pos/savemember", r => Authorized(data, r, () => SaveMember(data, r.Json)));
             server.Map("member/memberrecharge", r => Authorized(data, r, () =>
@@ -50,6 +51,13 @@ namespace SaasBackEnd
                 Add(member, "totalBalanceAmount", amount + give);
                 Record(data, r, body);
                 return BackEndResponse.Ok();
+            }));
+            server.Map("member/reverseTopUp", r => Authorized(data, r, () => TakeBackRecharge(data, r)));
+            server.Map("member/rechargeRefund", r => Authorized(data, r, () => TakeBackRecharge(data, r)));
+            server.Map("mallConfig/qrcode", r => Authorized(data, r, () =>
+            {
+                var store = data.StoreOf(data.AccountByToken(r.Header("Authorization")));
+                return BackEndResponse.Ok(server.BaseAddress + "member/register?tenantId=" + store?.TenantId + "&storeId=" + store?.StoreId);
             }));
             server.Map("member/changePoint", r => Authorized(data, r, () =>
             {
@@ -81,6 +89,39 @@ namespace SaasBackEnd
             return data.AccountByToken(request.Header("Authorization")) == null
                 ? BackEndResponse.Fail(LoginEndpoints.CodeUnauthorized, "登录已失效")
                 : answer();
+        }
+
+        /// <summary>
+        /// A recharge reversed or refunded (one upload of each order number): its amount and gift
+        /// leave the member's balance, which must hold them.
+        /// </summary>
+        private static BackEndResponse TakeBackRecharge(BackEndData data, BackEndRequest request)
+        {
+            var body = request.Json;
+            var member = ById(data, body["memberId"]);
+            if (member == null)
+            {
+                return BackEndResponse.Fail(CodeMemberFailed, NoSuchMember);
+            }
+
+            var orderNo = (string)body["orderNo"];
+            if (data.MemberOperations.Any(o => (string)o["path"] == request.Path && (string)o["orderNo"] == orderNo))
+            {
+                return BackEndResponse.Fail(CodeMemberFailed, "充值单已上传：" + orderNo);
+            }
+
+            var amount = Decimal(body["amount"]);
+            var give = Decimal(body["giveAmount"]);
+            if (Decimal(member["balanceAmount"]) < amount || Decimal(member["giftAmount"]) < give)
+            {
+                return BackEndResponse.Fail(CodeMemberFailed, "会员余额不足");
+            }
+
+            Add(member, "balanceAmount", -amount);
+            Add(member, "giftAmount", -give);
+            Add(member, "totalBalanceAmount", -(amount + give));
+            Record(data, request, body);
+            return BackEndResponse.Ok();
         }
 
         /// <summary>
