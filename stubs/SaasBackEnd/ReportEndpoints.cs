@@ -1,6 +1,7 @@
 // Stand-in for the SaaS back end's shift and statistics services: the shift tickets a till hands
 // over, and the store's business summary and sales ranking of a day, week or month, computed from
-// the sale lines the server holds (BackEndData.Report). Every call needs a login token.
+// the sale lines the server holds (BackEndData.Report) and the lines of the orders the tills
+// uploaded (BackEndData.Sale). Every call needs a login token.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -15,8 +16,8 @@ namespace SaasBackEnd
         {
             var data = server.Data;
             server.Map("user/v2/pos/shiftticket", r => Authorized(data, r, () => UploadShift(data.Report, r.Json)));
-            server.Map("api/steward/doBusiness", r => Authorized(data, r, () => Business(data.Report, r)));
-            server.Map("api/steward/product/sales", r => Authorized(data, r, () => Ranking(data.Report, r)));
+            server.Map("api/steward/doBusiness", r => Authorized(data, r, () => Business(data, r)));
+            server.Map("api/steward/product/sales", r => Authorized(data, r, () => Ranking(data, r)));
         }
 
         private static BackEndResponse Authorized(BackEndData data, BackEndRequest request, Func<BackEndResponse> answer)
@@ -51,9 +52,9 @@ namespace SaasBackEnd
         /// The store's takings of the period: received and discount amounts and the number of sale
         /// orders, refunded amount and the number of refund orders.
         /// </summary>
-        private static BackEndResponse Business(ReportData report, BackEndRequest request)
+        private static BackEndResponse Business(BackEndData data, BackEndRequest request)
         {
-            var lines = Lines(report, request);
+            var lines = Lines(data, request);
             var sales = lines.Where(l => !(bool)l["refund"]).ToList();
             var refunds = lines.Where(l => (bool)l["refund"]).ToList();
             return BackEndResponse.Ok(new JsonObject
@@ -72,12 +73,12 @@ namespace SaasBackEnd
 
         /// <summary>
         /// The period's sales by product or by category (salesType), refunds taken off, most sold
-        /// first, each with its share of the amount.
+        /// first, each with its share of the amount (a fraction).
         /// </summary>
-        private static BackEndResponse Ranking(ReportData report, BackEndRequest request)
+        private static BackEndResponse Ranking(BackEndData data, BackEndRequest request)
         {
             var byCategory = request.Param("salesType") == "category";
-            var groups = Lines(report, request)
+            var groups = Lines(data, request)
                 .GroupBy(l => (string)l[byCategory ? "categoryName" : "productName"])
                 .Select(g => new
                 {
@@ -95,7 +96,7 @@ namespace SaasBackEnd
                 ["productName"] = byCategory ? null : g.Name,
                 ["salesQuantity"] = g.Quantity,
                 ["paidAmount"] = g.Paid,
-                ["salesPercentage"] = total == 0 ? 0 : Math.Round(g.Paid / total * 100, 2)
+                ["salesPercentage"] = total == 0 ? 0 : Math.Round(g.Paid / total, 4)
             }).ToArray();
             return BackEndResponse.Ok(new JsonArray(rows));
         }
@@ -104,7 +105,7 @@ namespace SaasBackEnd
         /// The store's lines of the day, the week (from Monday) or the month (reportType day, week,
         /// month) of currentDate.
         /// </summary>
-        private static List<JsonObject> Lines(ReportData report, BackEndRequest request)
+        private static List<JsonObject> Lines(BackEndData data, BackEndRequest request)
         {
             var storeId = request.Param("storeId");
             var current = DateTime.Parse(request.Param("currentDate"), CultureInfo.InvariantCulture).Date;
@@ -122,7 +123,7 @@ namespace SaasBackEnd
                     break;
             }
 
-            return report.SaleLines
+            return data.Report.SaleLines.Concat(OrderLines(data.Sale))
                 .Where(l => l["storeId"]?.ToString() == storeId)
                 .Where(l =>
                 {
@@ -130,6 +131,26 @@ namespace SaasBackEnd
                     return date >= from && date <= current;
                 })
                 .ToList();
+        }
+
+        /// <summary>
+        /// The sale lines of the orders uploaded (order/upload): a line of each detail, those of a
+        /// refund order (saleOrderType 1) as refund lines, amounts and quantities without sign.
+        /// </summary>
+        private static IEnumerable<JsonObject> OrderLines(SaleData sale)
+        {
+            return sale.Orders.SelectMany(order => (order["orderDetails"] as JsonArray ?? new JsonArray()).Select(detail => new JsonObject
+            {
+                ["storeId"] = order["storeId"]?.DeepClone(),
+                ["orderNo"] = (string)order["orderNo"],
+                ["date"] = (string)order["orderDateStr"],
+                ["refund"] = SaleData.Amount(order["saleOrderType"]) == 1,
+                ["productName"] = (string)detail["productName"],
+                ["categoryName"] = (string)detail["categoryName"],
+                ["quantity"] = Math.Abs(SaleData.Amount(detail["quantity"])),
+                ["paidAmount"] = Math.Abs(SaleData.Amount(detail["paidAmount"])),
+                ["discountAmount"] = Math.Abs(SaleData.Amount(detail["discountAmount"]))
+            }));
         }
     }
 }

@@ -238,7 +238,7 @@ namespace MiveDor.Cashier.Tests.Shift
 
             var byProduct = await statistics.GetSalesInfo(info);
             Assert.Equal(new[] { ("可口可乐", 4m, 14m), ("薯片", 1m, 6m) }, byProduct.Select(p => (p.ProductName, p.SalesQuantity, p.PaidAmount)));
-            Assert.Equal(70m, byProduct[0].SalesPercentage);
+            Assert.Equal(0.7m, byProduct[0].SalesPercentage);
 
             info.SalesType = "category";
             var byCategory = await statistics.GetSalesInfo(info);
