@@ -14,6 +14,7 @@ namespace SaasBackEnd
             CouponPackageEndpoints.Register(this);
             PlusEndpoints.Register(this);
             GoodsEndpoints.Register(this);
+            StockRecordEndpoints.Register(this);
             ReportEndpoints.Register(this);
             SaleEndpoints.Register(this);
         }

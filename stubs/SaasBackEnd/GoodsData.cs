@@ -31,10 +31,18 @@ namespace SaasBackEnd
         public Dictionary<long, decimal> Stock { get; } = new Dictionary<long, decimal>();
 
         /// <summary>
-        /// Stock receipts (in, out, check, waste) as received, with the path and the receipt
-        /// number handed out.
+        /// Stock receipts (in, out, check, waste) as received, with the path, the id and receipt
+        /// number handed out, the store, the time and the account that made them (a check also
+        /// with its checkList of quantities before and after).
         /// </summary>
         public List<JsonObject> Receipts { get; } = new List<JsonObject>();
+
+        /// <summary>
+        /// The stock operation types (the operate dictionary): businessType (1 purchase, 2
+        /// purchase return, 7 check, 9 manual in/out, 15 waste ...), operateType, dictName,
+        /// invFlag (2 in, 1 out) and businessMode, where they apply.
+        /// </summary>
+        public List<JsonObject> OperateDict { get; } = new List<JsonObject>();
 
         /// <summary>
         /// Suppliers: supplierId, supplierName, contacts, phone, address.

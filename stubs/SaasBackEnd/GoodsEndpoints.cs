@@ -420,6 +420,7 @@ namespace SaasBackEnd
             }
 
             var receipt = Receipt(goods, account, request, model, "PD");
+            goods.Receipts[^1]["checkList"] = checkList.DeepClone();
             return Ok(new JsonObject
             {
                 ["checkNo"] = (string)receipt["receiptNo"],
@@ -490,9 +491,10 @@ namespace SaasBackEnd
 
         private static JsonObject Receipt(GoodsData goods, BackEndData.Account account, BackEndRequest request, JsonObject model, string prefix)
         {
+            var id = goods.NextId();
             var receipt = new JsonObject
             {
-                ["receiptNo"] = prefix + goods.NextId(),
+                ["receiptNo"] = prefix + id,
                 ["createUser"] = account.AccountName,
                 ["createTime"] = DateTime.Now.ToString(TimeFormat, CultureInfo.InvariantCulture),
                 ["remark"] = (string)model["remark"]
@@ -500,6 +502,10 @@ namespace SaasBackEnd
             var record = (JsonObject)model.DeepClone();
             record["path"] = request.Path;
             record["receiptNo"] = (string)receipt["receiptNo"];
+            record["id"] = id;
+            record["storeId"] = account.StoreId;
+            record["createTime"] = (string)receipt["createTime"];
+            record["createUser"] = account.AccountName;
             goods.Receipts.Add(record);
             return receipt;
         }

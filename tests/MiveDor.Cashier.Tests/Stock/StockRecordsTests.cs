@@ -1,0 +1,96 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+using System.Threading.Tasks;
+using MiveDor.Cashier.Client;
+using MiveDor.Cashier.Tests.Support;
+using Product.Core.Interfaces;
+using Product.Core.Interfaces.Stock;
+using Product.Model.Request;
+using Product.Model.Stock;
+using SaasBackEnd;
+using Xunit;
+
+namespace MiveDor.Cashier.Tests.Stock
+{
+    /// <summary>
+    /// Job 13: the stock records screen (002 RecordsViewModel): the stock operation types of its
+    /// type list and the receipts of the stock in, out and waste the program made, through the
+    /// program's ProductStockService against the back-end stand-in.
+    /// </summary>
+    [Collection("Program")]
+    public class StockRecordsTests : IDisposable
+    {
+        private readonly BackEndServer _server = BackEnd.Start();
+        private readonly IProductStockList _stockList = GlobalContainer.Resolve<IProductStockList>();
+        private readonly IProductStockService _stock = GlobalContainer.Resolve<IProductStockService>();
+
+        public StockRecordsTests()
+        {
+            BackEnd.Login(_server).GetAwaiter().GetResult();
+            _server.Data.Goods.PutProduct(1001, 2001, "可口可乐", "6901001", 3.5m, purPrice: 2m, stock: 10);
+            _server.Data.Goods.OperateDict.Add(Type(1, 1, "采购入库", 2));
+            _server.Data.Goods.OperateDict.Add(Type(9, 2, "其他入库", 2));
+            _server.Data.Goods.OperateDict.Add(Type(9, 4, "其他出库", 1));
+            _server.Data.Goods.OperateDict.Add(new JsonObject { ["businessType"] = 15, ["operateType"] = 1, ["dictName"] = "过期" });
+        }
+
+        public void Dispose()
+        {
+            BackEnd.EndSession();
+            _server.Dispose();
+        }
+
+        [Fact]
+        public async Task The_records_list_the_receipts_of_the_type_chosen_with_their_lines()
+        {
+            // the types of stock in (RecordsViewModel.GetBusinessType)
+            var inTypes = await _stock.GetOperateDict(new InvOperateDictReq { InvFlag = 2, BusinessMode = 1 });
+            Assert.Equal(new[] { ("1", "采购入库"), ("2", "其他入库") }, inTypes.DataList.Select(t => (t.OperateType, t.OperateName)));
+
+            await _stockList.BatchWarehouseIn(In(1, 1, "5", "2.2"));
+            await _stockList.BatchWarehouseIn(In(9, 2, "2", "2"));
+            await _stockList.BatchWarehouseOut(new BatchWarehouseOutPara
+            {
+                businessType = 9, operateType = 4,
+                outboundList = new List<OutboundVo> { new OutboundVo { productId = 1001, productSpecId = 2001, outboundQuantity = "1" } }
+            });
+            await _stockList.BatchWarehouseCancel(new BatchWarehouseCancelPara
+            {
+                wasteType = "1",
+                wasteList = new List<WasteVo> { new WasteVo { productId = 1001, productSpecId = 2001, breakageQuantity = 3 } }
+            });
+
+            var today = DateTime.Today.ToString("yyyy-MM-dd");
+            var purchases = await _stock.GetInventoryReceiptList(new ReceiptListReq { InvType = 2, BusinessType = "1", PageNum = 1, PageSize = 20, StartTime = today + " 00:00:00", EndTime = today + " 23:59:59" });
+            var allIn = await _stock.GetInventoryReceiptList(new ReceiptListReq { InvType = 2, PageNum = 1, PageSize = 20 });
+            var waste = await _stock.GetInventoryWasteList(new InvWasteListReq { WasteType = "1", PageNum = 1, PageSize = 20 });
+
+            var purchase = Assert.Single(purchases.ListDatas);
+            Assert.Equal(("采购入库", "5", "11", "1"), (purchase.BusinessTypeConvert, purchase.Total, purchase.TotalPrice, purchase.ProductCategoryNum));
+            Assert.Equal(("可口可乐", "5"), purchase.ReceiptList.Select(l => (l.ProductName, l.ActualInvNum)).Single());
+            Assert.Equal(new[] { "其他入库", "采购入库" }, allIn.ListDatas.Select(r => r.BusinessTypeConvert));
+            Assert.Equal(("过期", 1, "3", "6"), waste.ListDatas.Select(w => (w.WasteTypeConvert, w.WasteSpecies, w.Total, w.TotalPrice)).Single());
+            Assert.Equal(purchase.ReceiptNo, (await _stock.GetInventoryReceiptDetail(new Product.Model.Request.InvDetailReq { id = purchase.Id.ToString() })).ReceiptNo);
+            var missing = await _stock.GetInventoryReceiptDetail(new Product.Model.Request.InvDetailReq { id = "1" });
+            Assert.False(missing.Success);
+            Assert.Equal(StockRecordEndpoints.NoSuchReceipt, missing.Message);
+        }
+
+        private static BatchWarehouseInPara In(int businessType, int operateType, string quantity, string price)
+        {
+            return new BatchWarehouseInPara
+            {
+                businessType = businessType,
+                operateType = operateType,
+                inboundList = new List<InboundVo> { new InboundVo { productId = 1001, productSpecId = 2001, inboundQuantity = quantity, purchasePrice = price } }
+            };
+        }
+
+        private static JsonObject Type(int businessType, int operateType, string name, int invFlag)
+        {
+            return new JsonObject { ["businessType"] = businessType, ["operateType"] = operateType, ["dictName"] = name, ["invFlag"] = invFlag, ["businessMode"] = 1 };
+        }
+    }
+}
