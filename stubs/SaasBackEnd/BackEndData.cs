@@ -68,6 +68,12 @@ namespace SaasBackEnd
         public Dictionary<string, string> SmsCodes { get; } = new Dictionary<string, string>();
 
         /// <summary>
+        /// Called with the phone and the code of each SMS sent (the server run by itself prints
+        /// them).
+        /// </summary>
+        public Action<string, string> SmsSent { get; set; }
+
+        /// <summary>
         /// The tokens of forgotten-password requests, and the phone each was asked for.
         /// </summary>
         public Dictionary<string, string> ResetTokens { get; } = new Dictionary<string, string>();

@@ -261,6 +261,7 @@ namespace SaasBackEnd
 
             var code = RandomNumberGenerator.GetInt32(0, 1000000).ToString("D6");
             data.SmsCodes[phone] = code;
+            data.SmsSent?.Invoke(phone, code);
             return code;
         }
 

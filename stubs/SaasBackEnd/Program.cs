@@ -1,7 +1,7 @@
 // Stand-in for the SaaS back end, started by itself (dotnet run --project stubs/SaasBackEnd): the
 // server with its data file (backend-data.json), listening on the address and port of the
 // program's setting ServerLoginAddress (012_MiveDorCashier/src/Client/App.config, copied beside
-// it as cashier-App.config), until Ctrl+C.
+// it as cashier-App.config), until Ctrl+C. The SMS codes it sends are printed.
 using System;
 using System.IO;
 using System.Linq;
@@ -21,6 +21,7 @@ namespace SaasBackEnd
             var address = new Uri(settings.Descendants("add").First(e => (string)e.Attribute("key") == "ServerLoginAddress").Attribute("value").Value);
             var ip = IPAddress.TryParse(address.Host, out var parsed) ? parsed : Dns.GetHostAddresses(address.Host).First();
             var data = BackEndDataFile.Load();
+            data.SmsSent = (phone, code) => Console.WriteLine($"SMS to {phone}: {code}");
             using (var server = new BackEndServer(data, ip, address.Port))
             {
                 Console.WriteLine("SaaS back-end stand-in on " + server.BaseAddress + " (Ctrl+C stops it); accounts:");
