@@ -12,6 +12,7 @@ namespace SaasBackEnd
             MemberEndpoints.Register(this);
             OnceCardEndpoints.Register(this);
             CouponPackageEndpoints.Register(this);
+            CouponEndpoints.Register(this);
             PlusEndpoints.Register(this);
             GoodsEndpoints.Register(this);
             StockRecordEndpoints.Register(this);

@@ -1,5 +1,5 @@
 // Stand-in for the SaaS back end: what its member benefit services hold (once cards, coupon
-// packages, PLUS schemes). Tests put in what is on sale; what members bought is kept here too,
+// packages, PLUS schemes, the members' coupons). Tests put in what is on sale; what members bought is kept here too,
 // and what the program sent is in BackEndData.MemberOperations.
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -29,6 +29,13 @@ namespace SaasBackEnd
         /// quantity, condition, validity}].
         /// </summary>
         public List<JsonObject> CouponPackages { get; } = new List<JsonObject>();
+
+        /// <summary>
+        /// The coupons members hold, with the fields the program reads: id, couponId, memberId,
+        /// couponCode, cname, cmode, faceAmount, useCondition, startDate, endDate, effectiveMode,
+        /// mcStatus (0 not used, 1 used), and the order a used one paid (orderNo).
+        /// </summary>
+        public List<JsonObject> MemberCoupons { get; } = new List<JsonObject>();
 
         /// <summary>
         /// The PLUS schemes with their benefits (the scheme detail): id, schemeNo, schemeName,

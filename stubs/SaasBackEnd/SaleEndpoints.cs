@@ -1,5 +1,5 @@
 // Stand-in for the SaaS back end's sale services: member card (stored value) payment and its
-// refund on the members the server holds, the pay gateway's trade query and refund (signed
+// refund on the members the server holds, the pay gateway's trade query, refund and close (signed
 // requests, on the trades it holds, BackEndData.Sale), and the order upload.
 using System;
 using System.Collections.Generic;
@@ -23,6 +23,7 @@ namespace SaasBackEnd
             server.Map("member/memberpay/refund", r => Authorized(data, r, () => CardPay(data, r, 1)));
             server.Map("pay/open/query", r => Gateway(data, r, () => Query(data.Sale, r.Json)));
             server.Map("pay/open/refund", r => Gateway(data, r, () => Refund(data.Sale, r.Json)));
+            server.Map("pay/open/close", r => Gateway(data, r, () => Close(data.Sale, r.Json)));
             server.Map("order/upload", r => Authorized(data, r, () => UploadOrder(data.Sale, r.Json)));
         }
 
@@ -122,6 +123,22 @@ namespace SaasBackEnd
                 ["channel_order_no"] = (string)trade["channel_order_no"],
                 ["total_fee"] = trade["total_fee"]?.DeepClone()
             };
+        }
+
+        /// <summary>
+        /// Closes a trade not paid yet (the cashier cancelled the scan pay); a paid one stays.
+        /// </summary>
+        private static JsonObject Close(SaleData sale, JsonObject body)
+        {
+            var outTradeNo = (string)body["out_trade_no"];
+            var trade = !string.IsNullOrEmpty(outTradeNo) ? sale.TradeByOutTradeNo(outTradeNo) : sale.TradeByTrace((string)body["pay_trace"]);
+            if (trade == null || (string)trade["trade_state"] == "SUCCESS")
+            {
+                return new JsonObject { ["result_code"] = "02", ["return_msg"] = trade == null ? "订单不存在" : "订单已支付，不能关闭" };
+            }
+
+            trade["trade_state"] = "CLOSED";
+            return new JsonObject { ["result_code"] = "01", ["return_msg"] = "关单成功", ["terminal_trace"] = (string)trade["terminal_trace"] };
         }
 
         /// <summary>
