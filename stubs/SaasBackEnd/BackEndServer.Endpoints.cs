@@ -16,6 +16,7 @@ namespace SaasBackEnd
             PlusEndpoints.Register(this);
             GoodsEndpoints.Register(this);
             StockRecordEndpoints.Register(this);
+            StockWarningEndpoints.Register(this);
             ReportEndpoints.Register(this);
             SaleEndpoints.Register(this);
         }

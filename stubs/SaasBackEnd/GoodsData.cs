@@ -45,6 +45,17 @@ namespace SaasBackEnd
         public List<JsonObject> OperateDict { get; } = new List<JsonObject>();
 
         /// <summary>
+        /// The stock warning settings of each spec (productSpecId → inventoryWarning,
+        /// customSafetyQuantity, expireDays, shelfLifeWarning, customShelfLife ... as set).
+        /// </summary>
+        public Dictionary<long, JsonObject> StockSettings { get; } = new Dictionary<long, JsonObject>();
+
+        /// <summary>
+        /// The specs whose replenishment warning the store ignores.
+        /// </summary>
+        public HashSet<long> IgnoredReplenish { get; } = new HashSet<long>();
+
+        /// <summary>
         /// Suppliers: supplierId, supplierName, contacts, phone, address.
         /// </summary>
         public List<JsonObject> Suppliers { get; } = new List<JsonObject>();

@@ -1,0 +1,202 @@
+// Stand-in for the SaaS back end's stock warnings (goods service): a spec's warning settings
+// (safety quantity, shelf life and its warning days), the specs to replenish (stock under the
+// safety quantity, unless ignored), the batches of the stock received with a production date and
+// their expiry state, and the counts of both warnings; computed from the products, stock, stock-in
+// receipts and settings the server holds (GoodsData).
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text.Encodings.Web;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+
+namespace SaasBackEnd
+{
+    public static class StockWarningEndpoints
+    {
+        private static readonly JsonSerializerOptions TextOptions = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+
+        private static readonly string[] SettingFields =
+        {
+            "inventoryWarning", "customSafetyQuantity", "expireDays", "expireType", "shelfLifeWarning", "customShelfLife", "productionDate"
+        };
+
+        public static void Register(BackEndServer server)
+        {
+            var goods = server.Data.Goods;
+            Map(server, "open/inventory/authority/getSingle", model =>
+            {
+                var specId = (long)Number(model["productSpecId"]);
+                var settings = goods.StockSettings.TryGetValue(specId, out var set) ? (JsonObject)set.DeepClone() : new JsonObject();
+                settings["productSpecId"] = specId;
+                settings["safetyQuantity"] = SafetyQuantity(settings);
+                return GoodsEndpoints.Ok(settings.ToJsonString(TextOptions));
+            });
+            Map(server, "open/inventory/authority/setSingle", model =>
+            {
+                var specId = (long)Number(model["productSpecId"]);
+                if (goods.ProductBySpec(specId) == null)
+                {
+                    return GoodsEndpoints.Fail(GoodsEndpoints.NoSuchProduct);
+                }
+
+                var settings = new JsonObject();
+                foreach (var field in SettingFields.Where(f => model[f] != null))
+                {
+                    settings[field] = model[field].DeepClone();
+                }
+
+                goods.StockSettings[specId] = settings;
+                goods.IgnoredReplenish.Remove(specId);
+                return GoodsEndpoints.Ok();
+            });
+            Map(server, "open/inventory/replenish/list", model =>
+            {
+                var all = Replenish(goods).ToList();
+                var size = Math.Max(1, (int)Number(model["pageSize"]));
+                var current = Math.Max(1, (int)Number(model["pageNum"]));
+                return GoodsEndpoints.Ok(new JsonObject
+                {
+                    ["records"] = new JsonArray(all.Skip((current - 1) * size).Take(size).Select(r => (JsonNode)r).ToArray()),
+                    ["total"] = all.Count,
+                    ["size"] = size,
+                    ["current"] = current,
+                    ["pages"] = (all.Count + size - 1) / size
+                }.ToJsonString(TextOptions));
+            });
+            Map(server, "open/inventory/replenish/ignore", model =>
+            {
+                var specId = (long)Number(model["productSpecId"]);
+                if (!Replenish(goods).Any(r => (long)r["productSpecId"] == specId))
+                {
+                    return GoodsEndpoints.Fail("该商品无需补货");
+                }
+
+                goods.IgnoredReplenish.Add(specId);
+                return GoodsEndpoints.Ok();
+            });
+            Map(server, "open/product/expire/list", model =>
+            {
+                var status = Str(model["status"]);
+                var input = Str(model["input"]);
+                var size = Math.Max(1, (int)Number(model["pageSize"]));
+                var lastId = (long)Number(model["lastId"]);
+                var batches = Batches(goods)
+                    .Where(b => string.IsNullOrEmpty(status) || (string)b["dataStatus"] == status)
+                    .Where(b => string.IsNullOrEmpty(input) || ((string)b["productName"] ?? "").Contains(input) || ((string)b["productBarCode"] ?? "") == input)
+                    .Where(b => lastId <= 0 || (long)b["id"] < lastId)
+                    .ToList();
+                var page = lastId > 0 ? batches.Take(size) : batches.Skip((Math.Max(1, (int)Number(model["pageNum"])) - 1) * size).Take(size);
+                return GoodsEndpoints.Ok(new JsonObject
+                {
+                    ["records"] = new JsonArray(page.Select(b => (JsonNode)b).ToArray()),
+                    ["total"] = batches.Count.ToString(),
+                    ["size"] = size.ToString()
+                }.ToJsonString(TextOptions));
+            });
+            Map(server, "open/inventory/common/getWarning", model => GoodsEndpoints.Ok(new JsonObject
+            {
+                ["inventoryWarningCount"] = Replenish(goods).Count(),
+                ["shelfLifeWarningCount"] = Batches(goods).Count(b => (string)b["dataStatus"] == "1" || (string)b["dataStatus"] == "2")
+            }.ToJsonString(TextOptions)));
+        }
+
+        private static void Map(BackEndServer server, string path, Func<JsonObject, BackEndResponse> answer)
+        {
+            server.Map(path, r =>
+            {
+                if (server.Data.AccountByToken(r.Header("Authorization")) == null)
+                {
+                    return GoodsEndpoints.Fail("登录已失效", code: LoginEndpoints.CodeUnauthorized.ToString());
+                }
+
+                var text = (string)r.Json["data"];
+                return answer(string.IsNullOrEmpty(text) ? new JsonObject() : JsonNode.Parse(text).AsObject());
+            });
+        }
+
+        /// <summary>
+        /// The specs with the stock warning on (inventoryWarning "1") whose stock is under their
+        /// safety quantity and not ignored, with the quantity to order.
+        /// </summary>
+        private static IEnumerable<JsonObject> Replenish(GoodsData goods)
+        {
+            foreach (var setting in goods.StockSettings.Where(s => Str(s.Value["inventoryWarning"]) == "1" && !goods.IgnoredReplenish.Contains(s.Key)))
+            {
+                var product = goods.ProductBySpec(setting.Key);
+                var stock = goods.StockOf(setting.Key);
+                var safety = SafetyQuantity(setting.Value);
+                if (product != null && stock < safety)
+                {
+                    yield return new JsonObject
+                    {
+                        ["productId"] = product["productId"]?.DeepClone(),
+                        ["productSpecId"] = setting.Key,
+                        ["productName"] = (string)product["pName"],
+                        ["productBarCode"] = (string)(product["barCodes"] as JsonArray)?.FirstOrDefault(),
+                        ["currentInventory"] = stock,
+                        ["customSafetyQuantity"] = safety,
+                        ["suggestionInventory"] = (safety - stock).ToString("0.###", CultureInfo.InvariantCulture)
+                    };
+                }
+            }
+        }
+
+        /// <summary>
+        /// The batches of the stock received for specs with a shelf life (expireDays): each line of
+        /// a stock-in receipt, newest first, its state from its production date: "0" good, "1"
+        /// within the warning days (customShelfLife) of its end, "2" past it, "3" without a date.
+        /// </summary>
+        private static IEnumerable<JsonObject> Batches(GoodsData goods)
+        {
+            var today = DateTime.Today;
+            foreach (var receipt in goods.Receipts.Where(r => (string)r["path"] == "/open/inventory/inbound").OrderByDescending(r => (long)r["id"]))
+            {
+                var lines = receipt["inboundList"] as JsonArray ?? new JsonArray();
+                for (var i = 0; i < lines.Count; i++)
+                {
+                    var line = lines[i].AsObject();
+                    var specId = (long)Number(line["productSpecId"]);
+                    var product = goods.Products.FirstOrDefault(p => (long)p["specId"] == specId);
+                    if (product == null || !goods.StockSettings.TryGetValue(specId, out var settings) || Number(settings["expireDays"]) <= 0)
+                    {
+                        continue;
+                    }
+
+                    var shelfLife = (int)Number(settings["expireDays"]);
+                    var produced = DateTime.TryParse(Str(line["producedDate"]), CultureInfo.InvariantCulture, DateTimeStyles.None, out var date) ? date.Date : (DateTime?)null;
+                    var left = produced.HasValue ? (produced.Value.AddDays(shelfLife) - today).Days : 0;
+                    var status = !produced.HasValue ? "3" : left < 0 ? "2" : left <= (int)Number(settings["customShelfLife"]) ? "1" : "0";
+                    yield return new JsonObject
+                    {
+                        ["id"] = (long)receipt["id"] * 1000 + i,
+                        ["batchNo"] = (string)receipt["receiptNo"] + "-" + (i + 1),
+                        ["productName"] = (string)product["pName"],
+                        ["productBarCode"] = (string)(product["barCodes"] as JsonArray)?.FirstOrDefault(),
+                        ["productProductionTime"] = produced?.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture),
+                        ["productExpireDays"] = shelfLife.ToString(CultureInfo.InvariantCulture),
+                        ["expireDays"] = left.ToString(CultureInfo.InvariantCulture),
+                        ["residualNum"] = Number(line["inboundQuantity"]),
+                        ["dataStatus"] = status
+                    };
+                }
+            }
+        }
+
+        private static decimal SafetyQuantity(JsonObject settings)
+        {
+            return Number(settings["customSafetyQuantity"]);
+        }
+
+        private static string Str(JsonNode node)
+        {
+            return node == null ? null : node is JsonValue value && value.TryGetValue<string>(out var s) ? s : node.ToJsonString();
+        }
+
+        private static decimal Number(JsonNode node)
+        {
+            return decimal.TryParse(Str(node), NumberStyles.Float, CultureInfo.InvariantCulture, out var value) ? value : 0m;
+        }
+    }
+}

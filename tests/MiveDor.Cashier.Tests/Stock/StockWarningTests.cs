@@ -1,0 +1,75 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using MiveDor.Cashier.Client;
+using MiveDor.Cashier.Tests.Support;
+using Newtonsoft.Json;
+using Product.Core.Interfaces;
+using Product.Core.Interfaces.Stock;
+using Product.Model.Request;
+using Product.Model.Response;
+using Product.Model.Stock;
+using SaasBackEnd;
+using Xunit;
+
+namespace MiveDor.Cashier.Tests.Stock
+{
+    /// <summary>
+    /// Job 13: stock warnings (002 StockSellByDateWarningViewModel, ReplenishManagementViewModel,
+    /// ExpireManagementViewModel and the warning flags of StockMainViewModel) through the
+    /// program's ProductStockService against the back-end stand-in.
+    /// </summary>
+    [Collection("Program")]
+    public class StockWarningTests : IDisposable
+    {
+        private readonly BackEndServer _server = BackEnd.Start();
+        private readonly IProductStockList _stockList = GlobalContainer.Resolve<IProductStockList>();
+        private readonly IProductStockService _stock = GlobalContainer.Resolve<IProductStockService>();
+
+        public StockWarningTests()
+        {
+            BackEnd.Login(_server).GetAwaiter().GetResult();
+            _server.Data.Goods.PutProduct(1001, 2001, "鲜牛奶", "6901001", 6m, purPrice: 4m, stock: 5);
+        }
+
+        public void Dispose()
+        {
+            BackEnd.EndSession();
+            _server.Dispose();
+        }
+
+        [Fact]
+        public async Task A_spec_under_its_safety_quantity_is_to_replenish_and_a_batch_near_its_end_is_warned_of()
+        {
+            // 20 kept in stock, 10 days of shelf life, warned 3 days before
+            var set = await _stock.SetSingleProductStock(new InvAuthoritySettingReq
+            {
+                ProductSpecId = 2001, InventoryWarning = "1", CustomSafetyQuantity = "20", ExpireDays = "10", ShelfLifeWarning = "2", CustomShelfLife = "3"
+            });
+            Assert.True(set.Success, set.Message);
+            Assert.False((await _stock.SetSingleProductStock(new InvAuthoritySettingReq { ProductSpecId = 9999, InventoryWarning = "1" })).Success);
+            await _stockList.BatchWarehouseIn(new BatchWarehouseInPara
+            {
+                businessType = 1,
+                inboundList = new List<InboundVo> { new InboundVo { productId = 1001, productSpecId = 2001, inboundQuantity = "6", purchasePrice = "4", producedDate = DateTime.Today.AddDays(-8).ToString("yyyy-MM-dd") } }
+            });
+
+            Assert.Equal((1, 1), await Warnings());
+            var replenish = Assert.Single((await _stock.GetReplenishList(new InvReplenishListReq { PageNum = 1, PageSize = 20 })).records);
+            Assert.Equal(("鲜牛奶", "9"), (replenish.ProductName, replenish.SuggestionInventory));
+            var batch = Assert.Single((await _stock.GetExpireList(new ExpireListReq { Status = "1", PageNum = 1, PageSize = 20 })).ExpireList);
+            Assert.Equal(("2", 6m), (batch.ExpireDays, batch.ResidualNum));
+            Assert.Equal("3", JsonConvert.DeserializeObject<InvAuthorityInfoResultModel>((await _stock.GetSingleProductStock(new InvAuthorityInfoReq { productSpecId = 2001 })).Data).CustomShelfLife);
+
+            Assert.True((await _stock.Setignore(new InvReplenishIgnoreReq { ProductId = 1001, ProductSpecId = 2001 })).Success);
+            Assert.Equal((0, 1), await Warnings());
+        }
+
+        private async Task<(int, int)> Warnings()
+        {
+            var warning = JsonConvert.DeserializeObject<InvAlarmWarningVoResultModel>((await _stock.GetWarning()).Data);
+            return (warning.inventoryWarningCount, warning.shelfLifeWarningCount);
+        }
+    }
+}
