@@ -1,8 +1,8 @@
 // Stand-in for the SaaS back end: its data file (backend-data.json, shipped beside the server):
 // the server's two keys (login password and login-answer signing, Base64 PKCS#8), the merchant's
 // stores and accounts, members, products (the goods service's products with their stock, and the
-// rows of the product download), the stock operation types, and the rows of the other
-// incremental downloads by path.
+// rows of the product download), the stock operation types, the merchant's stock settings and
+// product permissions, and the rows of the other incremental downloads by path.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -60,6 +60,16 @@ namespace SaasBackEnd
             }
 
             data.Goods.OperateDict.AddRange(Objects(file["operateDict"]));
+            foreach (var setting in (JsonObject)file["inventoryConfig"]?.DeepClone() ?? new JsonObject())
+            {
+                data.Goods.InventoryConfig[setting.Key] = setting.Value?.DeepClone();
+            }
+
+            foreach (var permission in (JsonObject)file["productPermission"]?.DeepClone() ?? new JsonObject())
+            {
+                data.Goods.ProductPermission[permission.Key] = permission.Value?.DeepClone();
+            }
+
             foreach (var download in file["downloads"]?.AsObject() ?? new JsonObject())
             {
                 foreach (var row in Objects(download.Value))

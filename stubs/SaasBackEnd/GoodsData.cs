@@ -45,6 +45,19 @@ namespace SaasBackEnd
         public List<JsonObject> OperateDict { get; } = new List<JsonObject>();
 
         /// <summary>
+        /// The merchant's stock settings: inventoryWarning, negative (stock may go below 0),
+        /// safetyQuantity (the default one), salePriceMode, warningDaysType,
+        /// temporaryGoodsProfitRate.
+        /// </summary>
+        public JsonObject InventoryConfig { get; } = new JsonObject();
+
+        /// <summary>
+        /// What the cashier may do to products: addProductSwitch, modifyPriceSwitch,
+        /// modifyProductSwitch ("1" allowed).
+        /// </summary>
+        public JsonObject ProductPermission { get; } = new JsonObject();
+
+        /// <summary>
         /// The stock warning settings of each spec (productSpecId → inventoryWarning,
         /// customSafetyQuantity, expireDays, shelfLifeWarning, customShelfLife ... as set).
         /// </summary>

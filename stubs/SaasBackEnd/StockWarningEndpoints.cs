@@ -1,5 +1,6 @@
-// Stand-in for the SaaS back end's stock warnings (goods service): a spec's warning settings
-// (safety quantity, shelf life and its warning days), the specs to replenish (stock under the
+// Stand-in for the SaaS back end's stock settings and warnings (goods service): the merchant's
+// stock settings, a spec's warning settings (safety quantity, shelf life and its warning days),
+// the specs to replenish (stock under the
 // safety quantity, unless ignored), the batches of the stock received with a production date and
 // their expiry state, and the counts of both warnings; computed from the products, stock, stock-in
 // receipts and settings the server holds (GoodsData).
@@ -25,12 +26,31 @@ namespace SaasBackEnd
         public static void Register(BackEndServer server)
         {
             var goods = server.Data.Goods;
+            Map(server, "open/base/config/getBasicPermission", model => GoodsEndpoints.Ok(new JsonObject
+            {
+                ["inventoryAuthorityResp"] = goods.InventoryConfig.DeepClone(),
+                ["productPermission"] = goods.ProductPermission.DeepClone()
+            }));
+            Map(server, "open/inventory/authority/setting", model =>
+            {
+                if (Number(model["safetyQuantity"]) < 0)
+                {
+                    return GoodsEndpoints.Fail("安全库存不能小于0");
+                }
+
+                foreach (var field in model.ToList())
+                {
+                    goods.InventoryConfig[field.Key] = field.Value?.DeepClone();
+                }
+
+                return GoodsEndpoints.Ok();
+            });
             Map(server, "open/inventory/authority/getSingle", model =>
             {
                 var specId = (long)Number(model["productSpecId"]);
                 var settings = goods.StockSettings.TryGetValue(specId, out var set) ? (JsonObject)set.DeepClone() : new JsonObject();
                 settings["productSpecId"] = specId;
-                settings["safetyQuantity"] = SafetyQuantity(settings);
+                settings["safetyQuantity"] = SafetyQuantity(goods, settings);
                 return GoodsEndpoints.Ok(settings.ToJsonString(TextOptions));
             });
             Map(server, "open/inventory/authority/setSingle", model =>
@@ -126,7 +146,7 @@ namespace SaasBackEnd
             {
                 var product = goods.ProductBySpec(setting.Key);
                 var stock = goods.StockOf(setting.Key);
-                var safety = SafetyQuantity(setting.Value);
+                var safety = SafetyQuantity(goods, setting.Value);
                 if (product != null && stock < safety)
                 {
                     yield return new JsonObject
@@ -184,9 +204,12 @@ namespace SaasBackEnd
             }
         }
 
-        private static decimal SafetyQuantity(JsonObject settings)
+        /// <summary>
+        /// The spec's own safety quantity, or the merchant's.
+        /// </summary>
+        private static decimal SafetyQuantity(GoodsData goods, JsonObject settings)
         {
-            return Number(settings["customSafetyQuantity"]);
+            return Number(settings["customSafetyQuantity"] ?? goods.InventoryConfig["safetyQuantity"]);
         }
 
         private static string Str(JsonNode node)

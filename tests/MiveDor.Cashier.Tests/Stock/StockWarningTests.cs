@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using MiveDor.Cashier.Client;
+using MiveDor.Cashier.Common.Model.Inventory;
 using MiveDor.Cashier.Tests.Support;
 using Newtonsoft.Json;
 using Product.Core.Interfaces;
@@ -10,15 +11,17 @@ using Product.Core.Interfaces.Stock;
 using Product.Model.Request;
 using Product.Model.Response;
 using Product.Model.Stock;
+using Product.Service;
 using SaasBackEnd;
 using Xunit;
 
 namespace MiveDor.Cashier.Tests.Stock
 {
     /// <summary>
-    /// Job 13: stock warnings (002 StockSellByDateWarningViewModel, ReplenishManagementViewModel,
-    /// ExpireManagementViewModel and the warning flags of StockMainViewModel) through the
-    /// program's ProductStockService against the back-end stand-in.
+    /// Job 13: stock settings and warnings (002 InventorySettingViewModel,
+    /// StockSellByDateWarningViewModel, ReplenishManagementViewModel, ExpireManagementViewModel and
+    /// the warning flags of StockMainViewModel) through the program's SystemSettingService and
+    /// ProductStockService against the back-end stand-in.
     /// </summary>
     [Collection("Program")]
     public class StockWarningTests : IDisposable
@@ -64,6 +67,20 @@ namespace MiveDor.Cashier.Tests.Stock
 
             Assert.True((await _stock.Setignore(new InvReplenishIgnoreReq { ProductId = 1001, ProductSpecId = 2001 })).Success);
             Assert.Equal((0, 1), await Warnings());
+        }
+
+        [Fact]
+        public async Task The_stock_settings_saved_are_read_back_by_the_settings_page_and_a_negative_safety_quantity_is_refused()
+        {
+            var settings = new SystemSettingService(NLog.LogManager.GetLogger("test"));
+            var saved = await settings.InventoryConfigAsync(new InventoryConfigDto { InventoryWarning = true, Negative = false, SafetyQuantity = "5.50" });
+            var refused = await settings.InventoryConfigAsync(new InventoryConfigDto { SafetyQuantity = "-1" });
+            var read = await settings.QueryInventoryConfigAsync();
+
+            Assert.True(saved.Success, saved.Message);
+            Assert.False(refused.Success);
+            Assert.True(read.Success, read.Message);
+            Assert.Equal((true, false, "5.5"), (read.ActualData.InventoryAuthorityResp.InventoryWarning, read.ActualData.InventoryAuthorityResp.Negative, read.ActualData.InventoryAuthorityResp.SafetyQuantity));
         }
 
         private async Task<(int, int)> Warnings()
