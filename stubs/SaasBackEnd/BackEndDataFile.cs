@@ -2,7 +2,8 @@
 // the server's two keys (login password and login-answer signing, Base64 PKCS#8), the merchant's
 // stores and accounts, members, products (the goods service's products with their stock, and the
 // rows of the product download), the stock operation types, the merchant's stock settings and
-// product permissions, and the rows of the other incremental downloads by path.
+// product permissions, the cloud goods library, and the rows of the other incremental downloads
+// by path.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -60,6 +61,7 @@ namespace SaasBackEnd
             }
 
             data.Goods.OperateDict.AddRange(Objects(file["operateDict"]));
+            data.Goods.CloudLibrary.AddRange(Objects(file["cloudLibrary"]));
             foreach (var setting in (JsonObject)file["inventoryConfig"]?.DeepClone() ?? new JsonObject())
             {
                 data.Goods.InventoryConfig[setting.Key] = setting.Value?.DeepClone();

@@ -17,6 +17,7 @@ namespace SaasBackEnd
             GoodsEndpoints.Register(this);
             StockRecordEndpoints.Register(this);
             StockWarningEndpoints.Register(this);
+            ProductLibraryEndpoints.Register(this);
             ReportEndpoints.Register(this);
             SaleEndpoints.Register(this);
         }

@@ -45,6 +45,12 @@ namespace SaasBackEnd
         public List<JsonObject> OperateDict { get; } = new List<JsonObject>();
 
         /// <summary>
+        /// The cloud goods library (standard goods by barcode, for any merchant): id, barcode,
+        /// name, price, unit, spec, madeIn, category, brandName.
+        /// </summary>
+        public List<JsonObject> CloudLibrary { get; } = new List<JsonObject>();
+
+        /// <summary>
         /// The merchant's stock settings: inventoryWarning, negative (stock may go below 0),
         /// safetyQuantity (the default one), salePriceMode, warningDaysType,
         /// temporaryGoodsProfitRate.
