@@ -20,6 +20,7 @@ namespace SaasBackEnd
             ProductLibraryEndpoints.Register(this);
             ReportEndpoints.Register(this);
             SaleEndpoints.Register(this);
+            RefundEndpoints.Register(this);
         }
     }
 }

@@ -24,6 +24,13 @@ namespace SaasBackEnd
         public List<JsonObject> PayTrades { get; } = new List<JsonObject>();
 
         /// <summary>
+        /// The refunds of the pay gateway made through the order service (open/POS/orderRefund):
+        /// terminal_trace and terminal_time (the refund's), out_trade_no, out_refund_no,
+        /// refund_fee (fen), trade_state.
+        /// </summary>
+        public List<JsonObject> Refunds { get; } = new List<JsonObject>();
+
+        /// <summary>
         /// The orders the program uploaded (order/upload), the latest upload of each id.
         /// </summary>
         public List<JsonObject> Orders { get; } = new List<JsonObject>();

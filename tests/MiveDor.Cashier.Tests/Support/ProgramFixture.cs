@@ -112,6 +112,7 @@ namespace MiveDor.Cashier.Tests.Support
             containerRegistry.RegisterSingleton<DBHelper>();
             containerRegistry.RegisterSingleton<ILoginService, LoginService>();
             containerRegistry.RegisterSingleton<IMemberService, MemberService>();
+            containerRegistry.RegisterSingleton<IMiveDorRefundService, MiveDorRefundService>();
             containerRegistry.RegisterSingleton<MqttEventManager>();
 
             // ProductMainModule
