@@ -1,7 +1,8 @@
 // Stand-in for the SaaS back end's stock records (goods service, /open/receipt and
-// /open/inventory/...): the stock operation types (operate dictionary) and the lists and details
-// of the stock receipts the program made (in, out, check, waste), computed from what the server
-// holds (GoodsData.OperateDict, GoodsData.Receipts) for the store of the login. Data is answered
+// /open/inventory/...): the stock operation types (operate dictionary), the lists and details of
+// the stock receipts the program made (in, out, check, waste), a spec's last supplier and the
+// stock and purchase prices of specs, computed from what the server holds (GoodsData.OperateDict,
+// GoodsData.Receipts, GoodsData.Stock) for the store of the login. Data is answered
 // as JSON text, newest receipt first, a page at a time (after lastId when given).
 using System;
 using System.Collections.Generic;
@@ -39,6 +40,25 @@ namespace SaasBackEnd
             Map(server, "open/inventory/check/detail", (account, model) => Detail(goods, account, model, r => Check(goods, r), "/open/inventory/check"));
             Map(server, "open/inventory/waste/list", (account, model) => List(
                 Receipts(goods, account, "/open/inventory/waste", model, "wasteNo").Where(r => TypeIs(r, model, "wasteType")), model, r => Waste(goods, r)));
+            Map(server, "open/inventory/common/getNewSupplier", (account, model) =>
+            {
+                var line = InboundLines(goods, account, model["productSpecId"]).LastOrDefault(l => Number(l.Receipt["supplierId"]) > 0);
+                if (line.Receipt == null)
+                {
+                    return GoodsEndpoints.Ok();
+                }
+
+                var supplier = goods.Suppliers.FirstOrDefault(s => Same(s["supplierId"], line.Receipt["supplierId"]));
+                return GoodsEndpoints.Ok(new JsonObject
+                {
+                    ["supplierId"] = line.Receipt["supplierId"].DeepClone(),
+                    ["supplierName"] = (string)supplier?["supplierName"],
+                    ["batchNo"] = (string)line.Receipt["receiptNo"] + "-" + (line.Index + 1)
+                }.ToJsonString(TextOptions));
+            });
+            Map(server, "open/inventory/common/getBatchInventory", (account, model) => GoodsEndpoints.Ok(new JsonArray(
+                (model["productSpecIdList"] as JsonArray ?? new JsonArray()).Select(id => Inventory(goods, account, id)).Where(n => n != null)
+                    .Select(n => (JsonNode)n).ToArray()).ToJsonString(TextOptions)));
             Map(server, "open/inventory/waste/detail", (account, model) => Detail(goods, account, model, r => Waste(goods, r), "/open/inventory/waste"));
         }
 
@@ -180,6 +200,45 @@ namespace SaasBackEnd
                 ["totalPrice"] = Text(lines.Sum(l => (decimal)l["wasteQuantity"] * (decimal)l["wastePrice"])),
                 ["wasteList"] = new JsonArray(lines.Select(l => (JsonNode)l).ToArray())
             };
+        }
+
+        /// <summary>
+        /// The stock of a spec with its average and last purchase prices (of the stock received,
+        /// or the product's purchase price before any).
+        /// </summary>
+        private static JsonObject Inventory(GoodsData goods, BackEndData.Account account, JsonNode specId)
+        {
+            var product = Product(goods, specId);
+            if (product == null)
+            {
+                return null;
+            }
+
+            var lines = InboundLines(goods, account, specId)
+                .Select(l => (Quantity: Number(l.Line["inboundQuantity"]), Price: Number(l.Line["purchasePrice"]))).ToList();
+            var purPrice = Number(product["purPrice"]);
+            var quantity = lines.Sum(l => l.Quantity);
+            return new JsonObject
+            {
+                ["productId"] = product["productId"]?.DeepClone(),
+                ["productSpecId"] = product["specId"]?.DeepClone(),
+                ["storeId"] = account.StoreId,
+                ["invQuantity"] = Text(goods.StockOf((long)Number(specId))),
+                ["avgPurchasePrice"] = Text(quantity > 0 ? Math.Round(lines.Sum(l => l.Quantity * l.Price) / quantity, 4) : purPrice),
+                ["lastPurchasePrice"] = Text(lines.Count > 0 ? lines[^1].Price : purPrice)
+            };
+        }
+
+        /// <summary>
+        /// The lines of the store's stock-in receipts for a spec, oldest first.
+        /// </summary>
+        private static IEnumerable<(JsonObject Receipt, JsonObject Line, int Index)> InboundLines(GoodsData goods, BackEndData.Account account, JsonNode specId)
+        {
+            return goods.Receipts
+                .Where(r => (string)r["path"] == "/open/inventory/inbound" && Same(r["storeId"], account.StoreId))
+                .OrderBy(r => (long)r["id"])
+                .SelectMany(r => Rows(r["inboundList"]).Select((line, i) => (Receipt: r, Line: line, Index: i)))
+                .Where(l => Same(l.Line["productSpecId"], specId));
         }
 
         /// <summary>

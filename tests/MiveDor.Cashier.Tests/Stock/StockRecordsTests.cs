@@ -16,8 +16,9 @@ namespace MiveDor.Cashier.Tests.Stock
 {
     /// <summary>
     /// Job 13: the stock records screen (002 RecordsViewModel): the stock operation types of its
-    /// type list and the receipts of the stock in, out and waste the program made, through the
-    /// program's ProductStockService against the back-end stand-in.
+    /// type list and the receipts of the stock in, out and waste the program made; and what the
+    /// stock-in and product detail screens read of the stock received (last supplier, stock and
+    /// purchase prices), through the program's stock services against the back-end stand-in.
     /// </summary>
     [Collection("Program")]
     public class StockRecordsTests : IDisposable
@@ -76,6 +77,23 @@ namespace MiveDor.Cashier.Tests.Stock
             var missing = await _stock.GetInventoryReceiptDetail(new Product.Model.Request.InvDetailReq { id = "1" });
             Assert.False(missing.Success);
             Assert.Equal(StockRecordEndpoints.NoSuchReceipt, missing.Message);
+        }
+
+        [Fact]
+        public async Task A_specs_last_supplier_and_purchase_prices_come_from_the_stock_received()
+        {
+            _server.Data.Goods.Suppliers.Add(new JsonObject { ["supplierId"] = 801, ["supplierName"] = "可口可乐公司" });
+            Assert.Null((await _stockList.GetLastSupplier(1001, 2001)).SupplierId);
+            var first = In(1, 1, "5", "2");
+            first.supplierId = 801;
+            await _stockList.BatchWarehouseIn(first);
+            await _stockList.BatchWarehouseIn(In(9, 2, "5", "3"));
+
+            var supplier = await _stockList.GetLastSupplier(1001, 2001);
+            var inventory = (await _stock.GetBatchInventory(new InvBatchInfoReq { productSpecIdList = new List<long> { 2001, 9999 } })).InventoryInfoReq.Single();
+
+            Assert.Equal((801L, "可口可乐公司"), (supplier.SupplierId.Value, supplier.SupplierName));
+            Assert.Equal(("20", "2.5", "3"), (inventory.InvQuantity, inventory.AvgPurchasePrice, inventory.LastPurchasePrice));
         }
 
         private static BatchWarehouseInPara In(int businessType, int operateType, string quantity, string price)
