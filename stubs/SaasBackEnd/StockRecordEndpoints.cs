@@ -1,7 +1,8 @@
 // Stand-in for the SaaS back end's stock records (goods service, /open/receipt and
 // /open/inventory/...): the stock operation types (operate dictionary), the lists and details of
 // the stock receipts the program made (in, out, check, waste), a spec's last supplier and the
-// stock and purchase prices of specs, computed from what the server holds (GoodsData.OperateDict,
+// stock and purchase prices of specs, the goods due for a stock check (not checked for a month,
+// a quarter, a year, or with negative stock), computed from what the server holds (GoodsData.OperateDict,
 // GoodsData.Receipts, GoodsData.Stock) for the store of the login. Data is answered
 // as JSON text, newest receipt first, a page at a time (after lastId when given).
 using System;
@@ -59,6 +60,39 @@ namespace SaasBackEnd
             Map(server, "open/inventory/common/getBatchInventory", (account, model) => GoodsEndpoints.Ok(new JsonArray(
                 (model["productSpecIdList"] as JsonArray ?? new JsonArray()).Select(id => Inventory(goods, account, id)).Where(n => n != null)
                     .Select(n => (JsonNode)n).ToArray()).ToJsonString(TextOptions)));
+            Map(server, "open/inventory/check/statistics", (account, model) => GoodsEndpoints.Ok(new JsonObject
+            {
+                ["overMonth"] = DueForCheck(goods, account, 1).Count(),
+                ["overQuarter"] = DueForCheck(goods, account, 2).Count(),
+                ["overYear"] = DueForCheck(goods, account, 3).Count(),
+                ["negativeInventory"] = DueForCheck(goods, account, 4).Count()
+            }));
+            Map(server, "open/product/inventory/list", (account, model) =>
+            {
+                var pageSize = Math.Max(1, (int)Number(model["pageSize"]));
+                var lastId = (long)Number(model["lastId"]);
+                var due = DueForCheck(goods, account, (int)Number(model["type"])).OrderBy(p => (long)p["specId"]).ToList();
+                var page = lastId > 0
+                    ? due.Where(p => (long)p["specId"] > lastId)
+                    : due.Skip((Math.Max(1, (int)Number(model["pageNum"])) - 1) * pageSize);
+                return GoodsEndpoints.Ok(new JsonObject
+                {
+                    ["productInventoryDtoList"] = new JsonArray(page.Take(pageSize).Select(p =>
+                    {
+                        var inventory = Inventory(goods, account, p["specId"]);
+                        return (JsonNode)new JsonObject
+                        {
+                            ["id"] = p["productId"]?.DeepClone(),
+                            ["specId"] = p["specId"]?.DeepClone(),
+                            ["pName"] = (string)p["pName"],
+                            ["barCode"] = BarCode(p),
+                            ["invNum"] = goods.StockOf((long)p["specId"]),
+                            ["avgPurchasePrice"] = Number(inventory["avgPurchasePrice"]),
+                            ["lastPurchasePrice"] = Number(inventory["lastPurchasePrice"])
+                        };
+                    }).ToArray())
+                });
+            });
             Map(server, "open/inventory/waste/detail", (account, model) => Detail(goods, account, model, r => Waste(goods, r), "/open/inventory/waste"));
         }
 
@@ -227,6 +261,28 @@ namespace SaasBackEnd
                 ["avgPurchasePrice"] = Text(quantity > 0 ? Math.Round(lines.Sum(l => l.Quantity * l.Price) / quantity, 4) : purPrice),
                 ["lastPurchasePrice"] = Text(lines.Count > 0 ? lines[^1].Price : purPrice)
             };
+        }
+
+        /// <summary>
+        /// The products due for a stock check of a kind (1 not checked for a month, 2 a quarter, 3
+        /// a year, never checked included; 4 stock below 0).
+        /// </summary>
+        private static IEnumerable<JsonObject> DueForCheck(GoodsData goods, BackEndData.Account account, int type)
+        {
+            var checks = goods.Receipts.Where(r => (string)r["path"] == "/open/inventory/check" && Same(r["storeId"], account.StoreId)).ToList();
+            var today = DateTime.Today;
+            var before = type == 1 ? today.AddMonths(-1) : type == 2 ? today.AddMonths(-3) : today.AddYears(-1);
+            return goods.Products.Where(p => !(bool)p["deleted"]).Where(p =>
+            {
+                if (type == 4)
+                {
+                    return goods.StockOf((long)p["specId"]) < 0;
+                }
+
+                var last = checks.Where(c => Rows(c["invCheckList"]).Any(l => Same(l["productSpecId"], p["specId"])))
+                    .Select(c => DateTime.Parse((string)c["createTime"], CultureInfo.InvariantCulture)).DefaultIfEmpty(DateTime.MinValue).Max();
+                return last < before;
+            });
         }
 
         /// <summary>

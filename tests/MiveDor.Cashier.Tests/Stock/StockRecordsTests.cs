@@ -7,6 +7,7 @@ using MiveDor.Cashier.Client;
 using MiveDor.Cashier.Tests.Support;
 using Product.Core.Interfaces;
 using Product.Core.Interfaces.Stock;
+using Product.Infrastructure.Enums;
 using Product.Model.Request;
 using Product.Model.Stock;
 using SaasBackEnd;
@@ -18,7 +19,7 @@ namespace MiveDor.Cashier.Tests.Stock
     /// Job 13: the stock records screen (002 RecordsViewModel): the stock operation types of its
     /// type list and the receipts of the stock in, out and waste the program made; and what the
     /// stock-in and product detail screens read of the stock received (last supplier, stock and
-    /// purchase prices), through the program's stock services against the back-end stand-in.
+    /// purchase prices), and the goods the check screens offer to count, through the program's stock services against the back-end stand-in.
     /// </summary>
     [Collection("Program")]
     public class StockRecordsTests : IDisposable
@@ -94,6 +95,24 @@ namespace MiveDor.Cashier.Tests.Stock
 
             Assert.Equal((801L, "可口可乐公司"), (supplier.SupplierId.Value, supplier.SupplierName));
             Assert.Equal(("20", "2.5", "3"), (inventory.InvQuantity, inventory.AvgPurchasePrice, inventory.LastPurchasePrice));
+        }
+
+        [Fact]
+        public async Task The_goods_due_for_a_check_are_those_not_checked_lately_or_below_nothing()
+        {
+            _server.Data.Goods.PutProduct(1002, 2002, "薯片", "6901004", 6m, stock: 4);
+            _server.Data.Goods.PutProduct(1003, 2003, "百事可乐", "6901002", 3m, stock: -2);
+            await _stockList.BatchWarehouseCheck(new BatchWarehouseCheckPara
+            {
+                checkType = "1",
+                invCheckList = new List<InvCheckVo> { new InvCheckVo { productId = 1001, productSpecId = 2001, checkQuantity = "10", checkAmount = "2" } }
+            });
+
+            var statistics = (await _stock.GetInventorystatistics()).ActualData;
+            var due = (await _stock.QueryInventoryList(ConditionType.OverMonth, 1)).ActualData.ProductInventoryDtoList;
+
+            Assert.Equal((2L, 2L, 1L), (statistics.OverMonth.Value, statistics.OverYear.Value, statistics.NegativeInventory.Value));
+            Assert.Equal(new[] { ("薯片", 4m), ("百事可乐", -2m) }, due.Select(p => (p.PName, p.InvNum)));
         }
 
         private static BatchWarehouseInPara In(int businessType, int operateType, string quantity, string price)
