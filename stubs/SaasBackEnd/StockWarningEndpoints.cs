@@ -1,9 +1,9 @@
 // Stand-in for the SaaS back end's stock settings and warnings (goods service): the merchant's
 // stock settings, a spec's warning settings (safety quantity, shelf life and its warning days),
-// the specs to replenish (stock under the
-// safety quantity, unless ignored), the batches of the stock received with a production date and
-// their expiry state, and the counts of both warnings; computed from the products, stock, stock-in
-// receipts and settings the server holds (GoodsData).
+// the specs to replenish (stock under the safety quantity, unless ignored), the batches of the
+// stock received (what is left of each, the ones a stock out may take from, their expiry state;
+// a batch's production date and shelf life may be corrected), and the counts of both warnings;
+// computed from the products, stock, stock receipts and settings the server holds (GoodsData).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -115,6 +115,62 @@ namespace SaasBackEnd
                     ["size"] = size.ToString()
                 }.ToJsonString(TextOptions));
             });
+            Map(server, "open/inventory/inventoryBatch", model =>
+            {
+                var size = Math.Max(1, (int)Number(model["pageSize"]));
+                var current = Math.Max(1, (int)Number(model["pageNum"]));
+                var batches = AllBatches(goods).Where(b => (long)b["productSpecId"] == (long)Number(model["specId"]) && Number(b["residualNum"]) > 0).ToList();
+                if (model["sortRule"] != null && !(bool)model["sortRule"])
+                {
+                    batches.Reverse();
+                }
+
+                return GoodsEndpoints.Ok(new JsonObject
+                {
+                    ["records"] = new JsonArray(batches.Skip((current - 1) * size).Take(size).Select(b => (JsonNode)b).ToArray()),
+                    ["total"] = batches.Count,
+                    ["size"] = size,
+                    ["current"] = current,
+                    ["pages"] = (batches.Count + size - 1) / size
+                }.ToJsonString(TextOptions));
+            });
+            Map(server, "open/product/expire/selectProductProductionTime", model =>
+            {
+                var line = BatchLine(goods, Str(model["batchNo"]));
+                if (line == null)
+                {
+                    return GoodsEndpoints.Fail("批次不存在");
+                }
+
+                var specId = (long)Number(line["productSpecId"]);
+                var answer = goods.StockSettings.TryGetValue(specId, out var settings) ? (JsonObject)settings.DeepClone() : new JsonObject();
+                answer["productSpecId"] = specId;
+                answer["productionDate"] = Str(line["producedDate"]);
+                return GoodsEndpoints.Ok(answer.ToJsonString(TextOptions));
+            });
+            Map(server, "open/product/expire/updateProductProductionTime", model =>
+            {
+                var line = BatchLine(goods, Str(model["batchNo"]));
+                if (line == null)
+                {
+                    return GoodsEndpoints.Fail("批次不存在");
+                }
+
+                line["producedDate"] = Str(model["productProductionTime"]);
+                var specId = (long)Number(line["productSpecId"]);
+                if (!goods.StockSettings.TryGetValue(specId, out var settings))
+                {
+                    settings = new JsonObject();
+                    goods.StockSettings[specId] = settings;
+                }
+
+                foreach (var field in new[] { "expireDays", "expireType", "shelfLifeWarning", "customShelfLife" }.Where(f => model[f] != null))
+                {
+                    settings[field] = model[field].DeepClone();
+                }
+
+                return GoodsEndpoints.Ok();
+            });
             Map(server, "open/inventory/common/getWarning", model => GoodsEndpoints.Ok(new JsonObject
             {
                 ["inventoryWarningCount"] = Replenish(goods).Count(),
@@ -164,44 +220,86 @@ namespace SaasBackEnd
         }
 
         /// <summary>
-        /// The batches of the stock received for specs with a shelf life (expireDays): each line of
-        /// a stock-in receipt, newest first, its state from its production date: "0" good, "1"
-        /// within the warning days (customShelfLife) of its end, "2" past it, "3" without a date.
+        /// The batches of the stock received for specs with a shelf life (expireDays), newest
+        /// first, with their expiry state: "0" good, "1" within the warning days (customShelfLife)
+        /// of its end, "2" past it, "3" without a production date.
         /// </summary>
         private static IEnumerable<JsonObject> Batches(GoodsData goods)
         {
+            return AllBatches(goods).Where(b => b["dataStatus"] != null).Reverse();
+        }
+
+        /// <summary>
+        /// Each line of a stock-in receipt is a batch (number: the receipt's, a dash, the line's),
+        /// oldest first, with what is left of it after the stock out and waste lines that name it
+        /// (invBatchNo), and its days left when its spec has a shelf life.
+        /// </summary>
+        private static IEnumerable<JsonObject> AllBatches(GoodsData goods)
+        {
             var today = DateTime.Today;
-            foreach (var receipt in goods.Receipts.Where(r => (string)r["path"] == "/open/inventory/inbound").OrderByDescending(r => (long)r["id"]))
+            var taken = goods.Receipts.Where(r => (string)r["path"] == "/open/inventory/outbound" || (string)r["path"] == "/open/inventory/waste")
+                .SelectMany(r => Rows(r["outboundList"]).Select(l => (Batch: Str(l["invBatchNo"]), Quantity: Number(l["outboundQuantity"])))
+                    .Concat(Rows(r["wasteList"]).Select(l => (Batch: Str(l["invBatchNo"]), Quantity: Number(l["breakageQuantity"])))))
+                .Where(t => !string.IsNullOrEmpty(t.Batch))
+                .GroupBy(t => t.Batch)
+                .ToDictionary(g => g.Key, g => g.Sum(t => t.Quantity));
+            foreach (var receipt in goods.Receipts.Where(r => (string)r["path"] == "/open/inventory/inbound").OrderBy(r => (long)r["id"]))
             {
-                var lines = receipt["inboundList"] as JsonArray ?? new JsonArray();
+                var lines = Rows(receipt["inboundList"]).ToList();
                 for (var i = 0; i < lines.Count; i++)
                 {
-                    var line = lines[i].AsObject();
+                    var line = lines[i];
                     var specId = (long)Number(line["productSpecId"]);
                     var product = goods.Products.FirstOrDefault(p => (long)p["specId"] == specId);
-                    if (product == null || !goods.StockSettings.TryGetValue(specId, out var settings) || Number(settings["expireDays"]) <= 0)
+                    if (product == null)
                     {
                         continue;
                     }
 
-                    var shelfLife = (int)Number(settings["expireDays"]);
-                    var produced = DateTime.TryParse(Str(line["producedDate"]), CultureInfo.InvariantCulture, DateTimeStyles.None, out var date) ? date.Date : (DateTime?)null;
-                    var left = produced.HasValue ? (produced.Value.AddDays(shelfLife) - today).Days : 0;
-                    var status = !produced.HasValue ? "3" : left < 0 ? "2" : left <= (int)Number(settings["customShelfLife"]) ? "1" : "0";
-                    yield return new JsonObject
+                    var batchNo = (string)receipt["receiptNo"] + "-" + (i + 1);
+                    var total = Number(line["inboundQuantity"]);
+                    var batch = new JsonObject
                     {
                         ["id"] = (long)receipt["id"] * 1000 + i,
-                        ["batchNo"] = (string)receipt["receiptNo"] + "-" + (i + 1),
+                        ["productSpecId"] = specId,
+                        ["batchNo"] = batchNo,
+                        ["createDate"] = (string)receipt["createTime"],
                         ["productName"] = (string)product["pName"],
                         ["productBarCode"] = (string)(product["barCodes"] as JsonArray)?.FirstOrDefault(),
-                        ["productProductionTime"] = produced?.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture),
-                        ["productExpireDays"] = shelfLife.ToString(CultureInfo.InvariantCulture),
-                        ["expireDays"] = left.ToString(CultureInfo.InvariantCulture),
-                        ["residualNum"] = Number(line["inboundQuantity"]),
-                        ["dataStatus"] = status
+                        ["productPurchasePrice"] = Str(line["purchasePrice"]),
+                        ["totalNum"] = total,
+                        ["residualNum"] = total - (taken.TryGetValue(batchNo, out var used) ? used : 0m)
                     };
+                    var produced = DateTime.TryParse(Str(line["producedDate"]), CultureInfo.InvariantCulture, DateTimeStyles.None, out var date) ? date.Date : (DateTime?)null;
+                    batch["productProductionTime"] = produced?.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+                    if (goods.StockSettings.TryGetValue(specId, out var settings) && Number(settings["expireDays"]) > 0)
+                    {
+                        var shelfLife = (int)Number(settings["expireDays"]);
+                        var left = produced.HasValue ? (produced.Value.AddDays(shelfLife) - today).Days : 0;
+                        batch["productExpireDays"] = shelfLife.ToString(CultureInfo.InvariantCulture);
+                        batch["expireDays"] = left.ToString(CultureInfo.InvariantCulture);
+                        batch["dataStatus"] = !produced.HasValue ? "3" : left < 0 ? "2" : left <= (int)Number(settings["customShelfLife"]) ? "1" : "0";
+                    }
+
+                    yield return batch;
                 }
             }
+        }
+
+        /// <summary>
+        /// The stock-in line of a batch number, or null.
+        /// </summary>
+        private static JsonObject BatchLine(GoodsData goods, string batchNo)
+        {
+            var dash = (batchNo ?? "").LastIndexOf('-');
+            var receipt = dash < 0 ? null : goods.Receipts.FirstOrDefault(r => (string)r["path"] == "/open/inventory/inbound" && (string)r["receiptNo"] == batchNo.Substring(0, dash));
+            var lines = Rows(receipt?["inboundList"]).ToList();
+            return int.TryParse(batchNo?.Substring(dash + 1), out var n) && n >= 1 && n <= lines.Count ? lines[n - 1] : null;
+        }
+
+        private static IEnumerable<JsonObject> Rows(JsonNode list)
+        {
+            return (list as JsonArray ?? new JsonArray()).Select(n => n.AsObject());
         }
 
         /// <summary>

@@ -83,6 +83,31 @@ namespace MiveDor.Cashier.Tests.Stock
             Assert.Equal((true, false, "5.5"), (read.ActualData.InventoryAuthorityResp.InventoryWarning, read.ActualData.InventoryAuthorityResp.Negative, read.ActualData.InventoryAuthorityResp.SafetyQuantity));
         }
 
+        [Fact]
+        public async Task A_batchs_production_date_corrected_changes_its_expiry_and_a_stock_out_from_it_what_is_left()
+        {
+            await _stock.SetSingleProductStock(new InvAuthoritySettingReq { ProductSpecId = 2001, ExpireDays = "10", ShelfLifeWarning = "2", CustomShelfLife = "3" });
+            await _stockList.BatchWarehouseIn(new BatchWarehouseInPara
+            {
+                businessType = 1,
+                inboundList = new List<InboundVo> { new InboundVo { productId = 1001, productSpecId = 2001, inboundQuantity = "6", purchasePrice = "4" } }
+            });
+            var batch = Assert.Single((await _stockList.QueryBatchList(new QueryBatchListPara { specId = 2001, pageNum = 1, pageSize = 20, sortRule = true })).ResponseData.records);
+            Assert.Equal("3", Assert.Single((await _stock.GetExpireList(new ExpireListReq { PageNum = 1, PageSize = 20 })).ExpireList).DataStatus);
+
+            var corrected = await _stock.UpdateProductProductionTime(new UpdateProductProductionTimeReq { BatchNo = batch.batchNo, ProductProductionTime = DateTime.Today.AddDays(-11).ToString("yyyy-MM-dd"), ExpireDays = "10" });
+            await _stockList.BatchWarehouseOut(new BatchWarehouseOutPara
+            {
+                businessType = 9,
+                outboundList = new List<OutboundVo> { new OutboundVo { productId = 1001, productSpecId = 2001, outboundQuantity = "2", invBatchNo = batch.batchNo } }
+            });
+
+            Assert.True(corrected.Success, corrected.Message);
+            Assert.Equal(("2", "-1", 4m), (await _stock.GetExpireList(new ExpireListReq { PageNum = 1, PageSize = 20 })).ExpireList.Select(e => (e.DataStatus, e.ExpireDays, e.ResidualNum)).Single());
+            Assert.Equal(4m, (await _stockList.QueryBatchList(new QueryBatchListPara { specId = 2001, pageNum = 1, pageSize = 20, sortRule = true })).ResponseData.records.Single().residualNum);
+            Assert.False((await _stock.UpdateProductProductionTime(new UpdateProductProductionTimeReq { BatchNo = "RK0-1" })).Success);
+        }
+
         private async Task<(int, int)> Warnings()
         {
             var warning = JsonConvert.DeserializeObject<InvAlarmWarningVoResultModel>((await _stock.GetWarning()).Data);
