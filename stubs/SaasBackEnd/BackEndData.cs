@@ -62,6 +62,11 @@ namespace SaasBackEnd
         public Dictionary<string, Account> Tokens { get; } = new Dictionary<string, Account>();
 
         /// <summary>
+        /// The AI assistant's chat sessions opened (chat/getQrcodeUrl), and whose they are.
+        /// </summary>
+        public Dictionary<string, Account> ChatSessions { get; } = new Dictionary<string, Account>();
+
+        /// <summary>
         /// The last SMS code sent to each phone (login by SMS, forgotten password); a code is
         /// used once.
         /// </summary>

@@ -21,6 +21,7 @@ namespace SaasBackEnd
             ReportEndpoints.Register(this);
             SaleEndpoints.Register(this);
             RefundEndpoints.Register(this);
+            AssistantEndpoints.Register(this);
         }
     }
 }
