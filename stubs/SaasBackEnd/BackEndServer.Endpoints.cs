@@ -12,11 +12,17 @@ namespace SaasBackEnd
             MemberEndpoints.Register(this);
             OnceCardEndpoints.Register(this);
             CouponPackageEndpoints.Register(this);
+            CouponEndpoints.Register(this);
             PlusEndpoints.Register(this);
             GoodsEndpoints.Register(this);
+            StockRecordEndpoints.Register(this);
+            StockWarningEndpoints.Register(this);
+            ProductLibraryEndpoints.Register(this);
             ReportEndpoints.Register(this);
             SaleEndpoints.Register(this);
             DeviceEndpoints.Register(this);
+            RefundEndpoints.Register(this);
+            AssistantEndpoints.Register(this);
         }
     }
 }

@@ -31,10 +31,48 @@ namespace SaasBackEnd
         public Dictionary<long, decimal> Stock { get; } = new Dictionary<long, decimal>();
 
         /// <summary>
-        /// Stock receipts (in, out, check, waste) as received, with the path and the receipt
-        /// number handed out.
+        /// Stock receipts (in, out, check, waste) as received, with the path, the id and receipt
+        /// number handed out, the store, the time and the account that made them (a check also
+        /// with its checkList of quantities before and after).
         /// </summary>
         public List<JsonObject> Receipts { get; } = new List<JsonObject>();
+
+        /// <summary>
+        /// The stock operation types (the operate dictionary): businessType (1 purchase, 2
+        /// purchase return, 7 check, 9 manual in/out, 15 waste ...), operateType, dictName,
+        /// invFlag (2 in, 1 out) and businessMode, where they apply.
+        /// </summary>
+        public List<JsonObject> OperateDict { get; } = new List<JsonObject>();
+
+        /// <summary>
+        /// The cloud goods library (standard goods by barcode, for any merchant): id, barcode,
+        /// name, price, unit, spec, madeIn, category, brandName.
+        /// </summary>
+        public List<JsonObject> CloudLibrary { get; } = new List<JsonObject>();
+
+        /// <summary>
+        /// The merchant's stock settings: inventoryWarning, negative (stock may go below 0),
+        /// safetyQuantity (the default one), salePriceMode, warningDaysType,
+        /// temporaryGoodsProfitRate.
+        /// </summary>
+        public JsonObject InventoryConfig { get; } = new JsonObject();
+
+        /// <summary>
+        /// What the cashier may do to products: addProductSwitch, modifyPriceSwitch,
+        /// modifyProductSwitch ("1" allowed).
+        /// </summary>
+        public JsonObject ProductPermission { get; } = new JsonObject();
+
+        /// <summary>
+        /// The stock warning settings of each spec (productSpecId → inventoryWarning,
+        /// customSafetyQuantity, expireDays, shelfLifeWarning, customShelfLife ... as set).
+        /// </summary>
+        public Dictionary<long, JsonObject> StockSettings { get; } = new Dictionary<long, JsonObject>();
+
+        /// <summary>
+        /// The specs whose replenishment warning the store ignores.
+        /// </summary>
+        public HashSet<long> IgnoredReplenish { get; } = new HashSet<long>();
 
         /// <summary>
         /// Suppliers: supplierId, supplierName, contacts, phone, address.

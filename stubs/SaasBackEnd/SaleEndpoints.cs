@@ -1,7 +1,7 @@
 // Stand-in for the SaaS back end's sale services: member card (stored value) payment and its
-// refund on the members the server holds, the pay gateway's barcode pay, trade query and refund
-// (signed requests, on the trades it holds, BackEndData.Sale), the order service's refund of a
-// gateway trade (open/POS/orderRefund), and the order upload.
+// refund on the members the server holds, the pay gateway's barcode pay, trade query, refund and
+// close (signed requests, on the trades it holds, BackEndData.Sale), the order service's refund of
+// a gateway trade (open/POS/orderRefund), and the order upload.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -28,6 +28,7 @@ namespace SaasBackEnd
             server.Map("pay/open/query", r => Gateway(data, r, () => Query(data.Sale, r.Json)));
             server.Map("pay/open/refund", r => Gateway(data, r, () => Refund(data.Sale, r.Json)));
             server.Map("open/POS/orderRefund", r => Authorized(data, r, () => OrderRefund(data, r.Json)));
+            server.Map("pay/open/close", r => Gateway(data, r, () => Close(data.Sale, r.Json)));
             server.Map("order/upload", r => Authorized(data, r, () => UploadOrder(data.Sale, r.Json)));
         }
 
@@ -125,7 +126,7 @@ namespace SaasBackEnd
                 ["resultCode"] = refunded ? "01" : "02",
                 ["returnMsg"] = (string)answer["return_msg"],
                 ["terminalTrace"] = (string)request["terminal_trace"],
-                ["outTradeNo"] = (string)request["out_trade_no"],
+                ["outTradeNo"] = (string)answer["out_trade_no"] ?? (string)request["out_trade_no"],
                 ["refundFee"] = (string)request["refund_fee"],
                 ["outRefundNo"] = (string)answer["out_refund_no"]
             };
@@ -190,11 +191,28 @@ namespace SaasBackEnd
         }
 
         /// <summary>
+        /// Closes a trade not paid yet (the cashier cancelled the scan pay); a paid one stays.
+        /// </summary>
+        private static JsonObject Close(SaleData sale, JsonObject body)
+        {
+            var outTradeNo = (string)body["out_trade_no"];
+            var trade = !string.IsNullOrEmpty(outTradeNo) ? sale.TradeByOutTradeNo(outTradeNo) : sale.TradeByTrace((string)body["pay_trace"]);
+            if (trade == null || (string)trade["trade_state"] == "SUCCESS")
+            {
+                return new JsonObject { ["result_code"] = "02", ["return_msg"] = trade == null ? "订单不存在" : "订单已支付，不能关闭" };
+            }
+
+            trade["trade_state"] = "CLOSED";
+            return new JsonObject { ["result_code"] = "01", ["return_msg"] = "关单成功", ["terminal_trace"] = (string)trade["terminal_trace"] };
+        }
+
+        /// <summary>
         /// Refunds (part of) a paid trade; never more than what is left of it.
         /// </summary>
         private static JsonObject Refund(SaleData sale, JsonObject body)
         {
-            var trade = sale.TradeByOutTradeNo((string)body["out_trade_no"]);
+            var outTradeNo = (string)body["out_trade_no"];
+            var trade = !string.IsNullOrEmpty(outTradeNo) ? sale.TradeByOutTradeNo(outTradeNo) : sale.TradeByTrace((string)body["pay_trace"]);
             if (trade == null || (string)trade["trade_state"] != "SUCCESS")
             {
                 return new JsonObject { ["result_code"] = "02", ["return_msg"] = "原交易不存在或未支付" };
@@ -208,11 +226,21 @@ namespace SaasBackEnd
             }
 
             trade["refund_fee"] = refunded + fee;
+            sale.Refunds.Add(new JsonObject
+            {
+                ["terminal_trace"] = (string)body["terminal_trace"],
+                ["terminal_time"] = (string)body["terminal_time"],
+                ["out_trade_no"] = (string)trade["out_trade_no"],
+                ["out_refund_no"] = "RF" + (string)body["terminal_trace"],
+                ["refund_fee"] = fee.ToString(),
+                ["trade_state"] = "SUCCESS"
+            });
             return new JsonObject
             {
                 ["result_code"] = "01",
                 ["return_msg"] = "退款成功",
                 ["terminal_trace"] = (string)body["terminal_trace"],
+                ["out_trade_no"] = (string)trade["out_trade_no"],
                 ["out_refund_no"] = "RF" + (string)body["terminal_trace"]
             };
         }
