@@ -22,6 +22,7 @@ using MiveDor.Cashier.Client.Views.Pay.PayResult;
 using MiveDor.Cashier.Client.Views.Pay.PayVerify;
 using MiveDor.Cashier.Client.Views;
 using MiveDor.Cashier.Client.Views.Goods;
+using MiveDor.Cashier.Client.Views.Order;
 using MiveDor.Cashier.Client.Views.Pay.Home;
 using MiveDor.Cashier.Client.Views.Pay.Operate;
 using MiveDor.Cashier.Client.Views.Pay.Quick;
@@ -683,7 +684,7 @@ namespace MiveDor.Cashier.Client.ViewModels
         public ObservableCollection<ButtonBindingInfo> OperationButtons => _operationButtons ?? (_operationButtons = LoadOperationButtons());
 
         /// <summary>
-        /// 按操作菜单生成按钮；没有处理的操作（购物袋、未完成订单、国家补贴、下单）不显示
+        /// 按操作菜单生成按钮；没有处理的操作（购物袋、国家补贴、下单）不显示
         /// </summary>
         private ObservableCollection<ButtonBindingInfo> LoadOperationButtons()
         {
@@ -733,6 +734,7 @@ namespace MiveDor.Cashier.Client.ViewModels
                 { OperationMenus.充值, new DelegateCommand(() => _containerProvider.Resolve<MorePayViewModel>().MemberRecharge()) },
                 { OperationMenus.当班汇总, new DelegateCommand(() => _containerProvider.Resolve<ShellViewModel>().LoadSecondPage(new ShiftReportView(), "当班汇总")) },
                 { OperationMenus.结算, new DelegateCommand(() => _navManager.RequestNavigate<PayHomeView>("SuperMarket_Right")) },
+                { OperationMenus.未完成订单, new DelegateCommand(() => _navManager.RequestNavigate<PendingPayOrderView>("MaskHost")) },
                 { OperationMenus.收银设置, new DelegateCommand(() => leftNavigation.NavatagionTo(MenuType.Setting)) },
                 { OperationMenus.卡券, payHome.OrderPreferentialVM.ShowConponsCmd }
             };
