@@ -493,7 +493,8 @@ namespace MiveDor.Cashier.Client.ViewModels.Pay.Scan
                 miveDorPosPayMode.MergeReceivableMoney = _mergePayContext.MiveDorPosPayModes.FirstOrDefault(b => b.MiveDorPayType == MiveDorPaymentMethod.N7碰一碰支付).MergeReceivableMoney;
             }
 
-            OrderViewModel.Instance.PreCreatePayInfo(miveDorPosPayMode, _payContext);
+            var pay = OrderViewModel.Instance.PreCreatePayInfo(miveDorPosPayMode, _payContext);
+            _pendingOrderService.AddPendingOrder(OrderViewModel.Instance.CurrentEntireOrder.OrderInfo, pay);
         }
 
         

@@ -207,7 +207,8 @@ public class PayPendingViewModel : MiveDorViewModelBase, INavigationAware
             {
                 miveDorPosPayModes.MergeReceivableMoney = _mergePayContext.MiveDorPosPayModes.FirstOrDefault(b => b.MiveDorPayType == MiveDorPaymentMethod.SancPay).MergeReceivableMoney;
             }
-            OrderViewModel.Instance.PreCreatePayInfo(miveDorPosPayModes, payContext);
+            var pay = OrderViewModel.Instance.PreCreatePayInfo(miveDorPosPayModes, payContext);
+            _pendingOrderService.AddPendingOrder(OrderViewModel.Instance.CurrentEntireOrder.OrderInfo, pay);
 
             payContext.PrePay?.Invoke(payContext);
         };
