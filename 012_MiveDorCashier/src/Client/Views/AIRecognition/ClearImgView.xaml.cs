@@ -11,5 +11,13 @@ namespace MiveDor.Cashier.Client.Views.AIRecognition
         {
             InitializeComponent();
         }
+
+        /// <summary>
+        /// 确定：调用方按 DialogResult == true 执行
+        /// </summary>
+        private void Confirm_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
+        }
     }
 }

@@ -1,3 +1,5 @@
+using MiveDor.Cashier.Client.Mask;
+using System.Windows;
 using System.Windows.Controls;
 
 namespace MiveDor.Cashier.Client.Views.AIRecognition
@@ -10,6 +12,14 @@ namespace MiveDor.Cashier.Client.Views.AIRecognition
         public NotSelectedView()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// 关闭所在的遮罩区域
+        /// </summary>
+        private void Close_Click(object sender, RoutedEventArgs e)
+        {
+            GlobalContainer.Resolve<NavManager>().CloseMask("MaskHost");
         }
     }
 }
