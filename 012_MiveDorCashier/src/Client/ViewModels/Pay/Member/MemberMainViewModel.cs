@@ -10,9 +10,9 @@ namespace MiveDor.Cashier.Client.ViewModels.Pay.Member
 {
     /// <summary>
     /// 会员余额支付：订单会员的储值余额付待收金额，余额不够时付到余额为止（其余另付），
-    /// 扣款后记一笔会员卡付款，付清即完成订单
+    /// 扣款后记一笔会员卡付款，付清即完成订单；会员和金额用储值卡消费的 memberInfo、BuyAmount
     /// </summary>
-    public class MemberMainViewModel : MiveDorViewModelBase, INavigationAware
+    public class MemberMainViewModel : StoreCardPayViewModel, INavigationAware
     {
         private readonly IMemberPay _memberPay;
 
@@ -22,28 +22,6 @@ namespace MiveDor.Cashier.Client.ViewModels.Pay.Member
             ConfirmCommand = new DelegateCommand(Confirm);
         }
 
-        private QueryMemberModel _memberInfo;
-
-        /// <summary>
-        /// 订单会员
-        /// </summary>
-        public QueryMemberModel MemberInfo
-        {
-            get { return _memberInfo; }
-            set { SetProperty(ref _memberInfo, value); }
-        }
-
-        private decimal _payAmount;
-
-        /// <summary>
-        /// 本次余额支付的金额
-        /// </summary>
-        public decimal PayAmount
-        {
-            get { return _payAmount; }
-            set { SetProperty(ref _payAmount, value); }
-        }
-
         /// <summary>
         /// 确认支付
         /// </summary>
@@ -51,8 +29,8 @@ namespace MiveDor.Cashier.Client.ViewModels.Pay.Member
 
         public void OnNavigatedTo(NavigationContext navigationContext)
         {
-            MemberInfo = OrderViewModel.Instance.CurMemberInfo;
-            PayAmount = Math.Min(MemberInfo?.totalBalanceAmount ?? 0, OrderViewModel.Instance.CurrentEntireOrder.UnreceivedAmount);
+            memberInfo = OrderViewModel.Instance.CurMemberInfo;
+            BuyAmount = Math.Min(memberInfo?.totalBalanceAmount ?? 0, OrderViewModel.Instance.CurrentEntireOrder.UnreceivedAmount);
         }
 
         public bool IsNavigationTarget(NavigationContext navigationContext)
@@ -70,7 +48,7 @@ namespace MiveDor.Cashier.Client.ViewModels.Pay.Member
         /// </summary>
         private async void Confirm()
         {
-            var (success, message) = await _memberPay.MemberPayAsync(OrderViewModel.Instance.CurrentEntireOrder, PayAmount);
+            var (success, message) = await _memberPay.MemberPayAsync(OrderViewModel.Instance.CurrentEntireOrder, BuyAmount);
             if (!success)
             {
                 Toast.Show(message, MessageBoxImage.None);
