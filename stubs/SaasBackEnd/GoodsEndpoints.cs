@@ -30,7 +30,8 @@ namespace SaasBackEnd
         public static void Register(BackEndServer server)
         {
             var data = server.Data;
-            Map(server, "open/product/common/add", (account, r) => AddProduct(data.Goods, r));
+            Map(server, "open/product/common/add", (account, r) => AddProduct(data.Goods, Data(r)));
+            Map(server, "open/product/common/addBatch", (account, r) => AddBatch(data.Goods, r));
             Map(server, "open/product/common/update", (account, r) => UpdateProduct(data.Goods, r));
             Map(server, "open/product/price/update", (account, r) => UpdatePrice(data.Goods, account, r));
             Map(server, "open/product/price/changeList", (account, r) => PriceChangeList(data.Goods, r));
@@ -43,6 +44,7 @@ namespace SaasBackEnd
             Map(server, "open/inventory/supplier/list", (account, r) => SupplierList(data.Goods, r));
             Map(server, "open/inventory/supplier/create", (account, r) => CreateSupplier(data.Goods, r));
             Map(server, "open/product/category/save", (account, r) => SaveCategory(data.Goods, r));
+            Map(server, "open/product/category/deleteTag", (account, r) => DeleteTag(data.Goods, r));
         }
 
         /// <summary>
@@ -98,9 +100,8 @@ namespace SaasBackEnd
         /// A new product: the name is required and its barcodes must be new. Answers the new
         /// product's id, and in responseData the keys of the rows the program writes locally.
         /// </summary>
-        private static BackEndResponse AddProduct(GoodsData goods, BackEndRequest request)
+        private static BackEndResponse AddProduct(GoodsData goods, JsonObject model)
         {
-            var model = Data(request);
             var name = (string)model["pName"];
             if (string.IsNullOrWhiteSpace(name))
             {
@@ -136,6 +137,40 @@ namespace SaasBackEnd
             };
             AddRelationKeys(goods, model, codes, keys);
             return Ok(productId.ToString(), responseData: keys);
+        }
+
+        /// <summary>
+        /// New products, each added as AddProduct adds one (its barCode the one barcode, on sale).
+        /// Answers the keys of each product added under the id the program gave it, and the ids
+        /// of those refused with their messages.
+        /// </summary>
+        private static BackEndResponse AddBatch(GoodsData goods, BackEndRequest request)
+        {
+            var added = new JsonArray();
+            var failed = new JsonArray();
+            var messages = new List<string>();
+            foreach (var item in Data(request)["productCommonAddBatchDtos"] as JsonArray ?? new JsonArray())
+            {
+                var model = (JsonObject)item.DeepClone();
+                model["barCodeList"] = new JsonArray((JsonNode)(string)model["barCode"]);
+                model["pStatus"] = 1m;
+                var answer = JsonNode.Parse(AddProduct(goods, model).Body);
+                if ((bool)answer["success"])
+                {
+                    added.Add(new JsonObject { ["id"] = (string)model["id"], ["productAddDataRespList"] = answer["responseData"].DeepClone() });
+                }
+                else
+                {
+                    failed.Add((string)model["id"]);
+                    messages.Add((string)answer["message"]);
+                }
+            }
+
+            return Ok(new JsonObject
+            {
+                ["productAddBatchDataRespList"] = added,
+                ["addProductResultBean"] = new JsonObject { ["failIdList"] = failed, ["msg"] = string.Join("；", messages) }
+            });
         }
 
         /// <summary>
@@ -584,6 +619,22 @@ namespace SaasBackEnd
             }
 
             return Ok("[" + string.Join(",", ids) + "]");
+        }
+
+        /// <summary>
+        /// Deletes a tag (a category) the service has.
+        /// </summary>
+        private static BackEndResponse DeleteTag(GoodsData goods, BackEndRequest request)
+        {
+            var id = (long)Decimal(Data(request)["id"]);
+            var tag = goods.Categories.FirstOrDefault(c => (long)c["id"] == id && c["deleted"]?.GetValue<bool>() != true);
+            if (tag == null)
+            {
+                return Fail("标签不存在");
+            }
+
+            tag["deleted"] = true;
+            return Ok();
         }
 
         private static string Quantity(decimal quantity)

@@ -519,6 +519,7 @@ namespace MiveDor.Cashier.Client.ViewModels
 			int index = 0;
 			if (allCategory == null || allCategory.Count == 0)
 			{
+				LoadingWindowHelper.CloseLoading();
 				return;
 			}
 			if(ClassicalInfos != null)
