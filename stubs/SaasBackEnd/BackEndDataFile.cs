@@ -1,7 +1,7 @@
 // Stand-in for the SaaS back end: its data file (backend-data.json, shipped beside the server):
 // the server's two keys (login password and login-answer signing, Base64 PKCS#8), the merchant's
 // stores and accounts, members, products (the goods service's products with their stock, and the
-// rows of the product download), the stock operation types, the merchant's stock settings and
+// rows of the product download with their weightWay: 1 weighed, 2 counted on a scale), the stock operation types, the merchant's stock settings and
 // product permissions, the cloud goods library, and the rows of the other incremental downloads
 // by path.
 using System;
@@ -56,6 +56,7 @@ namespace SaasBackEnd
                     ["salePrice"] = product["salePrice"].DeepClone(),
                     ["vipPrice"] = product["vipPrice"]?.DeepClone(),
                     ["purPrice"] = product["purPrice"]?.DeepClone(),
+                    ["weightWay"] = (int?)product["weightWay"] ?? 0,
                     ["spStatus"] = 1
                 });
             }

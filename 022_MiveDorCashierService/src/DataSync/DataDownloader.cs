@@ -282,10 +282,13 @@ namespace MiveDor.Cashier.Service.DataSync
 
         #region 按需下载（商品 和 版本号）
         /// <summary>
-        /// 商品由商品模块按版本下载到商品库（product.db），收银的商品查询读的就是它；完成（或失败）后回调
+        /// 商品由商品模块按版本下载到商品库（product.db），收银的商品查询读的就是它；同时按增量下载到
+        /// pos_raw_product 并刷新 pos_product_info（条码秤、会员积分、日报读它）；两者都完成（或失败）后回调
         /// </summary>
         public void StartDownloadProduct(Action onCompleted)
         {
+            var productsSaved = new TaskCompletionSource<bool>();
+            DownloadInternal(GetDataName(typeof(RawProduct)), CreateProductDownloadTasks, tasks => productsSaved.TrySetResult(true));
             Task.Run(async () =>
             {
                 try
@@ -297,6 +300,7 @@ namespace MiveDor.Cashier.Service.DataSync
                     ExceptionHandler.Handle(ex, "下载商品数据出错");
                 }
 
+                await productsSaved.Task;
                 onCompleted?.Invoke();
             });
         }

@@ -1,0 +1,69 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using MiveDor.Cashier.Data.DAL;
+using MiveDor.Cashier.Dtos.Enums;
+using MiveDor.Cashier.Dtos.Product;
+using MiveDor.Cashier.Model.DbEntity;
+using MiveDor.Cashier.Service.DataSync;
+using MiveDor.Cashier.Service.Peripheral.BarcodeScales;
+using MiveDor.Cashier.Service.Product;
+using MiveDor.Cashier.Tests.Support;
+using SaasBackEnd;
+using Xunit;
+
+namespace MiveDor.Cashier.Tests.DataSync
+{
+    /// <summary>
+    /// Job 15 with job 14: the product download after login (DataDownloader.StartDownloadProduct)
+    /// against the back-end stand-in with its data file also fills pos_raw_product and
+    /// pos_product_info, which a barcode scale's goods are taken from.
+    /// </summary>
+    [Collection("Program")]
+    public class ScaleGoodsDownloadTests : IDisposable
+    {
+        private const long ScaleId = 7101;
+
+        private readonly BackEndServer _server = new BackEndServer(BackEndDataFile.Load());
+
+        public ScaleGoodsDownloadTests()
+        {
+            new DataSyncPointService().ResetAll();
+            Clear();
+            BackEnd.PointAt(_server);
+            ProgramSettings.Set("LoginRsaPublicKey", _server.Data.PasswordPublicKey);
+            ProgramSettings.Set("LoginSignPrivateKey", _server.Data.SignPrivateKey);
+            BackEnd.Login(_server).GetAwaiter().GetResult();
+        }
+
+        public void Dispose()
+        {
+            Clear();
+            BackEnd.EndSession();
+            _server.Dispose();
+        }
+
+        [Fact]
+        public async Task The_product_download_brings_the_data_files_weighed_goods_to_a_new_scale_and_the_till()
+        {
+            var done = new TaskCompletionSource<bool>();
+            DataDownloader.Instance.StartDownloadProduct(() => done.TrySetResult(true));
+            await done.Task.WaitAsync(TimeSpan.FromSeconds(20));
+
+            var scales = new BarcodeScaleService();
+            Assert.Equal(2, scales.AddMissingProducts(ScaleId));
+            Assert.Equal(new[] { ("100001", "散装苹果", 1), ("100002", "土鸡蛋", 2) },
+                scales.GetScaleProductsWithSpecial(ScaleId).OrderBy(o => o.BarCode).Select(o => (o.BarCode, o.Name, o.WeightWay)));
+            // the sell lookup by barcode (product.db) still finds them
+            Assert.Equal("散装苹果", Assert.Single(new ProductService().GetProductModelsByBarcode("100001", true, EnumShowMode.Pay, false)).name);
+        }
+
+        private static void Clear()
+        {
+            ProductCatalog.Clear();
+            new EntityBaseDAL<RawProduct>().DeleteAll();
+            new EntityBaseDAL<ProductInfoDto>().DeleteAll();
+            new EntityBaseDAL<pos_product_InBalance>().ExecuteNonQuery("DELETE FROM pos_product_InBalance WHERE balanceId=@ScaleId", new { ScaleId });
+        }
+    }
+}
