@@ -44,7 +44,8 @@ namespace SaasBackEnd
                 var productId = (long)product["productId"];
                 var barCode = (string)product["barCode"];
                 data.Goods.PutProduct(productId, specId, (string)product["pName"], barCode, (decimal)product["salePrice"],
-                    (decimal?)product["vipPrice"] ?? 0, (decimal?)product["purPrice"] ?? 0, (decimal?)product["stock"] ?? 0);
+                    (decimal?)product["vipPrice"] ?? 0, (decimal?)product["purPrice"] ?? 0, (decimal?)product["stock"] ?? 0)
+                    ["weightWay"] = (int?)product["weightWay"] ?? 0;
                 data.PutDownloadRow("product/incremental/download/list", new JsonObject
                 {
                     ["id"] = specId,

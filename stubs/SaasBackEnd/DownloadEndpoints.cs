@@ -62,6 +62,7 @@ namespace SaasBackEnd
                     ["barCode"] = (string)p["barCodes"].AsArray().FirstOrDefault(),
                     ["categoryId"] = (long?)p["categoryId"] ?? 0,
                     ["unitId"] = ((long?)p["unitId"] ?? 0).ToString(CultureInfo.InvariantCulture),
+                    ["weightWay"] = (int?)p["weightWay"] ?? 0,
                     ["pStatus"] = (bool)p["deleted"] ? Deleted : (int)p["spStatus"]
                 },
                 ["ProductSpec"] = (p, store) => new JsonObject

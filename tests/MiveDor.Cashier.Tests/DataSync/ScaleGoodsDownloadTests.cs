@@ -54,8 +54,9 @@ namespace MiveDor.Cashier.Tests.DataSync
             Assert.Equal(2, scales.AddMissingProducts(ScaleId));
             Assert.Equal(new[] { ("100001", "散装苹果", 1), ("100002", "土鸡蛋", 2) },
                 scales.GetScaleProductsWithSpecial(ScaleId).OrderBy(o => o.BarCode).Select(o => (o.BarCode, o.Name, o.WeightWay)));
-            // the sell lookup by barcode (product.db) still finds them
-            Assert.Equal("散装苹果", Assert.Single(new ProductService().GetProductModelsByBarcode("100001", true, EnumShowMode.Pay, false)).name);
+            // the sell lookup by barcode (product.db) still finds them, weighed
+            var apple = Assert.Single(new ProductService().GetProductModelsByBarcode("100001", true, EnumShowMode.Pay, false));
+            Assert.Equal(("散装苹果", 1), (apple.name, apple.weightWay));
         }
 
         private static void Clear()
