@@ -451,7 +451,7 @@ namespace MiveDor.Cashier.Client.ViewModels
         /// <summary>
         /// 发起移动支付前，把待支付的付款记到当前订单
         /// </summary>
-        public PosOrderPay PreCreatePayInfo(MiveDorPosPayMode payMode, PayContext payContext)
+        public void PreCreatePayInfo(MiveDorPosPayMode payMode, PayContext payContext)
         {
             EnsureOrderStarted();
             var orderInfo = CurrentEntireOrder.OrderInfo;
@@ -459,7 +459,7 @@ namespace MiveDor.Cashier.Client.ViewModels
             orderInfo.TerminalTime = payContext.TerminalTime;
             var payAmount = payMode.MergeReceivableMoney > 0 ? payMode.MergeReceivableMoney : payContext.ReceivableAmount;
             var payDetail = OrderBuilder.BuildScanPayDetail(payMode, payContext.ReceivableAmount, payAmount, payContext);
-            return AddPayment(payDetail).CurrentOrderPay;
+            AddPayment(payDetail);
         }
 
         /// <summary>

@@ -22,7 +22,6 @@ using MiveDor.Cashier.Client.Views.Pay.PayResult;
 using MiveDor.Cashier.Client.Views.Pay.PayVerify;
 using MiveDor.Cashier.Client.Views;
 using MiveDor.Cashier.Client.Views.Goods;
-using MiveDor.Cashier.Client.Views.Order;
 using MiveDor.Cashier.Client.Views.Pay.Home;
 using MiveDor.Cashier.Client.Views.Pay.Operate;
 using MiveDor.Cashier.Client.Views.Pay.Quick;
@@ -39,6 +38,7 @@ using MiveDor.Cashier.Model.DbEntity;
 using MiveDor.Cashier.Model.Enum;
 using MiveDor.Cashier.Service.Sys;
 using MiveDor.Cashier.Common.Global;
+using MiveDor.Cashier.Common.Share;
 using MiveDor.Cashier.Common.Toast;
 using MiveDor.Cashier.Device.Weight;
 using MiveDor.Cashier.Dtos.Enums;
@@ -81,7 +81,7 @@ namespace MiveDor.Cashier.Client.ViewModels
             ModifyNumCommand = new DelegateCommand<string>(ModifyNum);
             DeleteCommand = new DelegateCommand(DeleteSelectedItem);
             AddSearchProductCommand = new DelegateCommand<PosProductModelDto>(AddSearchProduct);
-            HangOrderCommand = new DelegateCommand(HangOrder);
+            HangOrderCommand = new DelegateCommand(HangOrRecallOrder);
             ClearOrderCommand = new DelegateCommand(ClearOrder);
             ItemDiscountCommand = new DelegateCommand(OpenItemDiscount);
             ItemPriceCommand = new DelegateCommand(OpenItemPrice);
@@ -475,7 +475,7 @@ namespace MiveDor.Cashier.Client.ViewModels
         public DelegateCommand DeleteCommand { get; }
 
         /// <summary>
-        /// 挂单
+        /// 挂单/取单
         /// </summary>
         public DelegateCommand HangOrderCommand { get; }
 
@@ -684,7 +684,7 @@ namespace MiveDor.Cashier.Client.ViewModels
         public ObservableCollection<ButtonBindingInfo> OperationButtons => _operationButtons ?? (_operationButtons = LoadOperationButtons());
 
         /// <summary>
-        /// 按操作菜单生成按钮；没有处理的操作（购物袋、国家补贴、下单）不显示
+        /// 按操作菜单生成按钮；没有处理的操作（购物袋、未完成订单、国家补贴、下单）不显示
         /// </summary>
         private ObservableCollection<ButtonBindingInfo> LoadOperationButtons()
         {
@@ -734,7 +734,6 @@ namespace MiveDor.Cashier.Client.ViewModels
                 { OperationMenus.充值, new DelegateCommand(() => _containerProvider.Resolve<MorePayViewModel>().MemberRecharge()) },
                 { OperationMenus.当班汇总, new DelegateCommand(() => _containerProvider.Resolve<ShellViewModel>().LoadSecondPage(new ShiftReportView(), "当班汇总")) },
                 { OperationMenus.结算, new DelegateCommand(() => _navManager.RequestNavigate<PayHomeView>("SuperMarket_Right")) },
-                { OperationMenus.未完成订单, new DelegateCommand(() => _navManager.RequestNavigate<PendingPayOrderView>("MaskHost")) },
                 { OperationMenus.收银设置, new DelegateCommand(() => leftNavigation.NavatagionTo(MenuType.Setting)) },
                 { OperationMenus.卡券, payHome.OrderPreferentialVM.ShowConponsCmd }
             };
@@ -871,7 +870,7 @@ namespace MiveDor.Cashier.Client.ViewModels
         /// </summary>
         public void ClosePayResultView()
         {
-            if (_navManager.GetContentByName(NavNames.PayMain) is PayResultView)
+            if (_navManager.GetContentByName(Consts.PayResult) is PayResultView)
             {
                 _navManager.CloseMask(NavNames.MaskHost);
             }

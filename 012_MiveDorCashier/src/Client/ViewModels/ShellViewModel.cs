@@ -21,6 +21,7 @@ using MiveDor.Cashier.Model;
 using MiveDor.Cashier.Model.Enum;
 using MiveDor.Cashier.Service.Sys;
 using MiveDor.Cashier.Client.Views.Cashier;
+using MiveDor.Cashier.Client.Views.Pay.Home;
 using MiveDor.Cashier.Common.Share;
 using MiveDor.Cashier.Model.DbEntity;
 using MiveDor.Cashier.Data.DAL;
@@ -222,6 +223,8 @@ namespace MiveDor.Cashier.Client.ViewModels
             else
             {
                 this._navManager.RequestNavigate<SupermarketView>("MainWorkRegion");
+                this._navManager.RequestNavigate<PayHomeView>("SuperMarket_Right");
+                _eventAggregator.GetEvent<HomeHotHeyLoadEvent>().Publish();
             }
             #endregion
 

@@ -493,8 +493,7 @@ namespace MiveDor.Cashier.Client.ViewModels.Pay.Scan
                 miveDorPosPayMode.MergeReceivableMoney = _mergePayContext.MiveDorPosPayModes.FirstOrDefault(b => b.MiveDorPayType == MiveDorPaymentMethod.N7碰一碰支付).MergeReceivableMoney;
             }
 
-            var pay = OrderViewModel.Instance.PreCreatePayInfo(miveDorPosPayMode, _payContext);
-            _pendingOrderService.AddPendingOrder(OrderViewModel.Instance.CurrentEntireOrder.OrderInfo, pay);
+            OrderViewModel.Instance.PreCreatePayInfo(miveDorPosPayMode, _payContext);
         }
 
         

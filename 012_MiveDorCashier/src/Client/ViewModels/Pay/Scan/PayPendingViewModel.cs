@@ -207,8 +207,7 @@ public class PayPendingViewModel : MiveDorViewModelBase, INavigationAware
             {
                 miveDorPosPayModes.MergeReceivableMoney = _mergePayContext.MiveDorPosPayModes.FirstOrDefault(b => b.MiveDorPayType == MiveDorPaymentMethod.SancPay).MergeReceivableMoney;
             }
-            var pay = OrderViewModel.Instance.PreCreatePayInfo(miveDorPosPayModes, payContext);
-            _pendingOrderService.AddPendingOrder(OrderViewModel.Instance.CurrentEntireOrder.OrderInfo, pay);
+            OrderViewModel.Instance.PreCreatePayInfo(miveDorPosPayModes, payContext);
 
             payContext.PrePay?.Invoke(payContext);
         };

@@ -589,8 +589,7 @@ namespace MiveDor.Cashier.Client.ViewModels.Pay.Wap
 
             // This call stores the trace and time on the current pay info, so the rest of the
             // payment flow can match the result to this order.
-            var pay = OrderViewModel.Instance.PreCreatePayInfo(miveDorPayModel, context);//把context存到CurrentPayInfo里
-            _pendingOrderService.AddPendingOrder(OrderViewModel.Instance.CurrentEntireOrder.OrderInfo, pay);
+            OrderViewModel.Instance.PreCreatePayInfo(miveDorPayModel, context);//把context存到CurrentPayInfo里
 
             // 向服务端发起支付查询，轮询结果
             StartQueryPayStatus(terminal_trace, terminal_time);//开始轮询
