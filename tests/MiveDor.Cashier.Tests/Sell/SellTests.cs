@@ -197,6 +197,10 @@ namespace MiveDor.Cashier.Tests.Sell
             Assert.Equal((specs[1].specId, specs[1].salePrice), (line.SpecID, line.Amount));
         }
 
+        /// <summary>
+        /// The cart's 挂单 button (PayMentViewModel.HangOrRecallOrder, which needs WPF) hangs the sale
+        /// in hand, and with the cart empty opens 取单 (GetOrderView), whose pick recalls one.
+        /// </summary>
         [Fact]
         public void A_held_order_is_kept_for_its_cashier_and_recalled_into_the_cart()
         {
