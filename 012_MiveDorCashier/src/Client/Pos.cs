@@ -132,7 +132,7 @@ namespace MiveDor.Cashier.Client
         #endregion
 
         /// <summary>
-        /// 程序启动：读取本机信息，把缓存数据交给服务层
+        /// 程序启动：读取本机信息和保存的销售配置，把缓存数据交给服务层
         /// </summary>
         public void Start()
         {
@@ -142,6 +142,15 @@ namespace MiveDor.Cashier.Client
 
             ServiceConfig.DataLoader = () => Data;
             ServiceConfig.PromotionLoader = () => Data.AllPromotionSchemes;
+            LoadSaleConfig();
+        }
+
+        /// <summary>
+        /// 加载保存的销售配置（登录界面按它的键盘模式显示键盘）
+        /// </summary>
+        public void LoadSaleConfig()
+        {
+            GlobalObject.SaleConfig = new PosSettingService().GetSaleConfig();
         }
 
         /// <summary>

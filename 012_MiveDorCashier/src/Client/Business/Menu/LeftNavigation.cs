@@ -16,11 +16,13 @@ namespace MiveDor.Cashier.Client.Business.Menu
 
         private readonly MenuManager _menuManager;
         private readonly IRegionManager _regionManager;
+        private readonly NavManager _navManager;
 
-        public LeftNavigation(MenuManager menuManager, IRegionManager regionManager)
+        public LeftNavigation(MenuManager menuManager, IRegionManager regionManager, NavManager navManager)
         {
             _menuManager = menuManager;
             _regionManager = regionManager;
+            _navManager = navManager;
         }
 
         /// <summary>
@@ -46,6 +48,7 @@ namespace MiveDor.Cashier.Client.Business.Menu
 
                 _menuManager.SetCurrentMenu(new MenuModel { Type = menuType, ViewName = moduleView });
                 _regionManager.RequestNavigate(NavRegion.MainViewRegion, moduleView);
+                _navManager.CloseMask(NavNames.MaskHost);
                 return;
             }
 

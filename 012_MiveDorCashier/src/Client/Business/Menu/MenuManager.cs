@@ -9,10 +9,12 @@ using MiveDor.Cashier.Client.Views;
 using MiveDor.Cashier.Client.Views.Cashier;
 using MiveDor.Cashier.Client.Views.Goods;
 using MiveDor.Cashier.Client.Views.Member;
+using MiveDor.Cashier.Client.Views.MemberView.New.RegisterLogin;
 using MiveDor.Cashier.Client.Views.Order;
 using MiveDor.Cashier.Client.Views.Pay;
 using MiveDor.Cashier.Client.Views.Report;
 using MiveDor.Cashier.Common.Model;
+using MiveDor.Cashier.Common.Share;
 using MiveDor.Cashier.Core.Event;
 using MiveDor.Cashier.Infrastructure.Extensions;
 using MiveDor.Cashier.Infrastructure.Global;
@@ -450,6 +452,7 @@ namespace MiveDor.Cashier.Client.Business.Menu
         private void NavigateAfter4()
         {
                 _navManager.RequestNavigate<MiveDorMemberView>(NavRegion.MainViewRegion);
+                _navManager.RequestNavigate<MemberTabView>(RegionNames.MemberHomeRegion);
         }
 
         private void NavigateAfter5()
