@@ -3,6 +3,7 @@ using MiveDor.Cashier.Common.Interface;
 using MiveDor.Cashier.Common.Model;
 using MiveDor.Cashier.Client.Business.Model;
 using MiveDor.Cashier.Client.Mask;
+using MiveDor.Cashier.Client.Views.NavigationBar;
 using Prism.Regions;
 
 namespace MiveDor.Cashier.Client.Business.Menu
@@ -37,6 +38,12 @@ namespace MiveDor.Cashier.Client.Business.Menu
                 return;
             }
 
+            // 从分类菜单（遮罩层）选择时关闭菜单
+            if (_navManager.GetContentByName(NavNames.MaskHost) is CategoryMenuView)
+            {
+                _navManager.CloseMask(NavNames.MaskHost);
+            }
+
             // 商品、库存是商品模块的主界面（模块按视图类型名登记导航），在主工作区打开
             var moduleView = ToModuleViewName(menuType);
             if (moduleView != null)
@@ -48,7 +55,6 @@ namespace MiveDor.Cashier.Client.Business.Menu
 
                 _menuManager.SetCurrentMenu(new MenuModel { Type = menuType, ViewName = moduleView });
                 _regionManager.RequestNavigate(NavRegion.MainViewRegion, moduleView);
-                _navManager.CloseMask(NavNames.MaskHost);
                 return;
             }
 
