@@ -12,6 +12,7 @@ using MiveDor.Cashier.Client.Views.Member;
 using MiveDor.Cashier.Client.Views.MemberView.New.RegisterLogin;
 using MiveDor.Cashier.Client.Views.Order;
 using MiveDor.Cashier.Client.Views.Pay;
+using MiveDor.Cashier.Client.Views.Pay.Home;
 using MiveDor.Cashier.Client.Views.Report;
 using MiveDor.Cashier.Common.Model;
 using MiveDor.Cashier.Common.Share;
@@ -431,6 +432,7 @@ namespace MiveDor.Cashier.Client.Business.Menu
             if (GlobalObject.SaleConfig.BusinessVersion == BusinessVersion.Supermarket)
             {
                 _navManager.RequestNavigate<SupermarketView>(NavRegion.MainViewRegion);
+                _navManager.RequestNavigate<PayHomeView>("SuperMarket_Right");
             }
             else
             {
