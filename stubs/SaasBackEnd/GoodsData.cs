@@ -80,7 +80,7 @@ namespace SaasBackEnd
         public List<JsonObject> Suppliers { get; } = new List<JsonObject>();
 
         /// <summary>
-        /// Categories: id, pcName, pcLevel, parentId, showNumber, deleted.
+        /// Categories: id, pcName, pcLevel, parentId, showNumber, dataStatus, deleted.
         /// </summary>
         public List<JsonObject> Categories { get; } = new List<JsonObject>();
 

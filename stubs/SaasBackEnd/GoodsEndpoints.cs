@@ -45,6 +45,9 @@ namespace SaasBackEnd
             Map(server, "open/inventory/supplier/create", (account, r) => CreateSupplier(data.Goods, r));
             Map(server, "open/product/category/save", (account, r) => SaveCategory(data.Goods, r));
             Map(server, "open/product/category/deleteTag", (account, r) => DeleteTag(data.Goods, r));
+            Map(server, "open/product/category/delete", (account, r) => DeleteCategories(data.Goods, r));
+            Map(server, "open/product/category/update", (account, r) => UpdateCategory(data.Goods, r));
+            Map(server, "open/product/category/sort", (account, r) => SortCategories(data.Goods, r));
         }
 
         /// <summary>
@@ -601,7 +604,7 @@ namespace SaasBackEnd
                     return Fail("分类名称不能为空");
                 }
 
-                if (goods.Categories.Any(c => (long)c["parentId"] == parentId && (string)c["pcName"] == name))
+                if (goods.Categories.Any(c => (long)c["parentId"] == parentId && (string)c["pcName"] == name && !IsDeleted(c)))
                 {
                     return Fail("分类名称已存在");
                 }
@@ -627,7 +630,7 @@ namespace SaasBackEnd
         private static BackEndResponse DeleteTag(GoodsData goods, BackEndRequest request)
         {
             var id = (long)Decimal(Data(request)["id"]);
-            var tag = goods.Categories.FirstOrDefault(c => (long)c["id"] == id && c["deleted"]?.GetValue<bool>() != true);
+            var tag = Category(goods, id);
             if (tag == null)
             {
                 return Fail("标签不存在");
@@ -635,6 +638,80 @@ namespace SaasBackEnd
 
             tag["deleted"] = true;
             return Ok();
+        }
+
+        /// <summary>
+        /// Deletes the categories of ids; nothing is deleted when one of them is not held.
+        /// </summary>
+        private static BackEndResponse DeleteCategories(GoodsData goods, BackEndRequest request)
+        {
+            var categories = Ids(Data(request)["ids"]).Select(id => Category(goods, id)).ToList();
+            if (categories.Count == 0 || categories.Contains(null))
+            {
+                return Fail("分类不存在");
+            }
+
+            categories.ForEach(c => c["deleted"] = true);
+            return Ok();
+        }
+
+        /// <summary>
+        /// Renames a category and sets its display number; the name may be used once under one parent.
+        /// </summary>
+        private static BackEndResponse UpdateCategory(GoodsData goods, BackEndRequest request)
+        {
+            var model = Data(request);
+            var category = Category(goods, (long)Decimal(model["id"]));
+            var name = (string)model["pcName"];
+            if (category == null)
+            {
+                return Fail("分类不存在");
+            }
+
+            if (string.IsNullOrWhiteSpace(name))
+            {
+                return Fail("分类名称不能为空");
+            }
+
+            if (goods.Categories.Any(c => c != category && (long)c["parentId"] == (long)category["parentId"] && (string)c["pcName"] == name && !IsDeleted(c)))
+            {
+                return Fail("分类名称已存在");
+            }
+
+            category["pcName"] = name;
+            category["showNumber"] = Decimal(model["showNumber"]);
+            return Ok();
+        }
+
+        /// <summary>
+        /// Sets the display number and shown state (dataStatus 1 shown, 0 hidden) of each category of level.
+        /// </summary>
+        private static BackEndResponse SortCategories(GoodsData goods, BackEndRequest request)
+        {
+            var level = (Data(request)["level"] as JsonArray ?? new JsonArray()).ToList();
+            if (level.Any(item => Category(goods, (long)Decimal(item["id"])) == null))
+            {
+                return Fail("分类不存在");
+            }
+
+            foreach (var item in level)
+            {
+                var category = Category(goods, (long)Decimal(item["id"]));
+                category["showNumber"] = Decimal(item["showNumber"]);
+                category["dataStatus"] = (int)Decimal(item["dataStatus"]);
+            }
+
+            return Ok();
+        }
+
+        private static JsonObject Category(GoodsData goods, long id)
+        {
+            return goods.Categories.FirstOrDefault(c => (long)c["id"] == id && !IsDeleted(c));
+        }
+
+        private static bool IsDeleted(JsonObject category)
+        {
+            return category["deleted"]?.GetValue<bool>() == true;
         }
 
         private static string Quantity(decimal quantity)

@@ -6,6 +6,7 @@ using MiveDor.Cashier.Client;
 using MiveDor.Cashier.Common.Global;
 using MiveDor.Cashier.Dtos.Enums;
 using MiveDor.Cashier.Dtos.Param;
+using MiveDor.Cashier.Model;
 using MiveDor.Cashier.Service.Interface;
 using MiveDor.Cashier.Service.Product;
 using MiveDor.Cashier.Tests.Support;
@@ -17,6 +18,7 @@ using Product.Model.Pack;
 using SaasBackEnd;
 using Xunit;
 using CategoryVo = MiveDor.Cashier.Model.ProductCategoryVo;
+using CategoryDelReq = MiveDor.Cashier.Model.ProductCategoryDelReq;
 
 namespace MiveDor.Cashier.Tests.Products
 {
@@ -186,6 +188,15 @@ namespace MiveDor.Cashier.Tests.Products
             // a product of the subcategory is listed under the first level
             ProductCatalog.AddProduct(1001, 2001, "红富士", "2100001", 9.9m, categoryId: long.Parse(childId));
             Assert.Equal(new[] { "红富士" }, Search(null, 20, 1, out _, typeId: long.Parse(topId), level: 1).Select(p => p.PName));
+
+            // as ClassificationViewModel.Update, ClassicalSortOrShowViewModel.SaveCategory and Deleted
+            Assert.True((await categoryUpload.UpdateCategory(new ProductCategoryPutReq { Id = long.Parse(childId), PcName = "青苹果", ShowNumber = 1 })).Success);
+            var sort = new ProductCategorySortReq { Level = new List<ProductCategorySortBean> { new ProductCategorySortBean { Id = long.Parse(topId), DataStatus = 0, ShowNumber = 0 } } };
+            Assert.True((await categoryUpload.SortCategory(sort)).Success);
+            var cloudTop = _server.Data.Goods.Categories.Single(c => (long)c["id"] == long.Parse(topId));
+            Assert.Equal((0m, 0), ((decimal)cloudTop["showNumber"], (int)cloudTop["dataStatus"]));
+            Assert.True((await categoryUpload.DelectedCategory(new CategoryDelReq { Ids = new List<long> { long.Parse(childId) } })).Success);
+            Assert.Equal("分类不存在", (await categoryUpload.DelectedCategory(new CategoryDelReq { Ids = new List<long> { long.Parse(childId) } })).Message);
 
             // a deleted category is kept with status 99 and no longer listed
             _categoryService.UpdateCategory(childId, "苹果", 1, 99);
