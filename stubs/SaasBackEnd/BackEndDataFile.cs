@@ -46,20 +46,9 @@ namespace SaasBackEnd
                 data.Goods.PutProduct(productId, specId, (string)product["pName"], barCode, (decimal)product["salePrice"],
                     (decimal?)product["vipPrice"] ?? 0, (decimal?)product["purPrice"] ?? 0, (decimal?)product["stock"] ?? 0)
                     ["weightWay"] = (int?)product["weightWay"] ?? 0;
-                data.PutDownloadRow("product/incremental/download/list", new JsonObject
-                {
-                    ["id"] = specId,
-                    ["modifyDate"] = ProductModifyDate,
-                    ["tenantId"] = tenantId,
-                    ["productId"] = productId,
-                    ["pname"] = (string)product["pName"],
-                    ["barCode"] = barCode,
-                    ["salePrice"] = product["salePrice"].DeepClone(),
-                    ["vipPrice"] = product["vipPrice"]?.DeepClone(),
-                    ["purPrice"] = product["purPrice"]?.DeepClone(),
-                    ["weightWay"] = (int?)product["weightWay"] ?? 0,
-                    ["spStatus"] = 1
-                });
+                var row = DownloadEndpoints.ProductRow(data.Goods.Products.Last(), tenantId);
+                row["modifyDate"] = ProductModifyDate;
+                data.PutDownloadRow(DownloadEndpoints.ProductPath, row);
             }
 
             data.Goods.OperateDict.AddRange(Objects(file["operateDict"]));

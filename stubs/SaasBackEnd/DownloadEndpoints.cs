@@ -2,7 +2,8 @@
 // page by page, the rows it holds (BackEndData.Downloads) that were modified at or after the date
 // the program asks from (its last sync point), oldest first. And for the product files the back end
 // keeps on its file store for the product module's download (under FileStorePath): each table's
-// rows made from the goods service's products (BackEndData.Goods), versioned as they change.
+// rows made from the goods service's products (BackEndData.Goods), versioned as they change. The
+// product download's rows follow the goods service's products too, modified when they change.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -17,6 +18,8 @@ namespace SaasBackEnd
     public static class DownloadEndpoints
     {
         public const string DateFormat = "yyyy-MM-dd HH:mm:ss";
+
+        public const string ProductPath = "product/incremental/download/list";
 
         /// <summary>
         /// The download paths of the program's base data (their DownloadDataMeta ApiPath).
@@ -36,7 +39,7 @@ namespace SaasBackEnd
             "system/setting/incremental/upload/list",
             "system/viceScreen/incremental/uploadAdInfo",
             "product-code/incremental/download/list",
-            "product/incremental/download/list",
+            ProductPath,
         };
 
         /// <summary>
@@ -173,6 +176,46 @@ namespace SaasBackEnd
             return string.Concat(hash.Select(b => b.ToString("x2"))).Substring(0, 16);
         }
 
+        /// <summary>
+        /// A product of the goods service as a row of the product download (without its modifyDate).
+        /// </summary>
+        public static JsonObject ProductRow(JsonObject product, long tenantId)
+        {
+            return new JsonObject
+            {
+                ["id"] = (long)product["specId"],
+                ["tenantId"] = tenantId,
+                ["productId"] = (long)product["productId"],
+                ["pname"] = (string)product["pName"],
+                ["barCode"] = (string)product["barCodes"].AsArray().FirstOrDefault(),
+                ["salePrice"] = (decimal)product["salePrice"],
+                ["vipPrice"] = (decimal)product["vipPrice"],
+                ["purPrice"] = (decimal)product["purPrice"],
+                ["weightWay"] = (int?)product["weightWay"] ?? 0,
+                ["spStatus"] = (bool)product["deleted"] ? Deleted : (int)product["spStatus"]
+            };
+        }
+
+        /// <summary>
+        /// A product the goods service added or changed since its download row was put gets a new
+        /// row, modified now.
+        /// </summary>
+        private static void RefreshProductRows(BackEndData data)
+        {
+            var tenantId = data.Stores.Select(s => s.TenantId).FirstOrDefault();
+            var rows = data.Downloads.TryGetValue(ProductPath, out var all) ? all : new List<JsonObject>();
+            foreach (var product in data.Goods.Products)
+            {
+                var row = ProductRow(product, tenantId);
+                var put = rows.FirstOrDefault(r => r["id"]?.ToJsonString() == row["id"].ToJsonString());
+                if (put == null || row.Any(c => !JsonNode.DeepEquals(c.Value, put[c.Key])))
+                {
+                    row["modifyDate"] = DateTime.Now.ToString(DateFormat, CultureInfo.InvariantCulture);
+                    data.PutDownloadRow(ProductPath, row);
+                }
+            }
+        }
+
         private static BackEndResponse Download(BackEndData data, string path, BackEndRequest request)
         {
             if (data.AccountByToken(request.Header("Authorization")) == null)
@@ -185,6 +228,11 @@ namespace SaasBackEnd
             var from = DateTime.TryParseExact(request.Param("date"), DateFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out var d)
                 ? d
                 : DateTime.MinValue;
+
+            if (path == ProductPath)
+            {
+                RefreshProductRows(data);
+            }
 
             var rows = data.Downloads.TryGetValue(path, out var all) ? all : new System.Collections.Generic.List<JsonObject>();
             var changed = rows

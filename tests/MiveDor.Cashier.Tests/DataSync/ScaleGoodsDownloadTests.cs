@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
+using MiveDor.Cashier.Client;
 using MiveDor.Cashier.Data.DAL;
 using MiveDor.Cashier.Dtos.Enums;
 using MiveDor.Cashier.Dtos.Product;
@@ -9,6 +10,8 @@ using MiveDor.Cashier.Service.DataSync;
 using MiveDor.Cashier.Service.Peripheral.BarcodeScales;
 using MiveDor.Cashier.Service.Product;
 using MiveDor.Cashier.Tests.Support;
+using Product.Core.Interfaces;
+using Product.Model.Request;
 using SaasBackEnd;
 using Xunit;
 
@@ -46,9 +49,7 @@ namespace MiveDor.Cashier.Tests.DataSync
         [Fact]
         public async Task The_product_download_brings_the_data_files_weighed_goods_to_a_new_scale_and_the_till()
         {
-            var done = new TaskCompletionSource<bool>();
-            DataDownloader.Instance.StartDownloadProduct(() => done.TrySetResult(true));
-            await done.Task.WaitAsync(TimeSpan.FromSeconds(20));
+            await DownloadProducts();
 
             var scales = new BarcodeScaleService();
             Assert.Equal(2, scales.AddMissingProducts(ScaleId));
@@ -57,6 +58,18 @@ namespace MiveDor.Cashier.Tests.DataSync
             // the sell lookup by barcode (product.db) still finds them, weighed
             var apple = Assert.Single(new ProductService().GetProductModelsByBarcode("100001", true, EnumShowMode.Pay, false));
             Assert.Equal(("散装苹果", 1), (apple.name, apple.weightWay));
+
+            // a price changed on the product detail screen reaches the scale with the next download
+            Assert.True(await GlobalContainer.Resolve<IProductDetailInfoService>().UpdateProductInfoPrice(new UpdateProductPriceReq { ProductId = 105, SalePrice = 13.8m, VipPrice = 11.5m, PurPrice = 8m }));
+            await DownloadProducts();
+            Assert.Equal(13.8m, scales.GetScaleProductsWithSpecial(ScaleId).Single(o => o.BarCode == "100001").UnitPrice);
+        }
+
+        private static async Task DownloadProducts()
+        {
+            var done = new TaskCompletionSource<bool>();
+            DataDownloader.Instance.StartDownloadProduct(() => done.TrySetResult(true));
+            await done.Task.WaitAsync(TimeSpan.FromSeconds(20));
         }
 
         private static void Clear()
