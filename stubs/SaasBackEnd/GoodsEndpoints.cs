@@ -213,6 +213,9 @@ namespace SaasBackEnd
             product["salePrice"] = Decimal(model["salePrice"]);
             product["vipPrice"] = Decimal(model["vipPrice"]);
             product["purPrice"] = Decimal(model["purPrice"]);
+            // the model names the weighing (WEIGHING, COUNT, else COMMON); rows carry 1, 2 or 0
+            var weightWay = (string)model["weightWay"];
+            product["weightWay"] = weightWay == "WEIGHING" ? 1 : weightWay == "COUNT" ? 2 : 0;
         }
 
         private static void AddRelationKeys(GoodsData goods, JsonObject model, List<string> codes, JsonArray keys)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using MiveDor.Cashier.Client;
@@ -11,6 +12,8 @@ using MiveDor.Cashier.Service.Peripheral.BarcodeScales;
 using MiveDor.Cashier.Service.Product;
 using MiveDor.Cashier.Tests.Support;
 using Product.Core.Interfaces;
+using Product.Infrastructure.Enums;
+using Product.Model;
 using Product.Model.Request;
 using SaasBackEnd;
 using Xunit;
@@ -26,6 +29,7 @@ namespace MiveDor.Cashier.Tests.DataSync
     public class ScaleGoodsDownloadTests : IDisposable
     {
         private const long ScaleId = 7101;
+        private const long NewScaleId = 7102;
 
         private readonly BackEndServer _server = new BackEndServer(BackEndDataFile.Load());
 
@@ -59,10 +63,23 @@ namespace MiveDor.Cashier.Tests.DataSync
             var apple = Assert.Single(new ProductService().GetProductModelsByBarcode("100001", true, EnumShowMode.Pay, false));
             Assert.Equal(("散装苹果", 1), (apple.name, apple.weightWay));
 
-            // a price changed on the product detail screen reaches the scale with the next download
+            // a price changed on the product detail screen reaches the scale with the next download,
+            // and a 称重 product added on 新增商品 reaches a new scale weighed
             Assert.True(await GlobalContainer.Resolve<IProductDetailInfoService>().UpdateProductInfoPrice(new UpdateProductPriceReq { ProductId = 105, SalePrice = 13.8m, VipPrice = 11.5m, PurPrice = 8m }));
+            var added = await GlobalContainer.Resolve<IProductAdd>().AddOrEditProduct(new ProductAddAndEditModel
+            {
+                pName = "散装香蕉",
+                barCodeList = new List<string> { "100003" },
+                salePrice = 6m,
+                pStatus = 1,
+                productTypeEnum = "COMMON",
+                weightWay = "WEIGHING"
+            }, MivedorProductType.Common);
+            Assert.True(added.Success, added.Message);
             await DownloadProducts();
             Assert.Equal(13.8m, scales.GetScaleProductsWithSpecial(ScaleId).Single(o => o.BarCode == "100001").UnitPrice);
+            Assert.Equal(3, scales.AddMissingProducts(NewScaleId));
+            Assert.Equal(("散装香蕉", 1), scales.GetScaleProductsWithSpecial(NewScaleId).Where(o => o.BarCode == "100003").Select(o => (o.Name, o.WeightWay)).Single());
         }
 
         private static async Task DownloadProducts()
@@ -77,7 +94,7 @@ namespace MiveDor.Cashier.Tests.DataSync
             ProductCatalog.Clear();
             new EntityBaseDAL<RawProduct>().DeleteAll();
             new EntityBaseDAL<ProductInfoDto>().DeleteAll();
-            new EntityBaseDAL<pos_product_InBalance>().ExecuteNonQuery("DELETE FROM pos_product_InBalance WHERE balanceId=@ScaleId", new { ScaleId });
+            new EntityBaseDAL<pos_product_InBalance>().ExecuteNonQuery("DELETE FROM pos_product_InBalance WHERE balanceId IN (@ScaleId, @NewScaleId)", new { ScaleId, NewScaleId });
         }
     }
 }
