@@ -70,14 +70,15 @@ namespace Product.Model
                 if (string.Equals(inStockNumber, value, StringComparison.Ordinal)) { return; }
                 inStockNumber = value;
                 OnPropertyChanged();
-                // The subtotal is recomputed only when this text parses and PurPrice is non-empty;
+                // The subtotal is recomputed only when this text parses and PurPrice parses;
                 // otherwise the previous subtotal stays. Example: "3" with PurPrice "2.5" gives
                 // 7.5.
                 decimal parseValue;
                 var parse = decimal.TryParse(value, out parseValue);
-                if(parse && !string.IsNullOrEmpty(PurPrice))
+                decimal priceValue;
+                if(parse && decimal.TryParse(PurPrice, out priceValue))
                 {
-                    PurPriceSubtotal = parseValue * decimal.Parse(PurPrice);
+                    PurPriceSubtotal = parseValue * priceValue;
                 }
             }
         }
@@ -97,11 +98,12 @@ namespace Product.Model
                 OnPropertyChanged();
                 decimal parseValue;
                 // Subtotal, ShowWarn and UsePurPrice change only when this text parses and
-                // InStockNumber is non-empty; otherwise they keep their previous values.
+                // InStockNumber parses; otherwise they keep their previous values.
                 var parse = decimal.TryParse(value, out parseValue);
-                if (parse && !string.IsNullOrEmpty(InStockNumber))
+                decimal numberValue;
+                if (parse && decimal.TryParse(InStockNumber, out numberValue))
                 {
-                    PurPriceSubtotal = parseValue * decimal.Parse(InStockNumber);
+                    PurPriceSubtotal = parseValue * numberValue;
                     // A zero sale price would make the margin divide by zero, so no warning is
                     // shown then.
                     if (Price == 0)
