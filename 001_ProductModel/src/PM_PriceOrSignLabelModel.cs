@@ -45,9 +45,10 @@ namespace Product.Model
                 if (!string.IsNullOrEmpty(weight))
                 {
                     // Uses SalePrice as it is now: "1.5" at 12.00 gives 18.000. A later change to
-                    // SalePrice leaves Amount as it was. Parse follows the current culture and
-                    // throws on text that is not a number, including whitespace-only text.
-                    Amount = Decimal.Parse(weight) * SalePrice;
+                    // SalePrice leaves Amount as it was. Parsing follows the current culture, and
+                    // text that is not a number, including whitespace-only text, gives zero.
+                    decimal parsedWeight;
+                    Amount = Decimal.TryParse(weight, out parsedWeight) ? parsedWeight * SalePrice : Decimal.Zero;
                 }
                 else
                 {
