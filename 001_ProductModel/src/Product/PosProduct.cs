@@ -33,10 +33,9 @@ namespace Product.Model.Product
         [Name("mnemonicCode")]
         public string MnemonicCode { get; set; }
         /// <summary>
-        /// Mapped to the same "shortName" header as ShortName, so both properties receive the same
-        /// column value.
+        /// Mapped to the "specRelationNo" header.
         /// </summary>
-        [Name("shortName")]
+        [Name("specRelationNo")]
         public string SpecRelationNo { get; set; }
         [Name("steelyardCode")]
         public string SteelyardCode { get; set; }
