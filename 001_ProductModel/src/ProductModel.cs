@@ -743,18 +743,18 @@ namespace Product.Model
                 // The backing field is set first, so Amount is calculated from the new weight.
                 SetProperty(ref weight, value);
 
-                if (!String.IsNullOrEmpty(weight))
+                decimal parsedWeight;
+                if (!String.IsNullOrEmpty(weight) && Decimal.TryParse(weight, out parsedWeight))
                 {
                     // Amount is weight times the current SalePrice, for example "1.5" at 12.00
-                    // gives 18.00. Decimal.Parse uses the current culture and throws
-                    // FormatException on text such as "abc", after the new weight is already
-                    // stored. A later SalePrice change does not update Amount; only a new Weight
+                    // gives 18.00. Decimal.TryParse uses the current culture. A later SalePrice
+                    // change does not update Amount; only a new Weight
                     // does.
-                    Amount = Decimal.Parse(weight) * SalePrice;
+                    Amount = parsedWeight * SalePrice;
                 }
                 else
                 {
-                    // Both null and empty weight reset the amount to zero.
+                    // Null, empty and non-numeric weight reset the amount to zero.
                     Amount = Decimal.Zero;
                 }
             }
