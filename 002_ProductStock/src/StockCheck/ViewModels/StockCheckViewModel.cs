@@ -560,15 +560,15 @@ namespace Product.Stock.StockCheck.ViewModels
 
             try
             {
-                // This is the number of full pages. With _totalCount 45 and PageSize 20, the
-                // result is 2, so loading stops once PageIndex passes 2.
-                var page = _totalCount / PageSize;
+                // This is the number of pages, counting a partial last page. With _totalCount 45
+                // and PageSize 20, the result is 3, so loading stops once PageIndex reaches 3.
+                var page = (_totalCount + PageSize - 1) / PageSize;
 
-                if (PageIndex <= page)
+                if (PageIndex < page)
                 {
                     HasMoreItems = true;
-                    GetData(false);
                     PageIndex++;
+                    await GetData(false);
                 }
                 else
                 {
@@ -657,8 +657,21 @@ namespace Product.Stock.StockCheck.ViewModels
             }
 
             LoadingWindowHelper.ShowLoading(string.Empty);
-            StockCheckResponse response = await _productStockList.BatchWarehouseCheck(para);
-            LoadingWindowHelper.CloseLoading();
+            StockCheckResponse response;
+            try
+            {
+                response = await _productStockList.BatchWarehouseCheck(para);
+            }
+            catch (Exception ex)
+            {
+                _logger.Error("商品盘点提交异常：" + ex);
+                Toast.Show("网络异常");
+                return;
+            }
+            finally
+            {
+                LoadingWindowHelper.CloseLoading();
+            }
             if (!response.Success)
             {
                 Toast.Show(response.Message);
