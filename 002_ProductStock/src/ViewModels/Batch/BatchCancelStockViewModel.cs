@@ -769,6 +769,11 @@ namespace Product.Stock.ViewModels.Batch
         {
             if (dialogResult.Result != ButtonResult.OK)
                 return;
+            if (SelectedCancelStockType is null)
+            {
+                Toast.Show("请选择废弃类型", MessageBoxImage.None);
+                return;
+            }
             var isPrint = dialogResult.Parameters.GetValue<bool>("IsPrint");
             var para = new BatchWarehouseCancelPara();
             para.wasteType = SelectedCancelStockType.Id;
