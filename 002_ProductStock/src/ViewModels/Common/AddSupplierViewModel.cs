@@ -303,19 +303,25 @@ namespace Product.Stock.ViewModels.Common
             // This point is reached only after Verify passed, so "result" is always true here.
             param.Add("result", Verify());
             LoadingWindowHelper.ShowLoading();
-            // The region is optional. With no area picked, CityAreaModel is null and all three
-            // codes are sent as null.
-            await _productStockList.CreateSupplier(new SupplierDetailInfo()
+            try
             {
-                contacts = this.SupplierUserName,
-                address = this.DetailArea,
-                supplierName = this.Name,
-                phone = this.Phone,
-                provinceCode = this.CityAreaModel?.provinceCode,
-                cityCode = this.CityAreaModel?.cityCode,
-                countyCode = this.CityAreaModel?.countyCode
-            });
-            LoadingWindowHelper.CloseLoading();
+                // The region is optional. With no area picked, CityAreaModel is null and all three
+                // codes are sent as null.
+                await _productStockList.CreateSupplier(new SupplierDetailInfo()
+                {
+                    contacts = this.SupplierUserName,
+                    address = this.DetailArea,
+                    supplierName = this.Name,
+                    phone = this.Phone,
+                    provinceCode = this.CityAreaModel?.provinceCode,
+                    cityCode = this.CityAreaModel?.cityCode,
+                    countyCode = this.CityAreaModel?.countyCode
+                });
+            }
+            finally
+            {
+                LoadingWindowHelper.CloseLoading();
+            }
             // The dialog closes only after the create call has finished.
             RequestClose?.Invoke(new DialogResult(ButtonResult.OK, param));
         }
