@@ -188,7 +188,7 @@ namespace Product.Stock.ViewModels.Common
             // Each level is looked up by name only inside its parent. If a level is not found,
             // that level and every level below it get null code and name and Id 0. For example, if
             // the city is not found, cityId and countyId are both 0.
-            var province = Trees.FirstOrDefault(t => t.Name == SelectedProvince);
+            var province = Trees?.FirstOrDefault(t => t.Name == SelectedProvince);
             var city = province?.Children.FirstOrDefault(t => t.Name == SelectedCity);
             var country = city?.Children.FirstOrDefault(t => t.Name == SelectedCountry);
             CityAreaModel h = new CityAreaModel()
@@ -337,7 +337,7 @@ namespace Product.Stock.ViewModels.Common
             {
                 return;
             }
-            Country = Trees.FirstOrDefault(t=>t.Name == SelectedProvince).Children.FirstOrDefault(t =>t.Name==SelectedCity).Children.Select(t => t.Name).ToList();
+            Country = Trees.FirstOrDefault(t=>t.Name == SelectedProvince)?.Children.FirstOrDefault(t =>t.Name==SelectedCity)?.Children.Select(t => t.Name).ToList() ?? new List<string>();
         }
 
         protected void OnPropertyChanged(string propertyName)
