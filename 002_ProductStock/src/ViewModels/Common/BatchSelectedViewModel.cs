@@ -302,7 +302,10 @@ namespace Product.Stock.ViewModels.Common
             else
             {
                 // On failure, only the first-in-first-out row stays in the list.
-                Toast.Show(res.Message);
+                if (res != null)
+                {
+                    Toast.Show(res.Message);
+                }
             }
         }
 
