@@ -396,9 +396,10 @@ namespace Product.Stock.ViewModels.Common
                         model.IsShowTotalNum = model.InvCheckItemList.Count > 1;
                         DataModel.RecordsList.Add(model);
                     }
-                    // After every successful non-empty load, the first record is marked checked,
-                    // including on later pages.
-                    DataModel.RecordsList.FirstOrDefault().IsCheck = true;
+                    // After every successful non-empty load, the first record is marked checked
+                    // when no record is checked yet, so a selection on later pages is kept.
+                    if (!DataModel.RecordsList.Any(r => r.IsCheck))
+                        DataModel.RecordsList.FirstOrDefault().IsCheck = true;
                     DataModel.IsShowRecordsListData = true;
                 }
                 else
@@ -428,9 +429,9 @@ namespace Product.Stock.ViewModels.Common
        /// </summary>
         public void CheckListNextPage()
         {
-            // Paging is ignored while a reload is starting, so the page number is not advanced
-            // under a fresh first page.
-            if (!_init)
+            // Paging is ignored while a reload is starting or a list request is pending, so the
+            // page number is not advanced under a fresh first page or a dropped query.
+            if (!_init && !_query)
             {
                 _listPageNum = _listPageNum + 1;
                 // false keeps the detail pane on the current record while more rows are appended.
