@@ -208,6 +208,7 @@ namespace Product.Stock.ViewModels.Common
             if (para != null)
             {
                 TypeTitle = para.Title;
+                Orther = null;
                 if (para.Items.IsNotNullAndEmpty())
                 {
                     foreach (var item in para.Items)
@@ -224,9 +225,9 @@ namespace Product.Stock.ViewModels.Common
                 }
                 OrtherReason = para.Reason;
                 Placeholder = para.Placeholder;
-                // Free-text mode is switched on whenever para is present. Without para, the title,
+                // Free-text mode is switched on when para holds an other-type item. Without para, the title,
                 // reason and placeholder from the last visit remain.
-                OrtherSelected = true;
+                OrtherSelected = Orther != null;
             }
 
             // A missing "closeRegion" key reads as false, which closes "MaskHost".
