@@ -55,10 +55,12 @@ namespace Product.Stock.ViewModels
         private bool _isInit;//进入页面时设置=true，设置后取消
 
         /// <summary>
-        /// Guards against overlapping queries; it is only reset at the end of QueryExpireList, so
-        /// an exception in the call would leave queries blocked.
+        /// Guards against overlapping queries; it is reset when QueryExpireList finishes, even if
+        /// the call throws.
         /// </summary>
         private bool _isQuary;//防止回车多次进入查询
+
+        private bool _isRequery;
 
         private ExpireManagementModel dataModel;
 
@@ -210,6 +212,10 @@ namespace Product.Stock.ViewModels
         {
             if (_isQuary)
             {
+                if (_pageNum <= 1)
+                {
+                    _isRequery = true;
+                }
                 return;
             }
             _isQuary = true;
@@ -226,7 +232,13 @@ namespace Product.Stock.ViewModels
             {
                 reqData.Input = SearchText;
             }
+            try
+            {
             var res = await _productStockService.GetExpireList(reqData);
+            if (_isRequery)
+            {
+                return;
+            }
             if (res != null && res.ExpireList != null && res.ExpireList.Any())
             {
                 // Only page 1 replaces the list; later pages are appended for scrolling.
@@ -241,8 +253,10 @@ namespace Product.Stock.ViewModels
                     model.Id = item.Id;
                     model.BatchNo = item.BatchNo;
                     // Masks the middle of the batch number, keeping 3 leading and 5 trailing
-                    // characters; numbers shorter than 5 characters make Substring throw.
-                    model.BatchNoListShowText = item.BatchNo.Substring(0, 3) + "***" + item.BatchNo.Substring(item.BatchNo.Length - 5);
+                    // characters; shorter or missing numbers are shown as they are.
+                    model.BatchNoListShowText = item.BatchNo != null && item.BatchNo.Length >= 5
+                        ? item.BatchNo.Substring(0, 3) + "***" + item.BatchNo.Substring(item.BatchNo.Length - 5)
+                        : item.BatchNo;
                     model.CoverImageAddress = item.CoverImageAddress;
                     model.GoodsBitmapImage = ResourceUtil.BuildOssmapImageUrl(item.CoverImageAddress);
                     model.DataStatus = item.DataStatus;
@@ -298,8 +312,16 @@ namespace Product.Stock.ViewModels
                     DataModel.IsShowMessage = true;
                 }
             }
-
-            _isQuary = false;
+            }
+            finally
+            {
+                _isQuary = false;
+                if (_isRequery)
+                {
+                    _isRequery = false;
+                    QueryExpireList();
+                }
+            }
         }
 
         /// <summary>
