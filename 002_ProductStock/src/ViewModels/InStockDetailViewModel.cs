@@ -43,6 +43,7 @@ namespace Product.Stock.ViewModels
         /// and in the catch, so a failed call never leaves the view stuck.
         /// </summary>
         private bool _detailQuery = false;
+        private int _detailVersion = 0;
         public InStockDetailModel DataModel { get; set; }
         /// <summary>
         /// Each read builds a new command instance, so nothing is cached between bindings.
@@ -125,6 +126,7 @@ namespace Product.Stock.ViewModels
             try
             {
                 _detailQuery = true;
+                var version = ++_detailVersion;
                 // The list is cleared before every request, so each response replaces the lines
                 // rather than adding to them.
                 DataModel.ReceiptList.Clear();
@@ -134,6 +136,7 @@ namespace Product.Stock.ViewModels
                     pageSize = _pageSize
                 };
                 var resp = await _productStockService.GetInventoryReceiptDetail(detailReq);
+                if (version != _detailVersion) return;
                 _detailQuery = false;
                 if (resp != null && resp.Success)
                 {
@@ -189,7 +192,7 @@ namespace Product.Stock.ViewModels
                                 UnitName = item.UnitName,
                                 ActualInvNum = item.ActualInvNum.ToDecimal().ToString("0.##"),
                                 BatchNo = item.BatchNo,
-                                BatchNoText = item.BatchNo.Substring(0, 3) + "***" + item.BatchNo.Substring(item.BatchNo.Length - 5),
+                                BatchNoText = item.BatchNo != null && item.BatchNo.Length >= 5 ? item.BatchNo.Substring(0, 3) + "***" + item.BatchNo.Substring(item.BatchNo.Length - 5) : item.BatchNo,
                             };
                             if (!string.IsNullOrEmpty(item.ProductProductionTime))
                             {
