@@ -159,7 +159,7 @@ namespace Product.Stock.ViewModels
                 LoadingWindowHelper.CloseLoading();
                 _detailQuery = false;
                 _logger.Error(string.Format("查询盘点记录详情异常,{0}", ex));
-                throw new Exception(ex.Message);
+                Toast.Show("盘点列表查询超时");
             }
         }
 
