@@ -315,13 +315,13 @@ public class InvCheckRecordViewModel : ProductBaseViewModel, INavigationAware
                 Toast.Show(string.IsNullOrEmpty(result?.Message) ? "盘点列表查询超时" : result?.Message, MessageBoxImage.None);
             }
         }
-        catch (Exception)
+        catch (Exception ex)
         {
             _query = false;
             LoadingWindowHelper.CloseLoading();
-            // The loading overlay and busy flag are reset before the exception is rethrown to the
-            // async void caller.
-            throw;
+            // The loading overlay and busy flag are reset and the exception is logged rather than
+            // passed to the async void caller.
+            _logger.Error($"查询盘点记录列表异常,{ex}");
         }
     }
 
@@ -486,9 +486,8 @@ public class InvCheckRecordViewModel : ProductBaseViewModel, INavigationAware
             LoadingWindowHelper.CloseLoading();
             _detailQuery = false;
             _logger.Error($"查询盘点记录详情异常,{ex}");
-            // Only the message is kept when the exception is rethrown; the full exception is
-            // logged just before.
-            throw new Exception(ex.Message);
+            // The full exception is logged just before and is not passed on to the async void
+            // caller.
         }
     }
 
@@ -532,9 +531,9 @@ public class InvCheckRecordViewModel : ProductBaseViewModel, INavigationAware
     public void OnNavigatedFrom(NavigationContext navigationContext)
     {
         DataModel.RecordsList.Clear();
-        // DetailInfo is left null until the next Init path creates a new one; PrintInCheck and
-        // detail loading need a non-null DetailInfo.
-        DataModel.DetailInfo = null;
+        // DetailInfo is replaced by an empty model; PrintInCheck and detail loading need a
+        // non-null DetailInfo.
+        DataModel.DetailInfo = new InvCheckDetailModel();
     }
 
     public void OnNavigatedTo(NavigationContext navigationContext)
