@@ -201,9 +201,9 @@ namespace Product.Stock.ViewModels
                 LoadingWindowHelper.CloseLoading();
                 _detailQuery = false;
                 _logger.Error($"查询废弃记录详情异常,{ex}");
-                // Only the message is rethrown; the full exception with its stack trace is kept
+                // Only the message is shown; the full exception with its stack trace is kept
                 // only in the log line above.
-                throw new Exception(ex.Message);
+                Toast.Show(ex.Message);
             }
         }
 
