@@ -200,7 +200,7 @@ namespace Product.Stock.ViewModels
             {
                 LoadingWindowHelper.CloseLoading();
                 _logger.Error($"待补货加载数据失败,{ex}");
-                throw new Exception(ex.Message);
+                Toast.Show(ex.Message);
             }
         }
 
