@@ -152,6 +152,10 @@ namespace Product.Stock.ViewModels
         /// </summary>
         private string _weightWay = string.Empty;
         /// <summary>
+        /// 当前查询的分类（级别、Id），不按分类查询时为空
+        /// </summary>
+        private Tuple<int, long> _queryCategory;
+        /// <summary>
         /// 所有分类列表
         /// </summary>
         private List<PosProductCategoryDto> _allCategoryList = new List<PosProductCategoryDto>();
@@ -644,18 +648,18 @@ namespace Product.Stock.ViewModels
 
             // Search by name does not page; the whole result is shown at once.
             var productDatas = _productService.QueryProductByName(searchText);
+            // 过滤主规格商品
+            if (IsFilterMasterProduct && !string.IsNullOrEmpty(MasterSpecId))
+            {
+                var master = productDatas.Find(f => f.SpecId == MasterSpecId.ToLong());
+                if (master != null)
+                {
+                    productDatas.Remove(master);
+                }
+            }
+
             if (SelectedProducts.Any())
             {
-                // 过滤主规格商品
-                if (IsFilterMasterProduct && !string.IsNullOrEmpty(MasterSpecId))
-                {
-                    var master = productDatas.Find(f => f.SpecId == MasterSpecId.ToLong());
-                    if (master != null)
-                    {
-                        productDatas.Remove(master);
-                    }
-                }
-
                 // 使用HashSet优化查询效率
                 var selectedIds = new HashSet<long>(SelectedProducts.Select(p => p.Id));
                 foreach (var p in productDatas)
@@ -667,6 +671,8 @@ namespace Product.Stock.ViewModels
                 }
             }
 
+            IsQueryAllProduct = false;
+            _queryCategory = null;
             ProductDatas = new ObservableCollection<SelectProductModelDto>(productDatas);
             // A blank search falls back to the full paged list and clears any category choice.
             GCUtil.BigDataGC();
@@ -717,7 +723,7 @@ namespace Product.Stock.ViewModels
         {
             // The unlocked check is a cheap early exit; the locked re-check below is what stops
             // two scroll events from fetching the same page twice.
-            if (!HasMoreItems || _isLoading) return;
+            if (!HasMoreItems || _isLoading || (!IsQueryAllProduct && _queryCategory == null)) return;
 
             lock (_lock)
             {
@@ -727,14 +733,17 @@ namespace Product.Stock.ViewModels
 
             try
             {
-                // LoadMore always pages the unfiltered list with _queryType and _weightWay, so
-                // after a category query or a name search, scrolling appends goods from the
-                // general list instead of that category's next page.
-                var products = _productService.GetProductInfosByPaging(out var totalCount, PageSize, PageIndex, _queryType, _weightWay, IsFilterMasterProduct, MasterSpecId);
+                // LoadMore pages the unfiltered list with _queryType and _weightWay while the full
+                // list is shown, and the chosen category after a category query; a name search
+                // shows its whole result at once and loads no more.
+                var totalCount = 0;
+                var products = IsQueryAllProduct
+                    ? _productService.GetProductInfosByPaging(out totalCount, PageSize, PageIndex, _queryType, _weightWay, IsFilterMasterProduct, MasterSpecId)
+                    : _productService.QueryProductByCategory(out totalCount, PageSize, PageIndex, _queryCategory.Item1, _queryCategory.Item2);
 
                 _logger.Info($@"选择商品加载更多数据，PageIndex={PageIndex}，PageSize={PageSize}，totalCount={totalCount}");
 
-                if (!products.Any())
+                if (products == null || !products.Any())
                 {
                     HasMoreItems = false;
                     return;
@@ -953,7 +962,8 @@ namespace Product.Stock.ViewModels
         {
             // Starts at page 1 and leaves PageIndex at 2, so the first LoadMore fetches the second
             // page; with PageSize 20 that is goods 21 to 40.
-            PageIndex = 1;
+            ResetPagination();
+            _queryCategory = null;
             var products = _productService.GetProductInfosByPaging(out var _, PageSize, PageIndex, _queryType, _weightWay, IsFilterMasterProduct, MasterSpecId);
             ProductDatas = new ObservableCollection<SelectProductModelDto>(products);
             GCUtil.BigDataGC();
@@ -1086,6 +1096,7 @@ namespace Product.Stock.ViewModels
             ClearSelected(SecondCategoryLevel);
             InitProduct();
             ResetCheckProduct();
+            IsQueryAllProduct = true;
         }
 
         /// <summary>
@@ -1102,13 +1113,15 @@ namespace Product.Stock.ViewModels
             }
 
             IsQueryAllProduct = false;
-            // PageIndex is reset to 1 but not advanced after this query, so the general paging
-            // state is left pointing at page 1.
-            PageIndex = 1;
+            // Paging restarts at page 1 of this category and is left at page 2, so LoadMore
+            // fetches the category's next page.
+            ResetPagination();
+            _queryCategory = Tuple.Create(level, productCategoryDto.Id.ToLong());
 
             var products = _productService.QueryProductByCategory(out var totalCount, PageSize, PageIndex, level, productCategoryDto.Id.ToLong());
             ProductDatas = new ObservableCollection<SelectProductModelDto>(products);
             GCUtil.BigDataGC();
+            PageIndex++;
 
             if (level == FirstCategoryLevel)
             {
