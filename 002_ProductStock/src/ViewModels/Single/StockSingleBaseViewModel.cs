@@ -320,7 +320,7 @@ namespace Product.Stock.ViewModels.Single
             if (comboxItem.Id.OrtherType())
             {
                 ortherReson = reason;
-                SelectedItem = InTypeList.Where(x => x.Id == comboxItem.Id).FirstOrDefault();
+                SetProperty(ref _selectedItem, InTypeList.Where(x => x.Id == comboxItem.Id).FirstOrDefault(), nameof(SelectedItem));
             }
             else
             {
