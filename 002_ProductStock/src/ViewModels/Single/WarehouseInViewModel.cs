@@ -257,9 +257,9 @@ namespace Product.Stock.ViewModels.Single
             // 500 ms, only the latest product's supplier is applied.
             _cts?.Cancel();
             _cts = new CancellationTokenSource();
+            var token = _cts.Token;
             Task.Run(async () =>
                      {
-                         var token = _cts.Token;
                          // 等待 500ms，支持被取消
                          await Task.Delay(500, token);
 
@@ -267,9 +267,19 @@ namespace Product.Stock.ViewModels.Single
                          // Supplier is a bound property, so it is assigned on the UI thread.
                          System.Windows.Application.Current.Dispatcher.Invoke(new Action(async () =>
                          {
-                             Supplier = await GetLastSupplier(product);
+                             try
+                             {
+                                 var supplier = await GetLastSupplier(product);
+                                 if (!token.IsCancellationRequested)
+                                 {
+                                     Supplier = supplier;
+                                 }
+                             }
+                             catch (Exception)
+                             {
+                             }
                          }));
-                     }, _cts.Token);
+                     }, token);
         }
 
         /// <summary> 设置供应商
@@ -484,10 +494,21 @@ namespace Product.Stock.ViewModels.Single
             reqBatchWarehouser.inboundList.Add(subItem);
 
             LoadingWindowHelper.ShowLoading();
-            BatchWarehouseInResponse res = await _productStockList.BatchWarehouseIn(reqBatchWarehouser);
-            // The loading window is closed before the result is checked, and it is not closed if
-            // the call throws.
-            LoadingWindowHelper.CloseLoading();
+            BatchWarehouseInResponse res;
+            try
+            {
+                res = await _productStockList.BatchWarehouseIn(reqBatchWarehouser);
+            }
+            catch (Exception)
+            {
+                res = null;
+            }
+            finally
+            {
+                // The loading window is closed before the result is checked, also when the call
+                // throws.
+                LoadingWindowHelper.CloseLoading();
+            }
             if (res != null && res.Success)
             {
                 Toast.Success("商品入库成功");
