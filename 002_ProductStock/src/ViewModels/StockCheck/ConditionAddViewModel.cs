@@ -102,8 +102,8 @@ namespace Product.Stock.ViewModels.StockCheck
         private int _negativeCount;
 
         /// <summary>
-        /// Set only by PerformStackPanelClick. If the user confirms without clicking, it is 0 even
-        /// though ConditionType defaults to OverMonth.
+        /// Set by PerformStackPanelClick, and to the OverMonth count when the dialog opens with
+        /// ConditionType defaulting to OverMonth.
         /// </summary>
         private int _totalCount;
 
@@ -159,6 +159,7 @@ namespace Product.Stock.ViewModels.StockCheck
             OverYearCount = result.ActualData.OverYear.ToInt(0, NumberStyles.Integer);
             NegativeCount = result.ActualData.NegativeInventory.ToInt(0, NumberStyles.Integer);
             ConditionType = ConditionType.OverMonth;
+            _totalCount = OverMonthCount;
         }
 
         private void Cancel()
