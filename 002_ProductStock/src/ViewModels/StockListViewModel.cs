@@ -779,7 +779,7 @@ namespace Product.Stock.ViewModels
                     QueryDb();
                     if (item != null)
                     {
-                        var temp = StockDtos.Where(x => x.SpecId == x.SpecId).FirstOrDefault();
+                        var temp = StockDtos.Where(x => x.SpecId == item.SpecId).FirstOrDefault();
                         StockSelectedItem = temp;
                     }
                 });
