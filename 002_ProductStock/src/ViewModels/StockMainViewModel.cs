@@ -281,6 +281,7 @@ namespace Product.Stock.ViewModels
             }
             // Once StockList is set, GetWarning can update the flags on the tab models.
             StockList = new ManualObservableCollection<StockTitleModel>(stockList);
+            PreStockTitle = StockTitleEmun.StockManagement;
             GetWarning();
             _navRegionManager.NavProductRegion("Stock", StockTitleEmun.StockManagement.GetDescription(), "StockListView");
         }
