@@ -242,9 +242,8 @@ namespace Product.Stock.ViewModels
             if (DataModel.IsCheckStockWarnBtn)
             {
                 req.CustomSafetyQuantity = DataModel.InvAuthorityInfo.CustomSafetyQuantity;
-                // The value "1 " with a trailing space is exactly what is sent when the shelf
-                // limit is on.
-                req.InventoryWarning = DataModel.IsStockShelfLift ? "1 " : "2";
+                // The value "1" is sent when the shelf limit is on, and "2" when it is off.
+                req.InventoryWarning = DataModel.IsStockShelfLift ? "1" : "2";
             }
             else
             {
