@@ -52,11 +52,13 @@ namespace MiveDor.Cashier.UI.Controls
 
         private void SubCustomButton_Click(object sender, RoutedEventArgs e)
         {
+            argsSub.Handled = false;
             this.RaiseEvent(argsSub);
         }
 
         private void ADDCustomButton_Click(object sender, RoutedEventArgs e)
         {
+            argsAdd.Handled = false;
             this.RaiseEvent(argsAdd);
         }
 
