@@ -57,9 +57,9 @@ namespace MiveDor.Cashier.UI.Controls
         void ValueChanged()
         {
             List<BestSaleContorlModel> model = new List<BestSaleContorlModel>();
-            var sum = BestSelling.Sum(x => x.Quantity);
+            var sum = BestSelling?.Sum(x => x.Quantity) ?? 0;
             int i = 1;
-            foreach (var best in BestSelling)
+            foreach (var best in BestSelling ?? new List<BestSellingModel>())
             {
                 double percentage;
                 string percentageText;
