@@ -24,6 +24,7 @@ namespace MiveDor.Cashier.UI.Controls.CalendarSelector
             // Fill the grid with the current month so the popup shows days before any SelectedDate
             // arrives.
             SetCalendar(DateTime.Now.Year, DateTime.Now.Month);
+            SetTimeControl();
         }
         /// <summary>
         /// 小时，分钟，秒初始化
@@ -405,14 +406,14 @@ namespace MiveDor.Cashier.UI.Controls.CalendarSelector
         /// <param name="newSelectDate"></param>
         private void ChooseDateMethod(DateTime newSelectDate)
         {
-            // Both branches store the date at midnight, so picking a day drops any hour, minute or
-            // second picked before it.
+            // Picking a day keeps the time: the current hour, minute and second when no date is
+            // set, otherwise the time of SelectedDate.
             if (!SelectedDate.HasValue)
             {
-                SelectedDate = new DateTime(newSelectDate.Year, newSelectDate.Month, newSelectDate.Day);
+                SelectedDate = new DateTime(newSelectDate.Year, newSelectDate.Month, newSelectDate.Day, CurrentHour, CurrentMinute, CurrentSecond);
                 return;
             }
-            SelectedDate = new DateTime(newSelectDate.Year, newSelectDate.Month, newSelectDate.Day);
+            SelectedDate = new DateTime(newSelectDate.Year, newSelectDate.Month, newSelectDate.Day, SelectedDate.Value.Hour, SelectedDate.Value.Minute, SelectedDate.Value.Second);
         }
 
         private DelegateCommand<object> _chooseHourCommand;
