@@ -50,12 +50,13 @@ namespace MiveDor.Cashier.UI.Controls
                     {
                         // A failing change at offset 0 wipes the whole text. Elsewhere only one
                         // character at the change offset is removed, so a paste in mid-text loses
-                        // only its first character.
+                        // only its first character. A deletion at the end leaves nothing there to
+                        // remove, and the text stays as it is.
                         if (e.Changes.First().Offset == 0)
                         {
                             Text = "";
                         }
-                        else
+                        else if (e.Changes.First().Offset < Text.Length)
                         {
                             // Assigning Text runs this method again, so the shorter text is
                             // checked in turn. For example, with pattern ^\d*$, typing "a" after
