@@ -67,7 +67,7 @@ namespace MiveDor.Cashier.UI.Controls
             {
                 drawingContext.DrawRoundedRectangle(brush, null, rect, height, width);
                 // Text is always Arial 16 in white, whatever the control's font settings.
-                FormattedText fo = new FormattedText(Frist, System.Globalization.CultureInfo.CurrentCulture,
+                FormattedText fo = new FormattedText(Frist ?? string.Empty, System.Globalization.CultureInfo.CurrentCulture,
                      FlowDirection.LeftToRight, new Typeface("Arial"), 16, CovertorBrush("#FFFFFF"));
                 drawingContext.DrawEllipse(redbrush, null, new Point(radiousX, radiousY), r, r);
                 // Text is centred in the space left of the knob: (100-20-6)/2 puts its centre at
@@ -78,7 +78,7 @@ namespace MiveDor.Cashier.UI.Controls
             {
                 brush = CovertorBrush("#CCCCCC");
                 drawingContext.DrawRoundedRectangle(brush, null, rect, height, width);
-                FormattedText fo = new FormattedText(Last, System.Globalization.CultureInfo.CurrentCulture,
+                FormattedText fo = new FormattedText(Last ?? string.Empty, System.Globalization.CultureInfo.CurrentCulture,
                     FlowDirection.LeftToRight, new Typeface("Arial"), 16, CovertorBrush("#FFFFFF"));
                 radiousX = rect.Left + r + 3;
                 radiousY = r + 3 + rect.Top;
