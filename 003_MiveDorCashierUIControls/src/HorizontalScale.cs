@@ -39,10 +39,10 @@ namespace MiveDor.Cashier.UI.Controls
 
                 // Multiples of 10 get a label, shifted left by 2 pixels per digit, plus the
                 // longest tick.
-                if (i % 10 == 0)
+                if ((Minimum + i) % 10 == 0)
                 {
-                    var length = i.ToString().Length * 2;
-                    maxText = new FormattedText(i.ToString(),
+                    var length = (Minimum + i).ToString().Length * 2;
+                    maxText = new FormattedText((Minimum + i).ToString(),
                                             System.Globalization.CultureInfo.GetCultureInfo("en-us"),
                                              FlowDirection.LeftToRight,
                                              new Typeface("Verdana"),
@@ -51,7 +51,7 @@ namespace MiveDor.Cashier.UI.Controls
                     dc.DrawLine(PPpen, new Point(firstTickPosition, firstLeft), new Point(firstTickPosition, 27));
                 }
                 // Multiples of 5 reach y = 29; all other ticks reach only y = 32.
-                if (i % 5 == 0)
+                if ((Minimum + i) % 5 == 0)
                 {
                     dc.DrawLine(PPpen, new Point(firstTickPosition, firstLeft), new Point(firstTickPosition, 29));
                 }
