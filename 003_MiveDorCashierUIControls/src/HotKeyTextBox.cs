@@ -40,6 +40,7 @@ namespace MiveDor.Cashier.UI.Controls
         public HotKeyTextBox()
         {
             Loaded += HotKeyTextBox_Loaded;
+            Unloaded += HotKeyTextBox_Unloaded;
             // One tip window per box, reused by every show and hide.
             window = new Window()
             {
@@ -58,8 +59,27 @@ namespace MiveDor.Cashier.UI.Controls
             SelectionStart = Text.Length;
         }
 
+        private void HotKeyTextBox_Unloaded(object sender, RoutedEventArgs e)
+        {
+            if (window != null)
+            {
+                window.Close();
+                window = null;
+            }
+        }
+
         private void HotKeyTextBox_Loaded(object sender, RoutedEventArgs e)
         {
+            if (window == null)
+            {
+                window = new Window()
+                {
+                    Width = 420,
+                    Height = 80,
+                    Topmost = true,
+                };
+                window.Style = (Style)FindResource("tipWindow");
+            }
             // Loaded can fire again when the box is re-added to a tree. The null checks keep each
             // handler from being attached twice.
             if (PART_clear == null)
@@ -92,7 +112,7 @@ namespace MiveDor.Cashier.UI.Controls
         private void PART_tip_MouseLeave(object sender, MouseEventArgs e)
         {
             // Hidden rather than closed, since a closed window cannot be shown again.
-            window.Hide();
+            window?.Hide();
         }
 
         private void PART_tip_MouseEnter(object sender, MouseEventArgs e)
