@@ -259,6 +259,7 @@ namespace MiveDor.Cashier.UI.Controls
             if (_canvas != null)
             {
                 mouseDown = true;
+                (sender as UIElement)?.CaptureMouse();
                 // The start point is in canvas coordinates so that the offsets below add directly
                 // to Canvas.Left and Canvas.Top.
                 startPoint = e.GetPosition(_canvas);
@@ -323,6 +324,7 @@ namespace MiveDor.Cashier.UI.Controls
         {
             // This ends the drag; moves after this no longer reposition the keyboard.
             mouseDown = false;
+            (sender as UIElement)?.ReleaseMouseCapture();
         }
         #endregion
     }
