@@ -11,6 +11,7 @@ namespace MiveDor.Cashier.UI.Controls
     {
         protected override void OnRender(DrawingContext dc)
         {
+            base.OnRender(dc);
             var defBrush = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#FFC0C0C0"));
             var PPpen = new Pen
             {
