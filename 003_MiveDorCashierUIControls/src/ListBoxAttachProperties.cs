@@ -54,7 +54,7 @@ namespace MiveDor.Cashier.UI.Controls
             // 获得滚动条
             ScrollViewer sv = UiComponentHelper.FindVisualChildItem<ScrollViewer>(listbox, "PARM_ScrollViewer");
 
-            if (listbox.SelectedItems != null)
+            if (sv != null && listbox.SelectedItems != null)
             {
                 //  选中的位置距离滚动条的偏移量
 
@@ -87,8 +87,9 @@ namespace MiveDor.Cashier.UI.Controls
                 // Row height is read from the first item's container. It is kept in a static that
                 // every ListBox using this property shares. A zero height (not yet measured) keeps
                 // the last stored value.
-                double tempHeight = (listBox.ItemContainerGenerator
-                    .ContainerFromItem(listBox.Items[0]) as ListBoxItem).ActualHeight;
+                ListBoxItem firstContainer = listBox.ItemContainerGenerator
+                    .ContainerFromItem(listBox.Items[0]) as ListBoxItem;
+                double tempHeight = firstContainer != null ? firstContainer.ActualHeight : 0;
                 if (tempHeight > 0)
                 {
                     // 获得每个项的平均高度
