@@ -123,10 +123,12 @@ namespace MiveDor.Cashier.UI.Behavior
             else if (t.Text == ".")
             {
                 t.Text = "0.";
+                t.CaretIndex = t.Text.Length;
             }
             else if (string.IsNullOrWhiteSpace(t.Text) && e.Text == ".")
             {
                 t.Text = "0.";
+                t.CaretIndex = t.Text.Length;
             }
 
             // An empty box also takes the else branch, because its selected text and its text are
