@@ -47,8 +47,8 @@ namespace MiveDor.Cashier.UI.Behavior
         }
 
         /// <summary>
-        /// Index 0 is the highlighted item. Items stay in this list until they are the first item
-        /// and ShowBackground turns false.
+        /// Index 0 is the highlighted item. Items stay in this list until their ShowBackground
+        /// turns false.
         /// </summary>
         static List<TreeViewItem> _LastItems = new List<TreeViewItem>();
         private static void OnShowBackground(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -76,8 +76,8 @@ namespace MiveDor.Cashier.UI.Behavior
                 }
                 else
                 {
-                    // Only the highlighted item can clear. The highlight then passes to the new
-                    // first item.
+                    // A cleared item leaves the list. If it was highlighted, the highlight passes
+                    // to the new first item.
                     if (_LastItems.FirstOrDefault() == t)
                     {
                         t.Background = new SolidColorBrush(Colors.Transparent);
@@ -86,6 +86,10 @@ namespace MiveDor.Cashier.UI.Behavior
                         {
                             _LastItems[0].Background = GetMouseTouchBrush(d);
                         }
+                    }
+                    else
+                    {
+                        _LastItems.Remove(t);
                     }
                 }
             }
