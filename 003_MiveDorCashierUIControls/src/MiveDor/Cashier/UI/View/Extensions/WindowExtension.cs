@@ -316,7 +316,7 @@ namespace MiveDor.Cashier.UI.View.Extensions
                 topmost = WindowManager.GetTopmostWindow();
             }
             // A null topmost falls back to the window WindowManager reports as topmost.
-            RemoveDialogParentMask(topmost);
+            RemoveDialogParentMask(topmost, appendMode);
         }
 
         private static void RemoveDialogParentMask(Window nowparent, bool appendMode = true)
@@ -380,6 +380,7 @@ namespace MiveDor.Cashier.UI.View.Extensions
             }
 
             // 如果面板上没有就追加
+            elementToAppend.Name = elementUniqueName;
             panel.Children.Add(elementToAppend);
             return elementToAppend;
         }
