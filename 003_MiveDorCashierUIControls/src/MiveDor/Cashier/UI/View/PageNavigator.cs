@@ -1,6 +1,7 @@
 using System;
 using MiveDor.Cashier.Infrastructure.ExceptionHandling;
 using System.Windows.Controls;
+using System.Windows.Navigation;
 
 namespace MiveDor.Cashier.UI.View
 {
@@ -59,14 +60,20 @@ namespace MiveDor.Cashier.UI.View
                 target.DataContext = viewModel;
             }
             var frame = GetFrameForced();
-            // With resetStack, every back entry is removed before navigating, so earlier pages can
-            // no longer be reached with GoBack.
+            // With resetStack, every back entry is removed once the navigation has loaded, so earlier
+            // pages can no longer be reached with GoBack.
             if (resetStack)
             {
-                while (frame.CanGoBack)
+                LoadCompletedEventHandler handler = null;
+                handler = (s, e) =>
                 {
-                    frame.RemoveBackEntry();
-                }
+                    frame.LoadCompleted -= handler;
+                    while (frame.CanGoBack)
+                    {
+                        frame.RemoveBackEntry();
+                    }
+                };
+                frame.LoadCompleted += handler;
             }
             frame.Navigate(target);
         }
