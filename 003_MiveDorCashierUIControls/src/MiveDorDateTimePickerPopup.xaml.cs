@@ -104,6 +104,7 @@ namespace MiveDor.Cashier.UI.Controls
                 return;
             }
             DateTime newSelectDate = (DateTime)e.NewValue;
+            bool shownMonthSame = datepicker.CurrentYear == newSelectDate.Year && datepicker.CurrentMonth == newSelectDate.Month;
             datepicker.CurrentYear = newSelectDate.Year;
             datepicker.CurrentMonth = newSelectDate.Month;
             datepicker.CurrentDay = newSelectDate.Day;
@@ -114,7 +115,7 @@ namespace MiveDor.Cashier.UI.Controls
             if (e.OldValue != null)
             {
                 DateTime oldSelectDate = (DateTime)e.OldValue;
-                if (newSelectDate.Year == oldSelectDate.Year && newSelectDate.Month == oldSelectDate.Month)
+                if (shownMonthSame && newSelectDate.Year == oldSelectDate.Year && newSelectDate.Month == oldSelectDate.Month)
                 {
                     return;
                 }
