@@ -152,6 +152,7 @@ namespace MiveDor.Cashier.UI.Controls
 
         protected override void OnTextChanged(TextChangedEventArgs e)
         {
+            base.OnTextChanged(e);
             // This runs on every change, including clears by Delete or Backspace and values set
             // through binding, so the command also runs when the shortcut is cleared.
             OnStartCommand();
