@@ -29,6 +29,7 @@ namespace MiveDor.Cashier.UI.Controls
 
         protected override void OnTextChanged(TextChangedEventArgs e)
         {
+            base.OnTextChanged(e);
             try
             {
                 // Putting oldText back assigns Text again and re-enters this method. The equal
