@@ -114,6 +114,10 @@ namespace MiveDor.Cashier.UI.Controls
             {
                 ItemSelectedCount = ItemSelectedCount - 1;
             }
+            else if (e.Action == NotifyCollectionChangedAction.Reset)
+            {
+                ItemSelectedCount = 0;
+            }
 
             // An emptied list also unticks the header toggle.
             if(PART_CheckAll!=null&& Items.Count==0)
