@@ -89,18 +89,24 @@ namespace MiveDor.Cashier.UI.Controls
         }
 
         /// <summary>
-        /// Any edit is clamped to 0..maxValue and written back, which can raise this handler again
+        /// Any edit outside 0..maxValue is clamped and written back, which can raise this handler again
         /// with the clamped text. Example: with a ceiling of 5, typing 8 gives 5.
         /// </summary>
         private void PART_limitQty_TextChanged(object sender, TextChangedEventArgs e)
         {
             decimal count = 0;
-            decimal.TryParse(PART_limitQty.Text, out count);
-            if (count < 0)
-                count = 0;
-            if (count > maxValue)
-                count = maxValue;
-            PART_limitQty.Text = count.ToString();
+            if (!decimal.TryParse(PART_limitQty.Text, out count))
+                return;
+            decimal clamped = count;
+            if (clamped < 0)
+                clamped = 0;
+            if (clamped > maxValue)
+                clamped = maxValue;
+            if (clamped != count)
+            {
+                PART_limitQty.Text = clamped.ToString();
+                PART_limitQty.CaretIndex = PART_limitQty.Text.Length;
+            }
         }
 
         private void PART_minus_Click(object sender, RoutedEventArgs e)
