@@ -71,6 +71,7 @@ namespace MiveDor.Cashier.UI.Controls
         /// </summary>
         protected override void OnTextChanged(TextChangedEventArgs e)
         {
+            base.OnTextChanged(e);
             if (IsRealTime)
                 OnSearchStarted();
         }
