@@ -69,6 +69,7 @@ namespace MiveDor.Cashier.UI.Controls
                 {
                     value = Items.Count;
                 }
+                itemSelectedCount = value;
             }
         }
 
