@@ -198,15 +198,16 @@ namespace MiveDor.Cashier.UI.Controls
         //粘贴
         private void OnPasting(object sender, DataObjectPastingEventArgs e)
         {
-            // Non-string clipboard data returns without cancelling. Only the pasted string on its
-            // own is checked, not the text it would make once inserted.
+            // Non-string clipboard data returns without cancelling. The text it would make once
+            // inserted, with any selection replaced, is checked.
             Type stringType = typeof(string);
             if (!e.DataObject.GetDataPresent(stringType))
                 return;
 
             string text = (string)e.DataObject.GetData(stringType);
+            string textNew = SelectionLength > 0 ? Text.Remove(SelectionStart, SelectionLength).Insert(SelectionStart, text) : Text.Insert(CaretIndex, text);
              
-            if (!CheckText(text))
+            if (!CheckText(textNew))
             {
                 e.CancelCommand();
             }
@@ -285,8 +286,8 @@ namespace MiveDor.Cashier.UI.Controls
                     e.Handled = true;
                     return;
                 }
-                // Return is the only place _scanCharCount is reset. A pause longer than one second
-                // clears the buffer but keeps the count.
+                // Return resets _scanCharCount. A pause longer than one second clears the buffer
+                // and the count.
                 if (e.Key == Key.Return)
                 {
                     //遇到回车则重置状态，因为可能本次扫描输入早已截止但未检测到，导致下一次从这里开始的计数受到以往输入的影响.
@@ -312,6 +313,7 @@ namespace MiveDor.Cashier.UI.Controls
                     {
                         //已超过间隔时间单位ms，当前从头开始输入，将下次的文本输入清空，此次将被输入
                         _scanBuffer.Clear();
+                        _scanCharCount = 0;
                         if (_logger.IsDebugEnabled)
                         {
                             _logger.Debug($"由于两次输入间隔时间{interval}ms超出了既定值，判断为不同的输入序列，已清空之前输入");
