@@ -221,16 +221,18 @@ namespace MiveDor.Cashier.UI.Controls
         {
             _isOpen = true;
             var time = GetSelectedTime();
-            // A part already at zero is not decremented, so the value never goes below 00:00:00.
-            if (hourTime.Focus() && time.Hour > 0)
+            // The - and + buttons take no focus, so the hour, minute or second box the user clicked
+            // keeps it and is the part stepped. A part already at zero is not decremented, so the
+            // value never goes below 00:00:00.
+            if (hourTime.IsFocused && time.Hour > 0)
             {
                 time = time.AddHours(-1);
             }
-            else if (minuteTime.Focus() && time.Minute > 0)
+            else if (minuteTime.IsFocused && time.Minute > 0)
             {
                 time = time.AddMinutes(-1);
             }
-            else if (secondTime.Focus() && time.Second > 0)
+            else if (secondTime.IsFocused && time.Second > 0)
             {
                 time = time.AddSeconds(-1);
             }
@@ -281,17 +283,17 @@ namespace MiveDor.Cashier.UI.Controls
         {
             _isOpen = true;
             var time = GetSelectedTime();
-            if (hourTime.Focus())
+            if (hourTime.IsFocused)
             {
                 // There is no upper guard. 23:30:00 plus one hour becomes 00:30:00, and the date
                 // stays that of SelectedDate, not the next day.
                 time = time.AddHours(1);
             }
-            else if (minuteTime.Focus())
+            else if (minuteTime.IsFocused)
             {
                 time = time.AddMinutes(1);
             }
-            else if (secondTime.Focus())
+            else if (secondTime.IsFocused)
             {
                 time = time.AddSeconds(1);
             }
