@@ -292,7 +292,7 @@ namespace MiveDor.Cashier.UI.Controls
 
         private void XDataGrid_SelectionChanged1(object sender, SelectionChangedEventArgs e)
         {
-            if (SelectedItemsList != null)
+            if (SelectedItemsList != null && ReferenceEquals(e.OriginalSource, this))
             {
                 // Added items are copied only if absent, so the list holds no duplicates. A null
                 // list turns the mirroring off.
