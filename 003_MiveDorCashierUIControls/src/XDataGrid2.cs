@@ -346,7 +346,7 @@ namespace MiveDor.Cashier.UI.Controls
         }
         private void XDataGrid_SelectionChanged1(object sender, SelectionChangedEventArgs e)
         {
-            if (SelectedItemsList != null)
+            if (SelectedItemsList != null && e.OriginalSource == this)
             {
                 foreach (var v in e.AddedItems)
                 {
@@ -703,7 +703,12 @@ namespace MiveDor.Cashier.UI.Controls
                                                 text = result?.ToString();
                                             }
 
-                                            dataListSource[i].Content = string.IsNullOrEmpty(text) ? "" : text;
+                                            int displayIndex = dataGrid.Columns[i].DisplayIndex;
+                                            var cell = dataListSource.FirstOrDefault(x => x.Index == displayIndex);
+                                            if (cell != null)
+                                            {
+                                                cell.Content = string.IsNullOrEmpty(text) ? "" : text;
+                                            }
                                         }
                                         else
                                         {
