@@ -27,8 +27,7 @@ namespace MiveDor.Cashier.UI.Controls
             Loaded += XPopup_Loaded;
             Opened += XPopup_Opened;
             Closed += XPopup_Closed;
-            // Any key pressed while focus is inside the popup closes it, whether or not
-            // AnyKeyClose is set.
+            // Any key pressed while focus is inside the popup closes it when AnyKeyClose is set.
             PreviewKeyDown += XPopup_PreviewKeyDown;
             HiddenTextBox.PreviewKeyDown += HiddenTextBox_PreviewKeyDown;
             MouseLeftButtonDown += XPopup_MouseLeftButtonDown;
@@ -87,7 +86,10 @@ namespace MiveDor.Cashier.UI.Controls
 
         private void XPopup_PreviewKeyDown(object sender, KeyEventArgs e)
         {
-            CloseInternal();
+            if (AnyKeyClose)
+            {
+                CloseInternal();
+            }
         }
 
         private void XPopup_Closed(object sender, EventArgs e)
