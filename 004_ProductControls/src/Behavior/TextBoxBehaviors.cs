@@ -390,22 +390,26 @@ namespace Product.Controls.Behavior
             else if (textBox.Text == ".")
             {
                 textBox.Text = "0.";
+                textBox.CaretIndex = textBox.Text.Length;
             }
             else if (string.IsNullOrWhiteSpace(textBox.Text) && e.Text == ".")
             {
                 textBox.Text = "0.";
+                textBox.CaretIndex = textBox.Text.Length;
             }
 
             // IsDecimal2 is used when the whole text is selected, and also when the box is empty,
             // since both strings are then empty. Otherwise ValidateDecimal is used. In both cases
-            // the candidate is the current text with the input appended, wherever the caret is.
+            // the candidate is the text as it would be after typing, with the selection replaced
+            // by the input at the caret.
+            string candidate = textBox.Text.Remove(textBox.SelectionStart, textBox.SelectionLength).Insert(textBox.SelectionStart, e.Text);
             if (textBox.SelectedText != textBox.Text)
             {
-                e.Handled = !ValidatorHelper.ValidateDecimal(textBox.Text + e.Text);
+                e.Handled = !ValidatorHelper.ValidateDecimal(candidate);
             }
             else
             {
-                e.Handled = !ValidatorHelper.IsDecimal2(textBox.Text + e.Text);
+                e.Handled = !ValidatorHelper.IsDecimal2(candidate);
             }
         }
 
@@ -690,7 +694,7 @@ namespace Product.Controls.Behavior
             TextBox textBox = (TextBox)sender;
 
             // 检查输入是否满足数字和小数点的条件
-            if (!IsValidNumericInput(textBox.Text.Insert(textBox.CaretIndex, e.Text), true))
+            if (!IsValidNumericInput(textBox.Text.Remove(textBox.SelectionStart, textBox.SelectionLength).Insert(textBox.SelectionStart, e.Text), true))
             {
                 e.Handled = true; // 阻止输入
             }
@@ -716,7 +720,9 @@ namespace Product.Controls.Behavior
             if (e.DataObject.GetDataPresent(DataFormats.Text))
             {
                 string pasteText = (string)e.DataObject.GetData(DataFormats.Text);
-                if (!IsValidNumericInput(pasteText, true))
+                TextBox textBox = (TextBox)sender;
+                string merged = textBox.Text.Remove(textBox.SelectionStart, textBox.SelectionLength).Insert(textBox.SelectionStart, pasteText);
+                if (!IsValidNumericInput(merged, true))
                 {
                     e.CancelCommand(); // 阻止粘贴
                 }
