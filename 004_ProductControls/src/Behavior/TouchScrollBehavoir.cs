@@ -69,6 +69,7 @@ namespace Product.Controls.Behavior
 
         protected override void OnDetaching()
         {
+            _captures.Remove(AssociatedObject);
             if (IsEnableTouchScroll)
             {
                 // Removing a new delegate works because delegates compare equal by target and
@@ -106,9 +107,9 @@ namespace Product.Controls.Behavior
         // 释放鼠标捕获的在窗体中的位置
         private void target_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            // Ends the drag. The press entry stays in _captures until the next press overwrites
-            // it.
+            // Ends the drag and drops the press entry from _captures.
             IsCanTouchEnable = false;
+            _captures.Remove(sender);
             AssociatedObject.ReleaseMouseCapture();
         }
 
