@@ -240,6 +240,10 @@ namespace Product.Controls.Controls
                     }
                     break;
             }
+            if ((e.Key >= Key.D0 && e.Key <= Key.D9) || (e.Key >= Key.NumPad0 && e.Key <= Key.NumPad9))
+            {
+                e.Handled = true;
+            }
             base.OnPreviewKeyDown(e);
         }
     }
