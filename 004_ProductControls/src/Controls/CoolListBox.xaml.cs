@@ -114,7 +114,7 @@ namespace Product.Controls.Controls
         {
             // Visibility is decided only here. Later changes to the Recently collection do not
             // show or hide the section until Types is assigned again.
-            if (Recently.Count == 0)
+            if (Recently == null || Recently.Count == 0)
             {
                 grid.Visibility = Visibility.Collapsed;
             }
@@ -200,7 +200,7 @@ namespace Product.Controls.Controls
                 // lookup.
                 if (IsFirstLetterEnglish(item.Name))
                 {
-                    var text = item.Name[0];
+                    var text = char.ToUpperInvariant(item.Name[0]);
                     this.AddDicToinary(text.ToString(), item);
                 }
                 else if (PinyinHelper.ToHanyuPinyinStringArray(item.Name.First()) == null)
