@@ -137,7 +137,7 @@ namespace Product.Controls.Controls.Roll
                 }
                 else
                 {
-                    _downOrUp += num * 50;
+                    _downOrUp -= num * 50;
                 }
 
 
