@@ -147,7 +147,7 @@ namespace Product.Controls.Controls
                 } 
                 else
                 {
-                    _downOrUp += T*50;
+                    _downOrUp -= T*50;
 
                 }
                 // Moves at most one unit per mouse move, whatever T is. The drag origin restarts
@@ -157,7 +157,7 @@ namespace Product.Controls.Controls
                     int v = currentValue;
                     // Dragging down shows smaller values, the same direction as scrolling the
                     // wheel up in OnPreviewMouseWheel.
-                    if ( _downOrUp > 0)
+                    if ( T > 0)
                     {
                         v =currentValue-1;
                     }
