@@ -137,6 +137,7 @@ public class SearchBarTextBox : TextBox, ICommandSource
 
     protected override void OnTextChanged(TextChangedEventArgs e)
     {
+        base.OnTextChanged(e);
         // MaxLength limits only typed input, so text set from code may exceed it, and such text
         // does not search. MaxLength 0 means no limit.
         if (MaxLength > 0 && this.Text.Length > MaxLength)
