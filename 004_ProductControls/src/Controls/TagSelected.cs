@@ -258,7 +258,9 @@ namespace Product.Controls.Controls
             {
                 // Models are matched by displayed text, which carries the padding in delete mode.
                 // With duplicate names the first model wins.
-                var current = TagModels.FirstOrDefault(t => IsDelected ? t.Name + " \u00A0\u00A0" == tag.Text : t.Name == tag.Text);
+                var current = TagModels?.FirstOrDefault(t => IsDelected ? t.Name + " \u00A0\u00A0" == tag.Text : t.Name == tag.Text);
+                if (current == null)
+                    continue;
                 Pen pen = new Pen(CovertorBrush("#157CF6"), 1);
                 Pen unChecked = new Pen(CovertorBrush("#D0D9E8"), 1);
 
@@ -428,12 +430,18 @@ namespace Product.Controls.Controls
         }
 
         /// <summary>
-        /// Enumerates TagModels, so it must be set before IsDelected changes. It also recounts
+        /// Enumerates TagModels when it is set; without it no tags are built. It also recounts
         /// checked tags and requests a redraw.
         /// </summary>
         private void Init()
         {
             tags.Clear();
+            if (TagModels == null)
+            {
+                Count = 0;
+                InvalidateVisual();
+                return;
+            }
             foreach (var item in TagModels)
             {
                 var text = item.Name;
