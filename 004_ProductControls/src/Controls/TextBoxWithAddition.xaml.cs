@@ -260,7 +260,7 @@ namespace Product.Controls.Controls
             e.Handled = re.IsMatch(e.Text);
             DecimalMatch(sender, e);
         }
-        private static void DecimalMatch(object sender, TextCompositionEventArgs e)
+        private void DecimalMatch(object sender, TextCompositionEventArgs e)
         {
             if (!(sender is DependencyObject)) return;
 
@@ -294,12 +294,12 @@ namespace Product.Controls.Controls
                     return;
                 }
 
-                // At most two digits after the point: "12" plus "." gives "12." and is accepted,
-                // while "1.23" plus "5" gives "1.235" and is refused.
+                // At most Digit digits after the point: with Digit 2, "12" plus "." gives "12." and
+                // is accepted, while "1.23" plus "5" gives "1.235" and is refused.
                 string[] arr = res.Split('.');
                 if (arr.Length > 1)
                 {
-                    e.Handled = arr[1].Length > 2;
+                    e.Handled = arr[1].Length > Digit;
                 }
             }
         }
