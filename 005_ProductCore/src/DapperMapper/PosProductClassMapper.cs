@@ -141,8 +141,8 @@ namespace Product.Core.DapperMapper
         {
             Table("pos_product_inventory");
             // Inventory rows are keyed by ProductSpecId, one row per spec, and the key is declared
-            // identity, so inserts do not supply it.
-            Map(o => o.ProductSpecId).Key(KeyType.Identity);
+            // assigned, so inserts supply the spec id.
+            Map(o => o.ProductSpecId).Key(KeyType.Assigned);
             AutoMap();
 
         }
