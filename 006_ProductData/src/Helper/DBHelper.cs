@@ -51,9 +51,9 @@ namespace Product.Data.Helper
         /// True only while ExecuteTransaction runs. While it is set, _conn is the transaction
         /// connection and _xid is its log id.
         /// </summary>
-        [ThreadStatic] private bool _useTransaction = false;
-        [ThreadStatic] private IDbConnection _conn = null;
-        [ThreadStatic] private string _xid = null;
+        [ThreadStatic] private static bool _useTransaction = false;
+        [ThreadStatic] private static IDbConnection _conn = null;
+        [ThreadStatic] private static string _xid = null;
 
         /// <summary>
         /// In transaction mode this reuses _conn and creates it, with a new xid, only if it is
