@@ -135,11 +135,11 @@ namespace MiveDor.Cashier.Data.DAL
                 throw (new ArgumentNullException(nameof(entity)));
             }
 
-            ExecuteFunc(SqlOperation.Delete, conn =>
+            var result = ExecuteFunc(SqlOperation.Delete, conn =>
             {
                 return conn.Delete(entity) ? 1 : 0;
             });
-            return true;
+            return result > 0;
         }
 
         /// <summary>
