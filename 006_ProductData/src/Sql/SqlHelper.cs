@@ -55,7 +55,7 @@ namespace Product.Data.Sql
             // A one-character keyword becomes just the next character, for example "a" gives the
             // range from 'a' up to 'b'.
             var escapeKeyword = keyword.Length == 1 ? firstCharOfNextWord.ToString() : keyword.Substring(0, keyword.Length - 1) + firstCharOfNextWord;
-            return $"{columnName}>='{Escape(keyword)}' and {columnName}<'{Escape(escapeKeyword)}'";
+            return $"{columnName}>='{keyword.Replace("'", "''")}' and {columnName}<'{escapeKeyword.Replace("'", "''")}'";
         }
 
         /// <summary>
