@@ -468,8 +468,8 @@ namespace Product.Detail.ViewModels
         /// </summary>
         public async void QueryNextPage()
         {
-            // Paging is suppressed while Init or Reset is running.
-            if (_isInit) return;
+            // Paging is suppressed while Init or Reset is running, or while a query is in flight.
+            if (_isInit || _isQuary) return;
             // The page number is advanced before the query runs.
             _pageNum++;
             _pageSize = 60;
@@ -543,19 +543,19 @@ namespace Product.Detail.ViewModels
         {
 
             // Not the start step: the picker's start and end dates are copied into the model as
-            // text in "yyyy-MM-dd HH:mm:ss" form, and the overlay is closed.
+            // text in "yyyy-MM-dd HH:mm:ss" form, the overlay is closed, and the list is
+            // re-queried from page 1 with the new dates.
             if (!_currentView.dsPicker.IsFristTextBlock)
             {
                 DataModel.StartDateTime = _currentView.dsPicker.StartDate.ToString("yyyy-MM-dd HH:mm:ss");
                 DataModel.EndDateTime = _currentView.dsPicker.EndDate.ToString("yyyy-MM-dd HH:mm:ss");
                 this.DataModel.IsShowDateTime = false;
+                ComboxSelectionChanged();
             }
             else
             {
-                // Start step: the picker does its own confirmation, then the list is re-queried
-                // from page 1 with the current dates.
+                // Start step: the picker does its own confirmation.
                 _currentView.dsPicker.ConfirmCheck();
-                ComboxSelectionChanged();
             }
         }
 
