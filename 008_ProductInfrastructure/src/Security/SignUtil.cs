@@ -30,13 +30,13 @@ namespace Product.Infrastructure.Security
         /// <returns></returns>
         public virtual String KeySign(IDictionary<String, String> parameters, string token = "")
         {
-            // A null or empty parameter set, or a blank token, gives an empty signature; no hash
-            // is computed.
+            // A null or empty parameter set, or a blank token when PosInfo.Token is also blank,
+            // gives an empty signature; no hash is computed.
             if (parameters == null || parameters.Count == 0)
             {
                 return String.Empty;
             }
-            if (String.IsNullOrWhiteSpace(token))
+            if (String.IsNullOrWhiteSpace(token) && String.IsNullOrWhiteSpace(PosInfo.Token))
             {
                 return String.Empty;
             }
