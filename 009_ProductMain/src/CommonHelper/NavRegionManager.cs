@@ -83,9 +83,9 @@ namespace Product.Main.CommonHelper
                 // The content region must exist. Unlike RegionName, it is indexed without a
                 // ContainsRegionWithName check.
                 if (Params != null)
-                    _regionManager.Regions[ContentRegionName].RequestNavigate(ContentRegionName, Params);
+                    _regionManager.Regions[ContentRegionName].RequestNavigate(ContentViewName, Params);
                 else
-                    _regionManager.Regions[ContentRegionName].RequestNavigate(ContentRegionName);
+                    _regionManager.Regions[ContentRegionName].RequestNavigate(ContentViewName);
             }
 
         }
