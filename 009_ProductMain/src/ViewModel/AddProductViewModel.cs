@@ -1617,7 +1617,7 @@ namespace Product.Main.ViewModel
 
             // The shared characters are escaped so regex metacharacters in product names match
             // literally. The match ignores case.
-            var items = System.Text.RegularExpressions.Regex.Split(name, System.Text.RegularExpressions.Regex.Escape(sameStr), System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+            var items = string.IsNullOrEmpty(sameStr) ? new[] { name } : System.Text.RegularExpressions.Regex.Split(name, System.Text.RegularExpressions.Regex.Escape(sameStr), System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 
             switch (type)
             {
@@ -1625,7 +1625,7 @@ namespace Product.Main.ViewModel
                     rs = items[0];
                     break;
                 case 1:
-                    rs = SearchName;
+                    rs = items.Length > 1 ? sameStr : string.Empty;
                     break;
                 case 2:
                     // The shared characters need not sit next to each other in the name. When the
@@ -2054,6 +2054,7 @@ namespace Product.Main.ViewModel
             }
 
             ImageUri = url;
+            isLocalImage = false;
 
             return true;
         }
