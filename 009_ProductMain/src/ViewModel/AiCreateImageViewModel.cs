@@ -413,11 +413,16 @@ namespace Product.Main.ViewModel
                 else
                 {
                     await Task.Delay(500);
-                    // Polling is recursive with a 500 ms pause and no retry limit. Only status 2
-                    // or 3 ends it. A failed or empty query response stops it without clearing
+                    // Polling is recursive with a 500 ms pause and no retry limit. Status 2 or 3
+                    // ends it, and a failed or empty query response ends it and clears
                     // CreatImging.
                     QueryAiImg(taskId);
                 }
+            }
+            else
+            {
+                Toast.Show(res.Message);
+                CreatImging = false;
             }
         }
 
