@@ -504,11 +504,11 @@ namespace Product.Main.ViewModel
                 {
                     if (result.Data.addProductResultBean!=null && result.Data.addProductResultBean.FailIdList.Count()>0)
                     {
-                        Toast.Show("新增成功" + result.Data.productAddBatchDataRespList.Count + "件商品" + "失败" + result.Data.addProductResultBean.FailIdList.Count() + "件商品", MessageBoxImage.None);
+                        Toast.Show("新增成功" + (result.Data.productAddBatchDataRespList?.Count ?? 0) + "件商品" + "失败" + result.Data.addProductResultBean.FailIdList.Count() + "件商品", MessageBoxImage.None);
                     }
                     else
                     {
-                        Toast.Show("新增成功" + result.Data.productAddBatchDataRespList.Count + "件商品", MessageBoxImage.None);
+                        Toast.Show("新增成功" + (result.Data.productAddBatchDataRespList?.Count ?? 0) + "件商品", MessageBoxImage.None);
                     }
                   
                 }
