@@ -286,6 +286,10 @@ namespace Product.Main.ViewModel
                 GoodsName = SearchName
             };
             var result = await _productService.QueryCloudGoodsInfoByName(request);
+            if (result?.SlideList == null)
+            {
+                return;
+            }
             var productList = new System.Collections.ObjectModel.ObservableCollection<Model.CloudProductModel>();
             foreach (var item in result.SlideList)
             {
@@ -392,7 +396,9 @@ namespace Product.Main.ViewModel
             var intersection = GetIntersection(name, SearchName);//求交集
             // The split ignores case, but the intersection is built from exact characters, so "a"
             // typed against "A" in a name shares nothing.
-            var strList = Regex.Split(name, Regex.Escape(intersection), RegexOptions.IgnoreCase);
+            var strList = intersection.Length == 0
+                ? new[] { name }
+                : Regex.Split(name, Regex.Escape(intersection), RegexOptions.IgnoreCase);
             switch (type)
             {
                 case 0:
