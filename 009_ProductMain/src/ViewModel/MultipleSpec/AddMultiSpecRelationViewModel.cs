@@ -397,11 +397,12 @@ namespace Product.Main.ViewModel.MultipleSpec
             if (IsEdit)
             {
                 // OldMultiSpecProduct is only filled once EditMultiSpec has run in edit mode. If
-                // it is still null, the only possible change is deleted spec items. With no
-                // deletions there is nothing to save, so the screen just closes.
+                // it is still null, only the spec items can have changed. With no deletions and
+                // the same spec ids there is nothing to save, so the screen just closes.
                 if (OldMultiSpecProduct == null)
                 {
-                    if (EditRemoveSlaveList != null && EditRemoveSlaveList.Any())
+                    if ((EditRemoveSlaveList != null && EditRemoveSlaveList.Any())
+                        || !string.Equals(string.Join(",", SlaveProductList.Select(o => o.SpecId)), MultiSpecProduct.SlaveSpecIds, StringComparison.Ordinal))
                     {
                         specCreateOrUpdate.Id = MultiSpecProduct.Id;
                     }
@@ -458,6 +459,7 @@ namespace Product.Main.ViewModel.MultipleSpec
             {
                 if (specCreateOrUpdateResp.DataList != null && specCreateOrUpdateResp.DataList.Any())
                 {
+                    var oldSlaveSpecIds = MultiSpecProduct.SlaveSpecIds;
                     MultiSpecProduct.SlaveSpecIds = slaveSpecIds.ToString().Trim(',');
                     MultiSpecProduct.SlaveProductList = SlaveProductList;
 
@@ -466,11 +468,11 @@ namespace Product.Main.ViewModel.MultipleSpec
                         long msId = 0;
                         var slaveIds = string.Empty;
 
-                        // 走这条线路表示OldMultiSpecProduct为空， 商品删除过了。需要取新
-                        if (OldMultiSpecProduct == null && EditRemoveSlaveList != null && EditRemoveSlaveList.Any())
+                        // 走这条线路表示OldMultiSpecProduct为空，规格商品变更过了。需要取保存前的规格
+                        if (OldMultiSpecProduct == null)
                         {
                             msId = MultiSpecProduct.MasterSpecId;
-                            slaveIds = MultiSpecProduct.SlaveSpecIds;
+                            slaveIds = oldSlaveSpecIds;
                         }
                         else
                         {
