@@ -420,13 +420,12 @@ namespace Product.Main.ViewModel.Pack
 
 
         /// <summary>
-        /// The weighed flag is reset on every pick, including a box pick. A single item must
-        /// therefore be picked again before its weighed flag is set.
+        /// The weighed flag is set only when a single item is picked. A box pick or a cancelled
+        /// dialog leaves it as it was.
         /// </summary>
         private void GetProduct(PackType packgeType)
         {
            
-            PackProductContact.SlaveIsWeightWay = false;
             var param = new DialogParameters();
             // Only the box picker is limited to standard goods (pType 0). The single picker
             // receives no pType filter.
@@ -539,16 +538,23 @@ namespace Product.Main.ViewModel.Pack
             if (IsDropDownOpenSingle)
             {
                 IsDropDownOpenSingle = false;
-                // A suggestion does not change SlaveIsWeightWay or QuantityMax. Those keep the
-                // values set by the last pick from the list or by scan.
+                // A suggestion sets SlaveIsWeightWay and QuantityMax by the same rule as a pick
+                // from the list or a scan.
                 PackProductContact.SlaveId = info.Id;
                 PackProductContact.SlaveSpecId = info.SpecId;
                 // Names chosen from suggestions are stored in full, without the 13-character cut.
                 PackProductContact.SlaveName = info.pName;
+                PackProductContact.SlaveIsWeightWay = info.WeightWay != MiveDor.Cashier.Dtos.Enums.WeightWay.Normal && info.puName != "g";
+                QuantityMax = info.puName == "g" ? 999999m : 9999999.999m;//散装数量
             }
             else if (IsDropDownOpenBox)
             {
                 IsDropDownOpenBox = false;
+                if (info.pType != 0)
+                {
+                    Toast.Show("箱品必须是标品", System.Windows.MessageBoxImage.None);
+                    return;
+                }
                 PackProductContact.MasterId = info.Id;
                 PackProductContact.MasterSpecId = info.SpecId;
                 PackProductContact.MasterName = info.pName;
