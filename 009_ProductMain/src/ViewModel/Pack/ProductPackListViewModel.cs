@@ -235,9 +235,8 @@ namespace Product.Main.ViewModel.Pack
                     x.SlaveIsWeightWay = x.SlaveWeightWay == 1;
                 });
             }
-            // This is reached even when result is null, so it relies on the service returning a
-            // list.
-            ProductSource = new ObservableCollection<PackProductInfo>(result);
+            // This is reached even when result is null, which then gives an empty list.
+            ProductSource = new ObservableCollection<PackProductInfo>(result ?? new List<PackProductInfo>());
             // The count is only published when at least one row came back. An empty list leaves
             // the previously shown count unchanged.
             if (ProductSource != null && ProductSource.Any())
@@ -259,13 +258,19 @@ namespace Product.Main.ViewModel.Pack
                 IsQuary = true;
                 // pageNum advances before the call, so page 2 is the first one fetched here.
                 pageNum++;
-                // Rows added here get image URLs but do not get SlaveIsWeightWay set, unlike
-                // LoadPack.
+                // Rows added here get image URLs and SlaveIsWeightWay set, as in LoadPack.
                 List<PackProductInfo> result = _productPackService.GetProductPack(out int totalCount, pageSize, pageNum);
+                if (result == null)
+                {
+                    pageNum--;
+                    IsQuary = false;
+                    return;
+                }
                 result.ForEach(x =>
                 {
                     x.MasterGoodsImage = ResourceUtil.BuildOssmapImageUrl(x.MasterGoodsImage);
                     x.SlaveGoodsImage = ResourceUtil.BuildOssmapImageUrl(x.SlaveGoodsImage);
+                    x.SlaveIsWeightWay = x.SlaveWeightWay == 1;
                 });
                 ProductSource.AddRange(result);
                 // With pageSize 4, a reply of 0 to 3 rows ends paging. An exactly full last page
@@ -404,7 +409,8 @@ namespace Product.Main.ViewModel.Pack
                     var masterSpecIds = ProductSource.Where(x => x.IsSelected).Select(x => x.MasterSpecId).ToList();
                     var slaveSpecIds = ProductSource.Where(x => x.IsSelected).Select(x => x.SlaveSpecId).ToList();
                     _productPackService.BatchDeletePack(ids, masterSpecIds, slaveSpecIds);
-                    // SelectedSource is not cleared here. SelectedCount is reset directly instead.
+                    // Deleted rows are dropped from SelectedSource too, and SelectedCount is reset.
+                    SelectedSource.RemoveAll(x => x.IsSelected);
                     ProductSource.RemoveAll(x => x.IsSelected);
                     SelectedCount = 0;
                     Toast.Show("箱单关系已删除", MessageBoxImage.None);
