@@ -269,6 +269,11 @@ namespace Product.Main.ViewModel.Pack
                 Toast.Show("请输入数量", MessageBoxImage.None);
                 return;
             }
+            if (packProductInfo == null)
+            {
+                Toast.Show("数据为空,请重新选择", MessageBoxImage.None);
+                return;
+            }
             OpenProductPackReq request = new OpenProductPackReq();
             request.MasterId = packProductInfo.MasterId; //主商品 Id
             request.MasterSpecId = packProductInfo.MasterSpecId; //主商品规格Id
