@@ -834,6 +834,7 @@ namespace Product.Main.ViewModel
                                         if (rslt.Success)
                                         {
                                             ToastShow("删除商品成功");
+                                            RemoveLoaclProduct();
                                         }
                                     }
                                 }
@@ -1418,6 +1419,7 @@ namespace Product.Main.ViewModel
             VipPrice = SortDirection.None;
             PurPrice = SortDirection.None;
             SelectedSource.Clear();
+            SetSelectedCount();
             // Holds back the setters' reloads while every filter is reset. The single InitProduct
             // at the end loads the view.
             init = true;
@@ -1667,6 +1669,7 @@ namespace Product.Main.ViewModel
                     }
 
                     SelectedSource.Clear();
+                    SetSelectedCount();
 
                     return;
                 }
