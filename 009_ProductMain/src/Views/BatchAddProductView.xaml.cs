@@ -21,22 +21,32 @@ namespace Product.Main.Views
 
         private BatchAddProductViewModel viewModel;
 
+        private bool initialFocusQueued;
+
 
 
         public BatchAddProductView()
         {
             InitializeComponent();
             viewModel = this.DataContext as BatchAddProductViewModel;
+            // The view can be shown again after being hidden, and then takes the initial focus
+            // once more.
+            IsVisibleChanged += (s, e) => { if ((bool)e.NewValue) initialFocusQueued = false; };
 
         }
         protected override Size ArrangeOverride(Size arrangeBounds)
         {
             // Queued at idle priority, so focus moves only after layout settles. This runs on
-            // every arrange pass, so the checkbox takes focus back after each layout.
-            this.Dispatcher.BeginInvoke(new Action(() =>
+            // the first arrange pass after the view is shown only, so later layouts leave focus
+            // where it is.
+            if (!initialFocusQueued)
             {
-                checkbox.Focus();
-            }), DispatcherPriority.ApplicationIdle);
+                initialFocusQueued = true;
+                this.Dispatcher.BeginInvoke(new Action(() =>
+                {
+                    checkbox.Focus();
+                }), DispatcherPriority.ApplicationIdle);
+            }
             return base.ArrangeOverride(arrangeBounds);
         }
 
