@@ -14,11 +14,16 @@ namespace Product.Main.Views
     /// </summary>
     public partial class ProductListView : UserControl
     {
+        private bool _initialRenderDone;
+
         public ProductListView()
         {
             InitializeComponent();
             tipButton.MouseDown += TipButton_MouseDown;
             PreviewMouseLeftButtonDown += PayPendingView_PreviewMouseLeftButtonDown;
+            // The view is reused across navigations, so each time it is shown again the next
+            // render pass moves the list to the top and focuses the search box once more.
+            IsVisibleChanged += (s, e) => { if ((bool)e.NewValue) _initialRenderDone = false; };
             // Subscriptions are made only when a view model is already the DataContext and the
             // view is visible at construction time.
             if (this.DataContext is ProductListViewModel viewModel && this.Visibility== Visibility.Visible)
@@ -129,13 +134,17 @@ namespace Product.Main.Views
             {
                 OneLevelSharder.Visibility = Visibility.Hidden;
             }
-            // OnRender runs on each render pass, so every pass moves the list back to the top and
+            // Only the first render pass after the view is shown moves the list to the top and
             // takes focus into the search box.
-            ScrollViewer scrollViewer = FindScrollViewer(listbox);
-            ScarchText.Focus();
-            if (scrollViewer != null)
+            if (!_initialRenderDone)
             {
-                scrollViewer.ScrollToTop();
+                _initialRenderDone = true;
+                ScrollViewer scrollViewer = FindScrollViewer(listbox);
+                ScarchText.Focus();
+                if (scrollViewer != null)
+                {
+                    scrollViewer.ScrollToTop();
+                }
             }
             base.OnRender(drawingContext);
         }
