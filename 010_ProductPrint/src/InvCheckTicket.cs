@@ -85,7 +85,7 @@ namespace Product.Print
             // Goods rows are printed only when the GoodInfo entry holds a List of three-string
             // tuples. Any other value type prints the header with no rows under it.
             var template = values.FirstOrDefault(o => o.Key == TicketKeyType.GoodInfo.ToString());
-            var list = template.Value as List<Tuple<string, string, string>>;
+            var list = template != null ? template.Value as List<Tuple<string, string, string>> : null;
             if (list != null)
                 foreach (var item in list)
                 {
