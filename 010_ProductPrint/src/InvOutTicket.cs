@@ -94,7 +94,7 @@ namespace Product.Print
             // Goods rows appear only when GoodInfo holds a List of three-string tuples. Any other
             // value type leaves the table with just its header.
             var template = values.FirstOrDefault(o => o.Key == TicketKeyType.GoodInfo.ToString());
-            var list = template.Value as List<Tuple<string, string, string>>;
+            var list = template != null ? template.Value as List<Tuple<string, string, string>> : null;
             if (list != null)
                 foreach (var item in list)
                 {
