@@ -154,11 +154,16 @@ namespace Product.Service.Http
                              }
 
                              // 6. 原子性替换文件
-                             File.Move(tempFilePath, filePath);
+                             if (File.Exists(filePath))
+                             {
+                                 File.Replace(tempFilePath, filePath, null);
+                             }
+                             else
+                             {
+                                 File.Move(tempFilePath, filePath);
+                             }
 
-                             // File.Move throws if filePath already exists, so an existing target
-                             // turns into an IOException; it is not in the helper's retryable
-                             // list, so it fails at once and yields an empty string.
+                             // An existing target is replaced in place; a fresh target is moved in.
                              return filePath;
                          }
                          catch
