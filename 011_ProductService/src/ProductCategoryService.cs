@@ -189,9 +189,8 @@ namespace Product.Service
                 string caregoryids = string.Empty;
                 foreach (var item in categorys)
                 {
-                    // A substring check on the joined text, so an id contained in a longer id
-                    // counts as already present and is skipped.
-                    if (!caregoryids.Contains(item.Id))
+                    // Ids are matched whole, between commas, so each id is added once.
+                    if (!("," + caregoryids).Contains("," + item.Id + ","))
                     {
                         caregoryids += item.Id + ",";
                     }
@@ -246,8 +245,9 @@ namespace Product.Service
         /// <returns></returns>
         public void AddCategory(string id, string name, long? showNumber, string categoryPath, string parentId = "0", int level = 1)
         {
+            var showNumberSql = showNumber?.ToString(CultureInfo.InvariantCulture) ?? "NULL";
             var sql = "INSERT INTO pos_product_category (id, tenantId, storeId, parentId, categoryPath, pcType, builtIn, pcName, pcLevel, showNumber,  createUser, createDate,   dataStatus, source, version)VALUES "
-+ $"({ToSqlId(id)},{Global.Global.UserInfo.user_info.tenantId},{Global.Global.UserInfo.user_info.storeId},{ToSqlId(parentId)},'{EscapeSql(categoryPath)}' ,'0','0','{EscapeSql(name)}',{level},{showNumber},'123456','2024-09-27 14:30:11',1,2,'1534') ";
++ $"({ToSqlId(id)},{Global.Global.UserInfo.user_info.tenantId},{Global.Global.UserInfo.user_info.storeId},{ToSqlId(parentId)},'{EscapeSql(categoryPath)}' ,'0','0','{EscapeSql(name)}',{level},{showNumberSql},'123456','2024-09-27 14:30:11',1,2,'1534') ";
 
             _catetoryDal.ExecuteNonQuery(sql);
         }
@@ -262,7 +262,8 @@ namespace Product.Service
         /// <returns></returns>
         public void UpdateCategory(string id, string name, long? showNumber, int status = 1)
         {
-            var sql = @$"UPDATE pos_product_category SET pcName = '{EscapeSql(name)}',dataStatus={status},showNumber ={showNumber} WHERE id = {ToSqlId(id)};";
+            var showNumberSql = showNumber?.ToString(CultureInfo.InvariantCulture) ?? "showNumber";
+            var sql = @$"UPDATE pos_product_category SET pcName = '{EscapeSql(name)}',dataStatus={status},showNumber ={showNumberSql} WHERE id = {ToSqlId(id)};";
 
             _catetoryDal.ExecuteNonQuery(sql);
         }
