@@ -137,17 +137,17 @@ namespace Product.Service
             }
             else
             {
-                // This branch is reached when the request failed or returned null. On a null
-                // goodsResult, this access throws instead of returning a failure result.
-                if (goodsResult.Data != null)
+                // This branch is reached when the request failed or returned null. A null
+                // goodsResult gives a failure result with no data.
+                if (goodsResult?.Data != null)
                 {
                     // On failure, Data carries the per-product delete outcome as a JSON string,
                     // which is parsed into the result for the caller.
                     ProductDeleteResultModel data = JsonConvert.DeserializeObject<ProductDeleteResultModel>(goodsResult.Data);
                     result.Data = data;
                 }
-                result.Success = goodsResult.Success;
-                result.Message = goodsResult.Message;
+                result.Success = goodsResult?.Success ?? false;
+                result.Message = goodsResult?.Message;
             }
             return result;
         }
@@ -198,15 +198,15 @@ namespace Product.Service
             Dictionary<string, string> Headers = new Dictionary<string, string>()
             { { "Authorization", $"{Global.UserInfo.loginToken}" } };
             var db = await _httpRequest.RequestAsync<ProductResBase<string>>(HttpMethod.Post, UrlHelper.CreateUrl(ApplicationConfig.GoodsAddress, ApplicationConfig.Urls.UpdatePrice), body, Headers);
-            // There is no null check here, so a null response throws. The local price is written
+            // A null response counts as failure. The local price is written
             // only after the cloud reports success.
-            if (db.Success)
+            if (db != null && db.Success)
             {
 
                 UpateProductPrice(updateProductPriceReq);
 
             }
-            return db.Success;
+            return db != null && db.Success;
         }
 
         /// <summary>
@@ -262,8 +262,12 @@ namespace Product.Service
             _logger.Info("商品详情查询sql:" + sql);
 
             // The inner join on the store relation means a product with no row for this specId
-            // gives null. The dereference of result below would then throw.
+            // gives null, and null is then returned.
             var result = _db.SelectOne<ProductDetailInfo>(sql, new { ProductId, specId });
+            if (result == null)
+            {
+                return null;
+            }
 
             //按售价模式设置进价：上次进价或平均进价
             if (Global.InventoryCache != null && Global.InventoryCache.SalePriceMode == 1)
