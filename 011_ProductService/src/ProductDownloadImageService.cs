@@ -12,6 +12,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
+using System.Security.Cryptography;
+using System.Text;
 using System.Threading.Tasks;
 using MiveDor.Cashier.Common.Config;
 using MiveDor.Cashier.Common.Util;
@@ -79,14 +81,22 @@ namespace Product.Service
 
         private string GetLocalPath(string url)
         {
-            // Only the last path segment is kept, so two URLs with the same file name write to the
-            // same local file.
-            string fileName = Path.GetFileName(url);
+            // The last path segment, without query or fragment, is prefixed with a hash of the whole
+            // URL so that different URLs map to different local files.
+            string fileName = HashUrl(url) + "_" + Path.GetFileName(url.Split('?', '#')[0]);
             var localPath = Path.Combine(DownLoadPath, fileName);
             if (!Directory.Exists(Path.GetDirectoryName(localPath)))
                 Directory.CreateDirectory(Path.GetDirectoryName(localPath));
 
             return localPath;
+        }
+
+        private static string HashUrl(string url)
+        {
+            using (var md5 = MD5.Create())
+            {
+                return BitConverter.ToString(md5.ComputeHash(Encoding.UTF8.GetBytes(url))).Replace("-", "");
+            }
         }
     }
 
