@@ -57,6 +57,7 @@ namespace Product.Service
 
                 if (dic.Count == 0)
                 {
+                    await HandleWaitProcess(waitBuildInfos);
                     Comelete();
                     return;
                 }
@@ -120,6 +121,12 @@ namespace Product.Service
                     }
                 }
 
+                waitBuildInfos = waitBuildInfos.Select(w => new WaitBuildInfo
+                {
+                    Version = w.Version,
+                    ModuleName = w.ModuleName,
+                    Now = DateTime.Now
+                }).ToList();
                 await HandleWaitProcess(waitBuildInfos);
 
                 Comelete();
@@ -140,10 +147,10 @@ namespace Product.Service
         {
             var now = DateTime.Now;
             var inventoryBase = GetInventoryBaseFileName();
-            // Fallback version when the stock base file is absent: the current hour as yyyyMMddHH
-            // minus 3, so on a day's hour boundary up to three increments are requested. Example:
+            // Fallback version when the stock base file is absent: the hour three hours before now
+            // as yyyyMMddHH, so up to three increments are requested. Example:
             // 2024061510 becomes 2024061507.
-            var ver = now.ToString("yyyyMMddHH").ToInt() - 3;
+            var ver = now.AddHours(-3).ToString("yyyyMMddHH").ToInt();
 
             // 基础文件处理
             if (await _fileDownloader.ResourcesExists(inventoryBase))
@@ -171,14 +178,17 @@ namespace Product.Service
             // A base version newer than the data hour means no increment is needed.
             if (ver <= dataHour)
             {
-                var size = dataHour - ver;
+                // The hours between ver and now are counted as time, so a base from before
+                // midnight gives the real gap; an unreadable ver counts as the full three.
+                var size = DateTime.TryParseExact(ver.ToString(), "yyyyMMddHH", CultureInfo.InvariantCulture, DateTimeStyles.None, out var verTime)
+                    ? (int)now.Subtract(verTime).TotalHours : 3;
                 // At most the three most recent hourly increments are fetched, counting back from
                 // dataHour. Example: ver 2024061505 and dataHour 2024061510 give size 5, capped to
                 // 3, so hours 10, 09 and 08 are fetched.
                 var num = size >= 3 ? 3 : size;
                 for (var i = 0; i < num; i++)
                 {
-                    var fileName = GetInventoryIncrFileName(dataHour - i);
+                    var fileName = GetInventoryIncrFileName(now.AddHours(-i).ToString("yyyyMMddHH").ToInt());
                     var localPath = GetLocalPath(fileName);
                     // localPath is already a full local path. Passing it through GetLocalPath
                     // again only keeps its file name under DownLoadPath, so the result is the same
