@@ -78,6 +78,10 @@ namespace Product.Service
             {
                 sql1 += " =0   ";
             }
+            else
+            {
+                sql1 = " 1=1 ";
+            }
 
             //全部查询
             string sel = null;
@@ -305,12 +309,12 @@ namespace Product.Service
 		                when like('{searchText}%', p.mnemonicCode) then 1
 		                when like('{searchText}%', p.pName) then 2
 		                ELSE 99 end as matchingScore,
-	               COUNT(*) AS totalcount {tables} {conditions} order by {sortSql} {limitStr}";
+	               COUNT(*) AS totalcount {tables} {conditions} order by {sortSql}";
             }
             else
             {
                 sql = $"SELECT  {fields} {tables} {conditions} order by {sortSql} {limitStr}";
-                sqlcount = $"SELECT  COUNT(*) AS totalcount {tables} {conditions} order by {sortSql} {limitStr}";
+                sqlcount = $"SELECT  COUNT(*) AS totalcount {tables} {conditions} order by {sortSql}";
             }
 
             if(ApplicationConfig.Debug.IsPrintSql)
@@ -664,12 +668,12 @@ namespace Product.Service
 		                when like('{searchText}%', p.mnemonicCode) then 1
 		                when like('{searchText}%', p.pName) then 2
 		                ELSE 99 end as matchingScore,
-	               COUNT(*) AS totalcount {tables} {conditions} order by {sortSql} {limitStr}";
+	               COUNT(*) AS totalcount {tables} {conditions} order by {sortSql}";
             }
             else
             {
                 sql = $"SELECT  {fields} {tables} {conditions} order by {sortSql} {limitStr}";
-                sqlcount = $"SELECT  COUNT(*) AS totalcount {tables} {conditions} order by {sortSql} {limitStr}";
+                sqlcount = $"SELECT  COUNT(*) AS totalcount {tables} {conditions} order by {sortSql}";
             }
 
             if (ApplicationConfig.Debug.IsPrintSql)
@@ -725,6 +729,10 @@ namespace Product.Service
 
             var sqlpType = BuildAITables();
             tables.Add(sqlpType);
+            if (!string.IsNullOrEmpty(searchParam.LabelId))
+                tables.Add(" LEFT JOIN product_category_relation pc_relation " +
+                           " ON p.id = pc_relation.productId AND " +
+                           $" pc_relation.dataStatus = '{(int)ProductStatus.Enable}'");
 
             // 基础状态查询
             conditions.Add("p.pStatus <> 99");
