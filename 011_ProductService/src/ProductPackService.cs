@@ -297,8 +297,8 @@ namespace Product.Service
         }
 
         /// <summary>
-        /// Inserts all rows in one transaction. If any row fails, the whole batch is rolled back
-        /// and only logged, so the caller gets no error and cannot tell whether the rows were
+        /// Inserts all rows in one transaction. If any row fails, the whole batch is rolled back,
+        /// logged and the error is rethrown, so the caller can tell that the rows were not
         /// written. A null list throws at the Count check.
         /// </summary>
         public void BatchInsert<T>(IList<T> datas) where T : class
@@ -340,6 +340,7 @@ namespace Product.Service
                 {
                     transaction.Rollback();
                     this._logger.Error(ex, $"批量插入{tableName}失败");
+                    throw;
                 }
                 finally
                 {
@@ -501,7 +502,7 @@ namespace Product.Service
                         posProductContact.Type = 2; // 表示多规格
                         posProductContact.Version = 0;
                         // A slave with Id 0 is matched by its ProductId instead. The stored
-                        // SlaveId below still takes slaveProduct.Id as it is.
+                        // SlaveId below uses the same resolved id.
                         long slaveId = slaveProduct.Id == 0 ? slaveProduct.ProductId : slaveProduct.Id;
                         // Reuses the id the server returned for this slave, so the local row and
                         // the server row share a key. When there is no match, a new local id is
@@ -515,7 +516,7 @@ namespace Product.Service
                         {
                             posProductContact.Id = IdWorker.Instance.nextId();
                         }
-                        posProductContact.SlaveId = slaveProduct.Id;
+                        posProductContact.SlaveId = slaveId;
                         posProductContact.SlaveSpecId = slaveProduct.SpecId;
                         posProductContact.SlaveType = 3; // 多规格
                         // Multi-spec rows carry no quantity, so slaveNum is always zero here. That
@@ -527,7 +528,7 @@ namespace Product.Service
 
                 // BatchAdd runs on its own connection and transaction, separate from the flag
                 // update above. If it fails, the flags stay set while the rows are missing, and
-                // the result is still returned as the update count.
+                // the error is passed on to the caller.
                 this.BatchAdd<PosProductContact>(posProductContacts);
             }
 
@@ -541,8 +542,8 @@ namespace Product.Service
         /// <param name="datas"></param>
         private void BatchAdd<T>(List<T> datas) where T : class
         {
-            // Same pattern as BatchInsert: one transaction, and on failure a rollback that is only
-            // logged. Null or empty input is skipped.
+            // Same pattern as BatchInsert: one transaction, and on failure a rollback that is
+            // logged and rethrown. Null or empty input is skipped.
             if (datas == null || datas?.Count <= 0) return;
 
             Type type = typeof(T);
@@ -575,6 +576,7 @@ namespace Product.Service
                 {
                     transaction.Rollback();
                     this._logger.Error(ex, $"多规格关系数据批量插入{tableName}失败");
+                    throw;
                 }
                 finally
                 {
