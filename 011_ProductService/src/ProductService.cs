@@ -340,6 +340,9 @@ namespace Product.Service
 
             var (joins, where) = this.BuildSearchCondition(searchParam);
             where += " and barCode <>'666666'";
+            // The ids are product-info ids, that is spec ids (the promotion syncer passes spec ids),
+            // as in GetProductByIds.
+            where += " and ps.specId in (" + productIds.ToCommaSeparatedString() + ")";
 
             var sql = "SELECT " + BuildQueryFields() + " " + joins + " " + where;
             if (ApplicationConfig.Debug.IsPrintSql)
@@ -514,7 +517,7 @@ namespace Product.Service
 				left join pos_product_unit pu on p.unitId = pu.id
 				left join pos_product_extra pe on p.id = pe.productId   
 				left join pos_product_spec pps on psr.specId = pps.id			 
-                where psr.tenantId={((LoginConfirmResultData)Global.UserInfo).user_info.tenantId} AND psr.storeId={((LoginConfirmResultData)Global.UserInfo).user_info.storeId} and p.pStatus in (1,3) AND p.weightWay IN (1,2)  AND p.id in ({ToIdList(productIds)});";
+                where psr.tenantId={((LoginConfirmResultData)Global.UserInfo).user_info.tenantId} AND psr.storeId={((LoginConfirmResultData)Global.UserInfo).user_info.storeId} and p.pStatus in (1,4) AND p.weightWay IN (1,2)  AND p.id in ({ToIdList(productIds)});";
             var productInfos = _db.SelectList<ProductInfoDto>(sql);
             if (ApplicationConfig.Debug.IsPrintSql)
             {
