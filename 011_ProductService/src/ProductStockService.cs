@@ -376,11 +376,12 @@ namespace Product.Service
                 { "Authorization",  ((LoginConfirmResultData)Global.UserInfo).loginToken }
             };
             var result = await _httpRequest.RequestAsync<ProductResBase<string>>(HttpMethod.Post, UrlHelper.CreateUrl(ApplicationConfig.GoodsAddress, $"/open/inventory/common/getBatchInventory"), jsonData, headers);
+            if (result == null) return data;
             data.Code = result.Code;
             data.Success = result.Success;
             data.Message = result.Message;
-            // Code, Success and Message are read from result before this null check, so a null
-            // result throws before the check is reached.
+            // A null result has already returned the empty model above, so this check only
+            // guards Data.
             if (result != null && !string.IsNullOrEmpty(result.Data))
             {
                 // Strips every backslash from Data before parsing, so the JSON can be parsed when
@@ -583,14 +584,15 @@ namespace Product.Service
                 { "Authorization",  ((LoginConfirmResultData)Global.UserInfo).loginToken }
             };
             var result = await _httpRequest.RequestAsync<ProductResBase<string>>(HttpMethod.Post, UrlHelper.CreateUrl(ApplicationConfig.GoodsAddress, $"/open/product/expire/list"), jsonData, headers);
+            if (result == null) return data;
 
             if (result != null && !string.IsNullOrEmpty(result.Data))
             {
                 var res = Regex.Replace(result.Data, @"\\", "");
                 data = JsonConvert.DeserializeObject<ExpireListResultModel>(res);
             }
-            // If result is null, these lines throw, because data is filled in before this point
-            // only when result is not null.
+            // These lines run only when result is not null; a null result has already returned
+            // the empty model above.
             data.Code = result.Code;
             data.Success = result.Success;
             data.Message = result.Message;
@@ -686,13 +688,14 @@ namespace Product.Service
                 { "Authorization",  ((LoginConfirmResultData)Global.UserInfo).loginToken }
             };
             var result = await _httpRequest.RequestAsync<ProductResBase<string>>(HttpMethod.Post, UrlHelper.CreateUrl(ApplicationConfig.GoodsAddress, $"/open/inventory/replenish/list"), jsonData, headers);
+            if (result == null) return data;
 
             if (result != null && !string.IsNullOrEmpty(result.Data))
             {
                 var res = Regex.Replace(result.Data, @"\\", "");
                 data = JsonConvert.DeserializeObject<InvReplenishWarningResesultModel>(res);
             }
-            // A null result throws here, as in GetExpireList.
+            // A null result has already returned the empty model above, as in GetExpireList.
             data.Code = result.Code;
             data.Success = result.Success;
             data.Message = result.Message;
@@ -754,6 +757,7 @@ namespace Product.Service
                 { "Authorization",  ((LoginConfirmResultData)Global.UserInfo).loginToken }
             };
             var result = await _httpRequest.RequestAsync<ProductResBase<string>>(HttpMethod.Post, UrlHelper.CreateUrl(ApplicationConfig.GoodsAddress, $"/open/inventory/check/list"), jsonData, headers);
+            if (result == null) return data;
 
             if (result != null && result.Success && result.Data != null)
             {
@@ -762,7 +766,7 @@ namespace Product.Service
             }
             
             // When Success is false, ListDatas keeps the default from the new model; a null result
-            // throws here.
+            // has already returned the new model above.
             data.Success = result.Success;
             data.Message = result.Message;
             return data;
@@ -786,6 +790,7 @@ namespace Product.Service
                 { "Authorization",  ((LoginConfirmResultData)Global.UserInfo).loginToken }
             };
             var result = await _httpRequest.RequestAsync<ProductResBase<string>>(HttpMethod.Post, UrlHelper.CreateUrl(ApplicationConfig.GoodsAddress, $"/open/inventory/check/detail"), jsonData, headers);
+            if (result == null) return data;
 
             if (result != null && result.Success && result.Data != null)
             {
@@ -818,6 +823,7 @@ namespace Product.Service
                 { "Authorization",  ((LoginConfirmResultData)Global.UserInfo).loginToken }
             };
             var result = await _httpRequest.RequestAsync<ProductResBase<string>>(HttpMethod.Post, UrlHelper.CreateUrl(ApplicationConfig.GoodsAddress, $"/open/receipt/list"), jsonData, headers);
+            if (result == null) return data;
 
             if (result != null && result.Success && result.Data != null)
             {
@@ -848,6 +854,7 @@ namespace Product.Service
                 { "Authorization",  ((LoginConfirmResultData)Global.UserInfo).loginToken }
             };
             var result = await _httpRequest.RequestAsync<ProductResBase<string>>(HttpMethod.Post, UrlHelper.CreateUrl(ApplicationConfig.GoodsAddress, $"/open/receipt/detail"), jsonData, headers);
+            if (result == null) return data;
 
             if (result != null && result.Success && result.Data != null)
             {
@@ -878,6 +885,7 @@ namespace Product.Service
                 { "Authorization",  ((LoginConfirmResultData)Global.UserInfo).loginToken }
             };
             var result = await _httpRequest.RequestAsync<ProductResBase<string>>(HttpMethod.Post, UrlHelper.CreateUrl(ApplicationConfig.GoodsAddress, $"/open/inventory/waste/list"), jsonData, headers);
+            if (result == null) return data;
 
             if (result != null && result.Success && result.Data != null)
             {
@@ -908,6 +916,7 @@ namespace Product.Service
                 { "Authorization",  ((LoginConfirmResultData)Global.UserInfo).loginToken }
             };
             var result = await _httpRequest.RequestAsync<ProductResBase<string>>(HttpMethod.Post, UrlHelper.CreateUrl(ApplicationConfig.GoodsAddress, $"/open/inventory/waste/detail"), jsonData, headers);
+            if (result == null) return data;
 
             if (result != null && result.Success && result.Data != null)
             {
