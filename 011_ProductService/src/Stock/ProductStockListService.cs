@@ -256,6 +256,8 @@ namespace Product.Service.Stock
         }
       };
       ProductResBase<string> productResBase = await this._httpRequest.RequestAsync<ProductResBase<string>>(HttpMethod.Post, UrlHelper.CreateUrl(ApplicationConfig.GoodsAddress, "/open/inventory/supplier/list"), jsonToSend, dicHeader);
+      if (productResBase == null)
+        return list;
       list.Code = productResBase.Code;
       list.Success = productResBase.Success;
       list.Message = productResBase.Message;
@@ -314,6 +316,8 @@ namespace Product.Service.Stock
         }
       };
       ProductResBase<string> taskResult = await this._httpRequest.RequestAsync<ProductResBase<string>>(HttpMethod.Post, UrlHelper.CreateUrl(ApplicationConfig.GoodsAddress, "/open/inventory/inbound"), jsonToSend, dicHeader);
+      if (taskResult == null)
+        return result;
       result.Code = taskResult.Code;
       result.Success = taskResult.Success;
       result.Message = taskResult.Message;
@@ -346,6 +350,8 @@ namespace Product.Service.Stock
         }
       };
       ProductResBase<string> taskResult = await this._httpRequest.RequestAsync<ProductResBase<string>>(HttpMethod.Post, UrlHelper.CreateUrl(ApplicationConfig.GoodsAddress, "/open/inventory/outbound"), jsonToSend, dicHeader);
+      if (taskResult == null)
+        return result;
       result.Code = taskResult.Code;
       result.Success = taskResult.Success;
       result.Message = taskResult.Message;
@@ -378,6 +384,8 @@ namespace Product.Service.Stock
         }
       };
       ProductResBase<string> taskResult = await this._httpRequest.RequestAsync<ProductResBase<string>>(HttpMethod.Post, UrlHelper.CreateUrl(ApplicationConfig.GoodsAddress, "/open/inventory/inventoryBatch"), jsonToSend, dicHeader);
+      if (taskResult == null)
+        return result;
       result.Code = taskResult.Code;
       result.Success = taskResult.Success;
       result.Message = taskResult.Message;
@@ -433,6 +441,8 @@ namespace Product.Service.Stock
         }
       };
       ProductResBase<string> taskResult = await this._httpRequest.RequestAsync<ProductResBase<string>>(HttpMethod.Post, UrlHelper.CreateUrl(ApplicationConfig.GoodsAddress, "/open/inventory/waste"), jsonToSend, dicHeader);
+      if (taskResult == null)
+        return result;
       result.Code = taskResult.Code;
       result.Success = taskResult.Success;
       result.Message = taskResult.Message;
