@@ -118,7 +118,7 @@ namespace Product.Service
                 return;
             }
 
-            Global.Global.InventoryCache = result.ActualData.Adapt<MiveDor.Cashier.Common.Model.Inventory.InventoryConfigDto>();
+            Global.Global.InventoryCache = result.ActualData?.InventoryAuthorityResp.Adapt<MiveDor.Cashier.Common.Model.Inventory.InventoryConfigDto>();
             _logger.Info("初始化查询库存设置成功：" + Global.Global.InventoryCache?.ToJson());
         }
 
