@@ -257,6 +257,7 @@ namespace MiveDor.Cashier.Assests
         {
             // Offset 1,1 keeps the text inside the 1-pixel dashed border drawn by AddBorder.
             lblContent = SetLabelContentStyle(content, 1, 1);//用=原来的左上角坐标，减去当前标签元素在Canvas里的左上角坐标
+            SetFontWeight(strFontWeight);
         }
 
         /// <summary>
@@ -273,7 +274,8 @@ namespace MiveDor.Cashier.Assests
             };
             SetFontFamily(txtLabelContent);
             // SetFontWeight works on lblContent, which is still null here because the field is
-            // assigned only after this method returns, so this call does nothing.
+            // assigned only after this method returns, so this call does nothing; the caller
+            // applies the weight once lblContent is set.
             SetFontWeight(strFontWeight);
             txtLabelContent.SizeChanged += UpdateContentLayout;
 
