@@ -48,8 +48,8 @@ namespace MiveDor.Cashier.Assests
             //等比缩放
             canvas.Width = actualWidth;
             canvas.Height = actualHeight;
-            // Pixels per template dot; without a DotWidth it is 0, which puts every element at 0,0
-            // and gives images no custom size.
+            // Pixels per template dot; without a DotWidth it is 0, which gives images no custom
+            // size.
             var scaling = template.DotWidth>0 ? actualWidth * 1.0 / template.DotWidth : 0;
 
             AddBackgroundInternal(canvas, template.ImgPath, actualWidth, actualHeight);
@@ -203,10 +203,9 @@ namespace MiveDor.Cashier.Assests
 
             canvas.Children.Add(labelElement);
            
-            // Item coordinates are multiplied by scaling here, on top of the old-format conversion
-            // above.
-            Canvas.SetLeft(labelElement, templateElement.X * scaling);
-            Canvas.SetTop(labelElement, templateElement.Y * scaling);
+            // Item coordinates are already in canvas pixels, so they are used as they are.
+            Canvas.SetLeft(labelElement, templateElement.X);
+            Canvas.SetTop(labelElement, templateElement.Y);
 
             return labelElement;
         }
