@@ -29,7 +29,7 @@ namespace MiveDor.Cashier.Assests
 
         private void Member_Recharge_Rule_Search_TextChanged(object sender, TextChangedEventArgs e)
         {
-            if (this.DataContext is MemberInfoViewModel)
+            if (this.DataContext is MemberRechargeViewModel)
             {
                 this._viewModel.ResetRechargeRuleSelection(null);
             }
