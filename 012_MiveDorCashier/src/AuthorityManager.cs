@@ -44,7 +44,7 @@ namespace MiveDor.Cashier
         public void GetAuthority(AuthorityKey key, Action<bool> authorityCallBack)
         {
             if (authorityCallBack != null)
-                authorityCallBack.Invoke(true);
+                authorityCallBack.Invoke(IsCurrentUserHasPrivilege(key));
         }
 
         public void Authorize(AuthorityKey key, Action operation)
