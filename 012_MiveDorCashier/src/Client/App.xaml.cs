@@ -134,7 +134,7 @@ namespace MiveDor.Cashier.Client
                 Directory.CreateDirectory(modulePath);
             }
 
-            return new DirectoryModuleCatalog { ModulePath = "Omni" };
+            return new DirectoryModuleCatalog { ModulePath = modulePath };
         }
 
         protected override void InitializeShell(Window window)
@@ -192,7 +192,7 @@ namespace MiveDor.Cashier.Client
                     // Nothing is written when the value is absent or already "4".
                     if (start != null && start.ToString() != "4")
                     {
-                        r.SetValue("Start", 0, RegistryValueKind.DWord);
+                        r.SetValue("Start", 4, RegistryValueKind.DWord);
                         _logger.Info($"[Registry] 检测到 {key}->Start 为 {start}，已强制设置为 4");
                     }
                 }
