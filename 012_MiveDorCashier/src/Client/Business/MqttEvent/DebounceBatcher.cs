@@ -175,7 +175,14 @@ namespace MiveDor.Cashier.Client.Business.MqttEvent
             }
 
             // 真正发送
-            await _sendAsync(batch);
+            try
+            {
+                await _sendAsync(batch);
+            }
+            catch (Exception ex)
+            {
+                logger.Error(ex, $"====发送打印动作失败，本批共{batch.Count}项====");
+            }
         }
     }
 }
