@@ -72,18 +72,19 @@ namespace MiveDor.Cashier.Client.Business.Offline
         /// <returns></returns>
         public NetworkCheckResult Cancel()
         {
-            if (StartCheck == null)
+            var current = StartCheck;
+            if (current == null)
             {
                 return null;
             }
             // The ping and HTTP loops read this flag before each attempt, so an attempt already in
             // progress still runs to its 2000 ms timeout before the loop stops.
-            StartCheck.IsCancel = true;
+            current.IsCancel = true;
             logger.Info($"即将取消阻塞真实网点检查");
             // Blocks until End calls Set, so every Start must be followed by End, or this call
             // never returns.
             autoReset.WaitOne();
-            NetworkCheckResult checkResult = StartCheck.AdaptClone();
+            NetworkCheckResult checkResult = current.AdaptClone();
             logger.Info($"已经取消阻塞真实网点检查");
             return checkResult;
         }
@@ -130,9 +131,9 @@ namespace MiveDor.Cashier.Client.Business.Offline
         static readonly HttpClient httpClient = new HttpClient();
 
         static readonly List<string> businessCheckPath = new List<string>() {
-               "www.baidu.com",
-               "www.taobao.com",
-               "www.qq.com" };
+               "https://www.baidu.com",
+               "https://www.taobao.com",
+               "https://www.qq.com" };
 
         /// <summary>
         /// Built once when the type initialises, so the configured addresses are read a single time
