@@ -50,8 +50,8 @@ namespace MiveDor.Cashier.Client.Business.Offline
         private bool _needCheckWhenPayCompelet = false;
         private CancellationTokenSource _pendingCto;
         /// <summary>
-        /// Guards against running two pending-order passes at once; it is only reset after the
-        /// awaited pass completes, so an exception there leaves it set.
+        /// Guards against running two pending-order passes at once; it is reset once the
+        /// awaited pass ends, whether it completes or throws.
         /// </summary>
         private bool _pendingRunning = false;
         /// <summary>
@@ -345,8 +345,18 @@ namespace MiveDor.Cashier.Client.Business.Offline
             // A new token source each pass, so SetOfflineModel cancels only the latest run.
             _pendingCto = new CancellationTokenSource();
             _pendingRunning = true;
-            await errorOrderViewModel.HandlePendingOrderOnce(_pendingCto.Token);
-            _pendingRunning = false;
+            try
+            {
+                await errorOrderViewModel.HandlePendingOrderOnce(_pendingCto.Token);
+            }
+            catch (Exception ex)
+            {
+                logger.Error(ex, "处理挂起订单异常");
+            }
+            finally
+            {
+                _pendingRunning = false;
+            }
         }
 
         /// <summary>
