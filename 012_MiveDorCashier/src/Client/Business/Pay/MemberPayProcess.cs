@@ -30,10 +30,12 @@ namespace MiveDor.Cashier.Client.Business.Pay
         /// </summary>
         public async Task<Tuple<bool, string>> MemberPayAsync(EntireOrder entireOrder, decimal amount)
         {
+            var debited = false;
             try
             {
                 await Task.Run(() => _memberHttpApi.MemberCardPay(entireOrder.MemberInfo.id, amount, string.Empty,
                     entireOrder.OrderID, entireOrder.OrderNo, false, 0m, 0m));
+                debited = true;
 
                 var payMode = CacheDataProvider.GetPayMode(MiveDorPaymentSigns.Member, true);
                 var payDetail = OrderBuilder.BuildMemberCardPay(entireOrder.MemberInfo, payMode, amount, "");
@@ -43,6 +45,11 @@ namespace MiveDor.Cashier.Client.Business.Pay
             }
             catch (ServiceException ex)
             {
+                if (debited)
+                {
+                    return Tuple.Create(false, "会员卡已扣款成功，但支付记录添加失败，请勿重复扣款");
+                }
+
                 // Server code 99800 is shown to the cashier as insufficient card balance; other
                 // service errors pass their own message through.
                 if ((int)ex.ErrorCode == 99800)
@@ -55,6 +62,11 @@ namespace MiveDor.Cashier.Client.Business.Pay
             catch (Exception ex)
             {
                 _logger.Info("会员卡支付异常:", ex);
+                if (debited)
+                {
+                    return Tuple.Create(false, "会员卡已扣款成功，但支付记录添加失败，请勿重复扣款");
+                }
+
                 return Tuple.Create(false, "会员卡扣款失败，请重试");
             }
         }
