@@ -146,12 +146,14 @@ namespace MiveDor.Cashier.Client.ViewModels.AIHelper
 
         public void RefashMethod()
         {
-            // The task is not awaited, so an exception from GetAICode or from building the image
-            // is not seen by the caller.
+            // The task is not awaited; Refash handles an exception from GetAICode or from building
+            // the image itself.
             Refash();
         }
         async Task Refash()
         {
+            try
+            {
             var strCode= await _aIService.GetAICode();
             // An empty or null code counts as a failure: the old image stays, and the code is
             // marked expired so the view can offer a refresh.
@@ -164,6 +166,12 @@ namespace MiveDor.Cashier.Client.ViewModels.AIHelper
                 timer.Start();
             }
             else
+            {
+                Toast.Show("二维码获取失败", MessageBoxImage.None);
+                IsExpire=true;
+            }
+            }
+            catch (Exception)
             {
                 Toast.Show("二维码获取失败", MessageBoxImage.None);
                 IsExpire=true;
