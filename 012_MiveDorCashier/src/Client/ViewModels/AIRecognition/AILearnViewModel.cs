@@ -296,6 +296,7 @@ namespace MiveDor.Cashier.Client.ViewModels.AIRecognition
                     // unchanged.
                     _aiRecogni.ClearLearnData(productInfo.SpecId.ToString());
                     productInfo.Learn = 0;
+                    _num = 0;
                     InitPhotographInfos();
                     _productAIService.AddOrUpdateAILearning(productInfo.SpecId, productInfo.Learn);
                 }
