@@ -165,7 +165,7 @@ namespace MiveDor.Cashier.Client.ViewModels.Activation
                 IsCloseWarn = false;
                 // Status "1" (under review) and "6" (rejected) just close. "2", "3" and "4" go on
                 // to check the other channel once the merchant confirms.
-                switch (MobilePayAuthResult.authentication_status)
+                switch (MobilePayAuthResult?.authentication_status)
                 {
                     case "1":
                         RequestClose?.Invoke(new DialogResult(ButtonResult.Cancel));
