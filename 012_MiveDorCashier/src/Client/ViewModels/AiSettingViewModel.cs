@@ -350,6 +350,8 @@ namespace MiveDor.Cashier.Client.ViewModels
                     _loadingWindow = new LoadingWindow();
                     Task.Factory.StartNew(() =>
                     {
+                        try
+                        {
                         if (newSetting.Enabled)
                         {
                             RestartInternal(_loadingWindow);
@@ -363,6 +365,16 @@ namespace MiveDor.Cashier.Client.ViewModels
                                 _isExecuting = false;
                                 Toast.Show("保存成功");
                             });
+                        }
+                        }
+                        catch (Exception ex)
+                        {
+                            InvocationHelper.DispatchInUiThreadAsync(() =>
+                            {
+                                _loadingWindow.Close();
+                                ex.Handle("保存设置出错");
+                            });
+                            _isExecuting = false;
                         }
                     });
                    
@@ -381,8 +393,8 @@ namespace MiveDor.Cashier.Client.ViewModels
             }
             catch (Exception ex)
             {
-                // Only failures thrown on this thread land here; an exception inside the started
-                // task leaves _isExecuting set and the window open.
+                // Only failures thrown on this thread land here; the started task handles its
+                // own exceptions.
                 _loadingWindow?.Close();
                 _isExecuting = false;
                 ex.Handle("保存设置出错");
