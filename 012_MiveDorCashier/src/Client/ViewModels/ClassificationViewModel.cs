@@ -399,9 +399,9 @@ namespace MiveDor.Cashier.Client.ViewModels
         private void DelectChildMethod(object obj)
         {
             _operationCheck.OfflineFuncCheck();
-            // Finds the parent by the child's name, not its id. If two parents have children with
-            // the same name, the first such parent in the list is used.
-            var datasource = ClassicalInfos.FirstOrDefault(t => t.Childrens?.FirstOrDefault(x => x.Name == ((ChildrenInfo)obj).Name) != null);
+            // Finds the parent that holds this very child, so children with the same name under
+            // other parents are not mistaken for it.
+            var datasource = ClassicalInfos.FirstOrDefault(t => t.Childrens?.FirstOrDefault(x => ReferenceEquals(x, obj)) != null);
             if (datasource != null)
             {
                 Deleted(datasource, (ChildrenInfo)obj);
