@@ -319,12 +319,12 @@ namespace MiveDor.Cashier.Client.ViewModels
             else
             {
                 // Refund rows carry a negative Receivedamount, as ReturnAmount's negation shows.
-                // With normal orders at 100 and refunds at -20, SalesAmount shows 80, ReturnAmount
-                // 20 and NetProfit 100.
-                SalesAmount = CommonMethods.ConvertAmountDecimal(success.Sum(x => x.Receivedamount) + fail.Sum(x => x.Receivedamount));
+                // With normal orders at 100 and refunds at -20, SalesAmount shows 100, ReturnAmount
+                // 20 and NetProfit 80.
+                SalesAmount = CommonMethods.ConvertAmountDecimal(success.Sum(x => x.Receivedamount));
                 SalesNumb = success.Count().ToString() + "笔";
                 ReturnAmount = CommonMethods.ConvertAmountDecimal(fail.Sum(x => -x.Receivedamount));
-                NetProfit = CommonMethods.ConvertAmountDecimal(success.Sum(x => x.Receivedamount));
+                NetProfit = CommonMethods.ConvertAmountDecimal(success.Sum(x => x.Receivedamount) + fail.Sum(x => x.Receivedamount));
                 ReturnNumb = fail.Count().ToString() + "笔";
                 DiscountAmount = CommonMethods.ConvertAmountDecimal(success.Sum(x => x.Discountamount));
                 RechargeAmount = CommonMethods.ConvertAmountDecimal(recharges.Sum(x => x.rechargeAmount));
