@@ -78,7 +78,7 @@ namespace MiveDor.Cashier.Client.ViewModels
                 if (Equals(_coupon, value))
                     return;
                 _coupon = value;
-                OnPropertyChanged(nameof(Code));
+                OnPropertyChanged(nameof(Coupon));
                 OnPropertyChanged("SubmitEnable");
             }
         }
