@@ -98,6 +98,14 @@ namespace Prism.Events
             }
         }
 
+        internal bool ContainsSubscription(Delegate action)
+        {
+            lock (_subscriptions)
+            {
+                return _subscriptions.Exists(s => s.Action.Matches(action));
+            }
+        }
+
         /// <summary>
         /// Calls every live subscriber whose filter lets the payload through; subscribers whose
         /// target has been collected are dropped.
@@ -219,6 +227,11 @@ namespace Prism.Events
         public virtual void Unsubscribe(Action subscriber)
         {
             RemoveSubscription(subscriber);
+        }
+
+        public virtual bool Contains(Action subscriber)
+        {
+            return ContainsSubscription(subscriber);
         }
 
         public virtual void Publish()

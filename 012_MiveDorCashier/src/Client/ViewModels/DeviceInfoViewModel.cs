@@ -171,6 +171,12 @@ namespace MiveDor.Cashier.Client.ViewModels
 
         public void OnNavigatedTo(NavigationContext navigationContext)
         {
+            // A reused instance needs the close handler again after OnNavigatedFrom removed it.
+            var closeEvent = _eventAggregator.GetEvent<DeviceInfoViewCloseEvent>();
+            if (!closeEvent.Contains(Close))
+            {
+                closeEvent.Subscribe(Close);
+            }
             // Values are re-read on every arrival, so a reused instance shows the current device,
             // terminal and station numbers, not stale ones.
             CurDeviceId = ShareData.DeviceInfo.DeviceId;
