@@ -252,8 +252,8 @@ namespace MiveDor.Cashier.Client.ViewModels
                 new WeightUnitModel {UniName = "500g"}
             };
 
-            // An unknown or empty stored unit leaves the selection null, which CheckAndSave later
-            // dereferences.
+            // An unknown or empty stored unit leaves the selection null, and CheckAndSave then keeps
+            // the stored unit.
             SelectedWeightUnit = WeightUnits.FirstOrDefault(o => o.UniName == TagSetting.weightUnit);
         }
 
@@ -355,8 +355,8 @@ namespace MiveDor.Cashier.Client.ViewModels
             // Every save assigns a new Id, so consecutive saves never keep the same Id.
             TagSetting.Id = IdWorker.Instance.nextId();
             TagSetting.TagBrand = selectedBrand;
-            // Throws when no weight unit is selected.
-            TagSetting.weightUnit = SelectedWeightUnit.UniName;
+            // Keeps the stored weight unit when none is selected.
+            TagSetting.weightUnit = SelectedWeightUnit?.UniName ?? TagSetting.weightUnit;
 
             var loginData = (LoginConfirmResultData) Common.Global.Global.UserInfo;
              _settingService.SavePriceTagSetting(loginData.user_info.storeId, TagSetting);
