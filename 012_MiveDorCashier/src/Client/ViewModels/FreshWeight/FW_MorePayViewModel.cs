@@ -365,7 +365,10 @@ namespace MiveDor.Cashier.Client.ViewModels.FreshWeight
                     {
                         var firstOnLineOption =
                             PaymentOptions.Where(x => x.PaymentMethod == MiveDorPaymentMethod.OnLine).FirstOrDefault();
-                        firstOnLineOption.IsOnlinePay = true;
+                        if (firstOnLineOption != null)
+                        {
+                            firstOnLineOption.IsOnlinePay = true;
+                        }
                     }
                 });
 
@@ -909,7 +912,10 @@ namespace MiveDor.Cashier.Client.ViewModels.FreshWeight
                     {
                         return;
                     }
-                    localContent.Visibility = Visibility.Visible;
+                    if (localContent != null)
+                    {
+                        localContent.Visibility = Visibility.Visible;
+                    }
                 }
             }
 
