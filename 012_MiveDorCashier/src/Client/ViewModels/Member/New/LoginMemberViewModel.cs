@@ -206,13 +206,20 @@ namespace MiveDor.Cashier.Client.ViewModels.Member.New
         }
 
         /// <summary>
-        /// The handler unsubscribes itself on first use, so only one registration success is
-        /// handled per subscription. The phone passed in is used for an exact lookup.
+        /// The handler unsubscribes itself while handling and subscribes again afterwards, so one
+        /// registration success is handled at a time. The phone passed in is used for an exact lookup.
         /// </summary>
         private async void OnRegisterSuccess(string obj)
         {
             _eventAggregator.GetEvent<MemberRegisterSuccessEvent>().Unsubscribe(OnRegisterSuccess);
-            await SearchMemberAsync(obj);
+            try
+            {
+                await SearchMemberAsync(obj);
+            }
+            finally
+            {
+                _eventAggregator.GetEvent<MemberRegisterSuccessEvent>().Subscribe(OnRegisterSuccess);
+            }
         }
 
         private bool _enableDebounce = true;
