@@ -237,6 +237,11 @@ namespace MiveDor.Cashier.Client.ViewModels.Member.New
         /// </summary>
         public void OnNavigatedTo(NavigationContext navigationContext)
         {
+            var closeEvent = _eventAggregator.GetEvent<OperationCloseEvent>();
+            if (!closeEvent.Contains(OnCloseChanged))
+            {
+                closeEvent.Subscribe(OnCloseChanged);
+            }
 
             if (OrderViewModel.Instance.CurMemberInfo != null)
             {
