@@ -825,6 +825,12 @@ namespace MiveDor.Cashier.Client.ViewModels.Member.New
                     MemberFail(registerInfo);
                 }
             }
+            catch (Exception ex)
+            {
+                loadingWindow?.Close();
+                ExceptionHandler.Handle(ex, "会员注册出错");
+                ShowToast(ex.Message);
+            }
             finally
             {
                 isRegistering = false;
@@ -854,13 +860,12 @@ namespace MiveDor.Cashier.Client.ViewModels.Member.New
         {
             var commonMethods = new CommonMethods();
             string nonce = commonMethods.GetRandomString(8, true, true, true, false, "");
-            string timestamp = DateTimeUtil.GetTimeStampMilliseconds();
+            string timestamp = member.timestamp;
 
             IDictionary<string, string> dictParm = new Dictionary<string, string>();
 
             dictParm["nonce"] = nonce;
-            // This timestamp is taken again here, separate from the one set on the model, so the
-            // two values can differ by a few milliseconds.
+            // This timestamp is the same value that was set on the model.
             dictParm[nameof(member.timestamp)] = timestamp;
             if (!string.IsNullOrEmpty(member.mobile))
             {
@@ -904,11 +909,18 @@ namespace MiveDor.Cashier.Client.ViewModels.Member.New
         {
             //获取二维码地址
             ScanRegVis = false;
-            var trema = await _memberService.MemberQrCodeAddress();
-            if (trema.Success && !string.IsNullOrWhiteSpace(trema.Data))
+            try
             {
-                _qrCodeAddress = trema.Data;
-                ScanRegVis = true;
+                var trema = await _memberService.MemberQrCodeAddress();
+                if (trema.Success && !string.IsNullOrWhiteSpace(trema.Data))
+                {
+                    _qrCodeAddress = trema.Data;
+                    ScanRegVis = true;
+                }
+            }
+            catch (Exception ex)
+            {
+                _logger.Info("获取会员二维码地址异常：" + ex.ToString());
             }
             IsManualValidator = false;
         }
