@@ -684,6 +684,7 @@ namespace MiveDor.Cashier.Client.ViewModels
             // outside that range is ignored.
             if (index > cashListBox.Items.Count + bussListBox.Items.Count - 1 || index < 0)
                 return;
+            int flatIndex = index;
             ListBox listBox = index > (cashListBox.Items.Count - 1) ? bussListBox : cashListBox;
             index = index > (cashListBox.Items.Count - 1) ? (index - cashListBox.Items.Count) : index;
             TextBox textBox = null;
@@ -699,7 +700,7 @@ namespace MiveDor.Cashier.Client.ViewModels
                 // change run after the current input or layout pass has completed.
                 _dispatcherService.BeginInvoke(() =>
                 {
-                    curentFocusTextBoxIndex = index;
+                    curentFocusTextBoxIndex = flatIndex;
                     textBox.Focus();
                 });
 
