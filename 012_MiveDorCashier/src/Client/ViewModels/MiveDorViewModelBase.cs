@@ -337,8 +337,8 @@ namespace MiveDor.Cashier.Client.ViewModels
 
         /// <summary>
         /// Builds the query as key=value pairs joined by '&amp;'. For example, {a:1, b:"x"} gives
-        /// "?a=1&amp;b=x". Keys and values are inserted as they are, with no URL encoding, so
-        /// values holding '&amp;', '=' or spaces change the query.
+        /// "?a=1&amp;b=x". Keys and values are URL-encoded before they are inserted, so
+        /// values holding '&amp;', '=' or spaces stay within their own parameter.
         /// </summary>
         public string GetRequest(string url, Dictionary<string, object> contents)
         {
@@ -347,7 +347,7 @@ namespace MiveDor.Cashier.Client.ViewModels
             {
                 foreach (var item in contents)
                 {
-                    parameterValue += $"{item.Key}={item.Value}&";
+                    parameterValue += $"{Uri.EscapeDataString($"{item.Key}")}={Uri.EscapeDataString($"{item.Value}")}&";
                 }
             }
             // Only a non-empty string can end in '&' from the loop. With null or empty contents
