@@ -82,8 +82,8 @@ namespace MiveDor.Cashier.Client.ViewModels
             _eventAggregator = eventAggregator;
             _containerProvider = containerProvider;
             _payResult = payResult;
-            // These subscriptions and the order-data handler are added once per instance.
-            // OnNavigatedFrom removes the order handler but not these events.
+            // These subscriptions are added once per instance; the order-data handler is also
+            // re-attached in OnNavigatedTo. OnNavigatedFrom removes the order handler but not these events.
             eventAggregator.GetEvent<ExitMorepayMemberRechageEvent>().Subscribe( ExitMorepayMemberRechage );
             eventAggregator.GetEvent<PayRegisterSuccessEvent>().Subscribe( PayRegisterSuccess );
             eventAggregator.GetEvent<UpdateMemberCoupon>().Subscribe( OnUpdateCoupon );
@@ -853,13 +853,16 @@ namespace MiveDor.Cashier.Client.ViewModels
                 }
                 // Offline orders are marked as verified at once; the others stay unverified.
                 posOrder.VerificationStatus = responsePay.IsOfflineOrder ? OrderVerificationStatus.Verificationed : OrderVerificationStatus.Unverified;
-                // endCurrentProcess is false here. The completion hook and the mask close below
-                // run even if this call threw, because the catch only logs.
+                // endCurrentProcess is false here. If this call throws, the error is reported and
+                // the completion hook is not signalled.
                 FinishOrderSuccessOnMobilePay( posOrder , payQueryResult , false, out var finishedOrder );
             }
             catch( Exception ex )
             {
-                _logger.Info( $"支付成功处理异常：{ex.Message}，完整订单信息：{OrderVM.CurrentEntireOrder.ToJson()}" );
+                _logger.Error( ex , $"支付成功处理异常：{ex.Message}，完整订单信息：{OrderVM.CurrentEntireOrder.ToJson()}" );
+                ExceptionHandler.ErrorAndNotify( $"支付成功处理异常：{ex.Message}，交易号：{payQueryResult.MerchantTradeNo}" );
+                _navManager.CloseMask("MaskHost");
+                return;
             }
             OrderVM.OnOrderSuccessComplete();
             _navManager.CloseMask("MaskHost");
@@ -1109,8 +1112,9 @@ namespace MiveDor.Cashier.Client.ViewModels
             MemberCouponsSum = 0;
             if (CurOrderMemberInfo != null && CurOrderMemberInfo.id>0 )
             {
-                // The query runs through the loading executor with a callback. The filtering below
-                // uses the list as it stands when this method continues.
+                // The query runs through the loading executor with a callback, which filters the
+                // loaded list again. The filtering below uses the list as it stands when this
+                // method continues.
                 _loadingShowExecutor.ExecuteFuncAsync( () => this._couponApi.GetMemberNotUsedCoupons( CurOrderMemberInfo.id,-1 ), result =>
                 {
                     if( !result.Success )
@@ -1126,6 +1130,7 @@ namespace MiveDor.Cashier.Client.ViewModels
                     // a null store list means no restriction.
                     _memberCoupons.RemoveAll(o => o.mcStatus == AvailabilityStatus.NoUse);
                     _memberCoupons.RemoveAll( o => o.couponStoreList != null && !o.couponStoreList.Any( a => a.storeId == ShareData.StoreId.ToString() ) );
+                    FilterCoupons( _memberCoupons.AdaptClone(), true );
                 } , -1 );
             }
             _logger.Info($"获取会员券数量：{_memberCoupons?.Count}");
@@ -1278,6 +1283,8 @@ namespace MiveDor.Cashier.Client.ViewModels
         public void OnNavigatedTo( NavigationContext navigationContext )
         {
             SetMorePayOrderInfo();
+            OrderVM.OnOrderDataChanged -= OrderVM_OnOrderDataChanged;
+            OrderVM.OnOrderDataChanged += OrderVM_OnOrderDataChanged;
             // Payment events are attached on every navigation here and removed in OnNavigatedFrom,
             // so the two must stay paired to avoid duplicate handlers.
             _paymentService.InPaymentEvent +=  OnInPayment ;
@@ -1298,8 +1305,8 @@ namespace MiveDor.Cashier.Client.ViewModels
         /// <param name="navigationContext"></param>
         public void OnNavigatedFrom( NavigationContext navigationContext )
         {
-            // The order-data handler is attached in the constructor, not in OnNavigatedTo, so
-            // after leaving once this view no longer follows order changes when it comes back.
+            // The order-data handler is re-attached in OnNavigatedTo, so this view follows order
+            // changes again when it comes back.
             OrderVM.OnOrderDataChanged -= OrderVM_OnOrderDataChanged;
             _paymentService.InPaymentEvent -= OnInPayment;
             _paymentService.SuccessEvent -= OnPaymentSuccess;
