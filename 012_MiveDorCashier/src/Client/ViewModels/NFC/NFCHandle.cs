@@ -41,6 +41,7 @@ namespace MiveDor.Cashier.Client.ViewModels.NFC
             var nfcCasher = _containerProvider.Resolve<Service.NFC.NfcCasher>();
 
             var result = false;
+            var done = false;
 
             // The completion callback may run on a worker thread. On failure the message is
             // toasted, and the result is stored before the dialog is closed.
@@ -55,7 +56,15 @@ namespace MiveDor.Cashier.Client.ViewModels.NFC
 
                 Infrastructure.Invocation.InvocationHelper.DispatchInUiThread(() =>
                 {
-                    loadingWindow.Close();
+                    done = true;
+                    if (loadingWindow.IsLoaded)
+                    {
+                        loadingWindow.Close();
+                    }
+                    else
+                    {
+                        loadingWindow.Loaded += (s, e) => loadingWindow.Close();
+                    }
                 });
             }, posses =>
             {
@@ -69,8 +78,11 @@ namespace MiveDor.Cashier.Client.ViewModels.NFC
             Infrastructure.Invocation.InvocationHelper.DispatchInUiThread(() =>
             {
                 // The modal dialog blocks here until the init callback closes it, so result is
-                // read only after that.
-                loadingWindow.ShowDialogTopmost();
+                // read only after that. It is not shown if init has already finished.
+                if (!done)
+                {
+                    loadingWindow.ShowDialogTopmost();
+                }
             });
 
             return result;
