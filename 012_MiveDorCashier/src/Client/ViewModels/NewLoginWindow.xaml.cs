@@ -1145,7 +1145,7 @@ namespace MiveDor.Cashier.Client.ViewModels
                 return;
 
             string offlinePwd = offlinePswBox?.Password ?? "";
-            if (string.IsNullOrEmpty(OfflineSelectedItem.verifyTxt)
+            if (string.IsNullOrEmpty(OfflineSelectedItem.verifyTxt) || string.IsNullOrEmpty(offlinePwd)
                 || !string.Equals(Md5Util.Md5ForPassword(offlinePwd, false), OfflineSelectedItem.verifyTxt, StringComparison.OrdinalIgnoreCase))
             {
                 ShowError("密码错误！");
@@ -1430,7 +1430,7 @@ namespace MiveDor.Cashier.Client.ViewModels
             }
             PosInfo.PosNo = loginResult.user_info?.posNo;
             PosInfo.Token = new CommonMethods().AESDecrypt(loginResult.loginToken, loginResult.terminalToken);
-            PosInfo.PosToken = new CommonMethods().AESDecrypt(loginResult.loginToken, loginResult.user_info.posToken);
+            PosInfo.PosToken = loginResult.user_info == null ? null : new CommonMethods().AESDecrypt(loginResult.loginToken, loginResult.user_info.posToken);
             var aticalServerAddress = ConfigUtils.GetConfig("BusinessAddress");
             var aticalStatisticsAddress = ConfigUtils.GetConfig("StatisticsAddress");
             Consts.ServerAddress = string.IsNullOrWhiteSpace(aticalServerAddress) ? loginResult.systemData.apiUrl+"/" : aticalServerAddress;
