@@ -303,10 +303,15 @@ namespace MiveDor.Cashier.Client.ViewModels.Order
         /// </summary>
         private async Task LoadData(List<PendingOrder> data)
         {
+            // The token source is created before the lock is taken, so CancelCurrent in a later
+            // command also cancels a load that is still waiting for the lock.
+            _loadingCts = new CancellationTokenSource();
+            var token = _loadingCts.Token;
             // 获取线程锁
             await _loadLock.WaitAsync();
             try
             {
+                token.ThrowIfCancellationRequested();
                 // 提前退出条件检查
                 if (!data.Any())
                 {
@@ -314,11 +319,6 @@ namespace MiveDor.Cashier.Client.ViewModels.Order
                     return;
                 }
 
-                // The token source is created only after the lock is taken. Callers run
-                // CancelCurrent first, so a load still running is cancelled, leaves through the
-                // catch and releases the lock for the new one.
-                _loadingCts = new CancellationTokenSource();
-                var token = _loadingCts.Token;
                 foreach (var item in data)
                 {
                     await Application.Current.Dispatcher.BeginInvoke(new Action(() =>
@@ -371,10 +371,13 @@ namespace MiveDor.Cashier.Client.ViewModels.Order
             // The list is replaced before loading, so OnNavigatedFrom and the Clear calls in the
             // tab commands need Init to have run at least once.
             _allPendingOrders = _pendingOrderService.GetAllPendingOrders();
-            // With no pending orders, the old bucket lists are left as they were and no load runs.
-            // Only the counts are reset.
+            // With no pending orders, the bucket lists are emptied and no load runs.
+            // The counts are reset.
             if (_allPendingOrders.Count == 0)
             {
+                _todayData = new List<PendingOrder>();
+                _yesterDayData = new List<PendingOrder>();
+                _lastSevenDayData = new List<PendingOrder>();
                 ShowAllDefaultImage = true;
                 ToDayCount = 0;
                 YesterDayCount = 0;
@@ -454,6 +457,11 @@ namespace MiveDor.Cashier.Client.ViewModels.Order
                     if (!flag) return;
                     Toast.Success(RefreshSuccess);
                 }
+                catch (Exception ex)
+                {
+                    _logger.Error(ex, "刷新待收订单失败");
+                    return;
+                }
                 finally
                 {
                     LoadingWindowHelper.CloseLoading();
@@ -474,9 +482,8 @@ namespace MiveDor.Cashier.Client.ViewModels.Order
                     if (queryPrePay == null)
                         return;
                     // Only return_code "01" together with result_code "01" records the order as
-                    // paid. result_code "03" returns and keeps the order pending. Any other code
-                    // falls through to the success toast and the removal below without marking the
-                    // order paid.
+                    // paid. result_code "02" (closed) ends the order without marking it paid. Any
+                    // other code returns and keeps the order pending.
                     if (queryPrePay.return_code == "01")
                     {
                         if (queryPrePay.result_code == "01")
@@ -499,12 +506,21 @@ namespace MiveDor.Cashier.Client.ViewModels.Order
                             };
                             SetPendingOrderSuccess(order.CurrentEntireOrder, payQueryResult);
                         }
-                        else if (queryPrePay.result_code == "03")
+                        else if (queryPrePay.result_code != "02")
                         {
                             return;
                         }
                     }
+                    else
+                    {
+                        return;
+                    }
                     Toast.Success(RefreshSuccess);
+                }
+                catch (Exception ex)
+                {
+                    _logger.Error(ex, "刷新待收订单失败");
+                    return;
                 }
                 finally
                 {
@@ -527,9 +543,9 @@ namespace MiveDor.Cashier.Client.ViewModels.Order
                     // A null response also covers a body that failed to deserialize. Either way
                     // the order stays pending.
                     if (response == null) return;
-                    // ReturnCode "03" keeps the order pending. Any other code that isn't "01"/"01"
-                    // still falls through to the removal below.
-                    if ("03".Equals(response.ReturnCode))
+                    // ResultCode "02" (closed) ends the order without marking it paid. Any code
+                    // other than "01"/"01" or "01"/"02" keeps the order pending.
+                    if (!("01".Equals(response.ReturnCode) && ("01".Equals(response.ResultCode) || "02".Equals(response.ResultCode))))
                         return;
                     if ("01".Equals(response.ReturnCode) && "01".Equals(response.ResultCode))
                     {
@@ -553,14 +569,19 @@ namespace MiveDor.Cashier.Client.ViewModels.Order
                     }
                     Toast.Success(RefreshSuccess);
                 }
+                catch (Exception ex)
+                {
+                    _logger.Error(ex, "刷新待收订单失败");
+                    return;
+                }
                 finally
                 {
                     LoadingWindowHelper.CloseLoading();
                 }
             }
 
-            // This runs for every path that reached here, including provider answers that did not
-            // mark the order paid.
+            // This runs for every path that reached here, including closed trades and school-card
+            // answers that end the order without marking it paid.
             PendingOrderInfoList.Remove(order);
             _allPendingOrders.Remove(order);
             // The business type comes from OrderViewModel.Instance, not from the order being
