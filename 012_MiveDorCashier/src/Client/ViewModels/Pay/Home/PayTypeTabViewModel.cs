@@ -249,7 +249,7 @@ namespace MiveDor.Cashier.Client.ViewModels.Pay.Home
 
         /// <summary>
         /// Maps each payment method to its shortcut type; N7 is included here, so RegisterHotHey
-        /// binds KAPay while UnRegisterHotHey's fixed list does not name it.
+        /// binds KAPay and UnRegisterHotHey's fixed list names it too.
         /// </summary>
         private Dictionary<MiveDorPaymentMethod, MivedorHotKeyType> _hotKeyMapping;
 
@@ -261,9 +261,8 @@ namespace MiveDor.Cashier.Client.ViewModels.Pay.Home
             }
 
             // _hotKeyMapping is built only in OnNavigatedTo, so a reload or show-hotkey event that
-            // arrives before the first navigation reaches this lookup while the field is still
-            // null.
-            if (_hotKeyMapping.TryGetValue(type, out var hotKeyType))
+            // arrives before the first navigation finds the field still null and gets no label.
+            if (_hotKeyMapping != null && _hotKeyMapping.TryGetValue(type, out var hotKeyType))
             {
                 return HotKeyManager.GetHotKeyStr(list, hotKeyType);
             }
@@ -344,7 +343,8 @@ namespace MiveDor.Cashier.Client.ViewModels.Pay.Home
                 MivedorHotKeyType.MemberPay,
                 MivedorHotKeyType.SecondeTreePay,
                 MivedorHotKeyType.MixedPay,
-                MivedorHotKeyType.School
+                MivedorHotKeyType.School,
+                MivedorHotKeyType.KAPay
             });
         }
 
