@@ -110,8 +110,8 @@ namespace MiveDor.Cashier.Client.ViewModels.Pay.PayResult
         {
             _provider = containerProvider;
             _ea = eventAggregator;
-            // Subscribed once per instance and removed in OnNavigatedFrom; navigating back to a
-            // reused instance does not subscribe again.
+            // Subscribed per instance and removed in OnNavigatedFrom; navigating back to a
+            // reused instance subscribes again in OnNavigatedTo.
             _ea.GetEvent<ClosePayResultEvent>().Subscribe(Close);
         }
 
@@ -168,6 +168,8 @@ namespace MiveDor.Cashier.Client.ViewModels.Pay.PayResult
 
         public void OnNavigatedTo(NavigationContext navigationContext)
         {
+            _ea.GetEvent<ClosePayResultEvent>().Unsubscribe(Close);
+            _ea.GetEvent<ClosePayResultEvent>().Subscribe(Close);
             var resultObject = navigationContext.Parameters["PayResultObj"] as PayResultObject;
             // A missing or wrongly typed parameter leaves the previous data shown and starts no
             // timer.
