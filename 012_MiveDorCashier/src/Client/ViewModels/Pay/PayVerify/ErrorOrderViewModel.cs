@@ -630,9 +630,9 @@ namespace MiveDor.Cashier.Client.ViewModels.Pay.PayVerify
             {
                 OrderNo = orderNo
             };
-            // This reuses the current page size and page number with only the order number set,
+            // This reuses the current page size, reads the first page with only the order number set,
             // and it takes the first match.
-            var orders = _verificationService.GetErrorOrders(PageSize, currentPage, true, out _, query);
+            var orders = _verificationService.GetErrorOrders(PageSize, 1, true, out _, query);
             if (orders.Count > 0)
             {
                 return orders[0];
