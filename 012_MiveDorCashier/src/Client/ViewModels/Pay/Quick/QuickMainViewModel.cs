@@ -347,7 +347,12 @@ namespace MiveDor.Cashier.Client.ViewModels.Pay.Quick
 
             PriceHelper.CheckAmount(amount);
 
-            var paymentOption = PaymentOptions.FirstOrDefault(p => p.IsChecked);
+            var paymentOption = PaymentOptions?.FirstOrDefault(p => p.IsChecked);
+            if (paymentOption == null)
+            {
+                Toast.Show("请选择支付方式");
+                return;
+            }
             // Member payment needs a logged-in member. Without one, the cashier is offered login
             // and the method returns whether or not login is chosen; nothing is ordered.
             if (paymentOption.PaymentMethod == MiveDorPaymentMethod.MemberPay)
