@@ -191,8 +191,8 @@ namespace MiveDor.Cashier.Client.ViewModels.Pay.Scan
             var orderId = OrderViewModel.Instance.CurrentEntireOrder.OrderID;
             _pendingOrderService.DeletePendingOrder(orderId, TradeOrderType.实扫);
             _responsePay = responsePay;
-            // PaySuccess builds a fresh _responsePay, so the offline response assigned just above
-            // is replaced before it reaches OnPaymentSuccess.
+            // PaySuccess keeps an offline _responsePay, so the response assigned just above is the
+            // one that reaches OnPaymentSuccess.
             PaySuccess(null, null);
         }
 
@@ -318,6 +318,8 @@ namespace MiveDor.Cashier.Client.ViewModels.Pay.Scan
                     var res = confirm.ShowDialogTopmostMask();
                     if (res ?? false)
                     {
+                        TerminalTrace = model.terminal_trace;
+                        TerminalTime = model.terminal_time;
                         AddToErrorOrderMethod();
                         _logger.Info("N7加入已经加入离线订单 支付流水", TerminalTrace);
                     }
@@ -351,6 +353,9 @@ namespace MiveDor.Cashier.Client.ViewModels.Pay.Scan
             // so every per-payment flag is reset here.
             _paySuccess = false;
             _showAddUnline = false;
+            // An offline response left by the last visit's cancel path would otherwise be kept
+            // by PaySuccess for this payment.
+            _responsePay = null;
             IsShowError = false;
             IsShowUnLineText = false;
             IsOpenView = true;
@@ -506,13 +511,16 @@ namespace MiveDor.Cashier.Client.ViewModels.Pay.Scan
             // state are touched through the dispatcher.
             Application.Current.Dispatcher.Invoke(() =>
             {
-                _responsePay = new ResponsePay();
-                _responsePay.channel_order_no = tradeNo;
-                _responsePay.pay_trace = TerminalTrace;
-                _responsePay.pay_time = TerminalTime;
-                _responsePay.out_trade_no = tradeNo;
-                _responsePay.pay_type = paytype;
-                _responsePay.total_fee = ReceivableMoney.YuanToFen().ToString();
+                if (_responsePay == null || !_responsePay.IsOfflineOrder)
+                {
+                    _responsePay = new ResponsePay();
+                    _responsePay.channel_order_no = tradeNo;
+                    _responsePay.pay_trace = TerminalTrace;
+                    _responsePay.pay_time = TerminalTime;
+                    _responsePay.out_trade_no = tradeNo;
+                    _responsePay.pay_type = paytype;
+                    _responsePay.total_fee = ReceivableMoney.YuanToFen().ToString();
+                }
 
                 // For a single payment, the result is reported directly. For a merge payment, the
                 // result is passed to ExecuteMergePayAsync, and reporting happens in
