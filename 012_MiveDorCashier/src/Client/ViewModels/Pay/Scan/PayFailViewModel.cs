@@ -67,6 +67,7 @@ public class PayFailViewModel : MiveDorViewModelBase, INavigationAware
     {
         BtnText = "确定";
         FailMsg = "支付失败";
+        ResultCode = null;
         _isPrePayFail = false;
         _journal = navigationContext.NavigationService.Journal;
         if (navigationContext.Parameters.ContainsKey("PayFailMsg"))
@@ -168,7 +169,7 @@ public class PayFailViewModel : MiveDorViewModelBase, INavigationAware
             typeName = "微信";
             model.query_type = "wx";
         }
-        else if (PayFailMsg.Contains("商户未认证") && PayFailMsg.Contains("支付宝"))
+        else if (PayFailMsg.Contains("商户未认证"))
         {
             typeName = "支付宝";
             model.query_type = "ali";
