@@ -130,7 +130,7 @@ public class PayPendingViewModel : MiveDorViewModelBase, INavigationAware
         {
             _mergePayContext = navigationContext.Parameters["MergePayContext"] as MergePayContext;
         }
-        else
+        else if (isPay)
         {
             _mergePayContext = null;
         }
@@ -140,9 +140,10 @@ public class PayPendingViewModel : MiveDorViewModelBase, INavigationAware
         {
             IsErrorOrder = false;
 
-            // Handlers are added here and removed by UnRegisterEvent in each final outcome, so a
-            // visit that never reaches one leaves them attached and the next visit adds them
-            // again.
+            // Handlers are added here and removed by UnRegisterEvent in each final outcome; they
+            // are also removed first here, so a visit that never reaches one does not leave them
+            // added twice.
+            UnRegisterEvent();
             _paymentService.InPaymentEvent += OnInPayment;
             _paymentService.SuccessEvent += OnPaymentSuccess;
             _paymentService.PayFailEvent += OnPaymentFail;
