@@ -664,6 +664,11 @@ namespace MiveDor.Cashier.Client.ViewModels.Pay.Wap
                 }
 
                 string result = await _miveDorPayService.QueryAsync(requestQueryPay);
+                if (_isPollingCancelled)
+                {
+                    _logger.Info("离线码轮询已取消");
+                    return;
+                }
                 if (string.IsNullOrEmpty(result))
                 {
                     _logger.Info("离线码查询返回结果为空，继续轮询");
