@@ -238,6 +238,7 @@ namespace MiveDor.Cashier.Client.ViewModels
                 }
 
                 _pageIndex = value;
+                OnPropertyChanged("PageIndex");
                 OnPropertyChanged("StartDate");
                 OnPropertyChanged("IndexCurrentChanged");
             }
@@ -286,6 +287,7 @@ namespace MiveDor.Cashier.Client.ViewModels
                 }
 
                 _orderItems = value;
+                OnPropertyChanged("OrderItems");
                 OnPropertyChanged("StartDate");
                 OnPropertyChanged("CanSearch");
                 OnPropertyChanged("OrderItems2");
