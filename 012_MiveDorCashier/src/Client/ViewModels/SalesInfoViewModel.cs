@@ -288,9 +288,8 @@ namespace MiveDor.Cashier.Client.ViewModels
             }
             
             var response = await _statisticalService.PostDistributed(req);
-            // An empty or null response zeroes the detail rows, but the running totals are not
-            // reset in that branch, so the summary lines below show whatever totals the last
-            // successful query left.
+            // An empty or null response zeroes the detail rows and the running totals, so the
+            // summary lines below show zero.
             if (response!=null&&response.Count>0)
             {
                 //统计所有值
@@ -322,9 +321,14 @@ namespace MiveDor.Cashier.Client.ViewModels
                     MobilePay = mobilePays;
                 }
 
-                // Called even when no type "1" group exists; SetAmountDistributionOfReceipts then
-                // reads List from a null response.
-                AmountMobilePay = SetAmountDistributionOfReceipts(mobilePay);
+                // Without a type "1" group the mobile rows and their total row are zeroed.
+                if (mobilePay != null)
+                    AmountMobilePay = SetAmountDistributionOfReceipts(mobilePay);
+                else
+                {
+                    InitMobilePay();
+                    InitAmountMobilePayReceipts();
+                }
 
                 var accounting = new List<DistributionOfReceipts>();
                 var accountings = response.FirstOrDefault(t => t.Type == "2");
@@ -357,7 +361,13 @@ namespace MiveDor.Cashier.Client.ViewModels
                     AccountingReceipts = accounting;
                 }
 
-                AmountAccounting = SetAmountDistributionOfReceipts(accountings);
+                if (accountings != null)
+                    AmountAccounting = SetAmountDistributionOfReceipts(accountings);
+                else
+                {
+                    InitAccountingReceipts();
+                    InitAmountAccountingReceipts();
+                }
 
                 var memberReceipts = new DistributionOfReceipts();
                 var member = response.FirstOrDefault(t => t.Type == "3");
@@ -388,6 +398,7 @@ namespace MiveDor.Cashier.Client.ViewModels
             }
             else
             {
+                InitStatisticsAmount();
                 InitMobilePay();
                 InitAccountingReceipts();
                 InitMemberReceipts();
