@@ -237,8 +237,9 @@ namespace MiveDor.Cashier.Client.ViewModels
                     Process[] myproc = Process.GetProcessesByName("MiveDor.Cashier.Update");
                     foreach (Process item in myproc)
                     {
+                        var startTime = item.StartTime;
                         item.Kill();
-                        _logger.Info($"发现升级程序[pid={item.Id}]正在运行，启动时间：{item.StartTime.ToDateTimeString()}, 已结束该进程。");
+                        _logger.Info($"发现升级程序[pid={item.Id}]正在运行，启动时间：{startTime.ToDateTimeString()}, 已结束该进程。");
                     }
                     string path = "MiveDor.Cashier.Update.exe";
                     string strCommand = $"{updatePath} {Process.GetCurrentProcess().ProcessName}";
