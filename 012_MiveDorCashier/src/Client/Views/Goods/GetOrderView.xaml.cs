@@ -111,7 +111,7 @@ namespace MiveDor.Cashier.Client.Views.Goods
                 }
                 // The preview holds at most four rows: the first three items, then a single "..."
                 // row when a fourth item exists.
-                for (int j = 0; j < orders.Count; j++)
+                for (int j = 0; orders != null && j < orders.Count; j++)
                 {
                     if (j < 3)
                     {
