@@ -980,7 +980,7 @@ namespace MiveDor.Cashier.Client.Views
             {
                 // This acts only when the first canvas child is an Image. The rotation is around
                 // the image centre, and text that is not a number gives 0°.
-                if (canvas.Children[0] is Image img)
+                if (canvas.Children.Count > 0 && canvas.Children[0] is Image img)
                 {
                     RotateTransform rotateTransform = img.RenderTransform as RotateTransform;
                     double.TryParse((sender as TextBox).Text, out double angle);
