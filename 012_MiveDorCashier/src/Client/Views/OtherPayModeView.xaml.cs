@@ -143,12 +143,17 @@ namespace MiveDor.Cashier.Client.Views
         /// </summary>
         private void OtherPay()
         {
-            // Text that does not parse leaves amount at 0, so non-numeric input is reported as a
-            // zero payment rather than rejected.
+            // Text that does not parse leaves amount at 0, which is rejected below along with any
+            // other amount that is not positive.
             decimal.TryParse(payAmountTxt.Text, out decimal amount);
             if (string.IsNullOrEmpty(payAmountTxt.Text))
             {
                 throw new ServiceException("请输入金额");
+            }
+
+            if (amount <= 0)
+            {
+                throw new ServiceException("请输入有效金额");
             }
 
             // Equal to the amount still owed is allowed; for example, with 50.00 owed, 50.00
