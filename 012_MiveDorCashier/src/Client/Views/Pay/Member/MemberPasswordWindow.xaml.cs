@@ -9,6 +9,7 @@ namespace MiveDor.Cashier.Client.Views.Pay.Member
     {
         public MemberPasswordWindow()
         {
+            InitializeComponent();
         }
     }
 }
