@@ -27,14 +27,14 @@ namespace MiveDor.Cashier.Client.Views.Pay.Scan
         }
 
         /// <summary>
-        /// Runs before the tip button's handler, so clicking the button while the popup is open
-        /// ends with the popup closed.
+        /// Runs before the tip button's handler and closes an open popup on a click outside it; a
+        /// click on the button is left to its toggle, so that click ends with the popup closed.
         /// </summary>
         private void PayPendingView_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             if (tipPopup.IsOpen)
             {
-                if (!tipPopup.IsMouseOver)
+                if (!tipPopup.IsMouseOver && !tipButton.IsMouseOver)
                 {
                     tipPopup.IsOpen = false;
                 }
