@@ -28,14 +28,14 @@ namespace MiveDor.Cashier.Client.Views.Pay.Wap
         }
 
         /// <summary>
-        /// Preview runs before child handlers, so a click outside an open popup closes it before
-        /// the tip button's handler sees that click.
+        /// Preview runs before child handlers, so a click outside an open popup closes it here;
+        /// clicks on the tip button or describe text are left to their toggle handler.
         /// </summary>
         private void PayPendingView_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             if (tipPopup.IsOpen)
             {
-                if (!tipPopup.IsMouseOver)
+                if (!tipPopup.IsMouseOver && !tipButton.IsMouseOver && !txt_describe.IsMouseOver)
                 {
                     tipPopup.IsOpen = false;
                 }
