@@ -349,9 +349,9 @@ namespace MiveDor.Cashier.Client.Views
                 VolatileQuantity = 1;
             }
 
-            // Only prices that differ from the list price are recorded, so the next Init for this
-            // spec starts from the recorded one.
-            if (_product.salePrice != salePrice)
+            // Only prices that differ from the price Init would prefill are recorded, so the next
+            // Init for this spec starts from the recorded one.
+            if ((_volatilePricer.GetSalePrice(_product.specId) ?? _product.salePrice) != salePrice)
             {
                 _volatilePricer.RecordSalePrice(_product.specId, salePrice);
             }
