@@ -39,10 +39,15 @@ namespace MiveDor.Cashier.Client.Views
         private int selectedIndex = 0;
         /// <summary>
         /// Left stops at the first bag while Right wraps to the first after the last. With no bags,
-        /// any of these keys indexes an empty collection.
+        /// these keys and Enter do nothing.
         /// </summary>
         private void TxtFocus_PreviewKeyUp(object sender, KeyEventArgs e)
         {
+            if ((e.Key == Key.Left || e.Key == Key.Right || e.Key == Key.Return) && uniformGrid.Children.Count == 0)
+            {
+                e.Handled = true;
+                return;
+            }
             if (e.Key == Key.Left)
             {
                 if (selectedIndex > 0)
