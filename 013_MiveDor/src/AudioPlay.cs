@@ -128,13 +128,12 @@ public class AudioPlay : IAudioPlay
 
         wavePlayer = playerResult.Player;
         // Volume is taken as 0–100 and scaled to NAudio's 0.0–1.0, so 80 becomes 0.8f.
-        wavePlayer.Volume = task.Volume / 100f;
+        audioReader.Volume = task.Volume / 100f;
 
         TaskCompletionSource<bool> playbackTcs = new TaskCompletionSource<bool>();
 
         EventHandler<StoppedEventArgs> handler = null;
-        // The handler unsubscribes itself because the player instance is cached and reused, and a
-        // stale handler would pile up on every play.
+        // The handler unsubscribes itself, so it does not stay on the player after this play.
         handler = (sender, args) =>
         {
             wavePlayer.PlaybackStopped -= handler;
@@ -322,9 +321,11 @@ public class AudioPlay : IAudioPlay
             // 添加短延迟确保设备完全停止
             await Task.Delay(50).ConfigureAwait(false);
 
-            // The player is disposed here even though it is also held in a cached field, so the
-            // next Init runs on that same disposed instance.
+            // The player is disposed here and its cached field is cleared, so the next Init
+            // creates a new instance.
             player?.Dispose();
+            if (ReferenceEquals(player, _waveOutEvent)) _waveOutEvent = null;
+            if (ReferenceEquals(player, _directSoundOut)) _directSoundOut = null;
             reader?.Dispose();
         }
         catch (Exception ex)
