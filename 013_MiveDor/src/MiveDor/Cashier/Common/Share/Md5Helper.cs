@@ -95,7 +95,7 @@ namespace MiveDor.Cashier.Common.Share
         {
             System.Text.StringBuilder builder = new System.Text.StringBuilder();
             //依据Key的ASCII码从小到大排序( 顺序A在前a在后 )  
-            dic = dic.OrderBy(a => a.Key)
+            dic = dic.OrderBy(a => a.Key, StringComparer.Ordinal)
                      .ToDictionary(o => o.Key, p => p.Value);
             foreach (KeyValuePair<string, string> keyValue in dic)
             {
