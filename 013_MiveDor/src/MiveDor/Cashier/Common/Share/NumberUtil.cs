@@ -19,9 +19,9 @@ namespace MiveDor.Cashier.Common.Share
             {
                 return false;
             }
-            // Every part of the pattern is optional, so strings like "+", "." or "-." also match,
+            // The pattern requires at least one digit, so strings like "+", "." or "-." do not match,
             // while empty or whitespace input is rejected above.
-            return Regex.IsMatch(value, @"^[+-]?\d*[.]?\d*$");
+            return Regex.IsMatch(value, @"^[+-]?(\d+[.]?\d*|[.]\d+)$");
         }
         /// <summary>
         /// 字符串是否整数
