@@ -29,8 +29,12 @@ namespace MiveDor.Cashier.Common.Share
         /// </summary> 
         public static string Compose(string baseUrl, params string[] segments)
         {
-            // Only segments[0] is used, and an empty array throws.
-            var url = CreateUrl(baseUrl, segments[0]);
+            // Each segment is appended in order; with no segments the base URL is returned.
+            var url = baseUrl;
+            foreach (var segment in segments)
+            {
+                url = CreateUrl(url, segment);
+            }
 
             return url;
         }
