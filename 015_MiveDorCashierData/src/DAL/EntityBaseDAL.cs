@@ -392,7 +392,7 @@ namespace MiveDor.Cashier.Data.DAL
         {
             if (predicate != null)
             {
-                return ExecuteFunc(SqlOperation.Select, connection => connection.Get<T>(predicate));
+                return ExecuteFunc(SqlOperation.Select, connection => connection.GetList<T>(predicate).FirstOrDefault());
             }
             throw new ArgumentNullException("predicate");
         }
