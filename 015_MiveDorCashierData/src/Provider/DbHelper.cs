@@ -148,10 +148,14 @@ namespace MiveDor.Cashier.Data.Provider
 
         /// <summary>
         /// Statements in the action must go through DbHelper on the same thread to be part of the
-        /// transaction; work on other threads uses its own connections. A nested call resets the
-        /// flag when it ends and closes the shared connection.
+        /// transaction; work on other threads uses its own connections. A nested call runs inside
+        /// the outer transaction and leaves the flag and the shared connection to it.
         /// </summary>
         public static void ExecuteTransaction(Action action) {
+            if (_useTransaction) {
+                action();
+                return;
+            }
             IDbTransaction trans = null;
             try {
                 // The flag is set before the connection opens, so OpenConnection keeps the
