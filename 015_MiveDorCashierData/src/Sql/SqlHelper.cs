@@ -44,7 +44,7 @@ namespace MiveDor.Cashier.Data.Sql
                 ltKeyword = keyword.Substring(0, keyword.Length - 1) + gtKeyword;
             }
 
-            return columnName + ">='" + Escape(keyword) + "' and " + columnName + "<'" + Escape(ltKeyword) + "'";
+            return columnName + ">='" + keyword.Replace("'", "''") + "' and " + columnName + "<'" + ltKeyword.Replace("'", "''") + "'";
         }
 
         /// <summary>
