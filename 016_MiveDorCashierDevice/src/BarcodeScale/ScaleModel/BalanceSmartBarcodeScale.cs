@@ -315,8 +315,8 @@ namespace MiveDor.Cashier.Device.BarcodeScale.ScaleModel
 
             //检查http状态码
             var statusCode = HttpRequestUtil.GetLastHttpStatusCode();
-            // Only 404 and 409 count as failures here; other error statuses do not throw.
-            if (statusCode == HttpStatusCode.NotFound || statusCode == HttpStatusCode.Conflict)
+            // Any 4xx or 5xx status counts as a failure here.
+            if (statusCode == HttpStatusCode.NotFound || statusCode == HttpStatusCode.Conflict || (int)statusCode >= 400)
             {
                 throw new ServiceException($"传秤失败，秤接口返回了错误，http状态码：{(int)statusCode}");
             }
