@@ -531,7 +531,8 @@ namespace Product.Stock.ViewModels.Common
                         DataModel.RecordsList.Add(model);
                     }
 
-                    DataModel.RecordsList.FirstOrDefault().IsCheck = true;
+                    if (!DataModel.RecordsList.Any(r => r.IsCheck))
+                        DataModel.RecordsList.FirstOrDefault().IsCheck = true;
                     DataModel.IsShowRecordsListData = true;
                 }
                 else
@@ -642,7 +643,8 @@ namespace Product.Stock.ViewModels.Common
                         DataModel.RecordsList.Add(model);
                     }
 
-                    DataModel.RecordsList.FirstOrDefault().IsCheck = true;
+                    if (!DataModel.RecordsList.Any(r => r.IsCheck))
+                        DataModel.RecordsList.FirstOrDefault().IsCheck = true;
                     DataModel.IsShowRecordsListData = true;
                 }
                 else
