@@ -117,8 +117,8 @@ namespace Product.Stock.ViewModels
         }
 
         /// <summary>
-        /// Async void, so callers cannot await it. After the detail is logged, the rethrow in the
-        /// catch goes to the synchronization context, and only the message is kept.
+        /// Async void, so callers cannot await it. After the detail is logged, only its message is
+        /// shown; it is not passed on to the synchronization context.
         /// </summary>
         public async void GetInStockDetail(string id)
         {
@@ -235,7 +235,7 @@ namespace Product.Stock.ViewModels
             {
                 _detailQuery = false;
                 _logger.Error(string.Format("查询{0}记录详情异常,{1}", DataModel.OperType, ex));
-                throw new Exception(ex.Message);
+                Toast.Show(ex.Message);
             }
         }
 
