@@ -1074,9 +1074,8 @@ public class BetchInStockViewModel : ProductBaseViewModel, INavigationAware, IHa
     public void AllPrice()
     {
         var SelectedInfo = BetchInOrOutStockInfos.Where(t => t.IsSelected);
-        // Quantities are parsed with decimal.Parse. A non-empty quantity that is not numeric
-        // throws here. Empty quantities count as 0.
-        InInvertoryNumber = SelectedInfo.Sum(t => !string.IsNullOrEmpty(t.InStockNumber) ? decimal.Parse(t.InStockNumber) : 0);
+        // Quantities that are empty or not numeric count as 0.
+        InInvertoryNumber = SelectedInfo.Sum(t => t.InStockNumber.ToDecimal());
         // This is also passed to every row as AllPriceCallBack, so editing a row's quantity or
         // price recomputes both totals.
         TotalPrice = (SelectedInfo.Sum(t => t.PurPriceSubtotal)).TostringFormat();

@@ -971,9 +971,8 @@ namespace Product.Stock.ViewModels.Betch
         public void AllPrice()
         {
             var list = BetchInOrOutStockInfos.Where(t => t.IsSelected);
-            // Rows with an empty quantity count as 0. Text that is not a number makes
-            // decimal.Parse throw.
-            InInvertoryNumber = list.Sum(t => !string.IsNullOrEmpty(t.InStockNumber) ? decimal.Parse(t.InStockNumber) : 0);
+            // Rows with an empty quantity or text that is not a number count as 0.
+            InInvertoryNumber = list.Sum(t => t.InStockNumber.ToDecimal());
             TotalPrice = list.Sum(t => t.PurPriceSubtotal).TostringFormat();
         }
         public DelegateCommand OrderCommand { get => new DelegateCommand(OrderMethod); }
