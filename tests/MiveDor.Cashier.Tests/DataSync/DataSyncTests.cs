@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 using System.Threading.Tasks;
@@ -20,6 +21,8 @@ using MiveDor.Cashier.Service.DataSync.Download;
 using MiveDor.Cashier.Service.Product;
 using MiveDor.Cashier.Tests.Support;
 using Prism.Events;
+using Product.Core.Interfaces;
+using Product.Data.Helper;
 using SaasBackEnd;
 using Xunit;
 
@@ -176,6 +179,23 @@ namespace MiveDor.Cashier.Tests.DataSync
             Assert.Equal(("可口可乐", 8101L, 3.5m, 3m), (cola.name, cola.specId, cola.salePrice, cola.vipPrice));
             // goods the back end took off sale are not sold
             Assert.Empty(Scan("6900000000002"));
+        }
+
+        [Fact]
+        public void A_product_file_stores_each_products_spec_relation_number_apart_from_its_short_name()
+        {
+            ProductCatalog.Clear();
+            var folder = Path.Combine(TestDataFolder.Root, "product-file");
+            Directory.CreateDirectory(folder);
+            var file = Path.Combine(folder, "Product.csv");
+            File.WriteAllText(file, "id,TenantId,storeId,pName,shortName,specRelationNo,barCode\r\n"
+                + "101,2001," + BackEnd.StoreId + ",可口可乐,可乐,R8101,6901234567890\r\n");
+
+            // how the product download stores a downloaded table file (ProductDownloadService.WriteData)
+            ((Product.Service.ProductDownloadService)GlobalContainer.Resolve<IProductDownloadService>()).WriteData<Product.Model.Product.PosProduct>(file);
+
+            var row = GlobalContainer.Resolve<DBHelper>().SelectOne<Product.Model.Product.PosProduct>("SELECT * FROM pos_product WHERE Id = 101");
+            Assert.Equal(("可乐", "R8101"), (row.ShortName, row.SpecRelationNo));
         }
 
         [Fact]
