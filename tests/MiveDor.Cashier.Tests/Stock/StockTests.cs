@@ -174,6 +174,25 @@ namespace MiveDor.Cashier.Tests.Stock
         }
 
         [Fact]
+        public void Scrolling_a_category_of_the_goods_picker_loads_that_categorys_next_page()
+        {
+            for (var i = 1; i <= 22; i++)
+            {
+                ProductCatalog.AddProduct(3000 + i, 4000 + i, "饮料" + i, "69040" + i.ToString("00"), 1m, categoryId: 10);
+            }
+
+            var picker = new SelectProductViewModel(null, GlobalContainer.Resolve<IProductCategoryService>(), GlobalContainer.Resolve<NLog.ILogger>(),
+                GlobalContainer.Resolve<IProductService>(), null);
+            // a sub category picked (page 1: 20 goods), then the list scrolled to its end
+            picker.QueryProductByCategory(2, new MiveDor.Cashier.Dtos.Product.PosProductCategoryDto { Id = "10" });
+            picker.LoadMoreCommand.Execute(null);
+
+            Assert.Equal(24, picker.ProductDatas.Count);
+            Assert.Equal(24, picker.ProductDatas.Select(p => p.Id).Distinct().Count());
+            Assert.DoesNotContain(picker.ProductDatas, p => p.pName == "薯片");
+        }
+
+        [Fact]
         public void A_batch_stock_write_overwrites_the_stock_rows_and_adds_those_a_spec_lacks()
         {
             // as BetchInStockViewModel once the back end accepts a stock-in: each spec's new figures
