@@ -313,8 +313,19 @@ namespace Product.Stock.ViewModels.Single
             wasteVo.breakageQuantity = StoreOutNum.ToDecimal();
             para.wasteList.Add(wasteVo);
             LoadingWindowHelper.ShowLoading();
-            BatchWarehouseCancelResponse res = await _productStockList.BatchWarehouseCancel(para);
-            LoadingWindowHelper.CloseLoading();
+            BatchWarehouseCancelResponse res;
+            try
+            {
+                res = await _productStockList.BatchWarehouseCancel(para);
+            }
+            catch (Exception)
+            {
+                res = null;
+            }
+            finally
+            {
+                LoadingWindowHelper.CloseLoading();
+            }
             if (res != null && res.Success)
             {
                 Toast.Success("商品废弃成功");
