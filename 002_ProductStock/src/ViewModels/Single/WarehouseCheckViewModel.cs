@@ -286,8 +286,19 @@ namespace Product.Stock.ViewModels.Single
             invCheckVo.lossNumber = CheckChangeNum.ToDecimal(0, NumberStyles.Currency);
             paras.invCheckList.Add(invCheckVo);
             LoadingWindowHelper.ShowLoading("");
-            var rsp = await _productStockList.BatchWarehouseCheck(paras);
-            LoadingWindowHelper.CloseLoading();
+            StockCheckResponse rsp;
+            try
+            {
+                rsp = await _productStockList.BatchWarehouseCheck(paras);
+            }
+            catch (Exception)
+            {
+                rsp = null;
+            }
+            finally
+            {
+                LoadingWindowHelper.CloseLoading();
+            }
             if (rsp != null && rsp.Success)
             {
                 Toast.Success($"商品盘点成功");
