@@ -347,8 +347,19 @@ namespace Product.Stock.ViewModels.Single
             outboundVo.invBatchNo = Batch.batchNo == "先进先出" ? "" : Batch.batchNo;
             paras.outboundList.Add(outboundVo);
             LoadingWindowHelper.ShowLoading("");
-            var rsp = await _productStockList.BatchWarehouseOut(paras);
-            LoadingWindowHelper.CloseLoading();
+            BatchWarehouseOutResponse rsp;
+            try
+            {
+                rsp = await _productStockList.BatchWarehouseOut(paras);
+            }
+            catch (Exception)
+            {
+                rsp = null;
+            }
+            finally
+            {
+                LoadingWindowHelper.CloseLoading();
+            }
             if (rsp != null && rsp.Success)
             {
                 Toast.Success($"商品出库成功");
