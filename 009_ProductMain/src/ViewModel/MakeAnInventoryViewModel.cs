@@ -582,8 +582,19 @@ namespace Product.Main.ViewModel
             request.invCheckList.Add(invCheckVo);
 
             LoadingWindowHelper.ShowLoading("");
-            var result = await _productStockList.BatchWarehouseCheck(request);
-            LoadingWindowHelper.CloseLoading();
+            StockCheckResponse result;
+            try
+            {
+                result = await _productStockList.BatchWarehouseCheck(request);
+            }
+            catch (Exception)
+            {
+                result = null;
+            }
+            finally
+            {
+                LoadingWindowHelper.CloseLoading();
+            }
             if (result != null && result.Success)
             {
                 Toast.Success("商品盘点成功");
