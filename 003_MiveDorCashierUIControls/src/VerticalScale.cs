@@ -35,12 +35,12 @@ namespace MiveDor.Cashier.UI.Controls
                 // Ticks advance along ActualWidth and the x axis, exactly as in HorizontalScale.
                 firstTickPosition += (ActualWidth / (scalen / TickFrequency));
 
-                if (i % 10 == 0)
+                if ((Maximum - i) % 10 == 0)
                 {
-                    // The shift is based on the digits of i, not of the printed scalen - i. The
+                    // The shift is based on the digits of i, not of the printed Maximum - i. The
                     // label 100 at i = 0 therefore shifts 2 pixels instead of 6.
                     var length = i.ToString().Length * 2;
-                    maxText = new FormattedText((scalen-i).ToString(),
+                    maxText = new FormattedText((Maximum - i).ToString(),
                                             System.Globalization.CultureInfo.GetCultureInfo("en-us"),
                                              FlowDirection.LeftToRight,
                                              new Typeface("Verdana"),
@@ -48,7 +48,7 @@ namespace MiveDor.Cashier.UI.Controls
                     dc.DrawText(maxText, new Point(firstTickPosition - length, 10));
                     dc.DrawLine(PPpen, new Point(firstTickPosition, firstLeft), new Point(firstTickPosition, 27));
                 }
-                if (i % 5 == 0)
+                if ((Maximum - i) % 5 == 0)
                 {
                     dc.DrawLine(PPpen, new Point(firstTickPosition, firstLeft), new Point(firstTickPosition, 29));
                 }
