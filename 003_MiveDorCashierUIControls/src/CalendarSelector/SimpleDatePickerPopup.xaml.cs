@@ -85,7 +85,7 @@ namespace MiveDor.Cashier.UI.Controls.CalendarSelector
 
 		/// <summary>
 		/// Null resets the header to today. Otherwise the header follows the new date, and the grid
-		/// is rebuilt only when the year or month differs from the old value.
+		/// is rebuilt only when the year or month differs from the old value or from the month shown.
 		/// </summary>
 		private static void OnSelectedDateChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
 		{
@@ -99,15 +99,16 @@ namespace MiveDor.Cashier.UI.Controls.CalendarSelector
                 return;
             }
             var newValue = (DateTime)e.NewValue;
+            bool shownMonthSame = self.CurrentYear == newValue.Year && self.CurrentMonth == newValue.Month;
             self.CurrentYear = newValue.Year;
             self.CurrentMonth = newValue.Month;
             self.CurrentDay = newValue.Day;
             if (e.OldValue != null)
             {
                 var oldValue = (DateTime)e.OldValue;
-                // Same month, e.g. the 5th to the 20th: the grid already shows it, so rebuilding
-                // is skipped.
-                if (newValue.Year == oldValue.Year && newValue.Month == oldValue.Month)
+                // Same month, e.g. the 5th to the 20th, while the grid was not paged to another
+                // month: the grid already shows it, so rebuilding is skipped.
+                if (shownMonthSame && newValue.Year == oldValue.Year && newValue.Month == oldValue.Month)
                 {
                     return;
                 }
