@@ -54,6 +54,7 @@ namespace MiveDor.Cashier.UI.Controls
                 {
                     value = Items.Count;
                 }
+                itemSelectedCount = value;
             }
         }
 
