@@ -70,6 +70,7 @@ namespace MiveDor.Cashier.UI.Controls
                 {
                     value = Items.Count;
                 }
+                selectedItemsCount = value;
             }
         }
  
