@@ -146,7 +146,7 @@ namespace Product.Controls.Controls.Roll
                 if (num != 0)
                 {
                     int num1 = currentValue;
-                    if (_downOrUp > 0)
+                    if (num > 0)
                     {
                         num1 = currentValue - 1;
                     }
