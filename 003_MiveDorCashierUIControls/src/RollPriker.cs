@@ -100,12 +100,12 @@ namespace MiveDor.Cashier.UI.Controls
                 }
                 else
                 {
-                    _downOrUp += i * 50;
+                    _downOrUp -= i * 50;
                 }
                 if (i != 0)
                 {
                     int currentVal = currentValue;
-                    if (_downOrUp > 0)
+                    if (i > 0)
                     {
                         currentVal = currentValue - 1;
                     }
