@@ -206,7 +206,7 @@ namespace MiveDor.Cashier.Data.DAL
         /// 根据id删除
         /// </summary>
         /// <param name="entity">实体</param>
-        /// <returns>总是返回true</returns>
+        /// <returns>删除了记录时返回true，没有匹配的记录时返回false</returns>
         /// <exception cref="ArgumentNullException">entity为null</exception>
         public bool DeleteById(T entity)
         {
@@ -214,7 +214,7 @@ namespace MiveDor.Cashier.Data.DAL
             {
                 throw new ArgumentNullException("entity");
             }
-            ExecuteFunc(SqlOperation.Delete, conn =>
+            var result = ExecuteFunc(SqlOperation.Delete, conn =>
             {
                 if (!conn.Delete(entity))
                 {
@@ -222,8 +222,8 @@ namespace MiveDor.Cashier.Data.DAL
                 }
                 return 1;
             });
-            // Returns true whether or not a row matched. Only exceptions signal failure.
-            return true;
+            // True only when a row matched and was deleted.
+            return result > 0;
         }
 
         /// <summary>
