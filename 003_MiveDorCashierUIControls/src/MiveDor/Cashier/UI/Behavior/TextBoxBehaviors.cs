@@ -110,8 +110,8 @@ namespace MiveDor.Cashier.UI.Behavior
         }
 
         /// <summary>
-        /// Typed text is always validated as the current text with the input appended at the end,
-        /// whatever the caret position.
+        /// Typed text is validated as the text it would give: the selection replaced by the input at
+        /// the caret.
         /// </summary>
         private static void OnPreviewTextInputMoney(object sender, TextCompositionEventArgs e)
         {
@@ -133,14 +133,15 @@ namespace MiveDor.Cashier.UI.Behavior
 
             // An empty box also takes the else branch, because its selected text and its text are
             // both empty.
+            var candidate = t.Text.Remove(t.SelectionStart, t.SelectionLength).Insert(t.SelectionStart, e.Text);
             if (t.SelectedText != t.Text)
             {
                 //当t选中的文本与整个textbox中的文本相等，就表示全选状态
-                e.Handled = !ValidatorHelper.ValidateDecimal((t.Text + e.Text));
+                e.Handled = !ValidatorHelper.ValidateDecimal(candidate);
             }
             else
             {
-                e.Handled = !ValidatorHelper.IsDecimal2((t.Text + e.Text));
+                e.Handled = !ValidatorHelper.IsDecimal2(candidate);
             }
         }
 
