@@ -16,8 +16,8 @@ namespace Product.Controls.Controls
     {
         /// <summary>
         /// Drag start state keyed by the control that got the press. It is static, so every
-        /// instance shares it. An entry is dropped only when a move arrives with the left button
-        /// up.
+        /// instance shares it. An entry is dropped on release, or when a move arrives with the left
+        /// button up.
         /// </summary>
         private static Dictionary<object, MouseCapture> _captures = new Dictionary<object, MouseCapture>();
         /// <summary>
@@ -97,6 +97,7 @@ namespace Product.Controls.Controls
             if (target == null)
                 return;
 
+            _captures.Remove(sender);
             target.ReleaseMouseCapture();
             if (isVerticalOffsetMins)
             {
