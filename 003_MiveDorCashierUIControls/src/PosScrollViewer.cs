@@ -102,8 +102,8 @@ namespace MiveDor.Cashier.UI.Controls
             if (viewer == null)
                 return;
 
-            // The drag entry stays in the dictionary here. It is removed on the next move made
-            // without the left button pressed.
+            // The drag entry is dropped from the dictionary on release.
+            _captures.Remove(sender);
             viewer.ReleaseMouseCapture();
         }
 
