@@ -116,6 +116,23 @@ namespace MiveDor.Cashier.Tests.Stock
         }
 
         [Fact]
+        public void A_stock_read_on_another_thread_does_not_see_a_product_db_transaction_that_is_rolled_back()
+        {
+            var db = GlobalContainer.Resolve<DBHelper>();
+            decimal seen = -1;
+            Assert.Throws<InvalidOperationException>(() => db.ExecuteTransaction(() =>
+            {
+                db.ExecuteNonQuery("UPDATE pos_product_inventory SET invQuantity=99 WHERE productSpecId=2001");
+                // the stock shown meanwhile by another thread (the same DBHelper singleton)
+                seen = Task.Run(() => LocalStock(2001)).Result;
+                throw new InvalidOperationException("写入失败");
+            }));
+
+            Assert.Equal(10m, seen);
+            Assert.Equal(10m, LocalStock(2001));
+        }
+
+        [Fact]
         public async Task Suppliers_are_listed_searched_and_created_at_the_back_end()
         {
             var created = await _stockList.CreateSupplier(new SupplierDetailInfo { supplierName = "百事公司", contacts = "王经理", phone = "13900000000" });
