@@ -405,9 +405,9 @@ namespace Product.Main.ViewModel
                     result = strList[0];
                     break;
                 case 1:
-                    // The middle part is the search text as typed, not the text cut out of the
-                    // name.
-                    result = SearchName;
+                    // The middle part is the shared text cut out of the name, and empty when the
+                    // split finds no match.
+                    result = strList.Length > 1 ? intersection : string.Empty;
                     break;
                 case 2:
                     // With no match there is only one part, so the last part stays null.
