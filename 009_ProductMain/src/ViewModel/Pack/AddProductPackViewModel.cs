@@ -592,9 +592,8 @@ namespace Product.Main.ViewModel.Pack
             if (result.Parameters.Count == 0)
                 return;
 
-            // When no product matches the scanned barcode, only this weighed flag is reset and
-            // nothing else changes.
-            PackProductContact.SlaveIsWeightWay = false;
+            // The weighed flag is set only when a single item is scanned. A box scan or a
+            // barcode with no product leaves it as it was.
             var type = result.Parameters.GetValue<PackType>("type");
             if (ScanBarCodeProduct != null)
             {
