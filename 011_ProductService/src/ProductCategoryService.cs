@@ -203,7 +203,7 @@ namespace Product.Service
                         if (index != -1)
                         {
                             string firstPart = pcode.Substring(0, index); // 从开头到第一个逗号之前的部分
-                            if (!caregoryids.Contains(firstPart))
+                            if (!("," + caregoryids).Contains("," + firstPart + ","))
                             {
                                 caregoryids += firstPart + ",";
                             }
