@@ -289,6 +289,8 @@ namespace Product.Service.Stock
         }
       };
       ProductResBase<string> productResBase = await this._httpRequest.RequestAsync<ProductResBase<string>>(HttpMethod.Post, UrlHelper.CreateUrl(ApplicationConfig.GoodsAddress, "/open/inventory/supplier/create"), jsonToSend, dicHeader);
+      if (productResBase == null)
+        return result;
       result.Code = productResBase.Code;
       result.Success = productResBase.Success;
       result.Message = productResBase.Message;
