@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using MiveDor.Cashier.Client;
+using MiveDor.Cashier.Common.Global;
 using MiveDor.Cashier.Common.Model.Inventory;
 using MiveDor.Cashier.Tests.Support;
 using Newtonsoft.Json;
@@ -81,6 +82,22 @@ namespace MiveDor.Cashier.Tests.Stock
             Assert.False(refused.Success);
             Assert.True(read.Success, read.Message);
             Assert.Equal((true, false, "5.5"), (read.ActualData.InventoryAuthorityResp.InventoryWarning, read.ActualData.InventoryAuthorityResp.Negative, read.ActualData.InventoryAuthorityResp.SafetyQuantity));
+        }
+
+        [Fact]
+        public async Task The_stock_settings_saved_are_what_the_start_caches()
+        {
+            var settings = new SystemSettingService(NLog.LogManager.GetLogger("test"));
+            await settings.InventoryConfigAsync(new InventoryConfigDto { InventoryWarning = true, Negative = false, SafetyQuantity = "5.50" });
+            try
+            {
+                await settings.InitInventory();
+                Assert.Equal((true, "5.5"), (Global.InventoryCache.InventoryWarning, Global.InventoryCache.SafetyQuantity));
+            }
+            finally
+            {
+                Global.InventoryCache = null;
+            }
         }
 
         [Fact]
