@@ -95,6 +95,19 @@ namespace MiveDor.Cashier.Tests.Products
         }
 
         [Fact]
+        public void A_later_page_of_the_product_list_still_counts_every_product()
+        {
+            ProductCatalog.AddProduct(1001, 2001, "可口可乐", "6901001", 3.5m);
+            ProductCatalog.AddProduct(1002, 2002, "百事可乐", "6901002", 3m);
+            ProductCatalog.AddProduct(1003, 2003, "农夫山泉", "6901003", 2m);
+
+            Assert.Single(Search(null, pageSize: 2, pageIndex: 2, out var total));
+            Assert.Equal(3, total);
+            Assert.Single(Search("可乐", pageSize: 1, pageIndex: 2, out total));
+            Assert.Equal(2, total);
+        }
+
+        [Fact]
         public async Task Adding_and_editing_a_product_uploads_it_and_a_barcode_in_use_is_caught_and_refused()
         {
             // (the local copy, ProductAddService.SaveDb, can't run here: its signature names
