@@ -259,6 +259,30 @@ namespace MiveDor.Cashier.Tests.Products
             Assert.Equal(0, ProductCatalog.Value<int>("SELECT packageType FROM pos_product_extra WHERE specId=2001"));
         }
 
+        [Fact]
+        public void A_multi_spec_group_links_a_spec_item_picked_by_its_product_id_to_that_product()
+        {
+            var packs = GlobalContainer.Resolve<IProductPackService>();
+            ProductCatalog.AddProduct(1001, 2001, "可乐", "6901001", 3.5m);
+            ProductCatalog.AddProduct(1002, 2002, "可乐大瓶", "6901002", 6m);
+            var group = new MultiSpecProductInfo
+            {
+                MasterId = 1001,
+                MasterSpecId = 2001,
+                SlaveSpecIds = "2002",
+                SlaveProductList = new System.Collections.ObjectModel.ObservableCollection<MiveDor.Cashier.Dtos.Product.SelectProductModelDto>
+                {
+                    new MiveDor.Cashier.Dtos.Product.SelectProductModelDto { ProductId = 1002, SpecId = 2002 }
+                }
+            };
+
+            Assert.True(packs.AddMultiSpecInfo(group, new List<global::Product.Model.Response.PackRes.SpecCreateOrUpdateResp>
+            {
+                new global::Product.Model.Response.PackRes.SpecCreateOrUpdateResp { Id = "8001", SlaveId = "1002" }
+            }) > 0);
+            Assert.Equal(1002L, ProductCatalog.Value<long>("SELECT slaveId FROM pos_product_contact WHERE id=8001"));
+        }
+
         private static string[] Sorted(params string[] names)
         {
             return names.OrderBy(n => n, StringComparer.Ordinal).ToArray();
