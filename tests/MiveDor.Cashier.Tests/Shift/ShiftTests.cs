@@ -278,6 +278,31 @@ namespace MiveDor.Cashier.Tests.Shift
             Assert.Equal("可口可乐", Assert.Single(screen.RankingModels).Name);
         }
 
+        [Fact]
+        public void Offline_statistics_show_the_takings_before_refunds_and_the_net_after_them()
+        {
+            Checkout.PrepareStore();
+            Checkout.ClearProducts();
+            Checkout.PutProduct(101, 1101, "6901234567890", "可口可乐", 3.5m);
+            var sale = Sell(null, ("6901234567890", 2, 7m, "02"));
+            var orders = new SaleOrderService();
+            var coke = orders.GetRefundModelsByOrderId(sale.OrderID).Single();
+            new OrderRefunder().Refund(orders.GetSharedEntireOrderByOrderId(sale.OrderID),
+                new List<ImpactRefundItem> { new ImpactRefundItem { OriginalOrderItemId = coke.Id, RefundQuantity = 1, SpecId = 1101 } },
+                new StoreService().GetCurrentWarehouse(), ShareData.DeviceInfo, Checkout.Shift, "质量问题");
+
+            // the statistics screen's 今日 with the till offline: figures from the orders in pos.db
+            GlobalData.Instance.IsOnline = false;
+            var screen = new CollectionInfoViewModel(GlobalContainer.Resolve<Product.Core.Interfaces.IProductCategoryService>());
+            screen.QueryOrderDetailCommand.Execute(DateTypeEnum.Today);
+
+            var sales = decimal.Parse(screen.SalesAmount, System.Globalization.CultureInfo.InvariantCulture);
+            var refunds = decimal.Parse(screen.ReturnAmount, System.Globalization.CultureInfo.InvariantCulture);
+            var net = decimal.Parse(screen.NetProfit, System.Globalization.CultureInfo.InvariantCulture);
+            Assert.True(refunds >= 3.5m);
+            Assert.Equal(sales - refunds, net);
+        }
+
         /// <summary>
         /// A sale as the sell screen makes it (OrderViewModel): the lines (barcode, quantity), each
         /// paid by its pay mode, settled.
