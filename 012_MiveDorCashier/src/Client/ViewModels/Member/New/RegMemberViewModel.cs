@@ -396,8 +396,8 @@ namespace MiveDor.Cashier.Client.ViewModels.Member.New
             {
                 memberSex = "2";
             }
-            // The id is generated on the client. The record's timestamp is taken here, separately
-            // from the one used in the signature.
+            // The id is generated on the client. The record's timestamp taken here is also the one
+            // used in the signature.
             SaveMemberModel member = new SaveMemberModel
             {
                 id = IdWorker.Instance.nextId(),
@@ -463,7 +463,7 @@ namespace MiveDor.Cashier.Client.ViewModels.Member.New
             //随机字符串
             var nonce = common.GetRandomString(8, true, true, true, false, "");
             //时间戳
-            var timestamp = DateTimeUtil.GetTimeStampMilliseconds();
+            var timestamp = member.timestamp;
             //参数
             IDictionary<string, string> param = new System.Collections.Generic.Dictionary<string, string>();
             param["nonce"] = nonce;
