@@ -265,7 +265,7 @@ namespace MiveDor.Cashier.Client.ViewModels
         {
             CommonMethods common = new CommonMethods();
             var nonce = common.GetRandomString(8, true, true, true, false, "");
-            var timestamp = DateTimeUtil.GetTimeStampMilliseconds();
+            var timestamp = member.timestamp;
             IDictionary<string, string> param = new Dictionary<string, string>();
             param["nonce"] = nonce;
             param["timestamp"] = timestamp;
