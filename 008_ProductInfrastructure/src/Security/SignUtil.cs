@@ -41,7 +41,7 @@ namespace Product.Infrastructure.Security
                 return String.Empty;
             }
             //按字母排序
-            parameters = parameters.OrderBy(a => a.Key)
+            parameters = parameters.OrderBy(a => a.Key, StringComparer.Ordinal)
                                    .ToDictionary(o => o.Key, p => p.Value);
             StringBuilder stringBuilder = new StringBuilder();
             foreach (KeyValuePair<String, String> temp in parameters)
