@@ -66,7 +66,7 @@ namespace MiveDor.Cashier.Service
             }
             // Keys are sorted so that both sides build the same string whatever order the
             // parameters were added in.
-            parameters = parameters.OrderBy(a => a.Key).ToDictionary(o => o.Key, p => p.Value);
+            parameters = parameters.OrderBy(a => a.Key, StringComparer.Ordinal).ToDictionary(o => o.Key, p => p.Value);
             StringBuilder signStr = new StringBuilder();
             foreach (var param in parameters)
             {
