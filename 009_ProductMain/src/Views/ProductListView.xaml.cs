@@ -69,8 +69,9 @@ namespace Product.Main.Views
         private void PayPendingView_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             // Preview runs before child handlers, so a click anywhere outside the tip popup closes
-            // it. Clicks over the popup keep it open.
-            if (tipPopup.IsOpen && !tipPopup.IsMouseOver)
+            // it. Clicks over the popup keep it open, and clicks on the tip button are left to its
+            // toggle.
+            if (tipPopup.IsOpen && !tipPopup.IsMouseOver && !tipButton.IsMouseOver)
             {
                 tipPopup.IsOpen = false;
             }
