@@ -320,7 +320,7 @@ namespace MiveDor.Cashier.Data.DAL
             {
                 return ExecuteFunc(SqlOperation.Select, connection =>
                 {
-                    return connection.Get<T>(predicate);
+                    return connection.GetList<T>(predicate).FirstOrDefault();
                 });
             }
             throw new ArgumentNullException(nameof(predicate));
