@@ -114,6 +114,22 @@ namespace MiveDor.Cashier.Tests.Devices
         }
 
         [Fact]
+        public async Task A_scale_that_answers_the_goods_table_with_a_server_error_fails_the_transfer()
+        {
+            AddScale(BarCodeScaleModel.BalanceSmart);
+            IssueProducts();
+
+            using (var scale = new NetworkScale(HttpStatusCode.InternalServerError))
+            {
+                await Task.Run(() => BarcodeScaleSyncManager.Instance.SyncProductsInteractive(new BarcodeScaleService().GetBarcodeScaleGroups(), true, e => _states.Add(e.State)));
+            }
+
+            Assert.Contains(_states, o => o != null && o.Contains("传秤失败：传秤失败，秤接口返回了错误，http状态码：500"));
+            Assert.DoesNotContain(_states, o => o != null && o.Contains("传秤成功"));
+            Assert.Equal(2, new BarcodeScaleService().GetBarcodeScaleGroups().Single().sendStatus);
+        }
+
+        [Fact]
         public async Task A_scale_added_on_its_page_takes_the_products_chosen_for_it_and_shows_it_was_synced()
         {
             // the scale codes the products carry become their PLU on the scale
