@@ -232,6 +232,12 @@ namespace MiveDor.Cashier.Client.ViewModels.Pay.Scan
                 total_fee = _payContext.ReceivableAmount.YuanToFen().ToString()
             };
             var n7 = await _n7Service.QueryPrePay(model);
+            // Checked again, as a success or an offline record can end the payment while the
+            // query is awaited.
+            if (IsComplate)
+            {
+                return;
+            }
             // return_code "01" with result_code "01" means the payment succeeded, and "02" means
             // it was closed, so the mask is closed. Any other result is logged and polling
             // continues.
