@@ -24,6 +24,7 @@ namespace MiveDor.Cashier.UI.Controls.CalendarSelector
             // Fill the grid with the current month so the popup shows days before any SelectedDate
             // arrives.
             SetCalendar(DateTime.Now.Year, DateTime.Now.Month);
+            SetTimeControl();
         }
         /// <summary>
         /// 小时，分钟，秒初始化
@@ -84,7 +85,7 @@ namespace MiveDor.Cashier.UI.Controls.CalendarSelector
 
 		/// <summary>
 		/// Null resets the header to today. Otherwise the header follows the new date, and the grid
-		/// is rebuilt only when the year or month differs from the old value.
+		/// is rebuilt only when the year or month differs from the old value or from the month shown.
 		/// </summary>
 		private static void OnSelectedDateChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
 		{
@@ -98,15 +99,16 @@ namespace MiveDor.Cashier.UI.Controls.CalendarSelector
                 return;
             }
             var newValue = (DateTime)e.NewValue;
+            bool shownMonthSame = self.CurrentYear == newValue.Year && self.CurrentMonth == newValue.Month;
             self.CurrentYear = newValue.Year;
             self.CurrentMonth = newValue.Month;
             self.CurrentDay = newValue.Day;
             if (e.OldValue != null)
             {
                 var oldValue = (DateTime)e.OldValue;
-                // Same month, e.g. the 5th to the 20th: the grid already shows it, so rebuilding
-                // is skipped.
-                if (newValue.Year == oldValue.Year && newValue.Month == oldValue.Month)
+                // Same month, e.g. the 5th to the 20th, while the grid was not paged to another
+                // month: the grid already shows it, so rebuilding is skipped.
+                if (shownMonthSame && newValue.Year == oldValue.Year && newValue.Month == oldValue.Month)
                 {
                     return;
                 }
@@ -405,14 +407,14 @@ namespace MiveDor.Cashier.UI.Controls.CalendarSelector
         /// <param name="newSelectDate"></param>
         private void ChooseDateMethod(DateTime newSelectDate)
         {
-            // Both branches store the date at midnight, so picking a day drops any hour, minute or
-            // second picked before it.
+            // Picking a day keeps the time: the current hour, minute and second when no date is
+            // set, otherwise the time of SelectedDate.
             if (!SelectedDate.HasValue)
             {
-                SelectedDate = new DateTime(newSelectDate.Year, newSelectDate.Month, newSelectDate.Day);
+                SelectedDate = new DateTime(newSelectDate.Year, newSelectDate.Month, newSelectDate.Day, CurrentHour, CurrentMinute, CurrentSecond);
                 return;
             }
-            SelectedDate = new DateTime(newSelectDate.Year, newSelectDate.Month, newSelectDate.Day);
+            SelectedDate = new DateTime(newSelectDate.Year, newSelectDate.Month, newSelectDate.Day, SelectedDate.Value.Hour, SelectedDate.Value.Minute, SelectedDate.Value.Second);
         }
 
         private DelegateCommand<object> _chooseHourCommand;

@@ -30,18 +30,18 @@ namespace Product.Infrastructure.Security
         /// <returns></returns>
         public virtual String KeySign(IDictionary<String, String> parameters, string token = "")
         {
-            // A null or empty parameter set, or a blank token, gives an empty signature; no hash
-            // is computed.
+            // A null or empty parameter set, or a blank token when PosInfo.Token is also blank,
+            // gives an empty signature; no hash is computed.
             if (parameters == null || parameters.Count == 0)
             {
                 return String.Empty;
             }
-            if (String.IsNullOrWhiteSpace(token))
+            if (String.IsNullOrWhiteSpace(token) && String.IsNullOrWhiteSpace(PosInfo.Token))
             {
                 return String.Empty;
             }
             //按字母排序
-            parameters = parameters.OrderBy(a => a.Key)
+            parameters = parameters.OrderBy(a => a.Key, StringComparer.Ordinal)
                                    .ToDictionary(o => o.Key, p => p.Value);
             StringBuilder stringBuilder = new StringBuilder();
             foreach (KeyValuePair<String, String> temp in parameters)

@@ -286,6 +286,10 @@ namespace Product.Main.ViewModel
                 GoodsName = SearchName
             };
             var result = await _productService.QueryCloudGoodsInfoByName(request);
+            if (result?.SlideList == null)
+            {
+                return;
+            }
             var productList = new System.Collections.ObjectModel.ObservableCollection<Model.CloudProductModel>();
             foreach (var item in result.SlideList)
             {
@@ -392,16 +396,18 @@ namespace Product.Main.ViewModel
             var intersection = GetIntersection(name, SearchName);//求交集
             // The split ignores case, but the intersection is built from exact characters, so "a"
             // typed against "A" in a name shares nothing.
-            var strList = Regex.Split(name, Regex.Escape(intersection), RegexOptions.IgnoreCase);
+            var strList = intersection.Length == 0
+                ? new[] { name }
+                : Regex.Split(name, Regex.Escape(intersection), RegexOptions.IgnoreCase);
             switch (type)
             {
                 case 0:
                     result = strList[0];
                     break;
                 case 1:
-                    // The middle part is the search text as typed, not the text cut out of the
-                    // name.
-                    result = SearchName;
+                    // The middle part is the shared text cut out of the name, and empty when the
+                    // split finds no match.
+                    result = strList.Length > 1 ? intersection : string.Empty;
                     break;
                 case 2:
                     // With no match there is only one part, so the last part stays null.

@@ -95,6 +95,19 @@ namespace MiveDor.Cashier.Tests.Products
         }
 
         [Fact]
+        public void A_later_page_of_the_product_list_still_counts_every_product()
+        {
+            ProductCatalog.AddProduct(1001, 2001, "可口可乐", "6901001", 3.5m);
+            ProductCatalog.AddProduct(1002, 2002, "百事可乐", "6901002", 3m);
+            ProductCatalog.AddProduct(1003, 2003, "农夫山泉", "6901003", 2m);
+
+            Assert.Single(Search(null, pageSize: 2, pageIndex: 2, out var total));
+            Assert.Equal(3, total);
+            Assert.Single(Search("可乐", pageSize: 1, pageIndex: 2, out total));
+            Assert.Equal(2, total);
+        }
+
+        [Fact]
         public async Task Adding_and_editing_a_product_uploads_it_and_a_barcode_in_use_is_caught_and_refused()
         {
             // (the local copy, ProductAddService.SaveDb, can't run here: its signature names
@@ -244,6 +257,30 @@ namespace MiveDor.Cashier.Tests.Products
             Assert.Empty(packs.GetProductPack(out total, 20, 1));
             Assert.Equal(0, total);
             Assert.Equal(0, ProductCatalog.Value<int>("SELECT packageType FROM pos_product_extra WHERE specId=2001"));
+        }
+
+        [Fact]
+        public void A_multi_spec_group_links_a_spec_item_picked_by_its_product_id_to_that_product()
+        {
+            var packs = GlobalContainer.Resolve<IProductPackService>();
+            ProductCatalog.AddProduct(1001, 2001, "可乐", "6901001", 3.5m);
+            ProductCatalog.AddProduct(1002, 2002, "可乐大瓶", "6901002", 6m);
+            var group = new MultiSpecProductInfo
+            {
+                MasterId = 1001,
+                MasterSpecId = 2001,
+                SlaveSpecIds = "2002",
+                SlaveProductList = new System.Collections.ObjectModel.ObservableCollection<MiveDor.Cashier.Dtos.Product.SelectProductModelDto>
+                {
+                    new MiveDor.Cashier.Dtos.Product.SelectProductModelDto { ProductId = 1002, SpecId = 2002 }
+                }
+            };
+
+            Assert.True(packs.AddMultiSpecInfo(group, new List<global::Product.Model.Response.PackRes.SpecCreateOrUpdateResp>
+            {
+                new global::Product.Model.Response.PackRes.SpecCreateOrUpdateResp { Id = "8001", SlaveId = "1002" }
+            }) > 0);
+            Assert.Equal(1002L, ProductCatalog.Value<long>("SELECT slaveId FROM pos_product_contact WHERE id=8001"));
         }
 
         private static string[] Sorted(params string[] names)

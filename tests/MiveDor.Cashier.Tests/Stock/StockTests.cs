@@ -116,6 +116,23 @@ namespace MiveDor.Cashier.Tests.Stock
         }
 
         [Fact]
+        public void A_stock_read_on_another_thread_does_not_see_a_product_db_transaction_that_is_rolled_back()
+        {
+            var db = GlobalContainer.Resolve<DBHelper>();
+            decimal seen = -1;
+            Assert.Throws<InvalidOperationException>(() => db.ExecuteTransaction(() =>
+            {
+                db.ExecuteNonQuery("UPDATE pos_product_inventory SET invQuantity=99 WHERE productSpecId=2001");
+                // the stock shown meanwhile by another thread (the same DBHelper singleton)
+                seen = Task.Run(() => LocalStock(2001)).Result;
+                throw new InvalidOperationException("写入失败");
+            }));
+
+            Assert.Equal(10m, seen);
+            Assert.Equal(10m, LocalStock(2001));
+        }
+
+        [Fact]
         public async Task Suppliers_are_listed_searched_and_created_at_the_back_end()
         {
             var created = await _stockList.CreateSupplier(new SupplierDetailInfo { supplierName = "百事公司", contacts = "王经理", phone = "13900000000" });
@@ -171,6 +188,25 @@ namespace MiveDor.Cashier.Tests.Stock
             screen.NextPage();
 
             Assert.Equal(new[] { "118", "119", "120", "121", "122" }, screen.StockDtos.Skip(1).Select(s => s.invQuantity));
+        }
+
+        [Fact]
+        public void Scrolling_a_category_of_the_goods_picker_loads_that_categorys_next_page()
+        {
+            for (var i = 1; i <= 22; i++)
+            {
+                ProductCatalog.AddProduct(3000 + i, 4000 + i, "饮料" + i, "69040" + i.ToString("00"), 1m, categoryId: 10);
+            }
+
+            var picker = new SelectProductViewModel(null, GlobalContainer.Resolve<IProductCategoryService>(), GlobalContainer.Resolve<NLog.ILogger>(),
+                GlobalContainer.Resolve<IProductService>(), null);
+            // a sub category picked (page 1: 20 goods), then the list scrolled to its end
+            picker.QueryProductByCategory(2, new MiveDor.Cashier.Dtos.Product.PosProductCategoryDto { Id = "10" });
+            picker.LoadMoreCommand.Execute(null);
+
+            Assert.Equal(24, picker.ProductDatas.Count);
+            Assert.Equal(24, picker.ProductDatas.Select(p => p.Id).Distinct().Count());
+            Assert.DoesNotContain(picker.ProductDatas, p => p.pName == "薯片");
         }
 
         [Fact]
