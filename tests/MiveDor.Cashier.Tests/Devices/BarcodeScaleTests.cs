@@ -97,34 +97,20 @@ namespace MiveDor.Cashier.Tests.Devices
             Assert.Contains(_states, o => o != null && o.Contains("条码秤[") && o.Contains("127.0.0.1:2405]传秤成功（2个商品更新）"));
         }
 
-        [Fact]
-        public async Task A_scale_that_refuses_the_goods_table_fails_the_transfer_with_its_status()
+        [Theory]
+        [InlineData(HttpStatusCode.Conflict)]
+        [InlineData(HttpStatusCode.InternalServerError)]
+        public async Task A_scale_that_refuses_the_goods_table_fails_the_transfer_with_its_status(HttpStatusCode status)
         {
             AddScale(BarCodeScaleModel.BalanceSmart);
             IssueProducts();
 
-            using (var scale = new NetworkScale(HttpStatusCode.Conflict))
+            using (var scale = new NetworkScale(status))
             {
                 await Task.Run(() => BarcodeScaleSyncManager.Instance.SyncProductsInteractive(new BarcodeScaleService().GetBarcodeScaleGroups(), true, e => _states.Add(e.State)));
             }
 
-            Assert.Contains(_states, o => o != null && o.Contains("传秤失败：传秤失败，秤接口返回了错误，http状态码：409"));
-            Assert.DoesNotContain(_states, o => o != null && o.Contains("传秤成功"));
-            Assert.Equal(2, new BarcodeScaleService().GetBarcodeScaleGroups().Single().sendStatus);
-        }
-
-        [Fact]
-        public async Task A_scale_that_answers_the_goods_table_with_a_server_error_fails_the_transfer()
-        {
-            AddScale(BarCodeScaleModel.BalanceSmart);
-            IssueProducts();
-
-            using (var scale = new NetworkScale(HttpStatusCode.InternalServerError))
-            {
-                await Task.Run(() => BarcodeScaleSyncManager.Instance.SyncProductsInteractive(new BarcodeScaleService().GetBarcodeScaleGroups(), true, e => _states.Add(e.State)));
-            }
-
-            Assert.Contains(_states, o => o != null && o.Contains("传秤失败：传秤失败，秤接口返回了错误，http状态码：500"));
+            Assert.Contains(_states, o => o != null && o.Contains("传秤失败：传秤失败，秤接口返回了错误，http状态码：" + (int)status));
             Assert.DoesNotContain(_states, o => o != null && o.Contains("传秤成功"));
             Assert.Equal(2, new BarcodeScaleService().GetBarcodeScaleGroups().Single().sendStatus);
         }
