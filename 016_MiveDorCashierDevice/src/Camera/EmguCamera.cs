@@ -33,6 +33,7 @@ namespace MiveDor.Cashier.Device.Camera
         private static Bitmap _latestFrame;
         private static Rectangle? _selectedRegion = new Rectangle(0, 0, 0, 0);
         private static readonly object _regionLock = new object();
+        private static readonly object _captureLock = new object();
 
         public static event EventHandler CameraDisconnected;
         public static event EventHandler<WriteableBitmap> NewFrameReceived;
@@ -397,7 +398,10 @@ namespace MiveDor.Cashier.Device.Camera
                             {
                                 try
                                 {
-                                    frame = _capture.QueryFrame();
+                                    lock (_captureLock)
+                                    {
+                                        frame = _capture.QueryFrame();
+                                    }
                                     return frame != null && !frame.IsEmpty;
                                 }
                                 catch
@@ -829,8 +833,11 @@ namespace MiveDor.Cashier.Device.Camera
                 _latestFrame?.Dispose();
                 _latestFrame = null;
             }
-            _capture?.Dispose();
-            _capture = null;
+            lock (_captureLock)
+            {
+                _capture?.Dispose();
+                _capture = null;
+            }
             _logger.Info($"摄像头已停止");
         }
 
@@ -1008,8 +1015,8 @@ namespace MiveDor.Cashier.Device.Camera
                     return new Rectangle(0, 0, 0, 0);
 
                 // 相机原始分辨率（保持与相机配置一致）
-                const int cameraWidth = 640;
-                const int cameraHeight = 480;
+                int cameraWidth = Environment.ProcessorCount >= 6 ? 640 : 320;
+                int cameraHeight = Environment.ProcessorCount >= 6 ? 480 : 240;
 
                 // 校验显示区域尺寸
                 if (targetWidth <= 0 || targetHeight <= 0)
