@@ -279,9 +279,9 @@ namespace MiveDor.Cashier.Device.ThridPay
             var payResult = new HaimaPayResult();
             var indexByte = new byte[2];
             Array.Copy(bytes, 1, indexByte, 0, 2);
-            // The sequence number is read low byte first here, while GetIndexCmd sends it high
-            // byte first. For example, bytes 01 02 are read as 0x0201.
-            payResult.Index = (ushort)(indexByte[0] + indexByte[1] * 256);
+            // The sequence number is read high byte first, matching GetIndexCmd. For example,
+            // bytes 01 02 are read as 0x0102.
+            payResult.Index = (ushort)(indexByte[0] * 256 + indexByte[1]);
             switch (bytes[4])
             {
                 case PayReturnCmd:
