@@ -104,6 +104,7 @@ namespace MiveDor.Cashier.Device.Transport.Port
                 if (_readIntervalMillisecond > 0)
                 {
                     _bufferList.AddRange(buffer);
+                    _bytesToRead = _bufferList.Count;
                 }
                 else
                 {
@@ -158,6 +159,7 @@ namespace MiveDor.Cashier.Device.Transport.Port
                         // notification start a new batch.
                         readBuffer = _bufferList.AdaptClone();
                         _bufferList.Clear();
+                        _bytesToRead = 0;
                     }
 
                     NotifyDataReceivedAsync(new PortDataReceivedEventArgs
@@ -220,8 +222,8 @@ namespace MiveDor.Cashier.Device.Transport.Port
                 }
             }
 
-            // When the transport was never opened nothing is written, yet true is still returned.
-            return true;
+            // When the transport was never opened nothing is written and false is returned.
+            return IsOpen;
         }
 
         public override bool SendData(string data)
