@@ -89,9 +89,9 @@ namespace MiveDor.Cashier.Device.Weight
                         SerialPort.Open(CurWeightBalance.WeightComInfo.PortName, CurWeightBalance.WeightComInfo.baundRate, 8, 1, 0, "None");
                     }
                 }
-                // timer.Start is called without a null check, so this throws if the engine was
-                // never started.
-                timer.Start();
+                // timer is null if the engine was never started or was closed, so it is only
+                // restarted when present.
+                timer?.Start();
             }
             return _clearZeroResult;
         }
@@ -189,7 +189,7 @@ namespace MiveDor.Cashier.Device.Weight
                         SerialPort.Open(CurWeightBalance.WeightComInfo.PortName, CurWeightBalance.WeightComInfo.baundRate, 8, 1, 0, "None");
                     }
                 }
-                timer.Start();
+                timer?.Start();
             }
             return _peelSkinResult;
         }
