@@ -100,20 +100,20 @@ namespace MiveDor.Cashier.Device.Weight
 
             // The reading is the 6 characters just before "kgf", and the stability flag sits 8
             // characters before it, for example "S" for Stable and "U" for Unstable. A chunk with
-            // fewer than 8 characters before "kgf" throws, and no handler here catches it.
+            // fewer than 8 characters before "kgf", or an unreadable value, is reported as disconnected.
             if (dataString.Contains("kgf"))
             {
                 int pos = dataString.IndexOf("kgf");
-                if (pos != -1)
+                if (pos >= 8 && decimal.TryParse(dataString.Substring(pos - 6, 6), out rlt))
                 {
-                    rlt = decimal.Parse(dataString.Substring(pos - 6, 6));
+                    Weight = rlt;
                 }
                 else
                 {
                     Status = WeightStatus.PortDisConnect;
                 }
                 
-                switch (dataString.Substring(pos - 8, 1))
+                switch (Status == WeightStatus.PortDisConnect ? string.Empty : dataString.Substring(pos - 8, 1))
                 {
                     case "S":
                         Status = WeightStatus.Stable;
@@ -130,7 +130,7 @@ namespace MiveDor.Cashier.Device.Weight
 
             // Both tests look for the same character, so the negative branch is never reached; the
             // weight is read from characters 1 to 7.
-            if (dataString.Contains("=") || dataString.Contains("="))
+            if (dataString.Length >= 8 && (dataString.Contains("=") || dataString.Contains("=")) && decimal.TryParse(dataString.Substring(1, 7), out rlt))
             {
                 if (dataString.Contains("="))
                 {
@@ -142,10 +142,10 @@ namespace MiveDor.Cashier.Device.Weight
                 }
                 Weight = rlt;
             }
-            else
+            else if (!dataString.Contains("kgf"))
             {
-                // A chunk without "=" is reported as disconnected, even when "kgf" was parsed
-                // above, and Weight keeps its previous value.
+                // A chunk with neither a readable "=" reading nor "kgf" is reported as
+                // disconnected, and Weight keeps its previous value.
                 Status = WeightStatus.PortDisConnect;
             }
             ReceiveDataAction?.Invoke(Status, Weight);
@@ -193,18 +193,17 @@ namespace MiveDor.Cashier.Device.Weight
                     {
                         return Tuple.Create(true, "连接成功");
                     }
-                    // Every outcome returns true in Item1; only the message tells success from
-                    // failure.
-                    return Tuple.Create(true, "连接失败");
+                    // Item1 is true only on success; the message describes the outcome.
+                    return Tuple.Create(false, "连接失败");
                 }
                 else
                 {
-                    return Tuple.Create(true, "端口打开失败");
+                    return Tuple.Create(false, "端口打开失败");
                 }
             }
             catch (Exception ex)
             {
-                return Tuple.Create(true, ex.Message);
+                return Tuple.Create(false, ex.Message);
             }
             finally
             {
