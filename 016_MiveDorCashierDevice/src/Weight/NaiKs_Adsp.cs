@@ -519,17 +519,17 @@ namespace MiveDor.Cashier.Device.Weight
                     {
                         return Tuple.Create(true, "连接成功");
                     }
-                    // Item1 is true for every outcome; the message carries the result.
-                    return Tuple.Create(true, "连接失败");
+                    // Item1 is true only when a weight frame was received; the message carries the result.
+                    return Tuple.Create(false, "连接失败");
                 }
                 else
                 {
-                    return Tuple.Create(true, "端口打开失败");
+                    return Tuple.Create(false, "端口打开失败");
                 }
             }
             catch (Exception ex)
             {
-                return Tuple.Create(true, ex.Message);
+                return Tuple.Create(false, ex.Message);
             }
             finally
             {
