@@ -209,8 +209,8 @@ namespace MiveDor.Cashier.Device.Weight
                 var weight = StringUtils.GetDecimal(Encoding.Default.GetString(data.Skip(3).Take(7).ToArray()).Replace(" ", string.Empty).Replace(",", "."));
                 var kgWeight = 0.000m;
 
-                // Values are converted to kilograms. TJ: 2 × 0.6 = 1.2. TL: 10 × 37.5 / 500 =
-                // 0.75. SJ: 3 / 2 = 1.5. LB: 1 × 0.454. An unknown unit leaves 0, which is then
+                // Values are converted to kilograms. TJ: 2 × 0.6 = 1.2. TL: 10 × 37.5 / 1000 =
+                // 0.375. SJ: 3 / 2 = 1.5. LB: 1 × 0.454. An unknown unit leaves 0, which is then
                 // reported as 空秤.
                 switch (unit.ToUpper())
                 {
@@ -221,7 +221,7 @@ namespace MiveDor.Cashier.Device.Weight
                         kgWeight = (weight * 0.6m); //台斤
                         break;
                     case "TL":  //两
-                        kgWeight = (weight * 37.5m) / 500m;
+                        kgWeight = (weight * 37.5m) / 1000m;
                         break;
                     case "SJ":  //市斤
                         kgWeight = weight / 2;
@@ -464,17 +464,17 @@ namespace MiveDor.Cashier.Device.Weight
                     }
                     else
                     {
-                        return Tuple.Create(true, "连接失败");
+                        return Tuple.Create(false, "连接失败");
                     }
                 }
                 else
                 {
-                    return Tuple.Create(true, "端口打开失败");
+                    return Tuple.Create(false, "端口打开失败");
                 }
             }
             catch (Exception ex)
             {
-                return Tuple.Create(true, ex.Message);
+                return Tuple.Create(false, ex.Message);
             }
             finally
             {
