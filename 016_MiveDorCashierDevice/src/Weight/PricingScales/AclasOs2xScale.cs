@@ -151,7 +151,7 @@ namespace MiveDor.Cashier.Device.Weight.PricingScales
                     weight = weightValue * 0.6M;
                     break;
                 case "TL":
-                    weight = (weightValue * 37.5M) / 500;
+                    weight = (weightValue * 37.5M) / 1000;
                     break;
                 case "SJ":
                     weight = weightValue / 2;
