@@ -208,10 +208,14 @@ namespace MiveDor.Cashier.Device.Weight.PricingScales.DaHua
                     {
                         weightSb.Append(".");
                     }
+                    else if (b == MinusByte)
+                    {
+                        weightSb.Append("-");
+                    }
                     else
                     {
-                        // Only the decimal point is kept as it is; every other byte, including
-                        // spaces, is reduced to its low nibble.
+                        // Only the decimal point and a minus sign are kept as they are; every other
+                        // byte, including spaces, is reduced to its low nibble.
                         weightSb.Append(b & DataMask);
                     }
                 }
