@@ -208,18 +208,25 @@ namespace MiveDor.Cashier.Device.Weight
             // 追加数据到缓冲区
             serialBytes = serialBytes.Concat(b).ToArray();
 
-            // 缓冲区以 CRLF 结尾时才解析
-            if (serialBytes.Length >= 2 &&
-                serialBytes[serialBytes.Length - 2] == CR &&
-                serialBytes[serialBytes.Length - 1] == LF)
+            // 缓冲区中存在 CRLF 时解析最新的完整帧
+            int endIndex = -1;
+            for (int i = serialBytes.Length - 1; i >= 1; i--)
+            {
+                if (serialBytes[i - 1] == CR && serialBytes[i] == LF)
+                {
+                    endIndex = i;
+                    break;
+                }
+            }
+            if (endIndex != -1)
             {
                 try
                 {
                     // 查找帧头 '=' 标记
-                    int startIndex = Array.IndexOf(serialBytes, (byte)'=');
+                    int startIndex = Array.LastIndexOf(serialBytes, (byte)'=', endIndex);
                     if (startIndex != -1)
                     {
-                        int validFrameLength = serialBytes.Length - startIndex; // 截取帧头到缓冲区末尾
+                        int validFrameLength = endIndex + 1 - startIndex; // 截取帧头到帧尾 CRLF
                         byte[] validFrame = new byte[validFrameLength];
                         Array.Copy(serialBytes, startIndex, validFrame, 0, validFrameLength);
 
@@ -232,8 +239,8 @@ namespace MiveDor.Cashier.Device.Weight
                 }
                 finally
                 {
-                    // 默认清空缓冲，防止出错时影响后续数据
-                    serialBytes = new byte[0];
+                    // 移除已处理的数据，仅保留帧尾之后的部分，防止出错时影响后续数据
+                    serialBytes = serialBytes.Skip(endIndex + 1).ToArray();
                 }
             }
 
