@@ -557,6 +557,7 @@ namespace MiveDor.Cashier.Device.Weight
                     serialPort.Open(portName, baundrate, dataBits, stopBits, parity, handshake);
 
                     GetAllValue();
+                    serialPort.Close();
 
                     LogManager.WriteLog($"容大连接打开");
                     //设置串口开启标识
