@@ -104,7 +104,7 @@ namespace MiveDor.Cashier.Device.Weight.Scale.PricingScales
                 if (index != -1)
                 {
                     // 结束字符所处的位置 - 4类型构成的重量信息总长度 - 1结束字符  + 2结束字符
-                    int itemBeginIndex = index - fixedItemLength;
+                    int itemBeginIndex = index + ItemEndSign.Length - fixedItemLength;
 
                     // 解析当前的非n,w类型构成的的重量信息的字节数据结果
                     if (itemBeginIndex > -1)
