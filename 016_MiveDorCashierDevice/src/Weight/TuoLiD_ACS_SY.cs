@@ -135,27 +135,23 @@ namespace MiveDor.Cashier.Device.Weight
 						statusStr += "动态";
 					}
 
-					// Every zero and tare branch sets Stable, so Status ends as Stable whenever
-					// the read succeeds, whatever the stability flag said.
+					// The zero and tare branches only add to the status text; Status keeps the
+					// value set from the stability flag.
 					if ((status & ZeroFlag) == ZeroFlag)//零位
 					{
-						Status = WeightStatus.Stable;
 						statusStr += "零位";
 					}
 					else
 					{
-						Status = WeightStatus.Stable;
 						statusStr += "非零位";
 					}
 
 					if ((status & NetFlag) == NetFlag)
 					{
-						Status =WeightStatus.Stable;
 						statusStr += "有皮重";
 					}
 					else
 					{
-						Status =  WeightStatus.Stable;
 						statusStr += "无皮重";
 					}
 					// The weight is read from the first seven characters after the status byte.
@@ -194,8 +190,8 @@ namespace MiveDor.Cashier.Device.Weight
 		{
 			var result = ImportDLL.Pos_ad_dll_tuoliduo.read_baseinfo(new StringBuilder());
 			LogManager.WriteLog(String.Format("托利多(ACS-SY(VIVA))计价秤秤启动读取量程信息返回结果:{0}", result));
-			// This returns true only when the read does not give ResOk.
-			return result != ResOk;
+			// This returns true only when the read gives ResOk.
+			return result == ResOk;
 		}
 
 		public override Tuple<bool, string> TestConn(string portName, int baundrate = 9600, int dataBits = 8, int stopBits = 1, int parity = 0, string handshake = "None")
