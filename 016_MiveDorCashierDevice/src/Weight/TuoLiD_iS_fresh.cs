@@ -51,7 +51,7 @@ namespace MiveDor.Cashier.Device.Weight
 
         public override Tuple<bool, string> StartEngine()
         {
-            // OpenPort returns true when read_baseinfo does not return 240, so the timer is
+            // OpenPort returns true when read_baseinfo returns 240, so the timer is
             // started only on that result.
             if (OpenPort())
             {
@@ -240,9 +240,9 @@ namespace MiveDor.Cashier.Device.Weight
         {
             int result = Pos_ad_dll_tuoliduo.read_baseinfo(new StringBuilder());
             LogManager.WriteLog(string.Format("托利多iSmart或FreshWayPC秤启动读取量程信息返回结果:{0}", result));
-            // The check is inverted: 240 counts as a failed open here, while other calls treat it
+            // 240 counts as a successful open here, as other calls treat it
             // as success.
-            return result != 240;
+            return result == 240;
         }
 
         public override string GetAllValue()
