@@ -138,6 +138,7 @@ namespace MiveDor.Cashier.Device.Weight
                             Status = WeightStatus.发烧稳定;
                             statusInfo += "无皮重";
                         }
+                        if ((statusBit & 0x01) == 0) Status = WeightStatus.连续不稳定;
                         // The weight is taken from the first six characters after the flag byte,
                         // so "01.234" gives 1.234.
                         this.Weight = Cashier.Infrastructure.Helper.StringUtils.GetDecimal(System.Text.Encoding.Default.GetString(statusData, 1, statusData.Length - 1).Substring(0, 6));
