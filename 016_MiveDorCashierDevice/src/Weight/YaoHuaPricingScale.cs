@@ -81,8 +81,8 @@ namespace MiveDor.Cashier.Device.Weight
 				// For example " 1.250KG" becomes 1.250; text that does not parse falls back to 0.
 				decimal weightValue = weightStr.Trim().ToLower().Replace("kg", "").ToDecimal(0.0M);
 				data.Weight = weightValue;
-				// With 0x08 set in the return code the reading is Stable, otherwise Dynamic.
-				data.Status = (nResult & StableBit) == StableBit ? WeightStatus.Stable : WeightStatus.Dynamic;
+				// A negative return code is an Error; otherwise with 0x08 set the reading is Stable, else Dynamic.
+				data.Status = nResult < 0 ? WeightStatus.Error : ((nResult & StableBit) == StableBit ? WeightStatus.Stable : WeightStatus.Dynamic);
 			}
 
 			return data;
