@@ -114,7 +114,7 @@ namespace MiveDor.Cashier.Device.Weight
             {
                 LogManager.WriteLog($"启动易衡一体秤异常：{ex}");
 
-                return Tuple.Create(true, "");
+                return Tuple.Create(false, "");
             }
         }
 
@@ -242,6 +242,7 @@ namespace MiveDor.Cashier.Device.Weight
                     // The SDK is exited only if this test opened it.
                     if (isOpened)
                     {
+                        timer?.Stop();
                         ImportDLL.yhETSA_dll.etsa_exit();
                     }
                 }
