@@ -170,9 +170,9 @@ namespace MiveDor.Cashier.Device.Weight
         {
             try
             {
-                // A frame shorter than 16 characters cannot hold the status byte plus the
-                // 7-character weight field, so it is treated as a fault.
-                if (data.Length < 16)
+                // A frame shorter than 15 characters, the length of a full frame, is treated as a
+                // fault.
+                if (data.Length < 15)
                 {
                     Status = WeightStatus.Exception;
                     Weight = 0.000M;
@@ -313,26 +313,26 @@ namespace MiveDor.Cashier.Device.Weight
 
         public override bool ClearZero()
         {
-            // Polling is paused so the zero command does not interleave with a weight read. This
-            // assumes StartEngine succeeded, because timer is null otherwise.
-            timer.Stop();
+            // Polling is paused so the zero command does not interleave with a weight read. If
+            // StartEngine did not succeed, timer is null and there is no polling to pause.
+            timer?.Stop();
             var result = Pos_ad_dll_zkyt.send_zero_stdcall();
             LogManager.WriteLog($"中科英泰S373置零结果<{result}>");
             // Vendor code 240 means success. The result is stored for the base class as well as
             // returned.
             _clearZeroResult = result == 240;
-            timer.Start();
+            timer?.Start();
             return _clearZeroResult;
         }
 
         public override bool PeelSkin()
         {
-            timer.Stop();
+            timer?.Stop();
             StringBuilder sb = new StringBuilder();
             // The vendor fills the StringBuilder with tare output. It is discarded, and only code
             // 240 counts as success.
             _peelSkinResult = Pos_ad_dll_zkyt.send_tare_stdcall(sb) == 240;
-            timer.Start();
+            timer?.Start();
             return _peelSkinResult;
         }
 
