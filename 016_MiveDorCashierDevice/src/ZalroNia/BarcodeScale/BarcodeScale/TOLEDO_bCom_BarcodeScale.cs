@@ -203,11 +203,10 @@ namespace ZalroNia.BarcodeScale.BarcodeScale
                             level = 2;
                         }
 
-                        // Name and barcode go into the XML without escaping, so a name containing
-                        // characters such as '<' or '&' yields a file the scale tool may not
-                        // parse.
+                        // The name is escaped before it goes into the XML; the barcode is written
+                        // as it is.
                         var addString = string.Format(keyItem, item.PluCode, row, column, level, 0,
-                            item.BarCode, item.Name);
+                            item.BarCode, System.Security.SecurityElement.Escape(item.Name));
 
                         ss.AppendLine(addString);
                     }
@@ -288,7 +287,7 @@ namespace ZalroNia.BarcodeScale.BarcodeScale
                                 {
                                     item.BarCode, // 0 PLU号
                                     item.BarCode, // 1 替代货号
-                                    item.Name,  // 2 商品名称
+                                    System.Security.SecurityElement.Escape(item.Name),  // 2 商品名称
                                     "SellBy",  // 3 日期类型
                                     "day",  // 4 保质天数单位
                                     "MMDD",  // 5 日期格式
@@ -662,6 +661,7 @@ namespace ZalroNia.BarcodeScale.BarcodeScale
                     if (!ExecuteTaskInFile(taskId, taskInputPath, taskOutputPath, false))
                     {
                         _logger.Info("启动下传任务失败");
+                        return bOk;
                     }
 
                     // 请求
