@@ -344,13 +344,19 @@ namespace ZalroNia.BarcodeScale.Utils
                         return result;
                     }
                     // The barcode type is pushed to the device before the PLU file is generated.
-                    // File generation results are reported but do not stop the upload when they
-                    // fail.
+                    // A failed PLU file stops the upload; hot key file results are only reported.
                     scale.SetScaleBardCodeType(scaleItem.IpAddress, scaleItem.Port.ToInt(),barcodeType);
                     var generateFileSuccess = scale.GeneratePLUFile(scaleItem, availableProducts, barcodeType, barcodeSign,barcodeAmountAccuracy,barcodeWeightAccuracy);
                     msg = $"生成PLU文件" + generateFileSuccess.ToSuccessOrFailed();
                     _logger.Info(msg);
                     this.NotifyState(msg);
+                    if (!generateFileSuccess)
+                    {
+                        msg = title + "传秤失败：" + msg;
+                        result.ErrorMessage = msg;
+                        this.NotifyFailed(msg);
+                        return result;
+                    }
                     if (scaleItem.EnableHotKey)
                     {
                         var generateHotkeySuccess = scale.GenerateHotKeyFile(availableProducts, barCodeConfig);
