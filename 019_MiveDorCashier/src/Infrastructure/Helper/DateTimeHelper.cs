@@ -40,7 +40,7 @@ namespace MiveDor.Cashier.Infrastructure.Helper
         /// <summary>
         /// 上周  开始结束
         /// 根据当前时间，计算上一周的开始和结束日期
-        /// 无论当前日期是星期几，开始为上一周的周一
+        /// 无论当前日期是星期几，开始为上一周的周日
         /// 结束为上一周的最后一天
         /// 周日为一周开始，周六为结束
         /// 即从当前往前推一周
@@ -48,7 +48,7 @@ namespace MiveDor.Cashier.Infrastructure.Helper
         public static (DateTime? start, DateTime? end) GetLastWeek()
         {
             int everyday = (int)DateTime.Today.DayOfWeek;
-            DateTime s = DateTime.Today.AddDays(-(everyday + 6));
+            DateTime s = DateTime.Today.AddDays(-(everyday + 7));
             DateTime e = DateTime.Today.AddDays(-everyday).AddSeconds(-1);
             return (s, e);
         }
