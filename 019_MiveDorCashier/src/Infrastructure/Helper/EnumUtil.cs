@@ -96,6 +96,12 @@ namespace MiveDor.Cashier.Infrastructure.Helper
                 case OnlinePaymentMethodType.Other:
                     return PaymentType.Other;
 
+                case OnlinePaymentMethodType.QrCode:
+                    return PaymentType.QrCode;
+
+                case OnlinePaymentMethodType.Scan_N7:
+                    return PaymentType.Scan_N7;
+
                 default:
                     return PaymentType.Default;
             }
