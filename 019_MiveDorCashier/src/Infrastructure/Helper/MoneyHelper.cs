@@ -22,7 +22,7 @@ namespace MiveDor.Cashier.Infrastructure.Helper
 
         public static int YuanToFen(decimal yuan)
         {
-            return (int)Math.Round(yuan * 100, DecimalPlaces);
+            return (int)Math.Round(yuan * 100, 0, MidpointRounding.AwayFromZero);
         }
 
         /// <summary>
