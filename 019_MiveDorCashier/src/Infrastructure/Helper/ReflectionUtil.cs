@@ -28,7 +28,7 @@ namespace MiveDor.Cashier.Infrastructure.Helper
                 var value = property.GetValue(model, null);
                 if (ignoreValueNullOrEmptyItem && value == null)
                     continue;
-                if (property.PropertyType == typeof(string) && value.ToString() == "")
+                if (ignoreValueNullOrEmptyItem && property.PropertyType == typeof(string) && value.ToString() == "")
                     continue;
                 dictionary.Add(property.Name, value.ToStringEx());
             }
