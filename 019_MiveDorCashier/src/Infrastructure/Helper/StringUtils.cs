@@ -167,7 +167,7 @@ namespace MiveDor.Cashier.Infrastructure.Helper
         {
             int rtnVale = defaulVale;
             // A null input falls back to the default by parsing the default's own text.
-            int.TryParse((obj ?? defaulVale).ToString(), out rtnVale);
+            if (!int.TryParse((obj ?? defaulVale).ToString(), out rtnVale)) rtnVale = defaulVale;
             return rtnVale;
         }
 
@@ -200,9 +200,10 @@ namespace MiveDor.Cashier.Infrastructure.Helper
         /// <returns></returns>
         public static decimal GetDecimal(object obj, decimal defaulVale)
         {
-            // A null input is parsed as "0".
-            decimal.TryParse((obj ?? "0").ToString(), out defaulVale);
-            return defaulVale;
+            // A null input returns the default.
+            decimal rtnVale;
+            if (obj == null || !decimal.TryParse(obj.ToString(), out rtnVale)) return defaulVale;
+            return rtnVale;
         }
 
         public static string FormatDataNoDigit(decimal num)
