@@ -29,17 +29,20 @@ namespace MiveDor.Cashier.Infrastructure.Interop.SysHosting
                 p.StandardInput.WriteLine(cmd);
                 p.StandardInput.AutoFlush = true;
 
-                // Waiting before reading the output can block if the child fills the pipe buffer.
+                // Reading starts before the wait so a full pipe cannot stall the child.
+                var stdOutTask = p.StandardOutput.ReadToEndAsync();
+                var errTask = p.StandardError.ReadToEndAsync();
                 p.WaitForExit();
+                Task.WaitAll(stdOutTask, errTask);
                 string result;
                 // A nonzero exit code returns stderr only; stdout is discarded.
                 if (p.ExitCode == 0)
                 {
-                    result = p.StandardOutput.ReadToEnd();
+                    result = stdOutTask.Result;
                 }
                 else
                 {
-                    result = p.StandardError.ReadToEnd();
+                    result = errTask.Result;
                 }
                 p.Close();
                 return result;
