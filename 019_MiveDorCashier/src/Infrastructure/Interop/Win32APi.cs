@@ -80,25 +80,25 @@ namespace MiveDor.Cashier.Infrastructure.Interop {
         }
 
         /// <summary>
-        /// 0x10 is VK_SHIFT; the test is true only when the byte is exactly 1, not when the key is
+        /// 0x10 is VK_SHIFT; the test is true when bit 7 (the down state) is set, i.e. the key is
         /// held down.
         /// </summary>
         public static bool ShiftStatus {
             get {
                 byte[] retval = new byte[256];
                 GetKeyboardState(retval);
-                return (retval[0x10] == 1);
+                return ((retval[0x10] & 0x80) != 0);
             }
         }
 
         /// <summary>
-        /// 0x11 is VK_CONTROL; the same exact-1 test applies.
+        /// 0x11 is VK_CONTROL; the same down-state (bit 7) test applies.
         /// </summary>
         public static bool ContrlStatus {
             get {
                 byte[] retval = new byte[256];
                 GetKeyboardState(retval);
-                return (retval[0x11] == 1);
+                return ((retval[0x11] & 0x80) != 0);
             }
         }
 
