@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
@@ -17,7 +18,7 @@ namespace MiveDor.Cashier.Infrastructure.Security
         public string Sign(IDictionary<string, string> requestParams, string key, string keyName = "key")
         {
             //排序
-            IDictionary<string, string> sortedParams = new SortedDictionary<string, string>(requestParams);
+            IDictionary<string, string> sortedParams = new SortedDictionary<string, string>(requestParams, StringComparer.Ordinal);
             //用 & 拼接成k-v串
             string signString1 = string.Join("&", sortedParams.Select(o => o.Key + "=" + o.Value));
             //在后面表上&key=支付密钥
