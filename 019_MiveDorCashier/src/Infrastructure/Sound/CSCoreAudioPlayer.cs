@@ -15,8 +15,10 @@ namespace MiveDor.Cashier.Infrastructure.Sound
             // The returned task ends once playback is scheduled, not when the sound finishes.
             return Task.Run(() =>
             {
-                // Each call overwrites the fields without disposing the earlier source and output,
+                // Each call disposes the earlier source and output before overwriting the fields,
                 // so Dispose frees only the last pair.
+                this.soundOut?.Dispose();
+                this.waveSource?.Dispose();
                 this.waveSource = CodecFactory.Instance.GetCodec(file)
                     .ToSampleSource()
                     .ToWaveSource();
