@@ -18,6 +18,11 @@ namespace MiveDor.Cashier.Infrastructure.Sound
         {
             return Task.Run(() =>
             {
+                if (audioFileReader != null)
+                {
+                    waveOutDevice.Stop();
+                    audioFileReader.Dispose();
+                }
                 audioFileReader = new AudioFileReader(file);
 
                 // 初始化音频输出并设置音量
