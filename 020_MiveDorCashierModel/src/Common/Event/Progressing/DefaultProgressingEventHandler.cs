@@ -35,16 +35,16 @@ namespace MiveDor.Cashier.Model.Common.Event.Progressing
 
         public void NotifySuccess(string successState)
         {
-            // This value passes through NotifyStateAndProgresss, which scales it a second time;
-            // with 0.5, it reports (100*0.5)*0.5 = 25.
+            // This value goes straight to the helper, so it is scaled only once;
+            // with 0.5, it reports 100*0.5 = 50.
             var progressValue = (100 * AccumulatedWorksToTotal).ToInt();
-            NotifyStateAndProgresss(successState, progressValue, true);
+            ProgressingEventHelper.NotifyStateAndProgresss(ProgressingHandler, successState, progressValue, true);
         }
 
         public void NotifyFailed(string failedState)
         {
             var progressValue = (100 * AccumulatedWorksToTotal).ToInt();
-            NotifyStateAndProgresss(failedState, progressValue, false);
+            ProgressingEventHelper.NotifyStateAndProgresss(ProgressingHandler, failedState, progressValue, false);
         }
 
         public void NotifyProgress(int progress)
