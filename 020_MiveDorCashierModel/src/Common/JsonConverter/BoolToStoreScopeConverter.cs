@@ -23,9 +23,9 @@ namespace MiveDor.Cashier.Model.Common.JsonConverter
 
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
         {
-            // The enum is written as it stands, so the output is not the boolean the reader
-            // expects.
-            writer.WriteValue(value);
+            // The enum is written as the boolean the reader expects: true for StoreDefined,
+            // false otherwise.
+            writer.WriteValue(value is StoreScope scope && scope == StoreScope.StoreDefined);
         }
     }
 }
