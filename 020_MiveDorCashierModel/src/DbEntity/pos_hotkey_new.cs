@@ -25,7 +25,7 @@ namespace MiveDor.Cashier.Model.DbEntity
                 // An ordinally equal name raises no event. A change in case alone still does.
                 if (string.Equals(_keyName, value, StringComparison.Ordinal)) return;
                 _keyName = value;
-                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("KeyName"));
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(keyName)));
             }
         }
         /// <summary>
