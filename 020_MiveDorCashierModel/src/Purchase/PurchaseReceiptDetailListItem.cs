@@ -1008,9 +1008,9 @@ namespace MiveDor.Cashier.Model.Purchase
                 if (productionDate != value)
                 {
                     productionDate = value;
-                    // Convert.ToDateTime throws on text it cannot parse. A null expiry date
+                    // Convert.ToDateTime throws on text it cannot parse. A null or empty expiry date
                     // becomes the minimum date, so its time of day is 00:00:00.
-                    var oldExpiry = Convert.ToDateTime(expiryDate);
+                    var oldExpiry = string.IsNullOrEmpty(expiryDate) ? DateTime.MinValue : Convert.ToDateTime(expiryDate);
                     // The new expiry is the production date plus the shelf life, keeping the old
                     // expiry's time of day. For example, production 2 plus 30 days gives day 32 at
                     // the same clock time. With no shelf life, the expiry becomes empty.
@@ -1042,11 +1042,14 @@ namespace MiveDor.Cashier.Model.Purchase
                 if (expiryDate != value)
                 {
                     expiryDate = value;
-                    var oldProduction = Convert.ToDateTime(productionDate);
-                    // The production date is the expiry minus the shelf life, keeping the old
-                    // production time of day. An empty expiry makes Convert.ToDateTime throw.
-                    productionDate = Convert.ToDateTime(expiryDate).AddDays(-expireDays).Date.Add(new TimeSpan(oldProduction.Hour, oldProduction.Minute, oldProduction.Second)).ToDateTimeString();
-                    ProductDateString = productionDate;
+                    if (!string.IsNullOrEmpty(expiryDate))
+                    {
+                        var oldProduction = Convert.ToDateTime(productionDate);
+                        // The production date is the expiry minus the shelf life, keeping the old
+                        // production time of day. An empty expiry leaves the production date as it is.
+                        productionDate = Convert.ToDateTime(expiryDate).AddDays(-expireDays).Date.Add(new TimeSpan(oldProduction.Hour, oldProduction.Minute, oldProduction.Second)).ToDateTimeString();
+                        ProductDateString = productionDate;
+                    }
                 }
                 OnPropertyChanged();
             }
