@@ -41,6 +41,19 @@ namespace MiveDor.Cashier.Print
                 LogManager.WriteLog(string.Format("北洋usb打印异常：{0}", e));
                 return Tuple.Create(false, "打印异常");
             }
+            finally
+            {
+                CloseUsbPort();
+            }
+        }
+
+        private void CloseUsbPort()
+        {
+            if (_IntPtr != IntPtr.Zero && (int)_IntPtr != -1)
+            {
+                Pos_add_dll_Pos.POS_Close();
+            }
+            _IntPtr = IntPtr.Zero;
         }
 
         /// <summary>
@@ -61,8 +74,8 @@ namespace MiveDor.Cashier.Print
 
 
         /// <summary>
-        /// Sends nothing when the list is empty or POS_StartDoc returns false; this class never
-        /// calls POS_Close.
+        /// Sends nothing when the list is empty or POS_StartDoc returns false; the callers
+        /// call POS_Close after use.
         /// </summary>
         private void PrintContent(List<PrintContent> pcontent)
         {
@@ -153,6 +166,10 @@ namespace MiveDor.Cashier.Print
             catch (Exception e)
             {
                 LogManager.WriteLog(string.Format("北洋USB开钱箱异常：{0}", e));
+            }
+            finally
+            {
+                CloseUsbPort();
             }
         }
     }
