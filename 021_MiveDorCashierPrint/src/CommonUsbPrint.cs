@@ -60,8 +60,8 @@ namespace MiveDor.Cashier.Print
             }
         }
         /// <summary>
-        /// Has no empty-list check and no start or end document calls; the device is closed only
-        /// after the whole loop runs without an exception.
+        /// Has no empty-list check and no start or end document calls; the device is closed after
+        /// the loop, whether or not an exception occurs.
         /// </summary>
         private void PrintContent(List<PrintContent> content)
         {
@@ -93,17 +93,20 @@ namespace MiveDor.Cashier.Print
                             }
 
                         default:
-                            // A failure on a text row jumps to the catch, which skips
-                            // YkCloseDevice.
+                            // A failure on a text row jumps to the catch; the device is
+                            // still closed in the finally block.
                             YkPosDll.YkPrintStr(pc.Content);
                             break;
                     }
                 }
-                YkPosDll.YkCloseDevice();
             }
             catch (Exception e)
             {
                 LogManager.WriteLog(string.Format("usb通用打印：{0}", e));
+            }
+            finally
+            {
+                YkPosDll.YkCloseDevice();
             }
         }
 
