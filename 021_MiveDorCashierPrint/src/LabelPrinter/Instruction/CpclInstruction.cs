@@ -47,7 +47,7 @@ namespace MiveDor.Cashier.Print.LabelPrinter.Instruction
         {
             // The header must start with "!" and sets offset, resolution, label height and
             // quantity for the whole label.
-            return string.Format("!{0} {1} {2} {3} {4}{5}", offset, dpiX, dpiY, labelHeight, printCount, CRLF);
+            return string.Format("! {0} {1} {2} {3} {4}{5}", offset, dpiX, dpiY, labelHeight, printCount, CRLF);
         }
 
         public static string Print()
