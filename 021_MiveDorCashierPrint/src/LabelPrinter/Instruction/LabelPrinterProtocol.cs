@@ -107,9 +107,9 @@ namespace MiveDor.Cashier.Print.LabelPrinter.Instruction
             // PPLE gets the same inverted polarity as TSPL, where a 0 bit is a printed dot.
             InstructionHelper.ConvertBitmapToMonochromaticColorBytes(bitmap, false, out widthInBytes, out bmpBytes);
 
-            // The GW header carries no separator before the raw bytes, and CRLF closes the command
+            // The GW header ends with a comma separator before the raw bytes, and CRLF closes the command
             // after them.
-            return new List<byte[]> { instructionEncoding.GetBytes(string.Format("GW{0},{1},{2}", x, y, widthInBytes)), bmpBytes, instructionEncoding.GetBytes(CRLF) };
+            return new List<byte[]> { instructionEncoding.GetBytes(string.Format("GW{0},{1},{2},{3},", x, y, widthInBytes, bitmap.Height)), bmpBytes, instructionEncoding.GetBytes(CRLF) };
         }
         #endregion
     }
