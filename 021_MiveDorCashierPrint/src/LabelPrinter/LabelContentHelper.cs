@@ -165,10 +165,11 @@ namespace MiveDor.Cashier.Print.LabelPrinter
                             bContent.dataType = DataType.TEXT;
                             break;
 
-                        // Weight and total amount only fill str, so with inline titles they keep
-                        // the default data type and print the title alone.
+                        // Weight and total amount fill str; with inline titles they are also
+                        // appended to the title as text.
                         case EnumLabelTemplateElement.称重标签:
                             str = model.WeightText;
+                            if (!isNewLine) bContent.SetTypeAndAppend(DataType.TEXT, model.WeightText);
                             break;
 
                         case EnumLabelTemplateElement.生产日期标签:
@@ -214,6 +215,7 @@ namespace MiveDor.Cashier.Print.LabelPrinter
 
                         case EnumLabelTemplateElement.总金额:
                             str = GetAmountText(model.Amount);
+                            if (!isNewLine) bContent.SetTypeAndAppend(DataType.TEXT, str);
                             break;
 
                         case EnumLabelTemplateElement.会员价:
@@ -410,7 +412,7 @@ namespace MiveDor.Cashier.Print.LabelPrinter
                     {
                         bContent.IsPaired = true;
                         bContent.dataType = DataType.TEXT;
-                        bContent.data = element.Text;
+                        bContent.data = title;
                         bContent.PairedValue = str;
                     }
                     // Skipping empty data here also drops barcode and text elements whose item
