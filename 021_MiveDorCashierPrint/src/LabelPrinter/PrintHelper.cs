@@ -167,8 +167,8 @@ namespace MiveDor.Cashier.Print.LabelPrinter
                     // Only the characters that fit are drawn; the measured size covers just that
                     // fitted part.
                     var tsize = graph.MeasureString(text, font, layoutSize, format, out charactersFitted, out linesFilled);
-                    width = (int)tsize.Width;
-                    height = (int)tsize.Height;
+                    width = Math.Max((int)tsize.Width, 1);
+                    height = Math.Max((int)tsize.Height, 1);
 
                     if (charactersFitted < text.Length)
                     {
