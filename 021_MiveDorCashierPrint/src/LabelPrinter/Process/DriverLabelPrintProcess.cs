@@ -652,8 +652,10 @@ namespace MiveDor.Cashier.Print.LabelPrinter.Process
                 {
                     // Loading fails here for unreadable images; the error is handled and the rest
                     // of the label still prints.
-                    var bmpTemp = Image.FromFile(imgPath);
-                    DrawImageWithTransform(item, x, y, g, bmpTemp);
+                    using (var bmpTemp = Image.FromFile(imgPath))
+                    {
+                        DrawImageWithTransform(item, x, y, g, bmpTemp);
+                    }
                 }
                 catch (Exception ex)
                 {
