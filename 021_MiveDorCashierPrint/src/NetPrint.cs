@@ -41,6 +41,7 @@ namespace MiveDor.Cashier.Print
             }
             catch (Exception)
             {
+                Pos_add_dll_Pos.POS_Close();
                 return Tuple.Create(false, "打印异常");
             }
         }
@@ -151,6 +152,10 @@ namespace MiveDor.Cashier.Print
             catch (Exception e)
             {
                 LogManager.WriteLog(string.Format("网口打印异常：{0}", e));
+            }
+            finally
+            {
+                Pos_add_dll_Pos.POS_Close();
             }
         }
 
