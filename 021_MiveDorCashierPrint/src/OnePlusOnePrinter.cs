@@ -38,7 +38,7 @@ namespace MiveDor.Cashier.Print
 
         /// <summary>
         /// Rows are sent in order; close is called only if every row goes through, since an
-        /// exception skips it and is just logged.
+        /// exception skips it and is logged and passed on to the caller.
         /// </summary>
         private void PrintContent(List<PrintContent> content)
         {
@@ -95,6 +95,7 @@ namespace MiveDor.Cashier.Print
             catch (Exception ex)
             {
                 S_Logger.Error($"usb通用打印：{ex}");
+                throw;
             }
         }
 
