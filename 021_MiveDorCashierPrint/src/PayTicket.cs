@@ -794,8 +794,8 @@ public class PayTicket : TicketBase
 			{
 				list2.Insert(0, contentTemplate);
 			}
-			// If nothing is checked except barcode, list2 is empty here and this divides by zero.
-			num = 100 / list2.Count;
+			// If nothing is checked except barcode, list2 is empty here and the full width is used.
+			num = ((list2.Count != 0) ? (100 / list2.Count) : 100);
 			// num6 is the name column's character width. Example: 32 chars over 4 columns gives
 			// 25% and 8 chars.
 			int num6 = num2 * num / 100;
