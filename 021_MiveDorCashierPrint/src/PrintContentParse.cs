@@ -78,6 +78,7 @@ namespace MiveDor.Cashier.Print
                 PrintContent printContent = new PrintContent();
                 printContent.Format = RowFormat.Image;
                 printContent.Content = new StringBuilder().Append(EscPosCommand.ParseEscPosCommand(command.InitCommand));
+                printContents.Add(printContent);
             }
 
             PrintContent print = null;
