@@ -69,12 +69,12 @@ namespace MiveDor.Cashier.Print.ReceiptPrint
 
         public static string FontSizeWidthBold()
         {
-            return FontSize(16);
+            return FontSize(32);
         }
 
         public static string FontSizeHeightBold()
         {
-            return FontSize(1);
+            return FontSize(16);
         }
 
         public static string FontSizeBold()
