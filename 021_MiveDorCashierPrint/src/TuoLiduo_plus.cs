@@ -44,6 +44,7 @@ namespace MiveDor.Cashier.Print
 
                 PrintEmptyLines(PrinterObject.HeaderLines);
                 int textbytes = 0;
+                bool printFailed = false;
                 foreach (PrintContent c in content)
                 {
                     switch (c.Format)
@@ -67,6 +68,10 @@ namespace MiveDor.Cashier.Print
                                 int fontsize = GetFontSize(c.FontStyle);
                                 int ret = -1;
                                 ret = Pos_ad_dll_tuoliduo.PrintTextByPaperWidth(bytes, fontsize, PrinterObject.PageWidth);
+                                if (ret != HS_OK)
+                                {
+                                    printFailed = true;
+                                }
 
                                 // Counts characters, not encoded bytes, so with multi-byte GB18030
                                 // text the real byte total is higher than this figure.
@@ -91,6 +96,10 @@ namespace MiveDor.Cashier.Print
                 // The buffered rows go out with BeginPrint(0), after header and footer padding,
                 // and before the optional cut BeginPrint(8).
                 int re = Pos_ad_dll_tuoliduo.BeginPrint(0);
+                if (re != HS_OK)
+                {
+                    printFailed = true;
+                }
                 if (s_logger.IsTraceEnabled)
                 {
                     s_logger.Trace($"调用printTestResult()函数结果：{re}");
@@ -103,12 +112,20 @@ namespace MiveDor.Cashier.Print
                 if (this.PrinterObject.CutType != PaperCutType.No)
                 {
                     var r1 = Pos_ad_dll_tuoliduo.BeginPrint(8);
+                    if (r1 != HS_OK)
+                    {
+                        printFailed = true;
+                    }
                     if (s_logger.IsTraceEnabled)
                     {
                         s_logger.Trace($"调用切纸指令，返回：{r1}");
                     }
                 }
 
+                if (printFailed)
+                {
+                    return Tuple.Create(false, "打印异常");
+                }
                 return Tuple.Create<bool, string>(true, "");
             }
             catch (Exception ex)
