@@ -94,7 +94,8 @@ namespace MiveDor.Cashier.Service.AI
                             {
                                 downLoading = false;
                                 progress?.Invoke("下载失败");
-                                break;
+                                callback?.Invoke(false, "下载失败");
+                                return;
                             }
                         }
                         progress?.Invoke("正在安装");
