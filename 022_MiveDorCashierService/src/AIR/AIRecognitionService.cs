@@ -203,12 +203,12 @@ namespace MiveDor.Cashier.Service.AIR
             string imgUrl = null;
             JObject result = await _sFAIHelper.recongnize(20, true);
             string requestId = "";
-            if (result.ContainsKey("requestId"))
+            if (result != null && result.ContainsKey("requestId"))
             {
                 requestId = result.GetValue("requestId").ToString();
             }
-            bool isNewsuccess = await LearnNewAsync(requestId,name, id);
-            if (result.ContainsKey("img"))
+            bool isNewsuccess = result != null && await LearnNewAsync(requestId,name, id);
+            if (result != null && result.ContainsKey("img"))
             {
                 imgUrl = result["img"].ToString();
             }
