@@ -142,9 +142,9 @@ namespace MiveDor.Cashier.Service.Common
             // yields 1234 from "01234".
             var intBarCodeValue = code.Substring(7, 5).ToDecimal();
 
-            // Only an 18-digit label carries the second five-digit value, taken from digits 13 to
-            // 17.
-            bool isWeightMoneyCode = code.Length == CodeLength18;
+            // Only a 17- or 18-digit label carries the second five-digit value, taken from digits
+            // 13 to 17.
+            bool isWeightMoneyCode = code.Length >= 17 && code.Length <= CodeLength18;
 
             var weightMoneyCodeValue = isWeightMoneyCode ? code.Substring(12, 5).ToDecimal() : 0;
 
