@@ -28,8 +28,8 @@ namespace MiveDor.Cashier.Service.Common.Context
             var products = new List<ExtProduct>();
             foreach (var source in sources)
             {
-                IsSpecialPriceValid(specialDictionary, source.Id, source.SalePrice, out var promotionItem);
-                var product = EntityConverter.ToExtProduct(source, promotionItem);
+                var isValid = IsSpecialPriceValid(specialDictionary, source.Id, source.SalePrice, out var promotionItem);
+                var product = EntityConverter.ToExtProduct(source, isValid ? promotionItem : null);
                 products.Add(product);
             }
             return products;
