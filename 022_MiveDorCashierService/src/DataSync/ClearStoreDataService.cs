@@ -28,7 +28,7 @@ namespace MiveDor.Cashier.Service.DataSync
         {
             try
             {
-                this.ClearAllServerSideData();
+                this.ClearAllServerSideData(true);
 
                 //清除其它数据
                 var localKeyStr = this.LocalStoreKeys.ToCommaSeparatedString("'");
@@ -55,6 +55,11 @@ delete from pos_hotkey where hotkeyType={ (int)HotkeyType.OutwardProductSync };"
         /// 门店切换时，清除数据库中所有的服务端数据
         /// </summary>
         public void ClearAllServerSideData()
+        {
+            this.ClearAllServerSideData(false);
+        }
+
+        private void ClearAllServerSideData(bool rethrow)
         {
             try
             {
@@ -98,6 +103,7 @@ delete from pos_hotkey where hotkeyType={ (int)HotkeyType.OutwardProductSync };"
             }
             catch (Exception ex)
             {
+                if (rethrow) throw;
                 ExceptionHandler.Handle(ex, "清除服务端下载的数据出错");
             }
         }
