@@ -206,6 +206,7 @@ namespace MiveDor.Cashier.Service.DataSync.Mechanism
                 // the checkpoint stays at the last saved batch.
                 ExceptionHandler.Handle(ex, "同步发生错误");
                 this.NotifyFailed("同步发生错误:" + ex.GetFriendlyMessage());
+                invokeResult = new ObjectResult();
                 invokeResult.ErrorMessage = ex.GetFriendlyMessage();
             }
 
