@@ -32,6 +32,11 @@ namespace MiveDor.Cashier.Service.DataSync.Mechanism
         /// </summary>
         private Timer _standbySyncTimer;
 
+        /// <summary>
+        /// 各同步目标的后备执行定时器
+        /// </summary>
+        private readonly Dictionary<string, Timer> _standbySyncTimers = new Dictionary<string, Timer>();
+
         private HashSet<string> _firstRanLog = new HashSet<string>();
         private readonly IDataSync _syncer;
 
@@ -61,6 +66,12 @@ namespace MiveDor.Cashier.Service.DataSync.Mechanism
 
         public void Stop()
         {
+            foreach (var timer in _standbySyncTimers.Values)
+            {
+                _standbySyncTimer = timer;
+                StopAndDisposeStandbyTimer();
+            }
+            _standbySyncTimers.Clear();
             StopAndDisposeStandbyTimer();
         }
 
@@ -94,6 +105,9 @@ namespace MiveDor.Cashier.Service.DataSync.Mechanism
             int dueTime = TimeSpan.FromMinutes(StandbyIntervalMinutes).TotalMilliseconds.ToInt();
             int period = dueTime;
 
+            var strSyncTarget = syncTarget.GetSyncTarget();
+            _standbySyncTimers.TryGetValue(strSyncTarget, out _standbySyncTimer);
+
             //停止并释放定时器
             if (_standbySyncTimer != null) //已执行过定时器
             {
@@ -105,7 +119,6 @@ namespace MiveDor.Cashier.Service.DataSync.Mechanism
             }
 
             //是否在应用启动后立即全量同步一次
-            var strSyncTarget = syncTarget.GetSyncTarget();
             // The startup check runs once per target name for the life of this instance; later
             // triggers never reset the checkpoint.
             if (!_firstRanLog.Contains(strSyncTarget))
@@ -133,6 +146,7 @@ namespace MiveDor.Cashier.Service.DataSync.Mechanism
             //新建定时器，从第一次SyncIntervalMinutes时执行
             _standbySyncTimer = new Timer(state => ExecuteSyncStandby(syncTarget,state),
                 null, dueTime, period);
+            _standbySyncTimers[strSyncTarget] = _standbySyncTimer;
         }
 
         private void StopAndDisposeStandbyTimer()
