@@ -194,7 +194,7 @@ namespace MiveDor.Cashier.Service.ElectronicPriceTag
                     endDate = ((DateTime)productItem.SpecialEndTime).ToString("yyyy-MM-dd HH:mm:ss");
                 }
 
-                string unitName = isCheckWeightUnit ? TagSetting.weightUnit : productItem.puName;
+                string unitName = isCheckWeightUnit && weightWay == WeightWay.Weight ? TagSetting.weightUnit : productItem.puName;
                 // Member price column holds the VIP price only when PriceHelper accepts it against
                 // the retail price, otherwise an empty string.
                 string promotePrice = GetPriceString(vipPrice, salePrice);
