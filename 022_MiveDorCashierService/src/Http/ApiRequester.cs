@@ -140,9 +140,8 @@ namespace MiveDor.Cashier.Service.Http
         public static T Post<T>(string apiPath, IDictionary<string, string> parameters)
             where T : ApiResponse
         {
-            // Keeps the default JSON content type even though the body is built from key=value
-            // pairs.
-            return Request<T>(HttpMethod.Post, apiPath, parameters);
+            // The body is built from key=value pairs, so it is declared as form-encoded.
+            return Request<T>(HttpMethod.Post, apiPath, parameters, contentType: HttpContentType.FormUrlEncoded);
         }
 
         /// <summary>
