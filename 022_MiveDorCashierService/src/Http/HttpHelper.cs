@@ -391,16 +391,16 @@ namespace MiveDor.Cashier.Service.Http
             {
                 par = "?" + par;
             }
-            // Returns only data; an offline "" deserializes to null, so .data then throws.
-            return JsonConvert.DeserializeObject<HttpReturnData<T>>(
+            // Returns only data; an offline "" deserializes to null, so default is returned.
+            var result = JsonConvert.DeserializeObject<HttpReturnData<T>>(
                 HttpGetRequest(new GetRequestParameter
                 {
                     AuthorizationPar = ShareData.Token,
                     ServiceAddress = Consts.ServerAddress,
                     Url = urlPath,
                     ParameterValue = par
-                }))
-                .data;
+                }));
+            return result == null ? default(T) : result.data;
         }
     }
 }
