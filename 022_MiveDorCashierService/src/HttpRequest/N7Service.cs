@@ -62,11 +62,11 @@ namespace MiveDor.Cashier.Service.HttpRequest
             var task = await MiveDorHttpClient.SendAsync(HttpMethod.Post, pay, Newtonsoft.Json.JsonConvert.SerializeObject(dic), header);
             // The HTTP body is parsed as an envelope whose Data is itself a JSON string, which is
             // decoded again below.
-            var task1 = Newtonsoft.Json.JsonConvert.DeserializeObject<DistributedResponseBase<string>>(task);
+            var task1 = string.IsNullOrEmpty(task) ? null : Newtonsoft.Json.JsonConvert.DeserializeObject<DistributedResponseBase<string>>(task);
 
             // An unsuccessful reply or an empty Data string falls through to the log and an empty
             // response.
-            if (task1.Success && !string.IsNullOrEmpty(task1.Data))
+            if (task1 != null && task1.Success && !string.IsNullOrEmpty(task1.Data))
             {
                 return task1.Data.GetObject<N7HDResponse>();
             }
