@@ -77,12 +77,16 @@ namespace MiveDor.Cashier.Service.Hub.Ai.Evdaren
                     if(runReply == null)
                     {
                         _logger.Error("Run返回空结果");
+                        _aiHttp = null;
+                        _status = ServiceStatus.Stopped;
                         return;
                     }
 
                     if(runReply.Code != ReplyCodeType.Success)
                     {
                         _logger.Error(runReply.Msg);
+                        _aiHttp = null;
+                        _status = ServiceStatus.Stopped;
                         return;
                     }
 
