@@ -67,7 +67,7 @@ namespace MiveDor.Cashier.Service.LocalService
 
                 return Tuple.Create<bool, string>(true, "");
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 return Tuple.Create<bool, string>(false, ex.ToString());
             }
