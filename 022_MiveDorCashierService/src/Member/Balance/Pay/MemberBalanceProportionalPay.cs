@@ -58,7 +58,14 @@ namespace MiveDor.Cashier.Service.Member.Balance.Pay
                 return result;
             }
 
-            DeductDefault(amountToPay, member, result);
+            if (proportionalSetting != null)
+            {
+                DeductProportional(amountToPay, member, proportionalSetting, result);
+            }
+            else
+            {
+                DeductDefault(amountToPay, member, result);
+            }
             return result;
         }
 
