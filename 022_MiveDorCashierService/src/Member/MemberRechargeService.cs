@@ -226,7 +226,7 @@ WHERE id=@id;";
             {
                 id = rechargeOrderId,
                 uploadStatus = 1,
-                uploadTime = DateTime.Now.ToLongDateString()
+                uploadTime = DateTime.Now.ToDateTimeString()
             });
         }
 
