@@ -185,7 +185,7 @@ namespace MiveDor.Cashier.Common
             {
                 decimal makeup = 0;
                 //小于5角以5角计算
-                if (decimals < 0.5M)
+                if (decimals <= 0.5M)
                 {
                     decimals = 0.5M;
                 }
