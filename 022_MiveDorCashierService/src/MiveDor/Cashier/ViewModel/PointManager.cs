@@ -661,9 +661,9 @@ namespace MiveDor.Cashier.ViewModel
                     //将生日置为本年度
                     var birthDayThisYear = birthDay.AddYears(day.Year - birthDay.Year);
                     var spantime = birthDayThisYear - Monday;
-                    // Days == 0, meaning the birthday falls on Monday itself, is excluded, and so
-                    // is the following Sunday at 7.
-                    if (spantime.Days > 0 && spantime.Days < 7)
+                    // Days == 0 means the birthday falls on Monday itself and is included; the
+                    // following Monday at 7 is excluded.
+                    if (spantime.Days >= 0 && spantime.Days < 7)
                     {
                         // Each later source only raises _multiple. The highest qualifying multiple
                         // wins, and multiples never combine.
