@@ -21,6 +21,7 @@ namespace MiveDor.Cashier.Service.NFC
     public class NfcCasher
     {
         private readonly Logger _logger = LogManager.GetCurrentClassLogger();
+        private Timer _initTimer;
 
         /// <summary>
         /// 初始化NFC收银台
@@ -111,7 +112,8 @@ namespace MiveDor.Cashier.Service.NFC
                             break;
                         }
                     }
-                    new Timer(state =>
+                    Timer initTimer = null;
+                    initTimer = new Timer(state =>
                     {
                         if (GlobalNfc.NfcStatus == NfcStatus.Initializing)
                         {
@@ -120,9 +122,9 @@ namespace MiveDor.Cashier.Service.NFC
 
                             GlobalNfc.NfcStatus = NfcStatus.Error;
                         }
-                        if (state is Timer timer)
+                        if (initTimer != null)
                         {
-                            timer.Dispose();
+                            initTimer.Dispose();
                         }
                         else
                         {
@@ -133,6 +135,7 @@ namespace MiveDor.Cashier.Service.NFC
                           
                         }
                     }, null, 30000, -1);
+                    _initTimer = initTimer;
                     NfcInit(callback);
                 }
                 catch (Exception)
@@ -198,6 +201,7 @@ namespace MiveDor.Cashier.Service.NFC
         {
             if (!NfcCheck())
             {
+                callBack?.Invoke(false, "", "", "NFC收银台未就绪");
                 return;
             }
 
@@ -241,8 +245,10 @@ namespace MiveDor.Cashier.Service.NFC
                     FinishCallback(code, subCode, subMsg, result, callBack);
                 });
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                WriteLog("阿里NFC收银台发起支付异常：" + ex.Message);
+                callBack?.Invoke(false, "", "", "NFC收银台发起支付异常");
             }
 
         }
@@ -286,6 +292,8 @@ namespace MiveDor.Cashier.Service.NFC
             }
             if (alipayResult.result.code != 1000)
             {
+                    WriteLog("NFC收银台支付未成功，code:" + alipayResult.result.code);
+                    callBack?.Invoke(false, "", "", "");
                     return;
             }
             var cickresults = alipayResult.result.extInfo.ToObject<AlipayNfc_ExtInfo>();
