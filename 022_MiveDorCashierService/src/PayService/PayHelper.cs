@@ -156,9 +156,9 @@ namespace MiveDor.Cashier.Service.PayService
             }
             //1.先尝试以19位解析出支付码
             int payCodeLength = 19;
-            // A 19-character tail is only taken when the input is longer than 19; otherwise the
+            // A 19-character tail is only taken when the input has at least 19 characters; otherwise the
             // empty string fails EvaluatePayCode and the 18-character path runs.
-            var payCode = mixedCode.Length > 19 ? mixedCode.Substring(mixedCode.Length - payCodeLength) : "";
+            var payCode = mixedCode.Length >= 19 ? mixedCode.Substring(mixedCode.Length - payCodeLength) : "";
             var res = EvaluatePayCode(payCode);
             if (!res.Item1)
             {
