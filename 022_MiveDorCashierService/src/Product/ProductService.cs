@@ -333,7 +333,7 @@ namespace MiveDor.Cashier.Service.Product
 
                     //连续的数据只要不包含该一级分类就退出
 
-                    if (!resList[j].Id.Contains(topCategoryId)) break;
+                    if (resList[j].Id.Split(',')[0] != topCategoryId) break;
 
                     subItems.Add(resList[j]);
                 }
