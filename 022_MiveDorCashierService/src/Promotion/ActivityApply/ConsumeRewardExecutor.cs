@@ -12,6 +12,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 
 namespace MiveDor.Cashier.Service.Promotion.ActivityApply
 {
@@ -178,10 +179,9 @@ namespace MiveDor.Cashier.Service.Promotion.ActivityApply
                 case ProductScope.Category:
                     foreach (var orderItem in noAggregatedItems)
                     {
-                        // Matches by substring of the category path, so a category id that is a
-                        // textual part of another id in the path also matches, e.g. 12 inside
-                        // "112".
-                        if (includedItems.Exists(o => orderItem.CategoryPath.IsNotNullAndEmpty() && orderItem.CategoryPath.Contains(o.CategoryId.ToString())))
+                        // Matches whole category ids within the category path, so 12 does not
+                        // match inside "112".
+                        if (includedItems.Exists(o => orderItem.CategoryPath.IsNotNullAndEmpty() && Regex.Split(orderItem.CategoryPath, @"\D+").Contains(o.CategoryId.ToString())))
                         {
                             orderItemsScoped.Add(orderItem);
                         }
