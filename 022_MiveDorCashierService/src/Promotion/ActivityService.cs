@@ -22,9 +22,10 @@ namespace MiveDor.Cashier.Service.Promotion
         /// </summary>
         public List<Activity> GetAllEffectiveActivities()
         {
-            // Only today's midnight is compared with the start and end dates, so an activity that
-            // starts later today is still selected.
-            var startDateTime = DateTimeExtensions.ToDateTimeString(DateTime.Now.Date);
+            // The start date is compared with tomorrow's midnight and the end date with the current
+            // time, so an activity that starts later today is still selected.
+            var startDateTime = DateTimeExtensions.ToDateTimeString(DateTime.Now.Date.AddDays(1));
+            var endDateTime = DateTimeExtensions.ToDateTimeString(DateTime.Now);
             // timeLimitType 0 is loaded with no date check. The store filter passes activities
             // marked for all stores or all offline stores, or those linked to ShareData.StoreId.
             var condition = $@"
@@ -32,7 +33,7 @@ SELECT act.*
 FROM pos_activity act
 WHERE act.activityStatus = 0 and deleteFlag=0
   AND (act.timeLimitType = 0 OR
-       (act.timeLimitType = 1 AND act.startDate <= '{startDateTime}' AND act.endDate >= '{startDateTime}'))
+       (act.timeLimitType = 1 AND act.startDate < '{startDateTime}' AND act.endDate >= '{endDateTime}'))
   AND (allStore = 1 OR allOfflineStore = 1 OR
        EXISTS(SELECT 1 FROM pos_activity_store store WHERE store.activityId = act.id AND store.storeId = {ShareData.StoreId}))";
                
