@@ -182,7 +182,7 @@ WHERE p.poStatus = 1 {modeCondition}
 
 
             //其中的满减满赠需要再单独处理，它的会员只会对底下的第一行细项生效
-            var reductGroups = promotionItems.FindAll(o => o.Mode == PromotionMode.SubtotalReduct).GroupBy(o => o.Mode);
+            var reductGroups = promotionItems.FindAll(o => o.Mode == PromotionMode.SubtotalReduct).GroupBy(o => o.PromotionId);
             if (reductGroups.Any())
             {
                 foreach (var reductGroup in reductGroups)
@@ -196,16 +196,14 @@ WHERE p.poStatus = 1 {modeCondition}
 
                     if (itemsWithTimes.IsNullOrEmpty())
                     {
-                        // The break leaves the whole loop, not just this group; since the grouping
-                        // is by Mode and only SubtotalReduct rows are kept, there is at most one
-                        // group, so it simply means no expansion happens when either side is
-                        // empty.
-                        break;
+                        // The grouping is by plan, so this plan is skipped and no expansion
+                        // happens for it when either side is empty.
+                        continue;
                     }
 
                     if (itemsWithoutTimes.IsNullOrEmpty())
                     {
-                        break;
+                        continue;
                     }
 
                     var extraConditions = new List<PromotionItem>();
@@ -372,8 +370,7 @@ SELECT pd.specId, p.modifyDate as ModifiedTime
 FROM pos_p_plan p
     INNER JOIN pos_p_plan_detail pd on pd.masterId=p.id
 WHERE p.poMode={(int)PromotionMode.Special}
-  AND p.modifyDate>=@modifyDate
-  AND pd.id>@id
+  AND (p.modifyDate>@modifyDate OR (p.modifyDate=@modifyDate AND pd.id>@id))
 ORDER BY p.modifyDate, pd.id;",
                 new
                 {
