@@ -240,9 +240,9 @@ namespace MiveDor.Cashier.Service.SaleOrder
                 foreach (var preferential in itemPreferentials)
                 {
                     var enumAbnormalType = ConvertEnumAbnormalType(preferential.PreferentialType);
-                    // An entry whose type has no audit mapping returns from the method. Later
-                    // entries in the list are then not recorded either.
-                    if (enumAbnormalType == EnumAbnormalType.None) return;
+                    // An entry whose type has no audit mapping is skipped. Later entries in the
+                    // list are still recorded.
+                    if (enumAbnormalType == EnumAbnormalType.None) continue;
                     var orderDate = DateTime.Now.ToDateTimeString();
                     var order = new PosOrderAbnormal()
                     {
