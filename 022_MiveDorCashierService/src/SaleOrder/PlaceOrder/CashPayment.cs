@@ -28,8 +28,9 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 decimal totalCashPaid = 0;
                 if (payDetail.IsCashAutoFullyPaid)
                 {
-                    // Auto full pay takes exactly what is still owed, so no change arises.
-                    totalCashPaid = entireOrder.UnreceivedAmount;
+                    // Auto full pay takes what is still owed plus earlier cash, so no change arises.
+                    totalCashPaid = entireOrder.UnreceivedAmount +
+                                    OrderPaymentHelper.GetSuccessfulCashAmount(entireOrder.OrderPays);
                 }
                 else
                 {
