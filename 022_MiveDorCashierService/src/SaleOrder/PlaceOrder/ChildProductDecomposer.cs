@@ -90,8 +90,10 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                     if (isNotLastChild)
                     {
                         // If every child has a sale price of zero, the weighted sum is zero and
-                        // this division throws.
-                        var weight = ComputeWeightedValue(childrenProduct)/weightedSum;
+                        // the children share the amounts equally.
+                        var weight = weightedSum == 0
+                            ? 1m / parentWithChildren.Children.Count
+                            : ComputeWeightedValue(childrenProduct)/weightedSum;
                         newTotalamount = PriceHelper.RoundAmount(parentItem.Totalamount*weight);
                         newReceivableamount = PriceHelper.RoundAmount(parentItem.Amount*weight);
 
