@@ -101,11 +101,9 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 // （3.7）周期购买特惠的优先级在最高（如果经过是一个最低价的话）
                 if (tmpPeriodicSpecialMemberPrice != decimal.MinusOne)
                 {
-                    // The fixed-cycle price wins whenever the PLUS price is anything other than
-                    // exactly 1, so the price comparison on the left only decides the case where
-                    // the PLUS price is 1. A PLUS price of -1 (not computed) also lets the
-                    // fixed-cycle price through.
-                    if (tmpPeriodicSpecialMemberPrice < plusPrice || plusPrice != decimal.One)
+                    // The fixed-cycle price wins when it is below the PLUS price. A PLUS price of
+                    // -1 (not computed) also lets the fixed-cycle price through.
+                    if (tmpPeriodicSpecialMemberPrice < plusPrice || plusPrice == decimal.MinusOne)
                     {
                         // Only a strictly positive remaining quota takes the fixed-cycle price. A
                         // quota of exactly zero passed the >= 0 check above, but the line then
@@ -251,7 +249,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 {
                     // Same precedence as in DecideMemberPreferential. Here any non-negative
                     // remaining quota, zero included, takes the fixed-cycle price.
-                    if (tmpPeriodicSpecialMemberPrice < plusPrice || plusPrice != decimal.One)
+                    if (tmpPeriodicSpecialMemberPrice < plusPrice || plusPrice == decimal.MinusOne)
                     {
                         if (!memberPriceDictionary.ContainsKey(orderItem.SpecID))
                         {
