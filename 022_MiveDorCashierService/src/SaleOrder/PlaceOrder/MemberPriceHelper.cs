@@ -59,9 +59,9 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 orderItem.FinalVolatileMemberPrice != -1 &&
                 orderItem.VolatileMemberLevelId == memberLevel.ID) //会员等级相同
             {
-                // Here the changed price still passes through the plus discount below, so a
-                // changed price can be discounted again.
-                plusMemberPrice = orderItem.FinalVolatileMemberPrice;
+                // The changed price is returned as is, so the plus discount is not applied
+                // to it a second time.
+                return orderItem.FinalVolatileMemberPrice;
             }
 
             //Plus会员折扣比例大于0，小于100
