@@ -104,10 +104,9 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         /// <param name="rightOrderItem"></param>
         public static void SplitIntoTwo(PosOrderItem source, decimal leftQuantity, out PosOrderItem leftOrderItem, out PosOrderItem rightOrderItem)
         {
-            // The right part takes the integral count minus leftQuantity, so for a weighed line
-            // the old count is 1 rather than its weight, and for a zero-quantity line it is also
-            // 1.
-            var oldCount = GetIntegralCount(source);
+            // The right part takes the source's total quantity minus leftQuantity, so for a
+            // weighed line this is its remaining weight.
+            var oldCount = source.TotalQuantity;
             leftOrderItem = CloneNewOrderItem(source);
             ChangeOrderItemQuantity(leftOrderItem, leftQuantity);
 
