@@ -142,7 +142,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 if (remainingOrders > decimal.Zero)
                 {
                     var remainingItem = OrderItemHelper.CloneNewOrderItemByQuantity(orderItem, remainingOrders);
-                    remainingOrderItems.Insert(orderItems.IndexOf(orderItem), remainingItem);
+                    remainingOrderItems.Insert(Math.Min(orderItems.IndexOf(orderItem), remainingOrderItems.Count), remainingItem);
                 }
 
                 // The source line is recorded so any copy of it left in the remaining list is
