@@ -92,11 +92,11 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 if (isLimitExist)
                 {
                     decimal appliedAmount = appliedItem.TotalQuantity;
-                    // The used amount grows only when a monthly limit is set, so without it each
-                    // item is checked against just the amount that already existed.
-                    fullsubtractAmount += appliedItem.PlusDiscountAmount;
 
                 }
+                // The used amount grows with every applied item, so each later item is checked
+                // against the amount used so far.
+                fullsubtractAmount += appliedItem.PlusDiscountAmount;
 
 
 
@@ -105,9 +105,9 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                     PosOrderItem remainingOrderItem = OrderItemHelper.CloneNewOrderItemByQuantity(orderItem, remainingDic);
                     isExceedLimit = true;
                     // The leftover quantity is inserted at the source item's index so remaining
-                    // lines keep roughly the original order; this index can exceed the list length
+                    // lines keep roughly the original order; the index is capped at the list length
                     // once earlier items were skipped.
-                    remains.Insert(orderItems.IndexOf(orderItem), remainingOrderItem);//插到指定位置
+                    remains.Insert(Math.Min(orderItems.IndexOf(orderItem), remains.Count), remainingOrderItem);//插到指定位置
                 }
 
                 consumedItems.Add(orderItem);
