@@ -32,10 +32,10 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         protected override void ActualPayCore(PosOrderPay orderPay, EntireOrder entireOrder,
             PayingContext Context)
         {
-            // Deducts the order's UsePoint total, not this record's CardChangePoint.
+            // Deducts the points recorded on this payment.
             _memberApi.ChangePoint(MemberPointChangeSource.PosBarGerePayment,
               entireOrder.MemberInfo.id,
-                 entireOrder.OrderInfo.UsePoint,
+                 orderPay.CardChangePoint,
                   entireOrder.OrderID,
                    entireOrder.OrderNo,
                     entireOrder.ReceivableAmount);
