@@ -331,6 +331,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                         qtyChangeWithinOrderItem = Math.Min(integralCount, appliableBuyQty).ToInt();
                         qtyChangeWithinOrderItem = Math.Min(qtyChangeWithinOrderItem, maxQtyPerOrder);
                         appliableBuyQty -= qtyChangeWithinOrderItem;//对应促销项的赠出量
+                        maxQtyPerOrder -= qtyChangeWithinOrderItem;//上限
 
                         //如果是全部搭售，则把该订单项放入清除集合中
                         if (integralCount == qtyChangeWithinOrderItem)
@@ -348,14 +349,13 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                             toAddInAllPending.Add(leftOrderItem);
                         }
 
-                        if (appliableBuyQty <= 0m)
+                        if (appliableBuyQty <= 0m || maxQtyPerOrder <= 0)
                         {
                             break;
                         }
                     }
 
                     // Once the per-order cap is used up, no further child items are attached.
-                    maxQtyPerOrder -= qtyChangeWithinOrderItem;//上限
                     if (maxQtyPerOrder <= 0)
                     {
                         break;
