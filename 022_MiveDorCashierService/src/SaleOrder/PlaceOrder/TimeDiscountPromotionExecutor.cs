@@ -176,8 +176,13 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                     // below it.
                     return scopedOrderItems.FindCategoryDescendantOrderItems(promotionItem.CategoryPath);
 
-                // The other scopes match on the item's own spec id.
+                // The other scopes match on the item's own spec id; a brand time row without a
+                // spec keeps all order items of its brand.
                 default:
+                    if (scheme.Scope == ProductScope.Brand && promotionItem.SpecId <= 0)
+                    {
+                        return scopedOrderItems;
+                    }
                     var matchedSpecItems = new List<PosOrderItem>();
                     foreach (var orderItem in scopedOrderItems)
                     {
