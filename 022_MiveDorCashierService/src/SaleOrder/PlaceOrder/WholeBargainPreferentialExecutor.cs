@@ -39,6 +39,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             // Only lines with a positive amount share the bargain, so the last positive line takes
             // the remainder.
             var validOrderItems = orderItems.FindAll(o => o.Amount > 0);
+            orderItemsTotalAmount = validOrderItems.Sum(o => o.Totalamount);
             for (int i = 0; i < validOrderItems.Count; i++)
             {
                 var orderItem = validOrderItems[i];
@@ -47,8 +48,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
 
                 decimal itemReceivableAmount;
                 // Giving the last line the remainder makes the shares sum to the negotiated total.
-                // For example, 100 across lines of 50, 30 and 20 out of 90 gives 55.56, 33.33 and
-                // 11.11.
+                // For example, 100 across lines of 50, 30 and 10 gives 55.56, 33.33 and 11.11.
                 if (i == validOrderItems.Count - 1)
                 {
                     // 保证发票总金额和订单总金额一致，合计四舍五入误差，按比例分摊时，按剩余的减免金额分摊效果更好，发票总金额和订单总金额一致
