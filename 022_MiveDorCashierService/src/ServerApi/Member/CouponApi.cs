@@ -125,7 +125,8 @@ namespace MiveDor.Cashier.Service.ServerApi.Member
         {
             // Fetches unused coupons, then keeps those CouponHelper.CanUse accepts, using the same
             // timeout.
-            return GetMemberNotUsedCoupons(memberId, timeoutSeconds).FindAll(CouponHelper.CanUse);
+            return GetMemberNotUsedCoupons(memberId, timeoutSeconds)?.FindAll(CouponHelper.CanUse)
+                   ?? new List<MemberCouponItem>();
         }
     }
 }
