@@ -85,7 +85,7 @@ namespace MiveDor.Cashier.Service.Sys.Setting
         public Rectangle? GetCameraSetting()
         {
             // Null when no camera area has been saved yet.
-            return _dictionaryService.GetConfigModel<Rectangle>("CameraSetting");
+            return _dictionaryService.GetConfigModel<Rectangle?>("CameraSetting");
         }
         /// <summary>
         /// 保存选框设置
