@@ -119,9 +119,13 @@ namespace EvdaRen.TorriVia.Client
 
             // A non-success HTTP status, a timeout or a refused connection makes GetResponse throw
             // rather than return. Each public method catches that and turns it into an ErrUnknown
-            // reply. The response object is never disposed here.
-            var response = (HttpWebResponse)request.GetResponse();
-            var resBytes = ReadStream(response.GetResponseStream());
+            // reply. The response is disposed once its body has been read.
+            byte[] resBytes;
+            using (var response = (HttpWebResponse)request.GetResponse())
+            using (var responseStream = response.GetResponseStream())
+            {
+                resBytes = ReadStream(responseStream);
+            }
             var resData = Encoding.UTF8.GetString(resBytes);
 
             if (_logger.IsDebugEnabled)
