@@ -344,7 +344,7 @@ namespace MiveDor.Cashier.Device.Weight
 
                         var tempWeight = 0.000M;
                         // Converts the reading to kilograms. For example 2 SJ gives 1 kg, 10 LB
-                        // gives 4.54 kg, and 100 TL gives 100×37.5/500 = 7.5 kg. An unknown unit
+                        // gives 4.54 kg, and 100 TL gives 100×37.5/1000 = 3.75 kg. An unknown unit
                         // leaves 0.
                         switch (unit.ToUpper())
                         {
@@ -355,7 +355,7 @@ namespace MiveDor.Cashier.Device.Weight
                                 tempWeight = weight * 0.6M;
                                 break;
                             case "TL":// TL
-                                tempWeight = weight * 37.5M / 500;
+                                tempWeight = weight * 37.5M / 1000;
                                 break;
                             case "SJ":// SJ
                                 tempWeight = weight / 2;
