@@ -229,7 +229,7 @@ namespace MiveDor.Cashier.Device.Weight
 
                 //换算为公斤后的重量
                 decimal conv = 0.000m;
-                // Conversion to kg, for example 2 TJ is 1.2 kg and 10 TL is 10*37.5/500 = 0.75 kg.
+                // Conversion to kg, for example 2 TJ is 1.2 kg and 10 TL is 10*37.5/1000 = 0.375 kg.
                 // An unknown unit leaves conv at 0, which then reads as Standby.
                 switch (unitString.ToUpper())
                 {
@@ -238,7 +238,7 @@ namespace MiveDor.Cashier.Device.Weight
                     case "TJ":
                         conv = wv * 0.6m; break;
                     case "TL":
-                        conv = (wv * 37.5m) / 500; break;
+                        conv = (wv * 37.5m) / 1000; break;
                     case "SJ":
                         conv = wv / 2; break;
                     case "LB":
