@@ -554,7 +554,10 @@ namespace MiveDor.Cashier.Device.Weight
                 }
                 else//检测串口是否开启
                 {
-                    serialPort.Open(portName, baundrate, dataBits, stopBits, parity, handshake);
+                    if (!serialPort.Open(portName, baundrate, dataBits, stopBits, parity, handshake))
+                    {
+                        return Tuple.Create<bool, string>(false, portName + "秤测试失败，原因：端口打开失败");
+                    }
 
                     GetAllValue();
                     serialPort.Close();
