@@ -7,6 +7,7 @@ using MiveDor.Cashier.Common.Enums;
 using MiveDor.Cashier.Common.Global;
 using MiveDor.Cashier.Device.Transport.Model;
 using MiveDor.Cashier.Device.Weight;
+using MiveDor.Cashier.Device.Weight.PricingScales;
 using MiveDor.Cashier.Device.Weight.PricingScales.DaHua;
 using Xunit;
 
@@ -48,6 +49,18 @@ namespace MiveDor.Cashier.Tests.Devices
             scale.Close();
             Assert.False(port.IsOpen);
             Assert.Equal(WeightData.Error, scale.GetWeight());
+        }
+
+        // OS2X: status letter, seven weight characters and the unit between 01 02 and 03 04; ACS:
+        // six weight characters between STX space and " KG"
+        [Theory]
+        [InlineData("OS2X", "S  10.00TL ", "Stable", "0.375")]
+        [InlineData("ACS", "-0.500", "Unstable", "-0.5")]
+        public void A_reading_in_taels_or_below_zero_is_read_as_its_kilograms(string model, string reading, string status, string kilograms)
+        {
+            TransportPricingScale scale = model == "OS2X" ? new AclasOs2xScale() : new DaHuaAcsPricingScale();
+            string frame = model == "OS2X" ? "\u0001\u0002" + reading + "\u0003\u0004" : "\u0002 " + reading + " KG";
+            Assert.Equal(new WeightData(Enum.Parse<WeightStatus>(status), decimal.Parse(kilograms)), scale.ResolveWeightData(Frame(frame)));
         }
 
         [Fact]
