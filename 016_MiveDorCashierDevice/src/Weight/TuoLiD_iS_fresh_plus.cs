@@ -173,9 +173,9 @@ namespace MiveDor.Cashier.Device.Weight
         {
             int rel = ImportDLL.Pos_ad_dll_tuoliduo.read_baseinfo(new StringBuilder());
             s_logger.Info($"托利多iSmart或FreshWayPC秤启动读取量程信息返回结果:{rel}");
-            // Here 240 from read_baseinfo is taken as failure and every other value as success.
-            // This is the reverse of how the other SDK calls in this class are read.
-            return !(rel == 240);
+            // Here 240 from read_baseinfo is taken as success and every other value as failure,
+            // as the other SDK calls in this class are read.
+            return rel == 240;
         }
 
         /// <summary>
