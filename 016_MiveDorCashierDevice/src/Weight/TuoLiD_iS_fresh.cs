@@ -19,12 +19,12 @@ namespace MiveDor.Cashier.Device.Weight
         public override bool ClearZero()
         {
             //托利多试过多次，暂停一下定时获取秤的命令避免干扰心跳才能返回这条命令
-            timer.Stop();
+            timer?.Stop();
             int result = Pos_ad_dll_tuoliduo.send_zero();
 
             LogManager.WriteLog(string.Format("托利多iSmart或FreshWayPC秤置零结果<{0}>", result));
 
-            timer.Start();
+            timer?.Start();
 
             // 240 is this library's success code, the same code the polling switch treats as a
             // normal reading.
