@@ -69,6 +69,7 @@ namespace MiveDor.Cashier.Device.Weight
             catch (Exception ex)
             {
                 LogManager.WriteLog(string.Format("StartEngine中科英泰电子秤：{0}", ex));
+                flag = false;
             }
 
             return Tuple.Create(flag, result);
