@@ -9,6 +9,7 @@ using MiveDor.Cashier.Device.Transport.Model;
 using MiveDor.Cashier.Device.Weight;
 using MiveDor.Cashier.Device.Weight.PricingScales;
 using MiveDor.Cashier.Device.Weight.PricingScales.DaHua;
+using MiveDor.Cashier.Device.Weight.Scale.PricingScales;
 using Xunit;
 
 namespace MiveDor.Cashier.Tests.Devices
@@ -61,6 +62,19 @@ namespace MiveDor.Cashier.Tests.Devices
             TransportPricingScale scale = model == "OS2X" ? new AclasOs2xScale() : new DaHuaAcsPricingScale();
             string frame = model == "OS2X" ? "\u0001\u0002" + reading + "\u0003\u0004" : "\u0002 " + reading + " KG";
             Assert.Equal(new WeightData(Enum.Parse<WeightStatus>(status), decimal.Parse(kilograms)), scale.ResolveWeightData(Frame(frame)));
+        }
+
+        [Fact]
+        public void A_WinTec_scale_s_newest_18_byte_frame_ending_CR_LF_is_read_as_its_weight()
+        {
+            var port = new TestPort();
+            var scale = new WinTecACSScale { Transport = port };
+            Assert.True(scale.Open(new PortParam { PortType = PortType.SerialPort, PortName = "COM3", ComBaudRate = 9600 }));
+
+            // "WGT", a separator, the status byte (bit 0 set: stable), six weight characters, "kg",
+            // padding, CR LF
+            port.Receive(Frame("WGT,1 0.560kg   \r\nWGT,1 1.234kg   \r\n"));
+            Assert.Equal(new WeightData(WeightStatus.Stable, 1.234m), scale.GetWeight());
         }
 
         [Fact]
