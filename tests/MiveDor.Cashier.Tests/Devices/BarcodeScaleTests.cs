@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net;
 using System.Text;
 using System.Threading.Tasks;
+using System.Xml.Linq;
 using MiveDor.Cashier.Client;
 using MiveDor.Cashier.Client.ViewModels;
 using MiveDor.Cashier.Data.DAL;
@@ -227,6 +228,22 @@ namespace MiveDor.Cashier.Tests.Devices
             Assert.Equal(new[] { "5,1" }, File.ReadAllLines(Path.Combine(data, "hotkey.txt"), Encoding.GetEncoding("GB18030")));
             // the vendor's upload library is not on this machine
             Assert.False(driver.CheckDll());
+        }
+
+        [Fact]
+        public void A_TOLEDO_scale_gets_a_name_with_an_ampersand_in_its_PLU_and_hot_key_XML_files_as_it_is()
+        {
+            var driver = BarcodeScaleFactory.GetScale(BarCodeScaleModel.TOLEDO_bCom);
+            var products = new List<ScaleProduct> { new ScaleProduct { PluCode = "1", BarCode = "100001", Name = "鸡翅&鸡腿<特价>", WeightWay = 1, UnitPrice = 12.8m } };
+
+            driver.Init();
+            Assert.True(driver.GeneratePLUFile(new BarcodeScaleItem { Id = ScaleId.ToString(), ScaleModel = BarCodeScaleModel.TOLEDO_bCom, IpAddress = "127.0.0.1" },
+                products, BarCodeType.Price, "21", 2, 2));
+            Assert.True(driver.GenerateHotKeyFile(products, Pos.Instance.Data.BarCodeConfig));
+
+            var data = ScaleConfig.Instance.GetDataPath(driver.ScaleModel);
+            Assert.Equal("鸡翅&鸡腿<特价>", XDocument.Load(Path.Combine(data, "mtplu.xml")).Descendants("Description").Single().Value);
+            Assert.Equal("鸡翅&鸡腿<特价>", XDocument.Load(Path.Combine(data, "mthotkey.xml")).Descendants("Title").Single().Value);
         }
 
         private static NavigationContext Navigation(string key, object value)
