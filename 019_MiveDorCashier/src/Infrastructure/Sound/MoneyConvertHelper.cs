@@ -12,7 +12,7 @@ namespace MiveDor.Cashier.Infrastructure.Sound
         /// <returns></returns>
         public static int YuanToFen(string yuan)
         {
-            return (Int32)decimal.Round(decimal.Parse(yuan) * 100, DecimalPlaces);
+            return (Int32)decimal.Round(decimal.Parse(yuan) * 100, 0, MidpointRounding.AwayFromZero);
         }
 
         /// <summary>
