@@ -103,7 +103,7 @@ namespace Product.Infrastructure.Security
             StringBuilder sb = new StringBuilder();
 
             //把字典按梓母排序
-            dic = dic.OrderBy(a => a.Key)
+            dic = dic.OrderBy(a => a.Key, StringComparer.Ordinal)
                       .ToDictionary(o => o.Key, p => p.Value); ;
 
             foreach (KeyValuePair<string, string> temp in dic)
@@ -142,7 +142,7 @@ namespace Product.Infrastructure.Security
         public static string Md5ParseSign(Dictionary<string, string> dic, string key)
         {
             //. 将所有参数按拼接起来
-            IOrderedEnumerable<KeyValuePair<string, string>> dicOrder = dic.OrderBy(objDic => objDic.Key);
+            IOrderedEnumerable<KeyValuePair<string, string>> dicOrder = dic.OrderBy(objDic => objDic.Key, StringComparer.Ordinal);
 
             StringBuilder sb = new StringBuilder();
             foreach (var item in dicOrder)
