@@ -128,9 +128,7 @@ namespace MiveDor.Cashier.Common.Share
         public static string Md5ParseSign(Dictionary<string, string> dic, string key)
         {
             // 使用 Linq 对字典进行排序  
-            var sortedDic = from objDic in dic
-                            orderby objDic.Key
-                            select objDic;
+            var sortedDic = dic.OrderBy(objDic => objDic.Key, StringComparer.Ordinal);
 
             // 创建一个 StringBuilder 对象来构建最终的字符串  
             StringBuilder builder = new StringBuilder();
