@@ -1,3 +1,4 @@
+using MiveDor.Cashier.Infrastructure.Helper;
 using MiveDor.Cashier.Infrastructure.Sound;
 using Xunit;
 
@@ -11,6 +12,15 @@ namespace MiveDor.Cashier.Tests.Infrastructure
             Assert.Equal(1234, MoneyConvertHelper.YuanToFen("12.34"));
             Assert.Equal(12.34m, MoneyConvertHelper.FenToYuan(1234));
             Assert.Equal(0m, MoneyConvertHelper.FenToYuan("abc", 2));
+        }
+
+        [Theory]
+        [InlineData("12.345", 1235)]
+        [InlineData("9.996", 1000)]
+        public void An_amount_with_a_part_of_a_fen_is_rounded_to_the_nearest_fen(string yuan, int fen)
+        {
+            Assert.Equal(fen, MoneyHelper.YuanToFen(yuan));
+            Assert.Equal(fen, MoneyConvertHelper.YuanToFen(yuan));
         }
     }
 }
