@@ -352,12 +352,12 @@ namespace MiveDor.Cashier.Tests.Printing
         }
 
         /// <summary>
-        /// The printed lines as read on paper: GB18030 text without the ESC ! and ESC a commands,
-        /// trimmed.
+        /// The printed lines as read on paper: GB18030 text without the ESC @, ESC ! and ESC a
+        /// commands, trimmed.
         /// </summary>
         private static List<string> Lines(byte[] bytes)
         {
-            var text = Regex.Replace(CharsetUtil.GB18030.GetString(bytes), "\u001b[!a].", "");
+            var text = Regex.Replace(CharsetUtil.GB18030.GetString(bytes), "\u001b(@|[!a].)", "");
             return text.Split('\n').Select(o => o.Trim().Trim('\u3000').Trim()).Where(o => o.Length > 0).ToList();
         }
 

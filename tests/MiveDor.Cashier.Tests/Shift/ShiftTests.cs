@@ -183,7 +183,7 @@ namespace MiveDor.Cashier.Tests.Shift
             Assert.True(string.CompareOrdinal(closed.Firstdealtime, closed.Enddealtime) <= 0);
 
             // the shift ticket, printed as its ticket type is ticked
-            var lines = Regex.Replace(CharsetUtil.GB18030.GetString(File.ReadAllBytes(printerFile)), "\u001b[!a].", "")
+            var lines = Regex.Replace(CharsetUtil.GB18030.GetString(File.ReadAllBytes(printerFile)), "\u001b(@|[!a].)", "")
                 .Split('\n').Select(o => string.Join(" ", o.Split(new[] { ' ', '\u3000' }, StringSplitOptions.RemoveEmptyEntries))).ToList();
             Assert.Equal("交班对账", lines.First(o => o.Length > 0));
             Assert.Contains("门店：一号店", lines);
