@@ -76,7 +76,7 @@ namespace MiveDor.Cashier.Print
 
         /// <summary>
         /// Sends nothing for an empty list or when POS_StartDoc fails; exceptions are logged and
-        /// not passed on, so DoPrint still reports success.
+        /// passed on, so DoPrint reports the failure.
         /// </summary>
         private void PrintContent(List<PrintContent> pcontent)
         {
@@ -152,6 +152,7 @@ namespace MiveDor.Cashier.Print
             catch (Exception e)
             {
                 LogManager.WriteLog(string.Format("网口打印异常：{0}", e));
+                throw;
             }
             finally
             {
