@@ -103,6 +103,7 @@ namespace MiveDor.Cashier.Print
             catch (Exception e)
             {
                 LogManager.WriteLog(string.Format("usb通用打印：{0}", e));
+                throw;
             }
             finally
             {
