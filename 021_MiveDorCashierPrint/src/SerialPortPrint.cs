@@ -44,6 +44,7 @@ namespace MiveDor.Cashier.Print
                 }
                 catch (Exception)
                 {
+                    Pos_add_dll_Pos.POS_Close();
                     result = Tuple.Create(false, "打印异常");
                 }
             }
@@ -177,6 +178,7 @@ namespace MiveDor.Cashier.Print
             catch (Exception ex)
             {
                 Infrastructure.ExceptionHandling.ExceptionHandler.Handle(ex, "");
+                throw;
             }
             finally
             {
