@@ -37,8 +37,8 @@ namespace MiveDor.Cashier.Print
         }
 
         /// <summary>
-        /// Rows are sent in order; close is called only if every row goes through, since an
-        /// exception skips it and is logged and passed on to the caller.
+        /// Rows are sent in order and the printer is closed afterwards, even when a row throws;
+        /// the exception is logged and passed on to the caller.
         /// </summary>
         private void PrintContent(List<PrintContent> content)
         {
@@ -90,12 +90,15 @@ namespace MiveDor.Cashier.Print
                         OnoPlusOnePrintDll.opoPosPrinterText(p.Content.ToString());
                     }
                 }
-                OnoPlusOnePrintDll.opoPosPrinterClose();
             }
             catch (Exception ex)
             {
                 S_Logger.Error($"usb通用打印：{ex}");
                 throw;
+            }
+            finally
+            {
+                OnoPlusOnePrintDll.opoPosPrinterClose();
             }
         }
 
