@@ -154,6 +154,32 @@ namespace MiveDor.Cashier.Tests.Printing
         }
 
         [Fact]
+        public void A_receipt_starts_by_initialising_the_printer()
+        {
+            var result = PayTicketViewModel.Print(Sale(), new ReceiptSettingService().GetReceiptSettingForUse(), false, false, false, false);
+
+            Assert.True(result.Item1, result.Item2);
+            // ESC @
+            Assert.Equal(new byte[] { 27, 64 }, File.ReadAllBytes(_printerFile).Take(2));
+        }
+
+        [Fact]
+        public void A_receipt_template_whose_only_item_column_is_the_barcode_still_prints_the_receipt()
+        {
+            var settings = new ReceiptSettingService();
+            var template = settings.GetDefaultReceipt();
+            template.Contents.Where(o => o.DataSource == DataSource.OrderItemContent).ToList().ForEach(o => o.IsChecked = o.TicketKeyType == TicketKeyType.BarCode);
+            settings.SaveLocalReceiptSetting(template);
+
+            var result = PayTicketViewModel.Print(Sale(), settings.GetReceiptSettingForUse(), false, false, false, false);
+
+            Assert.True(result.Item1, result.Item2);
+            var lines = Lines(File.ReadAllBytes(_printerFile));
+            Assert.Contains("单号：SO20260801001", lines);
+            AssertRow(lines, "实付金额：", "24.00");
+        }
+
+        [Fact]
         public void A_shift_ticket_prints_when_its_ticket_type_is_ticked_and_is_refused_once_it_is_unticked()
         {
             // after login the till loads the ticket types (Pos.LoadData); shift tickets are ticked
