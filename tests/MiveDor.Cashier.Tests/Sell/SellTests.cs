@@ -258,6 +258,21 @@ namespace MiveDor.Cashier.Tests.Sell
         }
 
         [Fact]
+        public void A_17_digit_weight_and_amount_label_is_read_like_an_18_digit_one_without_its_check_digit()
+        {
+            Checkout.PutProduct(112, 1112, "34567", "牛腩", 10m, unit: "kg", weightWay: 1);
+            Pos.Instance.Data.BarCodeConfig = new BarCodeConfig { BarCodeIdentification = "2", BarCodeType = BarCodeType.CODE_18_WEIGHT_AMOUNT };
+            _order.StartWith(Checkout.NewOrder());
+
+            // 2 0 34567 01234 01234: 1.234 kg for 12.34
+            AddLabel("20345670123401234");
+
+            var line = _order.CurrentEntireOrder.OrderItems.Single();
+            Assert.Equal(1.234m, line.Quantity);
+            Assert.Equal(12.34m, line.Amount);
+        }
+
+        [Fact]
         public void The_barcode_settings_loaded_after_login_decide_which_codes_are_scale_labels()
         {
             // weighed goods whose scale code (PLU) is 23456, 40.00 a kilogram
