@@ -558,7 +558,7 @@ namespace MiveDor.Cashier.Service.Product
         }
 
         /// <summary>
-        /// 获取修改时间不早于同步点、且id大于起始id的商品，按修改时间、id升序，最多取batchSize条
+        /// 获取修改时间晚于同步点、或等于同步点且id大于起始id的商品，按修改时间、id升序，最多取batchSize条
         /// </summary>
         /// <param name="modifyDateIncluded">同步点（包含）</param>
         /// <param name="startIdExcluded">起始id（不包含）</param>
@@ -569,8 +569,7 @@ namespace MiveDor.Cashier.Service.Product
         {
             var sql = Consts.IsCGsql ? "SELECT * FROM pos_product_info /**where**/" : "SELECT * FROM pos_product /**where**/";
             var sqlClause = BuildSearchCondition(searchParam ?? new ProductSearchParam())
-                .And("modifyDate>=@modifyDate")
-                .And("id>@id")
+                .And("(modifyDate>@modifyDate OR (modifyDate=@modifyDate AND id>@id))")
                 .OrderBy("modifyDate ASC, id ASC")
                 .Limit(batchSize, 1);
             return DbHelper.SelectList<ProductInfoDto>(TemplatedSqlBuilder.Build(sql, sqlClause), new
