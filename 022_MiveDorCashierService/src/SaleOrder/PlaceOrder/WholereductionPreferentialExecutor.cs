@@ -38,6 +38,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             // Lines with a zero or negative amount get no share, and the last positive line takes
             // the remainder.
             var validOrderItems = orderItems.FindAll(o => o.Amount > 0);
+            orderItemsTotalAmount = validOrderItems.Sum(o => o.Totalamount);
             for (int i = 0; i < validOrderItems.Count; i++)
             {
                 var orderItem = validOrderItems[i];
