@@ -314,10 +314,12 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         {
             memberPrice = MemberPriceHelper.ExtractPlusPriceByPlusVipPriceType(member.plusMemberPriceType, orderItem);
             // A volatile price set for this same member level overrides the PLUS price type
-            // lookup. -1 means no volatile member price has been set.
+            // lookup and is taken as is, without the PLUS discount. -1 means no volatile member
+            // price has been set.
             if (orderItem.PriceVolatile && orderItem.FinalVolatileMemberPrice != decimal.MinusOne && orderItem.VolatileMemberLevelId == memberLevel.ID)
             {
                 memberPrice = orderItem.FinalVolatileMemberPrice;
+                return memberPrice < orderItem.Saleprice;
             }
             // PLUS会员折扣券
             memberPrice = member.plusDiscount > decimal.Zero && member.plusDiscount < new decimal(100) ? PriceHelper.ComputeDiscountedPrice(memberPrice, member.plusDiscount) : memberPrice;
