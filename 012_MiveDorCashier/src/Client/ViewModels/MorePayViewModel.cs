@@ -1122,7 +1122,7 @@ namespace MiveDor.Cashier.Client.ViewModels
                         ShowToast(result.ErrorMessage);
                         return;
                     }
-                    _memberCoupons = result.Data;
+                    _memberCoupons = result.Data ?? new List<MemberCouponItem>();
                     MemberCouponsSum = _memberCoupons.Count;
 
                     // MemberCouponsSum counts the coupons before removal. The shown list then
