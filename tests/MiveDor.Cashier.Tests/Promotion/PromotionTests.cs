@@ -154,6 +154,26 @@ namespace MiveDor.Cashier.Tests.Promotion
         }
 
         [Fact]
+        public void A_brand_time_slot_discount_prices_the_brands_lines_within_its_slot()
+        {
+            // 8 折 all day on brand 71 (the cola's); the slot row names a brand and no goods
+            _pricer.SetPromotions(new List<PromotionScheme>
+            {
+                Scheme(5, PromotionMode.TimeDiscount, ProductScope.Brand,
+                    new PromotionItem { Id = 51, BrandId = 71, ItemStartTime = "00:00:00", ItemEndTime = "23:59:59", ItemDiscount = 80 })
+            });
+            var cola = Product("6901234567890");
+            cola.brandId = 71;
+
+            Checkout.BeginOrder(_pricer);
+            _pricer.AddOrderItem(cola, OrderItemAddSource.ScanBarcode);
+            _pricer.AddOrderItem(Product("6909876543210"), OrderItemAddSource.ScanBarcode);
+
+            Assert.Equal(2.8m, Line(ColaSpec).Price);
+            Assert.Equal(2.8m + 8m, _pricer.EntireOrder.ReceivableAmount);
+        }
+
+        [Fact]
         public void A_members_only_promotion_and_the_member_price_apply_once_a_member_is_on_the_order()
         {
             var level = new PosMemberLevel { ID = 51, Mlname = "金卡", Discountmode = ((int)Model.Enums.Member.MemberLevelPriceType.VipPrice).ToString(), Discountrate = 100 };
