@@ -86,6 +86,8 @@ namespace MiveDor.Cashier.Service.NFC
 
                                 WriteLog("下载失败");
                                 progress?.Invoke("下载失败");
+                                callback?.Invoke(false, "下载失败");
+                                return;
                             }
                         }
                         progress?.Invoke("正在安装");
