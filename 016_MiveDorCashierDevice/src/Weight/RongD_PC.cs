@@ -554,9 +554,13 @@ namespace MiveDor.Cashier.Device.Weight
                 }
                 else//检测串口是否开启
                 {
-                    serialPort.Open(portName, baundrate, dataBits, stopBits, parity, handshake);
+                    if (!serialPort.Open(portName, baundrate, dataBits, stopBits, parity, handshake))
+                    {
+                        return Tuple.Create<bool, string>(false, portName + "秤测试失败，原因：端口打开失败");
+                    }
 
                     GetAllValue();
+                    serialPort.Close();
 
                     LogManager.WriteLog($"容大连接打开");
                     //设置串口开启标识

@@ -7,7 +7,9 @@ using MiveDor.Cashier.Common.Enums;
 using MiveDor.Cashier.Common.Global;
 using MiveDor.Cashier.Device.Transport.Model;
 using MiveDor.Cashier.Device.Weight;
+using MiveDor.Cashier.Device.Weight.PricingScales;
 using MiveDor.Cashier.Device.Weight.PricingScales.DaHua;
+using MiveDor.Cashier.Device.Weight.Scale.PricingScales;
 using Xunit;
 
 namespace MiveDor.Cashier.Tests.Devices
@@ -48,6 +50,31 @@ namespace MiveDor.Cashier.Tests.Devices
             scale.Close();
             Assert.False(port.IsOpen);
             Assert.Equal(WeightData.Error, scale.GetWeight());
+        }
+
+        // OS2X: status letter, seven weight characters and the unit between 01 02 and 03 04; ACS:
+        // six weight characters between STX space and " KG"
+        [Theory]
+        [InlineData("OS2X", "S  10.00TL ", "Stable", "0.375")]
+        [InlineData("ACS", "-0.500", "Unstable", "-0.5")]
+        public void A_reading_in_taels_or_below_zero_is_read_as_its_kilograms(string model, string reading, string status, string kilograms)
+        {
+            TransportPricingScale scale = model == "OS2X" ? new AclasOs2xScale() : new DaHuaAcsPricingScale();
+            string frame = model == "OS2X" ? "\u0001\u0002" + reading + "\u0003\u0004" : "\u0002 " + reading + " KG";
+            Assert.Equal(new WeightData(Enum.Parse<WeightStatus>(status), decimal.Parse(kilograms)), scale.ResolveWeightData(Frame(frame)));
+        }
+
+        [Fact]
+        public void A_WinTec_scale_s_newest_18_byte_frame_ending_CR_LF_is_read_as_its_weight()
+        {
+            var port = new TestPort();
+            var scale = new WinTecACSScale { Transport = port };
+            Assert.True(scale.Open(new PortParam { PortType = PortType.SerialPort, PortName = "COM3", ComBaudRate = 9600 }));
+
+            // "WGT", a separator, the status byte (bit 0 set: stable), six weight characters, "kg",
+            // padding, CR LF
+            port.Receive(Frame("WGT,1 0.560kg   \r\nWGT,1 1.234kg   \r\n"));
+            Assert.Equal(new WeightData(WeightStatus.Stable, 1.234m), scale.GetWeight());
         }
 
         [Fact]
