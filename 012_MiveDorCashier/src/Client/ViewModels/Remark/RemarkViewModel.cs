@@ -72,38 +72,38 @@ namespace MiveDor.Cashier.Client.ViewModels.Remark
             }
         }
 
-        private ICommand gpr;
+        private ICommand closeCmd;
         public ICommand CloseCmd
         {
-            get { return gpr; }
+            get { return closeCmd; }
             set
             {
-                if (object.Equals(gpr, value)) return;
-                gpr = value;
+                if (object.Equals(closeCmd, value)) return;
+                closeCmd = value;
                 OnPropertyChanged(nameof(this.CloseCmd));
             }
         }
 
-        private ICommand gps;
+        private ICommand cancelCmd;
         public ICommand CancelCmd
         {
-            get { return gps; }
+            get { return cancelCmd; }
             set
             {
-                if (object.Equals(gps, value)) return;
-                gps = value;
+                if (object.Equals(cancelCmd, value)) return;
+                cancelCmd = value;
                 OnPropertyChanged(nameof(this.CancelCmd));
             }
         }
 
-        private ICommand gpt;
+        private ICommand okCmd;
         public ICommand OkCmd
         {
-            get { return gpt; }
+            get { return okCmd; }
             set
             {
-                if (object.Equals(gpt, value)) return;
-                gpt = value;
+                if (object.Equals(okCmd, value)) return;
+                okCmd = value;
                 OnPropertyChanged(nameof(this.OkCmd));
             }
         }

@@ -99,18 +99,18 @@ namespace MiveDor.Cashier.Client.ViewModels.Pay.Wap
         /// <summary>
         /// 是否显示授权检测
         /// </summary>
-        private bool gtg;
+        private bool isVisCheckAuth;
         public bool IsVisCheckAuth
         {
-            get { return gtg; }
+            get { return isVisCheckAuth; }
             set
             {
-                if (gtg == value)
+                if (isVisCheckAuth == value)
                 {
                     return;
                 }
                 //设置是否显示检测
-                gtg = value;
+                isVisCheckAuth = value;
                 OnPropertyChanged("IsVisCheckAuth");
             }
         }      
