@@ -22,9 +22,9 @@ public class ChildrenInfo : BindableBase
                 return;
             }
             Id_ = value;
-            // As in ClassicalInfo, the notice names come from bh, so each property here must keep
+            // As in ClassicalInfo, the notice names come from PropertyNames, so each property here must keep
             // a matching entry there.
-            OnPropertyChanged(bh.Id);
+            OnPropertyChanged(PropertyNames.Id);
         }
     }
 
@@ -43,7 +43,7 @@ public class ChildrenInfo : BindableBase
                 return;
             }
             pcNo_ = value;
-            OnPropertyChanged(bh.PcNo);
+            OnPropertyChanged(PropertyNames.PcNo);
         }
     }
 
@@ -63,7 +63,7 @@ public class ChildrenInfo : BindableBase
                 return;
             }
             showNumber_ = value;
-            OnPropertyChanged(bh.ShowNumber);
+            OnPropertyChanged(PropertyNames.ShowNumber);
         }
     }
 

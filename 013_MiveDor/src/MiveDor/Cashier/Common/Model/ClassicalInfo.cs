@@ -24,9 +24,9 @@ public class ClassicalInfo : BindableBase
                 return;
             }
             Id_ = value;
-            // Change notices in this class use the names in bh rather than nameof, so renaming a
-            // property without also changing bh leaves bound views showing old values.
-            OnPropertyChanged(bh.Id);
+            // Change notices in this class use the names in PropertyNames rather than nameof, so renaming a
+            // property without also changing PropertyNames leaves bound views showing old values.
+            OnPropertyChanged(PropertyNames.Id);
         }
     }
     private bool isType;
@@ -44,7 +44,7 @@ public class ClassicalInfo : BindableBase
                 return;
             }
             isType = value;
-            OnPropertyChanged(bh.IsType);
+            OnPropertyChanged(PropertyNames.IsType);
         }
     }
 
@@ -63,7 +63,7 @@ public class ClassicalInfo : BindableBase
                 return;
             }
             showNumber_ = value;
-            OnPropertyChanged(bh.ShowNumber);
+            OnPropertyChanged(PropertyNames.ShowNumber);
         }
     }
 
@@ -82,7 +82,7 @@ public class ClassicalInfo : BindableBase
                 return;
             }
             isDefault_ = value;
-            OnPropertyChanged(bh.IsDefault);
+            OnPropertyChanged(PropertyNames.IsDefault);
         }
     }
 
@@ -117,7 +117,7 @@ public class ClassicalInfo : BindableBase
                 return;
             }
             pcNo_ = value;
-            OnPropertyChanged(bh.PcNo);
+            OnPropertyChanged(PropertyNames.PcNo);
         }
     }
 
@@ -160,7 +160,7 @@ public class ClassicalInfo : BindableBase
 
     /// <summary>
     /// The field is spelled isCkecked, but the property and its notice name are IsChecked, so
-    /// bindings and bh must use IsChecked.
+    /// bindings and PropertyNames must use IsChecked.
     /// </summary>
     private bool isCkecked;
     /// <summary>
@@ -176,7 +176,7 @@ public class ClassicalInfo : BindableBase
                 return;
             }
             isCkecked = value;
-            OnPropertyChanged(bh.IsChecked);
+            OnPropertyChanged(PropertyNames.IsChecked);
         }
     }
 
@@ -195,7 +195,7 @@ public class ClassicalInfo : BindableBase
                 return;
             }
             logo_ = value;
-            OnPropertyChanged(bh.Logo);
+            OnPropertyChanged(PropertyNames.Logo);
         }
     }
 }

@@ -4,7 +4,7 @@ namespace MiveDor.Cashier.Common.Model;
 /// Property names that ClassicalInfo and ChildrenInfo raise change notices with; each value is
 /// the name of the property it stands for.
 /// </summary>
-internal static class bh
+internal static class PropertyNames
 {
     public const string Id = "Id";
     public const string PcNo = "PcNo";
