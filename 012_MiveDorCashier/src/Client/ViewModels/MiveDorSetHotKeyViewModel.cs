@@ -34,7 +34,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Documents;
 using System.Windows.Input;
-using TempsSpeedPosLocate;
 
 namespace MiveDor.Cashier.Client.ViewModels
 {
