@@ -93,7 +93,7 @@ namespace MiveDor.Cashier.Service
                 var currentDayOfWeek = DateTime.Now.DayOfWeek;
                 // DayOfWeek gives Sunday as 0; the keys use 1 to 7 with Sunday as "7". For
                 // example, Monday is "1".
-                var currentDayOfWeekStringValue = (int)currentDayOfWeek == 0 ? "7" : ((int)currentDayOfWeek).ToString();
+                var currentDayOfWeekStringValue = currentDayOfWeek == 0 ? "7" : ((int)currentDayOfWeek).ToString();
 
                 return weekDayMap.ContainsKey(currentDayOfWeekStringValue) && weekDayMap[currentDayOfWeekStringValue];
             }

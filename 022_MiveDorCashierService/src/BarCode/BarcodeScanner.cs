@@ -86,7 +86,7 @@ namespace MiveDor.Cashier.Service.BarCode
         {
             // With fewer than 18 or more than 24 keys, the timeout never completes the scan. The
             // timer keeps ticking until Return arrives.
-            if ((DateTime.Now - lastKeyPressTime).TotalMilliseconds > ((double)inputTimeout) && keyQueue.Count >= minBarcodeLength && keyQueue.Count <= maxBarcodeLength)
+            if ((DateTime.Now - lastKeyPressTime).TotalMilliseconds > inputTimeout && keyQueue.Count >= minBarcodeLength && keyQueue.Count <= maxBarcodeLength)
             {
                 //判断队列长度在90毫秒内没有增加，且长度符合范围，则认为输入完成，扫码结束
                 _logger.Info("队列长度在90毫秒内没有增加，长度符合18-24位，则认为输入完成，扫码结束");

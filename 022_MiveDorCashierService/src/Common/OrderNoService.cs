@@ -65,12 +65,12 @@ namespace MiveDor.Cashier.Service.Common
         private static string GenerateOrderNoCore(string businessCode, string date, string serialNo)
         {
             //获取各个编码的hash值，尽量取尾部值，以保证前8位数唯一
-            var storeHashVal = GetSubHashValue(((LoginConfirmResultData)Global.UserInfo).user_info.storeCode ?? "", 4);
-            var posNoHashVal = GetSubHashValue(((LoginConfirmResultData)Global.UserInfo).user_info.posNo ?? "", 2);
+            var storeHashVal = GetSubHashValue(Global.UserInfo.user_info.storeCode ?? "", 4);
+            var posNoHashVal = GetSubHashValue(Global.UserInfo.user_info.posNo ?? "", 2);
             var deviceHashVal = GetSubHashValue(_deviceId ?? DefaultDeviceId, 5);
             var globalUniqueHashVal = GetSubHashValue(GlobalUniqueId, 6);
 
-            var combineNum = ((LoginConfirmResultData)Global.UserInfo).user_info.tenantCode.ToInt() + storeHashVal + posNoHashVal + deviceHashVal + globalUniqueHashVal;
+            var combineNum = Global.UserInfo.user_info.tenantCode.ToInt() + storeHashVal + posNoHashVal + deviceHashVal + globalUniqueHashVal;
             // Layout is yyMMdd + 2-digit business code + 8 digits + serial of at least 4 digits.
             var combineStr = combineNum.ToString().PadRight(8, '0');
 

@@ -34,7 +34,7 @@ namespace MiveDor.Cashier.Service.HttpRequest
             // throws rather than sending an unauthenticated request.
             var dict = new Dictionary<string, string>
             {
-                {"Authorization", ((LoginConfirmResultData)Global.UserInfo).loginToken }
+                {"Authorization", Global.UserInfo.loginToken }
             };
 
             // Query values come from the caller unchanged apart from the encoding flag passed to
@@ -65,7 +65,7 @@ namespace MiveDor.Cashier.Service.HttpRequest
             };
             var dict = new Dictionary<string, string>
             {
-                {"Authorization", ((LoginConfirmResultData)Global.UserInfo).loginToken }
+                {"Authorization", Global.UserInfo.loginToken }
             };
 
 
@@ -93,7 +93,7 @@ namespace MiveDor.Cashier.Service.HttpRequest
                 { "trace_no", Guid.NewGuid().ToString("N") },
                 { "sign_type", "2" },
                 { "terminal_no", PosInfo.TerminalNo },
-                { "user_id", ((LoginConfirmResultData)Global.UserInfo).userId.ToString() }
+                { "user_id", Global.UserInfo.userId.ToString() }
             };
 
             // The signature is computed over every field above, so any field added after this call

@@ -28,7 +28,7 @@ namespace MiveDor.Cashier.Service.HttpRequest
         {
             var dict = new Dictionary<string, string>
             {
-                { "Authorization", ((LoginConfirmResultData)Global.UserInfo).loginToken }
+                { "Authorization", Global.UserInfo.loginToken }
             };
 
             var url = UrlHelper.CreateUrl(Consts.ServerAddress, $"store/getStoreConfig/");
@@ -50,7 +50,7 @@ namespace MiveDor.Cashier.Service.HttpRequest
         {
             var dict = new Dictionary<string, string>
             {
-                {"Authorization", ((LoginConfirmResultData)Global.UserInfo).loginToken }
+                {"Authorization", Global.UserInfo.loginToken }
             };
 
             var url = UrlHelper.CreateUrl(Consts.ServerAddress, $"store/getStoreConfig/");
@@ -71,13 +71,13 @@ namespace MiveDor.Cashier.Service.HttpRequest
                 { "sign_type", "2" },
                 { "terminal_no", PosInfo.TerminalNo },
                 { "trace_no", Guid.NewGuid().ToString("N") },
-                { "user_id", ((LoginConfirmResultData)Global.UserInfo).userId.ToString() }
+                { "user_id", Global.UserInfo.userId.ToString() }
             };
             var data = UnifySignTool.UnifyAddSign(testData);
             var json = JsonConvert.SerializeObject(data);
             var dic = new Dictionary<string, string>
             {
-                {"Authorization", ((LoginConfirmResultData)Global.UserInfo).loginToken }
+                {"Authorization", Global.UserInfo.loginToken }
             };
             // This request goes to GoodsAddress, not ServerAddress, and carries both the login
             // token header and the signed body.

@@ -102,8 +102,8 @@ namespace MiveDor.Cashier.Service.SaleOrder
                 Membername = member?.mname ?? "",
                 Membermobileno = member?.mobile,
                 Cardfaceno = member?.cardNo ?? "",
-                Prepoint = (decimal)(member?.totalPoint ?? 0),
-                Aftpoint = (decimal)(member?.totalPoint ?? 0),
+                Prepoint = member?.totalPoint ?? 0,
+                Aftpoint = member?.totalPoint ?? 0,
                 Addpoint = 0,
                 PreCardAmount = member?.totalBalanceAmount ?? 0,
                 Aftamount = member?.totalBalanceAmount ?? 0,
@@ -611,7 +611,7 @@ namespace MiveDor.Cashier.Service.SaleOrder
             // that it stays at zero or above. For example, 200 - 50 gives 150. Points are not
             // spent here, so CardAftPoint is the current total.
             payDetail.PostAmount = memberModel.totalBalanceAmount - amount;
-            payDetail.CardAftPoint = (decimal)memberModel.totalPoint;
+            payDetail.CardAftPoint = memberModel.totalPoint;
             payDetail.MemberCardPassword = password;
             return payDetail;
         }
@@ -721,11 +721,11 @@ namespace MiveDor.Cashier.Service.SaleOrder
             FillMemberOwningInfo(payDetail, member);
             payDetail.PointExchangeRule = exchangeRule;
             payDetail.CardChangePoint = usedPoint;
-            payDetail.Cardprepoint = (decimal)member.totalPoint;
+            payDetail.Cardprepoint = member.totalPoint;
             // Points after the payment are the member's total minus the points used. For example,
             // 1000 points with 300 used give Cardprepoint 1000 and CardAftPoint 700. The money
             // amount comes from the caller and is not derived from the points.
-            payDetail.CardAftPoint = (decimal)member.totalPoint - usedPoint;
+            payDetail.CardAftPoint = member.totalPoint - usedPoint;
             return payDetail;
         }
 

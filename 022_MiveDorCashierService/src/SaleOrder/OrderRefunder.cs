@@ -371,7 +371,7 @@ namespace MiveDor.Cashier.Service.SaleOrder
                             if (itemPay.PaymentMethodSign == "08")
                             {
                                 // 会员支付的积分,注意向下取整
-                                int pointShared = ((decimal)itemPay.SharedPoint * qtyRate).ToInt();
+                                int pointShared = (itemPay.SharedPoint * qtyRate).ToInt();
                                 previousSharePoint += pointShared;
                             }
                         }
@@ -394,11 +394,11 @@ namespace MiveDor.Cashier.Service.SaleOrder
                 }
                 else
                 {
-                    shareAmount = ((decimal)(itemPay.SharedAmount * rate)).ToAmount();
+                    shareAmount = (itemPay.SharedAmount * rate).ToAmount();
                     if (itemPay.PaymentMethodSign == "08")
                     {
                         // 会员支付的积分,注意向下取整
-                        sharePoint = (decimal.Floor(rate * (decimal)itemPay.SharedPoint)).ToInt();
+                        sharePoint = (decimal.Floor(rate * itemPay.SharedPoint)).ToInt();
                     }
                 }
 

@@ -598,7 +598,7 @@ ORDER BY p.Saledate DESC
         public List<PosOrder> GetOrdersByShiftId(long shiftId, int limit = 0, TradeOrderType orderType = TradeOrderType.RetailOrder)
         {
             var builder = SqlConditions.GetStoreStringBuilder()
-            .AppendLine("and workerId='" + ((MiveDor.Cashier.Common.Model.LoginConfirmResultData)Global.UserInfo).userId + "'")
+            .AppendLine("and workerId='" + Global.UserInfo.userId + "'")
             .AppendLine("and paymentStatus=1")
             .AppendLine($"and shiftId={shiftId}");
             if (orderType != TradeOrderType.All)

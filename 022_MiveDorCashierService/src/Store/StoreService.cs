@@ -25,7 +25,7 @@ namespace MiveDor.Cashier.Service.Store
         /// </summary>
         public PosWarehouseList GetCurrentWarehouse()
         {
-            var where = $"storeId = '{((LoginConfirmResultData)Global.UserInfo).user_info.storeId}'";
+            var where = $"storeId = '{Global.UserInfo.user_info.storeId}'";
             return WarehouseDal.GetByWhere(where);
         }
         /// <summary>

@@ -122,7 +122,7 @@ namespace MiveDor.Cashier.Service.Sys
 			// logged-in user is the configured user; it goes at the front.
 			if (GlobalObject.SaleConfig.IsOpenN7DH &&
 				!string.IsNullOrEmpty(GlobalObject.SaleConfig.N7DHCode) &&
-				((LoginConfirmResultData)Global.UserInfo).userId.Equals(GlobalObject.SaleConfig.N7UserId))
+				Global.UserInfo.userId.Equals(GlobalObject.SaleConfig.N7UserId))
 			{
 				if (!payMethods.Where(x => x.Pmsign == "N7").Any())
 				{
@@ -180,7 +180,7 @@ namespace MiveDor.Cashier.Service.Sys
 
 			if (GlobalObject.SaleConfig.IsOpenN7DH &&
 				!string.IsNullOrEmpty(GlobalObject.SaleConfig.N7DHCode) &&
-				((LoginConfirmResultData)Global.UserInfo).userId.Equals(GlobalObject.SaleConfig.N7UserId))
+				Global.UserInfo.userId.Equals(GlobalObject.SaleConfig.N7UserId))
 			{
 				if (!miveDorPosPays.Where(x => x.Pmsign == "N7").Any())
 				{

@@ -103,7 +103,7 @@ namespace MiveDor.Cashier.Service.Common.Context
                     TimePriceFlag = info.TimePriceFlag,
 
                     pointFlag = info.PointFlag.ToBoolInt(),
-                    pointValue = (decimal)info.PointValue,
+                    pointValue = info.PointValue,
                     steelyardCode = info.SteelyardCode,
 
                     productArea = info.ProductArea,

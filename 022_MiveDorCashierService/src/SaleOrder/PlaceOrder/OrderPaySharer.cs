@@ -82,7 +82,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                         // remainder; the dictionary holds every successful payment id, seeded with
                         // zero.
                         orderPaySharedDictionary[posOrderPay.Id] += sharedAmount;
-                        giftTotalPoint += (decimal) itemSharedPoint;
+                        giftTotalPoint += itemSharedPoint;
                     }
                 }
                 else

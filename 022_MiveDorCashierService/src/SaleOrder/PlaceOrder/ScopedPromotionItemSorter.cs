@@ -13,7 +13,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             List<Model.Promotion.PromotionItem> promotionItems)
         {
             return
-                promotionItems.OrderByDescending(o => ((Model.Promotion.PromotionBody)o).ConfirmDate)
+                promotionItems.OrderByDescending(o => o.ConfirmDate)
                     .ThenByDescending(o => o.BuyAmount)
                     .ThenBy(o => o.Id)
                     .ToList();
@@ -26,7 +26,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             // ones before dates are compared; a null path counts as length 0.
             return
                 promotionItems.OrderByDescending(o => o.CategoryPath?.Length ?? 0)
-                    .ThenByDescending(o => ((Model.Promotion.PromotionBody)o).ConfirmDate)
+                    .ThenByDescending(o => o.ConfirmDate)
                     .ThenByDescending(o => o.BuyAmount)
                     .ThenBy(o => o.Id)
                     .ToList();
@@ -36,7 +36,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             List<Model.Promotion.PromotionItem> promotionItems)
         {
             return
-                promotionItems.OrderByDescending(o => ((Model.Promotion.PromotionBody)o).ConfirmDate)
+                promotionItems.OrderByDescending(o => o.ConfirmDate)
                     .ThenByDescending(o => o.BuyAmount)
                     .ThenBy(o => o.Id)
                     .ToList();
@@ -46,7 +46,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             List<Model.Promotion.PromotionItem> promotionItems)
         {
             return
-                promotionItems.OrderByDescending(o => ((Model.Promotion.PromotionBody)o).ConfirmDate)
+                promotionItems.OrderByDescending(o => o.ConfirmDate)
                     .ThenByDescending(o => o.BuyAmount)
                     .ThenBy(o => o.Id)
                     .ToList();

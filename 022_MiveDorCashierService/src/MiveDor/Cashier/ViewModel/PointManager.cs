@@ -81,7 +81,7 @@ namespace MiveDor.Cashier.ViewModel
             {
                 pointExchangeRule = pointExchangeRules
                     .Find(o => o.memberLevelId == 0 && o.matchAll == false &&
-                        (o.matchStoreId == ((LoginConfirmResultData)Common.Global.Global.UserInfo).user_info.storeId ||
+                        (o.matchStoreId == Common.Global.Global.UserInfo.user_info.storeId ||
                             (o.matchStoreId == 0 && ShareData.PosStoreInfo?.MemberLevelManage == 0)));
             }
             // 3. 会员等级为0的，且适用于全部的
@@ -106,7 +106,7 @@ namespace MiveDor.Cashier.ViewModel
             if (pointRule == null)
             {
                 pointRule = this._allPointRules.Find(o => o.memberLevelId == 0 && !o.matchAll &&
-                        (o.matchStoreId == ((LoginConfirmResultData)Common.Global.Global.UserInfo).user_info.storeId ||
+                        (o.matchStoreId == Common.Global.Global.UserInfo.user_info.storeId ||
                             (o.matchStoreId == 0 && ShareData.PosStoreInfo?.MemberLevelManage == 0)));
             }
             if (pointRule == null)

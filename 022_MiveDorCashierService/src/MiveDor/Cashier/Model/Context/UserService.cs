@@ -80,7 +80,7 @@ namespace MiveDor.Cashier.Model.Context
             catch (WebException e)
             {
                 //中间层返回的错误
-                return InvokeResult<LoginResultModel>.FromCodeMessage((ErrorCode)ErrorCode.ERROR_LOGIN, e.Message);
+                return InvokeResult<LoginResultModel>.FromCodeMessage(ErrorCode.ERROR_LOGIN, e.Message);
             }
             catch (Exception e)
             {
