@@ -83,8 +83,7 @@ namespace MiveDor.Cashier.Service.DataSync
 
         public List<DataSyncPointPo> GetAllSyncPoints()
         {
-            var syncPoints = _syncPointDal.GetAll();
-            return syncPoints;
+            return _syncPointDal.GetAll();
         }
 
     }

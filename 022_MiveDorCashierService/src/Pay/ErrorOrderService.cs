@@ -67,8 +67,7 @@ namespace MiveDor.Cashier.Service.Pay
         /// <returns></returns>
         public PosOrderPay GetPay(long orderid)
         {
-            var orderPay = _orderPayDal.GetByWhere($"orderId={orderid}");
-            return orderPay;
+            return _orderPayDal.GetByWhere($"orderId={orderid}");
         }
 
         /// <summary>
@@ -331,8 +330,7 @@ namespace MiveDor.Cashier.Service.Pay
                                 " + sqlWhere + $@"
                                 ORDER BY orderCreateTime DESC
                                 {SqlHelper.BuildLimit(pageSize, pageIndex)}";
-            var pendingorders = DbHelper.SelectList<ErrorOrderModel>(sqlData);
-            return pendingorders;
+            return DbHelper.SelectList<ErrorOrderModel>(sqlData);
         }
         #endregion
 
@@ -372,8 +370,7 @@ namespace MiveDor.Cashier.Service.Pay
                                 outTradeNo
                                 " + sqlWhere + @"
                                 ORDER BY orderCreateTime DESC";
-            var pendingorders = DbHelper.SelectList<ErrorOrderModel>(sqlData);
-            return pendingorders;
+            return DbHelper.SelectList<ErrorOrderModel>(sqlData);
         }
     }
 }

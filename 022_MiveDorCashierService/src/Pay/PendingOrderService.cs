@@ -59,8 +59,7 @@ namespace MiveDor.Cashier.Service.Pay
         /// <returns></returns>
         public PosOrderPay GetPay(long orderid)
         {
-            var orderPay = _orderPayDal.GetByWhere($"orderId={orderid}");
-            return orderPay;
+            return _orderPayDal.GetByWhere($"orderId={orderid}");
         }
         /// <summary>
         /// 删除待收款单
@@ -87,8 +86,7 @@ namespace MiveDor.Cashier.Service.Pay
         private bool CheckDelete(long orderId)
         {
             var predicate = Predicates.Field<PendingOrder>(o => o.OrderId, Operator.Eq, Convert.ToInt64(orderId));
-            var ret = _pendingOrderDal.DeleteByPredicate(predicate);
-            return ret;
+            return _pendingOrderDal.DeleteByPredicate(predicate);
         }
 
         /// <summary>
@@ -183,8 +181,7 @@ namespace MiveDor.Cashier.Service.Pay
                 sbSql.AppendLine($" FROM pos_pending_order WHERE storeId = {ShareData.StoreId} {sbWhere}");
                 sbSql.AppendLine($" ORDER BY orderCreateTime DESC ");
 
-                var count = DbHelper.SelectOne<int>(sbSql.ToString());
-                return count;
+                return DbHelper.SelectOne<int>(sbSql.ToString());
             }
             catch (Exception ex)
             {

@@ -341,8 +341,7 @@ namespace MiveDor.Cashier.Service.SaleOrder
                 {
                     var OrderItemsPrice = itemPreferentials.Sum(o => o.PreAmount);
                     var OrderItemsDiscount = itemPreferentials.Sum(o => o.PreferentialAmount);
-                    var OrderItemsAmount = itemPreferentials.Sum(o => o.PostAmount);
-                    order.amount = OrderItemsAmount;
+                    order.amount = itemPreferentials.Sum(o => o.PostAmount);
                     order.discountAmount = OrderItemsDiscount;
                     order.originalAmount = OrderItemsPrice;
                     order.accreditUser = itemPreferentials.FirstOrDefault().AccreditUser;
@@ -352,8 +351,7 @@ namespace MiveDor.Cashier.Service.SaleOrder
                 {
                     var OrderItemsPrice = CurrentEntireOrder.OrderItems.Sum(o => o.Totalamount);
                     var OrderItemsDiscount = CurrentEntireOrder.OrderItems.Sum(o => o.Discountamount);
-                    var OrderItemsAmount = CurrentEntireOrder.OrderItems.Sum(o => o.Amount);
-                    order.amount = OrderItemsAmount;
+                    order.amount = CurrentEntireOrder.OrderItems.Sum(o => o.Amount);
                     order.discountAmount = OrderItemsDiscount;
                     order.originalAmount = OrderItemsPrice;
                 }

@@ -327,9 +327,7 @@ namespace MiveDor.Cashier.Service.SaleOrder
             decimal assignedTotal = 0;
             decimal refundTotalAmount = refundOrderItem.Amount;
 
-            var itemPayList = relatedOriginalItemPays.FindAll(o => o.OrderItemId == originalOrderItem.Id);
-
-            foreach (var itemPay in itemPayList)
+            foreach (var itemPay in relatedOriginalItemPays.FindAll(o => o.OrderItemId == originalOrderItem.Id))
             {
                 // Rows with a zero share are skipped, so no empty refund pay rows are created.
                 if (itemPay.SharedAmount == 0)
@@ -473,8 +471,7 @@ namespace MiveDor.Cashier.Service.SaleOrder
                     continue;
                 }
 
-                decimal assignedAmount = assignedItem.AssignedValue;
-                refundItemPreferential.PreferentialAmount = assignedAmount;
+                refundItemPreferential.PreferentialAmount = assignedItem.AssignedValue;
                 refundItemPreferential.PromotionInfo = PreferentialHelper.BuildQuantizedPromotionInfo(refundItemPreferential.PreferentialType, refundItemPreferential.PreferentialAmount, refundItemPreferential.DiscountValue);
                 refundOrderItem.PreferentialShareds.Add(refundItemPreferential);
                 refundOrderItem.Ext1 = PreferentialHelper.AppenddTypedPromotionInfo(refundOrderItem.Ext1, refundItemPreferential.PreferentialType, refundItemPreferential.DiscountValue, reason);

@@ -40,8 +40,7 @@ namespace MiveDor.Cashier.Service.SaleOrder
             var remainingOrderItems = ConvertPricedProductsToOrderItems(sourceProducts);
             var pricedProductMap = new Dictionary<long, PricedProduct>();
 
-            var availablePromotions = FindAvailablePromotions(remainingOrderItems);
-            foreach (var promotionScheme in availablePromotions)
+            foreach (var promotionScheme in FindAvailablePromotions(remainingOrderItems))
             {
                 // Schemes run in the order returned by FindAndSortAvailablePromotions, and each
                 // one sees only the items earlier schemes left unapplied.
@@ -96,8 +95,7 @@ namespace MiveDor.Cashier.Service.SaleOrder
             // A null mode list filters out every promotion.
             var includedModes = IncludedPromotionModes ?? new List<PromotionMode>();
             var allowedPromotions = promotions.FindAll(o => includedModes.Contains(o.Mode));
-            var sortedSchemes = PromotionApplyHelper.FindAndSortAvailablePromotions(allowedPromotions, 0, pendingOrderItems);
-            return sortedSchemes;
+            return PromotionApplyHelper.FindAndSortAvailablePromotions(allowedPromotions, 0, pendingOrderItems);
         }
 
         public PricedProduct Make(PricedProduct sourceProduct)

@@ -279,8 +279,7 @@ namespace MiveDor.Cashier.Service.SaleOrder
         {
             // A failed shift, whether the server rejects it or an exception is thrown, gets its
             // try count raised. It is not marked uploaded, so it can be picked up again.
-            var shiftLogList = _shiftService.GetShiftLogsForUpload();
-            foreach (var shiftLog in shiftLogList)
+            foreach (var shiftLog in _shiftService.GetShiftLogsForUpload())
             {
                 try
                 {
@@ -538,9 +537,7 @@ namespace MiveDor.Cashier.Service.SaleOrder
                 };
             }).ToList();
 
-            var uploadOrderModel = ConvertToUploadOrderModel(order, orderDetails, orderFlows, uploadOrderItemPays);
-
-            return uploadOrderModel;
+            return ConvertToUploadOrderModel(order, orderDetails, orderFlows, uploadOrderItemPays);
         }
 
         /// <summary>

@@ -95,8 +95,7 @@ namespace MiveDor.Cashier.Service.Sys
 			// Only custom methods are listed: the base clause keeps pmSign values of 20 and up;
 			// pmReception is matched as both 'true' and 1 because either form can be stored.
 			var condition = GetBasicValidClause().And("(pmReception='true' or pmReception=1)").Build();
-			var list = _payModeDal.GetListByWhere(condition);
-			return list;
+			return _payModeDal.GetListByWhere(condition);
 		}
 
 		public void CheckForSale(PosPayMode payMode)
@@ -226,16 +225,14 @@ namespace MiveDor.Cashier.Service.Sys
 		{
 			// pmRecharge is matched against the string '1', while sale matching uses the number 1.
 			var condition = GetBasicValidClause().And("(pmRecharge='true' or pmRecharge='1')").Build();
-			var list = _payModeDal.GetListByWhere(condition);
-			return list;
+			return _payModeDal.GetListByWhere(condition);
 		}
 
 		public List<PosPayMode> GeCustomPaymentMethodsForOnceCard()
 		{
 			var condition = GetBasicValidClause().And("secondaryCard='true'").Build();
 
-			var list = _payModeDal.GetListByWhere(condition);
-			return list;
+			return _payModeDal.GetListByWhere(condition);
 		}
 
 		/// <summary>

@@ -41,8 +41,7 @@ namespace MiveDor.Cashier.Service.Common.Context
         /// </summary>
         public static void SetEntityCommonProperties<T>(this T entity)
         {
-            var entityPropertyInfoArray = entity.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance);
-            foreach (var item in entityPropertyInfoArray)
+            foreach (var item in entity.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance))
             {
                 if (!item.CanWrite)
                 {

@@ -18,9 +18,7 @@ namespace MiveDor.Cashier.Service.DataSync.Download
                 throw new ArgumentException("下载的数据类型错误，缺少DataDownloadAttribute标识");
             }
 
-            var result = attributes[0] as DownloadDataMetaAttribute;
-
-            return result;
+            return attributes[0] as DownloadDataMetaAttribute;
         }
     }
 }

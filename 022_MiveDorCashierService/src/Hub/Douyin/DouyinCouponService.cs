@@ -180,9 +180,8 @@ namespace MiveDor.Cashier.Service.Hub.Douyin
             Assert.NotNull(douyinData, "参数douyinData不能为空");
             var param = BuildVerifyParam(douyinData);
             param.memberId = memberId;
-            var res = _douyinCouponApi.VerifyAndExchange(param);
             // This result may be null; it is passed to the caller without checks.
-            return res;
+            return _douyinCouponApi.VerifyAndExchange(param);
         }
     }
 }

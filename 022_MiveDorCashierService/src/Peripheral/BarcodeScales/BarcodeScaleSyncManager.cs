@@ -135,8 +135,7 @@ namespace MiveDor.Cashier.Service.Peripheral.BarcodeScales
                         // one string. Here the summary is split back into one line per IP.
                         if (result.IpAddress?.Contains(",") == true)
                         {
-                            var ipList = result.IpAddress.CommaSeperatedValueToList();
-                            foreach (var item in ipList)
+                            foreach (var item in result.IpAddress.CommaSeperatedValueToList())
                             {
                                 var scaleItemOperate = result.AdaptClone();
                                 scaleItemOperate.IpAddress = item;

@@ -98,8 +98,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
         /// <returns></returns>
         protected override List<PosOrderItem> FilterScopedOrderItems(List<PosOrderItem> scopedOrderItems, PromotionItem promotionItem, PromotionScheme scheme)
         {
-            ProductScope scope = scheme.Scope;
-            switch (scope)
+            switch (scheme.Scope)
             {
                 // Global scope: every line except the excluded spec.
                 case ProductScope.All:

@@ -470,9 +470,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                 }
             });
 
-            var orderPreferentials = EntityConverter.ToOrderPreferentials(allItemPreferentials);
-
-            return orderPreferentials;
+            return EntityConverter.ToOrderPreferentials(allItemPreferentials);
         }
 
         /// <summary>

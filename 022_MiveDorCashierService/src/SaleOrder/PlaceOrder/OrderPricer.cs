@@ -1496,8 +1496,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             }
             else
             {
-                var hope = OrderItemHelper.DuplicateEntireOrder(_entireOrderBeforeWholePreferential);
-                EntireOrder = hope;
+                EntireOrder = OrderItemHelper.DuplicateEntireOrder(_entireOrderBeforeWholePreferential);
             }
         }
 

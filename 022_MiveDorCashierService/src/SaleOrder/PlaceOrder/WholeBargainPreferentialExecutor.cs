@@ -108,8 +108,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             // The unit price is the share divided by quantity and then rounded, so Price times
             // quantity may not equal Amount exactly.
             var quantity = orderItem.TotalQuantity;
-            var itemPrice = PriceHelper.RoundPrice(itemReceivableAmount / quantity);
-            orderItem.Price = itemPrice;
+            orderItem.Price = PriceHelper.RoundPrice(itemReceivableAmount / quantity);
         }
     }
 }

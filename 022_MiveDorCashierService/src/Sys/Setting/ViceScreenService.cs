@@ -272,8 +272,7 @@ namespace MiveDor.Cashier.Service.Sys.Setting
             List<PosViceScreenAd> posViceScreenAds = _dal.GetAll();
             for (int i = posViceScreenAds.Count - 1; i >= 0; i--)
             {
-                string[] arrayImageUrl = posViceScreenAds[i].images.Split(',');
-                foreach (string url in arrayImageUrl)
+                foreach (string url in posViceScreenAds[i].images.Split(','))
                 {
                     Singleton<MediaCacheService>.Instance.GetCacheOrRemote(url, "");
                 }

@@ -178,8 +178,7 @@ namespace MiveDor.Cashier.Common
             decimal decimals = amount - amountOfInteger;
             if (decimals == 0)
             {
-                Tuple<decimal, decimal> result = Tuple.Create(amount, 0.0M);
-                return result;
+                return Tuple.Create(amount, 0.0M);
             }
             else
             {

@@ -408,8 +408,7 @@ namespace MiveDor.Cashier.ViewModel
                     // 从最底层的分类优先开始取规则，取得一个则不再向上查找
                     var categoryPath = detail.CategoryPath;
                     var categories = categoryPath.Split(',');
-                    var categoriesReverse = categories.Reverse();
-                    foreach (var category in categoriesReverse)
+                    foreach (var category in categories.Reverse())
                     {
                         if (ruleCategorizedOrders.ContainsKey(category))
                         {

@@ -74,8 +74,7 @@ namespace MiveDor.Cashier.Model.Context
             try
             {
                 var loginResult = isOnlineMode ? LoginOnline(tenantCode, loginName, pwd, localInfo, allowLastStoreOnly, lastLoginResult) : LoginLocal(tenantCode, loginName, pwd, lastLoginResult);
-                InvokeResult<LoginResultModel> result = InvokeResult<LoginResultModel>.Ok(loginResult);
-                return result;
+                return InvokeResult<LoginResultModel>.Ok(loginResult);
             }
             catch (WebException e)
             {
@@ -369,8 +368,7 @@ namespace MiveDor.Cashier.Model.Context
             {
                 return null;
             }
-            var entity = list.OrderByDescending(x => x.update_date).FirstOrDefault();
-            return entity;
+            return list.OrderByDescending(x => x.update_date).FirstOrDefault();
         }
 
         /// <summary>
@@ -473,8 +471,7 @@ namespace MiveDor.Cashier.Model.Context
         /// <returns></returns>
         public string BussToken()
         {
-            var configValue = _dictionaryService.GetConfigValue("BussToken");
-            return configValue;
+            return _dictionaryService.GetConfigValue("BussToken");
         }
 
         public void SaveBussToken(string value)
