@@ -148,8 +148,7 @@ namespace TKeyboard.Main.Control
         /// </summary>
         private void ParseLayoutDefinition(string definition)
         {
-            var parts = definition.Split(';');
-            foreach (var part in parts)
+            foreach (var part in definition.Split(';'))
             {
                 var keyValue = part.Split(':');
                 if (keyValue.Length != 2) continue;
