@@ -629,12 +629,12 @@ namespace MiveDor.Cashier.Assests
             // stops here instead of producing infinity.
             Assert.GreaterThanZero(canvasHeight.ToInt(), Strings.CheckBarCodeHeight);
             //用户编辑的像素比
-            var barcodeHeight = (int)(barCodeHeightInMm * 1.0 / paperHegihtInMm * canvasHeight).ToInt();
+            var barcodeHeight = (barCodeHeightInMm * 1.0 / paperHegihtInMm * canvasHeight).ToInt();
             using (var img = BarcodeUtil.GeneratePixelBarcode(BarCodeContent, barcodeHeight, true))
             {
                 // Scaling is applied once here, to both width and height of the generated barcode.
-                var width = (int)(img.Width * scaling).ToInt();
-                var height = (int)(img.Height * scaling).ToInt();
+                var width = (img.Width * scaling).ToInt();
+                var height = (img.Height * scaling).ToInt();
                 var genBitmap = ImageUtil.ResizeBitmap(img, width, height);
                 var sourceInContainer = ResourceUtil.BuildImageSource(genBitmap);
                 var realWidth = genBitmap.Width;

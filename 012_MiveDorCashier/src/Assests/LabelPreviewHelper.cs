@@ -176,11 +176,11 @@ namespace MiveDor.Cashier.Assests
                 var y = item.Y;
                 if (labelTemplate.DotWidth > 0)
                 {
-                    x = (int)((item.X * 1.0 / labelTemplate.DotWidth) * canvasWidth).ToInt();
+                    x = ((item.X * 1.0 / labelTemplate.DotWidth) * canvasWidth).ToInt();
                 }
                 if (labelTemplate.DotHeight > 0)
                 {
-                    y = (int)((item.Y * 1.0 / labelTemplate.DotHeight) * canvasHeight).ToInt();
+                    y = ((item.Y * 1.0 / labelTemplate.DotHeight) * canvasHeight).ToInt();
                 }
                 item.X = x;
                 item.Y = y;

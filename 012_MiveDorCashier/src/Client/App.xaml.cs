@@ -1085,14 +1085,14 @@ namespace MiveDor.Cashier.Client
                 // login. The catch below logs that and nothing is refreshed.
                 var param = new Dictionary<string, string>
                 {
-                    { "jwt_tokens", ((LoginConfirmResultData)Global.UserInfo).loginToken }
+                    { "jwt_tokens", Global.UserInfo.loginToken }
                 };
 
                 var response = await GlobalContainer.Resolve<ILoginService>().LoginRefreshJwt(param);
                 // On failure the old token is kept and nothing is saved.
                 if (response.Success)
                 {
-                    ((LoginConfirmResultData)Global.UserInfo).loginToken = response.Data;
+                    Global.UserInfo.loginToken = response.Data;
                     new UserService().SaveBussToken(response.Data);
                 }
             }

@@ -201,7 +201,7 @@ namespace MiveDor.Cashier.Client.ViewModels
             var info = new SaleInfo();
             // The cast requires Global.UserInfo to hold a LoginConfirmResultData; any other type
             // throws here.
-            info.StoreId = ((LoginConfirmResultData)Global.UserInfo).user_info.storeId;
+            info.StoreId = Global.UserInfo.user_info.storeId;
             info.CurrentDate = times.Item2;
             List<ProductSales> salesResult;
             List<RankingModel> rankingModels;

@@ -187,7 +187,7 @@ namespace MiveDor.Cashier.Client.ViewModels
                     {
                         // The API quantity is cast to decimal to fit
                         // EssentialPricedProduct.Quantity.
-                        product.Quantity = (decimal)detail.quantity;
+                        product.Quantity = detail.quantity;
                     }
                 }
                 return productList;

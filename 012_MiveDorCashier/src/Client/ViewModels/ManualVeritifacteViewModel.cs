@@ -76,7 +76,7 @@ namespace MiveDor.Cashier.Client.ViewModels
             {
                 // Skips the change notification when the same collection instance is assigned
                 // again.
-                if (object.Equals((object)this._veritifacations, (object)value))
+                if (object.Equals(this._veritifacations, value))
                     return;
                 this._veritifacations = value;
                 this.OnPropertyChanged(nameof(Veritifacations));
@@ -93,7 +93,7 @@ namespace MiveDor.Cashier.Client.ViewModels
             get { return this._selectedVeritifction; }
             set
             {
-                if (object.Equals((object)this._selectedVeritifction, (object)value))
+                if (object.Equals(this._selectedVeritifction, value))
                     return;
                 this._selectedVeritifction = value;
                 this.OnPropertyChanged(nameof(SelectedVeritifction));
@@ -113,7 +113,7 @@ namespace MiveDor.Cashier.Client.ViewModels
             get { return this._subContent; }
             set
             {
-                if (object.Equals((object)this._subContent, (object)value))
+                if (object.Equals(this._subContent, value))
                     return;
                 this._subContent = value;
                 this.OnPropertyChanged(nameof(SubContent));

@@ -756,7 +756,7 @@ namespace MiveDor.Cashier.Client.ViewModels
 
             // The points to deduct are recomputed from the amount at confirm time rather than
             // taken from the preview shown while typing.
-            decimal pointNeedToExhaust = (decimal) PointManager.Instance.ComputeNeededPointsForAmountViolently( CurOrderMemberInfo , ExchangedAmount );
+            decimal pointNeedToExhaust = PointManager.Instance.ComputeNeededPointsForAmountViolently( CurOrderMemberInfo , ExchangedAmount );
             string readableRule = PointManager.Instance.GetReadableExchangeRule( pointExChangedModel );
             PayDetail payDetail = OrderBuilder.BuildPointPayDetail( payMode , ExchangedAmount , pointNeedToExhaust , readableRule ,CurOrderMemberInfo);
             AppendPayAndFinishIfFullyPaid( payDetail , false );

@@ -28,25 +28,25 @@ namespace MiveDor.Cashier.Client.Views
     public string CompanyName
     {
       get => (string)this.GetValue(AboutView.CompanyNameProperty);
-      set => this.SetValue(AboutView.CompanyNameProperty, (object)value);
+      set => this.SetValue(AboutView.CompanyNameProperty, value);
     }
 
     public string CompanyWebsite
     {
       get => (string)this.GetValue(AboutView.CompanyWebsiteProperty);
-      set => this.SetValue(AboutView.CompanyWebsiteProperty, (object)value);
+      set => this.SetValue(AboutView.CompanyWebsiteProperty, value);
     }
 
     public string CompanyPhone
     {
       get => (string)this.GetValue(AboutView.CompanyPhoneProperty);
-      set => this.SetValue(AboutView.CompanyPhoneProperty, (object)value);
+      set => this.SetValue(AboutView.CompanyPhoneProperty, value);
     }
 
     public string CompanyIntro
     {
       get => (string)this.GetValue(AboutView.CompanyIntroProperty);
-      set => this.SetValue(AboutView.CompanyIntroProperty, (object)value);
+      set => this.SetValue(AboutView.CompanyIntroProperty, value);
     }
     //获取配置文件
     private readonly OemService _oemService = new OemService();
@@ -56,7 +56,7 @@ namespace MiveDor.Cashier.Client.Views
       this.InitializeComponent();
       // The page is bound to the shared settings view model, but its own text comes from the
       // dependency properties, which the XAML reads by element name.
-      this.DataContext = (object)GlobalContainer.Resolve<SettingViewModel>();
+      this.DataContext = GlobalContainer.Resolve<SettingViewModel>();
       this.Loaded += new RoutedEventHandler(this.AboutView_Loaded);
     }
     /// <summary>

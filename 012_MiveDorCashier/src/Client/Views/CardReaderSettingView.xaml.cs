@@ -11,7 +11,7 @@ namespace MiveDor.Cashier.Client.Views
     public CardReaderSettingView(IContainerExtension containerProvider)
     {
       this.InitializeComponent();
-      this.DataContext = (object)containerProvider.Resolve<SettingViewModel>();
+      this.DataContext = containerProvider.Resolve<SettingViewModel>();
       this.Loaded += new RoutedEventHandler(this.CardReaderSettingView_Loaded);
     }
 

@@ -18,7 +18,7 @@ namespace MiveDor.Cashier.Client.Views
       this.InitializeComponent();
       // The data context must be a settings view model, because the Loaded handler casts to it and
       // calls it directly.
-      this.DataContext = (object)containerProvider.Resolve<SettingViewModel>();
+      this.DataContext = containerProvider.Resolve<SettingViewModel>();
       this.Loaded += new RoutedEventHandler(this.CashBoxView_Loaded);
     }
 

@@ -12,7 +12,7 @@ namespace MiveDor.Cashier.Client.Views
     public ClientShowSetView(IContainerExtension containerProvider)
     {
       this.InitializeComponent();
-      this.DataContext = (object)containerProvider.Resolve<SettingViewModel>();
+      this.DataContext = containerProvider.Resolve<SettingViewModel>();
       this.Loaded += new RoutedEventHandler(this.ClientShowSetView_Loaded);
     }
 

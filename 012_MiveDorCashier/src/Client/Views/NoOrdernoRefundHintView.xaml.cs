@@ -29,7 +29,7 @@ namespace MiveDor.Cashier.Client.Views
       // The sign is dropped so a negative or positive amount shows the same way, and the format
       // string always adds the minus sign: -12.50 and 12.50 both display as "-￥12.50".
       amount = Math.Abs(amount);
-      this.amountTxt.Text = string.Format("-￥{0}", (object)amount);
+      this.amountTxt.Text = string.Format("-￥{0}", amount);
       this.Loaded += new System.Windows.RoutedEventHandler(this.NoOrdernoRefundHintView_Loaded);
     }
 
@@ -37,7 +37,7 @@ namespace MiveDor.Cashier.Client.Views
     {
       // Focus is queued at Render priority so the hidden zero-size text box can take keyboard
       // focus after layout; focusing it directly in Loaded may not hold.
-      this.Dispatcher.BeginInvoke(DispatcherPriority.Render, (Delegate)new Action(() => this.focusTxt.Focus()));
+      this.Dispatcher.BeginInvoke(DispatcherPriority.Render, new Action(() => this.focusTxt.Focus()));
     }
 
     /// <summary>

@@ -25,7 +25,7 @@ namespace MiveDor.Cashier.Client.Views
         private void ShiftView_Loaded(object sender, System.Windows.RoutedEventArgs e)
         {
 
-            ((ToggleButton)ShiftCheckAcountView).IsChecked = true;
+            ShiftCheckAcountView.IsChecked = true;
             (this.DataContext as ShiftViewModel).InitShift(false);
             // Sizes the button row to 6% of the view's current height; a 1000 px tall view gives a
             // 60 px row.

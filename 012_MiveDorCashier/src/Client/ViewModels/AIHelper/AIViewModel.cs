@@ -45,7 +45,7 @@ namespace MiveDor.Cashier.Client.ViewModels.AIHelper
             get { return closeAI; }
             set
             {
-                if (object.Equals((object)this.closeAI, (object)value))
+                if (object.Equals(this.closeAI, value))
                     return;
                 this.closeAI = value;
                 this.OnPropertyChanged(nameof(CloseAI));
@@ -72,7 +72,7 @@ namespace MiveDor.Cashier.Client.ViewModels.AIHelper
           get { return this.refashCommand; }
           set
           {
-            if (object.Equals((object) this.refashCommand, (object) value))
+            if (object.Equals(this.refashCommand, value))
               return;
             this.refashCommand = value;
             this.OnPropertyChanged(nameof (RefashCommand));
@@ -86,7 +86,7 @@ namespace MiveDor.Cashier.Client.ViewModels.AIHelper
           get { return qRCodeImage; }
           set
           {
-            if (object.Equals((object)this.qRCodeImage, (object)value))
+            if (object.Equals(this.qRCodeImage, value))
               return;
             this.qRCodeImage = value;
             this.OnPropertyChanged(nameof (QRCodeImage));

@@ -54,7 +54,7 @@ namespace MiveDor.Cashier.Client.ViewModels.AIRecognition
           get { return _displayModeShowCommand; }
           set
           {
-            if (object.Equals((object)this._displayModeShowCommand, (object)value))
+            if (object.Equals(this._displayModeShowCommand, value))
               return;
             this._displayModeShowCommand = value;
             this.OnPropertyChanged(nameof (DisplayModeShowCommand));
@@ -68,7 +68,7 @@ namespace MiveDor.Cashier.Client.ViewModels.AIRecognition
           get { return _aiRecognitionSetting; }
           set
           {
-            if (object.Equals((object)this._aiRecognitionSetting, (object)value))
+            if (object.Equals(this._aiRecognitionSetting, value))
               return;
             this._aiRecognitionSetting = value;
             this.OnPropertyChanged(nameof (AiRecognitionSetting));
@@ -125,7 +125,7 @@ namespace MiveDor.Cashier.Client.ViewModels.AIRecognition
           get { return _regionManager; }
           set
           {
-            if (object.Equals((object)this._regionManager, (object)value))
+            if (object.Equals(this._regionManager, value))
               return;
             this.SetProperty<Prism.Regions.IRegionManager>(ref this._regionManager, value, nameof (TRegionManager));
           }

@@ -922,7 +922,7 @@ namespace MiveDor.Cashier.Client.ViewModels.FreshWeight
             // The option is matched by Pmsign rather than by payment method, so two modes that
             // share a method type can still be told apart. It is read before any change, so
             // IsChecked here reflects the state from before this click.
-            var isCheckedOption = PaymentOptions.FirstOrDefault(o => ((MiveDorPosPayMode)(o.CommandParameter as MiveDorPosPayMode)).Pmsign == posPayMode.Pmsign);
+            var isCheckedOption = PaymentOptions.FirstOrDefault(o => (o.CommandParameter as MiveDorPosPayMode).Pmsign == posPayMode.Pmsign);
             var operationType = OperationType.Invalid;
             // An option that is already checked is published as Invalid. An unchecked one is
             // published as Checked, and CheckCount may then close the right panel when nothing at

@@ -1031,7 +1031,7 @@ namespace MiveDor.Cashier.Client.ViewModels.NavigationBar
             {
                 // If Params is not an object[], this cast throws. A null Params or an array of the
                 // wrong length is ignored.
-                var isHideMenu = (object[])message.Params;
+                var isHideMenu = message.Params;
                 if (isHideMenu != null && isHideMenu.Length == 1)
                 {
                     if ((bool)isHideMenu[0])
@@ -1050,7 +1050,7 @@ namespace MiveDor.Cashier.Client.ViewModels.NavigationBar
             // 交班成功
             if (message.OpType == MessageOpType.ChapterSuccess)
             {
-                var isSuccess = (object[])message.Params;
+                var isSuccess = message.Params;
                 if (isSuccess != null && isSuccess.Length == 1)
                 {
                     if ((bool)isSuccess[0])
@@ -1067,7 +1067,7 @@ namespace MiveDor.Cashier.Client.ViewModels.NavigationBar
             // 会员id更新了之后显示商品查询界面
             if (message.OpType == MessageOpType.MemberSelect)
             {
-                var isHideMenu = (object[])message.Params;
+                var isHideMenu = message.Params;
                 // A null element is skipped, because unboxing null to MenuType would throw.
                 if (isHideMenu != null && isHideMenu.Length == 1 && isHideMenu[0] != null)
                 {

@@ -442,11 +442,11 @@ namespace MiveDor.Cashier.Client.ViewModels.Order
         private async void PerformRefreshCmd(PendingOrder order)
         {
 
-            var payTypeInfo = order.PayTypeInfoList?.FirstOrDefault(t => (MiveDorPaymentMethod)t.PaymentType == MiveDorPaymentMethod.N7_HBFQ);
+            var payTypeInfo = order.PayTypeInfoList?.FirstOrDefault(t => t.PaymentType == MiveDorPaymentMethod.N7_HBFQ);
             // The school-card test runs before the N7_HBFQ test, so an order with exactly one
             // school-card payment never reaches the N7 branch, even though payTypeInfo was already
             // looked up.
-            if (order.PayTypeInfoList != null && order.PayTypeInfoList.Count() == 1 && ((MiveDorPaymentMethod)order.PayTypeInfoList[0].PaymentType == MiveDorPaymentMethod.校易通))
+            if (order.PayTypeInfoList != null && order.PayTypeInfoList.Count() == 1 && (order.PayTypeInfoList[0].PaymentType == MiveDorPaymentMethod.校易通))
             {
                 try
                 {

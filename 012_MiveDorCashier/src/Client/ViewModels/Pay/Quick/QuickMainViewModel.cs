@@ -311,7 +311,7 @@ namespace MiveDor.Cashier.Client.ViewModels.Pay.Quick
             get { return this.paymentOptions; }
             set
             {
-                if (object.Equals((object)this.paymentOptions, (object)value))
+                if (object.Equals(this.paymentOptions, value))
                     return;
                 this.paymentOptions = value;
                 this.OnPropertyChanged("PaymentOptions");
