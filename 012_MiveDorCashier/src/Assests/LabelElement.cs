@@ -203,15 +203,13 @@ namespace MiveDor.Cashier.Assests
                 if (isCustomSize)
                 {
                     var genBitmap = ImageUtil.ResizeBitmap(imgTemp, w, h);
-                    var imgBrush = new ImageBrush(CommonMethods.BitmapToBitmapSource(genBitmap));
-                    Background = imgBrush;
+                    Background = new ImageBrush(CommonMethods.BitmapToBitmapSource(genBitmap));
                     Width = w;
                     Height = h;
                 }
                 else
                 {
-                    var imgBrush = new ImageBrush(CommonMethods.BitmapToBitmapSource(imgTemp));
-                    Background = imgBrush;
+                    Background = new ImageBrush(CommonMethods.BitmapToBitmapSource(imgTemp));
                     Width = imgTemp.Width;
                     Height = imgTemp.Height;
                 }

@@ -82,8 +82,7 @@ namespace MiveDor.Cashier.Assests
                         if (actualWidth > maxWidth)
                         {
                             innerScale = maxWidth * 1.0 / actualWidth;
-                            var scaleTransform = new ScaleTransform(innerScale, innerScale);
-                            canvas.RenderTransform = scaleTransform;
+                            canvas.RenderTransform = new ScaleTransform(innerScale, innerScale);
                         }
                         else
                         {

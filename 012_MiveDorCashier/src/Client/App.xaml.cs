@@ -262,8 +262,7 @@ namespace MiveDor.Cashier.Client
         private void TryUpdateLargeObjectHeapCompactionMode(RegistryKey key)
         {
             _logger.Info("检查当前的GCSettings");
-            var valueNames = key.GetValueNames();
-            foreach (var valueName in valueNames)
+            foreach (var valueName in key.GetValueNames())
             {
                 _logger.Info($"{valueName} = {key.GetValue(valueName)}");
             }
@@ -284,8 +283,7 @@ namespace MiveDor.Cashier.Client
             {
                 // Each CLRHost process gets 3 seconds to close its main window before it is
                 // killed. A failure stops the loop and is logged.
-                var processes = Process.GetProcessesByName("CLRHost");
-                foreach (var process in processes)
+                foreach (var process in Process.GetProcessesByName("CLRHost"))
                 {
                     if (!process.HasExited)
                     {

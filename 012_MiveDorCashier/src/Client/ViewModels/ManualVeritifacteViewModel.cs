@@ -194,10 +194,9 @@ namespace MiveDor.Cashier.Client.ViewModels
             try
             {
                 var queryResult = completeArgs.PayQueryResult;
-                var tradeStatus = queryResult.TradeStatus;
                 // Success and Failed return at once, so the uncertain-status save below runs only
                 // for the other statuses.
-                switch (tradeStatus)
+                switch (queryResult.TradeStatus)
                 {
                     case ChannelTradeStatus.Success:
                         OrderVM.OnOrderSuccessComplete();

@@ -772,13 +772,11 @@ namespace MiveDor.Cashier.Client.ViewModels
 
             // 抵扣积分后,剩余的积分值计算
             var    isPointEmpty            = BeforePointValue - exchangingPoint.ToIntEx() < 0 ? BeforePointValue : 0;
-            int remainingPoint = Math.Max(BeforePointValue - exchangingPoint.ToIntEx(), isPointEmpty);
-            AfterPointValue = remainingPoint;
+            AfterPointValue = Math.Max(BeforePointValue - exchangingPoint.ToIntEx(), isPointEmpty);
 
             // 抵扣积分后,剩余的积分金额计算
             var isPointAmountEmpty = (BeforePointAmount - exchangingAmount) < 0 ? BeforePointAmount : 0.00M;
-            decimal remainingPointAmount = Math.Max( BeforePointAmount - exchangingAmount, isPointAmountEmpty );
-            AfterPointAmount = remainingPointAmount;
+            AfterPointAmount = Math.Max( BeforePointAmount - exchangingAmount, isPointAmountEmpty );
 
             IsShowStoreCardPay     = true;
             IsShowCouponCount      = true;

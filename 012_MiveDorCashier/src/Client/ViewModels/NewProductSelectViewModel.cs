@@ -274,8 +274,7 @@ namespace MiveDor.Cashier.Client.ViewModels
                 storeId = ShareData.StoreId,
             };
 
-            var result = _productApi.GetUnifiedProducts(filterParam);
-            return result;
+            return _productApi.GetUnifiedProducts(filterParam);
         }
 
         private void SetOrders(List<ClientGetProductInfoModel> products)

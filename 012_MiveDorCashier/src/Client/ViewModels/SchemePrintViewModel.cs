@@ -112,9 +112,8 @@ namespace MiveDor.Cashier.Client.ViewModels
 
 		private void ChangeOrderType(string schemeTypeValue)
 		{
-			var schemeType = (PriceTagSchemeType)schemeTypeValue.ToInt();
 			// With no default branch, an unknown value leaves the current view in place.
-			switch (schemeType)
+			switch ((PriceTagSchemeType)schemeTypeValue.ToInt())
 			{
 				case PriceTagSchemeType.PriceAdjusting:
 					OrdersView = PriceAdjustingListView;

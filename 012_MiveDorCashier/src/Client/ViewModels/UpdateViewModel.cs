@@ -234,8 +234,7 @@ namespace MiveDor.Cashier.Client.ViewModels
                         _logger.Info("升级程序更新成功");
                     }
 
-                    Process[] myproc = Process.GetProcessesByName("MiveDor.Cashier.Update");
-                    foreach (Process item in myproc)
+                    foreach (Process item in Process.GetProcessesByName("MiveDor.Cashier.Update"))
                     {
                         var startTime = item.StartTime;
                         item.Kill();

@@ -179,8 +179,7 @@ namespace MiveDor.Cashier.Client.Business.Pay
         /// </summary>
         public void Test()
         {
-            ushort index = 3;
-            _haimaPay.Index = index;
+            _haimaPay.Index = 3;
             _haimaPay.Open(new PortParam()
             {
                 ComBaudRate = 9600,

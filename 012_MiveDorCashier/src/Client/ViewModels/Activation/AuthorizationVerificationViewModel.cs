@@ -286,8 +286,7 @@ namespace MiveDor.Cashier.Client.ViewModels.Activation
                 if (!OtherMobilePayAuthResult.qrcode_data.Contains("http"))
                 {
                     IsImage = true;
-                    ImageSource img = ImageHelper.CreateImageByBase64(OtherMobilePayAuthResult.qrcode_data);
-                    WXQRCodeImg = img;
+                    WXQRCodeImg = ImageHelper.CreateImageByBase64(OtherMobilePayAuthResult.qrcode_data);
                 }
                 else
                 {
@@ -381,8 +380,7 @@ namespace MiveDor.Cashier.Client.ViewModels.Activation
                     if (!MobilePayAuthResult.qrcode_data.Contains("http"))
                     {
                         IsImage = true;
-                        ImageSource img = ImageHelper.CreateImageByBase64(MobilePayAuthResult.qrcode_data);
-                        WXQRCodeImg = img;
+                        WXQRCodeImg = ImageHelper.CreateImageByBase64(MobilePayAuthResult.qrcode_data);
                     }
                     else
                     {

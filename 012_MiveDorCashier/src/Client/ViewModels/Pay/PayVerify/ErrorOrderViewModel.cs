@@ -412,9 +412,8 @@ namespace MiveDor.Cashier.Client.ViewModels.Pay.PayVerify
         /// </summary>
         public async Task HandlePendingOrderOnce(CancellationToken cancellationToken)
         {
-            var pendingErrorOrderList = _verificationService.GetPendingErrorOrders();
             // 遍历订单
-            foreach (var order in pendingErrorOrderList)
+            foreach (var order in _verificationService.GetPendingErrorOrders())
             {
                 try
                 {

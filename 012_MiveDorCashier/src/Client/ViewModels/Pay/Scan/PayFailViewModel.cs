@@ -72,8 +72,7 @@ public class PayFailViewModel : MiveDorViewModelBase, INavigationAware
         _journal = navigationContext.NavigationService.Journal;
         if (navigationContext.Parameters.ContainsKey("PayFailMsg"))
         {
-            var failMsg = navigationContext.Parameters.GetValue<string>("PayFailMsg");
-            FailMsg = failMsg;
+            FailMsg = navigationContext.Parameters.GetValue<string>("PayFailMsg");
         }
         // Only the presence of the key switches the button text to retry, even when the passed
         // value is false.
@@ -87,8 +86,7 @@ public class PayFailViewModel : MiveDorViewModelBase, INavigationAware
         ShowFailMsg = FailMsg;
         if (navigationContext.Parameters.ContainsKey("ResultCode"))
         {
-            var ResultCode1 = navigationContext.Parameters.GetValue<string>("ResultCode");
-            ResultCode = ResultCode1;
+            ResultCode = navigationContext.Parameters.GetValue<string>("ResultCode");
             // For "02", the two keyword checks choose which wallet's authorisation message
             // replaces the raw one; any other "02" message is left as it came.
             if (ResultCode == "02")
