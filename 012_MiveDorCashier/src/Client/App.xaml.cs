@@ -1079,8 +1079,8 @@ namespace MiveDor.Cashier.Client
             {
                 await Task.Delay(5000);
 
-                // The cast throws when UserInfo is null or of another type, for example before
-                // login. The catch below logs that and nothing is refreshed.
+                // Reading the token throws when UserInfo is null, for example before login. The
+                // catch below logs that and nothing is refreshed.
                 var param = new Dictionary<string, string>
                 {
                     { "jwt_tokens", Global.UserInfo.loginToken }
