@@ -98,12 +98,12 @@ namespace MiveDor.Cashier.Print
                                         !string.IsNullOrEmpty(content.Content.ToString()))
                                     {
                                         var bytesContent = CharsetUtil.GB18030.GetBytes(content.Content.ToString());
-                                        Pos_add_dll_Pos.POS_WriteFile((IntPtr) _IntPtr, bytesContent,
+                                        Pos_add_dll_Pos.POS_WriteFile(_IntPtr, bytesContent,
                                             (uint) bytesContent.Length);
                                     }
                                     //发送图片的字节数据
                                     var bytesImage = BuildeBitmapData(content.BitmapFile);
-                                    Pos_add_dll_Pos.POS_WriteFile((IntPtr) _IntPtr, bytesImage,
+                                    Pos_add_dll_Pos.POS_WriteFile(_IntPtr, bytesImage,
                                         (uint) bytesImage.Length);
                                 }
                                 break;
@@ -113,12 +113,12 @@ namespace MiveDor.Cashier.Print
                                 if (content.Content != null && !string.IsNullOrEmpty(content.Content.ToString()))
                                 {
                                     var bytesContent = CharsetUtil.GB18030.GetBytes(content.Content.ToString());
-                                    Pos_add_dll_Pos.POS_WriteFile((IntPtr) _IntPtr, bytesContent,
+                                    Pos_add_dll_Pos.POS_WriteFile(_IntPtr, bytesContent,
                                         (uint) bytesContent.Length);
                                 }
                                 //发送图片的字节数据
                                 var bytesImage = BuildeBitmapData(content.BitmapFile);
-                                Pos_add_dll_Pos.POS_WriteFile((IntPtr) _IntPtr, bytesImage, (uint) bytesImage.Length);
+                                Pos_add_dll_Pos.POS_WriteFile(_IntPtr, bytesImage, (uint) bytesImage.Length);
                                 break;
                             }
                         case RowFormat.OneImage:
@@ -126,12 +126,12 @@ namespace MiveDor.Cashier.Print
                                 if (content.Content != null && !string.IsNullOrEmpty(content.Content.ToString()))
                                 {
                                     var bytesContent = CharsetUtil.GB18030.GetBytes(content.Content.ToString());
-                                    Pos_add_dll_Pos.POS_WriteFile((IntPtr) _IntPtr, bytesContent,
+                                    Pos_add_dll_Pos.POS_WriteFile(_IntPtr, bytesContent,
                                         (uint) bytesContent.Length);
                                 }
                                 //发送图片的字节数据
                                 byte[] bytesImage = BuildeBitmapData(content.BitmapFile);
-                                Pos_add_dll_Pos.POS_WriteFile((IntPtr) _IntPtr, bytesImage, (uint) bytesImage.Length);
+                                Pos_add_dll_Pos.POS_WriteFile(_IntPtr, bytesImage, (uint) bytesImage.Length);
                                 break;
                             }
                         default:
@@ -139,7 +139,7 @@ namespace MiveDor.Cashier.Print
                                 // A null Content throws here and ends the job; DoPrint catches it
                                 // and returns a failure.
                                 var bytesContent = CharsetUtil.GB18030.GetBytes(content.Content.ToString());
-                                Pos_add_dll_Pos.POS_WriteFile((IntPtr) _IntPtr, bytesContent, (uint) bytesContent.Length);
+                                Pos_add_dll_Pos.POS_WriteFile(_IntPtr, bytesContent, (uint) bytesContent.Length);
                                 break;
                             }
                     }

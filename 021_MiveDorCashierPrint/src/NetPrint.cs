@@ -98,13 +98,13 @@ namespace MiveDor.Cashier.Print
                                                 !string.IsNullOrEmpty(content.Content.ToString()))
                                             {
                                                 var bytesContent = CharsetUtil.GB18030.GetBytes(content.Content.ToString());
-                                                Pos_add_dll_Pos.POS_WriteFile((IntPtr)_IntPtr, bytesContent,
+                                                Pos_add_dll_Pos.POS_WriteFile(_IntPtr, bytesContent,
                                                     (uint)bytesContent.Length);
                                             }
 
                                             //发送图片的字节数据
                                             byte[] bytesCutImage = BuildeBitmapData(content.BitmapFile);
-                                            Pos_add_dll_Pos.POS_WriteFile((IntPtr)_IntPtr, bytesCutImage, (uint)bytesCutImage.Length);
+                                            Pos_add_dll_Pos.POS_WriteFile(_IntPtr, bytesCutImage, (uint)bytesCutImage.Length);
 
                                         }
                                         break;
@@ -114,12 +114,12 @@ namespace MiveDor.Cashier.Print
                                         if (content.Content != null && !string.IsNullOrEmpty(content.Content.ToString()))
                                         {
                                             var bytesContent = CharsetUtil.GB18030.GetBytes(content.Content.ToString());
-                                            Pos_add_dll_Pos.POS_WriteFile((IntPtr)_IntPtr, bytesContent,
+                                            Pos_add_dll_Pos.POS_WriteFile(_IntPtr, bytesContent,
                                                 (uint)bytesContent.Length);
                                         }
                                         //发送图片的字节数据
                                         byte[] bytesImage = BuildeBitmapData(content.BitmapFile);
-                                        Pos_add_dll_Pos.POS_WriteFile((IntPtr)_IntPtr, bytesImage, (uint)bytesImage.Length);
+                                        Pos_add_dll_Pos.POS_WriteFile(_IntPtr, bytesImage, (uint)bytesImage.Length);
                                         break;
                                     }
                                 case RowFormat.OneImage:
@@ -127,12 +127,12 @@ namespace MiveDor.Cashier.Print
                                         if (content.Content != null && !string.IsNullOrEmpty(content.Content.ToString()))
                                         {
                                             var bytesContent = CharsetUtil.GB18030.GetBytes(content.Content.ToString());
-                                            Pos_add_dll_Pos.POS_WriteFile((IntPtr)_IntPtr, bytesContent,
+                                            Pos_add_dll_Pos.POS_WriteFile(_IntPtr, bytesContent,
                                                 (uint)bytesContent.Length);
                                         }
                                         //发送图片的字节数据
                                         var bytesImage = BuildeBitmapData(content.BitmapFile);
-                                        Pos_add_dll_Pos.POS_WriteFile((IntPtr)_IntPtr, bytesImage, (uint)bytesImage.Length);
+                                        Pos_add_dll_Pos.POS_WriteFile(_IntPtr, bytesImage, (uint)bytesImage.Length);
                                         break;
                                     }
                                 default:
@@ -140,7 +140,7 @@ namespace MiveDor.Cashier.Print
                                         // Non-image rows must have Content; a null Content throws,
                                         // and the catch below stops the rest of the job.
                                         var bytesContent = CharsetUtil.GB18030.GetBytes(content.Content.ToString());
-                                        Pos_add_dll_Pos.POS_WriteFile((IntPtr)_IntPtr, bytesContent, (uint)bytesContent.Length);
+                                        Pos_add_dll_Pos.POS_WriteFile(_IntPtr, bytesContent, (uint)bytesContent.Length);
                                         break;
                                     }
                             }

@@ -141,7 +141,7 @@ public class PayTicket : TicketBase
 				switch (item.TicketKeyType)
 				{
 				case TicketKeyType.StoreName:
-					variableValueTemplate.Value = ((LoginConfirmResultData)Global.UserInfo).user_info.storeName;
+					variableValueTemplate.Value = Global.UserInfo.user_info.storeName;
 					break;
 				case TicketKeyType.OrderType:
 					variableValueTemplate.Value = ((info.OrderType == SaleOrderType.Refund) ? "退款单" : "结账单");

@@ -155,20 +155,20 @@ namespace MiveDor.Cashier.Print
                                     {
                                         bytesContent = CharsetUtil.GB18030.GetBytes(content.Content.ToString());
 
-                                        Pos_add_dll_Pos.POS_WriteFile((IntPtr) _IntPtr, bytesContent,
+                                        Pos_add_dll_Pos.POS_WriteFile(_IntPtr, bytesContent,
                                             (uint) bytesContent.Length);
                                     }
 
                                     //发送图片的字节数据
                                     byte[] bytesImage = BuildeBitmapData(content.BitmapFile);
-                                    Pos_add_dll_Pos.POS_WriteFile((IntPtr) _IntPtr, bytesImage, (uint) bytesImage.Length);
+                                    Pos_add_dll_Pos.POS_WriteFile(_IntPtr, bytesImage, (uint) bytesImage.Length);
                                     break;
                                 }
                             default:
                                 // Non-image rows must carry Content; a null Content throws, and
                                 // the exception is handled below, which ends the rest of the job.
                                 bytesContent = CharsetUtil.GB18030.GetBytes(content.Content.ToString());
-                                Pos_add_dll_Pos.POS_WriteFile((IntPtr) _IntPtr, bytesContent, (uint) bytesContent.Length);
+                                Pos_add_dll_Pos.POS_WriteFile(_IntPtr, bytesContent, (uint) bytesContent.Length);
                                 break;
                         }
                     }

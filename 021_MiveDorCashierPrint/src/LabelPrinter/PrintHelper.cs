@@ -63,7 +63,7 @@ namespace MiveDor.Cashier.Print.LabelPrinter
             }
             else
             {
-                num = ((double) printDpi) / 25.4;
+                num = printDpi / 25.4;
             }
             return (int) (lengthInMm * num);
         }
@@ -80,12 +80,12 @@ namespace MiveDor.Cashier.Print.LabelPrinter
 
         public static int ConvertMmToPixel(int mm)
         {
-            return ((double) ((mm / 25.4) * DpiX)).ToInt(0);
+            return ((mm / 25.4) * DpiX).ToInt(0);
         }
 
         public static int ConvertPixelToHundredthInch(int pixel)
         {
-            return ((double) ((pixel) / ((double) DpiX) * 100.0)).ToInt(0);
+            return ((pixel) / ((double) DpiX) * 100.0).ToInt(0);
         }
 
         public static Tuple<int, int> ComputePrintPosition(int printDpi, int cavasWidth, int cavasHeight, int paperWidth, int paperHeight, int pixelX, int pixelY)
@@ -101,8 +101,8 @@ namespace MiveDor.Cashier.Print.LabelPrinter
         /// </summary>
         private static int MeasureInPaper(int printDpi, int pixelLength, int pixelCavasLength, int paperLengthInMM)
         {
-            double num = (((double) printDpi) / 25.4) * paperLengthInMM;
-            return (int) ((((double) pixelLength) / ((double) pixelCavasLength)) * num);
+            double num = (printDpi / 25.4) * paperLengthInMM;
+            return (int) ((((double) pixelLength) / pixelCavasLength) * num);
         }
 
         public static int GetFontDots(double fontSize)

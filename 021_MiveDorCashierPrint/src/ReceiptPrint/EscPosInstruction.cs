@@ -105,7 +105,7 @@ namespace MiveDor.Cashier.Print.ReceiptPrint
                     byte[] setBitmapData = new byte[5] { 0x1B, 0x2A, 0x00, 0x00, 0x00 };
                     //设置Bit-Mod  0-8点单密度 1-8点双密度 32-24点单密度 33-24点双密度(33 0x21) 
                     //这里是24点密度打印
-                    setBitmapData[2] = (byte)33;
+                    setBitmapData[2] = 33;
                     // Width is sent as a low byte then a high byte, e.g. 300 gives 44 and 1.
                     // Widths of 65536 and above wrap.
                     setBitmapData[3] = (byte)(bitmap.Width % 256);//低位

@@ -370,7 +370,7 @@ namespace MiveDor.Cashier.Print.LabelPrinter.Process
                                             var x2 = x;
                                             // The paired value goes on the next line, 1.2 times
                                             // the measured text height further down.
-                                            var y2 = ((double)(y + txSize.Height * 1.2)).ToInt();
+                                            var y2 = (y + txSize.Height * 1.2).ToInt();
                                             var pairedContent = content.AdaptClone();
                                             pairedContent.data = content.PairedValue;
                                             pairedContent.x = x2;
