@@ -66,10 +66,9 @@ namespace MiveDor.Cashier.Print
             RowTemplateDatas.Add(templateData);
 
             //打印项目
-            var items = values.Where(o => o.Key == TicketKeyType.ItemInfo.ToString()).ToList();
             // Each ItemInfo entry prints as one row, in the same order as the list passed to
             // InitData.
-            foreach (var item in items)
+            foreach (var item in values.Where(o => o.Key == TicketKeyType.ItemInfo.ToString()).ToList())
             {
                 templateData = BuildGiftInfo(item);
                 if (templateData != null)

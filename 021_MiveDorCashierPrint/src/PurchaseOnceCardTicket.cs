@@ -70,8 +70,7 @@ namespace MiveDor.Cashier.Print
             RowTemplateDatas.Add(template);
 
             //计次信息
-            var values = base.values.Where(o => o.Key == TicketKeyType.OnceCarts.ToString()).ToList();
-            foreach (var value in values)
+            foreach (var value in base.values.Where(o => o.Key == TicketKeyType.OnceCarts.ToString()).ToList())
             {
                 // Each value must hold a Tuple of four strings; any other type throws
                 // InvalidCastException and the whole build fails.

@@ -248,8 +248,7 @@ namespace MiveDor.Cashier.Print.LabelPrinter.Process
             _document.PrintPage += Document_PrintPage;
             _document.BeginPrint += Document_BeginPrint;
 
-            var controller = new StandardPrintController();
-            _document.PrintController = controller;
+            _document.PrintController = new StandardPrintController();
             //标签画布宽
             _labelWidth = ConvertMmToDeviceUnitValue(Data.width);
             //标签画布高
