@@ -418,7 +418,7 @@ public class BetchInStockViewModel : ProductBaseViewModel, INavigationAware, IHa
 
         LoadingWindowHelper.ShowLoading("");
 
-        Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.ContextIdle, (Action)(() =>
+        Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.ContextIdle, () =>
         {
             try
             {
@@ -438,7 +438,7 @@ public class BetchInStockViewModel : ProductBaseViewModel, INavigationAware, IHa
                 LoadingWindowHelper.CloseLoading();
                 _logger.Error($@"批量入库选商品异常：{e}");
             }
-        })).Completed += (sender, e) =>
+        }).Completed += (sender, e) =>
         {
             RefshSelectState();
             CaleType();
@@ -1045,12 +1045,12 @@ public class BetchInStockViewModel : ProductBaseViewModel, INavigationAware, IHa
                 // Choosing the "other" type before any reason exists reverts the combo to the
                 // previous item on a later dispatcher pass. The reason dialog still opens.
                 // TypeSelectCallBack then selects the item once a reason is given.
-                Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.ContextIdle, (Action)(() =>
+                Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.ContextIdle, () =>
                 {
                     //stackpanel联动combobox会死循环，所以用delay解决
                     Task.Delay(5).Wait();
                     SelectedItem = oldComboxItem;
-                }));
+                });
             }
             ShowOrtherView();
         }
@@ -1275,7 +1275,7 @@ public class BetchInStockViewModel : ProductBaseViewModel, INavigationAware, IHa
         LoadingWindowHelper.ShowLoading("");
         try
         {
-            Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.ContextIdle, (Action)(() =>
+            Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.ContextIdle, () =>
             {
                 foreach (SelectProductModelDto item in products)
                 {
@@ -1310,7 +1310,7 @@ public class BetchInStockViewModel : ProductBaseViewModel, INavigationAware, IHa
                     }
                     BetchInOrOutStockInfos.Add(model);
                 }
-            })).Completed += (sender, e) =>
+            }).Completed += (sender, e) =>
             {
                 RefshSelectState();
                 CaleType();
