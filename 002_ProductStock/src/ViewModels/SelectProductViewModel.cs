@@ -926,8 +926,7 @@ namespace Product.Stock.ViewModels
                 MasterSpecId = masterSpecId;
             }
 
-            var weightWay = parameters?.GetValue<string>("weightWay");
-            _weightWay = weightWay;
+            _weightWay = parameters?.GetValue<string>("weightWay");
 
             // 初始化分类和商品
             InitCategroy();

@@ -779,8 +779,7 @@ namespace Product.Stock.ViewModels
                     QueryDb();
                     if (item != null)
                     {
-                        var temp = StockDtos.Where(x => x.SpecId == item.SpecId).FirstOrDefault();
-                        StockSelectedItem = temp;
+                        StockSelectedItem = StockDtos.Where(x => x.SpecId == item.SpecId).FirstOrDefault();
                     }
                 });
             }, _cts.Token);

@@ -810,8 +810,7 @@ public class BetchInStockViewModel : ProductBaseViewModel, INavigationAware, IHa
                 model.BusinessNo = batchWarehouseInResponse.InboundResponse.businessNo;
             }
             model.ReceiptList = new ObservableCollection<InvReceiptDetailInfo>();
-            var SelectedInfo = BetchInOrOutStockInfos.Where(t => t.IsSelected);
-            foreach (BetchInOrOutStockInfo info in SelectedInfo)
+            foreach (BetchInOrOutStockInfo info in BetchInOrOutStockInfos.Where(t => t.IsSelected))
             {
                 InvReceiptDetailInfo receiptDetailInfo = new InvReceiptDetailInfo
                 {

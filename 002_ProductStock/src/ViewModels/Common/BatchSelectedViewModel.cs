@@ -210,8 +210,7 @@ namespace Product.Stock.ViewModels.Common
             sortFiled = "";
             // Navigation reads only SpecId and Batch. num keeps its earlier value, which starts at
             // 0.
-            var spid = navigationContext.Parameters.GetValue<long>("SpecId");
-            specId = spid;
+            specId = navigationContext.Parameters.GetValue<long>("SpecId");
             var oldBatch = navigationContext.Parameters.GetValue<QueryBatchList_InventoryBatch>("Batch");
             if (oldBatch != null)
             {
@@ -325,12 +324,9 @@ namespace Product.Stock.ViewModels.Common
         public void OnDialogOpened(IDialogParameters parameters)
         {
             sortFiled = "";
-            var spid = parameters.GetValue<long>("SpecId");
-            specId = spid;
-            var n = parameters.GetValue<decimal>("Num");
-            num = n;
-            var t = parameters.GetValue<decimal>("Total");
-            total=t;
+            specId = parameters.GetValue<long>("SpecId");
+            num = parameters.GetValue<decimal>("Num");
+            total=parameters.GetValue<decimal>("Total");
             var oldBatch = parameters.GetValue<QueryBatchList_InventoryBatch>("Batch");
             if (oldBatch != null)
             {

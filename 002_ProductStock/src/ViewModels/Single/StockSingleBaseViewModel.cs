@@ -339,8 +339,7 @@ namespace Product.Stock.ViewModels.Single
             {
                 InTypeList = new ObservableCollection<ComboxItemModel>();
                 var bType = GetBussnissType();
-                List<InvOperateDictResultModel> response = await GetStockType(bType);
-                List<InvOperateDictResultModel> data = response;
+                List<InvOperateDictResultModel> data = await GetStockType(bType);
                 if (data.IsNotNullAndEmpty())
                 {
                     Application.Current.Dispatcher.Invoke(() =>
