@@ -64,13 +64,13 @@ namespace MiveDor.Cashier.UI.Controls
 
         private void Timer_Elapsed(object sender, ElapsedEventArgs e)
         {
-            Dispatcher.Invoke((Action)(() =>
+            Dispatcher.Invoke(() =>
             {
                 ShowNextImage();
                 // Only indexes 0 and 1 have a button, so at index 2 and above both are unchecked.
                 radBtn1.IsChecked = _imageIndex == 0;
                 radBtn2.IsChecked = _imageIndex == 1;
-            }));
+            });
         }
 
         private void ShowNextImage()

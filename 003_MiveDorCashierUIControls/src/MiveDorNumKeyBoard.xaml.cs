@@ -45,7 +45,7 @@ namespace MiveDor.Cashier.UI.Controls
 
         public object EnterCommandParameter
         {
-            get { return (object)GetValue(EnterCommandParameterProperty); }
+            get { return GetValue(EnterCommandParameterProperty); }
             set { SetValue(EnterCommandParameterProperty, value); }
         }
 

@@ -56,7 +56,7 @@ namespace MiveDor.Cashier.UI.Controls
                                 long num2 = long.Parse(this.Text);
                                 // The range is inclusive. With MinValue 0 and MaxValue 100, typing
                                 // "101" brings back the previous text.
-                                if (num2 <= (long)this.MaxValue && num2 >= (long)this.MinValue)
+                                if (num2 <= this.MaxValue && num2 >= this.MinValue)
                                 {
                                     this.oldText = this.Text;
                                 }

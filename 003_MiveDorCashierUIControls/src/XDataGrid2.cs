@@ -172,7 +172,7 @@ namespace MiveDor.Cashier.UI.Controls
         /// </summary>
         public object TotalRowSource
         {
-            get { return (object)GetValue(TotalRowSourceProperty); }
+            get { return GetValue(TotalRowSourceProperty); }
             set { SetValue(TotalRowSourceProperty, value); }
         }
 

@@ -31,7 +31,7 @@ namespace MiveDor.Cashier.UI.Controls.Converters
             {
                 return exact;
             }
-            return DateTime.TryParse(text, culture, DateTimeStyles.None, out var date) ? date : (object)null;
+            return DateTime.TryParse(text, culture, DateTimeStyles.None, out var date) ? date : null;
         }
     }
 }

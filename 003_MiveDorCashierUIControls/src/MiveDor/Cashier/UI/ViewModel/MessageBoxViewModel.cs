@@ -23,7 +23,7 @@ namespace MiveDor.Cashier.UI.ViewModel
         {
             YesCommand = new DelegateCommand(() => Choose(true));
             NoCommand = new DelegateCommand(() => Choose(false));
-            CancelCommand = new DelegateCommand(() => Choose(ButtonType == MessageBoxButton.YesNoCancel ? (bool?)null : false));
+            CancelCommand = new DelegateCommand(() => Choose(ButtonType == MessageBoxButton.YesNoCancel ? null : false));
         }
 
         /// <summary>
