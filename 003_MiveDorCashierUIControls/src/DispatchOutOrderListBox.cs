@@ -13,8 +13,7 @@ namespace MiveDor.Cashier.UI.Controls
         /// </summary>
         protected override DependencyObject GetContainerForItemOverride()
         {
-            StoreOrderListBoxItemBase item = new StoreOrderListBoxItemBase(this);
-            return item;
+            return new StoreOrderListBoxItemBase(this);
         }
     }
 }

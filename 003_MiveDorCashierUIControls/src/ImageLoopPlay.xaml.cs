@@ -83,8 +83,7 @@ namespace MiveDor.Cashier.UI.Controls
             // the order is 1, 2, 0, 1; with one image it stays at 0.
             if (_imageIndex++ >= Images.Count - 1) _imageIndex = 0;
 
-            var b = ResourceUtil.BuilditmapImage(Images[_imageIndex]);
-            image1.Source = b;
+            image1.Source = ResourceUtil.BuilditmapImage(Images[_imageIndex]);
         }
     }
 }

@@ -102,8 +102,7 @@ namespace MiveDor.Cashier.UI.Controls
 
         protected override DependencyObject GetContainerForItemOverride()
         {
-            PriceIncreaseListItem item = new PriceIncreaseListItem(this);
-            return item;
+            return new PriceIncreaseListItem(this);
         }
 
         protected override void OnItemsChanged(NotifyCollectionChangedEventArgs e)

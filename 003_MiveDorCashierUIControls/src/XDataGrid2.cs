@@ -422,8 +422,7 @@ namespace MiveDor.Cashier.UI.Controls
 
         private Pager GetPager()
         {
-            Pager pager = this.GetTemplateChild(PART_Pager) as Pager;
-            return pager;
+            return this.GetTemplateChild(PART_Pager) as Pager;
         }
 
         /// <summary>
@@ -569,8 +568,7 @@ namespace MiveDor.Cashier.UI.Controls
         }
         private DataGrid GetRightFrozenDataGrid()
         {
-            DataGrid rightFrozenDataGrid = this.GetTemplateChild(PART_RightFrozenDataGrid) as DataGrid;
-            return rightFrozenDataGrid;
+            return this.GetTemplateChild(PART_RightFrozenDataGrid) as DataGrid;
         }
 
         /// <summary>
