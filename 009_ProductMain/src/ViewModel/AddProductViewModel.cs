@@ -2135,7 +2135,7 @@ namespace Product.Main.ViewModel
                     {
                         product.tagList.Add(new ProductTagVo()
                         {
-                            tagId = string.IsNullOrEmpty(tag.Id) ? (long?)null : tag.Id.ToLong(),
+                            tagId = string.IsNullOrEmpty(tag.Id) ? null : tag.Id.ToLong(),
                             tagName = tag.Name
                         });
                     }

@@ -1125,7 +1125,7 @@ namespace Product.Main.ViewModel
             if (OrderName == 0)
             {
                 var order = new BatchOrderBase<List<BetchAddProductModel>>();
-                order.CreateUserName = ((LoginConfirmResultData)Global.UserInfo).merchantName;
+                order.CreateUserName = Global.UserInfo.merchantName;
                 order.CreateDateTime = DateTime.Now;
                 order.Data = OriginProductSouce.ToList();
                 // The parked list is stored as JSON. InitOrder deserializes it back into new

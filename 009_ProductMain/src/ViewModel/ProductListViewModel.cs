@@ -903,10 +903,10 @@ namespace Product.Main.ViewModel
         {
             // Invoke on the dispatcher lets callers show a toast after an await, whatever thread
             // they resume on.
-            Application.Current.Dispatcher.Invoke((Action)(() =>
+            Application.Current.Dispatcher.Invoke(() =>
             {
                 Toast.Show(message);
-            }));
+            });
         }
 
         public async Task<ProductResBase<ProductDeleteResultModel>> DeleteProducts(List<long> productIds, bool deleteConfirmFlag = false)

@@ -257,7 +257,7 @@ namespace Product.Main.ViewModel.MultipleSpec
                 CustomTitle = "确认要删除多规格关系？",
                 SpVisibility = System.Windows.Visibility.Collapsed,
                 ConfirmText = "确定删除",
-                ConfirmButtonBackground = (System.Windows.Media.Brush)(new System.Windows.Media.SolidColorBrush((System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString("#F33B04")))
+                ConfirmButtonBackground = new System.Windows.Media.SolidColorBrush((System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString("#F33B04"))
             };
             // A closed window (null) counts as cancel.
             return tipWin.ShowDialog() == true;

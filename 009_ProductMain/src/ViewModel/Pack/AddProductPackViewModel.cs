@@ -82,7 +82,7 @@ namespace Product.Main.ViewModel.Pack
             get => this._packProductContact;
             set
             {
-                if (object.Equals((object)this._packProductContact, (object)value))
+                if (object.Equals(this._packProductContact, value))
                     return;
                 this._packProductContact = value;
                 this.OnPropertyChanged(nameof(this.BoxSelectClickCommand));
@@ -170,7 +170,7 @@ namespace Product.Main.ViewModel.Pack
             get => this._scanBarCodeProduct;
             set
             {
-                if (object.Equals((object)this._scanBarCodeProduct, (object)value))
+                if (object.Equals(this._scanBarCodeProduct, value))
                     return;
                 this._scanBarCodeProduct = value;
                 this.OnPropertyChanged(nameof(this.ScanBarCodeProduct));
@@ -209,7 +209,7 @@ namespace Product.Main.ViewModel.Pack
             get => this._productList;
             set
             {
-                if (object.Equals((object)this._productList, (object)value))
+                if (object.Equals(this._productList, value))
                     return;
                 this._productList = value;
                 this.OnPropertyChanged(nameof(this.ProductList));
@@ -272,7 +272,7 @@ namespace Product.Main.ViewModel.Pack
             reqModel.ProductId = PackProductContact.SlaveId;
             reqModel.ProductName = PackProductContact.SlaveName;
             reqModel.ProductSpecId = PackProductContact.SlaveSpecId;
-            reqModel.StoreId = ((LoginConfirmResultData)Global.UserInfo).user_info.storeId;
+            reqModel.StoreId = Global.UserInfo.user_info.storeId;
             reqModel.Total = PackProductContact.SlaveNum;
 
             // Only an edit sends the existing Id. Without it, the server treats the request as a

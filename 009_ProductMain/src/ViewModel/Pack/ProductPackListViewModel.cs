@@ -434,7 +434,7 @@ namespace Product.Main.ViewModel.Pack
                 CustomTitle = "确认要删除箱单关系？",
                 SpVisibility = System.Windows.Visibility.Collapsed,
                 ConfirmText = "确定删除",
-                ConfirmButtonBackground = (System.Windows.Media.Brush)(new System.Windows.Media.SolidColorBrush((System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString("#F33B04")))
+                ConfirmButtonBackground = new System.Windows.Media.SolidColorBrush((System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString("#F33B04"))
             };
             var diag = tipWin.ShowDialog();
             // ShowDialog returns a nullable bool. A closed window (null) counts as cancel.

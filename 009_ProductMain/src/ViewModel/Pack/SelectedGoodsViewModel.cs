@@ -95,7 +95,7 @@ namespace Product.Main.ViewModel.Pack
 
         public void OnDialogOpened(IDialogParameters parameters)
         {
-            _pType = parameters.TryGetValue("pType", out int pType) ? pType : (int?)null;
+            _pType = parameters.TryGetValue("pType", out int pType) ? pType : null;
             SearchText = string.Empty;
             Search();
         }
