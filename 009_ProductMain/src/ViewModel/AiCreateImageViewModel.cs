@@ -432,8 +432,7 @@ namespace Product.Main.ViewModel
         /// </summary>
         private async void QueryAiHistory()
         {
-            var res = await _productAddService.AiHistory();
-            var result = res;
+            var result = await _productAddService.AiHistory();
             if (result != null && result.success)
             {
                 // This can be reached from a thread-pool continuation, and ImageItems is bound to

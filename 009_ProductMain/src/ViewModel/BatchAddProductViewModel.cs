@@ -660,8 +660,7 @@ namespace Product.Main.ViewModel
             try
             {
                 LoadingWindowHelper.ShowLoading();
-                CloudGoodsLibraryResponseDto response = await _productService.QueryCloudGoodsInfo(code);
-                var res = response;
+                var res = await _productService.QueryCloudGoodsInfo(code);
                 if (res.Success && res.ObjData != null)
                 {
                     // Matches the catalogue's unit text against the local unit names. When nothing

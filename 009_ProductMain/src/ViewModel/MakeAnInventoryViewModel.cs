@@ -236,8 +236,7 @@ namespace Product.Main.ViewModel
                     // keeps its previous value for this keystroke.
                     if (dotIndex != -1 && (value.Length - dotIndex - 1) > 4)
                     {
-                        var truncated = value.Substring(0, dotIndex + 5);
-                        _afterAvgPurchasePriceDisplay = truncated;
+                        _afterAvgPurchasePriceDisplay = value.Substring(0, dotIndex + 5);
                         OnPropertyChanged(nameof(AfterAvgPurchasePriceDisplay));
                         return;
                     }
