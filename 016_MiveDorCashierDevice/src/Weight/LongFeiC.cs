@@ -197,8 +197,7 @@ namespace MiveDor.Cashier.Device.Weight
             int zx = Pos_ad_dll_Lf.read_standard_stdcall(bs);
             // Every read is logged, including empty results.
             LogManager.WriteLog($"龙飞读取结果<{zx}>重量<{bs}>");
-            var re = bs.ToString();
-            return re;
+            return bs.ToString();
         }
     }
 }

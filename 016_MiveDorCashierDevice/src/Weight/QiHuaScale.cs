@@ -410,9 +410,8 @@ namespace MiveDor.Cashier.Device.Weight
                 // 发送预置皮重命令
                 string presetCmd = string.Format("pTARE:{0:0.000}\r\n", tareWeight);
                 byte[] presetCmdBytes = System.Text.Encoding.ASCII.GetBytes(presetCmd);
-                bool sendResult = SerialPort.Send(presetCmdBytes);
 
-                return sendResult;
+                return SerialPort.Send(presetCmdBytes);
             }
             catch (Exception ex)
             {

@@ -177,8 +177,7 @@ namespace MiveDor.Cashier.Device.Weight.Scale.PricingScales
                 weight = (StringUtils.GetDecimal(weightStatusStr.Replace(" ", string.Empty).Replace(",", "."))/1000);
                 weight = NumberUtil.RoundFixed(weight, 3);
             }
-            WeightData weightData = new WeightData { Status = status, Weight=weight};
-            return weightData;
+            return new WeightData { Status = status, Weight=weight};
         }
 
 

@@ -129,8 +129,7 @@ namespace ZalroNia.BarcodeScale.BarcodeScale
 
         public override string GetInstallUrl()
         {
-            var downloadUrl = @"http://static.example/tools/MTScaleAPI.zip";
-            return downloadUrl;
+            return @"http://static.example/tools/MTScaleAPI.zip";
         }
 
         public override bool GenerateHotKeyFile(List<ScaleProduct> scaleProducts, BarCodeConfig barcodeConfig)
