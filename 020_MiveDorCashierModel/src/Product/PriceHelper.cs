@@ -58,8 +58,7 @@ public static class PriceHelper
     /// </summary>
     public static decimal RoundAmount(decimal value)
     {
-        var result = NumberUtil.RoundFixed(value, 2);
-        return result;
+        return NumberUtil.RoundFixed(value, 2);
     }
 
     /// <summary>
