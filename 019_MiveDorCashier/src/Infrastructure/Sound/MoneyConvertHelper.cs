@@ -22,7 +22,7 @@ namespace MiveDor.Cashier.Infrastructure.Sound
         /// <returns></returns>
         public static decimal FenToYuan(int fen)
         {
-            return decimal.Round((decimal)fen / (decimal)(100.0), DecimalPlaces);
+            return decimal.Round(fen / (decimal)(100.0), DecimalPlaces);
         }
         /// <summary>
         /// 分转元
@@ -34,7 +34,7 @@ namespace MiveDor.Cashier.Infrastructure.Sound
         {
             try
             {
-                return decimal.Round((decimal)int.Parse(fen) / (decimal)(100.0), decimalPlaces);
+                return decimal.Round(int.Parse(fen) / (decimal)(100.0), decimalPlaces);
             }
             catch (Exception)
             {

@@ -92,7 +92,7 @@ public class ScreenWorkArea : LogBase
             var xx = GetDeviceCaps(hdc, HORZRES);
             // Physical desktop width divided by the reported width, e.g. 1920 / 1536 = 1.25 at
             // 125% scaling.
-            float ScreenScalingFactor = (float)GetDeviceCaps(hdc, DESKTOPHORZRES) / (float)GetDeviceCaps(hdc, HORZRES);
+            float ScreenScalingFactor = (float)GetDeviceCaps(hdc, DESKTOPHORZRES) / GetDeviceCaps(hdc, HORZRES);
             ReleaseDC(IntPtr.Zero, hdc);
             return ScreenScalingFactor; //返回缩放比例计算值   
         }
@@ -102,7 +102,7 @@ public class ScreenWorkArea : LogBase
         get
         {
             IntPtr hdc = GetDC(IntPtr.Zero);
-            float ScreenScalingFactor = (float)GetDeviceCaps(hdc, DESKTOPVERTRES) / (float)GetDeviceCaps(hdc, VERTRES);
+            float ScreenScalingFactor = (float)GetDeviceCaps(hdc, DESKTOPVERTRES) / GetDeviceCaps(hdc, VERTRES);
             ReleaseDC(IntPtr.Zero, hdc);
             return ScreenScalingFactor; //返回缩放比例计算值   
         }

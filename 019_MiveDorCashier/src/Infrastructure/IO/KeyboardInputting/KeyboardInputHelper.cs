@@ -71,7 +71,7 @@ namespace MiveDor.Cashier.Infrastructure.IO.KeyboardInputting
         {
             if (key >= Key.D0 && key <= Key.D9)
             {
-                return ((int)(key - Key.D0)).ToString();
+                return (key - Key.D0).ToString();
             }
             return key.ToString();
         }

@@ -114,7 +114,7 @@ namespace MiveDor.Cashier.Infrastructure.Security.SM
       if (rs.Length < _rsLength)
       {
         var result = new byte[_rsLength];
-        Arrays.Fill(result, (byte) 0);
+        Arrays.Fill(result, 0);
         Buffer.BlockCopy(rs, 0, result, _rsLength - rs.Length, rs.Length);
         return result;
       }
