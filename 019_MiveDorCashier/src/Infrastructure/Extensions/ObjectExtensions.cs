@@ -66,8 +66,7 @@ namespace MiveDor.Cashier.Infrastructure.Extensions
                 // machine. Two bytes are sign-extended, so {0xFF,0xFF} gives -1. Three bytes are
                 // zero-padded and never negative.
                 if (bytes == null || bytes.Length < 1) return defaultValue;
-                var len = bytes.Length;
-                switch (len)
+                switch (bytes.Length)
                 {
                     case 1: return bytes[0];
                     case 2: return BitConverter.ToInt16(bytes, 0);
@@ -295,8 +294,7 @@ namespace MiveDor.Cashier.Infrastructure.Extensions
             // they are copied in the loop below.
             var target = (T)source.Adapt(source.GetType(), source.GetType());
             //克隆Mapster.AdaptIgnoreAttribute属性
-            var properties = source.GetType().GetProperties();
-            foreach (var propertyInfo in properties)
+            foreach (var propertyInfo in source.GetType().GetProperties())
             {
                 if (propertyInfo.IsDefined(typeof(AdaptIgnoreAttribute), false))
                 {
@@ -424,9 +422,8 @@ namespace MiveDor.Cashier.Infrastructure.Extensions
             }
 
             var dictionary = new Dictionary<string, object>();
-            var properties = target.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public);
 
-            foreach (var property in properties)
+            foreach (var property in target.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public))
             {
                 var value = property.GetValue(target, null);
                 // Unlike ObjToDictionary, null values are kept here, and values are boxed but not

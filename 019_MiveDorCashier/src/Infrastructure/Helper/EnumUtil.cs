@@ -14,8 +14,7 @@ namespace MiveDor.Cashier.Infrastructure.Helper
         public static List<EnumMetaAttribute> GetEnumMetas(System.Type enumType)
         {
             List<EnumMetaAttribute> metaList = new List<EnumMetaAttribute>();
-            System.Reflection.FieldInfo[] fis = enumType.GetFields();
-            foreach (var fi in fis)
+            foreach (var fi in enumType.GetFields())
             {
                 //筛选有EnumMetaAttribute自定义属性的枚举项
                 var attrType = typeof(EnumMetaAttribute);

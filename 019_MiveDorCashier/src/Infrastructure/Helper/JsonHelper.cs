@@ -54,8 +54,7 @@ namespace MiveDor.Cashier.Infrastructure.Helper
             using (var reader = new StreamReader(filePath, encoding))
             {
                 var json = reader.ReadToEnd();
-                var obj = Deserialize<T>(json);
-                return obj;
+                return Deserialize<T>(json);
             }
         }
 

@@ -19,8 +19,7 @@ namespace MiveDor.Cashier.Infrastructure.Helper
             if (model == null)
                 return dictionary;
 
-            var properties = model.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance);
-            foreach (var property in properties)
+            foreach (var property in model.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance))
             {
                 if (ignorePropertyNames.Contains(property.Name))
                     continue;

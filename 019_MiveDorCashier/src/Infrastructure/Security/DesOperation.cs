@@ -37,9 +37,7 @@ namespace MiveDor.Cashier.Infrastructure.Security
                             cryptoStream.FlushFinalBlock();
                         }
 
-                        var decryptedValue = Encoding.UTF8.GetString(memoryStream.ToArray());
-
-                        return decryptedValue;
+                        return Encoding.UTF8.GetString(memoryStream.ToArray());
                     }
                 }
             }
@@ -71,9 +69,7 @@ namespace MiveDor.Cashier.Infrastructure.Security
                             cryptoStream.FlushFinalBlock();
                         }
 
-                        var encryptedValue = Convert.ToBase64String(memoryStream.ToArray());
-
-                        return encryptedValue;
+                        return Convert.ToBase64String(memoryStream.ToArray());
                     }
                 }
             }

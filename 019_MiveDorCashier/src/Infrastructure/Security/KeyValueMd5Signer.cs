@@ -27,8 +27,7 @@ namespace MiveDor.Cashier.Infrastructure.Security
             _logger.Debug("待签名串为：" + signString1 + "&" + keyName + "=***");
             var signString3 = Md5Util.Md5(signString2, _upperCase);
             _logger.Debug("计算的签名为：" + signString3);
-            var sign = signString3;
-            return sign;
+            return signString3;
         }
         private static readonly Logger _logger = LogManager.GetCurrentClassLogger();
     }

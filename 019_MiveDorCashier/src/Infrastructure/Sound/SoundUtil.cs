@@ -221,8 +221,7 @@ namespace MiveDor.Cashier.Infrastructure.Sound
             }
             else
             {
-                string chineseB = SoundUtil.ConvertToChinese(double.Parse(playMoney));
-                foreach (char b in chineseB)
+                foreach (char b in SoundUtil.ConvertToChinese(double.Parse(playMoney)))
                 {
                     list.Add(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources", "Sounds", $"{b}.mp3"));
                 }
