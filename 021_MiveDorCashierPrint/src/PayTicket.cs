@@ -480,11 +480,11 @@ public class PayTicket : TicketBase
 		}
 		RowTemplate rowTemplate = BuildRowLeftRight(new ColumnTemplate
 		{
-			Percent = 50,
+			Percent = ColumnPercent1,
 			Content = title
 		}, new ColumnTemplate
 		{
-			Percent = 50,
+			Percent = ColumnPercent2,
 			Content = text
 		});
 		base.RowTemplateDatas.Add(rowTemplate);
@@ -1193,11 +1193,11 @@ public class PayTicket : TicketBase
 			{
 				RowTemplate item3 = BuildRowLeftRight(new ColumnTemplate
 				{
-					Percent = 70,
+					Percent = DoubleColumnsLeftPercent,
 					Content = item2.First().cname
 				}, new ColumnTemplate
 				{
-					Percent = 30,
+					Percent = DoubleColumnsRightPercnet,
 					Content = $"x {item2.Count()}"
 				});
 				base.RowTemplateDatas.AddIfNotNull(item3);
@@ -1276,14 +1276,14 @@ public class PayTicket : TicketBase
 		{
 			AlignStyle = AlignStyle.Left,
 			Content = array[0] + "：",
-			Percent = 50
+			Percent = ColumnPercent1
 		};
 		list.Add(item);
 		item = new ColumnTemplate
 		{
 			AlignStyle = AlignStyle.Right,
 			Content = (array[1] ?? ""),
-			Percent = 50
+			Percent = ColumnPercent2
 		};
 		list.Add(item);
 		return new RowTemplate
@@ -1295,8 +1295,8 @@ public class PayTicket : TicketBase
 			LineStyle = LineStyle.Normal,
 			Content = list,
 			Prefix = "",
-			Percent = 70,
-			Percent2 = 30
+			Percent = DoubleColumnsLeftPercent,
+			Percent2 = DoubleColumnsRightPercnet
 		};
 	}
 

@@ -63,24 +63,24 @@ namespace MiveDor.Cashier.Print.LabelPrinter
             }
             else
             {
-                num = printDpi / 25.4;
+                num = printDpi / MmPerInch;
             }
             return (int) (lengthInMm * num);
         }
 
         public static int ConvertMmToHundredthInch(int mm)
         {
-            return Math.Floor(mm / 25.4 * 100.0).ToInt(0);
+            return Math.Floor(mm / MmPerInch * 100.0).ToInt(0);
         }
 
         public static int ConvertFontPoundToHundredthInch(int pound)
         {
-            return Math.Floor((double) (pound * 0.013888888888888888 * 100.0)).ToInt(0);
+            return Math.Floor((double) (pound * OnePoundInInch * 100.0)).ToInt(0);
         }
 
         public static int ConvertMmToPixel(int mm)
         {
-            return ((mm / 25.4) * DpiX).ToInt(0);
+            return ((mm / MmPerInch) * DpiX).ToInt(0);
         }
 
         public static int ConvertPixelToHundredthInch(int pixel)
@@ -101,7 +101,7 @@ namespace MiveDor.Cashier.Print.LabelPrinter
         /// </summary>
         private static int MeasureInPaper(int printDpi, int pixelLength, int pixelCavasLength, int paperLengthInMM)
         {
-            double num = (printDpi / 25.4) * paperLengthInMM;
+            double num = (printDpi / MmPerInch) * paperLengthInMM;
             return (int) ((((double) pixelLength) / pixelCavasLength) * num);
         }
 
@@ -114,12 +114,12 @@ namespace MiveDor.Cashier.Print.LabelPrinter
         public static float ConvertFontSizePixelToPound(double fontSizeInPx)
         {
             // Pixels at 96 DPI converted to points: 16 px gives 12 pt.
-            return (float) ((((fontSizeInPx / 96.0) / 0.013888888888888888)));
+            return (float) ((((fontSizeInPx / 96.0) / OnePoundInInch)));
         }
 
         public static float ConvertFontSizePixelToMm(double fontSizeInPx)
         {
-            return (float) (fontSizeInPx / 96.0 * 25.4);
+            return (float) (fontSizeInPx / 96.0 * MmPerInch);
         }
 
         public static int GetFontMultiplication(double fontSizePixel)
@@ -148,7 +148,7 @@ namespace MiveDor.Cashier.Print.LabelPrinter
                 // Scales the point size for the screen DPI against 192 and the printer DPI against
                 // 203, then applies a 0.94 correction; at 96 screen DPI and 203 printer DPI, 12 pt
                 // becomes 22.56.
-                float suitableFontSizePixel = (float)( ( (float)(num5) * 192 / graph.DpiX * (printerDpi / 203f)));
+                float suitableFontSizePixel = (float)( ( (float)(num5) * FineWindowsFontSizeScreenDpi / graph.DpiX * (printerDpi / 203f)));
                 suitableFontSizePixel *= FineWindowsFontSizeFactor;
                 font = new Font(family, suitableFontSizePixel, fontStyle == MiveDor.Cashier.Common.Enums.FontStyle.BOLD ? System.Drawing.FontStyle.Bold : System.Drawing.FontStyle.Regular);
                
