@@ -1071,7 +1071,7 @@ namespace Product.Stock.ViewModels
             // Child lookup compares the parent id as text against the main category's string Id,
             // so both must format the same way, for example ParentId 12 matches Id "12" but not
             // "012".
-            var result = _allCategoryList.FindAll(f => f.PcLevel == 2 && f.ParentId.ToString() == model.Id);
+            var result = _allCategoryList.FindAll(f => f.PcLevel == SecondCategoryLevel && f.ParentId.ToString() == model.Id);
             model.ChildNodes = result;
             if (result.Any())
             {

@@ -53,7 +53,7 @@ namespace MiveDor.Cashier.Device.Weight.PricingScales.DaHua
         /// 重量数据长度（非标二进制模式下的默认值）
         /// </summary>
         private static readonly int ResponsiveDataLength =
-            ResponsiveStartSign.Length + 6 + ResponsiveEndSign.Length;
+            ResponsiveStartSign.Length + ResponsiveWeightLength + ResponsiveEndSign.Length;
 
         private const int ResponsiveWeightLength = 6;
         private const int ResponsiveMaxWait = 200;

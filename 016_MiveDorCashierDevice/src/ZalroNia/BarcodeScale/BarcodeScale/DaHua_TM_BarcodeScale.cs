@@ -179,7 +179,7 @@ namespace ZalroNia.BarcodeScale.BarcodeScale
                         //从4000往下查找未占用的PLU码
                         for (int i = 4000; i>0 ; i--)
                         {
-                            var pluCode = i.ToString().PadLeft(4, '0');
+                            var pluCode = i.ToString().PadLeft(MaxPluLength, '0');
                             if (!pluSet.Contains(pluCode))
                             {
                                 autoGeneratePlus[plusIndex++] = pluCode;
@@ -248,7 +248,7 @@ namespace ZalroNia.BarcodeScale.BarcodeScale
             }
             else if (pluCode.Length < MaxPluLength)
             {
-                pluCode = pluCode.PadLeft(4, '0');
+                pluCode = pluCode.PadLeft(MaxPluLength, '0');
             }
 
 

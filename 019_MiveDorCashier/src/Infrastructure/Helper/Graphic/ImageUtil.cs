@@ -63,7 +63,7 @@ public static class ImageUtil
     {
         // A colour counts as blank only when all three channels are at least 190, so (200,200,180)
         // is not blank.
-        return color.R >= 190 && color.G >= 190 && color.B >= 190;
+        return color.R >= DefaultWhiteColorMinValue && color.G >= DefaultWhiteColorMinValue && color.B >= DefaultWhiteColorMinValue;
     }
     //根据阈值判断是否不是空白颜色
     public static bool IsNotBlankColor(this Color color)
@@ -98,7 +98,7 @@ public static class ImageUtil
     /// black.
     /// </summary>
     public static void ImageBinarizationFixed(string imagePath, string outputPath) {
-        ImageBinarization(imagePath, outputPath, false, 190);
+        ImageBinarization(imagePath, outputPath, false, DefaultWhiteColorMinValue);
     }
 
     /// <summary>

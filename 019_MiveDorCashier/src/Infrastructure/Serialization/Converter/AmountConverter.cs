@@ -5,7 +5,7 @@ namespace MiveDor.Cashier.Infrastructure.Serialization.Converter
         public const int AmountScale = 2;
 
         public AmountConverter()
-            : base(2)
+            : base(AmountScale)
         {
         }
     }

@@ -5,7 +5,7 @@ namespace MiveDor.Cashier.Infrastructure.Serialization.Converter
         public const int PriceScale = 2;
 
         public PriceConverter()
-            : base(2)
+            : base(PriceScale)
         {
         }
     }

@@ -5,7 +5,7 @@ namespace MiveDor.Cashier.Infrastructure.Serialization.Converter
         public const int QuantityScale = 3;
 
         public QuantityConverter()
-            : base(3)
+            : base(QuantityScale)
         {
         }
     }
