@@ -130,7 +130,7 @@ namespace Product.Controls.Behavior
                 _captures.Remove(sender);
                 return;
             }
-            var target = AssociatedObject as ScrollViewer;
+            var target = AssociatedObject;
 
             if (null == target)
                 return;
@@ -164,7 +164,7 @@ namespace Product.Controls.Behavior
         /// <param name="e"></param>
         private void target_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            var target = AssociatedObject as ScrollViewer;
+            var target = AssociatedObject;
 
             if (null == target)
                 return;

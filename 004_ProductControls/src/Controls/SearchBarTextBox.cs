@@ -204,7 +204,7 @@ public class SearchBarTextBox : TextBox, ICommandSource
     }
 
     public static readonly DependencyProperty CommandProperty = DependencyProperty.Register("Command", typeof(ICommand), typeof(SearchBarTextBox),
-        new PropertyMetadata((ICommand)null, new PropertyChangedCallback(OnCommandChanged)));
+        new PropertyMetadata(null, new PropertyChangedCallback(OnCommandChanged)));
 
     public static readonly DependencyProperty CommandParameterProperty = DependencyProperty.Register("CommandParameter", typeof(object), typeof(SearchBarTextBox), new PropertyMetadata());
 
@@ -227,7 +227,7 @@ public class SearchBarTextBox : TextBox, ICommandSource
 
     public object CommandParameter
     {
-        get { return (object)GetValue(CommandParameterProperty); }
+        get { return GetValue(CommandParameterProperty); }
         set { SetValue(CommandParameterProperty, value); }
     }
 
