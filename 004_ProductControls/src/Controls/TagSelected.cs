@@ -483,8 +483,7 @@ namespace Product.Controls.Controls
 
         private SolidColorBrush CovertorBrush(string value)
         {
-            var brush = new SolidColorBrush((Color)ColorConverter.ConvertFromString(value));
-            return brush;
+            return new SolidColorBrush((Color)ColorConverter.ConvertFromString(value));
         }
     }
 }

@@ -248,8 +248,7 @@ namespace Product.Controls.Controls.Roll
 
         private SolidColorBrush GetBrushFromColorCode(string colorCode)
         {
-            SolidColorBrush brush = new SolidColorBrush((Color)ColorConverter.ConvertFromString(colorCode));
-            return brush;
+            return new SolidColorBrush((Color)ColorConverter.ConvertFromString(colorCode));
         }
 
 
