@@ -28,7 +28,7 @@ namespace Product.Data.Helper
             StringBuilder sb = new StringBuilder();
             // Global.UserInfo must be a LoginConfirmResultData or the cast throws. The store
             // filter comes first so every later line can start with "and".
-            sb.AppendLine(" storeId=" + ((LoginConfirmResultData)Global.UserInfo).storeId);
+            sb.AppendLine(" storeId=" + Global.UserInfo.storeId);
             if (OrderType != SaleOrderType.All)
             {
                 sb.AppendLine(string.Format(" and orderType={0}", (int)OrderType));

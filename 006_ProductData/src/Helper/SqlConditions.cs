@@ -15,13 +15,13 @@ namespace Product.Data.Helper
         public static StringBuilder GetStoreStringBuilder()
         {
             StringBuilder sb = new StringBuilder();
-            sb.AppendLine("storeId=" + ((LoginConfirmResultData)Global.UserInfo).storeId );
+            sb.AppendLine("storeId=" + Global.UserInfo.storeId );
             return sb;
         }
         public static SqlClause StoreClause()
         {
             return SqlClause.New()
-                .And("storeId="+ ((LoginConfirmResultData)Global.UserInfo).storeId );
+                .And("storeId="+ Global.UserInfo.storeId );
         }
         /// <summary>
         /// ToSql adds the store filter itself, so a plain instance is enough.

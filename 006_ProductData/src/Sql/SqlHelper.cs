@@ -33,7 +33,7 @@ namespace Product.Data.Sql
         /// <returns></returns>
         private static char GetNextCharUnicode(char value)
         {
-            return (char)((int)value + 1);
+            return (char)(value + 1);
         }
 
         /// <summary>
