@@ -411,8 +411,7 @@ namespace Product.Data.Helper
             try
             {
                 conn = GetConnection();
-                var r1 = await conn.ExecuteAsync(sql, param);
-                return r1;
+                return await conn.ExecuteAsync(sql, param);
             }
             catch (Exception e)
             {

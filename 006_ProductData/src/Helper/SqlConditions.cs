@@ -28,8 +28,7 @@ namespace Product.Data.Helper
         /// </summary>
         public static OrderSearchOption NewStoreOrderSearchOption()
         {
-            OrderSearchOption option = new OrderSearchOption();
-            return option;
+            return new OrderSearchOption();
         }
 
         /// <summary>
