@@ -409,8 +409,7 @@ namespace Product.Detail.ViewModels
             {
                 _productStockService.UpdateCoverBatchSync(results.InventoryInfoReq);
                 DataModel.ProductDetailInfo.Inventory = results.InventoryInfoReq[0].InvQuantity;
-                var invQuantity = results.InventoryInfoReq[0].InvQuantity;
-                DataModel.ProductInfo.InvQuantity = invQuantity;
+                DataModel.ProductInfo.InvQuantity = results.InventoryInfoReq[0].InvQuantity;
                 DataModel.ProductInfo.AveragePurchasePrice = results.InventoryInfoReq[0].AvgPurchasePrice.ToDecimal();
                 DataModel.ProductDetailInfo.AvgPurchasePrice = results.InventoryInfoReq[0].AvgPurchasePrice.ToDecimal().ToString("N4");
                 // SalePriceMode 1 takes the last purchase price (2 decimals). Otherwise the
@@ -611,8 +610,7 @@ namespace Product.Detail.ViewModels
                 showMessageDialog.CancelText = cancelText;
             }
 
-            var cancelDialogResult = showMessageDialog.ShowDialog();
-            return cancelDialogResult;
+            return showMessageDialog.ShowDialog();
         }
 
         //删除商品
