@@ -85,8 +85,7 @@ namespace Product.Infrastructure.Security
             // 添加PI属性，公共属性/公共作用域/实例
             Type o = parameters.GetType();
             var propertyFlags = BindingFlags.Instance | BindingFlags.Public;
-            var objectProperty = o.GetProperties(propertyFlags);
-            foreach (PropertyInfo po in objectProperty)
+            foreach (PropertyInfo po in o.GetProperties(propertyFlags))
             {
                 // Indexer properties are skipped, because they cannot be read without an index
                 // argument.
