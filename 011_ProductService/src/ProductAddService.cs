@@ -593,7 +593,7 @@ namespace Product.Service
         /// </summary>
         private static long? NextId(Queue<long> ids)
         {
-            return ids.Count > 0 ? ids.Dequeue() : (long?)null;
+            return ids.Count > 0 ? ids.Dequeue() : null;
         }
 
         #endregion

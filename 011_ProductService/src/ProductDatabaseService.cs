@@ -131,7 +131,7 @@ namespace Product.Service
         protected int GetDbVersion()
         {
             var dbVersion = _dBHelper.ExecuteScalar("PRAGMA USER_VERSION");
-            return TypeConversionExtensions.ToInt((object)dbVersion, 0, NumberStyles.Integer);
+            return TypeConversionExtensions.ToInt(dbVersion, 0, NumberStyles.Integer);
         }
 
         /// <summary>

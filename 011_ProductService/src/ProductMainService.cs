@@ -66,7 +66,7 @@ namespace Product.Service
                 "AND p_category.dataStatus = '1' " +
 
                 $"LEFT JOIN pos_product_unit ppu ON pp.unitId=ppu.id {aa} " +
-                $"WHERE ppsr.tenantId={((LoginConfirmResultData)Global.UserInfo).user_info.tenantId} AND ppsr.storeId={((LoginConfirmResultData)Global.UserInfo).user_info.storeId} AND pp.barCode <>'999999' and pp.barCode <>'999998' AND pp.pStatus=1 AND ";
+                $"WHERE ppsr.tenantId={Global.UserInfo.user_info.tenantId} AND ppsr.storeId={Global.UserInfo.user_info.storeId} AND pp.barCode <>'999999' and pp.barCode <>'999998' AND pp.pStatus=1 AND ";
 
             //查询启用禁用
             var sql1 = " ppsr.spStatus ";
@@ -193,7 +193,7 @@ namespace Product.Service
                 $"INNER JOIN pos_product pp ON ppsr.productId = pp.id " +
                 $"LEFT JOIN pos_product_category p_category  ON pp.categoryId = p_category.id AND p_category.dataStatus = '1' " +
                 $"LEFT JOIN pos_product_unit ppu ON pp.unitId=ppu.id {aa} " +
-                $"WHERE ppsr.tenantId={((LoginConfirmResultData)Global.UserInfo).user_info.tenantId} AND ppsr.storeId={((LoginConfirmResultData)Global.UserInfo).user_info.storeId} AND pp.barCode <>'999999' and pp.barCode <>'999998' AND  pp.pStatus=1 AND ";
+                $"WHERE ppsr.tenantId={Global.UserInfo.user_info.tenantId} AND ppsr.storeId={Global.UserInfo.user_info.storeId} AND pp.barCode <>'999999' and pp.barCode <>'999998' AND  pp.pStatus=1 AND ";
 
             sql += sql1 + sel + sel1 + sel2 + sel3 + sel5 + sel4;
             List<ProductListInfo> productSkuInfoList2 = new List<ProductListInfo>();

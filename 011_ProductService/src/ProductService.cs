@@ -491,7 +491,7 @@ namespace Product.Service
             left join pos_product_unit pu on p.unitId = pu.id
             left join pos_product_extra pe on p.id = pe.productId
             left join pos_product_inventory pi on psr.specId = pi.productSpecId
-            where psr.tenantId={((LoginConfirmResultData)Global.UserInfo).user_info.tenantId} AND psr.storeId={((LoginConfirmResultData)Global.UserInfo).user_info.storeId}  and categoryId in (select id from pos_product_category where dataStatus!=99 ) 
+            where psr.tenantId={Global.UserInfo.user_info.tenantId} AND psr.storeId={Global.UserInfo.user_info.storeId}  and categoryId in (select id from pos_product_category where dataStatus!=99 ) 
             and weightWay in (1,2) and {SqlConditions.GetProductSalableStatusCond("p")}  and {BuildFilterTempProductSql("p")} and p.barCode NOT LIKE '0%' 
             and p.barCode IS NOT NULL AND p.barCode != '' ";
             var productInfos = _db.SelectList<ProductInfoDto>(sql);
@@ -517,7 +517,7 @@ namespace Product.Service
 				left join pos_product_unit pu on p.unitId = pu.id
 				left join pos_product_extra pe on p.id = pe.productId   
 				left join pos_product_spec pps on psr.specId = pps.id			 
-                where psr.tenantId={((LoginConfirmResultData)Global.UserInfo).user_info.tenantId} AND psr.storeId={((LoginConfirmResultData)Global.UserInfo).user_info.storeId} and p.pStatus in (1,4) AND p.weightWay IN (1,2)  AND p.id in ({ToIdList(productIds)});";
+                where psr.tenantId={Global.UserInfo.user_info.tenantId} AND psr.storeId={Global.UserInfo.user_info.storeId} and p.pStatus in (1,4) AND p.weightWay IN (1,2)  AND p.id in ({ToIdList(productIds)});";
             var productInfos = _db.SelectList<ProductInfoDto>(sql);
             if (ApplicationConfig.Debug.IsPrintSql)
             {
@@ -586,7 +586,7 @@ namespace Product.Service
 			 left join pos_product_unit pu on p.unitId = pu.id
 			 left join pos_product_extra pe on p.id = pe.productId   
 			 left join pos_product_spec pps on psr.specId = pps.id						 
-                where psr.tenantId={((LoginConfirmResultData)Global.UserInfo).user_info.tenantId} AND psr.storeId={((LoginConfirmResultData)Global.UserInfo).user_info.storeId} and {SqlConditions.GetProductSalableStatusCond("p")} 
+                where psr.tenantId={Global.UserInfo.user_info.tenantId} AND psr.storeId={Global.UserInfo.user_info.storeId} and {SqlConditions.GetProductSalableStatusCond("p")} 
                 AND p.weightWay IN (1,2)  AND b.balanceId={balanceId};";
 
             var pluProdutsInBalance = _db.SelectList<PosProductInBalanceDto>(sql);
@@ -618,7 +618,7 @@ namespace Product.Service
 			    left join pos_product_unit pu on p.unitId = pu.id
 			    left join pos_product_extra pe on p.id = pe.productId   
 			    left join pos_product_spec pps on psr.specId = pps.id					
-                WHERE psr.tenantId={((LoginConfirmResultData)Global.UserInfo).user_info.tenantId} AND psr.storeId={((LoginConfirmResultData)Global.UserInfo).user_info.storeId} and {SqlConditions.GetProductSalableStatusCond("p")} 
+                WHERE psr.tenantId={Global.UserInfo.user_info.tenantId} AND psr.storeId={Global.UserInfo.user_info.storeId} and {SqlConditions.GetProductSalableStatusCond("p")} 
                 AND p.weightWay IN (1,2) 
                 AND b.balanceId={balanceId}";
 
@@ -661,7 +661,7 @@ namespace Product.Service
 			    left join pos_product_unit pu on p.unitId = pu.id
 			    left join pos_product_extra pe on p.id = pe.productId   
 			    left join pos_product_spec pps on psr.specId = pps.id				
-                WHERE psr.tenantId={((LoginConfirmResultData)Global.UserInfo).user_info.tenantId} AND psr.storeId={((LoginConfirmResultData)Global.UserInfo).user_info.storeId} and {SqlConditions.GetProductSalableStatusCond("p")} 
+                WHERE psr.tenantId={Global.UserInfo.user_info.tenantId} AND psr.storeId={Global.UserInfo.user_info.storeId} and {SqlConditions.GetProductSalableStatusCond("p")} 
                 AND p.weightWay IN (1,2) 
                 AND p.id in({ToIdList(productIds)})";
 
@@ -1032,15 +1032,15 @@ namespace Product.Service
                     {"data", libraryReq.ToJson() },
                     { "sign_type","4"},
                     { "trace_no", Guid.NewGuid().ToString("N")},
-                    { "user_id", ((LoginConfirmResultData)Global.UserInfo).userId.ToString()},
-                    { "terminal_no",((LoginConfirmResultData)Global.UserInfo).terminalNo}}).ToJson();
+                    { "user_id", Global.UserInfo.userId.ToString()},
+                    { "terminal_no",Global.UserInfo.terminalNo}}).ToJson();
 
             // The login token travels in the Authorization header, separately from the signed
             // body.
             var strResult = await MiveDorHttpClient.SendAsync(HttpMethod.Post,
                 UrlHelper.CreateUrl(ApplicationConfig.GoodsAddress, "/open/cloud/product/queryCloudGoodsLibrary"), req, new Dictionary<string, string>()
                 {
-                    {"Authorization",((LoginConfirmResultData)Global.UserInfo).loginToken }
+                    {"Authorization",Global.UserInfo.loginToken }
                 });
             var retResut = strResult?.GetObject<CloudGoodsLibraryResponseDto>();
             if (retResut != null)
@@ -1072,13 +1072,13 @@ namespace Product.Service
                     {"data", request.ToJson() },
                     { "sign_type","4"},
                     { "trace_no", Guid.NewGuid().ToString("N")},
-                    { "user_id", ((LoginConfirmResultData)Global.UserInfo).userId.ToString()},
-                    { "terminal_no",((LoginConfirmResultData)Global.UserInfo).terminalNo}}).ToJson();
+                    { "user_id", Global.UserInfo.userId.ToString()},
+                    { "terminal_no",Global.UserInfo.terminalNo}}).ToJson();
 
             var strResult = await MiveDorHttpClient.SendAsync(HttpMethod.Post,
                 UrlHelper.CreateUrl(ApplicationConfig.GoodsAddress, "/open/cloud/product/queryCloudProductByName"), req, new Dictionary<string, string>()
                 {
-                    {"Authorization",((LoginConfirmResultData)Global.UserInfo).loginToken }
+                    {"Authorization",Global.UserInfo.loginToken }
                 });
             var retResut = strResult?.GetObject<CloudGoodsLibraryResponseDto>();
             if (retResut != null)
@@ -1112,13 +1112,13 @@ namespace Product.Service
                     {"data", pluUpdateReq.ToJson() },
                     { "sign_type","4"},
                     { "trace_no", Guid.NewGuid().ToString("N")},
-                    { "user_id", ((LoginConfirmResultData)Global.UserInfo).userId.ToString()},
-                    { "terminal_no",((LoginConfirmResultData)Global.UserInfo).terminalNo}}).ToJson();
+                    { "user_id", Global.UserInfo.userId.ToString()},
+                    { "terminal_no",Global.UserInfo.terminalNo}}).ToJson();
 
             var strResult = await MiveDorHttpClient.SendAsync(HttpMethod.Post,
                  UrlHelper.CreateUrl(ApplicationConfig.GoodsAddress, "open/product/plu/update"), req, new Dictionary<string, string>()
                  {
-                    {"Authorization",((LoginConfirmResultData)Global.UserInfo).loginToken }
+                    {"Authorization",Global.UserInfo.loginToken }
                  });
             var retResut = strResult?.GetObject<ProductStockResBase<ProductPLUUpdateDto>>();
             if (retResut != null && retResut.Success && !string.IsNullOrEmpty(retResut.Data))
@@ -1158,8 +1158,8 @@ namespace Product.Service
             StringBuilder builder = new StringBuilder();
             // Tenant and store come from the logged-in user. Global.UserInfo must be a
             // LoginConfirmResultData, or the cast throws.
-            builder.Append($@" {"ps"}.tenantId ={((LoginConfirmResultData)Global.UserInfo).user_info.tenantId} ");
-            builder.Append($@"and {"ps"}.storeId ={((LoginConfirmResultData)Global.UserInfo).user_info.storeId} ");
+            builder.Append($@" {"ps"}.tenantId ={Global.UserInfo.user_info.tenantId} ");
+            builder.Append($@"and {"ps"}.storeId ={Global.UserInfo.user_info.storeId} ");
             // Products of pType 2 and store relations whose spStatus is not 1 never appear in
             // these lookup lists.
             builder.Append($@" and p.pType<>2 ");

@@ -65,7 +65,7 @@ namespace Product.Service
             var sql = $" INSERT INTO pos_product_inventory (" +
                        $"   storeId,    storeName,   productId,specId,   productName,  invQuantity,  avgPurchasePrice, lastPurchasePrice,   dataStatus) " +
                        $"VALUES ( "+
-                        $" {((LoginConfirmResultData)Global.UserInfo).user_info.storeId},  '示例门店3',  {productStock.Id}, {productStock.SpecId}, @ProductName,100.0000,20.50,18.75, 1 );";
+                        $" {Global.UserInfo.user_info.storeId},  '示例门店3',  {productStock.Id}, {productStock.SpecId}, @ProductName,100.0000,20.50,18.75, 1 );";
             _db.ExecuteNonQuery(sql, new { productStock.ProductName });
         }
         /// <summary>
@@ -370,10 +370,10 @@ namespace Product.Service
                 {"sign_type", "2" },
                 {"terminal_no", PosInfo.TerminalNo },
                 {"trace_no",  Guid.NewGuid().ToString("N") },
-                {"user_id", ((LoginConfirmResultData)Global.UserInfo).userId.ToString() }
+                {"user_id", Global.UserInfo.userId.ToString() }
             }));
             var headers = new Dictionary<string, string>() {
-                { "Authorization",  ((LoginConfirmResultData)Global.UserInfo).loginToken }
+                { "Authorization",  Global.UserInfo.loginToken }
             };
             var result = await _httpRequest.RequestAsync<ProductResBase<string>>(HttpMethod.Post, UrlHelper.CreateUrl(ApplicationConfig.GoodsAddress, $"/open/inventory/common/getBatchInventory"), jsonData, headers);
             if (result == null) return data;
@@ -405,7 +405,7 @@ namespace Product.Service
                 {"sign_type", "4" },
                 {"pos_no", PosInfo.PosNo  },
                 {"trace_no", Guid.NewGuid().ToString("N") },
-                {"user_id", ((LoginConfirmResultData)Global.UserInfo).userId.ToString() },
+                {"user_id", Global.UserInfo.userId.ToString() },
             };
             // This endpoint is signed with key_sign over the other fields using PosToken,
             // sign_type "4" and pos_no, unlike the other calls, which use UnifyAddSign and
@@ -413,7 +413,7 @@ namespace Product.Service
             param.Add("key_sign", KeySign(param, PosInfo.PosToken));
             string jsonData = JsonConvert.SerializeObject(param);
             var headers = new Dictionary<string, string>() {
-                { "Authorization",  ((LoginConfirmResultData)Global.UserInfo).loginToken }
+                { "Authorization",  Global.UserInfo.loginToken }
             };
             return await _httpRequest.RequestAsync<ProductStockResBase<InvOperateDictResultModel>>(HttpMethod.Post, UrlHelper.CreateUrl(ApplicationConfig.GoodsAddress, $"/open/inventory/common/operateDict"), jsonData, headers);
         }
@@ -466,10 +466,10 @@ namespace Product.Service
                 {"sign_type", "2" },
                 {"terminal_no", PosInfo.TerminalNo  },
                 {"trace_no", Guid.NewGuid().ToString("N") },
-                {"user_id", ((LoginConfirmResultData)Global.UserInfo).userId.ToString() }
+                {"user_id", Global.UserInfo.userId.ToString() }
             }));
             var headers = new Dictionary<string, string>() {
-                { "Authorization",  ((LoginConfirmResultData)Global.UserInfo).loginToken }
+                { "Authorization",  Global.UserInfo.loginToken }
             };
             return  await _httpRequest.RequestAsync<ProductStockResBase<InvAuthorityInfoResultModel>>(HttpMethod.Post, UrlHelper.CreateUrl(ApplicationConfig.GoodsAddress, $"/open/inventory/authority/getSingle"), jsonData, headers);
         }
@@ -487,10 +487,10 @@ namespace Product.Service
                 {"sign_type", "2" },
                 {"terminal_no", PosInfo.TerminalNo  },
                 {"trace_no", Guid.NewGuid().ToString("N") },
-                {"user_id", ((LoginConfirmResultData)Global.UserInfo).userId.ToString() }
+                {"user_id", Global.UserInfo.userId.ToString() }
             }));
             var headers = new Dictionary<string, string>() {
-                { "Authorization",  ((LoginConfirmResultData)Global.UserInfo).loginToken }
+                { "Authorization",  Global.UserInfo.loginToken }
             };
             return await _httpRequest.RequestAsync<ProductResBase<string>>(HttpMethod.Post, UrlHelper.CreateUrl(ApplicationConfig.GoodsAddress, $"/open/inventory/authority/setSingle"), jsonData, headers);
         }
@@ -551,10 +551,10 @@ namespace Product.Service
                 {"sign_type", "2" },
                 {"terminal_no", PosInfo.TerminalNo  },
                 {"trace_no", Guid.NewGuid().ToString("N") },
-                {"user_id", ((LoginConfirmResultData)Global.UserInfo).userId.ToString() }
+                {"user_id", Global.UserInfo.userId.ToString() }
             }));
             var headers = new Dictionary<string, string>() {
-                { "Authorization",  ((LoginConfirmResultData)Global.UserInfo).loginToken }
+                { "Authorization",  Global.UserInfo.loginToken }
             };
             var supplierRes = await _httpRequest.RequestAsync<ProductResBase<string>>(HttpMethod.Post, UrlHelper.CreateUrl(ApplicationConfig.GoodsAddress, $"/open/inventory/supplier/list"), jsonData, headers);
             // Any failed or missing response gives an empty list, never null.
@@ -578,10 +578,10 @@ namespace Product.Service
                 {"sign_type", "2" },
                 {"terminal_no", PosInfo.TerminalNo  },
                 {"trace_no", Guid.NewGuid().ToString("N") },
-                {"user_id", ((LoginConfirmResultData)Global.UserInfo).userId.ToString() }
+                {"user_id", Global.UserInfo.userId.ToString() }
             }));
             var headers = new Dictionary<string, string>() {
-                { "Authorization",  ((LoginConfirmResultData)Global.UserInfo).loginToken }
+                { "Authorization",  Global.UserInfo.loginToken }
             };
             var result = await _httpRequest.RequestAsync<ProductResBase<string>>(HttpMethod.Post, UrlHelper.CreateUrl(ApplicationConfig.GoodsAddress, $"/open/product/expire/list"), jsonData, headers);
             if (result == null) return data;
@@ -610,10 +610,10 @@ namespace Product.Service
                 {"sign_type", "2" },
                 {"terminal_no", PosInfo.TerminalNo  },
                 {"trace_no", Guid.NewGuid().ToString("N") },
-                {"user_id", ((LoginConfirmResultData)Global.UserInfo).userId.ToString() }
+                {"user_id", Global.UserInfo.userId.ToString() }
             }));
             var headers = new Dictionary<string, string>() {
-                { "Authorization",  ((LoginConfirmResultData)Global.UserInfo).loginToken }
+                { "Authorization",  Global.UserInfo.loginToken }
             };
             return await _httpRequest.RequestAsync<ProductResBase<string>>(HttpMethod.Post, UrlHelper.CreateUrl(ApplicationConfig.GoodsAddress, $"/open/product/expire/selectProductProductionTime"), jsonData, headers);
         }
@@ -629,10 +629,10 @@ namespace Product.Service
                 {"sign_type", "2" },
                 {"terminal_no", PosInfo.TerminalNo  },
                 {"trace_no", Guid.NewGuid().ToString("N") },
-                {"user_id", ((LoginConfirmResultData)Global.UserInfo).userId.ToString() }
+                {"user_id", Global.UserInfo.userId.ToString() }
             }));
             var headers = new Dictionary<string, string>() {
-                { "Authorization",  ((LoginConfirmResultData)Global.UserInfo).loginToken }
+                { "Authorization",  Global.UserInfo.loginToken }
             };
             return await _httpRequest.RequestAsync<ProductResBase<string>>(HttpMethod.Post, UrlHelper.CreateUrl(ApplicationConfig.GoodsAddress, $"/open/product/expire/updateProductProductionTime"), jsonData, headers);
         }
@@ -652,7 +652,7 @@ namespace Product.Service
                 // Unlike NotifyStockUpdateAsync, this uses no null-conditional access, so a
                 // missing user throws here and the catch below only logs it. A store mismatch is
                 // also dropped without logging.
-                if (storeId == ((LoginConfirmResultData)Global.UserInfo).user_info.storeId)
+                if (storeId == Global.UserInfo.user_info.storeId)
                 {
                     _logger.Info($"mq推送终端号或门店号与当前设备一致，同步库存");
                     var res = await GetBatchInventory(new InvBatchInfoReq { productSpecIdList = productSpecIds });
@@ -682,10 +682,10 @@ namespace Product.Service
                 {"sign_type", "2" },
                 {"terminal_no", PosInfo.TerminalNo  },
                 {"trace_no", Guid.NewGuid().ToString("N") },
-                {"user_id", ((LoginConfirmResultData)Global.UserInfo).userId.ToString() }
+                {"user_id", Global.UserInfo.userId.ToString() }
             }));
             var headers = new Dictionary<string, string>() {
-                { "Authorization",  ((LoginConfirmResultData)Global.UserInfo).loginToken }
+                { "Authorization",  Global.UserInfo.loginToken }
             };
             var result = await _httpRequest.RequestAsync<ProductResBase<string>>(HttpMethod.Post, UrlHelper.CreateUrl(ApplicationConfig.GoodsAddress, $"/open/inventory/replenish/list"), jsonData, headers);
             if (result == null) return data;
@@ -712,10 +712,10 @@ namespace Product.Service
                 {"sign_type", "2" },
                 {"terminal_no", PosInfo.TerminalNo  },
                 {"trace_no", Guid.NewGuid().ToString("N") },
-                {"user_id", ((LoginConfirmResultData)Global.UserInfo).userId.ToString() }
+                {"user_id", Global.UserInfo.userId.ToString() }
             }));
             var headers = new Dictionary<string, string>() {
-                { "Authorization",  ((LoginConfirmResultData)Global.UserInfo).loginToken }
+                { "Authorization",  Global.UserInfo.loginToken }
             };
             return await _httpRequest.RequestAsync<ProductResBase<string>>(HttpMethod.Post, UrlHelper.CreateUrl(ApplicationConfig.GoodsAddress, $"/open/inventory/common/getWarning"), jsonData, headers);
         }
@@ -731,10 +731,10 @@ namespace Product.Service
                 {"sign_type", "2" },
                 {"terminal_no", PosInfo.TerminalNo  },
                 {"trace_no", Guid.NewGuid().ToString("N") },
-                {"user_id", ((LoginConfirmResultData)Global.UserInfo).userId.ToString() }
+                {"user_id", Global.UserInfo.userId.ToString() }
             }));
             var headers = new Dictionary<string, string>() {
-                { "Authorization",  ((LoginConfirmResultData)Global.UserInfo).loginToken }
+                { "Authorization",  Global.UserInfo.loginToken }
             };
             return await _httpRequest.RequestAsync<ProductResBase<string>>(HttpMethod.Post, UrlHelper.CreateUrl(ApplicationConfig.GoodsAddress, $"/open/inventory/replenish/ignore"), jsonData, headers);
         }
@@ -751,10 +751,10 @@ namespace Product.Service
                 {"sign_type", "2" },
                 {"terminal_no", PosInfo.TerminalNo  },
                 {"trace_no", Guid.NewGuid().ToString("N") },
-                {"user_id", ((LoginConfirmResultData)Global.UserInfo).userId.ToString() }
+                {"user_id", Global.UserInfo.userId.ToString() }
             }));
             var headers = new Dictionary<string, string>() {
-                { "Authorization",  ((LoginConfirmResultData)Global.UserInfo).loginToken }
+                { "Authorization",  Global.UserInfo.loginToken }
             };
             var result = await _httpRequest.RequestAsync<ProductResBase<string>>(HttpMethod.Post, UrlHelper.CreateUrl(ApplicationConfig.GoodsAddress, $"/open/inventory/check/list"), jsonData, headers);
             if (result == null) return data;
@@ -784,10 +784,10 @@ namespace Product.Service
                 {"sign_type", "2" },
                 {"terminal_no", PosInfo.TerminalNo  },
                 {"trace_no", Guid.NewGuid().ToString("N") },
-                {"user_id", ((LoginConfirmResultData)Global.UserInfo).userId.ToString() }
+                {"user_id", Global.UserInfo.userId.ToString() }
             }));
             var headers = new Dictionary<string, string>() {
-                { "Authorization",  ((LoginConfirmResultData)Global.UserInfo).loginToken }
+                { "Authorization",  Global.UserInfo.loginToken }
             };
             var result = await _httpRequest.RequestAsync<ProductResBase<string>>(HttpMethod.Post, UrlHelper.CreateUrl(ApplicationConfig.GoodsAddress, $"/open/inventory/check/detail"), jsonData, headers);
             if (result == null) return data;
@@ -817,10 +817,10 @@ namespace Product.Service
                 {"sign_type", "2" },
                 {"terminal_no", PosInfo.TerminalNo  },
                 {"trace_no", Guid.NewGuid().ToString("N") },
-                {"user_id", ((LoginConfirmResultData)Global.UserInfo).userId.ToString() }
+                {"user_id", Global.UserInfo.userId.ToString() }
             }));
             var headers = new Dictionary<string, string>() {
-                { "Authorization",  ((LoginConfirmResultData)Global.UserInfo).loginToken }
+                { "Authorization",  Global.UserInfo.loginToken }
             };
             var result = await _httpRequest.RequestAsync<ProductResBase<string>>(HttpMethod.Post, UrlHelper.CreateUrl(ApplicationConfig.GoodsAddress, $"/open/receipt/list"), jsonData, headers);
             if (result == null) return data;
@@ -848,10 +848,10 @@ namespace Product.Service
                 {"sign_type", "2" },
                 {"terminal_no", PosInfo.TerminalNo  },
                 {"trace_no", Guid.NewGuid().ToString("N") },
-                {"user_id", ((LoginConfirmResultData)Global.UserInfo).userId.ToString() }
+                {"user_id", Global.UserInfo.userId.ToString() }
             }));
             var headers = new Dictionary<string, string>() {
-                { "Authorization",  ((LoginConfirmResultData)Global.UserInfo).loginToken }
+                { "Authorization",  Global.UserInfo.loginToken }
             };
             var result = await _httpRequest.RequestAsync<ProductResBase<string>>(HttpMethod.Post, UrlHelper.CreateUrl(ApplicationConfig.GoodsAddress, $"/open/receipt/detail"), jsonData, headers);
             if (result == null) return data;
@@ -879,10 +879,10 @@ namespace Product.Service
                 {"sign_type", "2" },
                 {"terminal_no", PosInfo.TerminalNo  },
                 {"trace_no", Guid.NewGuid().ToString("N") },
-                {"user_id", ((LoginConfirmResultData)Global.UserInfo).userId.ToString() }
+                {"user_id", Global.UserInfo.userId.ToString() }
             }));
             var headers = new Dictionary<string, string>() {
-                { "Authorization",  ((LoginConfirmResultData)Global.UserInfo).loginToken }
+                { "Authorization",  Global.UserInfo.loginToken }
             };
             var result = await _httpRequest.RequestAsync<ProductResBase<string>>(HttpMethod.Post, UrlHelper.CreateUrl(ApplicationConfig.GoodsAddress, $"/open/inventory/waste/list"), jsonData, headers);
             if (result == null) return data;
@@ -910,10 +910,10 @@ namespace Product.Service
                 {"sign_type", "2" },
                 {"terminal_no", PosInfo.TerminalNo  },
                 {"trace_no", Guid.NewGuid().ToString("N") },
-                {"user_id", ((LoginConfirmResultData)Global.UserInfo).userId.ToString() }
+                {"user_id", Global.UserInfo.userId.ToString() }
             }));
             var headers = new Dictionary<string, string>() {
-                { "Authorization",  ((LoginConfirmResultData)Global.UserInfo).loginToken }
+                { "Authorization",  Global.UserInfo.loginToken }
             };
             var result = await _httpRequest.RequestAsync<ProductResBase<string>>(HttpMethod.Post, UrlHelper.CreateUrl(ApplicationConfig.GoodsAddress, $"/open/inventory/waste/detail"), jsonData, headers);
             if (result == null) return data;
@@ -940,10 +940,10 @@ namespace Product.Service
                 {"sign_type", "2" },
                 {"terminal_no", PosInfo.TerminalNo  },
                 {"trace_no", Guid.NewGuid().ToString("N") },
-                {"user_id", ((LoginConfirmResultData)Global.UserInfo).userId.ToString() }
+                {"user_id", Global.UserInfo.userId.ToString() }
             }));
             var headers = new Dictionary<string, string>() {
-                { "Authorization",  ((LoginConfirmResultData)Global.UserInfo).loginToken }
+                { "Authorization",  Global.UserInfo.loginToken }
             };
             // Returns the raw reply parsed directly, without the backslash stripping used on the
             // wrapped calls.
@@ -966,10 +966,10 @@ namespace Product.Service
                 {"sign_type", "2" },
                 {"terminal_no", PosInfo.TerminalNo  },
                 {"trace_no", Guid.NewGuid().ToString("N") },
-                {"user_id", ((LoginConfirmResultData)Global.UserInfo).userId.ToString() }
+                {"user_id", Global.UserInfo.userId.ToString() }
             }));
             var headers = new Dictionary<string, string>() {
-                { "Authorization",  ((LoginConfirmResultData)Global.UserInfo).loginToken }
+                { "Authorization",  Global.UserInfo.loginToken }
             };
             string res = await MiveDorHttpClient.SendAsync(HttpMethod.Post, UrlHelper.CreateUrl(ApplicationConfig.GoodsAddress, $"/open/product/inventory/list"), jsonData, headers);
             return res.GetObject<ProductInventoryListResp>();
@@ -987,10 +987,10 @@ namespace Product.Service
                 {"sign_type", "2" },
                 {"terminal_no", PosInfo.TerminalNo  },
                 {"trace_no", Guid.NewGuid().ToString("N") },
-                {"user_id", ((LoginConfirmResultData)Global.UserInfo).userId.ToString() }
+                {"user_id", Global.UserInfo.userId.ToString() }
             }));
             var headers = new Dictionary<string, string>() {
-                { "Authorization",  ((LoginConfirmResultData)Global.UserInfo).loginToken }
+                { "Authorization",  Global.UserInfo.loginToken }
             };
             string res = await MiveDorHttpClient.SendAsync(HttpMethod.Post, UrlHelper.CreateUrl(ApplicationConfig.GoodsAddress, $"/open/product/contact/unpackToSale"), jsonData, headers);
             return res.GetObject<SellingGoodsModel>();

@@ -11,7 +11,7 @@ namespace Product.Service
   {
     public List<string> GetFileList(string moduleName, string catalogue)
     {
-      return ((IEnumerable<string>) ResourceService.GetResourceAssembly(moduleName).GetManifestResourceNames()).Where<string>((Func<string, bool>) (o => o.Contains(catalogue))).ToList<string>();
+      return ResourceService.GetResourceAssembly(moduleName).GetManifestResourceNames().Where<string>(o => o.Contains(catalogue)).ToList<string>();
     }
 
     public byte[] ReadBinaryFile(string moduleName, string filePath)

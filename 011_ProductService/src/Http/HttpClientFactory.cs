@@ -14,7 +14,7 @@ namespace Product.Service.Http
     public HttpClient CreateClient(System.Action<HttpClient> configure)
     {
       HttpClient httpClient = new HttpClient();
-      configure((HttpClient) httpClient);
+      configure(httpClient);
       return httpClient;
     }
   }

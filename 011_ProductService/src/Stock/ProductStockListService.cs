@@ -60,7 +60,7 @@ namespace Product.Service.Stock
         await this._fileDownloader.DownloadFileAsync("http://files.example/common/ProvincesMunicipalities.csv", Consts.CityAreaLocal);
       }
       if (!File.Exists(Consts.CityAreaLocal))
-        return (List<CityAreaModel>) null;
+        return null;
       CsvConfiguration configuration = new CsvConfiguration(CultureInfo.InvariantCulture)
       {
         Encoding = Encoding.UTF8,
@@ -70,7 +70,7 @@ namespace Product.Service.Stock
       };
       using (StreamReader streamReader = new StreamReader(Consts.CityAreaLocal))
       {
-        using (CsvReader csv = new CsvReader((TextReader) streamReader, (IReaderConfiguration) configuration, false))
+        using (CsvReader csv = new CsvReader(streamReader, configuration, false))
         {
           List<CityAreaModel> cityAreaModelList = new List<CityAreaModel>();
           while (csv.Read())
@@ -82,7 +82,7 @@ namespace Product.Service.Stock
             }
             catch (Exception ex)
             {
-              this._logger.Error(string.Format("读取数据失败，当前数据行：{0}", (object) (cityAreaModelList.Count + 1)), ex);
+              this._logger.Error(string.Format("读取数据失败，当前数据行：{0}", cityAreaModelList.Count + 1), ex);
             }
           }
           return cityAreaModelList;
@@ -99,7 +99,7 @@ namespace Product.Service.Stock
       string tables = this.BuildTables();
       StringBuilder stringBuilder = new StringBuilder();
       if (pageSize != -1)
-        stringBuilder.Append(string.Format("LIMIT {0} OFFSET {1}", (object) pageSize, (object) (pageIndex * pageSize)));
+        stringBuilder.Append(string.Format("LIMIT {0} OFFSET {1}", pageSize, pageIndex * pageSize));
       string str = " WHERE p.pStatus in (1,4,5) and p.barCode NOT IN ('999999', '999998') " + this.BuildWhereClause(searchParam);
       StringBuilder orderbyField = new StringBuilder();
       switch (searchParam.SortName)
@@ -123,10 +123,10 @@ namespace Product.Service.Stock
         orderbyField.Append(" ASC");
       else
         orderbyField.Append(" DESC");
-      string sql = string.Format("SELECT  {0} {1} {2} order by {3} {4}", (object) causeFields, (object) tables, (object) str, (object) orderbyField, (object) stringBuilder);
+      string sql = string.Format("SELECT  {0} {1} {2} order by {3} {4}", causeFields, tables, str, orderbyField, stringBuilder);
       if (ApplicationConfig.Debug.IsPrintSql)
         this._logger.Info("构建库存查询sql:" + sql);
-      string sqlCount = string.Format("SELECT  count(*) {0} {1} ", (object) tables, (object) str);
+      string sqlCount = string.Format("SELECT  count(*) {0} {1} ", tables, str);
       return (this._db.SelectList<ProductStockExtendDto>(sql), this._db.SelectCount(sqlCount));
     }
 
@@ -247,7 +247,7 @@ namespace Product.Service.Stock
         dicParas1.Add("data", source.ToJson());
       }
       dicParas1 = MiveDor.Cashier.Common.Util.UnifySignTool.UnifyAddSign(dicParas1);
-      string jsonToSend = JsonConvert.SerializeObject((object) dicParas1);
+      string jsonToSend = JsonConvert.SerializeObject(dicParas1);
       Dictionary<string, string> dicHeader = new Dictionary<string, string>()
       {
         {
@@ -280,7 +280,7 @@ namespace Product.Service.Stock
       source1.Add("trace_no", Guid.NewGuid().ToString("N"));
       source1.Add("user_id", Global.UserInfo.userId.ToString());
       Dictionary<string, string> source2 = source1;
-      string jsonToSend = JsonConvert.SerializeObject((object) MiveDor.Cashier.Common.Util.UnifySignTool.UnifyAddSign(source2));
+      string jsonToSend = JsonConvert.SerializeObject(MiveDor.Cashier.Common.Util.UnifySignTool.UnifyAddSign(source2));
       Dictionary<string, string> dicHeader = new Dictionary<string, string>()
       {
         {
@@ -309,7 +309,7 @@ namespace Product.Service.Stock
       source1.Add("trace_no", Guid.NewGuid().ToString("N"));
       source1.Add("user_id", Global.UserInfo.userId.ToString());
       Dictionary<string, string> source2 = source1;
-      string jsonToSend = JsonConvert.SerializeObject((object) MiveDor.Cashier.Common.Util.UnifySignTool.UnifyAddSign(source2));
+      string jsonToSend = JsonConvert.SerializeObject(MiveDor.Cashier.Common.Util.UnifySignTool.UnifyAddSign(source2));
       Dictionary<string, string> dicHeader = new Dictionary<string, string>()
       {
         {
@@ -343,7 +343,7 @@ namespace Product.Service.Stock
       source1.Add("trace_no", Guid.NewGuid().ToString("N"));
       source1.Add("user_id", Global.UserInfo.userId.ToString());
       Dictionary<string, string> source2 = source1;
-      string jsonToSend = JsonConvert.SerializeObject((object) MiveDor.Cashier.Common.Util.UnifySignTool.UnifyAddSign(source2));
+      string jsonToSend = JsonConvert.SerializeObject(MiveDor.Cashier.Common.Util.UnifySignTool.UnifyAddSign(source2));
       Dictionary<string, string> dicHeader = new Dictionary<string, string>()
       {
         {
@@ -377,7 +377,7 @@ namespace Product.Service.Stock
       source1.Add("trace_no", Guid.NewGuid().ToString("N"));
       source1.Add("user_id", Global.UserInfo.userId.ToString());
       Dictionary<string, string> source2 = source1;
-      string jsonToSend = JsonConvert.SerializeObject((object) MiveDor.Cashier.Common.Util.UnifySignTool.UnifyAddSign(source2));
+      string jsonToSend = JsonConvert.SerializeObject(MiveDor.Cashier.Common.Util.UnifySignTool.UnifyAddSign(source2));
       Dictionary<string, string> dicHeader = new Dictionary<string, string>()
       {
         {
@@ -410,7 +410,7 @@ namespace Product.Service.Stock
       source1.Add("trace_no", Guid.NewGuid().ToString("N"));
       source1.Add("user_id", Global.UserInfo.userId.ToString());
       Dictionary<string, string> source2 = source1;
-      string jsonToSend = JsonConvert.SerializeObject((object) MiveDor.Cashier.Common.Util.UnifySignTool.UnifyAddSign(source2));
+      string jsonToSend = JsonConvert.SerializeObject(MiveDor.Cashier.Common.Util.UnifySignTool.UnifyAddSign(source2));
       Dictionary<string, string> httpHeaders = new Dictionary<string, string>()
       {
         {
@@ -434,7 +434,7 @@ namespace Product.Service.Stock
       source1.Add("trace_no", Guid.NewGuid().ToString("N"));
       source1.Add("user_id", Global.UserInfo.userId.ToString());
       Dictionary<string, string> source2 = source1;
-      string jsonToSend = JsonConvert.SerializeObject((object) MiveDor.Cashier.Common.Util.UnifySignTool.UnifyAddSign(source2));
+      string jsonToSend = JsonConvert.SerializeObject(MiveDor.Cashier.Common.Util.UnifySignTool.UnifyAddSign(source2));
       Dictionary<string, string> dicHeader = new Dictionary<string, string>()
       {
         {
@@ -458,7 +458,7 @@ namespace Product.Service.Stock
 
     public int AddInventory(long spceId, long productId, decimal num)
     {
-      PosProductInventory byWhere = this._productInventoryDal.GetByWhere(string.Format(" productSpecId ={0}", (object) spceId));
+      PosProductInventory byWhere = this._productInventoryDal.GetByWhere(string.Format(" productSpecId ={0}", spceId));
       if (byWhere == null)
       {
         byWhere = new PosProductInventory();
@@ -489,7 +489,7 @@ namespace Product.Service.Stock
       string lastPrice)
     {
       string sql = "REPLACE INTO  pos_product_inventory (dataVersion,tenantId,storeId,productId,productSpecId,invQuantity,avgPurchasePrice,LastPurchasePrice,dataStatus) VALUES ";
-      string str = sql + string.Format("('0',{0},{1},{2},{3},{4},@price,@lastPrice,{5});", (object) Global.UserInfo.user_info.tenantId, (object) Global.UserInfo.user_info.storeId, (object) productId, (object) spceId, num, (object) 0);
+      string str = sql + string.Format("('0',{0},{1},{2},{3},{4},@price,@lastPrice,{5});", Global.UserInfo.user_info.tenantId, Global.UserInfo.user_info.storeId, productId, spceId, num, 0);
       return this._db.ExecuteNonQuery(str, new { price, lastPrice });
     }
 
@@ -526,7 +526,7 @@ namespace Product.Service.Stock
           Global.UserInfo.userId.ToString()
         }
       };
-      string jsonToSend = JsonConvert.SerializeObject((object) MiveDor.Cashier.Common.Util.UnifySignTool.UnifyAddSign(dicParams));
+      string jsonToSend = JsonConvert.SerializeObject(MiveDor.Cashier.Common.Util.UnifySignTool.UnifyAddSign(dicParams));
       Dictionary<string, string> dicHeader = new Dictionary<string, string>()
       {
         {
