@@ -54,8 +54,7 @@ namespace Product.Service
             }
 
             var res = _catetoryDal.GetListByWhere($"id in ({categoryIds.ToCommaSeparatedString("'")})");
-            var list = res.Adapt<List<MiveDor.Cashier.Dtos.Product.PosProductCategoryDto>>();
-            return list;
+            return res.Adapt<List<MiveDor.Cashier.Dtos.Product.PosProductCategoryDto>>();
         }
 
         public MiveDor.Cashier.Dtos.Product.PosProductCategoryDto GetCategoryById(long categoryId)
@@ -72,8 +71,7 @@ namespace Product.Service
         {
             // Top level is pcLevel 0 and not deleted.
             var res = _catetoryDal.GetListByWhere($"pcLevel=0 AND deleteFlag=0 {CategoryOrder}");
-            var list = res.Adapt<List<MiveDor.Cashier.Dtos.Product.PosProductCategoryDto>>();
-            return list;
+            return res.Adapt<List<MiveDor.Cashier.Dtos.Product.PosProductCategoryDto>>();
         }
 
 
@@ -93,8 +91,7 @@ namespace Product.Service
                 PcLevel = 1,
                 PcType = 1,
             });
-            var list = res.Adapt<List<MiveDor.Cashier.Dtos.Product.PosProductCategoryDto>>();
-            return list;
+            return res.Adapt<List<MiveDor.Cashier.Dtos.Product.PosProductCategoryDto>>();
         }
 
         /// <summary>
@@ -110,9 +107,7 @@ namespace Product.Service
 
             var res = _catetoryDal.GetListByWhere(sql);
 
-            var list = res.Adapt<List<MiveDor.Cashier.Dtos.Product.PosProductCategoryDto>>();
-
-            return list;
+            return res.Adapt<List<MiveDor.Cashier.Dtos.Product.PosProductCategoryDto>>();
         }
 
         /// <summary>
@@ -127,9 +122,7 @@ namespace Product.Service
 
             var res = _catetoryDal.GetListByWhere(sql);
 
-            var list = res.Adapt<List<MiveDor.Cashier.Dtos.Product.PosProductCategoryDto>>();
-
-            return list;
+            return res.Adapt<List<MiveDor.Cashier.Dtos.Product.PosProductCategoryDto>>();
         }
 
         public  MiveDor.Cashier.Dtos.Product.PosProductCategoryDto GetDefultCategoryItem(int pcType)

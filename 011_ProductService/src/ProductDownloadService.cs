@@ -452,8 +452,7 @@ namespace Product.Service
         /// </summary>
         private void ClearDownLoads()
         {
-            var files = Directory.GetFiles(DownLoadPath);
-            foreach (var file in files)
+            foreach (var file in Directory.GetFiles(DownLoadPath))
             {
                 File.Delete(file);
             }

@@ -204,8 +204,7 @@ namespace Product.Service
                 // products costs 20 extra queries.
                 foreach (var item in productSkuInfoList2)
                 {
-                    List<string> detail = SelectBarCode(item.ProductId);
-                    item.CodeString = detail;
+                    item.CodeString = SelectBarCode(item.ProductId);
                 }
             }
             // 停止sw
@@ -335,8 +334,7 @@ namespace Product.Service
             {
                 foreach (var item in productSkuInfoList2)
                 {
-                    List<string> detail = SelectBarCode(item.ProductId);
-                    item.CodeString = detail;
+                    item.CodeString = SelectBarCode(item.ProductId);
                 }
             }
 

@@ -51,8 +51,7 @@ namespace Product.Service.Http
         /// </summary>
         public async Task<string> CustomRequestAsync(HttpMethod httpMethod, string url, string strJson, Dictionary<string, string> headers = null)
         {
-            var response = await MiveDorHttpClient.SendAsync(httpMethod, url, strJson, headers);
-            return response;
+            return await MiveDorHttpClient.SendAsync(httpMethod, url, strJson, headers);
         }
     }
 }
