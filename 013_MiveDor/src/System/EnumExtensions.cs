@@ -107,9 +107,8 @@ namespace System;
        /// <returns></returns>
        public static T GetAttributeProperty<T>(this Enum enumObject, Type attributeType, string attributePropertyName)
        {
-           var objs = GetEnumField(enumObject).GetCustomAttributes(attributeType, false);
            //如果有标记Attribute，则返回其属性值
-           foreach (var item in objs)
+           foreach (var item in GetEnumField(enumObject).GetCustomAttributes(attributeType, false))
            {
                // Requires an exact type match, so subclasses of the requested attribute are
                // ignored even though GetCustomAttributes returned them.
