@@ -16,8 +16,7 @@ namespace MiveDor.Cashier.Data.Provider
         /// 提供一个新的连接
         /// </summary>
         public static SQLiteConnection GetConnection() {
-            var conn = new SQLiteConnection(ApplicationConfig.ConnectionString);
-            return conn;
+            return new SQLiteConnection(ApplicationConfig.ConnectionString);
         }
 
 

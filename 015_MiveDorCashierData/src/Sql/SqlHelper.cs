@@ -10,9 +10,7 @@ namespace MiveDor.Cashier.Data.Sql
         /// pageIndex counts from 1; index 1 gives offset 0, and index 0 gives a negative offset.
         /// </summary>
         public static string BuildLimit(int pageSize, int pageIndex) {
-            var limit = string.Format("LIMIT {0} OFFSET {1}", pageSize, (pageIndex - 1) * pageSize);
-
-            return limit;
+            return string.Format("LIMIT {0} OFFSET {1}", pageSize, (pageIndex - 1) * pageSize);
         }
 
         /// <summary>
@@ -21,8 +19,7 @@ namespace MiveDor.Cashier.Data.Sql
         private static char GetNextCharUnicode(char value) {
 
             int unicodeValue = value + 1;
-            char value1 = (char)unicodeValue;
-            return value1;
+            return (char)unicodeValue;
         }
 
         /// <summary>
