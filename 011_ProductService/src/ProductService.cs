@@ -1156,8 +1156,7 @@ namespace Product.Service
         private string GetSelectProductWhere()
         {
             StringBuilder builder = new StringBuilder();
-            // Tenant and store come from the logged-in user. Global.UserInfo must be a
-            // LoginConfirmResultData, or the cast throws.
+            // Tenant and store come from the logged-in user.
             builder.Append($@" {"ps"}.tenantId ={Global.UserInfo.user_info.tenantId} ");
             builder.Append($@"and {"ps"}.storeId ={Global.UserInfo.user_info.storeId} ");
             // Products of pType 2 and store relations whose spStatus is not 1 never appear in

@@ -26,8 +26,7 @@ namespace Product.Data.Helper
         public string ToSql()
         {
             StringBuilder sb = new StringBuilder();
-            // Global.UserInfo must be a LoginConfirmResultData or the cast throws. The store
-            // filter comes first so every later line can start with "and".
+            // The store filter comes first so every later line can start with "and".
             sb.AppendLine(" storeId=" + Global.UserInfo.storeId);
             if (OrderType != SaleOrderType.All)
             {

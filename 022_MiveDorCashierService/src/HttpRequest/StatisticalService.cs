@@ -30,8 +30,8 @@ namespace MiveDor.Cashier.Service.HttpRequest
                 { "storeId", sale.StoreId.ToString() },
                 { "salesType", sale.SalesType }
             };
-            // The cast assumes Global.UserInfo holds a LoginConfirmResultData; before login this
-            // throws rather than sending an unauthenticated request.
+            // Before login Global.UserInfo is null and this throws rather than sending an
+            // unauthenticated request.
             var dict = new Dictionary<string, string>
             {
                 {"Authorization", Global.UserInfo.loginToken }

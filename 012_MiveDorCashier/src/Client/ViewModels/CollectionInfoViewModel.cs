@@ -199,8 +199,7 @@ namespace MiveDor.Cashier.Client.ViewModels
             _datetime = datetime.Value;
             var times = CommonMethods.StartToEndTime(_datetime);
             var info = new SaleInfo();
-            // The cast requires Global.UserInfo to hold a LoginConfirmResultData; any other type
-            // throws here.
+            // This throws when Global.UserInfo is null, before login.
             info.StoreId = Global.UserInfo.user_info.storeId;
             info.CurrentDate = times.Item2;
             List<ProductSales> salesResult;

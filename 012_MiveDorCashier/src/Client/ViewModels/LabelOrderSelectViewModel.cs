@@ -185,8 +185,6 @@ namespace MiveDor.Cashier.Client.ViewModels
                     LabelPrintOrderItem detail;
                     if (dictionary.TryGetValue(product.SpecId, out detail))
                     {
-                        // The API quantity is cast to decimal to fit
-                        // EssentialPricedProduct.Quantity.
                         product.Quantity = detail.quantity;
                     }
                 }

@@ -1029,8 +1029,7 @@ namespace MiveDor.Cashier.Client.ViewModels.NavigationBar
             // 设置菜单按钮show或者hidden
             if (message.OpType == MessageOpType.MenuShow)
             {
-                // If Params is not an object[], this cast throws. A null Params or an array of the
-                // wrong length is ignored.
+                // A null Params or an array of the wrong length is ignored.
                 var isHideMenu = message.Params;
                 if (isHideMenu != null && isHideMenu.Length == 1)
                 {
