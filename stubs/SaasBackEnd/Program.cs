@@ -1,6 +1,6 @@
 // Stand-in for the SaaS back end, started by itself (dotnet run --project stubs/SaasBackEnd): the
 // server with its data file (backend-data.json), listening on the address and port of the
-// program's setting ServerLoginAddress (012_MiveDorCashier/src/Client/App.config, copied beside
+// program's setting ServerLoginAddress (src/MiveDor.Cashier/Client/App.config, copied beside
 // it as cashier-App.config), until Ctrl+C. The SMS codes it sends are printed.
 using System;
 using System.IO;

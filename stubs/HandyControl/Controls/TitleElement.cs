@@ -1,5 +1,5 @@
 // Stand-in for HandyControl (HandyControl.Controls.TitleElement): the attached title that
-// MainInfoElement (part 003) and InfoElement build on.
+// MainInfoElement (src/MiveDor.Cashier.UI.Controls) and InfoElement build on.
 using System.Windows;
 
 namespace HandyControl.Controls

@@ -1,6 +1,6 @@
 // Stand-in for HandyControl (HandyControl.Interactivity.ControlCommands): the routed commands that
 // a control's template raises and the control handles through its CommandBindings
-// (AddOrSubtractNumTextBox in part 004 binds Add and Sub).
+// (AddOrSubtractNumTextBox in src/Product.Controls binds Add and Sub).
 using System.Windows.Input;
 
 namespace HandyControl.Interactivity
