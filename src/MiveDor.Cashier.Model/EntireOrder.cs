@@ -50,7 +50,7 @@ namespace MiveDor.Cashier.Model
         /// <summary>
         /// Status 1 marks a successful payment. Every "paid" figure counts only these.
         /// </summary>
-        public List<PosOrderPay> SuccessfulOrderPays => OrderPays.FindAll(o => o.Status == 1);
+        public List<PosOrderPay> SuccessfulOrderPays => OrderPays.FindAll(o => o.Status == (int)PayStatus.Paid);
 
         public List<PosOrderDiscount> OrderDiscount { get; set; } = new List<PosOrderDiscount>();
 
@@ -166,7 +166,7 @@ namespace MiveDor.Cashier.Model
 
         private List<PosOrderPay> FindSuccessfulPays()
         {
-            return OrderPays.FindAll(o => o.Status == 1);
+            return OrderPays.FindAll(o => o.Status == (int)PayStatus.Paid);
         }
 
         public bool IsExceedLimit { get; set; } 

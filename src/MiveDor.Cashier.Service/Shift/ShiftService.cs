@@ -10,6 +10,7 @@ using MiveDor.Cashier.Infrastructure.Model;
 using MiveDor.Cashier.Infrastructure.Model.Sync;
 using MiveDor.Cashier.Common.Enums;
 using MiveDor.Cashier.Model.DbEntity;
+using MiveDor.Cashier.Model.Enums;
 using MiveDor.Cashier.Service.Common;
 using MiveDor.Cashier.Service.Common.Context;
 using MiveDor.Cashier.Service.SaleOrder;
@@ -78,7 +79,7 @@ namespace MiveDor.Cashier.Service.Shift
         {
             var refundOrderIds = orders.Where(o => o.OrderType == SaleOrderType.Return).Select(o => o.Id).ToList();
             return _saleOrderService.GetOrderPaysByOrderIds(orders.Select(o => o.Id))
-                .Where(o => o.Status == 1)
+                .Where(o => o.Status == (int)PayStatus.Paid)
                 .GroupBy(o => new { IsRefund = refundOrderIds.Contains(o.OrderID), o.No, o.Name, o.PaymentTypeCode, o.PaymentType })
                 .Select(g => new ShiftItem
                 {

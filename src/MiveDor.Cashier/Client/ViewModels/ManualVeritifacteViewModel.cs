@@ -248,7 +248,7 @@ namespace MiveDor.Cashier.Client.ViewModels
             if (posOrderPay == null)
             {
                 //找到聚合统一支付订单
-                posOrderPay = OrderVM.CurrentEntireOrder.OrderPays.Find(o => o.PaymentMethod == MiveDorPaymentMethod.PayOnline && o.Status != 1);
+                posOrderPay = OrderVM.CurrentEntireOrder.OrderPays.Find(o => o.PaymentMethod == MiveDorPaymentMethod.PayOnline && o.Status != (int)PayStatus.Paid);
             }
             OrderVM.SetMobilePaySuccess(OrderVM.CurrentEntireOrder.OrderInfo, posOrderPay, payQueryResult);
             // With endCurrentProcess false only the order status changes; with true the current

@@ -485,7 +485,7 @@ namespace MiveDor.Cashier.Client.ViewModels
                 return;
 
             CurrentEntireOrder.OrderInfo.OutTradeNo = responsePay.out_trade_no;
-            var orderPay = CurrentEntireOrder.OrderPays.Find(o => PayHelper.IsMobilePay(o.PaymentMethod) && o.Status != 1);
+            var orderPay = CurrentEntireOrder.OrderPays.Find(o => PayHelper.IsMobilePay(o.PaymentMethod) && o.Status != (int)PayStatus.Paid);
             if (orderPay != null)
             {
                 orderPay.OutTradeNo = responsePay.out_trade_no;
@@ -537,7 +537,7 @@ namespace MiveDor.Cashier.Client.ViewModels
             if (IsEmptyOrder)
                 return;
 
-            var orderPay = CurrentEntireOrder.OrderPays.Find(o => PayHelper.IsMobilePay(o.PaymentMethod) && o.Status != 1
+            var orderPay = CurrentEntireOrder.OrderPays.Find(o => PayHelper.IsMobilePay(o.PaymentMethod) && o.Status != (int)PayStatus.Paid
                 && (string.IsNullOrEmpty(merchantTradeNo) || o.PayNo == merchantTradeNo || o.TerminalTrace == merchantTradeNo));
             if (orderPay == null)
             {
@@ -558,7 +558,7 @@ namespace MiveDor.Cashier.Client.ViewModels
             if (IsEmptyOrder)
                 return;
 
-            var orderPay = CurrentEntireOrder.OrderPays.LastOrDefault(o => o.Status != 1) ?? CurrentEntireOrder.OrderPays.LastOrDefault();
+            var orderPay = CurrentEntireOrder.OrderPays.LastOrDefault(o => o.Status != (int)PayStatus.Paid) ?? CurrentEntireOrder.OrderPays.LastOrDefault();
             Infrastructure.Validation.Assert.NotNull(orderPay, "当前订单没有付款信息，无法记录异常订单");
             order.VerificationStatus = OrderVerificationStatus.Pending;
             SaveOrder();
