@@ -874,7 +874,7 @@ namespace MiveDor.Cashier.Client.ViewModels
             var currentEntireOrder = OrderVM.CurrentEntireOrder;
             // This expects a school payment entry to exist; FirstOrDefault gives null otherwise.
             var schoolPay = currentEntireOrder.OrderPays.Where(o => o.PaymentMethod == MiveDorPaymentMethod.SchoolPay).FirstOrDefault();
-            schoolPay.Status = 1;
+            schoolPay.Status = (int)PayStatus.Paid;
             currentEntireOrder.OrderInfo.VerificationStatus = OrderVerificationStatus.Verificationed;
             OrderVM.FinishOrderSuccess( true );
             OrderVM.OnOrderSuccessComplete();

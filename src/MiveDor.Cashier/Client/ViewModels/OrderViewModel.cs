@@ -504,7 +504,7 @@ namespace MiveDor.Cashier.Client.ViewModels
             posOrder.Paymentstatus = TradeStatus.Paid;
             if (orderPay != null)
             {
-                orderPay.Status = 1;
+                orderPay.Status = (int)PayStatus.Paid;
                 orderPay.PaidAmount = payQueryResult.Amount;
                 orderPay.ChannelPayNo = payQueryResult.ChannelTradeNo;
                 orderPay.ChannelOrderNo = payQueryResult.ChannelOrderNo;

@@ -384,7 +384,7 @@ namespace MiveDor.Cashier.Client.ViewModels.Pay.School
                         // Assumes a campus-card payment was already added by
                         // PreCreatePayInfoSchoolPay; if none exists FirstOrDefault returns null
                         // and this throws.
-                        OrderViewModel.Instance.CurrentEntireOrder.OrderPays.Where(o => o.PaymentMethod == MiveDorPaymentMethod.校园卡支付).FirstOrDefault().Status = 1;
+                        OrderViewModel.Instance.CurrentEntireOrder.OrderPays.Where(o => o.PaymentMethod == MiveDorPaymentMethod.校园卡支付).FirstOrDefault().Status = (int)PayStatus.Paid;
                         _dispatcherService.BeginInvoke(() => { _morePayViewModel.FinishOrderIfFullyPaid(MiveDorPaymentMethod.校园卡支付, false); });
                         // False keeps the payment records, because the order is being completed.
                         Close(false);
