@@ -242,7 +242,7 @@ namespace SaasBackEnd
                 .ThenBy(r => r.Row["id"]?.ToJsonString())
                 .Select(r => r.Row)
                 .ToList();
-            var page = changed.Skip((pageNum - 1) * pageSize).Take(pageSize).Select(r => (JsonNode)r.DeepClone()).ToArray();
+            var page = changed.Skip((pageNum - 1) * pageSize).Take(pageSize).Select(r => r.DeepClone()).ToArray();
             return BackEndResponse.Page(new JsonArray(page), pageNum, pageSize, changed.Count);
         }
 

@@ -25,7 +25,7 @@ namespace SaasBackEnd
             server.Map("member/get/memberList", r => Authorized(data, r, () =>
             {
                 var keyword = (string)r.Json["searchValue"] ?? "";
-                var found = data.Members.Where(m => Keys(m).Any(k => k.Contains(keyword))).Select(m => (JsonNode)m.DeepClone()).ToArray();
+                var found = data.Members.Where(m => Keys(m).Any(k => k.Contains(keyword))).Select(m => m.DeepClone()).ToArray();
                 return BackEndResponse.Ok(new JsonObject { ["records"] = new JsonArray(found), ["total"] = found.Length.ToString() });
             }));
             server.Map("member/pos/savemember", r => Authorized(data, r, () => SaveMember(data, r.Json)));

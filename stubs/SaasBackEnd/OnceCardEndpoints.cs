@@ -22,7 +22,7 @@ namespace SaasBackEnd
             server.Map("memberLimitedCard/memberPurchaseList", r => MemberEndpoints.Authorized(data, r, () =>
             {
                 var memberId = r.Param("memberId");
-                var cards = data.Benefits.MemberOnceCards.Where(c => c["memberId"]?.ToString() == memberId).Select(c => (JsonNode)c.DeepClone());
+                var cards = data.Benefits.MemberOnceCards.Where(c => c["memberId"]?.ToString() == memberId).Select(c => c.DeepClone());
                 return BackEndResponse.Ok(new JsonArray(cards.ToArray()));
             }));
             server.Map("limitedCardOrder/consume", r => MemberEndpoints.Authorized(data, r, () => Consume(data, r)));
@@ -35,7 +35,7 @@ namespace SaasBackEnd
         {
             var pageNum = Math.Max(1, (int)MemberEndpoints.Decimal(body["pageNum"] ?? 1));
             var pageSize = Math.Max(1, (int)MemberEndpoints.Decimal(body["pageSize"] ?? 10));
-            var records = data.Benefits.OnceCards.Skip((pageNum - 1) * pageSize).Take(pageSize).Select(c => (JsonNode)c.DeepClone()).ToArray();
+            var records = data.Benefits.OnceCards.Skip((pageNum - 1) * pageSize).Take(pageSize).Select(c => c.DeepClone()).ToArray();
             return BackEndResponse.Ok(new JsonObject
             {
                 ["records"] = new JsonArray(records),
@@ -113,7 +113,7 @@ namespace SaasBackEnd
                 }
 
                 data.Benefits.MemberOnceCards.Add(memberCard);
-                MemberEndpoints.Record(data, request, (JsonObject)req);
+                MemberEndpoints.Record(data, request, req);
                 var answer = new JsonObject();
                 foreach (var field in new[] { "id", "memberId", "orderNo", "posNo", "buyDate", "createDate", "beginDate", "endDate", "paidAmount", "buyNumber", "useNumber", "surplusNumber" })
                 {
@@ -185,7 +185,7 @@ namespace SaasBackEnd
                     Begin(card, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
                 }
 
-                MemberEndpoints.Record(data, request, (JsonObject)req);
+                MemberEndpoints.Record(data, request, req);
             }
 
             return BackEndResponse.Ok();

@@ -108,7 +108,7 @@ namespace HandyControl.Controls
             _plainBox.Clear();
         }
 
-        private Control ActiveBox => ShowPassword ? _plainBox : (Control)_passwordBox;
+        private Control ActiveBox => ShowPassword ? _plainBox : _passwordBox;
 
         protected override void OnGotKeyboardFocus(KeyboardFocusChangedEventArgs e)
         {
