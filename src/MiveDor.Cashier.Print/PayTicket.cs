@@ -105,10 +105,10 @@ public class PayTicket : TicketBase
 			_usableMemberCoupons = usableMemberCoupons;
 			_isNormalPriceAmountEnabled = isNormalPriceAmountEnabled;
 			List<VariableValueTemplate> variableValues = new List<VariableValueTemplate>();
-			List<ContentTemplate> list = (from o in base.Contents
+			List<ContentTemplate> titleContents = (from o in base.Contents
 				where o.IsChecked && o.DataSource == DataSource.TitleContent
 				select o).ToList();
-			VariableValueTemplate variableValueTemplate = null;
+			VariableValueTemplate titleValue = null;
 			PosOrder info = orderModel.OrderInfo;
 			base.IsLoginMember = info.Ismember == 1;
 			orderModel.OrderItems.ForEach(delegate(PosOrderItem o)
@@ -130,88 +130,87 @@ public class PayTicket : TicketBase
 					o.IsJinPrice = true;
 				}
 			});
-			foreach (ContentTemplate item in list)
+			foreach (ContentTemplate item in titleContents)
 			{
-				VariableValueTemplate variableValueTemplate2 = new VariableValueTemplate
+				titleValue = new VariableValueTemplate
 				{
 					DataType = DataType.String,
 					Key = item.TicketKeyType.ToString()
 				};
-				variableValueTemplate = variableValueTemplate2;
 				switch (item.TicketKeyType)
 				{
 				case TicketKeyType.StoreName:
-					variableValueTemplate.Value = Global.UserInfo.user_info.storeName;
+					titleValue.Value = Global.UserInfo.user_info.storeName;
 					break;
 				case TicketKeyType.OrderType:
-					variableValueTemplate.Value = ((info.OrderType == SaleOrderType.Refund) ? "退款单" : "结账单");
+					titleValue.Value = ((info.OrderType == SaleOrderType.Refund) ? "退款单" : "结账单");
 					break;
 				case TicketKeyType.SerialNo:
-					variableValueTemplate.Value = (testPrint ? "1" : info.SerialNo.ToString());
+					titleValue.Value = (testPrint ? "1" : info.SerialNo.ToString());
 					break;
 				case TicketKeyType.OperatorUser:
-					variableValueTemplate.Value = "[" + info.Createuser + "]";
+					titleValue.Value = "[" + info.Createuser + "]";
 					break;
 				case TicketKeyType.SalesmanUser:
-					variableValueTemplate.Value = (string.IsNullOrEmpty(info.SalesmanNo) ? "" : ("[" + info.SalesmanNo + "]"));
+					titleValue.Value = (string.IsNullOrEmpty(info.SalesmanNo) ? "" : ("[" + info.SalesmanNo + "]"));
 					break;
 				case TicketKeyType.OrderNo:
-					variableValueTemplate.Value = info.Orderno;
+					titleValue.Value = info.Orderno;
 					break;
 				case TicketKeyType.SaleTime:
-					variableValueTemplate.Value = info.Finishdate;
+					titleValue.Value = info.Finishdate;
 					break;
 				case TicketKeyType.ClubCardNo:
-					variableValueTemplate.Value = CommonMethods.MobileReplace(info.MemberIdentity);
+					titleValue.Value = CommonMethods.MobileReplace(info.MemberIdentity);
 					break;
 				case TicketKeyType.AddedIntegral:
-					variableValueTemplate.Value = info.Addpoint;
+					titleValue.Value = info.Addpoint;
 					break;
 				case TicketKeyType.TotalScore:
-					variableValueTemplate.Value = info.Aftpoint;
+					titleValue.Value = info.Aftpoint;
 					break;
 				case TicketKeyType.RenewalAmount:
 				case TicketKeyType.Eelectricity:
-					variableValueTemplate.Value = info.Aftamount;
+					titleValue.Value = info.Aftamount;
 					break;
 				case TicketKeyType.StoreMobile:
-					variableValueTemplate.Value = ((store == null) ? "" : store.Mobile);
+					titleValue.Value = ((store == null) ? "" : store.Mobile);
 					break;
 				case TicketKeyType.TotalProductCount:
-					variableValueTemplate.Value = info.Totalquantity;
+					titleValue.Value = info.Totalquantity;
 					break;
 				case TicketKeyType.ActualTotalAmount:
-					variableValueTemplate.Value = info.Receivedamount;
+					titleValue.Value = info.Receivedamount;
 					break;
 				case TicketKeyType.ReceivableAmount:
-					variableValueTemplate.Value = info.Amount;
+					titleValue.Value = info.Amount;
 					break;
 				case TicketKeyType.Promotion:
 					if (info.Discountamount > decimal.Zero)
 					{
-						variableValueTemplate.Value = $"-{info.Discountamount}";
+						titleValue.Value = $"-{info.Discountamount}";
 					}
 					else if (info.Discountamount == decimal.Zero)
 					{
-						variableValueTemplate.Value = info.Discountamount;
+						titleValue.Value = info.Discountamount;
 					}
 					else
 					{
-						variableValueTemplate.Value = $"+{Math.Abs(info.Discountamount)}";
+						titleValue.Value = $"+{Math.Abs(info.Discountamount)}";
 					}
 					break;
 				case TicketKeyType.OrderBarcode:
-					variableValueTemplate.Value = info.Orderno;
+					titleValue.Value = info.Orderno;
 					break;
 				case TicketKeyType.QueueNumber:
-					variableValueTemplate.Value = info.QueueNumber;
+					titleValue.Value = info.QueueNumber;
 					break;
 				case TicketKeyType.PayOrderNo:
 					// PayOrderNo skips the Add at the end of the loop, so it never gets a value
 					// entry.
 					continue;
 				}
-				variableValues.Add(variableValueTemplate);
+				variableValues.Add(titleValue);
 			}
 			if (info.Ordersource == OrderSource.Mall)
 			{
@@ -219,24 +218,24 @@ public class PayTicket : TicketBase
 			}
 			// Product types 4 and 6 are left out of the item table and also out of the original
 			// amount it returns.
-			List<PosOrderItem> list2 = orderModel.OrderItems.Where((PosOrderItem o) => o.Producttype != 4 && o.Producttype != 6).ToList();
-			var (item2, num) = BuildOrderItems(printerObject, list2, productShowInfo, shouldShowJinPrice);
-			variableValues.AddIfNotNull(item2);
-			decimal num2 = 0m;
-			string text = "0";
+			List<PosOrderItem> printedItems = orderModel.OrderItems.Where((PosOrderItem o) => o.Producttype != 4 && o.Producttype != 6).ToList();
+			var (itemTable, originalAmount) = BuildOrderItems(printerObject, printedItems, productShowInfo, shouldShowJinPrice);
+			variableValues.AddIfNotNull(itemTable);
+			decimal receivableAmount = 0m;
+			string promotionText = "0";
 			// With no item table, the receivable amount falls back to the order amount. The
 			// promotion is shown only when the discount is positive; a zero or negative discount
 			// gives "0".
-			if (item2 == null)
+			if (itemTable == null)
 			{
-				num2 = info.Amount;
+				receivableAmount = info.Amount;
 				if (info.Discountamount > decimal.Zero)
 				{
-					text = $"-{info.Discountamount}";
+					promotionText = $"-{info.Discountamount}";
 				}
 				else if (info.Discountamount <= decimal.Zero)
 				{
-					text = "0";
+					promotionText = "0";
 				}
 			}
 			else
@@ -244,60 +243,57 @@ public class PayTicket : TicketBase
 				// With an item table, receivable is the sum of Max(Price, Saleprice) x
 				// TotalQuantity per line. Promotion is its excess over the received amount.
 				// Example: 105.00 original and 98.50 received gives "-6.50". When the difference
-				// is not positive, the text stays "0".
-				num2 = num;
-				if (num2 - info.Receivedamount > decimal.Zero)
+				// is not positive, promotionText stays "0".
+				receivableAmount = originalAmount;
+				if (receivableAmount - info.Receivedamount > decimal.Zero)
 				{
-					text = $"-{num2 - info.Receivedamount}";
+					promotionText = $"-{receivableAmount - info.Receivedamount}";
 				}
 			}
 			// These overwrite any ReceivableAmount or Promotion value set in the loop above, so
-			// the printed figures always come from num2 and text.
-			VariableValueTemplate variableValueTemplate3 = variableValues.Where((VariableValueTemplate x) => x.Key == TicketKeyType.ReceivableAmount.ToString()).FirstOrDefault();
-			VariableValueTemplate variableValueTemplate4 = variableValues.Where((VariableValueTemplate x) => x.Key == TicketKeyType.Promotion.ToString()).FirstOrDefault();
+			// the printed figures always come from receivableAmount and promotionText.
+			VariableValueTemplate receivableValue = variableValues.Where((VariableValueTemplate x) => x.Key == TicketKeyType.ReceivableAmount.ToString()).FirstOrDefault();
+			VariableValueTemplate promotionValue = variableValues.Where((VariableValueTemplate x) => x.Key == TicketKeyType.Promotion.ToString()).FirstOrDefault();
 			// The entries are added when those template items are unchecked, so the bottom rows
 			// still find a value by key.
-			if (variableValueTemplate3 == null)
+			if (receivableValue == null)
 			{
-				List<VariableValueTemplate> list3 = variableValues;
-				VariableValueTemplate variableValueTemplate5 = new VariableValueTemplate
+				VariableValueTemplate newReceivableValue = new VariableValueTemplate
 				{
 					DataType = DataType.String,
 					Key = TicketKeyType.ReceivableAmount.ToString(),
-					Value = num2
+					Value = receivableAmount
 				};
-				list3.Add(variableValueTemplate5);
+				variableValues.Add(newReceivableValue);
 			}
 			else
 			{
-				variableValueTemplate3.Value = num2;
+				receivableValue.Value = receivableAmount;
 			}
-			if (variableValueTemplate4 == null)
+			if (promotionValue == null)
 			{
-				List<VariableValueTemplate> list4 = variableValues;
-				VariableValueTemplate variableValueTemplate6 = new VariableValueTemplate
+				VariableValueTemplate newPromotionValue = new VariableValueTemplate
 				{
 					DataType = DataType.String,
 					Key = TicketKeyType.Promotion.ToString(),
-					Value = text
+					Value = promotionText
 				};
-				list4.Add(variableValueTemplate6);
+				variableValues.Add(newPromotionValue);
 			}
 			else
 			{
-				variableValueTemplate4.Value = text;
+				promotionValue.Value = promotionText;
 			}
 			BuildPayments(variableValues, orderModel, info);
 			if (info.Remark.IsNotNullAndEmpty())
 			{
-				List<VariableValueTemplate> list5 = variableValues;
-				VariableValueTemplate variableValueTemplate8 = new VariableValueTemplate
+				VariableValueTemplate commentValue = new VariableValueTemplate
 				{
 					DataType = DataType.String,
 					Key = TicketKeyType.OrderComment.ToString(),
 					Value = info.Remark
 				};
-				list5.Add(variableValueTemplate8);
+				variableValues.Add(commentValue);
 			}
 			base.values = variableValues;
 		}
@@ -327,10 +323,10 @@ public class PayTicket : TicketBase
 		ContentTemplate contentTemplate = base.Contents.FirstOrDefault((ContentTemplate o) => o.TicketKeyType == TicketKeyType.SerialNo);
 		if (contentTemplate != null && contentTemplate.IsChecked)
 		{
-			VariableValueTemplate variableValueTemplate = base.values.FirstOrDefault((VariableValueTemplate o) => o.Key == TicketKeyType.SerialNo.ToString());
+			VariableValueTemplate serialNoValue = base.values.FirstOrDefault((VariableValueTemplate o) => o.Key == TicketKeyType.SerialNo.ToString());
 			// Assumes the SerialNo value exists whenever the item is checked. InitData always adds
 			// it for checked title items.
-			rowTemplate = BuildFlowNo(variableValueTemplate.Value.ToStringEx());
+			rowTemplate = BuildFlowNo(serialNoValue.Value.ToStringEx());
 			if (rowTemplate != null)
 			{
 				base.RowTemplateDatas.Add(rowTemplate);
@@ -358,9 +354,9 @@ public class PayTicket : TicketBase
 		contentTemplate = base.Contents.FirstOrDefault((ContentTemplate o) => o.TicketKeyType == TicketKeyType.TotalProductCount);
 		if (contentTemplate != null && contentTemplate.IsChecked)
 		{
-			VariableValueTemplate variableValueTemplate2 = base.values.FirstOrDefault((VariableValueTemplate o) => o.Key == TicketKeyType.TotalProductCount.ToString());
-			string p = variableValueTemplate2?.Value.ToStringEx();
-			AppendRowDirect("共" + p + "件商品");
+			VariableValueTemplate productCountValue = base.values.FirstOrDefault((VariableValueTemplate o) => o.Key == TicketKeyType.TotalProductCount.ToString());
+			string productCount = productCountValue?.Value.ToStringEx();
+			AppendRowDirect("共" + productCount + "件商品");
 		}
 		contentTemplate = base.Contents.FirstOrDefault((ContentTemplate o) => o.TicketKeyType == TicketKeyType.ReceivableAmount);
 		if (contentTemplate != null && contentTemplate.IsChecked)
@@ -441,9 +437,9 @@ public class PayTicket : TicketBase
 		{
 			if (ShouldItemPrint(TicketKeyType.OrderBarcode, out var _))
 			{
-				string text = base.values.Find((VariableValueTemplate o) => o.Key == TicketKeyType.OrderBarcode.ToString())?.Value.ToStringEx();
-				RowTemplate rowTemplate2 = BuildBarcode(text);
-				base.RowTemplateDatas.AddIfNotNull(rowTemplate2);
+				string orderBarcode = base.values.Find((VariableValueTemplate o) => o.Key == TicketKeyType.OrderBarcode.ToString())?.Value.ToStringEx();
+				RowTemplate barcodeRow = BuildBarcode(orderBarcode);
+				base.RowTemplateDatas.AddIfNotNull(barcodeRow);
 			}
 		}
 		AppendRow(TicketKeyType.StoreMobile);
@@ -507,9 +503,9 @@ public class PayTicket : TicketBase
 			if (variableValueTemplate != null)
 			{
 				// Decimal values are rounded for display; other values print through ToStringEx.
-				if (variableValueTemplate.Value is decimal num)
+				if (variableValueTemplate.Value is decimal amount)
 				{
-					text = PriceHelper.RoundAmount(num).ToString();
+					text = PriceHelper.RoundAmount(amount).ToString();
 				}
 				else
 				{
@@ -544,13 +540,13 @@ public class PayTicket : TicketBase
 
 	private void AppendRowCore(TicketKeyType itemKey, string title, Func<string> valueProvider, FontStyle fontStyle, AlignStyle alignStyle)
 	{
-		string text = ((valueProvider != null) ? valueProvider() : base.values.Find((VariableValueTemplate o) => o.Key == itemKey.ToString())?.Value.ToStringEx());
-		if (!text.IsNullOrEmpty())
+		string valueText = ((valueProvider != null) ? valueProvider() : base.values.Find((VariableValueTemplate o) => o.Key == itemKey.ToString())?.Value.ToStringEx());
+		if (!valueText.IsNullOrEmpty())
 		{
 			// Any trailing full-width or ASCII colon on the title is replaced by one full-width
 			// colon, so titles print as "Title：value". A null or empty value adds no row at all.
-			string text2 = (title.IsNotNullAndEmpty() ? (title.TrimEnd('：', ':') + "：") : null) + text;
-			AppendRowCore(itemKey, text2, fontStyle, alignStyle);
+			string rowText = (title.IsNotNullAndEmpty() ? (title.TrimEnd('：', ':') + "：") : null) + valueText;
+			AppendRowCore(itemKey, rowText, fontStyle, alignStyle);
 		}
 	}
 
@@ -561,7 +557,7 @@ public class PayTicket : TicketBase
 	{
 		if (!text.IsNullOrEmpty())
 		{
-			RowTemplate item = new RowTemplate
+			RowTemplate row = new RowTemplate
 			{
 				ControlType = ControlType.LabelText,
 				AlignStyle = alignStyle,
@@ -570,7 +566,7 @@ public class PayTicket : TicketBase
 				LineStyle = LineStyle.Normal,
 				Content = text
 			};
-			base.RowTemplateDatas.Add(item);
+			base.RowTemplateDatas.Add(row);
 		}
 	}
 
