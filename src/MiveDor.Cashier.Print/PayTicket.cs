@@ -590,8 +590,8 @@ public class PayTicket : TicketBase
 
 	private void BuildPayments(List<VariableValueTemplate> variableValues, EntireOrder orderModel, PosOrder order)
 	{
-		List<string> list = new List<string>();
-		PosOrderPay posOrderPay = null;
+		List<string> payLines = new List<string>();
+		PosOrderPay heldBackPay = null;
 		List<PosOrderPay> orderPays = orderModel.OrderPays;
 		// The out value is discarded and the result is unused.
 		ShouldItemPrint(TicketKeyType.SingularAmount, out var _);
@@ -603,38 +603,38 @@ public class PayTicket : TicketBase
 			{
 				if (item.PayNo != "06")
 				{
-					list.Add($"{item.Name}：{item.PaidAmount}");
+					payLines.Add($"{item.Name}：{item.PaidAmount}");
 				}
 				else
 				{
 					// Pay number "06" is held back and appended after all other payments, so it
 					// always prints last. If several match, only the last one is kept.
-					posOrderPay = item;
+					heldBackPay = item;
 				}
 			}
 		}
-		if (posOrderPay != null)
+		if (heldBackPay != null)
 		{
-			list.Add($"{posOrderPay.Name}：{posOrderPay.PaidAmount}");
+			payLines.Add($"{heldBackPay.Name}：{heldBackPay.PaidAmount}");
 		}
-		PosOrderPay posOrderPay2 = orderPays.FirstOrDefault((PosOrderPay o) => o.PaymentMethod == MiveDorPaymentMethod.Cash);
+		PosOrderPay cashPay = orderPays.FirstOrDefault((PosOrderPay o) => o.PaymentMethod == MiveDorPaymentMethod.Cash);
 		// Change and wallet amounts come from the first cash payment only.
-		if (posOrderPay2 != null && posOrderPay2.ChangeAmount > decimal.Zero)
+		if (cashPay != null && cashPay.ChangeAmount > decimal.Zero)
 		{
 			// BuildPayList splits each entry on the full-width colon, so every entry must hold
 			// exactly one. A name or amount holding "：" breaks the two columns.
-			list.Add($"找 零：{posOrderPay2.ChangeAmount}");
+			payLines.Add($"找 零：{cashPay.ChangeAmount}");
 		}
 		// Money stored to the wallet is not printed on refunds.
-		if (posOrderPay2 != null && posOrderPay2.WalletAmount > decimal.Zero && order.OrderType != SaleOrderType.Refund)
+		if (cashPay != null && cashPay.WalletAmount > decimal.Zero && order.OrderType != SaleOrderType.Refund)
 		{
-			list.Add($"存入零钱包：{posOrderPay2.WalletAmount}");
+			payLines.Add($"存入零钱包：{cashPay.WalletAmount}");
 		}
 		variableValues.Add(new VariableValueTemplate
 		{
 			Key = TicketKeyType.PaymentDetail.ToString(),
 			DataType = DataType.List,
-			Value = list
+			Value = payLines
 		});
 	}
 
@@ -652,55 +652,55 @@ public class PayTicket : TicketBase
 			Key = TicketKeyType.Deliver.ToString(),
 			Value = orderModel.DeliveryAmount
 		});
-		VariableValueTemplate variableValueTemplate = new VariableValueTemplate
+		VariableValueTemplate realPaymentValue = new VariableValueTemplate
 		{
 			DataType = DataType.String,
 			Key = TicketKeyType.SingularRealPayment.ToString()
 		};
-		bool flag = false;
-		int value = 0;
-		decimal num = default(decimal);
+		bool isIntegralOrder = false;
+		int points = 0;
+		decimal payAmount = default(decimal);
 		// For points orders, the "08" payment's Memo holds the points count. Other payments add
 		// "+amount". Example: Memo "200" and a 5.00 payment give "200积分+5" for the final total.
 		// Text set by "08" replaces earlier text, so payments before it are dropped from the
-		// string. num keeps only the last non-points amount.
+		// string. payAmount keeps only the last non-points amount.
 		if (order.MallOrderType == MallOrderType.Integral)
 		{
-			flag = true;
-			string text = "";
+			isIntegralOrder = true;
+			string paymentText = "";
 			foreach (PosOrderPay orderPay in orderModel.OrderPays)
 			{
 				if (orderPay.PayNo == "08")
 				{
-					text = orderPay.Memo + "积分";
-					value = orderPay.Memo.ToIntEx();
+					paymentText = orderPay.Memo + "积分";
+					points = orderPay.Memo.ToIntEx();
 				}
 				else
 				{
-					text += $"+{CommonMethods.RoundZeroNew(orderPay.Amount)}";
-					num = orderPay.Amount;
+					paymentText += $"+{CommonMethods.RoundZeroNew(orderPay.Amount)}";
+					payAmount = orderPay.Amount;
 				}
 			}
-			variableValueTemplate.Value = text;
+			realPaymentValue.Value = paymentText;
 		}
 		else
 		{
-			variableValueTemplate.Value = orderModel.ReceivableAmount;
+			realPaymentValue.Value = orderModel.ReceivableAmount;
 		}
-		variableValues.Add(variableValueTemplate);
-		if (flag)
+		variableValues.Add(realPaymentValue);
+		if (isIntegralOrder)
 		{
 			variableValues.Add(new VariableValueTemplate
 			{
 				DataType = DataType.String,
 				Key = TicketKeyType.OperatorScore.ToString(),
-				Value = value
+				Value = points
 			});
 			variableValues.Add(new VariableValueTemplate
 			{
 				DataType = DataType.String,
 				Key = TicketKeyType.AmountPayment.ToString(),
-				Value = CommonMethods.RoundZeroNew(num)
+				Value = CommonMethods.RoundZeroNew(payAmount)
 			});
 		}
 		variableValues.Add(new VariableValueTemplate
@@ -732,26 +732,26 @@ public class PayTicket : TicketBase
 			Key = TicketKeyType.ReceiptWay.ToString(),
 			Value = orderModel.StrReceiveType
 		});
-		VariableValueTemplate variableValueTemplate2 = new VariableValueTemplate
+		VariableValueTemplate deliveryTimeValue = new VariableValueTemplate
 		{
 			DataType = DataType.String,
 			Key = TicketKeyType.DeliveryTime.ToString()
 		};
-		string text2 = "送货时间：";
+		string timeTitle = "送货时间：";
 		if (orderModel.StrReceiveType == "到店自提")
 		{
-			text2 = "自提时间：";
+			timeTitle = "自提时间：";
 		}
-		string text3 = orderModel.DeliveryTime;
+		string deliveryTime = orderModel.DeliveryTime;
 		if (!string.IsNullOrEmpty(orderModel.DeliveryTime))
 		{
 			// Drops the first five characters of the delivery time. This assumes a leading "yyyy-"
 			// part. A value shorter than five characters throws here, and the outer catch in
 			// InitData handles it.
-			text3 = orderModel.DeliveryTime.Substring(5);
+			deliveryTime = orderModel.DeliveryTime.Substring(5);
 		}
-		variableValueTemplate2.Value = text2 + text3;
-		variableValues.Add(variableValueTemplate2);
+		deliveryTimeValue.Value = timeTitle + deliveryTime;
+		variableValues.Add(deliveryTimeValue);
 	}
 
 	private (VariableValueTemplate templateValue, decimal originalAmount) BuildOrderItems(PrinterObject printerObject, List<PosOrderItem> orderItems, ProductShowInfo productShowInfo, bool IsShowJinPrice = false, string UnitName = "")
