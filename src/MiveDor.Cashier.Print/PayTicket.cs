@@ -756,392 +756,388 @@ public class PayTicket : TicketBase
 
 	private (VariableValueTemplate templateValue, decimal originalAmount) BuildOrderItems(PrinterObject printerObject, List<PosOrderItem> orderItems, ProductShowInfo productShowInfo, bool IsShowJinPrice = false, string UnitName = "")
 	{
-		List<ContentTemplate> list = base.Contents.FindAll((ContentTemplate o) => o.IsChecked && o.DataSource == DataSource.OrderItemContent);
-		if (list.Count == 0)
+		List<ContentTemplate> itemContents = base.Contents.FindAll((ContentTemplate o) => o.IsChecked && o.DataSource == DataSource.OrderItemContent);
+		if (itemContents.Count == 0)
 		{
 			return (templateValue: null, originalAmount: decimal.Zero);
 		}
-		VariableValueTemplate variableValueTemplate = null;
-		List<ContentTemplate> list2 = list.FindAll((ContentTemplate o) => o.TicketKeyType != TicketKeyType.ProductName && o.TicketKeyType != TicketKeyType.ProductBarcode);
-		List<ContentTemplate> list3 = list.FindAll((ContentTemplate o) => o.TicketKeyType == TicketKeyType.ProductName || o.TicketKeyType == TicketKeyType.ProductBarcode);
+		VariableValueTemplate templateValue = null;
+		List<ContentTemplate> columnContents = itemContents.FindAll((ContentTemplate o) => o.TicketKeyType != TicketKeyType.ProductName && o.TicketKeyType != TicketKeyType.ProductBarcode);
+		List<ContentTemplate> labelContents = itemContents.FindAll((ContentTemplate o) => o.TicketKeyType == TicketKeyType.ProductName || o.TicketKeyType == TicketKeyType.ProductBarcode);
 		// Even share per non-name column. It is recomputed below once the name column may have
 		// been inserted.
-		int num = ((list2.Count != 0) ? (100 / list2.Count) : 100);
+		int columnPercent = ((columnContents.Count != 0) ? (100 / columnContents.Count) : 100);
 		// Line width in characters comes from the printer when one is given, else from the page
 		// type.
-		int num2 = printerObject?.GetMaxLineChars() ?? ((int)base.pageType);
+		int lineWidth = printerObject?.GetMaxLineChars() ?? ((int)base.pageType);
 		TableDataTemplate tableDataTemplate = new TableDataTemplate();
-		List<ColumnTemplate> list4 = new List<ColumnTemplate>();
-		int num3 = 0;
-		Dictionary<int, List<RowPara>> dictionary = new Dictionary<int, List<RowPara>>();
-		int num4 = 0;
-		int num5 = 0;
-		Dictionary<int, ColumnPara> dictionary2 = new Dictionary<int, ColumnPara>();
-		ColumnPara value = null;
-		ContentTemplate discountContent = list2.FirstOrDefault((ContentTemplate o) => o.TicketKeyType == TicketKeyType.DicountList);
-		ContentTemplate contentTemplate = base.Contents.FirstOrDefault((ContentTemplate o) => o.TicketKeyType == TicketKeyType.ProductName && o.IsChecked);
+		List<ColumnTemplate> headerColumns = new List<ColumnTemplate>();
+		int rowIndex = 0;
+		Dictionary<int, List<RowPara>> tableRows = new Dictionary<int, List<RowPara>>();
+		int columnIndex = 0;
+		int usedWidth = 0;
+		Dictionary<int, ColumnPara> headers = new Dictionary<int, ColumnPara>();
+		ColumnPara header = null;
+		ContentTemplate discountContent = columnContents.FirstOrDefault((ContentTemplate o) => o.TicketKeyType == TicketKeyType.DicountList);
+		ContentTemplate nameContent = base.Contents.FirstOrDefault((ContentTemplate o) => o.TicketKeyType == TicketKeyType.ProductName && o.IsChecked);
 		ContentTemplate barcodeContent = base.Contents.FirstOrDefault((ContentTemplate o) => o.TicketKeyType == TicketKeyType.ProductBarcode && o.IsChecked);
 		decimal originalAmount = default(decimal);
 		// Without a discount column, the table is single-row: the name column is inserted first
 		// and shares the width evenly.
 		if (discountContent == null)
 		{
-			if (contentTemplate != null)
+			if (nameContent != null)
 			{
-				list2.Insert(0, contentTemplate);
+				columnContents.Insert(0, nameContent);
 			}
-			// If nothing is checked except barcode, list2 is empty here and the full width is used.
-			num = ((list2.Count != 0) ? (100 / list2.Count) : 100);
-			// num6 is the name column's character width. Example: 32 chars over 4 columns gives
+			// If nothing is checked except barcode, columnContents is empty here and the full width is used.
+			columnPercent = ((columnContents.Count != 0) ? (100 / columnContents.Count) : 100);
+			// nameWidth is the name column's character width. Example: 32 chars over 4 columns gives
 			// 25% and 8 chars.
-			int num6 = num2 * num / 100;
-			foreach (ContentTemplate item in list2)
+			int nameWidth = lineWidth * columnPercent / 100;
+			foreach (ContentTemplate headerContent in columnContents)
 			{
-				ColumnTemplate columnTemplate = new ColumnTemplate
+				ColumnTemplate headerColumn = new ColumnTemplate
 				{
-					Key = item.TicketKeyType.ToString(),
-					Content = item.Prefix,
-					Percent = item.Percent,
-					AlignStyle = item.AlignStyle,
-					LineStyle = item.LineStyle,
-					FontStyle = item.FontStyle,
-					ColumnWidth = ((num4 == list2.Count - 1) ? (num2 - num5) : (num2 * num / 100))
+					Key = headerContent.TicketKeyType.ToString(),
+					Content = headerContent.Prefix,
+					Percent = headerContent.Percent,
+					AlignStyle = headerContent.AlignStyle,
+					LineStyle = headerContent.LineStyle,
+					FontStyle = headerContent.FontStyle,
+					ColumnWidth = ((columnIndex == columnContents.Count - 1) ? (lineWidth - usedWidth) : (lineWidth * columnPercent / 100))
 				};
-				ColumnTemplate columnTemplate2 = columnTemplate;
-				num4++;
-				num5 += columnTemplate2.ColumnWidth;
-				list4.Add(columnTemplate2);
+				columnIndex++;
+				usedWidth += headerColumn.ColumnWidth;
+				headerColumns.Add(headerColumn);
 			}
-			value = new ColumnPara
+			header = new ColumnPara
 			{
 				IsAnLine = false,
-				ColumnTemplate = list4
+				ColumnTemplate = headerColumns
 			};
-			dictionary2[0] = value;
+			headers[0] = header;
 			RowPara rowPara = null;
 			foreach (PosOrderItem orderItem in orderItems)
 			{
-				decimal num7 = Math.Max(orderItem.Price, orderItem.Saleprice);
-				originalAmount += CommonMethods.ToRound(num7 * orderItem.TotalQuantity, 2);
-				List<ColumnTemplate> list5 = new List<ColumnTemplate>();
-				bool flag = false;
-				string text = "";
-				text = ((contentTemplate != null) ? orderItem.Productname : "");
-				text = ((barcodeContent != null) ? (text + "(" + orderItem.Barcode + ")") : text);
-				bool flag2 = IsShowJinPrice && orderItem.Weightway == 1 && productShowInfo != null && !string.IsNullOrEmpty(productShowInfo.showWeightUnit.UniName);
+				decimal unitPrice = Math.Max(orderItem.Price, orderItem.Saleprice);
+				originalAmount += CommonMethods.ToRound(unitPrice * orderItem.TotalQuantity, 2);
+				List<ColumnTemplate> cells = new List<ColumnTemplate>();
+				bool nameOnOwnRow = false;
+				string productLabel = "";
+				productLabel = ((nameContent != null) ? orderItem.Productname : "");
+				productLabel = ((barcodeContent != null) ? (productLabel + "(" + orderItem.Barcode + ")") : productLabel);
+				bool isJinPriced = IsShowJinPrice && orderItem.Weightway == 1 && productShowInfo != null && !string.IsNullOrEmpty(productShowInfo.showWeightUnit.UniName);
 				// Names wider than their column (about two chars per CJK glyph), and jin-priced
 				// weighed items, get a full-width name row followed by a value row.
-				if (text.Length * 2 > num6 || flag2)
+				if (productLabel.Length * 2 > nameWidth || isJinPriced)
 				{
-					flag = true;
+					nameOnOwnRow = true;
 					rowPara = new RowPara
 					{
-						RowIndex = num3,
+						RowIndex = rowIndex,
 						AlignStyle = AlignStyle.Left,
 						LineStyle = LineStyle.Normal,
 						FontStyle = FontStyle.Medium,
-						RowData = text,
+						RowData = productLabel,
 						type = DataType.String,
-						Width = num2
+						Width = lineWidth
 					};
-					dictionary[num3] = new List<RowPara> { rowPara };
-					num3++;
-					foreach (ContentTemplate item2 in list2)
+					tableRows[rowIndex] = new List<RowPara> { rowPara };
+					rowIndex++;
+					foreach (ContentTemplate cellContent in columnContents)
 					{
 						// The name is already on its own row, so the name column is left out of
 						// the value row. This leaves one fewer cell than header columns.
-						if (flag && item2.TicketKeyType == TicketKeyType.ProductName)
+						if (nameOnOwnRow && cellContent.TicketKeyType == TicketKeyType.ProductName)
 						{
 							continue;
 						}
-						string text2 = "";
-						ColumnTemplate columnTemplate3 = list4.FirstOrDefault((ColumnTemplate o) => o.Key == item2.TicketKeyType.ToString());
-						ColumnTemplate columnTemplate4 = new ColumnTemplate
+						string cellText = "";
+						ColumnTemplate headerColumn = headerColumns.FirstOrDefault((ColumnTemplate o) => o.Key == cellContent.TicketKeyType.ToString());
+						ColumnTemplate cell = new ColumnTemplate
 						{
-							Percent = columnTemplate3.ColumnWidth,
-							LineStyle = columnTemplate3.LineStyle,
-							FontStyle = columnTemplate3.FontStyle,
-							ColumnWidth = columnTemplate3.ColumnWidth,
-							AlignStyle = columnTemplate3.AlignStyle
+							Percent = headerColumn.ColumnWidth,
+							LineStyle = headerColumn.LineStyle,
+							FontStyle = headerColumn.FontStyle,
+							ColumnWidth = headerColumn.ColumnWidth,
+							AlignStyle = headerColumn.AlignStyle
 						};
-						switch (item2.TicketKeyType)
+						switch (cellContent.TicketKeyType)
 						{
 						case TicketKeyType.CutCount:
 							// The count cell widens by the name width to fill the gap left by the
 							// missing name column.
-							columnTemplate4.ColumnWidth += num6;
+							cell.ColumnWidth += nameWidth;
 							if (IsShowJinPrice && orderItem.Weightway == 1 && productShowInfo != null && !string.IsNullOrEmpty(productShowInfo.showWeightUnit.UniName))
 							{
-								text2 = $"{orderItem.TotalQuantity}({productShowInfo.showWeightUnit.UniName})";
+								cellText = $"{orderItem.TotalQuantity}({productShowInfo.showWeightUnit.UniName})";
 							}
 							else if (WeightProductShowKG && orderItem.Weightway != 0)
 							{
-								text2 = orderItem.TotalQuantity.ToString("0.000") + orderItem.UnitName;
+								cellText = orderItem.TotalQuantity.ToString("0.000") + orderItem.UnitName;
 							}
 							else
 							{
-								text2 = orderItem.TotalQuantity.ToString("0.000") ?? "";
+								cellText = orderItem.TotalQuantity.ToString("0.000") ?? "";
 							}
 							break;
 						case TicketKeyType.UnitPrice:
 							if (WeightProductShowKG && orderItem.Weightway != 0)
 							{
-								text2 = num7.ToString("0.00") + "元";
+								cellText = unitPrice.ToString("0.00") + "元";
 							}
 							else
 							{
-								text2 = num7.ToString("0.00") ?? "";
+								cellText = unitPrice.ToString("0.00") ?? "";
 							}
 							break;
 						case TicketKeyType.ItemAmount:
-							columnTemplate4.IsWholeBreak = true;
+							cell.IsWholeBreak = true;
 							// The wrapped layout uses TotalQuantity, gift included, while the
 							// compact layout below uses Quantity only.
-							text2 = (num7 * orderItem.TotalQuantity).ToString("0.00");
+							cellText = (unitPrice * orderItem.TotalQuantity).ToString("0.00");
 							break;
 						}
-						columnTemplate4.Content = text2;
-						columnTemplate4.AlignStyle = AlignStyle.Right;
-						list5.Add(columnTemplate4);
+						cell.Content = cellText;
+						cell.AlignStyle = AlignStyle.Right;
+						cells.Add(cell);
 					}
 					rowPara = new RowPara
 					{
-						RowIndex = num3,
-						RowData = list5,
+						RowIndex = rowIndex,
+						RowData = cells,
 						type = DataType.List
 					};
-					dictionary[num3] = new List<RowPara> { rowPara };
-					num3++;
+					tableRows[rowIndex] = new List<RowPara> { rowPara };
+					rowIndex++;
 					continue;
 				}
-				foreach (ContentTemplate item3 in list2)
+				foreach (ContentTemplate cellContent in columnContents)
 				{
-					string text4 = "";
-					ColumnTemplate columnTemplate5 = list4.FirstOrDefault((ColumnTemplate o) => o.Key == item3.TicketKeyType.ToString());
-					ColumnTemplate columnTemplate6 = new ColumnTemplate
+					string numberText = "";
+					ColumnTemplate headerColumn = headerColumns.FirstOrDefault((ColumnTemplate o) => o.Key == cellContent.TicketKeyType.ToString());
+					ColumnTemplate cell = new ColumnTemplate
 					{
-						Percent = columnTemplate5.ColumnWidth,
-						LineStyle = columnTemplate5.LineStyle,
-						FontStyle = columnTemplate5.FontStyle,
-						ColumnWidth = columnTemplate5.ColumnWidth,
-						AlignStyle = columnTemplate5.AlignStyle
+						Percent = headerColumn.ColumnWidth,
+						LineStyle = headerColumn.LineStyle,
+						FontStyle = headerColumn.FontStyle,
+						ColumnWidth = headerColumn.ColumnWidth,
+						AlignStyle = headerColumn.AlignStyle
 					};
-					string text5;
-					switch (item3.TicketKeyType)
+					string cellText;
+					switch (cellContent.TicketKeyType)
 					{
 					case TicketKeyType.ProductName:
-						text5 = text;
+						cellText = productLabel;
 						break;
 					case TicketKeyType.CutCount:
 						if (IsShowJinPrice && orderItem.Weightway == 1 && productShowInfo != null && !string.IsNullOrEmpty(productShowInfo.showWeightUnit.UniName))
 						{
-							text5 = $"{orderItem.Quantity}({productShowInfo.showWeightUnit.UniName})";
+							cellText = $"{orderItem.Quantity}({productShowInfo.showWeightUnit.UniName})";
 						}
 						else if (WeightProductShowKG && orderItem.Weightway != 0)
 						{
-							text4 = orderItem.Quantity.ToString("0.000") ?? "";
-							text5 = text4 + orderItem.UnitName;
+							numberText = orderItem.Quantity.ToString("0.000") ?? "";
+							cellText = numberText + orderItem.UnitName;
 						}
 						else
 						{
-							text5 = orderItem.Quantity.ToString("0.000") ?? "";
+							cellText = orderItem.Quantity.ToString("0.000") ?? "";
 						}
 						break;
 					case TicketKeyType.UnitPrice:
 						if (WeightProductShowKG && orderItem.Weightway != 0)
 						{
-							text4 = num7.ToString("0.00") ?? "";
-							text5 = text4 + "元";
+							numberText = unitPrice.ToString("0.00") ?? "";
+							cellText = numberText + "元";
 						}
 						else
 						{
-							text5 = num7.ToString("0.00") ?? "";
+							cellText = unitPrice.ToString("0.00") ?? "";
 						}
 						break;
 					case TicketKeyType.ItemAmount:
-						columnTemplate6.IsWholeBreak = true;
+						cell.IsWholeBreak = true;
 						// Line amount here uses Quantity without gifts, though originalAmount
 						// above includes gifts.
-						text5 = (num7 * orderItem.Quantity).ToString("0.00");
+						cellText = (unitPrice * orderItem.Quantity).ToString("0.00");
 						break;
 					default:
-						text5 = text4;
+						cellText = numberText;
 						break;
 					}
-					columnTemplate6.Content = text5;
-					list5.Add(columnTemplate6);
+					cell.Content = cellText;
+					cells.Add(cell);
 				}
 				rowPara = new RowPara
 				{
-					RowIndex = num3,
-					RowData = list5,
+					RowIndex = rowIndex,
+					RowData = cells,
 					type = DataType.List
 				};
-				dictionary[num3] = new List<RowPara> { rowPara };
-				num3++;
+				tableRows[rowIndex] = new List<RowPara> { rowPara };
+				rowIndex++;
 			}
-			tableDataTemplate.TableHeader = list4;
-			tableDataTemplate.MultiTableDatas = dictionary;
-			tableDataTemplate.MultiHeaders = dictionary2;
-			VariableValueTemplate variableValueTemplate2 = new VariableValueTemplate
+			tableDataTemplate.TableHeader = headerColumns;
+			tableDataTemplate.MultiTableDatas = tableRows;
+			tableDataTemplate.MultiHeaders = headers;
+			templateValue = new VariableValueTemplate
 			{
 				DataType = DataType.List,
 				Key = TicketKeyType.OrderItemContent.ToString(),
 				Value = tableDataTemplate
 			};
-			variableValueTemplate = variableValueTemplate2;
 		}
 		else
 		{
 			// With a discount column, each item always takes two rows. Header 0 is the full-width
 			// name, and header 1 holds the other columns.
-			if (contentTemplate != null)
+			if (nameContent != null)
 			{
-				ColumnTemplate columnTemplate7 = new ColumnTemplate
+				ColumnTemplate nameColumn = new ColumnTemplate
 				{
-					Content = contentTemplate.Prefix,
+					Content = nameContent.Prefix,
 					Percent = 100,
 					AlignStyle = AlignStyle.Left,
 					LineStyle = LineStyle.Normal,
 					FontStyle = FontStyle.Medium,
-					ColumnWidth = num2
+					ColumnWidth = lineWidth
 				};
-				value = new ColumnPara
+				header = new ColumnPara
 				{
-					ColumnTemplate = columnTemplate7,
+					ColumnTemplate = nameColumn,
 					IsAnLine = true
 				};
-				dictionary2[0] = value;
+				headers[0] = header;
 			}
-			foreach (ContentTemplate item4 in list2)
+			foreach (ContentTemplate headerContent in columnContents)
 			{
-				ColumnTemplate columnTemplate8 = new ColumnTemplate
+				ColumnTemplate headerColumn = new ColumnTemplate
 				{
-					Key = item4.TicketKeyType.ToString(),
-					Content = item4.Prefix,
-					Percent = item4.Percent,
-					AlignStyle = item4.AlignStyle,
-					LineStyle = item4.LineStyle,
-					FontStyle = item4.FontStyle,
-					ColumnWidth = ((num4 == list2.Count - 1) ? (num2 - num5) : (num2 * num / 100))
+					Key = headerContent.TicketKeyType.ToString(),
+					Content = headerContent.Prefix,
+					Percent = headerContent.Percent,
+					AlignStyle = headerContent.AlignStyle,
+					LineStyle = headerContent.LineStyle,
+					FontStyle = headerContent.FontStyle,
+					ColumnWidth = ((columnIndex == columnContents.Count - 1) ? (lineWidth - usedWidth) : (lineWidth * columnPercent / 100))
 				};
-				ColumnTemplate columnTemplate9 = columnTemplate8;
-				num4++;
-				num5 += columnTemplate9.ColumnWidth;
-				list4.Add(columnTemplate9);
+				columnIndex++;
+				usedWidth += headerColumn.ColumnWidth;
+				headerColumns.Add(headerColumn);
 			}
-			value = new ColumnPara
+			header = new ColumnPara
 			{
 				IsAnLine = false,
-				ColumnTemplate = list4
+				ColumnTemplate = headerColumns
 			};
-			dictionary2[1] = value;
-			RowPara rowPara2 = null;
-			foreach (PosOrderItem orderItem2 in orderItems)
+			headers[1] = header;
+			RowPara rowPara = null;
+			foreach (PosOrderItem orderItem in orderItems)
 			{
-				decimal num8 = Math.Max(orderItem2.Price, orderItem2.Saleprice);
-				originalAmount += CommonMethods.ToRound(num8 * orderItem2.TotalQuantity, 2);
-				List<RowPara> value3 = new List<RowPara>();
-				List<ColumnTemplate> list6 = new List<ColumnTemplate>();
-				string text6 = "";
-				foreach (ContentTemplate item5 in list3)
+				decimal unitPrice = Math.Max(orderItem.Price, orderItem.Saleprice);
+				originalAmount += CommonMethods.ToRound(unitPrice * orderItem.TotalQuantity, 2);
+				List<RowPara> itemRows = new List<RowPara>();
+				List<ColumnTemplate> cells = new List<ColumnTemplate>();
+				string productLabel = "";
+				foreach (ContentTemplate labelContent in labelContents)
 				{
-					// Always true, because list3 was filtered to checked items.
-					if (!item5.IsChecked)
+					// Always true, because labelContents was filtered to checked items.
+					if (!labelContent.IsChecked)
 					{
 						continue;
 					}
-					switch (item5.TicketKeyType)
+					switch (labelContent.TicketKeyType)
 					{
 					case TicketKeyType.ProductName:
-						text6 = orderItem2.Productname;
+						productLabel = orderItem.Productname;
 						break;
 					case TicketKeyType.ProductBarcode:
 						// When the name is unchecked, the barcode prints as "(code)" on its own.
-						text6 = text6 + "(" + orderItem2.Barcode + ")";
+						productLabel = productLabel + "(" + orderItem.Barcode + ")";
 						break;
 					}
 				}
-				rowPara2 = new RowPara
+				rowPara = new RowPara
 				{
-					RowIndex = num3,
+					RowIndex = rowIndex,
 					AlignStyle = AlignStyle.Left,
 					LineStyle = LineStyle.Normal,
 					FontStyle = FontStyle.Medium,
-					RowData = text6,
+					RowData = productLabel,
 					type = DataType.String,
-					Width = num2
+					Width = lineWidth
 				};
-				value3.Add(rowPara2);
-				foreach (ColumnTemplate item6 in list4)
+				itemRows.Add(rowPara);
+				foreach (ColumnTemplate headerColumn in headerColumns)
 				{
-					string text7 = "";
+					string cellText = "";
 					// Keys are enum names, so the parse gets the column type back. A failed parse
 					// leaves the default and an empty cell.
-					Enum.TryParse<TicketKeyType>(item6.Key, out var result);
+					Enum.TryParse<TicketKeyType>(headerColumn.Key, out var columnKey);
 					AlignStyle alignStyle = AlignStyle.Right;
-					ColumnTemplate columnTemplate10 = new ColumnTemplate
+					ColumnTemplate cell = new ColumnTemplate
 					{
-						Percent = item6.ColumnWidth,
-						LineStyle = item6.LineStyle,
-						FontStyle = item6.FontStyle,
-						ColumnWidth = item6.ColumnWidth
+						Percent = headerColumn.ColumnWidth,
+						LineStyle = headerColumn.LineStyle,
+						FontStyle = headerColumn.FontStyle,
+						ColumnWidth = headerColumn.ColumnWidth
 					};
-					switch (result)
+					switch (columnKey)
 					{
 					case TicketKeyType.CutCount:
-						if (IsShowJinPrice && orderItem2.Weightway == 1 && productShowInfo != null && !string.IsNullOrEmpty(productShowInfo.showWeightUnit.UniName))
+						if (IsShowJinPrice && orderItem.Weightway == 1 && productShowInfo != null && !string.IsNullOrEmpty(productShowInfo.showWeightUnit.UniName))
 						{
-							text7 = $"{orderItem2.TotalQuantity}({productShowInfo.showWeightUnit.UniName})";
+							cellText = $"{orderItem.TotalQuantity}({productShowInfo.showWeightUnit.UniName})";
 						}
-						else if (WeightProductShowKG && orderItem2.Weightway != 0)
+						else if (WeightProductShowKG && orderItem.Weightway != 0)
 						{
-							text7 = orderItem2.TotalQuantity.ToString("0.000") + orderItem2.UnitName;
+							cellText = orderItem.TotalQuantity.ToString("0.000") + orderItem.UnitName;
 						}
 						else
 						{
-							text7 = orderItem2.TotalQuantity.ToString("0.000") ?? "";
+							cellText = orderItem.TotalQuantity.ToString("0.000") ?? "";
 						}
 						break;
 					case TicketKeyType.UnitPrice:
-						text7 = ((!WeightProductShowKG || orderItem2.Weightway == 0) ? (num8.ToString("0.00") ?? "") : (num8.ToString("0.00") + "元"));
+						cellText = ((!WeightProductShowKG || orderItem.Weightway == 0) ? (unitPrice.ToString("0.00") ?? "") : (unitPrice.ToString("0.00") + "元"));
 						break;
 					case TicketKeyType.ItemAmount:
-						columnTemplate10.IsWholeBreak = true;
-						text7 = (num8 * orderItem2.TotalQuantity).ToString("0.00");
+						cell.IsWholeBreak = true;
+						cellText = (unitPrice * orderItem.TotalQuantity).ToString("0.00");
 						break;
 					case TicketKeyType.DicountList:
 						// The discount column prints the raw sale price, left aligned.
-						text7 = orderItem2.Saleprice.ToString();
+						cellText = orderItem.Saleprice.ToString();
 						alignStyle = AlignStyle.Left;
 						break;
 					}
-					columnTemplate10.Content = text7;
-					columnTemplate10.AlignStyle = alignStyle;
-					list6.Add(columnTemplate10);
+					cell.Content = cellText;
+					cell.AlignStyle = alignStyle;
+					cells.Add(cell);
 				}
-				rowPara2 = new RowPara
+				rowPara = new RowPara
 				{
-					RowIndex = num3,
-					RowData = list6,
+					RowIndex = rowIndex,
+					RowData = cells,
 					type = DataType.List
 				};
-				value3.Add(rowPara2);
-				dictionary[num3] = value3;
-				num3++;
+				itemRows.Add(rowPara);
+				tableRows[rowIndex] = itemRows;
+				rowIndex++;
 			}
-			tableDataTemplate.TableHeader = list4;
-			tableDataTemplate.MultiTableDatas = dictionary;
-			tableDataTemplate.MultiHeaders = dictionary2;
-			VariableValueTemplate variableValueTemplate2 = new VariableValueTemplate
+			tableDataTemplate.TableHeader = headerColumns;
+			tableDataTemplate.MultiTableDatas = tableRows;
+			tableDataTemplate.MultiHeaders = headers;
+			templateValue = new VariableValueTemplate
 			{
 				DataType = DataType.List,
 				Key = TicketKeyType.OrderItemContent.ToString(),
 				Value = tableDataTemplate
 			};
-			variableValueTemplate = variableValueTemplate2;
 		}
-		return (templateValue: variableValueTemplate, originalAmount: originalAmount);
+		return (templateValue: templateValue, originalAmount: originalAmount);
 	}
 
 	private void RewardAndPrintCouponsOnDemand()
