@@ -1156,8 +1156,8 @@ public class PayTicket : TicketBase
 				{
 					if (presendCouponResult.activityRewards.Exists((PresendActivityItem o) => o.coupons.IsNotNullAndEmpty()))
 					{
-						List<RowTemplate> values = paperCouponBuilder.Build(presendCouponResult, _allStores);
-						base.RowTemplateDatas.AddRangeIfNotNull(values);
+						List<RowTemplate> couponRows = paperCouponBuilder.Build(presendCouponResult, _allStores);
+						base.RowTemplateDatas.AddRangeIfNotNull(couponRows);
 					}
 				}
 			}
@@ -1174,25 +1174,25 @@ public class PayTicket : TicketBase
 
 	private void PrintMemberCouponsOnDemand()
 	{
-		ContentTemplate item;
+		ContentTemplate couponsContent;
 		// Coupons are grouped by couponId. Each group prints one line with the first coupon's name
 		// and its count, for example "x 3".
-		if ((item = GetItem(TicketKeyType.MemberCoupons)) != null && _usableMemberCoupons.IsNotNullAndEmpty())
+		if ((couponsContent = GetItem(TicketKeyType.MemberCoupons)) != null && _usableMemberCoupons.IsNotNullAndEmpty())
 		{
-			base.RowTemplateDatas.AddIfNotNull(BuildSingleLeft(item.Prefix));
-			foreach (IGrouping<long, MemberCouponItem> item2 in from o in _usableMemberCoupons
+			base.RowTemplateDatas.AddIfNotNull(BuildSingleLeft(couponsContent.Prefix));
+			foreach (IGrouping<long, MemberCouponItem> couponGroup in from o in _usableMemberCoupons
 				group o by o.couponId)
 			{
-				RowTemplate item3 = BuildRowLeftRight(new ColumnTemplate
+				RowTemplate couponRow = BuildRowLeftRight(new ColumnTemplate
 				{
 					Percent = DoubleColumnsLeftPercent,
-					Content = item2.First().cname
+					Content = couponGroup.First().cname
 				}, new ColumnTemplate
 				{
 					Percent = DoubleColumnsRightPercnet,
-					Content = $"x {item2.Count()}"
+					Content = $"x {couponGroup.Count()}"
 				});
-				base.RowTemplateDatas.AddIfNotNull(item3);
+				base.RowTemplateDatas.AddIfNotNull(couponRow);
 			}
 		}
 	}
@@ -1217,12 +1217,12 @@ public class PayTicket : TicketBase
 		// Non-positive serials are treated as 1.
 		if (StartIndex > 1)
 		{
-			int num = value.ToInt();
-			if (num < 1)
+			int serial = value.ToInt();
+			if (serial < 1)
 			{
-				num = 1;
+				serial = 1;
 			}
-			text = (num + StartIndex - 1).ToString();
+			text = (serial + StartIndex - 1).ToString();
 		}
 		// Zero-padded to FlowPlace digits. Example: 104 with FlowPlace 6 prints "000104".
 		if (base.FlowPlace > 1)
@@ -1262,22 +1262,22 @@ public class PayTicket : TicketBase
 
 	private RowTemplate BuildPayList(string value)
 	{
-		string[] array = value.Split('：');
-		List<ColumnTemplate> list = new List<ColumnTemplate>();
-		ColumnTemplate item = new ColumnTemplate
+		string[] parts = value.Split('：');
+		List<ColumnTemplate> columns = new List<ColumnTemplate>();
+		ColumnTemplate column = new ColumnTemplate
 		{
 			AlignStyle = AlignStyle.Left,
-			Content = array[0] + "：",
+			Content = parts[0] + "：",
 			Percent = ColumnPercent1
 		};
-		list.Add(item);
-		item = new ColumnTemplate
+		columns.Add(column);
+		column = new ColumnTemplate
 		{
 			AlignStyle = AlignStyle.Right,
-			Content = (array[1] ?? ""),
+			Content = (parts[1] ?? ""),
 			Percent = ColumnPercent2
 		};
-		list.Add(item);
+		columns.Add(column);
 		return new RowTemplate
 		{
 			ControlType = ControlType.SubTitle,
@@ -1285,7 +1285,7 @@ public class PayTicket : TicketBase
 			FontStyle = FontStyle.Medium,
 			Key = TicketKeyType.PaymentDetail,
 			LineStyle = LineStyle.Normal,
-			Content = list,
+			Content = columns,
 			Prefix = "",
 			Percent = DoubleColumnsLeftPercent,
 			Percent2 = DoubleColumnsRightPercnet
