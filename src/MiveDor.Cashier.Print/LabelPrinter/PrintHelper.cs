@@ -48,24 +48,24 @@ namespace MiveDor.Cashier.Print.LabelPrinter
         /// </summary>
         public static int MapMmToDots(int printDpi, double lengthInMm)
         {
-            double num;
+            double dotsPerMm;
             if (printDpi == 203)
             {
-                num = 8.0;
+                dotsPerMm = 8.0;
             }
             else if (printDpi == 300)
             {
-                num = 12.0;
+                dotsPerMm = 12.0;
             }
             else if (printDpi == 600)
             {
-                num = 24.0;
+                dotsPerMm = 24.0;
             }
             else
             {
-                num = printDpi / MmPerInch;
+                dotsPerMm = printDpi / MmPerInch;
             }
-            return (int) (lengthInMm * num);
+            return (int) (lengthInMm * dotsPerMm);
         }
 
         public static int ConvertMmToHundredthInch(int mm)
@@ -90,9 +90,9 @@ namespace MiveDor.Cashier.Print.LabelPrinter
 
         public static Tuple<int, int> ComputePrintPosition(int printDpi, int cavasWidth, int cavasHeight, int paperWidth, int paperHeight, int pixelX, int pixelY)
         {
-            int item = MeasureInPaper(printDpi, pixelX, cavasWidth, paperWidth);
-            int num2 = MeasureInPaper(printDpi, pixelY, cavasHeight, paperHeight);
-            return Tuple.Create<int, int>(item, num2);
+            int positionX = MeasureInPaper(printDpi, pixelX, cavasWidth, paperWidth);
+            int positionY = MeasureInPaper(printDpi, pixelY, cavasHeight, paperHeight);
+            return Tuple.Create<int, int>(positionX, positionY);
         }
 
         /// <summary>
@@ -101,8 +101,8 @@ namespace MiveDor.Cashier.Print.LabelPrinter
         /// </summary>
         private static int MeasureInPaper(int printDpi, int pixelLength, int pixelCavasLength, int paperLengthInMM)
         {
-            double num = (printDpi / MmPerInch) * paperLengthInMM;
-            return (int) ((((double) pixelLength) / pixelCavasLength) * num);
+            double paperLengthInDots = (printDpi / MmPerInch) * paperLengthInMM;
+            return (int) ((((double) pixelLength) / pixelCavasLength) * paperLengthInDots);
         }
 
         public static int GetFontDots(double fontSize)
@@ -139,7 +139,7 @@ namespace MiveDor.Cashier.Print.LabelPrinter
                 throw new MiveDor.Cashier.Infrastructure.ExceptionHandling.ServiceException("纸张总宽度参数必须大于0");
             }
             int width, height;
-            float num5 = ConvertFontSizePixelToPound(fontSizePixel);
+            float fontSizePound = ConvertFontSizePixelToPound(fontSizePixel);
             string family = string.IsNullOrEmpty(windowsFontName) ? "Arial" : windowsFontName;
             Font font;
             string output = "";
@@ -148,7 +148,7 @@ namespace MiveDor.Cashier.Print.LabelPrinter
                 // Scales the point size for the screen DPI against 192 and the printer DPI against
                 // 203, then applies a 0.94 correction; at 96 screen DPI and 203 printer DPI, 12 pt
                 // becomes 22.56.
-                float suitableFontSizePixel = (float)( ( (float)(num5) * FineWindowsFontSizeScreenDpi / graph.DpiX * (printerDpi / 203f)));
+                float suitableFontSizePixel = (float)( ( (float)(fontSizePound) * FineWindowsFontSizeScreenDpi / graph.DpiX * (printerDpi / 203f)));
                 suitableFontSizePixel *= FineWindowsFontSizeFactor;
                 font = new Font(family, suitableFontSizePixel, fontStyle == MiveDor.Cashier.Common.Enums.FontStyle.BOLD ? System.Drawing.FontStyle.Bold : System.Drawing.FontStyle.Regular);
                
@@ -184,7 +184,7 @@ namespace MiveDor.Cashier.Print.LabelPrinter
                     }
                     if (_logger.IsDebugEnabled)
                     {
-                        _logger.Debug($"MeasureString==> text={text} fontSizePixel={fontSizePixel} convert to fontSizePound={num5}, suitableFontSizePound={suitableFontSizePixel}. Graphics's dpiX={graph.DpiX}, dpiY={graph.DpiY}。Measured size: width={tsize.Width}, height:{tsize.Height}");
+                        _logger.Debug($"MeasureString==> text={text} fontSizePixel={fontSizePixel} convert to fontSizePound={fontSizePound}, suitableFontSizePound={suitableFontSizePixel}. Graphics's dpiX={graph.DpiX}, dpiY={graph.DpiY}。Measured size: width={tsize.Width}, height:{tsize.Height}");
                     }
                 }
                 else
