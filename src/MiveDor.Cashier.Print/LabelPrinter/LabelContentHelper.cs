@@ -34,26 +34,25 @@ namespace MiveDor.Cashier.Print.LabelPrinter
             LabelType labelType = (LabelType)labelTempalte.LabelType;
             foreach (LabelPrintmodel model in printItems)
             {
-                List<LabelPrintContent> source = new List<LabelPrintContent>();
-                LabelPrintContentObject item = new LabelPrintContentObject
+                List<LabelPrintContent> contents = new List<LabelPrintContent>();
+                LabelPrintContentObject contentObject = new LabelPrintContentObject
                 {
                     sheets = model.PrintCount
                 };
                 foreach (LabelTemplateElement element in labelContents)
                 {
-                    string text3;
+                    string title;
                     // The quantity/weight element takes its title from the item's weighing mode
                     // rather than from the template text, so one template serves both weighed and
                     // counted goods.
                     if (element.Key == EnumLabelTemplateElement.数量或重量标签商品)
                     {
-                        text3 = (model.weightWay == WeightWay.称重计费) ? "重量" : "数量";
+                        title = (model.weightWay == WeightWay.称重计费) ? "重量" : "数量";
                     }
                     else
                     {
-                        text3 = element.Text;
+                        title = element.Text;
                     }
-                    string title = text3;
                     LabelPrintContent content = new LabelPrintContent {
                         fontSize = element.Fontsize,
                         FontName = element.FontName,
@@ -70,12 +69,11 @@ namespace MiveDor.Cashier.Print.LabelPrinter
                         alignStyle = element.AlignStyle,
                         data = (labelType != LabelType.物料条码 && (element.Key != EnumLabelTemplateElement.物料条码标签)) ? (title + element.MiddleText) : ""
                     };
-                    LabelPrintContent bContent = content;
                     // The decision depends only on the label type; the element key is passed in
                     // but not used.
                     bool isNewLine = IsTitleContentLineSeparate(labelType, element.Key);
                     // Holds the value for a separate value line; only used when isNewLine is true.
-                    string str = null;
+                    string pairedValue = null;
                     switch (element.Key)
                     {
                         case EnumLabelTemplateElement.商品名称:
@@ -84,138 +82,138 @@ namespace MiveDor.Cashier.Print.LabelPrinter
                         case EnumLabelTemplateElement.供应商名称:
                             // These elements print the fixed template content and ignore the item,
                             // replacing any title.
-                            bContent.data = element.Content;
-                            bContent.dataType = DataType.TEXT;
+                            content.data = element.Content;
+                            content.dataType = DataType.TEXT;
                             break;
 
                         case EnumLabelTemplateElement.门店名称:
                             if (isNewLine)
                             {
-                                str = storeName;
+                                pairedValue = storeName;
                             }
                             else
                             {
-                                bContent.data = bContent.data + storeName;
+                                content.data = content.data + storeName;
                             }
-                            bContent.dataType = DataType.TEXT;
+                            content.dataType = DataType.TEXT;
                             break;
 
                         case EnumLabelTemplateElement.打印日期:
                             if (isNewLine)
                             {
-                                str = DateTimeExtensions.ToDateString(DateTime.Now);
+                                pairedValue = DateTimeExtensions.ToDateString(DateTime.Now);
                             }
                             else
                             {
-                                bContent.data = bContent.data + DateTimeExtensions.ToDateString(DateTime.Now);
+                                content.data = content.data + DateTimeExtensions.ToDateString(DateTime.Now);
                             }
-                            bContent.dataType = DataType.TEXT;
+                            content.dataType = DataType.TEXT;
                             break;
 
                         case EnumLabelTemplateElement.产品名:
-                            bContent.data = bContent.data + model.name;
-                            bContent.dataType = DataType.TEXT;
+                            content.data = content.data + model.name;
+                            content.dataType = DataType.TEXT;
                             break;
 
                         case EnumLabelTemplateElement.保质期标签:
                             if (isNewLine)
                             {
-                                str = model.LifeDate;
+                                pairedValue = model.LifeDate;
                             }
                             else
                             {
-                                bContent.data = bContent.data + model.LifeDate;
+                                content.data = content.data + model.LifeDate;
                             }
-                            bContent.dataType = DataType.TEXT;
+                            content.dataType = DataType.TEXT;
                             break;
 
                         case EnumLabelTemplateElement.编码标签:
                             // The barcode element holds only the raw code with no title, because
                             // barcode data must be the encodable value alone.
-                            bContent.data = model.PBarCode;
-                            bContent.dataType = DataType.BARCODE;
+                            content.data = model.PBarCode;
+                            content.dataType = DataType.BARCODE;
                             break;
 
                         case EnumLabelTemplateElement.自编码标签:
-                            bContent.data = bContent.data + model.PBarCode;
-                            bContent.dataType = DataType.TEXT;
+                            content.data = content.data + model.PBarCode;
+                            content.dataType = DataType.TEXT;
                             break;
 
                         case EnumLabelTemplateElement.生产地标签:
                             if (isNewLine)
                             {
-                                str = model.Place;
+                                pairedValue = model.Place;
                             }
                             else
                             {
-                                bContent.data = bContent.data + model.Place;
+                                content.data = content.data + model.Place;
                             }
-                            bContent.dataType = DataType.TEXT;
+                            content.dataType = DataType.TEXT;
                             break;
 
                         case EnumLabelTemplateElement.单位标签:
                             if (isNewLine)
                             {
-                                str = model.Unit;
+                                pairedValue = model.Unit;
                             }
                             else
                             {
-                                bContent.data = bContent.data + model.Unit;
+                                content.data = content.data + model.Unit;
                             }
-                            bContent.dataType = DataType.TEXT;
+                            content.dataType = DataType.TEXT;
                             break;
 
-                        // Weight and total amount fill str; with inline titles they are also
+                        // Weight and total amount fill pairedValue; with inline titles they are also
                         // appended to the title as text.
                         case EnumLabelTemplateElement.称重标签:
-                            str = model.WeightText;
-                            if (!isNewLine) bContent.SetTypeAndAppend(DataType.TEXT, model.WeightText);
+                            pairedValue = model.WeightText;
+                            if (!isNewLine) content.SetTypeAndAppend(DataType.TEXT, model.WeightText);
                             break;
 
                         case EnumLabelTemplateElement.生产日期标签:
                             if (isNewLine)
                             {
-                                str = model.PackageDate;
+                                pairedValue = model.PackageDate;
                             }
                             else
                             {
-                                bContent.data = bContent.data + model.PackageDate;
+                                content.data = content.data + model.PackageDate;
                             }
-                            bContent.dataType = DataType.TEXT;
+                            content.dataType = DataType.TEXT;
                             break;
 
                         case EnumLabelTemplateElement.二维码:
-                            bContent.data = element.Content;
-                            bContent.dataType = DataType.QRCODE;
+                            content.data = element.Content;
+                            content.dataType = DataType.QRCODE;
                             break;
 
                         case EnumLabelTemplateElement.SKU规则:
                             if (isNewLine)
                             {
-                                str = model.Spec;
+                                pairedValue = model.Spec;
                             }
                             else
                             {
-                                bContent.data = bContent.data + model.Spec;
+                                content.data = content.data + model.Spec;
                             }
-                            bContent.dataType = DataType.TEXT;
+                            content.dataType = DataType.TEXT;
                             break;
 
                         case EnumLabelTemplateElement.零售价:
                             if (isNewLine)
                             {
-                                str = GetAmountText(model.Price);
+                                pairedValue = GetAmountText(model.Price);
                             }
                             else
                             {
-                                bContent.data = bContent.data + GetAmountText(model.Price);
+                                content.data = content.data + GetAmountText(model.Price);
                             }
-                            bContent.dataType = DataType.TEXT;
+                            content.dataType = DataType.TEXT;
                             break;
 
                         case EnumLabelTemplateElement.总金额:
-                            str = GetAmountText(model.Amount);
-                            if (!isNewLine) bContent.SetTypeAndAppend(DataType.TEXT, str);
+                            pairedValue = GetAmountText(model.Amount);
+                            if (!isNewLine) content.SetTypeAndAppend(DataType.TEXT, pairedValue);
                             break;
 
                         case EnumLabelTemplateElement.会员价:
@@ -224,12 +222,12 @@ namespace MiveDor.Cashier.Print.LabelPrinter
                                 // A member price of zero or less gives an empty string, so on
                                 // separate-line labels the pairing below is skipped and the title
                                 // is printed by itself.
-                                str = (model.VipPrice > 0M) ? GetAmountText(model.VipPrice) : "";
+                                pairedValue = (model.VipPrice > 0M) ? GetAmountText(model.VipPrice) : "";
                             }
                             else
                             {
-                                bContent.data = bContent.data + ((model.VipPrice > 0M) ? GetAmountText(model.VipPrice) : "");
-                                bContent.dataType = DataType.TEXT;
+                                content.data = content.data + ((model.VipPrice > 0M) ? GetAmountText(model.VipPrice) : "");
+                                content.dataType = DataType.TEXT;
                             }
                             break;
 
@@ -239,13 +237,13 @@ namespace MiveDor.Cashier.Print.LabelPrinter
                                 // Convert.ToDateTime throws on an unparsable launch date and
                                 // returns its default value on null, so a missing date prints as
                                 // that default.
-                                str = DateTimeExtensions.ToDateString(Convert.ToDateTime(model.LaunchDate));
+                                pairedValue = DateTimeExtensions.ToDateString(Convert.ToDateTime(model.LaunchDate));
                             }
                             else
                             {
-                                bContent.data = bContent.data + DateTimeExtensions.ToDateString(Convert.ToDateTime(model.LaunchDate));
+                                content.data = content.data + DateTimeExtensions.ToDateString(Convert.ToDateTime(model.LaunchDate));
                             }
-                            bContent.dataType = DataType.TEXT;
+                            content.dataType = DataType.TEXT;
                             break;
 
                         case EnumLabelTemplateElement.特价:
@@ -253,133 +251,133 @@ namespace MiveDor.Cashier.Print.LabelPrinter
                             string amountText = (model.SpecialPrice > 0M) ? GetAmountText(model.SpecialPrice) : "";
                             if (isNewLine)
                             {
-                                str = amountText;
+                                pairedValue = amountText;
                             }
                             else
                             {
-                                bContent.data = bContent.data + amountText;
-                                bContent.dataType = DataType.TEXT;
+                                content.data = content.data + amountText;
+                                content.dataType = DataType.TEXT;
                             }
                             break;
                         }
                         case EnumLabelTemplateElement.特价有效期:
                             if (isNewLine)
                             {
-                                str = model.SpecialTime;
+                                pairedValue = model.SpecialTime;
                             }
                             else
                             {
-                                bContent.data = bContent.data + model.SpecialTime;
+                                content.data = content.data + model.SpecialTime;
                             }
-                            bContent.dataType = DataType.TEXT;
+                            content.dataType = DataType.TEXT;
                             break;
 
                         case EnumLabelTemplateElement.供应商编码:
                             if (isNewLine)
                             {
-                                str = model.SupplierCode;
+                                pairedValue = model.SupplierCode;
                             }
                             else
                             {
-                                bContent.data = bContent.data + model.SupplierCode;
+                                content.data = content.data + model.SupplierCode;
                             }
-                            bContent.dataType = DataType.TEXT;
+                            content.dataType = DataType.TEXT;
                             break;
 
                         case EnumLabelTemplateElement.供应商:
                             if (isNewLine)
                             {
-                                str = model.SupplierName;
+                                pairedValue = model.SupplierName;
                             }
                             else
                             {
-                                bContent.data = bContent.data + model.SupplierName;
+                                content.data = content.data + model.SupplierName;
                             }
-                            bContent.dataType = DataType.TEXT;
+                            content.dataType = DataType.TEXT;
                             break;
 
                         case EnumLabelTemplateElement.商品类目:
                             if (isNewLine)
                             {
-                                str = model.CategoryName;
+                                pairedValue = model.CategoryName;
                             }
                             else
                             {
-                                bContent.data = bContent.data + model.CategoryName;
+                                content.data = content.data + model.CategoryName;
                             }
-                            bContent.dataType = DataType.TEXT;
+                            content.dataType = DataType.TEXT;
                             break;
 
                         case EnumLabelTemplateElement.品牌:
                             if (isNewLine)
                             {
-                                str = model.BrandName;
+                                pairedValue = model.BrandName;
                             }
                             else
                             {
-                                bContent.data = bContent.data + model.BrandName;
+                                content.data = content.data + model.BrandName;
                             }
-                            bContent.dataType = DataType.TEXT;
+                            content.dataType = DataType.TEXT;
                             break;
 
                         case EnumLabelTemplateElement.自编码:
                             if (isNewLine)
                             {
-                                str = model.OwnCoding;
+                                pairedValue = model.OwnCoding;
                             }
                             else
                             {
-                                bContent.data = bContent.data + model.OwnCoding;
+                                content.data = content.data + model.OwnCoding;
                             }
-                            bContent.dataType = DataType.TEXT;
+                            content.dataType = DataType.TEXT;
                             break;
 
                         case EnumLabelTemplateElement.窄标签规格:
                             if (isNewLine)
                             {
-                                str = model.PurchaseSpec.ToString();
+                                pairedValue = model.PurchaseSpec.ToString();
                             }
                             else
                             {
-                                bContent.data = bContent.data + model.PurchaseSpec.ToString();
+                                content.data = content.data + model.PurchaseSpec.ToString();
                             }
-                            bContent.dataType = DataType.TEXT;
+                            content.dataType = DataType.TEXT;
                             break;
 
                         case EnumLabelTemplateElement.请货门店:
                             if (isNewLine)
                             {
-                                str = model.RequesterName.ToString();
+                                pairedValue = model.RequesterName.ToString();
                             }
                             else
                             {
-                                bContent.data = bContent.data + model.RequesterName.ToString();
+                                content.data = content.data + model.RequesterName.ToString();
                             }
-                            bContent.dataType = DataType.TEXT;
+                            content.dataType = DataType.TEXT;
                             break;
 
                         case EnumLabelTemplateElement.请货数量:
                             if (isNewLine)
                             {
-                                str = model.RequestQuantity.KeepSignificantString();
+                                pairedValue = model.RequestQuantity.KeepSignificantString();
                             }
                             else
                             {
-                                bContent.data = bContent.data + model.RequestQuantity.KeepSignificantString();
+                                content.data = content.data + model.RequestQuantity.KeepSignificantString();
                             }
-                            bContent.dataType = DataType.TEXT;
+                            content.dataType = DataType.TEXT;
                             break;
 
                         case EnumLabelTemplateElement.拣货数量:
                             if (isNewLine)
                             {
-                                str = model.PickingQuantity.KeepSignificantString();
+                                pairedValue = model.PickingQuantity.KeepSignificantString();
                             }
                             else
                             {
-                                bContent.data = bContent.data + model.PickingQuantity.KeepSignificantString();
+                                content.data = content.data + model.PickingQuantity.KeepSignificantString();
                             }
-                            bContent.dataType = DataType.TEXT;
+                            content.dataType = DataType.TEXT;
                             break;
 
                         case EnumLabelTemplateElement.数量或重量标签商品:
@@ -387,16 +385,16 @@ namespace MiveDor.Cashier.Print.LabelPrinter
                             // For weighed items the unit is appended, giving for example "499kg";
                             // counted items print the bare quantity.
                             string weightText = model.Quantity.KeepSignificantString();
-                            string text5 = (model.weightWay == WeightWay.称重计费) ? (weightText + model.Unit) : weightText;
+                            string quantityText = (model.weightWay == WeightWay.称重计费) ? (weightText + model.Unit) : weightText;
                             if (isNewLine)
                             {
-                                str = text5;
+                                pairedValue = quantityText;
                             }
                             else
                             {
-                                bContent.data = bContent.data + text5;
+                                content.data = content.data + quantityText;
                             }
-                            bContent.dataType = DataType.TEXT;
+                            content.dataType = DataType.TEXT;
                             break;
                         }
                         default:
@@ -408,22 +406,22 @@ namespace MiveDor.Cashier.Print.LabelPrinter
                     // Paired mode stores the title in data and the value in PairedValue so the
                     // renderer can place them on separate lines; an empty value leaves the
                     // combined title and middle text in data.
-                    if (isNewLine && !String.IsNullOrEmpty(str))
+                    if (isNewLine && !String.IsNullOrEmpty(pairedValue))
                     {
-                        bContent.IsPaired = true;
-                        bContent.dataType = DataType.TEXT;
-                        bContent.data = title;
-                        bContent.PairedValue = str;
+                        content.IsPaired = true;
+                        content.dataType = DataType.TEXT;
+                        content.data = title;
+                        content.PairedValue = pairedValue;
                     }
                     // Skipping empty data here also drops barcode and text elements whose item
                     // field is missing.
-                    if (!string.IsNullOrEmpty(bContent.data))
+                    if (!string.IsNullOrEmpty(content.data))
                     {
-                        source.Add(bContent);
+                        contents.Add(content);
                     }
                 }
-                item.contents = source;
-                onjectList.Add(item);
+                contentObject.contents = contents;
+                onjectList.Add(contentObject);
             }
             return onjectList;
         }
