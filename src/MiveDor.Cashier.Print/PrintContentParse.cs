@@ -446,14 +446,14 @@ namespace MiveDor.Cashier.Print
                 {
                     //判断打印内容为英文还是中文
                     int len = StringParse.CaptureLineBreak(column.Content, column.FontStyle, columnActualLen);
-                    string text1 = column.Content.Substring(0, len);
-                    string text2 = column.Content.Substring(len);
+                    string firstPart = column.Content.Substring(0, len);
+                    string leftover = column.Content.Substring(len);
                     //打印前半段截取
-                    sb.Append(StringParse.ReplaceArgs(text1, columnActualLen, column.AlignStyle, column.FontStyle, column.LineStyle, newIsAnLine));
+                    sb.Append(StringParse.ReplaceArgs(firstPart, columnActualLen, column.AlignStyle, column.FontStyle, column.LineStyle, newIsAnLine));
 
                     //截取字符后，第一行已打印，剩余内容追加到缓冲区里
                     var newColumn = Mapster.TypeAdapter.Adapt<ColumnTemplate>(column);
-                    newColumn.Content = text2;
+                    newColumn.Content = leftover;
                     newColumns.Add(newColumn);
                 }
 
