@@ -33,17 +33,17 @@ namespace MiveDor.Cashier.Service.Member
                 case AvailabilityStatus.Invalid:
                     return ErrorResult(result, "券已作废");
             }
-            DateTime time;
-            DateTime.TryParse(coupon.endDate, out time);
-            DateTime time2;
-            DateTime.TryParse(coupon.startDate, out time2);
+            DateTime endTime;
+            DateTime.TryParse(coupon.endDate, out endTime);
+            DateTime startTime;
+            DateTime.TryParse(coupon.startDate, out startTime);
             // effectiveMode 2 skips both date checks. A date that fails to parse becomes
             // DateTime.MinValue, which never blocks on start but always blocks on end.
-            if (((coupon.effectiveMode != 2m) && (coupon.startDate != null)) && (time2.Date > DateTime.Now.Date))
+            if (((coupon.effectiveMode != 2m) && (coupon.startDate != null)) && (startTime.Date > DateTime.Now.Date))
             {
                 return ErrorResult(result, "优惠券未生效");
             }
-            if (((coupon.effectiveMode != 2m) && (coupon.endDate != null)) && (time < DateTime.Now.Date))
+            if (((coupon.effectiveMode != 2m) && (coupon.endDate != null)) && (endTime < DateTime.Now.Date))
             {
                 return ErrorResult(result, "优惠券已过期");
             }
@@ -55,19 +55,19 @@ namespace MiveDor.Cashier.Service.Member
             }
             // entireOrder is dereferenced here even though the check above allows null, so callers
             // must pass an order.
-            List<PosOrderPay> source = (from o in entireOrder.OrderPays
+            List<PosOrderPay> localPays = (from o in entireOrder.OrderPays
                 where o.PayNo == "local:06"
                 select o).ToList<PosOrderPay>();
-            decimal num = ((source != null) && (source.Count > 0)) ? source.Sum(o => o.MaxAmount) : 0M;
-            Tuple<bool, string> tuple = CouponCompliantRules(coupon, entireOrder, num, out scopedDeductibleAmount);
-            if (!tuple.Item1)
+            decimal usedMaxAmount = ((localPays != null) && (localPays.Count > 0)) ? localPays.Sum(o => o.MaxAmount) : 0M;
+            Tuple<bool, string> rulesResult = CouponCompliantRules(coupon, entireOrder, usedMaxAmount, out scopedDeductibleAmount);
+            if (!rulesResult.Item1)
             {
-                return ErrorResult(result, tuple.Item2);
+                return ErrorResult(result, rulesResult.Item2);
             }
-            Tuple<bool, string> tuple2 = CanUseWithOthers(coupon, entireOrder);
-            if (!tuple2.Item1)
+            Tuple<bool, string> stackingResult = CanUseWithOthers(coupon, entireOrder);
+            if (!stackingResult.Item1)
             {
-                return ErrorResult(result, tuple2.Item2);
+                return ErrorResult(result, stackingResult.Item2);
             }
             result.Success = true;
             return result;
@@ -81,27 +81,27 @@ namespace MiveDor.Cashier.Service.Member
 
         public static decimal ComputeProductCouponDeductibleAmount(MemberCouponItem coupon, EntireOrder entireOrder)
         {
-            decimal num = 0M;
+            decimal deductibleAmount = 0M;
             if (((coupon.cmode == CouponMode.Product) && (coupon.couponDetails != null)) && (coupon.couponDetails.Count<CouponDetailsItem>() > 0))
             {
                 // Order items are matched to coupon details by spec id; a detail whose specId does
                 // not parse becomes 0.
-                List<PosOrderItem> source = entireOrder.OrderItems.Where<PosOrderItem>(t => coupon.couponDetails.Any(a => t.SpecID == a.specId.ToLong(0L)) && t.CanUseCoupon).ToList<PosOrderItem>();
-                if ((source != null) && (source.Count > 0))
+                List<PosOrderItem> couponItems = entireOrder.OrderItems.Where<PosOrderItem>(t => coupon.couponDetails.Any(a => t.SpecID == a.specId.ToLong(0L)) && t.CanUseCoupon).ToList<PosOrderItem>();
+                if ((couponItems != null) && (couponItems.Count > 0))
                 {
-                    List<PosOrderItem> list3 = new List<PosOrderItem>();
+                    List<PosOrderItem> specItems = new List<PosOrderItem>();
                     // One line per spec is kept, so the deductible amount is the sum of one unit
                     // price per distinct spec, not the line amounts.
-                    foreach (IGrouping<long, PosOrderItem> grouping in from o in source
+                    foreach (IGrouping<long, PosOrderItem> grouping in from o in couponItems
                         group o by o.SpecID)
                     {
                         PosOrderItem item = grouping.First<PosOrderItem>();
-                        list3.Add(item);
+                        specItems.Add(item);
                     }
-                    num += PriceHelper.RoundPrice(list3.Sum<PosOrderItem>(t => t.Price));
+                    deductibleAmount += PriceHelper.RoundPrice(specItems.Sum<PosOrderItem>(t => t.Price));
                 }
             }
-            return num;
+            return deductibleAmount;
         }
 
         private static BoolResult ErrorResult(BoolResult result, string error)
@@ -184,23 +184,23 @@ namespace MiveDor.Cashier.Service.Member
         public static Tuple<bool, string> CouponCompliantRules(MemberCouponItem coupon, EntireOrder entireOrder, decimal useMaxAmount, out decimal scopedDeductibleAmount)
         {
             scopedDeductibleAmount = 0M;
-            List<CouponStoreListItem> list = new List<CouponStoreListItem>();
-            decimal num = ComputeScopedAmount(coupon, entireOrder);
-            if (num <= 0M)
+            List<CouponStoreListItem> matchedStores = new List<CouponStoreListItem>();
+            decimal scopedAmount = ComputeScopedAmount(coupon, entireOrder);
+            if (scopedAmount <= 0M)
             {
                 return ErrorTuple("无可用商品");
             }
             // maxAmount is used as the minimum spend: the in-scope item total must reach it before
             // anything else is checked.
-            if (num < coupon.maxAmount)
+            if (scopedAmount < coupon.maxAmount)
             {
                 return ErrorTuple($"未达到使用门槛{coupon.maxAmount}元");
             }
             // The in-scope total is reported out even if a later store or time check fails.
-            scopedDeductibleAmount = num;
+            scopedDeductibleAmount = scopedAmount;
             if ((coupon.couponStoreList != null) && (coupon.couponStoreList.Count<CouponStoreListItem>() > 0))
             {
-                list = (from t in coupon.couponStoreList
+                matchedStores = (from t in coupon.couponStoreList
                     where (t.storeId == entireOrder.OrderInfo.StoreID.ToString()) && (t.storeSign != "true")
                     select t).ToList<CouponStoreListItem>();
             }
@@ -213,7 +213,7 @@ namespace MiveDor.Cashier.Service.Member
             }
             // The store check applies only when the coupon is neither for all stores nor for
             // offline stores; entries flagged storeSign "true" do not count as a match.
-            if ((!coupon.allStore && !coupon.offLineStore) && ((list != null) && (list.Count<CouponStoreListItem>() <= 0)))
+            if ((!coupon.allStore && !coupon.offLineStore) && ((matchedStores != null) && (matchedStores.Count<CouponStoreListItem>() <= 0)))
             {
                 return Tuple.Create<bool, string>(false, "门店未匹配");
             }
@@ -229,7 +229,7 @@ namespace MiveDor.Cashier.Service.Member
             ProductScope ctype = coupon.ctype;
             // Only items flagged CanUseCoupon with a positive amount count toward scope, so free
             // or returned lines never raise the total.
-            List<PosOrderItem> list = entireOrder.OrderItems.FindAll(o =>
+            List<PosOrderItem> scopedItems = entireOrder.OrderItems.FindAll(o =>
                 o.CanUseCoupon && (o.Amount > 0));
             List<CouponDetailsItem> details = coupon.GetRightDetails() ?? new List<CouponDetailsItem>();
             Predicate<PosOrderItem> match = o => details.Exists(detail => detail.specId.ToLong(0L) == o.SpecID);
@@ -239,7 +239,7 @@ namespace MiveDor.Cashier.Service.Member
             {
                 if (details.IsNotNullAndEmpty<CouponDetailsItem>())
                 {
-                    list.RemoveAll(match);
+                    scopedItems.RemoveAll(match);
                 }
             }
             else if (ctype == ProductScope.Payable)
@@ -247,33 +247,33 @@ namespace MiveDor.Cashier.Service.Member
                 if (details.IsNotNullAndEmpty<CouponDetailsItem>())
                 {
                     HashSet<string> categoryIds = new HashSet<string>(from o in details.FindAll(o => ((o.categoryId > 0) && (o.specId == 0))) select o.categoryId.ToString());
-                    List<PosOrderItem> list4 = new List<PosOrderItem>();
-                    foreach (PosOrderItem item in list)
+                    List<PosOrderItem> categoryItems = new List<PosOrderItem>();
+                    foreach (PosOrderItem item in scopedItems)
                     {
                         if (item.CategoryPath.IsNotNullAndEmpty())
                         {
-                            foreach (string str in item.CategoryPath.Split(new char[] { ',' }))
+                            foreach (string categoryId in item.CategoryPath.Split(new char[] { ',' }))
                             {
-                                if (categoryIds.Contains(str))
+                                if (categoryIds.Contains(categoryId))
                                 {
-                                    list4.Add(item);
+                                    categoryItems.Add(item);
                                     break;
                                 }
                             }
                         }
                     }
-                    list = list4;
+                    scopedItems = categoryItems;
                 }
                 else
                 {
-                    list = new List<PosOrderItem>();
+                    scopedItems = new List<PosOrderItem>();
                 }
             }
             else if ((ctype == ProductScope.Product) && details.IsNotNullAndEmpty<CouponDetailsItem>())
             {
-                list = list.FindAll(match);
+                scopedItems = scopedItems.FindAll(match);
             }
-            return list.Sum<PosOrderItem>(o => o.Amount);
+            return scopedItems.Sum<PosOrderItem>(o => o.Amount);
         }
         public static bool IsAdapterTimeLimit(MemberCouponItem coupon)
         {
@@ -283,28 +283,28 @@ namespace MiveDor.Cashier.Service.Member
             {
                 return true;
             }
-            bool flag2 = false;
+            bool inTimeWindow = false;
             if (coupon.timeLimit)
             {
-                List<TimeData> source = coupon.timeDataVoList.IsNotNullAndEmpty<TimeData>() ? coupon.timeDataVoList : new List<TimeData>();
-                foreach (TimeData current in source)
+                List<TimeData> timeWindows = coupon.timeDataVoList.IsNotNullAndEmpty<TimeData>() ? coupon.timeDataVoList : new List<TimeData>();
+                foreach (TimeData window in timeWindows)
                 {
-                    TimeSpan span;
-                    TimeSpan span2;
+                    TimeSpan startSpan;
+                    TimeSpan endSpan;
                     // Entries whose start or end fails to parse are skipped, not rejected, so a
                     // list with only bad entries leaves the coupon unusable in time.
-                    if (TimeSpan.TryParse(current.startTime.Trim(), out span) && TimeSpan.TryParse(current.endTime.Trim(), out span2))
+                    if (TimeSpan.TryParse(window.startTime.Trim(), out startSpan) && TimeSpan.TryParse(window.endTime.Trim(), out endSpan))
                     {
-                        DateTime time2 = DateTime.Now.Date;
-                        DateTime time3 = time2.Add(span);
-                        DateTime time4 = time2.Add(span2);
+                        DateTime today = DateTime.Now.Date;
+                        DateTime startTime = today.Add(startSpan);
+                        DateTime endTime = today.Add(endSpan);
                         DateTime now = DateTime.Now;
                         // Both ends are inclusive. A window whose end is earlier than its start,
                         // such as 22:00 to 02:00, never matches because both bounds fall on
                         // today's date.
-                        if ((now >= time3) && (now <= time4))
+                        if ((now >= startTime) && (now <= endTime))
                         {
-                            flag2 = true;
+                            inTimeWindow = true;
                             break;
                         }
                     }
@@ -312,25 +312,25 @@ namespace MiveDor.Cashier.Service.Member
             }
             else
             {
-                flag2 = true;
+                inTimeWindow = true;
             }
             // A weekday or day-of-month match counts only when the time window also matched (or no
             // time limit is set); any dateLimit other than 0, 1 or 2 falls through to false.
-            if ((coupon.dateLimit == 1) && flag2)
+            if ((coupon.dateLimit == 1) && inTimeWindow)
             {
                 // dateStr is a bracketed comma list; with "[1,3,7]" the brackets and outer commas
                 // are stripped, leaving "1","3","7", which are matched as text against today's
                 // number.
-                string[] strArray = coupon.dateStr.Replace("[", "").Replace("]", "").Trim(new char[] { ',' }).Split(new char[] { ',' });
+                string[] days = coupon.dateStr.Replace("[", "").Replace("]", "").Trim(new char[] { ',' }).Split(new char[] { ',' });
                 // DayOfWeek numbers Sunday as 0; it is mapped to 7 so the comparison uses Monday=1
                 // to Sunday=7 against the entries in dateStr.
                 int dayOfWeek = (dt.DayOfWeek.ToIntEx() == 0) ? 7 : dt.DayOfWeek.ToIntEx();
-                if (!string.IsNullOrEmpty(strArray.FirstOrDefault<string>(o => o == dayOfWeek.ToStringEx())))
+                if (!string.IsNullOrEmpty(days.FirstOrDefault<string>(o => o == dayOfWeek.ToStringEx())))
                 {
                     return true;
                 }
             }
-            else if ((coupon.dateLimit == 2) && flag2 && !string.IsNullOrEmpty(coupon.dateStr.Replace("[", "").Replace("]", "").Trim(new char[] { ',' }).Split(new char[] { ',' }).FirstOrDefault<string>(o => o == dt.Day.ToStringEx())))
+            else if ((coupon.dateLimit == 2) && inTimeWindow && !string.IsNullOrEmpty(coupon.dateStr.Replace("[", "").Replace("]", "").Trim(new char[] { ',' }).Split(new char[] { ',' }).FirstOrDefault<string>(o => o == dt.Day.ToStringEx())))
             {
                 return true;
             }
