@@ -55,14 +55,14 @@ namespace Product.Controls.Controls.Roll
             SelectedName = AreaNames[currentValue];
 
             // With currentValue 0 and five names, the slots are "", "", "", n0, n1, n2, n3.
-            for (int num = -3; num < 4; num++)
+            for (int offset = -3; offset < 4; offset++)
             {
 
-                if (num == 0)
+                if (offset == 0)
                 {
-                    if (Verify(currentValue + num))
+                    if (Verify(currentValue + offset))
                     {
-                        ShowTextBlock.Add(AreaNames[currentValue + num]);
+                        ShowTextBlock.Add(AreaNames[currentValue + offset]);
                     }
                     else
                     {
@@ -72,9 +72,9 @@ namespace Product.Controls.Controls.Roll
                 }
                 else
                 {
-                    if (Verify(currentValue + num))
+                    if (Verify(currentValue + offset))
                     {
-                        ShowTextBlock.Add(AreaNames[currentValue + num]);
+                        ShowTextBlock.Add(AreaNames[currentValue + offset]);
                     }
                     else
                     {
@@ -128,37 +128,37 @@ namespace Product.Controls.Controls.Roll
                 var offset = currentPoint - (Point)_startPoint;
                 _downOrUp = offset.Y;
                 // 50 is the row spacing used in OnRender. The cast truncates toward zero, so an
-                // offset of 120 gives num 2 with 20 left, and -70 gives num -1 with -20 left.
-                int num = (int)(_downOrUp / 50);
+                // offset of 120 gives steps 2 with 20 left, and -70 gives steps -1 with -20 left.
+                int steps = (int)(_downOrUp / 50);
 
                 if (_downOrUp > 0)
                 {
-                    _downOrUp -= num * 50;
+                    _downOrUp -= steps * 50;
                 }
                 else
                 {
-                    _downOrUp -= num * 50;
+                    _downOrUp -= steps * 50;
                 }
 
 
-                // Only one step is taken per move event, whatever num is. The start point moves to
+                // Only one step is taken per move event, whatever steps is. The start point moves to
                 // here so the next step is measured from this row.
-                if (num != 0)
+                if (steps != 0)
                 {
-                    int num1 = currentValue;
-                    if (num > 0)
+                    int nextValue = currentValue;
+                    if (steps > 0)
                     {
-                        num1 = currentValue - 1;
+                        nextValue = currentValue - 1;
                     }
                     else
                     {
-                        num1 = currentValue + 1;
+                        nextValue = currentValue + 1;
                     }
 
                     //当前值
-                    if (Verify(num1))
+                    if (Verify(nextValue))
                     {
-                        currentValue = num1;
+                        currentValue = nextValue;
                         _startPoint = currentPoint;
                         ChangedText();
                     }
