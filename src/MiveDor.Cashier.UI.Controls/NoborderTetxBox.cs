@@ -50,13 +50,13 @@ namespace MiveDor.Cashier.UI.Controls
                 {
                     case DataType.LONG:
                         {
-                            long num;
-                            if (long.TryParse(this.Text, out num))
+                            long parsedValue;
+                            if (long.TryParse(this.Text, out parsedValue))
                             {
-                                long num2 = long.Parse(this.Text);
+                                long value = long.Parse(this.Text);
                                 // The range is inclusive. With MinValue 0 and MaxValue 100, typing
                                 // "101" brings back the previous text.
-                                if (num2 <= this.MaxValue && num2 >= this.MinValue)
+                                if (value <= this.MaxValue && value >= this.MinValue)
                                 {
                                     this.oldText = this.Text;
                                 }
