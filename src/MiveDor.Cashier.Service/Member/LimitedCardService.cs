@@ -129,8 +129,8 @@ namespace MiveDor.Cashier.Service.Member
                 var memberPurchaseModels = response.data;
                 // Newest purchases come first because the list is sorted on createDate, which is a
                 // string, before filtering.
-                var list1 = memberPurchaseModels.OrderByDescending(o => o.createDate).ToList();
-                foreach (var item in list1)
+                var sortedPurchases = memberPurchaseModels.OrderByDescending(o => o.createDate).ToList();
+                foreach (var item in sortedPurchases)
                 {
                     // A card is shown when it has no start date or its start date has already
                     // passed. A beginDate that cannot be parsed throws here.
