@@ -1578,26 +1578,26 @@ namespace Product.Main.ViewModel
             _navRegionManager.NavProductRegion("MaskHost", "匹配云端商品库", nameof(CloudProductView), null, null, p);
         }
         /// <summary>
-        /// Returns the characters of str1 that also occur in str2, each once, in str1's order.
+        /// Returns the characters of name that also occur in searchName, each once, in name's order.
         /// "abcab" with "bax" gives "ab". Both strings must be non-null, because the HashSet
         /// constructor throws on null.
         /// </summary>
-        private string GetIntersection(string str1, string str2)
+        private string GetIntersection(string name, string searchName)
         {
-            HashSet<char> set1 = new HashSet<char>(str1);
-            HashSet<char> set2 = new HashSet<char>(str2);
-            set1.IntersectWith(set2);
+            HashSet<char> sharedChars = new HashSet<char>(name);
+            HashSet<char> searchChars = new HashSet<char>(searchName);
+            sharedChars.IntersectWith(searchChars);
             string res = "";
 
-            // 遍历 str1，保持原始顺序
-            foreach (char ch in str1)
+            // 遍历 name，保持原始顺序
+            foreach (char ch in name)
             {
-                if (set1.Contains(ch))
+                if (sharedChars.Contains(ch))
                 {
                     res += ch.ToString();
-                    // Removing the character from the set means a repeat in str1 is not appended
+                    // Removing the character from the set means a repeat in name is not appended
                     // again.
-                    set1.Remove(ch); // 防止重复添加
+                    sharedChars.Remove(ch); // 防止重复添加
                 }
             }
 
@@ -3700,13 +3700,13 @@ namespace Product.Main.ViewModel
                         ChildNodes = null,
                         CategoryPath = item.CategoryPath
                     });
-                    foreach (var item2 in categorys)
+                    foreach (var childCategory in categorys)
                     {
                         model.ChildNodes.Add(new CategoryNode
                         {
-                            NodeId = long.Parse(item2.Id),
-                            NodeName = item2.PcName,
-                            CategoryPath = item2.CategoryPath
+                            NodeId = long.Parse(childCategory.Id),
+                            NodeName = childCategory.PcName,
+                            CategoryPath = childCategory.CategoryPath
                         });
                     }
                 }
