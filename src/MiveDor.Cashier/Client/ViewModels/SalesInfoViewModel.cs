@@ -577,15 +577,15 @@ namespace MiveDor.Cashier.Client.ViewModels
         /// <summary>
         /// 合并金额（错误数据格式按照零处理）
         /// </summary>
-        /// <param name="str1"></param>
-        /// <param name="str2"></param>
+        /// <param name="firstAmount"></param>
+        /// <param name="secondAmount"></param>
         /// <returns></returns>
-        private string ComputeTotal(string str1, string str2)
+        private string ComputeTotal(string firstAmount, string secondAmount)
         {
             return CommonMethods.ConvertAmountToString(
-                (double.TryParse(str1.TrimStart('￥'), out double result1)
-                    ? result1
-                    : 0) + (double.TryParse(str2.TrimStart('￥'), out double result2) ? result2 : 0));
+                (double.TryParse(firstAmount.TrimStart('￥'), out double firstValue)
+                    ? firstValue
+                    : 0) + (double.TryParse(secondAmount.TrimStart('￥'), out double secondValue) ? secondValue : 0));
         }
 
         private void InitMobilePay()
