@@ -163,16 +163,16 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             {
                 // A spec whose promotion price was lower is dropped from the result even though a
                 // member price was decided for it.
-                if (memberPriceDictionary.TryGetValue(orderItem.SpecID, out var result1) && !promotionPriceSpecIds.Contains(orderItem.SpecID))
+                if (memberPriceDictionary.TryGetValue(orderItem.SpecID, out var decidedPrice) && !promotionPriceSpecIds.Contains(orderItem.SpecID))
                 {
                     result.Add(new MemberPriceDecidedItem()
                     {
-                        DecidedType = result1.Item1,
+                        DecidedType = decidedPrice.Item1,
                         OrderItem = orderItem,
                     });
                     if (PricingLogger.IsTraceEnabled)
                     {
-                        PricingLogger.Trace($"比价，{OrderItemHelper.GetLogTag(orderItem)}享受会员价，类型为{result1.Item1}，价格={result1.Item2}");
+                        PricingLogger.Trace($"比价，{OrderItemHelper.GetLogTag(orderItem)}享受会员价，类型为{decidedPrice.Item1}，价格={decidedPrice.Item2}");
                     }
                 }
             }
@@ -277,16 +277,16 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
 
             foreach (var orderItem in sourceOrderItems)
             {
-                if (memberPriceDictionary.TryGetValue(orderItem.SpecID, out var result1))
+                if (memberPriceDictionary.TryGetValue(orderItem.SpecID, out var decidedPrice))
                 {
                     result.Add(new MemberPriceDecidedItem()
                     {
-                        DecidedType = result1.Item1,
+                        DecidedType = decidedPrice.Item1,
                         OrderItem = orderItem,
                     });
                     if (PricingLogger.IsTraceEnabled)
                     {
-                        PricingLogger.Trace($"比价，{OrderItemHelper.GetLogTag(orderItem)}享受会员价，类型为{result1.Item1}，价格={result1.Item2}");
+                        PricingLogger.Trace($"比价，{OrderItemHelper.GetLogTag(orderItem)}享受会员价，类型为{decidedPrice.Item1}，价格={decidedPrice.Item2}");
                     }
                 }
             }
