@@ -421,20 +421,20 @@ namespace Product.Main.ViewModel
         /// <summary>
         /// 两个字符串的交集
         /// </summary>
-        private string GetIntersection(string str1, string str2)
+        private string GetIntersection(string name, string searchName)
         {
-            // Keeps each shared character once, in the order it first appears in str1. For "ABAC"
+            // Keeps each shared character once, in the order it first appears in name. For "ABAC"
             // and "CA" the result is "AC".
-            HashSet<char> set1 = new HashSet<char>(str1);
-            HashSet<char> set2 = new HashSet<char>(str2);
-            set1.IntersectWith(set2);
+            HashSet<char> sharedChars = new HashSet<char>(name);
+            HashSet<char> searchChars = new HashSet<char>(searchName);
+            sharedChars.IntersectWith(searchChars);
             string result = "";
-            foreach (char c in str1)
+            foreach (char c in name)
             {
-                if (set1.Contains(c))
+                if (sharedChars.Contains(c))
                 {
                     result += c;
-                    set1.Remove(c);
+                    sharedChars.Remove(c);
                 }
             }
             return result;
