@@ -214,19 +214,17 @@ namespace MiveDor.Cashier.Client.ViewModels.Pay.School
                 _isNavigatedOffline = false;
 
             }
-            // The stall timer is only stopped inside this block, so it is cleared only when a
-            // close timer also exists.
             if (_closeTimer != null)
             {
                 _closeTimer.Tick -= CloseTimer_Tick;
                 _closeTimer.Stop();
                 _closeTimer = null;
-                if (_showErrorOrderTimer != null)
-                {
-                    _showErrorOrderTimer.Tick -= ShowErrorOrderTimer_Tick;
-                    _showErrorOrderTimer.Stop();
-                    _showErrorOrderTimer = null;
-                }
+            }
+            if (_showErrorOrderTimer != null)
+            {
+                _showErrorOrderTimer.Tick -= ShowErrorOrderTimer_Tick;
+                _showErrorOrderTimer.Stop();
+                _showErrorOrderTimer = null;
             }
         }
 
