@@ -864,10 +864,10 @@ namespace Product.Stock.ViewModels.Batch
                 WasteReason = WasteReason
             };
             
-            // When the server sends no line items and no detail model is given, the ticket lines
-            // are built from the rows still selected on screen. The header figures come from the
-            // response.
-            if (response is not null && response.wasteList.IsNullOrEmpty() && detailModel is null)
+            // When no detail model is given, the ticket lines are the server's line items, or,
+            // when the server sends none, the rows still selected on screen. The header figures
+            // come from the response.
+            if (response is not null && detailModel is null)
             {
                 detailModel = new InvWasteDetailModel()
                 {
@@ -881,9 +881,20 @@ namespace Product.Stock.ViewModels.Batch
                     WasteSpecies = response.wasteSpecies
                 };
                 
+                foreach (var item in response.wasteList ?? new())
+                {
+                    detailModel.WasteList.Add(new InvWasteDetailInfo
+                    {
+                        ProductName = item.productName,
+                        WasteQuantity = item.wasteQuantity.ToString(),
+                        UnitName = item.unitName,
+                        WasteTotalPrice = item.wasteTotalPrice.ToDecimal()
+                    });
+                }
+
                 foreach (var item in BatchCancelStockInfos)
                 {
-                    if (item.IsSelected)
+                    if (item.IsSelected && response.wasteList.IsNullOrEmpty())
                     {
                         detailModel.WasteList.Add(new InvWasteDetailInfo
                         {
