@@ -263,13 +263,12 @@ namespace MiveDor.Cashier.Device.Weight
                 Console.WriteLine("Received Data<{0}>:{1} ", recBytes.Length, hex);
                 if (recBytes.Length == 0) return;
 
-                // Returns on a start chunk, so a complete frame delivered in one chunk is never
-                // counted; success needs the frame to arrive split across reads.
+                // A start chunk restarts the buffer and is checked like any other chunk, so a
+                // complete frame delivered in one read counts as well.
                 if (recBytes.Length > 1 && recBytes[0] == 0x0A && recBytes[1] == 0x0D)
                 {
                     serialBytes = new byte[] { };
                     serialBytes = serialBytes.Concat(recBytes).ToArray();
-                    return;
                 }
                 else
                 {
