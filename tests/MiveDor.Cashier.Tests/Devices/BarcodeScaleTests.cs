@@ -246,6 +246,30 @@ namespace MiveDor.Cashier.Tests.Devices
             Assert.Equal("鸡翅&鸡腿<特价>", XDocument.Load(Path.Combine(data, "mthotkey.xml")).Descendants("Title").Single().Value);
         }
 
+        [Fact]
+        public void A_YouSheng_scale_places_each_hot_key_on_its_page_and_clears_only_a_key_given_twice()
+        {
+            var driver = BarcodeScaleFactory.GetScale(BarCodeScaleModel.YouSheng);
+            var products = new[] { "41", "1", "80", "120", "41" }
+                .Select((key, i) => new ScaleProduct { PluCode = (i + 1).ToString(), HotKey = key, BarCode = "10000" + (i + 1), Name = "散装苹果", WeightWay = 1, UnitPrice = 12.8m })
+                .ToList();
+
+            // the scale's file is written to the working folder, where its upload library reads it
+            try
+            {
+                Assert.True(driver.GeneratePLUFile(new BarcodeScaleItem { Id = ScaleId.ToString(), ScaleModel = BarCodeScaleModel.YouSheng, IpAddress = "127.0.0.1" },
+                    products, BarCodeType.PeopleCount, "21", 2, 2));
+
+                // page, then place 1 to 40 on it; 0,0 is no hot key
+                Assert.Equal(new[] { "1,1", "0,1", "1,40", "2,40", "0,0" },
+                    File.ReadAllLines("JHScaleT.txt", Encoding.GetEncoding("GB18030")).Where(o => o.StartsWith("PLU")).Select(o => o.Split('\t')[9]));
+            }
+            finally
+            {
+                File.Delete("JHScaleT.txt");
+            }
+        }
+
         private static NavigationContext Navigation(string key, object value)
         {
             var parameters = new NavigationParameters();

@@ -212,6 +212,8 @@ namespace ZalroNia.BarcodeScale.BarcodeScale
                             pluCode = "0";
                         }
 
+                        plusCodes.Add(pluCode.ToIntEx());
+
                         int index0 = 0;
 
                         if (pluCode.ToIntEx() > 40 && pluCode.ToIntEx() <= 80)
@@ -228,8 +230,6 @@ namespace ZalroNia.BarcodeScale.BarcodeScale
                         {
                             index0 = 0;
                         }
-
-                        plusCodes.Add(pluCode.ToIntEx());
 
                         //商品标识码
                         string barcode = product.BarCode.PadLeft(5, '0');
