@@ -219,12 +219,12 @@ namespace ZalroNia.BarcodeScale.BarcodeScale
                         if (pluCode.ToIntEx() > 40 && pluCode.ToIntEx() <= 80)
                         {
                             index0 = 1;
-                            pluCode = (pluCode.ToIntEx() % 40).ToStringEx();
+                            pluCode = (pluCode.ToIntEx() - 40).ToStringEx();
                         }
                         else if (pluCode.ToIntEx() > 80 && pluCode.ToIntEx() <= 120)
                         {
                             index0 = 2;
-                            pluCode = (pluCode.ToIntEx() % 40).ToStringEx();
+                            pluCode = (pluCode.ToIntEx() - 80).ToStringEx();
                         }
                         else
                         {
