@@ -91,9 +91,9 @@ namespace MiveDor.Cashier.Print.ReceiptPrint
             {
                 using (var writer = new BinaryWriter(stream))
                 {
-                    // ESC 3 0 sets the line spacing to zero, so stacked 24-dot bands print without
-                    // white gaps between them.
-                    byte[] setLineSpacing24 = new byte[3] { 0x1B, 0x33, 0x00 };//设置行距
+                    // ESC 3 24 sets the line spacing to the 24-dot band height, so each line feed
+                    // moves to the next band and stacked bands print without gaps or overlap.
+                    byte[] setLineSpacing24 = new byte[3] { 0x1B, 0x33, 0x18 };//设置行距
                     writer.Write(setLineSpacing24);
 
                     byte[] eachRowData = new byte[3] { 0x00, 0x00, 0x00 };
