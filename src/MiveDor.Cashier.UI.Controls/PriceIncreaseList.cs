@@ -105,13 +105,28 @@ namespace MiveDor.Cashier.UI.Controls
             return new PriceIncreaseListItem(this);
         }
 
+        /// <summary>
+        /// The item whose row was ticked when its row was last cleared.
+        /// </summary>
+        private object tickedClearedItem;
+
+        /// <summary>
+        /// A removed item's row is cleared before OnItemsChanged runs, so its tick is noted here.
+        /// </summary>
+        protected override void ClearContainerForItemOverride(DependencyObject element, object item)
+        {
+            tickedClearedItem = (element as PriceIncreaseListItem)?.IsTicked == true ? item : null;
+            base.ClearContainerForItemOverride(element, item);
+        }
+
         protected override void OnItemsChanged(NotifyCollectionChangedEventArgs e)
         {
-            // Every removal lowers the count by one, clamped at 0, and Items already reflects the
-            // removal. Example: 3 of 3 selected, remove one, gives 2 of 2 and CheckAll stays true.
+            // Removing a ticked row lowers the count by one, clamped at 0, and Items already
+            // reflects the removal, so CheckAll is recomputed either way. Example: 2 of 3 ticked,
+            // remove the unticked one, gives 2 of 2 and CheckAll true.
             if (e.Action == NotifyCollectionChangedAction.Remove)
             {
-                ItemSelectedCount = ItemSelectedCount - 1;
+                ItemSelectedCount = Equals(e.OldItems[0], tickedClearedItem) ? ItemSelectedCount - 1 : ItemSelectedCount;
             }
             else if (e.Action == NotifyCollectionChangedAction.Reset)
             {

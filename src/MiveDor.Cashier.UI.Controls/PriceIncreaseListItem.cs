@@ -37,6 +37,14 @@ namespace MiveDor.Cashier.UI.Controls
         private decimal maxValue;
 
         /// <summary>
+        /// Whether the row's tick is on.
+        /// </summary>
+        internal bool IsTicked
+        {
+            get { return PART_checked != null && PART_checked.IsChecked == true; }
+        }
+
+        /// <summary>
         /// The owning list must be passed in, because ticking a row changes its ItemSelectedCount.
         /// </summary>
         public PriceIncreaseListItem(PriceIncreaseList parent)
