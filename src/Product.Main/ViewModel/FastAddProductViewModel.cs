@@ -772,16 +772,17 @@ namespace Product.Main.ViewModel
             }
 
             // This runs whether saving succeeded, failed or threw, and looks the product up by its
-            // barcode in the local store; a failed save normally finds nothing.
+            // barcode in the local store; a failed save normally finds nothing and keeps the
+            // callback for the next try.
             if (CallBackAction != null)
             {
                 var obj = _productService.QueryProductByName(ProductCode).FirstOrDefault(t => t.BarCode == ProductCode);
                 if (obj != null)
                 {
                     CallBackAction(obj);
+                    // The callback is cleared after one use so a later save does not call it again.
+                    CallBackAction = null;//回调后清空 不然迷之触发
                 }
-                // The callback is cleared after one use so a later save does not call it again.
-                CallBackAction = null;//回调后清空 不然迷之触发
             }
         }
 
