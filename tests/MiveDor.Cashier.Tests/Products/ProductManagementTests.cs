@@ -217,6 +217,19 @@ namespace MiveDor.Cashier.Tests.Products
         }
 
         [Fact]
+        public void Moving_the_last_category_down_or_the_first_up_on_the_sort_screen_keeps_the_order()
+        {
+            _categoryService.AddCategory("11", "水果", 0, "11", "0", 1);
+            _categoryService.AddCategory("12", "蔬菜", 1, "12", "0", 1);
+            var screen = new MiveDor.Cashier.Client.ViewModels.ClassicalSortOrShowViewModel(null, _categoryService, null, null);
+            screen.OnNavigatedTo(null);
+
+            screen.MoveDownCommand.Execute(screen.ClassicalInfos[1]);
+            screen.MoveUpCommand.Execute(screen.ClassicalInfos[0]);
+            Assert.Equal(new[] { "水果", "蔬菜" }, screen.ClassicalInfos.Select(c => c.Name));
+        }
+
+        [Fact]
         public void The_add_screens_services_resolve_with_the_category_service_their_helper_creates_categories_through()
         {
             // the parameters of AddProductViewModel and FastAddProductViewModel that need no WPF;

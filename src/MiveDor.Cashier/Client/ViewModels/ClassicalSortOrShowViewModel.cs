@@ -598,7 +598,7 @@ namespace MiveDor.Cashier.Client.ViewModels
 			ClassicalInfo item = (ClassicalInfo)obj;
 			int selectNumber = ClassicalInfos.IndexOf(item);
 			ClassicalInfos.Remove(item);
-			ClassicalInfos.Insert(selectNumber + 1, item);
+			ClassicalInfos.Insert(Math.Min(selectNumber + 1, ClassicalInfos.Count), item);
 			// The list is changed in place, so the same reference would fail the Equals check in
 			// the setter and raise no change. Wrapping it in a new list makes the view refresh.
 			ClassicalInfos = new List<ClassicalInfo>(ClassicalInfos);
@@ -610,7 +610,7 @@ namespace MiveDor.Cashier.Client.ViewModels
 			ClassicalInfo item = (ClassicalInfo)obj;
 			int selectNumber = ClassicalInfos.IndexOf(item);
 			ClassicalInfos.Remove(item);
-			ClassicalInfos.Insert(selectNumber - 1, item);
+			ClassicalInfos.Insert(Math.Max(selectNumber - 1, 0), item);
 			ClassicalInfos = new List<ClassicalInfo>(ClassicalInfos);
 		}
 
@@ -641,7 +641,7 @@ namespace MiveDor.Cashier.Client.ViewModels
 			ClassicalInfo item = (ClassicalInfo)obj;
 			int selectNumber = Children.IndexOf(item);
 			Children.Remove(item);
-			Children.Insert(selectNumber + 1, item);
+			Children.Insert(Math.Min(selectNumber + 1, Children.Count), item);
 			Children = new List<ClassicalInfo>(Children);
 		}
 
@@ -651,7 +651,7 @@ namespace MiveDor.Cashier.Client.ViewModels
 			ClassicalInfo item = (ClassicalInfo)obj;
 			int selectNumber = Children.IndexOf(item);
 			Children.Remove(item);
-			Children.Insert(selectNumber - 1, item);
+			Children.Insert(Math.Max(selectNumber - 1, 0), item);
 			Children = new List<ClassicalInfo>(Children);
 		}
 	}
