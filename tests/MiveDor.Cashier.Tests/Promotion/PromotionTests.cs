@@ -174,6 +174,26 @@ namespace MiveDor.Cashier.Tests.Promotion
         }
 
         [Fact]
+        public void A_brand_direct_discount_prices_the_brands_lines()
+        {
+            // 8 折 on brand 71 (the cola's); the row names a brand and no goods
+            _pricer.SetPromotions(new List<PromotionScheme>
+            {
+                Scheme(6, PromotionMode.DirectDiscount, ProductScope.Brand,
+                    new PromotionItem { Id = 61, BrandId = 71, ItemDiscount = 80 })
+            });
+            var cola = Product("6901234567890");
+            cola.brandId = 71;
+
+            Checkout.BeginOrder(_pricer);
+            _pricer.AddOrderItem(cola, OrderItemAddSource.ScanBarcode);
+            _pricer.AddOrderItem(Product("6909876543210"), OrderItemAddSource.ScanBarcode);
+
+            Assert.Equal(2.8m, Line(ColaSpec).Price);
+            Assert.Equal(8m, Line(ChipsSpec).Price);
+        }
+
+        [Fact]
         public void A_members_only_promotion_and_the_member_price_apply_once_a_member_is_on_the_order()
         {
             var level = new PosMemberLevel { ID = 51, Mlname = "金卡", Discountmode = ((int)Model.Enums.Member.MemberLevelPriceType.VipPrice).ToString(), Discountrate = 100 };

@@ -115,7 +115,10 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
                     }
                 case ProductScope.Category:
                     return OrderItemHelper.FindCategoryDescendantOrderItems(scopedOrderItems, promotionItem.CategoryPath);
-                // Product scope: only lines whose spec matches the item.
+                // Brand scope: a brand row without a spec keeps all order items of its brand.
+                case ProductScope.Brand when promotionItem.SpecId <= 0:
+                    return scopedOrderItems;
+                // Product scope, and a brand row naming a spec: only lines whose spec matches the item.
                 default:
                     {
                         var filteredOrderItems = new List<PosOrderItem>();
