@@ -122,6 +122,14 @@ namespace MiveDor.Cashier.Tests.Member
             Assert.Equal(requestsBefore, _server.Received.Count);
         }
 
+        [Fact]
+        public void A_store_record_keeps_its_fractional_coordinates()
+        {
+            var store = "{\"id\":1,\"sname\":\"一号店\",\"lat\":31.2304,\"lng\":121.4737}".ToObject<StoresList>();
+
+            Assert.Equal((31.2304, 121.4737), (store.lat, store.lng));
+        }
+
         /// <summary>
         /// The purchase MemberBuyOnceCardViewModel sends once the customer paid for the card.
         /// </summary>

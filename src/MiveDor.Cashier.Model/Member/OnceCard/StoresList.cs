@@ -55,10 +55,10 @@ namespace MiveDor.Cashier.Model.Member.OnceCard
         public string fax { get; set; }
         public int id { get; set; }
         /// <summary>
-        /// Coordinates are held as int, so any fractional part sent by the server cannot be kept.
+        /// 门店纬度、经度
         /// </summary>
-        public int lat { get; set; }
-        public int lng { get; set; }
+        public double lat { get; set; }
+        public double lng { get; set; }
         /// <summary>
         /// 门店是否开启进线上商城
         /// </summary>
