@@ -147,7 +147,7 @@ namespace MiveDor.Cashier.Service.MiveDorPay
 
 
                 // su true means the result is not final and polling must follow (empty reply,
-                // unreadable reply, order not found yet, or paying).
+                // unreadable reply, order not found yet, paying, or an unknown result code).
                 var (su, state) = await HandlePaymentResultAsync(result, paymentStrategy, cancellationToken);
                 if (su)
                 {
@@ -266,10 +266,10 @@ namespace MiveDor.Cashier.Service.MiveDorPay
                     return Task.FromResult(new Tuple<bool, PayResult>(true, PayResult.Paying));
 
                 default:
-                    PayFail(response);
-                    // Unrecognized result codes raise the failure event but are tagged Unknown
-                    // rather than Final.
-                    return Task.FromResult(new Tuple<bool, PayResult>(false, PayResult.Unknown));
+                    InPayment();
+                    // Unrecognized result codes are uncertain: tagged Unknown, shown as paying and
+                    // polled again.
+                    return Task.FromResult(new Tuple<bool, PayResult>(true, PayResult.Unknown));
             }
         }
 

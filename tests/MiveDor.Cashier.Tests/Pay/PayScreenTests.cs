@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
+using System.Text.Json.Nodes;
 using System.Threading;
 using System.Threading.Tasks;
 using Mapster;
@@ -157,6 +158,34 @@ namespace MiveDor.Cashier.Tests.Pay
             Assert.NotNull(answer);
             Assert.Equal(("01", "01", context.TerminalTrace, "800"), (answer.ReturnCode, answer.ResultCode, answer.pay_trace, answer.total_fee));
             Assert.Equal(((string)trade["channel_trade_no"], (string)trade["out_trade_no"]), (answer.channel_trade_no, answer.out_trade_no));
+        }
+
+        [Fact]
+        public async Task A_pay_answered_with_an_unknown_result_code_is_polled_until_the_gateway_says_paid()
+        {
+            var terminalTrace = OrderNoUtil.GetTerminalTrace(SysOrderType.CashierPayNo);
+            // the gateway charges the code but answers a result code the cashier does not know
+            _server.Map("pay/open/barcodepay", r =>
+            {
+                _server.Data.Sale.PutTrade((string)r.Json["terminal_trace"], 8m)["pay_time"] = (string)r.Json["terminal_time"];
+                return BackEndResponse.Json(new JsonObject { ["return_code"] = "01", ["result_code"] = "04", ["return_msg"] = "处理中" });
+            });
+            var payments = new PaymentService(new MiveDorPayService(), new EventAggregator());
+            var told = new List<string>();
+            payments.SuccessEvent += response => told.Add("paid");
+            payments.PayFailEvent += response => told.Add("failed");
+
+            await payments.ProcessPaymentAsync(new SancPayParameters
+            {
+                total_fee = "800",
+                auth_no = WeChatPayCode,
+                url = ApplicationConfig.Pay,
+                terminal_trace = terminalTrace,
+                terminal_time = DateTime.Now.FormatyyyyMMddHHmmss(),
+                operator_id = Global.UserInfo.userId
+            }, CancellationToken.None);
+
+            Assert.Equal(new[] { "paid" }, told);
         }
 
         [Fact]
