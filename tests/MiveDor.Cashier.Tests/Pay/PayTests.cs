@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Text.Json.Nodes;
+using MiveDor.Cashier.Business.Pay.BusinessHandlers;
 using MiveDor.Cashier.Client;
 using MiveDor.Cashier.Client.ViewModels;
 using MiveDor.Cashier.Common.Config;
@@ -9,6 +10,7 @@ using MiveDor.Cashier.Common.Global;
 using MiveDor.Cashier.Dtos.Enums;
 using MiveDor.Cashier.Dtos.Product;
 using MiveDor.Cashier.Infrastructure.ExceptionHandling;
+using MiveDor.Cashier.Model;
 using MiveDor.Cashier.Model.DbEntity;
 using MiveDor.Cashier.Model.Enums;
 using MiveDor.Cashier.Model.Pay;
@@ -169,6 +171,20 @@ namespace MiveDor.Cashier.Tests.Pay
             var settled = _order.FinishOrderSuccess(true);
             var saved = new SaleOrderService().GetOrderPaysByOrderId(settled.OrderID).Single();
             Assert.Equal((8m, "CH0002", 1), (saved.Amount, saved.ChannelPayNo, saved.Status));
+        }
+
+        [Fact]
+        public void A_scan_pay_verified_as_failed_is_taken_off_the_order()
+        {
+            StartOrder(("6909876543210", 1));
+            _order.PreCreatePayInfo(ScanPayMode, ScanContext(8m, "T0003"));
+
+            var verification = new PayMentStateModel { OrderId = _order.CurrentEntireOrder.OrderInfo.Id, BusinessType = TradeOrderType.Sale };
+            PostPayManager.Handle(verification, new PayQueryResult { MerchantTradeNo = "T0003", TradeStatus = ChannelTradeStatus.Failed });
+
+            Assert.Equal(TradeStatus.Failed, verification.Paymentstatus);
+            Assert.Empty(_order.CurrentEntireOrder.OrderPays);
+            Assert.Equal(8m, _order.CurrentEntireOrder.UnreceivedAmount);
         }
 
         [Fact]

@@ -1,10 +1,11 @@
 namespace MiveDor.Cashier.Business.Pay.BusinessHandlers
 {
     /// <summary>
-    /// Hook run after a payment succeeds; only success is reported here.
+    /// Hook run after a payment reaches its final status, success or failure.
     /// </summary>
     public interface IPostPayHandler
     {
         void OnSuccess(PostPayEventArgs args);
+        void OnFailed(PostPayEventArgs args);
     }
 }

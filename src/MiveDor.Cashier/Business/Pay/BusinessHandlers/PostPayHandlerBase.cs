@@ -20,13 +20,14 @@ namespace MiveDor.Cashier.Business.Pay.BusinessHandlers
         protected abstract void OnFailedCore(PostPayEventArgs args);
         private readonly ErrorOrderService errorOrderService = new ErrorOrderService();
 
-        /// <summary>
-        /// Only the success path is exposed here. OnFailedCore is never called from this base
-        /// class.
-        /// </summary>
         public void OnSuccess(PostPayEventArgs args)
         {
             OnSuccessCore(args);
+        }
+
+        public void OnFailed(PostPayEventArgs args)
+        {
+            OnFailedCore(args);
         }
     }
 }

@@ -45,11 +45,14 @@ namespace MiveDor.Cashier.Business.Pay.BusinessHandlers
                 ShiftId = ShiftViewModel.PosShiftLog.ID,
                 IsFromVerification = true
             };
-            // Only successful trades run the handler. A failed trade only updates the verification
-            // fields below.
+            // A successful trade runs the handler's success step, a failed one its failure step.
             if (payQueryResult.TradeStatus == ChannelTradeStatus.TradeSuccess)
             {
                 expect.OnSuccess(arg);
+            }
+            else
+            {
+                expect.OnFailed(arg);
             }
 
             // The verification model is marked as verified after the handler has run, so an
