@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Net;
 using System.Text.Json.Nodes;
 using MiveDor.Cashier.Business.Pay.BusinessHandlers;
 using MiveDor.Cashier.Client;
@@ -232,6 +233,18 @@ namespace MiveDor.Cashier.Tests.Pay
             var refused = Assert.Throws<ServiceException>(() => payment.Refund(PaidByScan(trade, 5m), refundOrder, new PayingContext()));
             Assert.Equal("退款金额超过可退金额", refused.Message);
             Assert.Equal(500L, (long)trade["refund_fee"]);
+        }
+
+        [Fact]
+        public void A_scan_pay_refund_the_order_service_gives_no_answer_to_is_refused_as_failed()
+        {
+            PosInfo.Token = _server.Data.Sale.PayToken;
+            var trade = _server.Data.Sale.PutTrade("T2002", 8m);
+            var refundOrder = Checkout.NewOrder(SaleOrderType.Return);
+            _server.Map("open/POS/orderRefund", r => BackEndResponse.Json(new JsonObject(), HttpStatusCode.BadGateway));
+
+            var refused = Assert.Throws<ServiceException>(() => PaymentFactory.CreatePayment(MiveDorPaymentMethod.Scan).Refund(PaidByScan(trade, 5m), refundOrder, new PayingContext()));
+            Assert.Equal("退款失败", refused.Message);
         }
 
         /// <summary>

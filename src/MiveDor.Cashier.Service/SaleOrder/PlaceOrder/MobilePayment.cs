@@ -108,13 +108,13 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             else
             {
                 //验证码错误就不要轮询
-                if (!string.IsNullOrEmpty(response.ReturnMsg) && response.ReturnMsg.Contains("验证码错误"))
+                if (!string.IsNullOrEmpty(response?.ReturnMsg) && response.ReturnMsg.Contains("验证码错误"))
                     throw new ServiceException(response.ReturnMsg ?? "退款失败");
             }
 
 
             //根据不同的支付渠道返回值判断  返回“错误”之类的   异常代码：02
-            if ("02".Equals(response.ReturnData?.ResultCode))
+            if ("02".Equals(response?.ReturnData?.ResultCode))
             {
                 throw new ServiceException(response.ReturnMsg);
             }
@@ -144,7 +144,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder
             else
             {
                 _logger.Info("查询退款结果失败");
-                throw new ServiceException(response.ReturnMsg ?? "退款失败");
+                throw new ServiceException(response?.ReturnMsg ?? "退款失败");
             }
         }
 
