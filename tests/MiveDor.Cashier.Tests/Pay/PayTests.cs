@@ -243,8 +243,11 @@ namespace MiveDor.Cashier.Tests.Pay
             var refundOrder = Checkout.NewOrder(SaleOrderType.Return);
             _server.Map("open/POS/orderRefund", r => BackEndResponse.Json(new JsonObject(), HttpStatusCode.BadGateway));
 
-            var refused = Assert.Throws<ServiceException>(() => PaymentFactory.CreatePayment(MiveDorPaymentMethod.Scan).Refund(PaidByScan(trade, 5m), refundOrder, new PayingContext()));
-            Assert.Equal("退款失败", refused.Message);
+            foreach (var method in new[] { MiveDorPaymentMethod.Scan, MiveDorPaymentMethod.QrCode })
+            {
+                var refused = Assert.Throws<ServiceException>(() => PaymentFactory.CreatePayment(method).Refund(PaidByScan(trade, 5m), refundOrder, new PayingContext()));
+                Assert.Equal("退款失败", refused.Message);
+            }
         }
 
         /// <summary>

@@ -106,7 +106,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder.Payment.Method
             // The async call is waited on synchronously, so this blocks the calling thread until
             // the channel answers.
             var response = refundService.POSRefundAsync(request).GetAwaiter().GetResult();
-            if (response.Success) //退款成功
+            if (response != null && response.Success) //退款成功
             {
                 HandleSuccessfulRefund(orderPay, order, response.ReturnData.outRefundNo);
             }
@@ -115,7 +115,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder.Payment.Method
                 // Result code 02 means the outcome is unknown; it must be checked before the
                 // message test below, or an unknown result could start polling or be treated as a
                 // plain failure.
-                if ("02".Equals(response.ReturnData?.ResultCode))
+                if ("02".Equals(response?.ReturnData?.ResultCode))
                 {
                     throw new ServiceException(response.ReturnMsg);
                 }
@@ -123,7 +123,7 @@ namespace MiveDor.Cashier.Service.SaleOrder.PlaceOrder.Payment.Method
                 //if顺序不能变
                 if (response?.ReturnMsg != "验证码错误")
                 {
-                    throw new ServiceException(response.ReturnMsg);
+                    throw new ServiceException(response?.ReturnMsg ?? "退款失败");
                 }
                 else // { code：10003，message：验证码错误 }表示没收到退单成功的websock，启动主动扫码退单
                 {
