@@ -26,9 +26,8 @@ namespace MiveDor.Cashier.Device.Weight
         /// <returns></returns>
         public override bool ClearZero()
         {
-            // The result flag is reset first. It is set to true only by a reply parsed on the
-            // receive thread, and the 5-byte command is sent three times, 100 ms apart, until one
-            // send fails.
+            // The result flag is reset first. The 5-byte command is sent three times, 100 ms
+            // apart, until one send fails, and the flag holds whether the last send went out.
             _clearZeroResult = false;
             try
             {
@@ -55,7 +54,7 @@ namespace MiveDor.Cashier.Device.Weight
                             {
                                 Thread.Sleep(100);
                                 //去皮
-                                SerialPort.Send(new byte[] { 0x7E, 0x00, 0xE4, 0x9A, 0x7F });
+                                _clearZeroResult = SerialPort.Send(new byte[] { 0x7E, 0x00, 0xE4, 0x9A, 0x7F });
                             }
                         }
                     }
@@ -79,8 +78,8 @@ namespace MiveDor.Cashier.Device.Weight
     CurWeightBalance.WeightComInfo.stopBits, CurWeightBalance.WeightComInfo.parity, CurWeightBalance.Handshake);
                 }
             }
-            // The value is read straight after the last send with no wait, so a reply that comes
-            // later is not reflected in this return.
+            // The value is read straight after the last send with no wait, so it reports the
+            // sends; a reply that comes later is not reflected in this return.
             return _clearZeroResult;
         }
 
@@ -383,7 +382,7 @@ namespace MiveDor.Cashier.Device.Weight
                             if (SerialPort.Send(new byte[] { 0x7E, 0x00, 0xE5, 0x9B, 0x7F }))
                             {
                                 Thread.Sleep(100);
-                                SerialPort.Send(new byte[] { 0x7E, 0x00, 0xE5, 0x9B, 0x7F });
+                                _peelSkinResult = SerialPort.Send(new byte[] { 0x7E, 0x00, 0xE5, 0x9B, 0x7F });
                             }
                         }
                     }
