@@ -288,8 +288,7 @@ namespace MiveDor.Cashier.Device.Weight
         /// <returns></returns>
         public override bool OpenCashBox()
         {
-            // Same pattern as ClearZero: a triple send, and a result that is only set from a
-            // reply.
+            // Same pattern as ClearZero: a triple send, and a result that reports the sends.
             _openCashBoxResult = false;
             try
             {
@@ -309,7 +308,7 @@ namespace MiveDor.Cashier.Device.Weight
                             if (SerialPort.Send(new byte[] { 0x7E, 0x00, 0xE8, 0x96, 0x7F }))
                             {
                                 Thread.Sleep(100);
-                                SerialPort.Send(new byte[] { 0x7E, 0x00, 0xE8, 0x96, 0x7F });
+                                _openCashBoxResult = SerialPort.Send(new byte[] { 0x7E, 0x00, 0xE8, 0x96, 0x7F });
                             }
                         }
                     }
