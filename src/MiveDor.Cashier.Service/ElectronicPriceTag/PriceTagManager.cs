@@ -96,9 +96,9 @@ namespace MiveDor.Cashier.Service.ElectronicPriceTag
             // IPriceTagApi with this Setting and progress handler.
             if (Setting.TagBrand== PriceTagBrand.Uerp)
 			{
-                // The PriceTagResult is discarded, so a vendor failure here is not reported to the
-                // caller.
-                _priceTagApiService.BatchUpdateData(products);
+                // A vendor failure throws with the vendor's message, as the other brands' sync does.
+                var result = _priceTagApiService.BatchUpdateData(products);
+                Assert.True(result.success && result.code == "200", () => "电子价签同步商品失败：" + result.result);
             }
             else
 			{
