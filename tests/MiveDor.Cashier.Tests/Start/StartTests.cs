@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
 using Dapper;
@@ -10,6 +11,7 @@ using MiveDor.Cashier.Common.Dapper;
 using MiveDor.Cashier.Common.Global;
 using MiveDor.Cashier.Data.Dapper;
 using MiveDor.Cashier.Tests.Support;
+using MiveDor.Cashier.Update;
 using Prism.Modularity;
 using Product.Core.DapperMapper;
 using Product.Main;
@@ -81,6 +83,23 @@ namespace MiveDor.Cashier.Tests.Start
                 Assert.Empty(missing);
                 Assert.True(MappedTables(typeof(ActivityItemClassMapper).Namespace).Count() > 40);
                 Assert.True(MappedTables(typeof(PosProductClassMapper).Namespace).Count() > 10);
+            }
+        }
+
+        [Fact]
+        public void Compressing_a_folder_with_a_sub_folder_packs_the_sub_folders_files_under_its_name()
+        {
+            var folder = Path.Combine(TestDataFolder.Root, "compress", "logs");
+            Directory.CreateDirectory(Path.Combine(folder, "2024"));
+            File.WriteAllText(Path.Combine(folder, "pos.log"), "a");
+            File.WriteAllText(Path.Combine(folder, "2024", "old.log"), "b");
+            var zip = Path.Combine(TestDataFolder.Root, "compress", "logs.zip");
+
+            UpgradeDecompression.CompressionFile(folder, zip);
+
+            using (var archive = ZipFile.OpenRead(zip))
+            {
+                Assert.Equal(new[] { "2024/old.log", "pos.log" }, archive.Entries.Select(e => e.FullName).OrderBy(n => n, StringComparer.Ordinal));
             }
         }
 

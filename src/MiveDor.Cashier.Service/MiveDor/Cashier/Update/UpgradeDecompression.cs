@@ -137,8 +137,8 @@ namespace MiveDor.Cashier.Update
                     };
                     using (var writer = WriterFactory.Open(stream, ArchiveType.Zip, writerOptions))
                     {
-                        foreach (var fileInfo in directoryInfo.GetFileSystemInfos())
-                            writer.Write(Path.GetFileName(fileInfo.FullName), fileInfo.FullName);
+                        foreach (var fileInfo in directoryInfo.GetFiles("*", SearchOption.AllDirectories))
+                            writer.Write(Path.GetRelativePath(directoryInfo.FullName, fileInfo.FullName), fileInfo.FullName);
                     }
                 }
             }
