@@ -14,7 +14,7 @@ namespace MiveDor.Cashier.UI.Controls
         /// layout.
         /// </summary>
         public CornerRadius CornerRadius { get; set; }
-        public System.Drawing.Brush QuantityBorderBrush { get; set; }
+        public Brush QuantityBorderBrush { get; set; }
 
         public Thickness QuantityThiness { get; set; }
 
