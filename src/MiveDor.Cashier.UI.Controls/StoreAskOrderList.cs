@@ -94,12 +94,28 @@ namespace MiveDor.Cashier.UI.Controls
         }
 
 
+        /// <summary>
+        /// The item whose line was ticked when its line was last cleared.
+        /// </summary>
+        private object tickedClearedItem;
+
+        /// <summary>
+        /// A removed item's line is cleared before OnItemsChanged runs, so its tick is noted here.
+        /// </summary>
+        protected override void ClearContainerForItemOverride(DependencyObject element, object item)
+        {
+            tickedClearedItem = (element as StoreAskOrderListItem)?.IsTicked == true ? item : null;
+            base.ClearContainerForItemOverride(element, item);
+        }
+
         protected override void OnItemsChanged(System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
         {
-            // Every removal lowers the count by one, whether or not the removed line was ticked.
+            // Removing a ticked line lowers the count by one, and either way the count is set
+            // again, so CheckAll is recomputed. Example: 2 of 3 ticked, remove the unticked one,
+            // gives 2 of 2 and CheckAll true.
             if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Remove)
             {
-                ItemSelectedCount--;
+                ItemSelectedCount = Equals(e.OldItems[0], tickedClearedItem) ? ItemSelectedCount - 1 : ItemSelectedCount;
             }
             else if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Add)
             {
@@ -132,6 +148,14 @@ namespace MiveDor.Cashier.UI.Controls
         private Border PART_ItemContentBackground;
         public bool selected { get; set; }
         private ToggleButton PART_checked;
+
+        /// <summary>
+        /// Whether the line's tick is on.
+        /// </summary>
+        internal bool IsTicked
+        {
+            get { return PART_checked != null && PART_checked.IsChecked == true; }
+        }
 
         public StoreAskOrderListItem(StoreAskOrderList parent)
         {

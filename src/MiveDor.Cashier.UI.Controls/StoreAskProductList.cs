@@ -103,14 +103,28 @@ namespace MiveDor.Cashier.UI.Controls
         }
 
 
+        /// <summary>
+        /// The item whose line was ticked when its line was last cleared.
+        /// </summary>
+        private object tickedClearedItem;
+
+        /// <summary>
+        /// A removed item's line is cleared before OnItemsChanged runs, so its tick is noted here.
+        /// </summary>
+        protected override void ClearContainerForItemOverride(DependencyObject element, object item)
+        {
+            tickedClearedItem = (element as StoreAskProductListItem)?.IsTicked == true ? item : null;
+            base.ClearContainerForItemOverride(element, item);
+        }
+
         protected override void OnItemsChanged(System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
         {
-            // Each Remove lowers the count by one and each Add raises it, both through the
-            // property, so CheckAll is recomputed either way. Reset, Replace and Move leave the
-            // count alone.
+            // Removing a ticked line lowers the count by one and each Add raises it, all through
+            // the property, so CheckAll is recomputed either way. Reset, Replace and Move leave
+            // the count alone.
             if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Remove)
             {
-                ItemSelectedCount--;
+                ItemSelectedCount = Equals(e.OldItems[0], tickedClearedItem) ? ItemSelectedCount - 1 : ItemSelectedCount;
             }
             else if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Add)
             {
@@ -139,6 +153,14 @@ namespace MiveDor.Cashier.UI.Controls
         private Button QuantityButton;
         private ToggleButton PART_checked;
         private StoreAskProductList parent;
+
+        /// <summary>
+        /// Whether the line's tick is on.
+        /// </summary>
+        internal bool IsTicked
+        {
+            get { return PART_checked != null && PART_checked.IsChecked == true; }
+        }
 
         /// <summary>
         /// Keeps the owning list, so ticking a line can change its ItemSelectedCount.

@@ -106,13 +106,30 @@ namespace MiveDor.Cashier.UI.Controls
                 SelectAllEvent(PART_Select.IsChecked.Value);
             }
         }
+
+        /// <summary>
+        /// The item whose line was ticked when its line was last cleared.
+        /// </summary>
+        private object tickedClearedItem;
+
+        /// <summary>
+        /// A removed item's line is cleared before OnItemsChanged runs, so its tick is noted here.
+        /// </summary>
+        protected override void ClearContainerForItemOverride(DependencyObject element, object item)
+        {
+            tickedClearedItem = (element as StoreOrderListBoxItemBase)?.PART_checked?.IsChecked == true ? item : null;
+            base.ClearContainerForItemOverride(element, item);
+        }
+
         protected override void OnItemsChanged(System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
         {
             try
             {
+                // Removing a ticked line lowers the count by one, and either way the count is set
+                // again, so SelectedAll is recomputed.
                 if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Remove)
                 {
-                    SelectedItemsCount--;
+                    SelectedItemsCount = Equals(e.OldItems[0], tickedClearedItem) ? SelectedItemsCount - 1 : SelectedItemsCount;
                 }
                 else if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Add || e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Reset)
                 {
