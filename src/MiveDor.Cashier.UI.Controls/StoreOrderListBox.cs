@@ -32,7 +32,8 @@ namespace MiveDor.Cashier.UI.Controls
         public Action<object> DoublickEvent;
 
         /// <summary>
-        /// When true, every added line counts as already ticked, and so does each Reset.
+        /// When true, every added line counts as already ticked, and so does every line after a
+        /// Reset.
         /// </summary>
         public bool InitSelected { get; set; } = true;
         
@@ -133,11 +134,10 @@ namespace MiveDor.Cashier.UI.Controls
                 }
                 else if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Add || e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Reset)
                 {
-                    // A Reset raises the count by one, the same as a single Add, not by the number
-                    // of items.
+                    // An Add raises the count by one, and a Reset sets it to the number of items.
                     if (InitSelected)
                     {
-                        SelectedItemsCount++;
+                        SelectedItemsCount = e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Reset ? Items.Count : SelectedItemsCount + 1;
                     }
                 }
 
