@@ -630,9 +630,10 @@ namespace MiveDor.Cashier.Assests
             var barcodeHeight = (barCodeHeightInMm * 1.0 / paperHegihtInMm * canvasHeight).ToInt();
             using (var img = BarcodeUtil.GeneratePixelBarcode(BarCodeContent, barcodeHeight, true))
             {
-                // Scaling is applied once here, to both width and height of the generated barcode.
+                // Scaling is applied here to the width only; the height already comes from the
+                // scaled canvas height.
                 var width = (img.Width * scaling).ToInt();
-                var height = (img.Height * scaling).ToInt();
+                var height = img.Height;
                 var genBitmap = ImageUtil.ResizeBitmap(img, width, height);
                 var sourceInContainer = ResourceUtil.BuildImageSource(genBitmap);
                 var realWidth = genBitmap.Width;
