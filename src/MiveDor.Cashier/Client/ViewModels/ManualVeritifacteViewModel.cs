@@ -162,13 +162,14 @@ namespace MiveDor.Cashier.Client.ViewModels
                         ExceptionHandler.ErrorAndNotify("订单支付成功，但数据库找不到该订单，当前交易号：" + payQueryResult.MerchantTradeNo + "，完整订单信息：" + OrderVM.CurrentEntireOrder.ToJson());
                         return;
                     }
-                    // A trade number mismatch is only reported; processing continues and still
-                    // finishes the current order.
+                    // A result for another trade number is reported and leaves the current order
+                    // as it is.
                     if (posOrder.OrderPayNo != payQueryResult.MerchantTradeNo)
                     {
                         ExceptionHandler.ErrorAndNotify(
                             "订单支付成功，但当前订单与付款结果订单不一致，当前订单交易号："
                             + posOrder.OrderPayNo + "，付款结果交易号：" + payQueryResult.MerchantTradeNo + "，完整订单信息：" + OrderVM.CurrentEntireOrder.ToJson());
+                        return;
                     }
                     EntireOrder finishedOrder;
                     FinishOrderSuccessOnMobilePay(posOrder, payQueryResult, false, out finishedOrder);
