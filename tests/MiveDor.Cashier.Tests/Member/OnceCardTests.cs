@@ -61,6 +61,7 @@ namespace MiveDor.Cashier.Tests.Member
             var bought = _service.MemberLimitedCardPurchase(new List<PurchaseOnceCardReq> { Purchase(card) });
 
             Assert.Equal(301, Assert.Single(bought).limitedCardId);
+            Assert.Equal(99.9m, bought[0].paidAmount);
             var useScreen = new PurchaseOnceCardViewModel(_member);
             var held = Assert.Single(useScreen.MemberPurchaseBuyList);
             Assert.Same(held, useScreen.SelectedMemberPurchaseModel);

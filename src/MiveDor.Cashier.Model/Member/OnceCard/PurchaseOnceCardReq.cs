@@ -17,8 +17,7 @@ namespace MiveDor.Cashier.Model.Member.OnceCard
         /// </summary>
         public string orderNo { get; set; }
         /// <summary>
-        /// Amount actually paid; the response model returns paidAmount as an int, so fractional
-        /// amounts do not round-trip through it.
+        /// Amount actually paid; the response model returns paidAmount as a decimal too.
         /// </summary>
         public decimal paidAmount { get; set; }
         public int paymentMethodType { get; set; }

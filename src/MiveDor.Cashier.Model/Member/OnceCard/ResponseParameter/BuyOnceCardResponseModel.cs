@@ -34,10 +34,9 @@ namespace MiveDor.Cashier.Model.Member.OnceCard.ResponseParameter
         public string memo { get; set; }
         public string orderNo { get; set; }
         /// <summary>
-        /// int, while the request sends a decimal, so cents from the server would fail to
-        /// deserialize or be lost.
+        /// 实付金额，与请求一样带角分
         /// </summary>
-        public int paidAmount { get; set; }
+        public decimal paidAmount { get; set; }
         /// <summary>
         /// 方式类型
         /// </summary>
