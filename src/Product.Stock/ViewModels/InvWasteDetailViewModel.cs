@@ -124,7 +124,9 @@ namespace Product.Stock.ViewModels
                 var request = new InvDetailReq
                 {
                     id = id,
-                    pageSize = _pageSize
+                    pageSize = _pageSize,
+                    // Later pages carry on after the last line loaded, as the rows are appended.
+                    lastId = _pageNum > 1 ? DataModel.WasteList.LastOrDefault()?.Id : null
                 };
                 var result = await _productStockService.GeInventoryWasteDetail(request);
                 // The flag and the loading window are cleared right after the await, before the
@@ -210,8 +212,7 @@ namespace Product.Stock.ViewModels
         public void InvWasteDetailListNextPage()
         {
             if (_init || _detailQuery) return;
-            // The request sends only id and pageSize, so the incremented _pageNum does not change
-            // what is fetched.
+            // From the second page on the request sends the last loaded line's Id as lastId.
             _pageNum++;
             //查询详情
             GetInventoryWasteDetail(_id);
