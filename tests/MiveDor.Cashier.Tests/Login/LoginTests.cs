@@ -103,6 +103,17 @@ namespace MiveDor.Cashier.Tests.Login
         }
 
         [Fact]
+        public async Task A_permissions_answer_whose_data_does_not_fit_is_not_taken_as_success()
+        {
+            var session = await BackEnd.Login(_server);
+            _server.Map("saas/findAuthList", r => BackEndResponse.Ok("maintenance"));
+
+            var auth = await _loginService.LoginFindAuthList(new Dictionary<string, string> { { "Authorization", session.loginToken } });
+
+            Assert.False(auth.Success);
+        }
+
+        [Fact]
         public async Task Offline_login_checks_the_password_against_what_the_last_online_login_stored()
         {
             var userService = new UserService();

@@ -55,15 +55,14 @@ namespace MiveDor.Cashier.Infrastructure.Http
                 {
                     try
                     {
-                        // If deserializing fails, responseBase stays the default object but is
-                        // still marked successful on the next line.
+                        // If deserializing fails, responseBase stays the default failure object.
                         responseBase = returnValue.GetObject<T>();
+                        responseBase.Success = true;
                     }
                     catch (Exception e)
                     {
                         LogManager.GetCurrentClassLogger().Error<Exception>("请求报文反序列化失败,请求数据为:" + returnValue, e);
                     }
-                    responseBase.Success = true;
                 }
                 else
                 {
