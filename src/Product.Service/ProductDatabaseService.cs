@@ -54,18 +54,15 @@ namespace Product.Service
             try
             {
                 var filepath = Path.Combine(Global.LocalAppDataPath, ProductDataFilePath);
-                // An existing file is upgraded on the calling thread. A missing file is created on
-                // a background task, so this method returns before creation finishes.
+                // An existing file is upgraded and a missing file is created, both on the calling
+                // thread, so the OPTIMIZE below runs on the finished database.
                 if (!FileUtil.NotExists(filepath))
                 {
                     Upgrade();
                 }
                 else
                 {
-                    Task.Run(() =>
-                    {
-                        InitDataBase();
-                    });
+                    InitDataBase();
                 }
             }
             catch (Exception ex)

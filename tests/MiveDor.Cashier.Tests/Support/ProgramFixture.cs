@@ -97,7 +97,7 @@ namespace MiveDor.Cashier.Tests.Support
             mainVersionService.PrepareDb(FileUtil.GetAppDataPath(DbHelper.SQLITE_FILE_NAME), i18nUpdatePath);
             DbHelper.CheckEncryption();
 
-            // NewLoginViewModel.OnNavigatedTo; a new product.db is created on a background task.
+            // NewLoginViewModel.OnNavigatedTo, which creates a new product.db before it returns.
             container.Resolve<IDatabaseVersionService>().PrepareDb();
             WaitForProductDb(container.Resolve<DBHelper>());
         }
