@@ -197,9 +197,10 @@ namespace Product.Service
                         }
                         catch (Exception ex)
                         {
-                            // A failing script is logged and skipped. Later scripts still run, in
-                            // order.
+                            // A failing script is logged and ends the upgrade, so no later script
+                            // runs on a half-upgraded schema.
                             _logger.Error("以ADO方式执行升级脚本[" + operateFilePath + "]失败", ex);
+                            return;
                         }
 
                     }
