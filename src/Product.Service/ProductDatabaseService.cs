@@ -54,15 +54,19 @@ namespace Product.Service
             try
             {
                 var filepath = Path.Combine(Global.LocalAppDataPath, ProductDataFilePath);
-                // An existing file is upgraded and a missing file is created, both on the calling
-                // thread, so the OPTIMIZE below runs on the finished database.
+                // An existing file is upgraded on the calling thread. A missing file is created on
+                // a background task that is waited for, so the OPTIMIZE below runs on the finished
+                // database and a failed creation reaches the catch.
                 if (!FileUtil.NotExists(filepath))
                 {
                     Upgrade();
                 }
                 else
                 {
-                    InitDataBase();
+                    Task.Run(() =>
+                    {
+                        InitDataBase();
+                    }).Wait();
                 }
             }
             catch (Exception ex)
