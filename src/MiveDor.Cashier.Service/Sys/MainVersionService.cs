@@ -118,14 +118,15 @@ namespace MiveDor.Cashier.Service.Sys
                         var sql = reader.ReadToEnd();
                         try
                         {
-                            // A failing script is logged and the loop moves on to the next one, so
-                            // later scripts still run after an earlier one fails.
+                            // A failing script is logged and ends the upgrade, so no later script
+                            // runs on a half-upgraded schema.
                             DbHelper.ExecuteNonQuery(sql);
                             _logger.Info("执行数据升级脚本[" + file + "]成功");
                         }
                         catch (Exception ex)
                         {
                             _logger.Error("执行数据升级脚本[" + file + "]失败，原因：" + ex.Message);
+                            return;
                         }
                     }
                 }
