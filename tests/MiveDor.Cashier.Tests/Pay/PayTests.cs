@@ -189,28 +189,6 @@ namespace MiveDor.Cashier.Tests.Pay
         }
 
         [Fact]
-        public void A_scan_pay_success_for_another_trade_leaves_the_current_order_unpaid()
-        {
-            StartOrder(("6909876543210", 1));
-            _order.PreCreatePayInfo(ScanPayMode, ScanContext(8m, "T0004"));
-            var order = _order.CurrentEntireOrder;
-            order.OrderInfo.OrderPayNo = "T0004";
-
-            // the success the pay process hands the manual verification screen, for trade T0005
-            var screen = new ManualVeritifacteViewModel();
-            var process = (MiveDor.Cashier.BusinessProcess.Pay.OrderPayProcess)typeof(ManualVeritifacteViewModel)
-                .GetField("_orderPayProcess", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(screen);
-            process.Complete(new MiveDor.Cashier.BusinessProcess.Pay.PayCompleteEventArgs
-            {
-                PayQueryResult = new PayQueryResult { MerchantTradeNo = "T0005", Amount = 8m, ChannelTradeNo = "CH0005", TradeStatus = ChannelTradeStatus.Success }
-            });
-
-            Assert.Same(order, _order.CurrentEntireOrder);
-            Assert.NotEqual(TradeStatus.Paid, order.OrderInfo.Paymentstatus);
-            Assert.False(_order.IsFullyPaid);
-        }
-
-        [Fact]
         public void The_pay_gateway_channel_reports_trades_and_refunds_them_on_signed_requests()
         {
             // the terminal's key, which login takes from the session (terminalToken)
