@@ -230,6 +230,23 @@ namespace MiveDor.Cashier.Tests.Products
         }
 
         [Fact]
+        public void Subcategories_moved_on_the_sort_screen_and_left_unsaved_are_back_in_their_order_on_the_next_visit()
+        {
+            _categoryService.AddCategory("11", "水果", 0, "11", "0", 1);
+            _categoryService.AddCategory("111", "苹果", 0, "11/111", "11", 2);
+            _categoryService.AddCategory("112", "梨", 1, "11/112", "11", 2);
+            var screen = new MiveDor.Cashier.Client.ViewModels.ClassicalSortOrShowViewModel(null, _categoryService, null, null);
+            screen.OnNavigatedTo(null);
+            screen.ChildrenSortCommand.Execute();
+            screen.ChildTopCommand.Execute(screen.Children[1]);
+
+            // 取消, then the screen again
+            screen.OnNavigatedTo(null);
+            screen.ChildrenSortCommand.Execute();
+            Assert.Equal(new[] { "苹果", "梨" }, screen.Children.Select(c => c.Name));
+        }
+
+        [Fact]
         public void The_add_screens_services_resolve_with_the_category_service_their_helper_creates_categories_through()
         {
             // the parameters of AddProductViewModel and FastAddProductViewModel that need no WPF;

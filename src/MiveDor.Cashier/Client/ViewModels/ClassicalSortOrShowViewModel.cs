@@ -354,6 +354,10 @@ namespace MiveDor.Cashier.Client.ViewModels
 		{
             // Visibility is reset to checked on each visit.
             IsChecked = true;
+            // The subcategories and parent of an earlier visit are dropped first, so they are
+            // neither written into the reloaded cache nor saved.
+            Children = null;
+            SelectedClassicalInfo = null;
             ClassicalInfos = Init();
 			// The commands are created again on each visit, after the lists are loaded.
 			InitCommand();
@@ -585,7 +589,7 @@ namespace MiveDor.Cashier.Client.ViewModels
 			else
 			{
 				LoadingWindowHelper.CloseLoading();
-				Toast.Show(result.Message ?? result.ReturnMsg);
+				Toast.Show(result?.Message ?? result?.ReturnMsg);
 			}
 		}
 
