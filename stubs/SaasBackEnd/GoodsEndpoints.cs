@@ -452,6 +452,7 @@ namespace SaasBackEnd
                 goods.Stock[line.SpecId] = line.Quantity;
                 checkList.Add(new JsonObject
                 {
+                    ["id"] = line.SpecId,
                     ["productName"] = (string)line.Product["pName"],
                     ["productBarCode"] = (string)line.Product["barCodes"].AsArray().FirstOrDefault(),
                     ["checkQuantity"] = Quantity(before),

@@ -4,7 +4,8 @@
 // stock and purchase prices of specs, the goods due for a stock check (not checked for a month,
 // a quarter, a year, or with negative stock), computed from what the server holds (GoodsData.OperateDict,
 // GoodsData.Receipts, GoodsData.Stock) for the store of the login. Data is answered
-// as JSON text, newest receipt first, a page at a time (after lastId when given).
+// as JSON text, newest receipt first, a page at a time (after lastId when given); a receipt's
+// lines likewise.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -141,7 +142,20 @@ namespace SaasBackEnd
         private static BackEndResponse Detail(GoodsData goods, BackEndData.Account account, JsonObject model, Func<JsonObject, JsonObject> row, params string[] paths)
         {
             var receipt = goods.Receipts.FirstOrDefault(r => paths.Contains((string)r["path"]) && Same(r["storeId"], account.StoreId) && Same(r["id"], model["id"]));
-            return receipt == null ? GoodsEndpoints.Fail(NoSuchReceipt) : GoodsEndpoints.Ok(row(receipt).ToJsonString(TextOptions));
+            if (receipt == null)
+            {
+                return GoodsEndpoints.Fail(NoSuchReceipt);
+            }
+
+            // The receipt's lines come a page at a time: pageSize lines after the one whose id is lastId.
+            var detail = row(receipt);
+            var list = detail.First(p => p.Value is JsonArray).Key;
+            var lines = detail[list].AsArray().ToList();
+            var pageSize = (int)Number(model["pageSize"]);
+            var last = lines.FindIndex(l => Same(l["id"], model["lastId"]));
+            var after = Str(model["lastId"]) == null ? 0 : last < 0 ? lines.Count : last + 1;
+            detail[list] = new JsonArray(lines.Skip(after).Take(pageSize > 0 ? pageSize : int.MaxValue).Select(l => l.DeepClone()).ToArray());
+            return GoodsEndpoints.Ok(detail.ToJsonString(TextOptions));
         }
 
         /// <summary>
@@ -214,6 +228,7 @@ namespace SaasBackEnd
                 var price = Number(product?["purPrice"]);
                 return new JsonObject
                 {
+                    ["id"] = row["productSpecId"]?.DeepClone(),
                     ["productName"] = (string)product?["pName"],
                     ["productBarCode"] = BarCode(product),
                     ["wasteQuantity"] = quantity,

@@ -53,8 +53,8 @@ namespace Product.Stock.ViewModels
 
         int _pageNum = 1;
         /// <summary>
-        /// Only one request is sent per receipt, with pageSize 500 and no lastId. Lines beyond that
-        /// count are not fetched, and _pageNum never reaches the request.
+        /// Lines are requested 500 at a time; from the second page on the request sends the last
+        /// loaded line's Id as lastId.
         /// </summary>
         int _pageSize = 500;
 
@@ -127,13 +127,16 @@ namespace Product.Stock.ViewModels
             {
                 _detailQuery = true;
                 var version = ++_detailVersion;
-                // The list is cleared before every request, so each response replaces the lines
-                // rather than adding to them.
-                DataModel.ReceiptList.Clear();
+                // The list is cleared before the first page; later pages are added to it.
+                if (_pageNum <= 1)
+                {
+                    DataModel.ReceiptList.Clear();
+                }
                 InvDetailReq detailReq = new InvDetailReq()
                 {
                     id = id,
-                    pageSize = _pageSize
+                    pageSize = _pageSize,
+                    lastId = _pageNum > 1 ? DataModel.ReceiptList.LastOrDefault()?.Id : null
                 };
                 var resp = await _productStockService.GetInventoryReceiptDetail(detailReq);
                 if (version != _detailVersion) return;
@@ -177,8 +180,8 @@ namespace Product.Stock.ViewModels
                     }
 
                     // The HashSet removes repeated supplier names, so a supplier on several lines
-                    // appears once in the joined text.
-                    System.Collections.Generic.HashSet<string> supplierNames = new System.Collections.Generic.HashSet<string>();
+                    // appears once in the joined text; it starts with those of the lines loaded.
+                    System.Collections.Generic.HashSet<string> supplierNames = new System.Collections.Generic.HashSet<string>(DataModel.ReceiptList.Select(r => r.SupplierName).Where(n => n != "--"));
                     if (resp.ReceiptList != null && resp.ReceiptList.Any())
                     {
                         foreach (var item in resp.ReceiptList)
@@ -243,8 +246,7 @@ namespace Product.Stock.ViewModels
         {
             if (_init) return;
             _pageNum++;
-            // This refetches the same first 500 lines, because _pageNum is not sent. The clear at
-            // the start of the query then replaces the list instead of appending.
+            // From the second page on the request sends the last loaded line's Id as lastId.
             GetInStockDetail(DataModel.Id.ToString());
         }
 

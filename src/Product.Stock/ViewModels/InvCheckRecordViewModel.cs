@@ -429,14 +429,19 @@ public class InvCheckRecordViewModel : ProductBaseViewModel, INavigationAware
         try
         {
             _detailQuery = true;
-            // The detail rows are cleared before the request, so a failed load leaves an empty
-            // list instead of the previous record's rows.
-            DataModel.DetailInfo.CheckList.Clear(); //加载前清空
+            // The first page clears the detail rows before the request, so a failed load leaves an
+            // empty list instead of the previous record's rows; later pages are appended.
+            if (_pageNum <= 1)
+            {
+                DataModel.DetailInfo.CheckList.Clear(); //加载前清空
+            }
             LoadingWindowHelper.ShowLoading("数据加载中...");
             InvDetailReq requestModel = new InvDetailReq
             {
                 id = id,
-                pageSize = _pageSize
+                pageSize = _pageSize,
+                // Later pages carry on after the last line loaded.
+                lastId = _pageNum > 1 ? DataModel.DetailInfo.CheckList.LastOrDefault()?.Id?.ToString() : null
             };
             var result = await _productStockService.GetInventoryCheckDetail(requestModel);
             _detailQuery = false;
@@ -495,8 +500,7 @@ public class InvCheckRecordViewModel : ProductBaseViewModel, INavigationAware
     {
         if (!_detailInit)
         {
-            // _pageNum is increased but is not part of InvDetailReq, so the same detail is
-            // requested again.
+            // From the second page on the request sends the last loaded line's Id as lastId.
             _pageNum++;
             var id = DataModel.RecordsList.Find(f => f.IsCheck)?.Id;
             GetInventoryCheckDetail(id.ToString());
