@@ -87,11 +87,12 @@ namespace Product.Service
             if (string.IsNullOrWhiteSpace(versionName))
                 return 0;
 
-            // Every "v", "V" and "." is removed before parsing, so "v1.0.2" becomes 102. A blank
-            // or unparsable name gives 0, and 0 is never above the current version.
-            versionName = versionName.Replace("v", "").Replace("V", "").Replace(".", "");
+            // Every "v" and "V" is removed and each dot-separated part counts three digits, so
+            // "v1.0.2" becomes 1000002 and "v1.0.10" (1000010) stays below "v1.1.0" (1001000). A
+            // blank name gives 0, and 0 is never above the current version.
+            versionName = versionName.Replace("v", "").Replace("V", "");
 
-            return TypeConversionExtensions.ToInt(versionName, 0, NumberStyles.Integer);
+            return versionName.Split('.').Aggregate(0, (version, part) => version * 1000 + TypeConversionExtensions.ToInt(part, 0, NumberStyles.Integer));
         }
         /// <summary>
         /// 初始化数据库：创建数据库及相关表
@@ -148,7 +149,7 @@ namespace Product.Service
                 // Resource names have no backslash, so LastIndexOf returns -1 and the whole name
                 // is kept. For example,
                 // "Product.Infrastructure.Resources.upgrade.product_v1.0.2.sql" reduces to
-                // "v1.0.2", which is version 102.
+                // "v1.0.2", which is version 1000002.
                 var filename = item.Substring(item.LastIndexOf('\\') + 1)
                                    .Replace(".sql", "")
                                    .Replace("Product.Infrastructure.Resources.upgrade", "")

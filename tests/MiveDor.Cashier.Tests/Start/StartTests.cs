@@ -8,13 +8,16 @@ using System.Reflection;
 using Dapper;
 using DapperExtensions.Mapper;
 using MiveDor.Cashier.Common.Dapper;
+using MiveDor.Cashier.Client;
 using MiveDor.Cashier.Common.Global;
 using MiveDor.Cashier.Data.Dapper;
 using MiveDor.Cashier.Tests.Support;
 using MiveDor.Cashier.Update;
 using Prism.Modularity;
 using Product.Core.DapperMapper;
+using Product.Data.Helper;
 using Product.Main;
+using Product.Service;
 using Xunit;
 
 namespace MiveDor.Cashier.Tests.Start
@@ -100,6 +103,32 @@ namespace MiveDor.Cashier.Tests.Start
             using (var archive = ZipFile.OpenRead(zip))
             {
                 Assert.Equal(new[] { "2024/old.log", "pos.log" }, archive.Entries.Select(e => e.FullName).OrderBy(n => n, StringComparer.Ordinal));
+            }
+        }
+
+        [Fact]
+        public void Product_db_upgrade_scripts_are_taken_in_version_order_when_a_part_has_two_digits()
+        {
+            var scripts = new UpgradeScripts(GlobalContainer.Resolve<NLog.ILogger>(), GlobalContainer.Resolve<DBHelper>());
+            var newer = "Product.Infrastructure.Resources.upgrade.product_v1.1.0.sql";
+            var older = "Product.Infrastructure.Resources.upgrade.product_v1.0.10.sql";
+
+            Assert.Equal(new[] { older, newer }, scripts.InOrder(new List<string> { newer, older }));
+        }
+
+        /// <summary>
+        /// The upgrade scripts ProductDatabaseService.Upgrade runs, in the order it runs them.
+        /// </summary>
+        private class UpgradeScripts : ProductDatabaseService
+        {
+            public UpgradeScripts(NLog.ILogger logger, DBHelper dbHelper)
+                : base(logger, dbHelper, null)
+            {
+            }
+
+            public List<string> InOrder(List<string> files)
+            {
+                return GetSqlFilesForUpgrade(files);
             }
         }
 
