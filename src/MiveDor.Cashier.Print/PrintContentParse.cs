@@ -5,6 +5,7 @@ using MiveDor.Cashier.Common.Print;
 using MiveDor.Cashier.Infrastructure.Helper.Graphic;
 using MiveDor.Cashier.Infrastructure.Logging;
 using MiveDor.Cashier.Infrastructure.Security;
+using MiveDor.Cashier.Infrastructure.Text;
 using MiveDor.Cashier.Print.ReceiptPrint;
 using System;
 using System.Collections.Concurrent;
@@ -327,9 +328,9 @@ namespace MiveDor.Cashier.Print
                     qrcodeContext.Append(EscPosCommand.ParseEscPosCommand(command.AlignRightCommand));
                     break;
             }
-            // The store-data length parameter counts the content plus the three fixed bytes of the
-            // store function, so "ABC" gives 6.
-            int pL = content.Length + 3;
+            // The store-data length parameter counts the bytes of the trimmed content as it is sent
+            // (GB18030) plus the three fixed bytes of the store function, so "ABC" gives 6.
+            int pL = CharsetUtil.GB18030.GetByteCount(content.Trim()) + 3;
             // Order matters for ESC/POS QR: store the data first, then size and error correction,
             // and print last.
             qrcodeContext.Append(EscPosCommand.ParseEscPosCommand(command.QrcodeStoreData.Replace("n", pL.ToString())));

@@ -154,6 +154,18 @@ namespace MiveDor.Cashier.Tests.Printing
         }
 
         [Fact]
+        public void A_qr_code_row_stores_as_many_bytes_as_its_text_sends()
+        {
+            var rows = new PrintContentParse { RowTemplateDatas = new List<RowTemplate> { new RowTemplate { ControlType = ControlType.QrCode, Content = "会员码" } } };
+
+            var qrCode = rows.Parse(new PrinterObject()).Single(o => o.Format == RowFormat.QrCode).Content.ToString();
+
+            // GS ( k pL pH 49 80 48: pL counts the 6 GB18030 bytes of 会员码 and the 3 of 49 80 48
+            var store = qrCode.IndexOf(Esc("29,40,107"), StringComparison.Ordinal);
+            Assert.Equal(9, qrCode[store + 3]);
+        }
+
+        [Fact]
         public void A_receipt_starts_by_initialising_the_printer()
         {
             var result = PayTicketViewModel.Print(Sale(), new ReceiptSettingService().GetReceiptSettingForUse(), false, false, false, false);
